@@ -1,0 +1,7 @@
+namespace DrasaBex
+{
+    internal class Constants
+    {
+        public const int ProtocolVersion = 0x20000001;
+    }
+}

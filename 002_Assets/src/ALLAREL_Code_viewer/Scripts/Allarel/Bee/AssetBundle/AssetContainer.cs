@@ -1,0 +1,27 @@
+using System;
+using Silvervine.Client.FrameWork.Assets;
+using Silvervine.Client.NET;
+using Silvervine.Client.NET.Data.Catalog;
+using Sirenix.OdinInspector;
+using Sirenix.Serialization;
+using UnityEngine;
+using UnityEngine.ResourceManagement.AsyncOperations;
+using ClientMV.AssetBundle;
+using ClientMV.Data;
+using Object = UnityEngine.Object;
+
+namespace ClientMV.AssetBundle
+{
+  public enum CardDataImageResolution {
+
+    /// <summary>
+    /// 저용량 이미지로 로드한다.
+    /// </summary>
+    Low = 0,
+
+    /// <summary>
+    /// 고용량 이미지로 로드한다.
+    /// </summary>
+    High = 10
+  }
+}

@@ -1,0 +1,35 @@
+using ClientMV.Protocol;
+using EvtaRel;
+using MVStateModule;
+using Newtonsoft.Json;
+
+namespace ClientMV.Data
+{
+    [JsonObject(MemberSerialization.Fields)]
+    public class DailyMissionData
+    {
+        public string Name;
+
+        public string TitleKey;
+
+        public int MinLevel;
+
+        public ObjectiveType ObjectiveType;
+
+        public string ObjectiveTarget;
+
+        public string ObjectiveCondition;
+
+        public int ObjectiveCount;
+
+        public string Feature;
+
+        public string RewardName;
+
+        public MissionType Type;
+
+        public State MoveTo;
+
+        public string MoveToTarget;
+    }
+}

@@ -1,0 +1,24 @@
+using ClientMV.Presentation;
+using UniRx;
+using UnityEngine;
+
+using Melvezo;
+using EvtaRel.Duel.Execution;
+
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using EvtaRel;
+
+namespace ClientMV.DuelScene {
+class DebugOutShot : PresentationShotBase
+{
+  public DebugOutShot (string debugString)
+  {
+    var msg = new DebugOutMessage();
+  
+    msg.DebugString = debugString;
+  
+    this.messages.Add(this.duration, msg);
+  }
+}
+}

@@ -1,0 +1,45 @@
+using ClientMV.Data.DB;
+using EvtaRel;
+using EvtaRel.Duel;
+using EvtaRel.DataTable;
+using Melvezo;
+using ClientMV.Presentation;
+using ClientMV.Data;
+
+namespace ClientMV.DuelScene {
+public class EliminationRecruitCharacterShot : PresentationShotBase
+{
+    public EliminationRecruitCharacterShot(Duel duel, SlotEnum slotEnum, CardDesc card)
+    {
+        var cardData = CardDataRepository.GetCardData( card.Name );
+
+        var hp = Character.CalculateBaseHp(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
+        var attack = Character.CalculateBaseAttack(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
+
+        var cardPresentationData = CardDataRepository.GetCardPresentationData(card.Name);
+
+        messages.Add(duration, new RecruitCharacterMessage()
+        {
+            SlotEnum        = slotEnum,
+            CardToRecruit   = card,
+            Hp              = hp,
+            PresentationData = cardPresentationData.Common.Appear,
+        });
+
+        var recruitDuration = cardPresentationData.GetRecruitDuration();
+
+        this.messages.Add(this.duration + recruitDuration, new SetCharacterAttackMessage
+        {
+            CardID = card.CardId,
+            Attack = attack,
+        });
+        this.messages.Add(this.duration + recruitDuration, new SetCharacterHpMessage
+        {
+            CardID = card.CardId,
+            Hp     = hp,
+        });
+
+        duration += 0.1f;
+    }
+}
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+
+[RequireComponent(typeof(RectTransform))]
+/// <summary>
+/// 화면 비율이 변할 때 루트 영역을 덮도록 확대하는 클래스
+/// </summary>
+public partial class ResolutionAdjuster : MonoBehaviour
+{
+    private void Start()
+    {
+        AdjustRectScale();
+    }
+
+    private void OnEnable()
+    {
+        AdjustRectScale();
+    }
+
+    private void AdjustRectScale()
+    {
+        if (RootRect == null)
+        {
+            return;
+        }
+
+        var selfRectTransform = transform.GetComponent<RectTransform>();
+
+        var rootSize = RootRect.rect.size;
+
+        var scaleWidthRatio = rootSize.x / selfRectTransform.rect.size.x;
+        var scaleHeightRatio = rootSize.y / selfRectTransform.rect.size.y;
+        selfRectTransform.localScale = scaleWidthRatio > scaleHeightRatio ? Vector3.one * scaleWidthRatio : Vector3.one * scaleHeightRatio;
+    }
+}

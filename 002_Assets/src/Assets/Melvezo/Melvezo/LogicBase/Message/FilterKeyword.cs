@@ -1,0 +1,7 @@
+namespace Melvezo
+{
+    public class FilterKeyword
+	{
+		public const string THIS = "#This"; 
+    }
+}

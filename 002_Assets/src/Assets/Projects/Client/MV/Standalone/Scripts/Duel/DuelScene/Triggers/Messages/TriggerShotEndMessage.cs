@@ -1,0 +1,5 @@
+namespace ClientMV.DuelScene {
+	public class TriggerShotEndMessage : ClientMV.Presentation.PresentationMessageBase {
+		public TriggerShotEndMessage() {}
+	}
+}

@@ -1,0 +1,13 @@
+using Melvezo;
+
+namespace ClientMV
+{
+  public class HasFriendRequestQuery : QueryBase
+  {
+    public HasFriendRequestQuery()
+    {
+    }
+
+    [QueryReply]public bool HasFriendRequest;
+  }
+}

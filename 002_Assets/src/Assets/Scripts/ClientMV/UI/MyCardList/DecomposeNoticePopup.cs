@@ -1,0 +1,90 @@
+using Melvezo;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using ClientMV.Data;
+using ClientMV.Localization;
+using ClientMV.Sound;
+using IxmeZa;
+using EvtaRel;
+using EvtaRel.Data;
+using ClientMV.Protocol;
+using Sirenix.Utilities;
+using DrasaBex;
+
+namespace ClientMV.UI
+{
+	public class DecomposeNoticePopup : BasePopup
+	{
+		[Melvezo.Injection]
+		private CardModule cardModule;
+		[Melvezo.SceneObject("./Background")]
+		private BackgroundTrigger bgTrigger;
+		[Melvezo.SceneObject("./Text_Title")]
+		private Text titleText;
+		[Melvezo.SceneObject("./ConfirmButton")]
+		private Button confirmButton;
+		[Melvezo.SceneObject("./ScrollRect/Content")]
+		private Transform content;
+		protected override void Awake()
+		{
+			base.Awake();
+			this.bgTrigger.AddListener(delegate()
+			{
+				this.Close();
+				SoundModule.PlayUISound(UISound.Cancel, this.bgTrigger);
+			});
+			this.confirmButton.onClick.AddListener(delegate()
+			{
+				this.QuickClose();
+				SoundModule.PlayUISound(UISound.Click, this.confirmButton);
+				new DecomposeNoticePopup.GoDecomposeScene().Dispatch(null);
+			});
+		}
+
+		public void Initialize(Timestamp endTime, List<CardInfo> cardInfoList)
+		{
+			DateTime value = DB.CardRenewalDataRepository.DisplayStartTime.ToDateTime(Timezone.UTC);
+			DateTime dateTime = TimeZone.CurrentTimeZone.ToLocalTime(value);
+			DateTime dateTime2 = TimeZone.CurrentTimeZone.ToLocalTime(endTime.ToDateTime(Timezone.UTC));
+			int month = dateTime.Month;
+			int day = dateTime.Day;
+			DateTime lastDay = dateTime2.AddDays(-1.0);
+			int month2 = lastDay.Month;
+			int arg = lastDay.Day;
+			string arg2 = string.Concat(new object[]
+			{
+				month,
+				"/",
+				day,
+				" ~ ",
+				month2,
+				"/",
+				arg
+			});
+			this.titleText.GetComponent<TextTranslator>().SetStringFormatArgs(new object[]
+			{
+				arg2
+			});
+			this.titleText.GetComponent<TextTranslator>().ApplyTranslate(null);
+			HashSet<string> hasCardSet = (from x in this.cardModule.GetAllCards()
+			select x.cardName.RawValue).ToHashSet<string>();
+			foreach (CardInfo cardInfo in cardInfoList)
+			{
+				CardView cardView = UnityEngine.Object.Instantiate<CardView>(BundleResources.Load<CardView>(UIPrefabPath.CARD_Compact_RT), this.content);
+				CardData cardData = DB.CardDataRepository.GetCardData(cardInfo.CardName);
+				int level = Mathf.Max(cardInfo.Level, 1);
+				cardView.Set(cardData, level, 0);
+				cardView.IsGrayscale = !hasCardSet.Contains(cardInfo.CardName);
+			}
+			this.Open();
+		}
+
+		public class GoDecomposeScene : MessageBase
+		{
+
+		}
+	}
+}

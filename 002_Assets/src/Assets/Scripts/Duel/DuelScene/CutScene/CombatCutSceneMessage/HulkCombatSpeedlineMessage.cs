@@ -1,0 +1,12 @@
+using ClientMV.Data;
+using UnityEngine;
+
+namespace ClientMV.DuelScene
+{
+	public class HulkCombatSpeedlineMessage : Presentation.PresentationMessageBase
+	{
+		public Slot From;
+		public Vector3 TargetPosition;
+		public CombatPresentationData Data;
+	}
+}

@@ -1,0 +1,41 @@
+using EvtaRel;
+using ClientDataBoundary;
+using EvtaRel.Duel;
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using ClientMV.Presentation;
+using EvtaRel.Duel.Execution;
+
+namespace ClientMV.DuelScene
+{
+    public class UpdateCharacterShot : PresentationShotBase
+    {
+        public UpdateCharacterShot(EvtaRel.Duel.Duel duel, SlotEnum slotEnum, EvtaRel.Duel.Character character)
+        {
+            int cardId = character.CardId;
+
+            messages.Add(duration,
+                new RecruitCharacterMessage()
+                {
+                    SlotEnum = slotEnum,
+                    CardToRecruit = duel.FindCardDesc(cardId),
+                    Hp = character.MaxHP,
+                    PresentationData = CardDataRepository.GetCardPresentationData(character.Name).Common.Appear
+                });
+
+            messages.Add(duration,
+                new SetCharacterHpMessage()
+                {
+                    CardID = cardId,
+                    Hp = character.GetHp()
+                });
+
+            messages.Add(duration,
+                new SetCharacterAttackMessage()
+                {
+                    CardID = cardId,
+                    Attack = character.GetAttack()
+                });
+        }
+    }
+}

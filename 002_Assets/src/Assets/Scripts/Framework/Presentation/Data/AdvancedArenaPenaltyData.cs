@@ -1,0 +1,16 @@
+using Newtonsoft.Json;
+
+namespace ClientMV.Data
+{
+    [JsonObject(MemberSerialization.Fields)]
+    public class AdvancedArenaPenaltyData
+    {
+        public readonly int MyLeaderHp;
+        public readonly int OpponentResource;
+        public readonly int OpponentATKHP;
+        public readonly int OpponentCard;
+        public readonly int OpponentCardUpgrade;
+        public readonly int WinningStreakBonus;
+        public readonly int MyResourceReduce;
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using JetBrains.Annotations;
+using System;
+using ClientMV.Data;
+using ClientMV.Presentation;
+using Melvezo;
+using EvtaRel.Duel;
+using EvtaRel.Data;
+using EvtaRel.Duel.Execution;
+using EvtaRel.Duel.Event;
+using EvtaRel.Duel.TriggerStuff;
+
+namespace ClientMV.DuelScene
+{
+    [MeansImplicitUse, AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    internal class ConditionFunctionAttribute : Attribute
+    {
+        public string Name;
+        public ConditionFunctionAttribute(string name)
+        {
+            Name = name;
+        }
+    }
+}

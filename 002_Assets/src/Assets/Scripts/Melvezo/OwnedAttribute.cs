@@ -1,0 +1,10 @@
+using System;
+
+namespace Melvezo
+{
+
+[AttributeUsage(AttributeTargets.Field)]
+public class OwnedAttribute : Attribute
+{
+}
+}

@@ -1,0 +1,9 @@
+namespace ZenviRen.Presentation
+{
+    public class HitLeaderMessage : PlayerMessageBase
+    {
+        public string HitEffect;
+        public bool FinalAttack;
+        public bool MuteSound;
+    }
+}

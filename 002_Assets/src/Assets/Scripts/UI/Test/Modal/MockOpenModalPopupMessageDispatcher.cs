@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace ClientMV.UI.Modal.Test
+{
+    public class MockOpenModalPopupMessageDispatcher : MonoBehaviour
+    {
+        [SerializeField]
+        private MockOpenMailRewardCall mockOpenMailRewardCall;
+    }
+}

@@ -1,0 +1,10 @@
+namespace ClientMV.Data
+{
+    public enum RoguelikeEventPopupActionType
+    {
+        AddCard,
+        TradeCard,
+        Heal,
+        Damage,
+    }
+}

@@ -1,0 +1,16 @@
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using ClientMV.Presentation;
+using EvtaRel.Data;
+using EvtaRel.Duel.Execution;
+using Duel.Shared;
+using Duel.Shared.Constant;
+using Duel.Shared.Data;
+using UnityEngine;
+
+namespace ClientMV.DuelScene
+{
+	public class FlamesOfTheFaltineTriggerMessage : TriggerPresentationMessageBase
+	{
+	}
+}

@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using ClientMV.Data;
+using ClientMV.Presentation;
+using ClientMV.UI;
+using EvtaRel.Data;
+using Duel.Shared;
+using Duel.Shared.Data;
+
+namespace ClientMV.DuelScene
+{
+    public class GwenPoolTriggerMessage : TriggerPresentationMessageBase
+    {
+        public bool IsMyPlayer;
+        public BattlefieldBoard BattlefieldBoard;
+    }
+
+    public class GwenPoolTriggerShot : TriggerShotBase
+    {
+        public GwenPoolTriggerShot(TriggerPresentationData trigger, Slot from, List<Slot> targets, bool isMyPlayer, BattlefieldBoard hud) : base(trigger)
+        {
+            messages.Add(duration, (new TriggerStartEffect{
+                From = from,
+                HitBlinkList = targets,
+                Trigger = trigger
+            }));
+
+            messages.Add(duration, new GwenPoolTriggerMessage{
+                From = from,
+                Targets = targets,
+                Trigger = trigger,
+                IsMyPlayer = isMyPlayer,
+                BattlefieldBoard = hud
+            });
+
+            duration += trigger.Duration + targets.Count * trigger.TriggerTiming["ShootDelay"];
+        }
+    }
+}

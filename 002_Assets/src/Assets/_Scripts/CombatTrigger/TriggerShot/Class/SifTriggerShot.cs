@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using ClientMV.Data;
+using ClientMV.Presentation;
+using Duel.Shared;
+using Duel.Shared.Data;
+
+namespace ClientMV.DuelScene
+{
+	public class SifTriggerMessage : TriggerPresentationMessageBase
+	{
+	}
+	public class SifTriggerShot : TriggerShotBase
+	{
+		public SifTriggerShot(TriggerPresentationData trigger, Slot from, List<Slot> targets) : base(trigger)
+		{
+			var misc = trigger.TriggerTiming;
+
+			messages.Add(duration, (new TriggerStartEffect
+			{
+				From = from,
+				HitBlinkList = targets,
+				Trigger = trigger
+			}));
+
+			messages.Add(duration, new SifTriggerMessage
+			{
+				From = from,
+				Trigger = trigger,
+				Targets = targets
+			});
+
+			duration += misc["HitStartTime"] + misc["HitDelay"] * targets.Count +  0.1f;
+		}
+	}
+}

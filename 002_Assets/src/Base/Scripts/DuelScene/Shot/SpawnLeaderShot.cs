@@ -1,0 +1,19 @@
+using ClientMV.Common;
+using ClientMV.Data.DB;
+using ClientMV.Presentation;
+using ClientMV.Util;
+using EvtaRel;
+using EvtaRel.Duel;
+using Melvezo;
+
+namespace ClientMV.DuelScene
+{
+    internal class SpawnLeaderShot : PresentationShotBase
+    {
+        public SpawnLeaderShot(PlayerNo playerNo_)
+        {
+            messages.Add(duration, new SpawnLeaderMessage() {PlayerNo = playerNo_});
+            duration += Data.PresentationTimingConstants.LeaderSpawnDuration;
+        }
+    }
+}

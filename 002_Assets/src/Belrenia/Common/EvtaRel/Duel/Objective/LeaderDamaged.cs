@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace EvtaRel.Duel.Objective
+{
+    class LeaderDamaged : GreaterObjectiveBase
+    {
+
+        public LeaderDamaged(PlayerNo playerNo, string progressFormat, int required = 1) : base(progressFormat, required)
+        {
+            PlayerNo = playerNo;
+            FirstTimeReset = true;
+        }
+
+        [JsonProperty]
+        public PlayerNo PlayerNo { get; private set; }
+
+        [JsonProperty]
+        protected bool FirstTimeReset { get; set; }
+        
+        public override string GetProgress()
+        {
+             if (string.IsNullOrEmpty(this.progressFormat)) return string.Empty;
+             if (this.Required == 1) return string.Empty;
+             return string.Format(this.Current >= this.Required ? "완료": this.progressFormat, this.Current, this.Required);
+        }
+
+        public override int CalcCurrentValue(Duel duel)
+        {
+            if (FirstTimeReset)
+            {
+                duel.Wave.Records[PlayerNo].Reset();
+                FirstTimeReset = false;
+            }
+            
+            var deadTargetIdList = new List<string> { "LeaderDamaged" };
+            var currValue = duel.Wave.Records[PlayerNo].Get(deadTargetIdList);
+            return currValue;
+        }
+        
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ClientMV.UI
+{
+	[RequireComponent(typeof(CanvasRenderer))]
+	[DisallowMultipleComponent]
+	[AddComponentMenu("MV/UI/UGUIAssistant")]
+	public class UGUIAssistant : MVUIAssistant
+	{
+	}
+}

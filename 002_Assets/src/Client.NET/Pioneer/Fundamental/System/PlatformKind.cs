@@ -1,0 +1,12 @@
+namespace Melvezo
+{
+    public enum PlatformKind
+    {
+        Windows,
+        OSX,
+        Android,
+        IOS,
+        WebGL,
+        Etc,
+    }
+}

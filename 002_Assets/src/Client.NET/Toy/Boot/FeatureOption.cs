@@ -1,0 +1,16 @@
+using UnityEngine;
+
+
+namespace Melvezo
+{
+    #region =====Feature Option=====
+    [SerializeField]
+    public enum FeatureOption
+    {
+        Enable,
+        Disable,
+        Hide,
+        None,
+    }
+    #endregion
+}

@@ -1,0 +1,16 @@
+namespace Melvezo
+{
+    public enum LogLevel
+    {
+        Info,
+        Warning,
+        Error,
+        Critical,
+    }
+
+    public enum LogSource
+    {
+        Unity,
+        DebugSystem,
+    }
+}

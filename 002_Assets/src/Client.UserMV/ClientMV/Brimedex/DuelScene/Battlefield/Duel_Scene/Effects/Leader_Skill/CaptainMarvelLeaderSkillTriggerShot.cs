@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using ClientMV.Data;
+using ClientMV.Presentation;
+
+namespace ClientMV.DuelScene
+{
+	public class CaptainMarvelLeaderSkillTriggerShot : LeaderSkillShotBase
+	{
+		public CaptainMarvelLeaderSkillTriggerShot(TriggerPresentationData trigger, List<Slot> targets, Leader from) : base(trigger, from)
+		{
+			messages.Add(duration, new TriggerStartEffect()
+			{
+				Trigger = trigger,
+				EffectBlinkList = targets
+			});
+			
+			messages.Add(duration, new BuffTriggerMessage()
+			{
+				Trigger = trigger,
+				Targets = targets
+			});
+			
+			duration += trigger.Duration;
+		}
+	}
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Net.Sockets;
+using SilvervineClient;
+using DrasaBex;
+using ClientServerCommon;
+using EvtaRel;
+
+namespace ClientMV.Protocol
+{
+    public class CardReworkRow : IDocumentRow<CardName>
+    {
+        public int count;
+        public Timestamp endTime;
+        public CardName cardName;
+        private ITableAccessorForRow<CardReworkRow> accessor;
+        private long docId = -1L;
+        private long rowId = long.MinValue;
+
+        public CardReworkRow() { }
+        public CardReworkRow(CardName cardName, int count, Timestamp endTime)
+        {
+            this.cardName = cardName;
+            this.count = count;
+            this.endTime = endTime;
+        }
+
+        public long DocId { get { Assert.IsTrue(docId >= 0, "아직 테이블에 Add되지 않아서 DocId를 알 수 없습니다."); return docId; } }
+        public long RowId { get { Assert.IsTrue(docId >= 0, "아직 테이블에 Add되지 않아서 RowId를 알 수 없습니다."); return rowId; } }
+
+        public string Key_INTERNAL { get { return cardName.ToString(); } }
+        void IRow.RegisterTableAccessor_INTERNAL(ITableAccessorForRow accessor) { this.accessor = (ITableAccessorForRow<CardReworkRow>)accessor; }
+        public void MarkAsChanged(string changeReason)
+        {
+            if (accessor == null)
+                throw new InvalidOperationException("이 Row 객체는 트랜잭션에 연결되어 있지 않으므로, 이 객체를 통해서 변경 작업을 할 수 없습니다.");
+            accessor.MarkAsChanged(this, changeReason);
+        }
+        public void Delete(string deleteReason)
+        {
+            if (accessor == null)
+                throw new InvalidOperationException("이 Row 객체는 트랜잭션에 연결되어 있지 않으므로, 이 객체를 통해서 변경 작업을 할 수 없습니다.");
+            accessor.Delete(this, deleteReason);
+
+        }
+
+        void IRow.RegisterToDocument_INTERNAL(long docId, long rowId)
+        {
+            Assert.IsTrue(docId > 0);
+            this.docId = docId;
+            this.rowId = rowId;
+        }
+        void BuildFieldFrom_INTERNAL(String key, FieldListReader reader)
+        {
+            cardName = CardName.FromRawValue(key);
+            if (reader != null)
+            {
+                count = reader.GetStructOrThrow<int>(0);
+                endTime = Timestamp.FromRawValue(reader.GetStructOrThrow<long>(1));
+            }
+        }
+        void IRow.BuildFrom_INTERNAL(long docId, long rowId, string key, FieldListReader reader)
+        {
+            ((IRow)this).RegisterToDocument_INTERNAL(docId, rowId);
+            this.BuildFieldFrom_INTERNAL(key, reader);
+        }
+        object[] IRow.ExportFieldList_INTERNAL()
+        {
+            return new object[] {
+                count,
+                endTime.RawValue
+            };
+        }
+
+        public static CardReworkRow CreateDummyFromLog(long rowId, string key, FieldListReader reader)
+        {
+            var ret = new CardReworkRow();
+            ret.rowId = rowId;
+            ret.BuildFieldFrom_INTERNAL(key, reader);
+            return ret;
+        }
+        public static DBFieldInfo GetFieldInfo(int index)
+        {
+            switch (index)
+            {
+                case 0: return new DBFieldInfo("count", typeof(int));
+                case 1: return new DBFieldInfo("endTime", typeof(Timestamp));
+                default: throw new ArgumentException();
+            }
+        }
+    }
+}

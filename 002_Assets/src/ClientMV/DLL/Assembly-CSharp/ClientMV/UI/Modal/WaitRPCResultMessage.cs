@@ -1,0 +1,12 @@
+using Melvezo;
+
+namespace ClientMV.UI.Modal
+{
+    public class WaitRPCResultMessage : SuccessMessageBase
+    {
+        public WaitRPCResultMessage()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using ClientMV.Data;
+using ClientMV.Presentation;
+using ClientMV.ResourcesMV.Icon.Component;
+using ClientMV.ResourcesMV.Prefab.Component;
+using EvtaRel;
+using UnityEngine;
+
+namespace ClientMV.DuelScene
+{
+    public class TransformCharacterTriggerMessage : PresentationMessageBase
+    {
+        public Slot From;        
+        public CardDesc CardDesc;
+        public int Attack;
+        public int Hp;
+    }
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using ClientMV.Data;
+using ClientMV.Presentation;
+using EvtaRel;
+
+namespace ClientMV.DuelScene
+{
+	public class BlackMambaTriggerShot : TriggerShotBase
+	{
+		public BlackMambaTriggerShot(TriggerPresentationData trigger, Slot from, List<Slot> targets) : base(trigger)
+		{
+			messages.Add(duration, new TriggerStartEffect
+			{
+				From = from,
+				Trigger = trigger,
+				HitBlinkList = targets
+			}); 
+			
+			messages.Add(duration, new BlackMambaTriggerMessage()
+			{
+				From = from,
+				Targets = targets,
+				Trigger = trigger
+			});
+			duration += trigger.Duration;
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using ClientMV.Data;
+using ClientMV.Presentation;
+using EvtaRel;
+using EvtaRel.Duel.Execution;
+
+namespace ClientMV.DuelScene
+{
+	public class ShouLaoTriggerShot : TriggerShotBase
+	{
+		public ShouLaoTriggerShot(TriggerPresentationData trigger, Slot from, List<Slot> targets) : base(trigger)
+		{
+			messages.Add(duration, new TriggerStartEffect
+			{
+				From = from,
+				Trigger = trigger,
+				HitBlinkList = targets
+			});
+			
+			messages.Add(duration, new ShouLaoTriggerMessage
+			{
+				From = from,
+				Trigger = trigger,
+				Targets = targets
+			});
+
+			var timing = trigger.TriggerTiming;
+			duration += timing["FireStartTime"] + timing["HitDelay"] + timing["EachTargetDelay"] * (targets.Count - 1);
+			duration += timing["LastHitAfterDelay"];
+		}
+	}
+}

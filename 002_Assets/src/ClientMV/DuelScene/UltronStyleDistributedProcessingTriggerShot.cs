@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using ClientMV.Data;
+using ClientMV.Presentation;
+using EvtaRel;
+
+namespace ClientMV.DuelScene
+{
+	public class UltronStyleDistributedProcessingTriggerShot : TriggerShotBase
+	{
+		public UltronStyleDistributedProcessingTriggerShot(TriggerPresentationData trigger, List<Slot> targets) : base(trigger)
+		{
+			messages.Add(duration, new TriggerStartEffect
+			{
+				HitBlinkList = targets,
+				Trigger = trigger
+			});
+			 
+			messages.Add(duration, new UltronStyleDistributedProcessingTriggerMessage
+			{
+				Trigger = trigger,
+				Targets = targets
+			});
+
+			duration += trigger.Duration + targets.Count * trigger.TriggerTiming["BeamDelay"];
+		}
+	}
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.Text;
+using ClientMV.Data.Json;
+using EvtaRel;
+using EvtaRel.Duel.Action;
+using EvtaRel.Duel.Objective;
+using EvtaRel.Duel.Execution;
+
+namespace ClientMV.StageFactory
+{
+	public class MaintainLeaderHpMission : InstructionFactoryBase
+	{
+		public MaintainLeaderHpMission()
+		{
+			EndPhase = Phase.TurnBeginPhase;
+		}
+
+		public override void SetObjective(PlayerNo player, PlayerNo enemy)
+		{
+			if (Data.Objective.MissionTurnCount == null || Data.Objective.MissionClearValue == null)
+			{
+				Melvezo.Trace.Error("Invalid Json Data " + ToString());
+				return;
+			}
+			string missionSuccessText = TranslateMissionSuccessText();
+			string missionFailedText = TranslateMissionFailedText();
+			ObjectiveToWin = new List<IObjective>();
+			ObjectiveToLose = new List<IObjective>();
+			ObjectiveToWin.Add(new WaveTurnElapsed(missionSuccessText, Data.Objective.MissionTurnCount.Value, IsFirstWave));
+			ObjectiveToLose.Add(new LeaderHpRemained(player, missionFailedText, Data.Objective.MissionClearValue.Value - 1));
+		}
+
+		public override void SetStagePlan(PlayerNo player, PlayerNo enemy)
+		{
+			EndSide = player;
+			SetObjective(player, enemy);
+			StringBuilder waveMessage = new StringBuilder();
+			waveMessage.Append(MissionMessage(true));
+			StartWave firstWave = new StartWave(Data.WaveNumber, waveMessage.ToString(), WaveMessage,
+				ObjectiveToWin, ObjectiveToLose, enemy, Data.WaveDeck);
+			WaveInstruction.AddAction(new AddExecutionScript(player, firstWave));
+		}
+
+	}
+}

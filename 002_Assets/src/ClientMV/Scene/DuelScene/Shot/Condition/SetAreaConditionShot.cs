@@ -1,0 +1,13 @@
+using EvtaRel.Duel;
+using ClientMV.Point;
+using ClientMV.AssetBank;
+using ClientMV.Data;
+using ClientMV.Presentation;
+
+namespace ClientMV.DuelScene
+{
+	class SetAreaConditionShot : PresentationShotBase {
+		public SetAreaConditionShot(Duel duel, AreaCondition condition) {
+		}
+    }
+}

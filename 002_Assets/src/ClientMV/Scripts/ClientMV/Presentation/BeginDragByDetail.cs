@@ -1,0 +1,10 @@
+using Melvezo;
+using UnityEngine;
+
+namespace ClientMV.DuelScene
+{
+    public class BeginDragByDetail : MessageBase
+    {
+        public GameObject GameObject;
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace ClientMV.Localization
+{
+    public enum LocalizationDBType
+	{
+		Excel,
+		UI,
+		Scenario,
+		Tutorial
+	}
+}

@@ -1,0 +1,16 @@
+using ClientMV.Collection;
+using ClientMV.Data;
+
+namespace ClientMV.UI.DeckEditor
+{
+	public enum FilterType
+	{
+		Cost = 0,
+		Rarity,
+		Star,
+		Level,
+		CardType,
+		Synergy,
+		Ability,
+	}	
+}

@@ -1,0 +1,7 @@
+using ClientMV.CardLevelUpScene;
+using Melvezo;
+using UnityEngine;
+
+public class CardLevelUpDebug : MonoBehaviour
+{
+}

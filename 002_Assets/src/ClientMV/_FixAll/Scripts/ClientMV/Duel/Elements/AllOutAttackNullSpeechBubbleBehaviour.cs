@@ -1,0 +1,9 @@
+namespace ClientMV.DuelScene
+{
+    public class AllOutAttackNullSpeechBubbleBehaviour : IAllOutAttackSpeechBubbleBehaviour
+    {
+        public void Update(AllOutAttackSpeechBubble speechBubble)
+        {
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using ClientMV.AssetBundle;
+using ClientMV.Data.DB;
+using StageDAL;
+using UnityEngine;
+
+namespace ClientMV.Presentation
+{
+	public static class CardDepthMapInformation
+	{
+		public static bool HasDepthMap(string cardName)
+		{
+			var depthMap = AssetBundleManager.LoadCardAsset<Texture2D>(cardName, "depthmap");
+			bool hasDepthMap = depthMap != null;
+
+			return hasDepthMap;
+		}
+
+		public static bool IsDepthMeshEnabled(string cardName)
+		{
+			var depthMeshViewData = CardDataRepository.FindCardDepthMeshDetailViewData(cardName);
+			bool isDepthMeshEnabled = depthMeshViewData.UseDepthMesh;
+
+			return isDepthMeshEnabled;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using System.ComponentModel.DataAnnotations.Schema;
+using EvtaRel.Tournament;
+using Silvervine.Core.NET;
+using DrasaBex;
+using SilvervineDB;
+using EvtaRel;
+using ClientMV;
+
+namespace ClientMV.Protocol
+{
+	public class RankingArena_Accept
+	{
+		public class Arg : IJsonMessage
+		{
+		}
+
+		public class Ret : IJsonMessage
+		{
+		}
+	}
+}

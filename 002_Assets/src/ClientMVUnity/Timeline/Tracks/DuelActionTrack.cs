@@ -1,0 +1,10 @@
+namespace ClientMV.Timeline
+{
+    using UnityEngine.Timeline;
+
+    [TrackClipType(typeof(RecruitActionPlayable))]
+    [TrackMediaType(TimelineAsset.MediaType.Script)]
+    public class DuelActionTrack : TrackAsset
+    {
+    }
+}

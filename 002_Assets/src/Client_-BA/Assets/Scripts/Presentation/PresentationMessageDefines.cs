@@ -1,0 +1,16 @@
+using UnityEngine;
+using Tween = DG.Tweening.Tween;
+
+namespace ZenviRen.Presentation
+{
+    // board 연출
+    public class SetResourceMaxMessage : PlayerMessageBase
+    {
+        public int ResourceMax;
+    }
+
+    public class SetResourceMessage : PlayerMessageBase
+    {
+        public int Resource;
+    }
+}

@@ -1,0 +1,4 @@
+namespace ClientMV.DuelScene
+{
+    public class SimpleBeamTriggerMessage : TriggerPresentationMessageBase { }
+}

@@ -1,0 +1,9 @@
+namespace ClientMV.DuelScene
+{
+    public enum HitEffectType
+    {
+        None,
+        Basic,
+        MissileExplosion
+    }
+}

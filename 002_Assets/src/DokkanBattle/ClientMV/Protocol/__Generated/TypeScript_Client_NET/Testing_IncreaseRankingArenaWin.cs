@@ -1,0 +1,28 @@
+using DrasaBex;
+
+// [TESTING] 格闘ランキング天下一武道会の勝利回数を増やす
+namespace ClientMV.Protocol
+{
+	public class Testing_IncreaseRankingArenaWin
+	{
+		public class Arg : IJsonMessage
+		{
+
+			public Arg()
+			{
+			}
+		}
+
+		public class Ret : IJsonMessage
+		{
+			// ユーザーパッチ
+			public DocumentPatch userPatch;
+
+			public Ret(DocumentPatch userPatch)
+			{
+				this.userPatch = userPatch;
+				Assert.IsNotNull(userPatch, "must not be null: userPatch DocumentPatch");
+			}
+		}
+	}
+}

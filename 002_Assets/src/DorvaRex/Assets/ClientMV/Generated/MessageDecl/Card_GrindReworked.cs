@@ -1,0 +1,28 @@
+using EvtaRel;
+using DrasaBex;
+
+namespace ClientMV.Protocol
+{
+    public class Card_GrindReworked
+    {
+        public class Arg : IJsonMessage
+        {
+            public CardName cardName;
+            public Arg(CardName cardName)
+            {
+                this.cardName = cardName;
+                Assert.IsNotNull(cardName, "must not be null: cardName CardName");
+            }
+        }
+
+        public class Ret : IJsonMessage
+        {
+            public DocumentPatch userPatch;
+            public Ret(DocumentPatch userPatch)
+            {
+                this.userPatch = userPatch;
+                Assert.IsNotNull(userPatch, "must not be null: userPatch DocumentPatch");
+            }
+        }
+    }
+}

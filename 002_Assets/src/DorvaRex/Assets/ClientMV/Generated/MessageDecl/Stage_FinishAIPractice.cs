@@ -1,0 +1,28 @@
+using EvtaRel;
+using DrasaBex;
+
+namespace ClientMV.Protocol
+{
+    public class Stage_FinishAIPractice
+    {
+        public class Arg : IJsonMessage
+        {
+            public PVPResult result;
+            public DuelFinishRecord finishRecord;
+            public Arg(PVPResult result, DuelFinishRecord finishRecord)
+            {
+                this.result = result;
+                this.finishRecord = finishRecord;
+            }
+        }
+
+        public class Ret : IJsonMessage
+        {
+            public DocumentPatch userPatch;
+            public Ret(DocumentPatch userPatch)
+            {
+                this.userPatch = userPatch;
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using EvtaRel;
+using DrasaBex;
+
+namespace ClientMV.Protocol
+{
+    public class Stage_ResetTrial
+    {
+        public class Arg : IJsonMessage
+        {
+            public Arg()
+            {
+            }
+        }
+
+        public class Ret : IJsonMessage
+        {
+            public DocumentPatch userPatch;
+            public Ret(DocumentPatch userPatch)
+            {
+                this.userPatch = userPatch;
+                Assert.IsNotNull(userPatch, "must not be null: userPatch DocumentPatch");
+            }
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using EvtaRel;
+using DrasaBex;
+
+namespace ClientMV.Protocol
+{
+    public class Stage_UseInstantTicket
+    {
+        public class Arg : IJsonMessage
+        {
+            public StageType stageType;
+            public string stageId;
+            public int count;
+            public Arg(StageType stageType, string stageId, int count)
+            {
+                this.stageType = stageType;
+                this.stageId = stageId;
+                this.count = count;
+                Assert.IsNotNull(stageId, "must not be null: stageId string");
+            }
+        }
+
+        public class Ret : IJsonMessage
+        {
+            public DocumentPatch userPatch;
+            public Ret(DocumentPatch userPatch)
+            {
+                this.userPatch = userPatch;
+                Assert.IsNotNull(userPatch, "must not be null: userPatch DocumentPatch");
+            }
+        }
+    }
+}

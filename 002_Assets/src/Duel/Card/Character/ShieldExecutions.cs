@@ -1,0 +1,27 @@
+using Newtonsoft.Json;
+
+namespace EvtaRel.Duel {
+    public class ShieldResult {
+        [JsonProperty]
+        public readonly int ShieldId;
+
+        [JsonProperty]
+        public readonly bool IsShieldAvaliable;
+
+        [JsonConstructor]
+        public ShieldResult(int shieldId, bool isShieldAvaliable) {
+            this.ShieldId = shieldId;
+            this.IsShieldAvaliable = isShieldAvaliable;
+        }
+    }
+
+    public class SlotShieldResult : ShieldResult {
+        [JsonProperty]
+        public readonly SlotEnum SlotEnum;
+
+        [JsonConstructor]
+        public SlotShieldResult(SlotEnum slotEnum, int shieldId, bool isShieldAvaliable) : base(shieldId, isShieldAvaliable) {
+            this.SlotEnum = slotEnum;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using ClientMV.Common.Sound;
+using ClientMV.Presentation;
+using ClientMV.UI;
+using EvtaRel;
+using ClientMV.Common;
+using ClientMV.Audio;
+using ClientMV.Data.DB;
+using EvtaRel.Duel;
+
+namespace ClientMV.DuelScene
+{
+    internal class ShowRibbonMessageShot : PresentationShotBase
+    {
+        public ShowRibbonMessageShot(string text, Duel duel)
+        {
+            if (duel.DuelType == DuelType.Infinity)
+                text = string.Format(LocalizationDataRepository.TranslateText("Text/Ribbon/InfinityWave"), text);
+
+            messages.Add(duration, new ShowRibbonMessage(text, RibbonMessage.Type.BattleLog_2));
+            duration += 1;
+        }
+    }
+}

@@ -1,0 +1,79 @@
+namespace EvtaRel.Data
+{
+  public enum ParamType
+  {
+    Damage
+    ,OpponentDamage
+    ,SplashDamage
+
+    ,AdditionalDamage
+    ,TargetCount
+    ,Condition
+    ,Duration
+
+    ,HpValue
+    ,Attack
+    ,AttackEnhance
+    ,RandomMinAttackEnhance
+    ,RandomMaxAttackEnhance
+
+    ,HpEnhance
+    ,RandomMinHpEnhance
+    ,RandomMaxHpEnhance
+    ,TokenName
+
+    ,Percent
+    ,Count
+    ,RandomMinCount
+    ,RandomMaxCount
+
+    ,LowerThanTargetAttack
+    ,HigherThanTargetAttack
+    ,LowerThanTargetHP
+    ,HigherThanTargetHP
+    ,LowerThanTargetCost
+    ,HigherThanTargetCost
+    ,TargetPlayer
+    ,RandomMinDamage
+    ,RandomMaxDamage
+    ,SplashRandomMinDamage
+    ,SplashRandomMaxDamage
+    ,BaseAttack
+    ,BaseLevel
+    ,BaseHp
+    ,Magnification
+    ,TargetProbability
+    ,HpRatio
+    ,AttackRatio
+    ,RamdomMinRatio
+    ,RandomMaxRatio
+    ,EngageResult
+    ,AttackedType
+    ,TransformTargetName
+    ,Reusable
+    ,MinCount
+    ,MaxCount
+    ,ModifyType
+    ,Disposable
+    ,DisposableAtThisSummon
+    ,SlotFlag
+    ,BattleLineType
+    ,HasBattleLog
+    ,TriggerEventCardName
+    ,RandomSeed
+    ,TurnEndAfterProcess
+    ,MustHaveThisTarget
+    ,TargetCurrentAlias
+    ,IsIncrease
+    ,DamageStatus
+    ,CollectionTeam
+    ,Cost
+    ,ReflectTargetType
+    ,CharacterFlag
+    ,DiscardCharacterTriggerEventCardName
+    ,DiscardActionTriggerEventCardName
+    ,MinimumTargetCount
+    ,IsMarkFromHand
+    ,IsMinion
+  }
+}

@@ -1,0 +1,10 @@
+namespace EvtaRel.Data
+{
+  public enum Progress
+  {
+    Developing
+    ,Balancing
+    ,Testing
+    ,Completed
+  }
+}

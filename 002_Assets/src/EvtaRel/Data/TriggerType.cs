@@ -1,0 +1,37 @@
+namespace EvtaRel.Data
+{
+  public enum TriggerType
+  {
+    EndCombat
+    ,Attacked
+    ,KnockOut
+    ,AfterKnockout
+    ,AfterEnhanced
+    ,ProcessAreaConditionAfterEnhanced
+    ,SynergyChanged
+    ,MoveCharacter
+    ,OnCharacterMoved
+    ,AfterCharacterMoved
+    ,BeforeEventCard
+    ,EventCard
+    ,BeforeRecruit
+    ,CharacterAblity
+    ,EnterTheBattlefield
+    ,ProcessTransform
+    ,AfterRecruit
+    ,AfterAcquireResource
+    ,DiscardCard
+    ,OnTurnStart
+    ,OnBattleLine
+    ,BeforeBattleLineAttacked
+    ,AfterBattleLineAttack
+    ,AfterBattleLineAttacked
+    ,LeaderSkill
+    ,StageLeaderSkill
+    ,ConditionChanged
+    ,UIChanged
+    ,OnSlotChanged
+    ,OnSlotResourceDestroyed
+    ,AfterSlotResourceDestroyed
+  }
+}

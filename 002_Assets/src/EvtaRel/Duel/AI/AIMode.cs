@@ -1,0 +1,19 @@
+namespace EvtaRel.Duel.AI
+{
+  public enum AIMode
+  {
+    Default
+    ,Campaign
+    ,Comics
+    ,Arena
+    ,Challenge
+    ,SpecialOps
+    ,AIPractice
+    ,TurnSkip
+    ,Disable
+    ,OnlyMove
+    ,DirectAttack
+    ,Infinity
+    ,Infinity_NoRecruit
+  }
+}

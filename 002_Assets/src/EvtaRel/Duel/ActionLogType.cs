@@ -1,0 +1,13 @@
+namespace EvtaRel.Duel
+{
+  public enum ActionLogType : int
+  {
+    Recruit
+    ,Move
+    ,ActionCard
+    ,Discard
+    ,AlloutAttack
+    ,KnockOut
+    ,Defeat
+  }
+}

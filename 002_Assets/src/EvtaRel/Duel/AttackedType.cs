@@ -1,0 +1,14 @@
+namespace EvtaRel.Duel
+{
+  public enum AttackedType
+  {
+    Battle
+    ,EventCard
+    ,Trigger
+    ,Debuff
+    ,SlotDamage
+    ,Collision
+    ,LeaderSkill
+    ,None
+  }
+}

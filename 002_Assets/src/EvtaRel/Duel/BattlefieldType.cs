@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+
+
+namespace EvtaRel.Duel
+{
+  public enum BattlefieldType
+  {
+    Standard
+    ,Blitz
+    ,Elimination
+  }
+}

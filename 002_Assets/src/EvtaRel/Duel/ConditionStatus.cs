@@ -1,0 +1,9 @@
+namespace EvtaRel.Duel
+{
+  public enum ConditionStatus
+  {
+    Add
+    ,Activate
+    ,Remove
+  }
+}

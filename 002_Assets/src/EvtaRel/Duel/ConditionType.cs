@@ -1,0 +1,8 @@
+namespace EvtaRel.Duel
+{
+  public enum ConditionType
+  {
+    Normal
+    ,Trap
+  }
+}

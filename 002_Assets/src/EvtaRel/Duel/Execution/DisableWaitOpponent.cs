@@ -1,0 +1,17 @@
+using Newtonsoft.Json;
+
+namespace EvtaRel.Duel.Execution
+{
+    public class DisableWaitOpponent : ExecutionBase
+    {
+       [JsonConstructor]
+        public DisableWaitOpponent()
+        {
+
+        }
+
+        public override void Execute(Duel duel)
+        {
+        }
+    }
+} 

@@ -1,0 +1,8 @@
+namespace EvtaRel.Duel.Execution
+{
+  public enum HandCardCostModifyType
+  {
+    Add
+    ,Set
+  }
+}

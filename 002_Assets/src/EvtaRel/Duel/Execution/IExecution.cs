@@ -1,0 +1,7 @@
+namespace EvtaRel.Duel.Execution
+{
+  public interface IExecution
+  {
+    void Execute(Duel duel);
+  }
+}

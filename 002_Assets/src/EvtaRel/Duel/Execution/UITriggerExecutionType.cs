@@ -1,0 +1,9 @@
+namespace EvtaRel.Duel.Execution
+{
+  public enum UITriggerExecutionType
+  {
+    Cost
+    ,Trigger
+    ,CardAvailable
+  }
+}

@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+
+
+namespace EvtaRel.Duel
+{
+  [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+  public enum PresentationType
+  {
+    BlitzModeStart
+  }
+}

@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+
+namespace EvtaRel.Duel
+{
+  [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+  public enum SlotFloorEffect
+  {
+    Normal
+    ,Flame
+    ,Ice
+  }
+}

@@ -1,0 +1,14 @@
+namespace EvtaRel.Duel
+{
+  public enum TargettingBase
+  {
+    SourceSlot
+    ,SelectedSlot
+    ,SelectedCharacter
+    ,NeedPrevTarget
+    ,RecruitMarkCondition
+    ,NonTarget
+    ,MyLeader
+    ,OpponentLeader
+  }
+}

@@ -1,0 +1,63 @@
+namespace EvtaRel.Duel
+{
+  public enum TargettingFilter
+  {
+    AllSlot
+    ,EmptySlot
+    ,SelectedSlot
+    ,Character
+    ,Ally
+    ,AllySlot
+    ,Enemy
+    ,ExceptSelf
+    ,Neighbor
+    ,NotNeighbor
+    ,MovableCharacter
+    ,CrossNeighbor
+    ,Front
+    ,FrontLine
+    ,SameLine
+    ,SameLane
+    ,NotSameLane
+    ,CrossAll
+    ,CrissCross
+    ,HigherThanTargetHp
+    ,LowerThanTargetHp
+    ,HigherThanTargetAttack
+    ,LowerThanTargetAttack
+    ,WithoutBottomLine
+    ,RightLane
+    ,TwoByTwo
+    ,ThreeByThree
+    ,Self
+    ,RearLane
+    ,RearFace
+    ,FrontLane
+    ,FrontFace
+    ,AbleToRecruit
+    ,Edge
+    ,ResourceSlot
+    ,LockedSlot
+    ,EngageCharacter
+    ,NotKnockOuted
+    ,BeforeSlot
+    ,HasSlotFlag
+    ,Matched
+    ,RandomLineOrLane
+    ,HasRecruitCharacterInLibrary
+    ,HasNeighborCharacter
+    ,HasTrigger
+    ,ChargedCharacter
+    ,NotChargedCharacter
+    ,LowerThanTargetCost
+    ,HigherThanTargetCost
+    ,CharacterNotExist
+    ,MovableSlot
+    ,BattleLineAttackCompleted
+    ,MovedCharacter
+
+    ,OutsidetheBoxFilter
+
+    ,PlayerHasResource
+  }
+}

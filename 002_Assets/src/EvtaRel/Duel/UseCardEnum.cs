@@ -1,0 +1,8 @@
+namespace EvtaRel.Duel
+{
+  public enum UseCardEnum
+  {
+    CharacterCard
+    ,ActionCard
+  }
+}

@@ -1,0 +1,9 @@
+namespace EvtaRel.Duel
+{
+  public enum WaveOrder
+  {
+    None
+    ,First
+    ,Last
+  }
+}

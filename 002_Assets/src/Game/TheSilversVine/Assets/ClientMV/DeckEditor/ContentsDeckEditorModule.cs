@@ -1,0 +1,210 @@
+using System.Linq;
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using ClientMV.DuelScene;
+using ClientMV.Protocol;
+using ClientMV.UI.DeckEditor;
+using ClientMV.UI.Modal;
+using ClientMV.UI.RankingArena;
+using EvtaRel.Duel;
+using Melvezo;
+using UnityEngine;
+
+namespace ClientMV.DeckEditor
+{
+	public class ContentsDeckEditorModule : Module
+	{
+		[Injection]
+		private LabArenaModule labArenaModule;
+
+		[Injection]
+		private BlitzArenaModule blitzModule;
+
+		[Injection]
+		private EliminationModule eliminationModule;
+
+		private bool isStartLabArena;
+
+		private bool isStartBlitzArena;
+
+		private bool isStartElimination;
+
+		public void Initialize(DeckType deckType)
+		{
+			switch (deckType)
+			{
+			case DeckType.Laboratory_Arena:
+				new ContentsDeckEditorUI.Initialize
+				{
+					DuelType = DuelType.LabArena
+				}.Dispatch();
+				break;
+			case DeckType.Blitz:
+				new ContentsDeckEditorUI.InitializeBlitz
+				{
+					OpenRankBlitz = BlitzPVPTierDataRepository.Last().IsCompetitiveArena
+				}.Dispatch();
+				break;
+			case DeckType.Elimination:
+				new ContentsDeckEditorUI.Initialize
+				{
+					DuelType = DuelType.Elimination
+				}.Dispatch();
+				break;
+			default:
+				Debug.LogWarning("개별 덱에디터가 없는 컨텐츠입니다.");
+				break;
+			}
+		}
+
+		[Handler]
+		private void Handler(ContentsDeckEditorUI.StartDuel msg)
+		{
+			DuelType duelType = msg.DuelType;
+			switch (duelType)
+			{
+			case DuelType.Elimination:
+				if (!isStartElimination && eliminationModule.IsRunningSeason())
+				{
+					new EliminationModule.StartDuelCall().Dispatch();
+					isStartElimination = true;
+				}
+				break;
+			case DuelType.LabArena:
+				if (!isStartLabArena && labArenaModule.IsRunningSeason())
+				{
+					new MVStateModule.SwitchToMatching(msg.DuelType).Dispatch();
+					isStartLabArena = true;
+				}
+				break;
+			case DuelType.BlitzPVP:
+			{
+				StoryHistoryModule.GetMaxFinishedQuery getMaxFinishedQuery = new StoryHistoryModule.GetMaxFinishedQuery(DuelType.BlitzPVE, StageDifficulty.Normal);
+				if (getMaxFinishedQuery.Query())
+				{
+					if (getMaxFinishedQuery.LastID < 700002)
+					{
+						BlitzModeStageData stageData = BlitzModeDataRepository.GetStageData(700002);
+						DuelFactory.CreateDuel(stageData);
+						break;
+					}
+				}
+				else
+				{
+					BlitzModeStageData stageData2 = BlitzModeDataRepository.GetStageData(700001);
+					DuelFactory.CreateDuel(stageData2);
+					break;
+				}
+				BlitzArenaModule blitzArenaModule = GameSystem.FindModule<BlitzArenaModule>();
+				if (blitzArenaModule.IsCompetitionArena() && !blitzArenaModule.IsRunningSeason())
+				{
+					break;
+				}
+				if (!isStartBlitzArena)
+				{
+					DeckModule deckModule = GameSystem.FindModule<DeckModule>();
+					deckModule.ScriptedDeckInfo = deckModule.GetDeckInfo(DeckType.Blitz);
+					RecentDeckHandler.SaveCurrentDuel(deckModule.ScriptedDeckInfo, DuelType.BlitzPVP);
+					BlitzDuelRankingManagerModule blitzDuelRankingManagerModule = GameSystem.FindModule<BlitzDuelRankingManagerModule>();
+					blitzDuelRankingManagerModule.Initiate(delegate
+					{
+						isStartBlitzArena = false;
+					});
+					isStartBlitzArena = true;
+				}
+				break;
+			}
+			default:
+				Debug.LogWarning("개별 덱에디터가 없는 컨텐츠입니다.");
+				break;
+			}
+		}
+
+		[Handler]
+		private void Handler(ContentsDeckEditorUI.ShowLabArenaRankPopup msg)
+		{
+			if (labArenaModule.IsRunningSeason(includeClosingTime: false))
+			{
+				labArenaModule.ReadSeasonInfo(delegate(LabArena_ReadSeasonInfo.Ret seasonResult)
+				{
+					labArenaModule.ReadRanking(delegate(LabArena_ReadRanking.Ret rankingResult)
+					{
+						new ModalModule.OpenLabArenaRankPopup
+						{
+							EndTime = (seasonResult.lastSeason.endTime ?? seasonResult.schedule.endTime),
+							MyRankList = rankingResult.nearbyRankers.Select((PVPRanker x) => ArenaScrollData.CreateLabArenaScrollData(x, rankingResult.userCaches[x.userId])).ToList(),
+							Top100RankList = rankingResult.topRankers.Select((PVPRanker x) => ArenaScrollData.CreateLabArenaScrollData(x, rankingResult.userCaches[x.userId])).ToList()
+						}.Dispatch();
+					});
+				});
+			}
+			else
+			{
+				new ModalModule.OpenLabArenaRankPopup
+				{
+					EndTime = null,
+					MyRankList = new System.Collections.Generic.List<ArenaScrollData>(),
+					Top100RankList = new System.Collections.Generic.List<ArenaScrollData>()
+				}.Dispatch();
+			}
+		}
+
+		[Handler]
+		private void Handler(ContentsDeckEditorUI.ShowEliminationRankPopup msg)
+		{
+			if (eliminationModule.IsAvailableTime())
+			{
+				eliminationModule.ReadSeasonInfo(delegate(PVPSeason lastSeason, ScheduleRow schedule)
+				{
+					eliminationModule.ReadRanking(null, delegate(int? myRank, System.Collections.Generic.List<EliminationUserInfo> topRankers, System.Collections.Generic.List<EliminationUserInfo> nearbyRankers, System.Collections.Generic.List<EliminationUserInfo> friends)
+					{
+						new ModalModule.OpenEliminationRankPopup
+						{
+							EndTime = (lastSeason.endTime ?? schedule.endTime),
+							MyRankList = nearbyRankers.Select((EliminationUserInfo x) => ArenaScrollData.CreateEliminationScrollData(x, eliminationModule.UserCaches[x.userId])).ToList(),
+							Top100RankList = topRankers.Select((EliminationUserInfo x) => ArenaScrollData.CreateEliminationScrollData(x, eliminationModule.UserCaches[x.userId])).ToList()
+						}.Dispatch();
+					});
+				}, null);
+			}
+			else
+			{
+				new ModalModule.OpenEliminationRankPopup
+				{
+					EndTime = null,
+					MyRankList = new System.Collections.Generic.List<ArenaScrollData>(),
+					Top100RankList = new System.Collections.Generic.List<ArenaScrollData>()
+				}.Dispatch();
+			}
+		}
+
+		[Handler]
+		private void Handler(ContentsDeckEditorUI.ShowSlotPVPRankPopup msg)
+		{
+			if (blitzModule.IsRunningSeason(includeClosingTime: false))
+			{
+				blitzModule.ReadSeasonInfo(delegate(BlitzArena_ReadSeasonInfo.Ret seasonResult)
+				{
+					blitzModule.ReadRanking(delegate(BlitzArena_ReadRanking.Ret rankingResult)
+					{
+						new ModalModule.OpenBlitzRankPopup
+						{
+							EndTime = (seasonResult.lastSeason.endTime ?? seasonResult.schedule.endTime),
+							MyRankList = rankingResult.nearbyRankers.Select((PVPRanker x) => ArenaScrollData.CreateBlitzScrollData(x, rankingResult.userCaches[x.userId])).ToList(),
+							Top100RankList = rankingResult.topRankers.Select((PVPRanker x) => ArenaScrollData.CreateBlitzScrollData(x, rankingResult.userCaches[x.userId])).ToList()
+						}.Dispatch();
+					});
+				});
+			}
+			else
+			{
+				new ModalModule.OpenBlitzRankPopup
+				{
+					EndTime = null,
+					MyRankList = new System.Collections.Generic.List<ArenaScrollData>(),
+					Top100RankList = new System.Collections.Generic.List<ArenaScrollData>()
+				}.Dispatch();
+			}
+		}
+	}
+}

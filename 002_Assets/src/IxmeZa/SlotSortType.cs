@@ -1,0 +1,13 @@
+namespace IxmeZa
+{
+  public enum SlotSortType
+  {
+    NearFromOrigin
+    ,FarFromOrigin
+    ,ClockwiseAroundOrigin
+    ,NearFromOriginColumn
+    ,NearFromOriginRow
+    ,Column
+    ,Row
+  }
+}

@@ -1,0 +1,8 @@
+namespace IxmeZa
+{
+  public enum ToggleActive
+  {
+    WhenTrue
+    ,WhenFalse
+  }
+}

@@ -1,0 +1,255 @@
+using System.Linq;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Melvezo;
+using IxmeZa;
+using SELRINOR.Network;
+using ZenviRen.Data;
+using ZenviRen.Data.DB;
+using ZenviRen.DeckEditor;
+using ZenviRen.Data.DB;
+using ZenviRen.Protocol;
+using ZenviRen.ReddotIndicator;
+using ZenviRen.UI;
+using ZenviRen.UI.DeckEditor;
+using ZenviRen.UI.Modal;
+
+namespace ZenviRen {
+	public class CardCollectionsModule : Module {
+		[Injection]
+		ServerDataModule serverData;
+		[Injection]
+		CardModule cardModule;
+		[Injection]
+		ReddotIndicatorModule indicatorModule;
+		Dictionary<CollectionsPopup.CollectionType, List<CollectionsScrollData>> scrollDataDic = new Dictionary<CollectionsPopup.CollectionType, List<CollectionsScrollData>>();
+		SortType[] sortType = { SortType.None, SortType.Name };
+		CollectionsPopup.CollectionType collectionType;
+
+		public CardCollectionsModule() {
+		}
+		public override void OnRegistered() {
+			InitializeScrollData();
+			Sort(CollectionsPopup.CollectionType.Team, sortType[0]);
+			Sort(CollectionsPopup.CollectionType.Season, sortType[1]);
+		}
+
+		#region Received Callbacks
+		[Handler]
+		void OnHandler(CollectionsPopup.ChangeTab msg) {
+			collectionType = msg.Type;
+			var scrollDataList = scrollDataDic[collectionType];
+			foreach (var scrollData in scrollDataList)
+				scrollData.Toggle = false;
+			scrollDataList[0].Toggle = true;
+			this.indicatorModule.ClearCardBookIndicatorStatus();
+			new CollectionsPopup.UpdateCollections { SortType = sortType[(int)collectionType],  DataList = scrollDataDic[collectionType] }.Dispatch();
+		}
+		[Handler]
+		void OnHandler(CardSortPopup.SortCollections msg) {
+			sortType[(int)collectionType] = msg.SortType;
+			Sort(collectionType, msg.SortType);
+			new CollectionsPopup.UpdateCollections { SortType = sortType[(int)collectionType], DataList = scrollDataDic[collectionType] }.Dispatch();
+		}
+		[Handler]
+		void OnHandler(CollectionRewardItem.RequestReward msg) {
+			var rpc = GameSystem.FindModule<RPCModule>();
+			rpc.Collection.ReceiveCardRewardAsync(msg.Name, (result) => {
+				this.serverData.ApplyPatch(result.userPatch);
+				
+				var mailKey = "COLLECTION_REWARD";
+
+				var rewards = GameSystem.FindModule<MailModule>().PopRewardMail(mailKey);
+				new ModalModule.OpenMailRewardCall
+				{
+					RewardKey = mailKey,
+					RewardDataList = rewards
+				}.Dispatch();
+				new CollectionsScrollItem.UpdateScrollItem()
+				{
+					Name = msg.Name,
+				}.Dispatch();
+				if(CardCollectionsModule.HasNotReceivedReward() == false)
+				{
+					ZenviRen.ReddotIndicator.ReddotIndicatorModule.UpdateIndicatorMessage reddotMsg =
+								new ZenviRen.ReddotIndicator.ReddotIndicatorModule.UpdateIndicatorMessage();
+					reddotMsg.Type = ZenviRen.Data.IndicatorData.NewCardBook;
+					reddotMsg.IsIndicate = false;
+					reddotMsg.Dispatch();
+				}
+			},
+			(result) => { Trace.Error("ReceiveRewardAsync is Failed: " + result.msg); });
+		}
+		#endregion
+		void InitializeScrollData() {
+			List<CollectionsScrollData> dataList = new List<CollectionsScrollData>();
+			foreach (var item in CollectionDataRepository.CollectionDictionary.Values) {
+
+				CollectionsScrollData collectionScrollData = new CollectionsScrollData
+				{
+					Toggle = false,
+					Type = item.Type,
+					Name = item.Name,
+					DisplayNameKey = item.DisplayNameKey,
+					TeamDescriptionKey = item.TeamDescriptionKey,
+					Rewards = item.Rewards,
+					FindCardNameList = GetFindCardNameList(item.CardNameList),
+					HaveCardNameList = GetHaveCardNameList(item.CardNameList),
+					NewAddCardNameList = GetNewAddedCollectionCardNameList(item.CardNameList),
+					RewardImage = item.CompleteProductImage,
+				};
+				collectionScrollData.CardDataList = new List<EvtaRel.Data.CardData>();
+
+				foreach (string cardName in item.CardNameList)
+					collectionScrollData.CardDataList.Add(ZenviRen.Data.DB.CardDataRepository.GetCardData(cardName));
+				dataList.Add(collectionScrollData);
+			}
+			this.scrollDataDic.Add(CollectionsPopup.CollectionType.Team, dataList.FindAll(x=>x.Type == CollectionType.TeamCard));
+			this.scrollDataDic.Add(CollectionsPopup.CollectionType.Season, dataList.FindAll(x=>x.Type == CollectionType.SeasonCard));
+		}
+
+		List<string> GetFindCardNameList(List<string> cardNameList) {
+			HashSet<string> findCardSet = CollectionDataRepository.FindedCardSet;
+			return findCardSet.Where(x=>cardNameList.Contains(x)).ToList();
+		}
+
+		static List<string> GetHaveCardNameList(List<string> cardNameList) {
+            CardModule cardModule = GameSystem.FindModule<CardModule>();
+            return cardNameList.Where(x => cardModule.GetCard(x) != null).ToList();
+        }
+
+		List<string> GetNewAddedCollectionCardNameList(List<string> cardNameList) {
+			return cardNameList.Where(x => indicatorModule.GetCardBookIndicatorStatus(x)).ToList();
+		}
+
+		void Sort(CollectionsPopup.CollectionType collectionType, SortType sortType) {
+			var scrollDataList = scrollDataDic[collectionType];
+			foreach (var scrollData in scrollDataList) {
+				var cardDataList = scrollData.CardDataList;
+				switch (sortType) {
+					case SortType.Name:
+						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Name, SortType.Rarity));
+						break;
+					case SortType.Rarity:
+						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Rarity, SortType.Name));
+						break;
+					case SortType.Cost:
+						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Cost, SortType.Rarity, SortType.Name));
+						break;
+					case SortType.Atk:
+						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Atk, SortType.Rarity, SortType.Name));
+						break;
+					case SortType.Hp:
+						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Hp, SortType.Rarity, SortType.Name));
+						break;
+					case SortType.GetTime:
+						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.GetTime, SortType.Rarity, SortType.Name));
+						break;
+				}
+			}
+		}
+
+		int SortComparision(EvtaRel.Data.CardData a, EvtaRel.Data.CardData b, params SortType[] sortOrder) {
+			int result = 0;
+			foreach (var sortType in sortOrder) {
+				switch (sortType) {
+					case SortType.Name:
+						string aName = ZenviRen.Data.DB.LocalizationDataRepository.TranslateText(a.currentAliasKey);
+						string bName = ZenviRen.Data.DB.LocalizationDataRepository.TranslateText(b.currentAliasKey);;
+						result = aName.CompareTo(bName);
+						break;
+					case SortType.Rarity:
+						result = b.rarity.CompareTo(a.rarity);
+						break;
+					case SortType.Cost: {
+						int aCost = a.cost;
+						int bCost = b.cost;
+						result = bCost.CompareTo(aCost);
+						break;
+					}
+					case SortType.Atk: {
+						int aAtk = EvtaRel.Duel.DuelCalculator.GetCharacterAttackByLevel(a.atk, CardLevelEnhanceDataRepository.EnhanceTable, 1, a.rarity);
+						int bAtk = EvtaRel.Duel.DuelCalculator.GetCharacterAttackByLevel(b.atk, CardLevelEnhanceDataRepository.EnhanceTable, 1, b.rarity);
+						result = bAtk.CompareTo(aAtk);
+						break;
+					}
+					case SortType.Hp: {
+						int aHp = EvtaRel.Duel.DuelCalculator.GetCharacterAttackByLevel(a.hp, CardLevelEnhanceDataRepository.EnhanceTable, 1, a.rarity);
+						int bHp = EvtaRel.Duel.DuelCalculator.GetCharacterAttackByLevel(b.hp, CardLevelEnhanceDataRepository.EnhanceTable, 1, b.rarity);
+						result = bHp.CompareTo(aHp);
+						break;
+					}
+					case SortType.GetTime: {
+						var cardRowA = cardModule.GetCard(a.name);
+						var cardRowB = cardModule.GetCard(b.name);
+						var aTime = cardRowA == null ? 0L : cardRowA.lastUpdatedAt.RawValue;
+						var bTime = cardRowB == null ? 0L : cardRowB.lastUpdatedAt.RawValue;
+						result = bTime.CompareTo(aTime); break;
+					}
+				}
+
+				if (result != 0)
+					break;
+			}
+			return result;
+		}
+		public static bool IsCharacterInCollection(string cardName) {
+			var collectionDictionary = CollectionDataRepository.CollectionDictionary;
+			foreach (Assets.Scripts.Data.CollectionData data in collectionDictionary.Values) {
+				if (data.CardNameList.Contains(cardName))
+					return true;
+			}
+			return false;
+		}
+		public static bool HasNotReceivedReward() {
+			return HasNotReceivedReward(CollectionType.TeamCard) || HasNotReceivedReward(CollectionType.SeasonCard);
+		}
+		public static bool HasNotReceivedReward(CollectionType type) {
+			var serverData = GameSystem.FindModule<ServerDataModule>();
+			var collectionDictionary = CollectionDataRepository.CollectionDictionary;
+			foreach (var collectionData in collectionDictionary.Values) {
+				if (collectionData.Type != type)
+					continue;
+
+				List<string> cardNameList = GetHaveCardNameList(collectionData.CardNameList);
+				var row = serverData.User.ProgressRewardRow.ReadByKey(collectionData.Name);
+				if (row == null) {
+					var periodCount = collectionData.Rewards.period ?? collectionData.Rewards.max;
+					if (cardNameList.Count >= periodCount)
+						return true;
+				}
+				else {
+					if (IsAcquirable(row, collectionData.Rewards))
+						return true;
+				}
+			}
+			return false;
+		}
+		public static bool IsAcquirable(ProgressRewardRow row, ProgressRewardData data) {
+			int? nextReward = CalcNextReward(row.lastReward, data);
+			return nextReward != null && (nextReward != null && !(nextReward > row.progress));
+		}
+		public static bool IsLast(int lastReward, ProgressRewardData data) {
+			var rewords = GenerateMultiple(data.period, data.max).Concat(new[] { data.max });
+			var result = rewords.First(x => lastReward < x);
+			return result == data.max;
+		}
+		public static int? CalcNextReward(int lastReward, ProgressRewardData data) {
+			if (data.max <= lastReward)
+				return null;
+			var rewards = GenerateMultiple(data.period, data.max).Concat(new[] { data.max });
+			var result = rewards.First(x => lastReward < x);
+			return result;
+		}
+		public static IEnumerable<int> GenerateMultiple(int? value, int max) {
+			if (value != null) {
+				int ret = value.Value;
+				while (ret < max) {
+					yield return ret;
+					ret = ret + value.Value;
+				}
+			}
+		}
+	}
+}

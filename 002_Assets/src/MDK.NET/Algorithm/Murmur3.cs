@@ -1,0 +1,11 @@
+namespace Murmur
+{
+    public enum AlgorithmPreference
+    {
+        Auto,
+
+        X64,
+
+        X86,
+    }
+}

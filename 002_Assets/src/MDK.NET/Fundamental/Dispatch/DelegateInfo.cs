@@ -1,0 +1,7 @@
+namespace Melvezo
+{
+    public interface IDispatcherHolder
+    {
+        Dispatcher Dispatcher { get; }
+    }
+}

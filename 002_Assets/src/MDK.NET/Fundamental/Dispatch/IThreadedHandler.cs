@@ -1,0 +1,7 @@
+namespace Melvezo
+{
+    public interface IThreadedHandler
+    {
+        void Handle(object msg);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvezo
+{
+    public enum Null
+    {
+        Value,
+    }
+}

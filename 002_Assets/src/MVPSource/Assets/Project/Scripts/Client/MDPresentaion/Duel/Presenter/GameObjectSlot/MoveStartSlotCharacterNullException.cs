@@ -1,0 +1,12 @@
+using System;
+
+namespace ClientMV.DuelScene
+{
+    public class MoveStartSlotCharacterNullException : Exception
+    {
+        public MoveStartSlotCharacterNullException() : base()
+        {
+        }
+    }
+
+}

@@ -1,0 +1,42 @@
+using Melvezo;
+using DrasaBex;
+
+namespace ClientMV.UI.Shop
+{
+    internal static class ShopHelper
+    {
+        public static bool IsJapan()
+        {
+            ToyModule toyModule = GameSystem.FindModule<ToyModule>();
+
+            if (toyModule != null && toyModule.Country == CountryCode.Japan)
+            {
+                return true;
+            }
+
+            if (GameSystem.Config.GetBool("InJapan", false))
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        public static bool IsKorea()
+        {
+            ToyModule toyModule = GameSystem.FindModule<ToyModule>();
+
+            if (toyModule != null && toyModule.Country == CountryCode.Korea)
+            {
+                return true;
+            }
+
+            if (UnityPlatform.IsEditor)
+            {
+                return true;
+            }
+
+            return false;
+        }
+    }
+}

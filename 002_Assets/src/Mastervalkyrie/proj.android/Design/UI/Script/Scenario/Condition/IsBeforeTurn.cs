@@ -1,0 +1,20 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace EvtaRel.Duel.Scenario.Condition
+{
+	public class IsBeforeTurn : ICondition
+	{
+		[JsonProperty]
+		public int Turn;
+
+		public IsBeforeTurn()
+		{
+		}
+
+		public bool Check(Duel duel)
+		{
+			return (duel.Turn - duel.CampaignStartTurn + 1) <= Turn; 
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace EvtaRel.Duel.Scenario.Condition
+{
+	public class IsPlayerHurt : ICondition
+	{
+		[JsonProperty]
+		[JsonConverter(typeof(StringEnumConverter))]
+		public PlayerNo PlayerNo;
+
+		public IsPlayerHurt()
+		{
+		}
+
+		public bool Check(Duel duel)
+		{
+			return duel.GetPlayer (PlayerNo).HP < duel.GetPlayer (PlayerNo).MaxHp;
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Melvezo;
+
+namespace EvtaRel.Duel.Scenario.Condition
+{
+    public class IsUseActionCardAtCurrentTurn : ICondition
+    {
+
+        [JsonProperty]
+        public string CardName;
+
+        [JsonProperty]
+        public PlayerNo PlayerNo;
+
+        [JsonProperty]
+        [JsonConverter(typeof(StringEnumConverter))]
+        public SlotEnum? SlotEnum;
+
+ 
+        public IsUseActionCardAtCurrentTurn()
+		{
+		}
+
+		public bool Check(Duel duel)
+		{
+			var player = duel.GetPlayer (PlayerNo);
+            var actionLogList = player.GetActionLogList(ActionLogType.ActionCard, duel.Turn);
+			foreach (var actionLogBase in actionLogList)
+			{
+                var a = actionLogBase as ActionCardActionLog;
+				if (a != null)
+				{
+					var cardId = a.CardId;
+					var name = duel.FindCardDesc (cardId).Name;
+                    bool nameJudgement = this.CardName.IsNullOrEmpty () || name == this.CardName;
+                    bool slotEnumJudgement = !this.SlotEnum.HasValue || (a.SlotEnum == this.SlotEnum);
+					var turnJudgement = a.Turn == duel.Turn;
+
+                    if (nameJudgement && slotEnumJudgement && turnJudgement)
+                    {
+						return true;
+					} 
+				}
+			}
+
+			return false;
+		}
+	}
+}

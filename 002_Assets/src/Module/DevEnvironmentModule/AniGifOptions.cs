@@ -1,0 +1,25 @@
+namespace ClientMV
+{
+	/// <summary>
+	/// Dev Menu의 변수명은 <b>싱글톤 클래스.필드명</b>으로 구성되기 때문에 변수명으로 기능을 구분하기 힘듬.
+	/// 비슷한 기능의 설정들을 DevVariableGroup을 오버라이딩하여 여기에 따로 그룹화시켜서 넣어둬야함.
+	/// </summary>
+	[Melvezo.DevVariableGroup]
+	public static class AniGifOptions
+	{
+		public static int FrameRate = 15;
+		public static int Quality = 20;
+		public static int Repeat = 0;
+
+		[Melvezo.DevVariableSeparator]
+		public static GifCaptureMode CaptureMode = GifCaptureMode.Area;
+		public static float MarginLeft = 0;
+		public static float MarginTop = 0;
+		public static float MarginRight = 0;
+		public static float MarginBottom = 0;
+
+		[Melvezo.DevVariableSeparator]
+		public static int ImageWidth = 0;
+		public static int ImageHeight = 0;
+	}
+}

@@ -1,0 +1,8 @@
+using Melvezo;
+
+namespace ClientMV
+{
+    public class InitContentsStateDone : MessageBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ClientMV.Protocol
+{
+    public enum PVPTurnSide
+    {
+        Challenger,
+        Challenged,
+        Count
+    }
+}

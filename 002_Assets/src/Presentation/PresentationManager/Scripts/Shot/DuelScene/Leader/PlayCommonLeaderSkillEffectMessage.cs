@@ -1,0 +1,13 @@
+using ClientMV.Data.DB;
+using ClientMV.Presentation;
+using EvtaRel;
+using UnityEngine;
+
+namespace ClientMV.DuelScene
+{
+    public class PlayCommonLeaderSkillEffectMessage : TriggerPresentationMessageBase
+    {
+        public PlayerNo TargetPlayer;
+        public Color? EffectColor;
+    }
+}

@@ -1,0 +1,12 @@
+using ClientMV.Data.DB;
+using ClientMV.Presentation;
+using EvtaRel;
+using UnityEngine;
+
+namespace ClientMV.DuelScene
+{
+    public class PlayResourceGlowEffectMessage : TriggerPresentationMessageBase
+    {
+        public PlayerNo TargetPlayer;
+    }
+}

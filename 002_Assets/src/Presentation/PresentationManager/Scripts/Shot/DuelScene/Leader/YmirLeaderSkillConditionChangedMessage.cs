@@ -1,0 +1,15 @@
+using System;
+using EvtaRel;
+using UnityEngine;
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using Melvezo;
+using Object = UnityEngine.Object;
+
+namespace ClientMV.DuelScene
+{
+    public class YmirLeaderSkillMessage : TriggerPresentationMessageBase
+    {
+        public int ConditionID;
+    }
+}

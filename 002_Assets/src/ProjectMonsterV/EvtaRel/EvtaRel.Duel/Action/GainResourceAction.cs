@@ -1,0 +1,31 @@
+using EvtaRel.Duel.Execution;
+using EvtaRel.Duel.Message;
+using System;
+using System.Collections.Generic;
+
+namespace EvtaRel.Duel.Action
+{
+    [Serializable]
+    public class GainResourceAction : DuelActionBase
+    {
+        public GainResourceAction(PlayerNo playerNo) : base(playerNo)
+        {
+        }
+        public override bool Validate(Duel duel)
+        {
+            if (!duel.DuelType.IsSakaarArena()) return false;
+            if (duel.Phase != Phase.MainPhase) return false;
+            if (duel.TurnSide != playerNo) return false;
+            return true;
+        }
+        public override List<IExecution> Process(Duel duel)
+        {
+            List<IExecution> res = new List<IExecution>(); ;
+            if (duel.BattleConfig.AbleToGetResourceUseActingPower)
+            {
+                res.AddRange(TriggerHelper.ProcessAddPlayerResource(duel, playerNo, 1, Duel.GetLeaderId(playerNo)));
+            }
+            return res;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using ClientMV.Data;
+
+namespace ClientMV.UI
+{
+    public interface ITipSentenceFilter
+    {
+        bool DoFilter( TipSentenceData data );
+    }
+}

@@ -1,0 +1,11 @@
+namespace Melvezo
+{
+	public class ProtoServer
+	{
+		public static void InitializePersistencySystem()
+		{
+			var setting = new PersistenceSystem.Setting();
+			PersistenceSystem.Initialize(setting);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace EvtaRel
+{
+    public interface IEpochDateBorder
+    {
+        bool UseUTC { get; }
+        System.TimeSpan BorderTime { get; }
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine.Assertions;
+using EvtaRel.Duel;
+using EvtaRel.StageFactory;
+using EvtaRel.Datasheets;
+using Debug = UnityEngine.Debug;
+
+namespace EvtaRel
+{
+    public enum ObjectiveControllerType
+    {
+        Turn,       // 턴   
+        Mission,   // 미션
+        Brief,      // 브리핑
+        StageNumber,
+    }
+}

@@ -1,0 +1,17 @@
+using EvtaRel.Base.Datasheet;
+using EvtaRel.Data;
+using EvtaRel.Protocol;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace EvtaRel
+{
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum PlayerNo {
+        Player1,
+        Player2,
+        Neutral,
+        //스테이지에서 Preload시 사용할 PlayerNo. 듀얼에서 쓰지 말 것.
+        Unoccupied,
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ClientMV
+{
+    [ExecuteInEditMode]
+    public class BattlefieldInspectorComponent : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace ClientMV
+{
+    [ExecuteInEditMode]
+    public class EntranceDataComponent : MonoBehaviour
+    {
+        
+    }
+}

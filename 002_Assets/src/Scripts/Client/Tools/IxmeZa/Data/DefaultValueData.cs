@@ -1,0 +1,10 @@
+namespace ClientMV.Data
+{
+    using UnityEngine;
+
+    public enum DefaultValueType
+    {
+        Common = 0,
+        Final = 1,
+    }
+}

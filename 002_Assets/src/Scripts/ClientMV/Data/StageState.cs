@@ -1,0 +1,9 @@
+namespace ClientMV.Data
+{
+	public enum StageState
+    {
+		Cleared,
+		NotCleared,
+		ToClear,
+	}
+}

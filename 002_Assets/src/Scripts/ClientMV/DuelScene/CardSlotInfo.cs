@@ -1,0 +1,14 @@
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using EvtaRel;
+using EvtaRel.Duel;
+using UnityEngine;
+
+namespace ClientMV.DuelScene
+{
+    public class CardSlotInfo
+    {
+        public CardInfo Card;
+        public CardSlotState SlotState;
+    }
+}

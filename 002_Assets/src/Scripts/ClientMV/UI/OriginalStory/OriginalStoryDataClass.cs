@@ -1,0 +1,11 @@
+using ClientMV.UI.MessageBox;
+
+namespace ClientMV.UI.OriginalStory
+{
+	public enum Difficulty
+	{
+		Normal,
+		Hard,
+		Elite,
+	}
+}

@@ -1,0 +1,7 @@
+namespace ClientMV.Data {
+    public class DuelPVPTierDataRepository : PVPTierDataRepository {
+        public DuelPVPTierDataRepository() : base(dataPath) { }
+
+        private static readonly string dataPath = "Data/PVPTierData";
+    }
+}

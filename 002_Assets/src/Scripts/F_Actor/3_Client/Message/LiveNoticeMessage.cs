@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using Google.Protobuf;
+using Google.Protobuf.Collections;
+using UnityEngine;
+using IxmeZa.Transfer;
+using Silvervine;
+using Silvervine.Transfer.Client;
+using ClientMV;
+using ClientMV.UI;
+using ClientMV.Data;
+using ClientMV.Journal;
+using Melvezo;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace ClientMV
+{
+    internal class LiveNoticeMessage:MessageBase
+    {
+        public readonly Dictionary<string, string> LocaleMessages;
+
+        public LiveNoticeMessage(Dictionary<string, string> locale)
+        {
+            LocaleMessages = locale;
+        }
+
+        public static LiveNoticeMessage Parse(string msg)
+        {
+            var first = JArray.Parse(msg).First;
+            var locale = first.ToObject<Dictionary<string, string>>();
+            return new LiveNoticeMessage(locale);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ClientMV.Presentation
+{
+    public class SlotQueryBase : PlayerQueryBase
+    {
+        public int                SlotIndex;
+        public EvtaRel.SlotEnum SlotEnum;
+    }
+}

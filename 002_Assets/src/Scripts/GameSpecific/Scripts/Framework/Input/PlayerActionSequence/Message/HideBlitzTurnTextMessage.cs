@@ -1,0 +1,6 @@
+namespace ClientMV.Presentation
+{
+    public class HideBlitzTurnTextMessage : PresentationMessageBase
+    { 
+    }
+}

@@ -1,0 +1,7 @@
+namespace ClientMV.Presentation
+{
+    public class SetBlitzTurnText : PresentationMessageBase
+    {
+        public int Turn;
+    }
+}

@@ -1,0 +1,8 @@
+namespace ClientMV.Protocol
+{
+    public enum S2C_MessageType
+    {
+        InboxMsg,
+        Count,
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine.Assertions;
+
+namespace ClientMV.Roguelike
+{
+    public interface IPower
+    {
+        void Process(RoguelikeModule roguelikeModule);
+    }
+}

@@ -1,0 +1,11 @@
+namespace ClientMV.Sound
+{
+    public enum BattlefieldMusic
+    {
+        Normal,
+        UserDanger,
+        OppDanger,
+        UserWinning,
+        UserLosing,
+    }
+}

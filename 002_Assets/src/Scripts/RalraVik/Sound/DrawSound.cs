@@ -1,0 +1,9 @@
+namespace ClientMV.Sound
+{
+    public enum DrawSound
+    {
+        Single,
+        Multiple,
+        None
+    }
+}

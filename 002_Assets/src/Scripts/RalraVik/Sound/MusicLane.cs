@@ -1,0 +1,9 @@
+namespace ClientMV.Sound
+{
+    public enum MusicLane
+    {
+        Left,
+        Center,
+        Right,
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace ClientMV.Sound
+{
+    public enum SoundType
+    {
+        Particle,
+        ParticleLoop,
+        Timeline,
+        TimelinePlaylist,
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ClientMV.UI
+{
+    public enum AttendanceRewardState
+    {
+        Received,
+        Current,
+        Locked,
+    }
+}

@@ -1,0 +1,12 @@
+namespace ClientMV.UI
+{
+    public enum FilterType
+    {
+        Cost,
+        Rarity,
+        Level,
+        CardType,
+        Ability,
+        Season,
+    }
+}

@@ -1,0 +1,11 @@
+namespace ClientMV.UI.Friend
+{
+    public enum FriendListType
+    {
+        Friend,
+        Received,
+        Send,
+        Recommend
+    }
+
+}

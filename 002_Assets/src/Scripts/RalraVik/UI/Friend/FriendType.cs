@@ -1,0 +1,9 @@
+namespace ClientMV.UI.Friend
+{
+    public enum FriendType
+    {
+        User,
+        Ai,
+        Test,
+    }
+}

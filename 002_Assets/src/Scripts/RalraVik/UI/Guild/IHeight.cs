@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ClientMV.UI.Guild
+{
+    public interface IHeight
+    {
+        float Height { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ClientMV.UI.Guild
+{
+    public enum LimitType
+    {
+        None,
+        Level,
+    }
+}

@@ -1,0 +1,9 @@
+namespace ClientMV.UI.Guild
+{
+    public enum OpenType
+    {
+        Public,
+        Private,
+        InviteOnly
+    }
+}

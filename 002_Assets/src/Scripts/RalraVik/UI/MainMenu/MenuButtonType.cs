@@ -1,0 +1,12 @@
+namespace ClientMV.UI.MainMenu
+{
+    public enum ButtonType
+    {
+        Mission,
+        Battle,
+        DeckEditor,
+        Community,
+        Shop
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace ClientMV.UI.MainMenu
+{
+    public enum State
+    {
+        Show,
+        Mini,
+        Hide
+    }
+}

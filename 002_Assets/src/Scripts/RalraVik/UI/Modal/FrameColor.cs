@@ -1,0 +1,8 @@
+namespace ClientMV.UI.Modal
+{
+    public enum FrameColor
+    {
+        GrayBlue,
+        Red,
+    }
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using ClientMV.Data;
+using ClientMV.Presentation;
+
+namespace ClientMV.DuelScene
+{
+    public class OddBallThrowBallTriggerMessage : TriggerPresentationMessageBase { }
+
+    public class OddBallThrowBallTriggerShot : TriggerShotBase
+    {
+        public OddBallThrowBallTriggerShot(TriggerPresentationData trigger, Slot from, List<Slot> targets) :
+            base(trigger)
+        {
+            TriggerMessage.PlayBlink(messages, duration, trigger, from, targets, TargetBlinkType.Hit);
+            
+            messages.Add
+            (
+                duration,
+                new OddBallThrowBallTriggerMessage
+                {
+                    From = from,
+                    Targets = targets,
+                    Trigger = trigger
+                }
+            );
+            
+            duration += trigger.Duration;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using Newtonsoft.Json.Schema;
+using Silvervine.Client.NET;
+using Sirenix.OdinInspector;
+using Sirenix.Serialization;
+using Sirenix.Utilities;
+using UnityEngine;
+using UnityEngine.ResourceManagement.AsyncOperations;
+using UnityEngine.ResourceManagement.ResourceProviders;
+using UnityEngine.ResourceManagement.ResourceProviders.Simulation;
+using ClientMV.AssetBundle.DownloadPresentation;
+using ClientMV.Data;
+using ClientMV.Localization;
+using Debug = Silvervine.Core.NET.Debug;
+
+namespace ClientMV.AssetBundle
+{
+  public interface ValidAssetBundleRepository
+  {
+    List<string> ValidAssetBundleNames();
+    void Update();
+  }
+}

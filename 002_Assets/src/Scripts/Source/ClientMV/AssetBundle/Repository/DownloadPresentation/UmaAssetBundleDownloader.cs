@@ -1,0 +1,10 @@
+using UnityEngine.Networking;
+
+namespace ClientMV.AssetBundle.DownloadPresentation
+{
+  public enum PortraitBundleType
+  {
+    Character,
+    BG
+  }
+}

@@ -1,0 +1,25 @@
+using ClientMV.Localization;
+using ClientMV.Presentation;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Silvervine.Client.NET;
+using Silvervine.Client.NET.Data;
+using Silvervine.Client.NET.Extensions;
+using Silvervine.Client.NET.Presentation;
+using Silvervine.Core.NET.Debug;
+using Silvervine.Core.NET.Encode;
+using Spine.Unity;
+using ClientMV.UI;
+using ClientMV.Video;
+using DG.Tweening;
+using Ionic.Zlib;
+using Silvervine.Client.NET.UI;
+using Spine;
+using Spine.Unity.Modules;
+using UnityEngine;
+using UnityEngine.Timeline;
+using UnityEngine.Networking;
+
+namespace ClientMV.Cutscene
+{
+}

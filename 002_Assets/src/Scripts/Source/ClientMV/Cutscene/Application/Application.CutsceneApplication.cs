@@ -1,0 +1,27 @@
+using ClientMV.Localization;
+using ClientMV.Presentation;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Silvervine.Client.NET;
+using Silvervine.Client.NET.Data;
+using Silvervine.Client.NET.Extensions;
+using Silvervine.Client.NET.Presentation;
+using Silvervine.Core.NET.Debug;
+using Silvervine.Core.NET.Encode;
+using Spine.Unity;
+using ClientMV.Data;
+using ClientMV.UI;
+using DG.Tweening;
+using Ionic.Zlib;
+using Silvervine.Client.NET.UI;
+using Silvervine.Core.NET;
+using Spine;
+using Spine.Unity.Modules;
+using UnityEngine;
+using UnityEngine.Timeline;
+using UnityEngine.Networking;
+using ClientMV.AssetBundle;
+
+namespace ClientMV.Cutscene
+{
+}

@@ -1,0 +1,13 @@
+using ClientMV.Presentation;
+using Silvervine.Client.NET;
+using Silvervine.Client.NET.Presentation;
+using Spine.Unity;
+using UnityEngine;
+
+namespace ClientMV.Cutscene
+{
+  public interface PagePlaneModifier
+  {
+    void Modify(ref PagePlane plane);
+  }
+}

@@ -1,0 +1,42 @@
+using Silvervine.Client.NET.Data;
+using EvtaRel.Data;
+using EvtaRel.Duel;
+using EvtaRel.Duel.GameMaster;
+
+namespace ClientMV.DuelScene
+{
+  public enum AITask
+  {
+    ChangeUnusableCards,
+    
+    // Build
+    BuildCardActions,
+    BuildMoveActions,
+    BuildCardActionsForSpeciallMission,
+    BuildCardActionsForInfinity,
+    BuildCardActionListWithoutRecruitCharacter,
+    CheckNoticeRecruit,
+    
+    PrepareBattleLineAttack,
+    
+    FindLethalAction,
+    
+    DefendLethalBattleLineAttack,
+    DefendBattleLineAttack,
+    BattleLineAttack,
+    
+    TakeResource,
+    TakeResourceIfNotFull,
+    TakeResourceIfUnder3,
+    
+    // Filter
+    FilterRecentAction,
+    
+    // Final
+    ChooseBestAction,
+    
+    // Finish
+    TurnEnd,
+    DoNothing,
+  }
+}

@@ -1,0 +1,7 @@
+using ClientMV.Presentation;
+using UnityEngine;
+using UnityEngine.Timeline;
+
+namespace ClientMV.Presentation
+{
+}

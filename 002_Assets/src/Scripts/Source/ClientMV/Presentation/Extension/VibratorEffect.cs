@@ -1,0 +1,6 @@
+using Silvervine.Client.NET;
+using Silvervine.Client.NET.Presentation;
+
+namespace ClientMV.Presentation
+{
+}

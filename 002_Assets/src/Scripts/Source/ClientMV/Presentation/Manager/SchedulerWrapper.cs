@@ -1,0 +1,5 @@
+using Silvervine.Client.NET;
+
+namespace ClientMV.Presentation
+{
+}

@@ -1,0 +1,8 @@
+using Silvervine.Client.NET.Data.Catalog;
+using Sirenix.OdinInspector;
+using ClientMV.Data;
+using UnityEngine;
+
+namespace ClientMV.AssetBundle
+{
+}

@@ -1,0 +1,6 @@
+using Silvervine.Client.NET.Data;
+using Silvervine.Core.NET.Functional;
+
+namespace Silvervine.Client.NET.Data
+{
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+using Silvervine.Client.NET.Extensions;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Networking;
+using Animator = UnityEngine.Animator;
+
+namespace Silvervine.Client.NET
+{
+}

@@ -1,0 +1,7 @@
+namespace Silvervine.Core.NET
+{
+}
+
+namespace Silvervine.Core.NET.Functional
+{
+}

@@ -1,0 +1,7 @@
+namespace ClientMV.UI.StateSelector
+{
+    public interface IStateSelector
+    {
+        bool Set(string name);
+    }
+}

@@ -1,0 +1,8 @@
+namespace ClientMV.UI.StateSelector
+{
+    internal enum SeqType
+    {
+        Append,
+        Join,
+    }
+}

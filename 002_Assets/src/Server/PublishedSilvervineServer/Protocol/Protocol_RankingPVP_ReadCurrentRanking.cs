@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using DrasaBex;
+
+namespace ClientMV.Protocol
+{
+    public class RankingPVP_ReadCurrentRanking
+    {
+        public class Arg : IJsonMessage
+        {
+
+            public Arg()
+            { 
+            }
+        }
+
+        public class Ret : IJsonMessage
+        {
+            public int? myRank;
+            public List<PVPRanker> topRankers;
+            public List<PVPRanker> nearbyRankers;
+            public Ret(int? myRank, List<PVPRanker> topRankers, List<PVPRanker> nearbyRankers)
+            { 
+                this.myRank = myRank;
+                this.topRankers = topRankers;
+                this.nearbyRankers = nearbyRankers;
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.AddressableAssets;
+using UnityEngine.ResourceManagement.AsyncOperations;
+using Melvezo;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using ClientMV.Message;
+
+namespace ClientMV.DuelScene
+{
+    public class RescueEndGameDamageTargetsMessage : TriggerPresentationMessageBase
+    { }
+}

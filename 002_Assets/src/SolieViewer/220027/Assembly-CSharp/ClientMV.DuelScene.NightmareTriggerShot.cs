@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using Melvezo;
+using Melvezo.Sound;
+using DG.Tweening;
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using ClientMV.Presentation;
+using UnityEngine;
+
+namespace ClientMV.DuelScene
+{
+    /// <summary>
+    /// TriggerEffect의 TriggerActionMessage 목록으로 연출되는 구조입니다.
+    /// </summary>
+    public class NightmareTriggerShot : TriggerShotBase
+    {
+        public NightmareTriggerShot(TriggerPresentationData trigger, Slot from, List<Slot> targets)
+            : base(trigger)
+        {
+            var timings = this.Trigger.TriggerTiming;
+            this.messages.Add(this.duration, new TriggerStartEffect { From = from, Trigger = this.Trigger});
+            this.messages.Add(this.duration, new NightmareTriggerMessage { From = from, Trigger = this.Trigger, Targets = targets});
+            this.duration += timings["ResourceDownStartTime"];
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Melvezo
+{
+    public enum ChoreInstructionType
+    {
+        WaitForUpdate,
+        WaitForFixedUpdate,
+        WaitForOnDisplaying,
+        WaitForSeconds,
+        Exit,
+        Exitable
+    }
+}

@@ -1,0 +1,8 @@
+using WELVIVIK;
+
+namespace Melvezo
+{
+	public partial class ToyModule : INPListener
+	{
+	}
+}

@@ -1,0 +1,81 @@
+using System.Collections;
+using System.Collections.Generic;
+using Melvezo;
+using UnityEngine;
+
+public static class CardViewEx
+{
+	public static void SetVisibleCardInfo(this CardView cardView, bool enable)
+	{
+		if (!(cardView is CardViewLayout))
+		{
+			Debug.LogWarning("SetVisibleCardInfo Not supported. This CardView is not a CardViewLayout.");
+			return;
+		}
+		Transform transform = cardView.transform;
+		Transform transform2 = transform.FindChildByPath("Groups/BackGroup/RarityBorder_Character");
+		transform2.SetActive(enable);
+		Transform transform3 = transform.FindChildByPath("Groups/InfoGroup");
+		transform3.SetActive(enable);
+	}
+
+	public static void EnableAutoFlip(this CardView cardView, Camera targetCamera = null)
+	{
+		if (!cardView)
+		{
+			return;
+		}
+		DisableAutoFlip(cardView);
+		if (targetCamera == null)
+		{
+			Canvas componentInParent = cardView.transform.GetComponentInParent<Canvas>();
+			if ((bool)componentInParent)
+			{
+				targetCamera = componentInParent.rootCanvas.worldCamera;
+			}
+		}
+		cardViewFlipChores.Add(cardView, Chore.Execute(CardViewAutoFlipChore(cardView, targetCamera)));
+	}
+
+	public static void DisableAutoFlip(this CardView cardView)
+	{
+		if (cardViewFlipChores.ContainsKey(cardView))
+		{
+			cardViewFlipChores[cardView].Cancel();
+			cardViewFlipChores.Remove(cardView);
+		}
+	}
+
+	private static IEnumerator CardViewAutoFlipChore(CardView cardView, Camera targetCamera)
+	{
+		RectTransform rectTransform = (RectTransform)cardView.transform;
+		Vector3[] corners = new Vector3[4];
+		CardViewImage iCardViewPart = cardView as CardViewImage;
+		while (!cardView.IsDestroyed() && (bool)targetCamera)
+		{
+			rectTransform.GetWorldCorners(corners);
+			Vector3 v = corners[1] - corners[0];
+			Vector3 v2 = corners[2] - corners[0];
+			Vector3 cross = Vector3.Cross(v, v2);
+			if (Vector3.Dot(targetCamera.transform.forward, cross) > 0f)
+			{
+				if (!cardView.IsBackSide)
+				{
+					cardView.IsBackSide = true;
+				}
+			}
+			else if (cardView.IsBackSide)
+			{
+				cardView.IsBackSide = false;
+			}
+			if (iCardViewPart != null)
+			{
+				iCardViewPart.SetEnableAbilityTag(!cardView.IsBackSide);
+			}
+			yield return WaitFor.Update();
+		}
+		cardViewFlipChores.Remove(cardView);
+	}
+
+	private static Dictionary<CardView, Chore> cardViewFlipChores = new Dictionary<CardView, Chore>();
+}

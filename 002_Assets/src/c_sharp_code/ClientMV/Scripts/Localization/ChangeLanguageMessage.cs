@@ -1,0 +1,7 @@
+namespace ClientMV.Localization {
+    using Melvezo;
+
+    public class ChangeLanguageMessage : MessageBase {
+        public Language language;
+    }
+}

@@ -1,0 +1,23 @@
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using Newtonsoft.Json;
+
+namespace ClientMV.DuelScene
+{
+	public class CampaignDuelSceneParameter : DuelSceneParameter
+	{
+		[JsonConstructor]
+		public CampaignDuelSceneParameter(string myName, string opponentName, int stageId)
+			: base(myName, opponentName, stageId)
+
+		{
+			NeverClearedBefore = !StageData.ClearData.IsCleared();
+		}
+
+		public CampaignStageData StageData => CampaignStageDataManager.GetStageDataByID(StageId);
+
+		public int StageNumber => StageData.Number;
+
+		public bool NeverClearedBefore { get; private set; }
+	}
+}

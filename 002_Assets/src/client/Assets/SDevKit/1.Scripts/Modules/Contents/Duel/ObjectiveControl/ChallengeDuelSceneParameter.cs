@@ -1,0 +1,25 @@
+using Newtonsoft.Json;
+
+namespace ClientMV.DuelScene
+{
+	public class ChallengeDuelSceneParameter : DuelSceneParameter
+	{
+		public TierInfo MyTierInfo;
+		public TierInfo OppTierInfo;
+
+		[JsonConstructor]
+		public ChallengeDuelSceneParameter(string myName, string opponentName, TierInfo myTierInfo, TierInfo oppTierInfo)
+			: base(myName, opponentName, 0)
+
+		{
+			MyTierInfo = myTierInfo;
+			OppTierInfo = oppTierInfo;
+		}
+
+		public class TierInfo
+		{
+			public string Tier;
+			public int Score;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using Newtonsoft.Json;
+
+namespace ClientMV.DuelScene
+{
+	public class EventModeDuelSceneParameter : DuelSceneParameter
+	{
+		public EventModeDuelSceneParameter()
+		{
+		}
+
+		public EventModeDuelSceneParameter(string myName, string opponentName, int stageId)
+			: base(myName, opponentName, stageId)
+		{
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using Newtonsoft.Json;
+
+namespace ClientMV.DuelScene
+{
+	public class OperationDuelSceneParameter : DuelSceneParameter
+	{
+		[JsonConstructor]
+		public OperationDuelSceneParameter(string myName, string opponentName, int stageId)
+			: base(myName, opponentName, stageId)
+
+		{
+		}
+
+		[JsonIgnore] public OperationData StageData => OperationDataManager.GetOperationDataByID(StageId);
+	}
+}

@@ -1,0 +1,17 @@
+using ClientMV.Protocol;
+using Newtonsoft.Json;
+
+namespace ClientMV.DuelScene
+{
+	public class PVPDuelSceneParameter : DuelSceneParameter
+	{
+		public PVPRoomInfo RoomInfo;
+
+		[JsonConstructor]
+		public PVPDuelSceneParameter(string myName, string opponentName, PVPRoomInfo roomInfo) : base(myName,
+			opponentName, 0)
+		{
+			RoomInfo = roomInfo;
+		}
+	}
+}

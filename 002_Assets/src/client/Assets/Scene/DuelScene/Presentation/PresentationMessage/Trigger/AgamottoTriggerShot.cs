@@ -1,0 +1,22 @@
+using ClientMV.Presentation;
+using UnityEngine;
+
+namespace ClientMV.DuelScene
+{
+    public class AgamottoTriggerShot : TriggerShotBase
+    {
+        public AgamottoTriggerShot(ClientMV.Data.TriggerPresentationData trigger, Slot from, System.Collections.Generic.List<Slot> targets
+            , EvtaRel.Duel.Execution.SetPlayerResourceCount resourceExecution, EvtaRel.Duel.Duel duel)
+            : base(trigger)
+        {
+            messages.Add(duration, new TriggerStartEffect { From = from, HitBlinkList = targets, Trigger = trigger });
+              var timing = trigger.TriggerTiming["ResourceDecreaseTiming"];
+            Merge(resourceExecution, duel, timing);
+            
+            var thanosMessage = new ThanosTriggerMessage { From = from, Trigger = trigger, Targets = targets };
+            messages.Add(duration, thanosMessage);
+
+            duration +=  trigger.TriggerTiming["EachEffectStartTime"] + trigger.TriggerTiming["EachEffectDelay"] * Mathf.Max(0, targets.Count - 1) + trigger.TriggerTiming["EachEffectDuration"];
+        }
+    }
+}

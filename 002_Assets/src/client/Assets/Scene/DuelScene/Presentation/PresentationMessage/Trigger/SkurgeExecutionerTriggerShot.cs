@@ -1,0 +1,23 @@
+using ClientMV.Presentation;
+
+namespace ClientMV.DuelScene
+{
+    public class SkurgeExecutionerTriggerMessage : TriggerPresentationMessageBase
+    {
+        
+    }
+
+    public class SkurgeExecutionerTriggerShot : TriggerShotBase
+    {
+        public SkurgeExecutionerTriggerShot(ClientMV.Data.TriggerPresentationData trigger, Slot from, System.Collections.Generic.List<Slot> targets)
+            : base(trigger)
+        {
+            var timing = trigger.TriggerTiming;
+
+            messages.Add(duration, new TriggerStartEffect { From = from, Trigger = trigger, HitBlinkList = targets });
+            messages.Add(duration, new SkurgeExecutionerTriggerMessage { From = from, Trigger = trigger, Targets = targets });
+
+            duration += timing["HitStartTime"] + timing["HitDelay"] * targets.Count;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ClientMV.UI
+{
+    public class EventNewsScrollData : EventScrollData
+    {
+        public int? ClearCount { get; set; }
+        public int? MaxCount { get; set; }
+    }
+}

@@ -1,0 +1,51 @@
+namespace ClientMV.UI.SpecialMission
+{
+	using UnityEngine;
+    using Melvezo;
+    using ClientMV.UI.Modal;
+    using ClientMV.UI.StateSelector;
+    using ClientMV.Localization;
+    using EvtaRel.Data;
+    using System;
+    using EvtaRel;
+    using EvtaRel.Duel;
+    using ClientMV.Data;
+    using ClientMV.Data.DB;
+    using ClientMV.DuelScene;
+    using ClientMV.Protocol;
+    using ClientMV.ContentUnlock;
+
+    public class InstantCompleteModule : Module
+    {
+        public class UseInstantTicket : MessageBase
+        {
+            public int StageID;
+            public int Count;
+        }
+
+        [Injection]
+        private StoryModule storyModule;
+
+        [Injection]
+        private RewardModule rewardModule;
+
+        [Handler]
+        private void Handler(InstantCompleteModule.UseInstantTicket msg)
+        {
+            int stageID = msg.StageID;
+            storyModule.UseInstantTicket(DuelType.SpecialMission, SpecialMissionDataManager.GetStageDifficultyByID(stageID), stageID, msg.Count, () =>
+            {
+                SpecialMissionData missionData = SpecialMissionDataManager.MissionDataTable[stageID];
+                DuelSceneEndModule.DuelEndMessage msg_ = new DuelSceneEndModule.DuelEndMessage()
+                {
+                    DuelType = DuelType.SpecialMission,
+                    IsWin = true
+                };
+
+                var rewardList = this.rewardModule.GenerateStageReward(msg_, missionData).Rewards;
+
+                new ModalModule.OpenInstantCompleteResultPopup() { StageID = stageID, RewardList = rewardList }.Dispatch();
+            });
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using ClientMV.Inven;
+using ClientMV.Presentation;
+using Melvezo;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ClientMV.Presentation
+{
+    class PresentationTestScript : MonoBehaviour
+    {
+        
+    }
+}

@@ -1,0 +1,182 @@
+using System.Collections.Generic;
+using Melvezo;
+
+namespace ZenviRen.Data
+{
+    public static class IndicatorDataExtMethod
+    {
+        public static IndicatorData GetBottomMenuIndicatorType(this IndicatorData data)
+        {
+            if (data.IsBottomMenuType())
+                return data;
+
+            if (data.IsMissionType())
+                return IndicatorData.Mission;
+
+            if (data.IsDeckEditorType())
+                return IndicatorData.DeckEditor;
+
+            if (data.IsGuildType())
+                return IndicatorData.Guild;
+
+            return IndicatorData.Shop;
+        }
+
+        public static bool IsMissionType(this IndicatorData data)
+        {
+            switch (data)
+            {
+                case default(IndicatorData):
+                case IndicatorData.SpecialMission:
+                case IndicatorData.Operation:
+                case IndicatorData.OriginalComics:
+                case IndicatorData.Friend:
+                case IndicatorData.DailyMission:
+                case IndicatorData.AttendanceCheck:
+                case IndicatorData.Mail:
+                case IndicatorData.AIPractice:
+                case IndicatorData.SpecialMissionCollection:
+                case IndicatorData.RandomPVP:
+                case IndicatorData.RankPVP:
+                case IndicatorData.AdvancedArena:
+                case IndicatorData.Challenge:
+                case IndicatorData.NewCardBook:
+                case IndicatorData.Notice:
+                case IndicatorData.EventQuest:
+                case IndicatorData.EventStage:
+                case IndicatorData.DailyStage:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        public static bool IsDeckEditorType(this IndicatorData data)
+        {
+            switch (data)
+            {
+                case IndicatorData.NewCard:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        public static bool IsGuildType(this IndicatorData data)
+        {
+            switch (data)
+            {
+                case IndicatorData.GuildJoin:
+                case IndicatorData.GuildJoinRequest:
+                case IndicatorData.DonateCard:
+                case IndicatorData.GuildChat:
+                case IndicatorData.GuildCardRequestable:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+        
+        public static bool IsShopType(this IndicatorData data)
+        {
+            switch (data)
+            {
+                case IndicatorData.ShopItemUpdated:
+                case IndicatorData.ShopFreeGoldAvailable:
+                case IndicatorData.ShopFreeBoosterPackAvaliable:
+                case IndicatorData.ShopFreeVaultKeyAvailable:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        public static bool IsCardType(this IndicatorData data)
+        {
+            switch (data)
+            {
+                case IndicatorData.NewCard:
+                case IndicatorData.DonateCard:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        public static bool IsBottomMenuType(this IndicatorData data)
+        {
+            switch (data)
+            {
+                case IndicatorData.Mission:
+                case IndicatorData.DeckEditor:
+                case IndicatorData.Guild:
+                case IndicatorData.Shop:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        public static IndicatorData ConvertUnlockFeatureToIndicatorData(string sceneName)
+        {
+            switch (sceneName)
+            {
+                case "SpecialMission": 
+                    return IndicatorData.SpecialMission;
+                case "DeckEditor": 
+                    return IndicatorData.DeckEditor;
+                case "Guild": 
+                    return IndicatorData.Guild; 
+                case "Shop": 
+                    return IndicatorData.Shop;
+                case "DailyMission": 
+                    return IndicatorData.DailyMission;
+                case "Friend": 
+                    return IndicatorData.Friend;
+                case "Matching": 
+                    return IndicatorData.RandomPVP;
+                case "Operation": 
+                    return IndicatorData.Challenge;
+                case "OriginalStory": 
+                    return IndicatorData.OriginalComics;
+            }
+
+            return IndicatorData.Mission;
+        }
+
+        public static IndicatorData ConvertBottomButtonTypeToIndicatorData(ZenviRen.UI.MainMenu.ButtonType type)
+        {
+            switch (type)
+            {
+                case ZenviRen.UI.MainMenu.ButtonType.Mission:
+                    return IndicatorData.Mission;
+                case ZenviRen.UI.MainMenu.ButtonType.DeckEditor:
+                    return IndicatorData.DeckEditor;
+                case ZenviRen.UI.MainMenu.ButtonType.Community:
+                    return IndicatorData.Guild;
+                case ZenviRen.UI.MainMenu.ButtonType.Shop:
+                    return IndicatorData.Shop;
+                default:
+                    throw new System.ArgumentOutOfRangeException(nameof(type), type, null);
+            }
+        }
+    }
+
+    public class ReddotIndicatorData
+    {
+        public ReddotIndicatorData()
+        {
+            ContentStatus = new EnumDictionary<IndicatorData, bool>();
+            CardStatus = new HashSet<string>();
+            CardEnhanceStatus = new HashSet<string>();
+            LeaderStatus = new List<string>();
+        }
+        
+        public EnumDictionary<IndicatorData, bool> ContentStatus { get; set; }
+        public HashSet<string> CardStatus { get; set; }
+        public HashSet<string> CardEnhanceStatus { get; set; }
+        public List<string> LeaderStatus { get; set; }
+
+        public bool HasDeckEditorIndicator() => CardStatus.Count > 0 || LeaderStatus.Count > 0;
+    }
+}

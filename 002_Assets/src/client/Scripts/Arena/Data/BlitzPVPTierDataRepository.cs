@@ -1,0 +1,18 @@
+using ClientMV.Data;
+using Melvezo;
+using IxmeZa;
+using Silvervine.DatabaseReplication;
+using UnityEngine;
+
+namespace ClientMV.Data
+{
+    public class BlitzPVPTierDataRepository : PVPTierDataRepository
+    {
+        private static readonly string dataPath = "Data/BlitzTierData";
+
+        public BlitzPVPTierDataRepository()
+            : base(dataPath)
+        {
+        }
+    }
+}

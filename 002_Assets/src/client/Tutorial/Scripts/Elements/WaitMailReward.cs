@@ -1,0 +1,15 @@
+namespace ClientMV
+{
+	public class WaitMailReward : TutorialActivityBase
+	{
+		public WaitMailReward()
+		{
+			Type = TutorialElementType.WaitMailReward;
+		}
+
+		public override void Parse()
+		{
+			new TutorialModule.WaitMailRewardCall().Dispatch();
+		}
+	}
+}

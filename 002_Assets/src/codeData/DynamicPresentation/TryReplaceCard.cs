@@ -1,0 +1,9 @@
+using Melvezo;
+
+namespace ClientMV.DuelScene
+{
+    public class TryReplaceCard : MessageBase
+    {
+        public int CardId;
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Melvezo
+{
+    public class DLCDef
+    {
+        public string Name;
+        public string Path;
+    }
+}

@@ -1,0 +1,10 @@
+using Melvezo;
+
+
+namespace ClientMV.DebugMenu
+{
+    public class DuelMenuButtonActiveMessage : MessageBase
+    {
+        public bool IsActive;
+    }
+}

@@ -1,0 +1,28 @@
+using EvtaRel.Data;
+using EvtaRel.Duel;
+using ClientMV.Data;
+using ClientMV.Point;
+using ClientMV.Presentation;
+using ClientMV.Data.DB;
+using EvtaRel;
+
+namespace ClientMV.DuelScene
+{
+	public class RecruitCharacterScriptTriggerShot: RecruitCharacterScriptShotBase {
+
+		public RecruitCharacterScriptTriggerShot(
+            Duel duel,
+            SlotEnum slotEnum,
+            CardDesc card,
+            CharacterAppear appearData,
+            bool playSound,
+            float recruitDuration) : base(duel, slotEnum, card) {
+			
+			//キャラクタースロットにカードを配置
+			messages.Add(duration, CreateRecruitCharacterMessage(appearData, playSound));
+			duration += recruitDuration;
+			messages.Add(duration, CreateSetCharacterAttackMessage());
+			messages.Add(duration, CreateSetCharacterHpMessage());
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using ClientMV.Presentation;
+
+namespace ClientMV.DuelScene
+{
+    public class SetLibraryTopShotScript: PresentationShotBase {
+        public SetLibraryTopShotScript() {
+        }
+	}
+}

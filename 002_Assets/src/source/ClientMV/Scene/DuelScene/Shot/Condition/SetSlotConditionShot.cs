@@ -1,0 +1,21 @@
+using UIStageScript;
+using EvtaRel.Duel;
+using ClientMV.Point;
+using EvtaRel;
+using ClientMV.Presentation;
+
+namespace ClientMV.DuelScene
+{
+	public class SetSlotConditionShot: PresentationShotBase {
+		public SetSlotConditionShot(
+			SlotEnum slotEnum,
+			SlotCondition slotCondition)
+		{
+			messages.Add(duration, new SetSlotConditionMessage {
+				SlotEnum = slotEnum,
+				Condition = slotCondition
+			});
+
+		}
+	}
+}

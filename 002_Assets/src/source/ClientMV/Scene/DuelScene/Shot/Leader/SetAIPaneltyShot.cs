@@ -1,0 +1,13 @@
+using UI;
+using ClientMV.Point;
+using ClientMV.Presentation;
+using ClientMV.Data.DB;
+
+namespace ClientMV.DuelScene
+{
+	public class SetAIPaneltyShot : PresentationShotBase {
+		public SetAIPaneltyShot() : base() {
+			duration += 1f;
+		}
+    }
+}

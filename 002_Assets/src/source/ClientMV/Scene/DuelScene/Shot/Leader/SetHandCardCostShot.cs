@@ -1,0 +1,17 @@
+using UI;
+using EvtaRel;
+using ClientMV.Data;
+using ClientMV.Data.DB;
+using ClientMV.Point;
+using ClientMV.Presentation;
+
+namespace ClientMV.DuelScene
+{
+	public class SetHandCardCostShot : PresentationShotBase {
+		/// <summary>
+		/// 手札のコストをセットする
+		/// </summary>
+		public SetHandCardCostShot(PlayerNo playerNo, int cardId, int cost) {
+		}
+	}
+}

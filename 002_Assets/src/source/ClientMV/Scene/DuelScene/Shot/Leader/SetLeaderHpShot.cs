@@ -1,0 +1,21 @@
+using UI;
+using EvtaRel;
+using ClientMV.Presentation;
+using ClientMV.Point;
+using ClientMV.Data.DB;
+
+namespace ClientMV.DuelScene
+{
+    /// <summary>
+    /// プレイヤーのHPをセットする
+    /// </summary>
+    public class SetLeaderHpShot : PresentationShotBase {
+        public SetLeaderHpShot(PlayerNo playerNo, int hp, int damage) {
+            messages.Add(duration, new SetLeaderHpMessage {
+                Player = playerNo,
+                Hp = hp,
+                Damage = damage
+            });
+        }
+    }
+}

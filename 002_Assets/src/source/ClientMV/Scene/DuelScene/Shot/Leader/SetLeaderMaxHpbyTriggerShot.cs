@@ -1,0 +1,19 @@
+using UI;
+using EvtaRel;
+using ClientMV.Point;
+using ClientMV.Presentation;
+
+namespace ClientMV.DuelScene
+{
+	/// <summary>
+	/// HPバーをHPにあわせる
+	/// </summary>
+    public class SetLeaderMaxHpbyTriggerShot : PresentationShotBase {
+        public SetLeaderMaxHpbyTriggerShot(PlayerNo playerNo, int hp) {
+            messages.Add(duration, new SetLeaderMaxHpMessage {
+                Player = playerNo,
+                MaxHp = hp
+            });
+        }
+    }
+}

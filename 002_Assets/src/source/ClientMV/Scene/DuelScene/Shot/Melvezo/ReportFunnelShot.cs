@@ -1,0 +1,14 @@
+using UI;
+using ClientMV.Point;
+using ClientMV.Presentation;
+
+namespace ClientMV.DuelScene
+{
+	public class ReportFunnelShot : PresentationShotBase {
+		public ReportFunnelShot(string funnelInfo) {
+			messages.Add(duration, new ReportFunnelMessage {
+				FunnelInfo = funnelInfo
+			});
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using ClientMV.Point;
+using ClientMV.Presentation;
+
+namespace ClientMV.DuelScene
+{
+    class SetCharacterBaseAtkShot : PresentationShotBase {
+        /// <summary>
+        /// キャラクターの基礎ATKを変更する
+        /// </summary>
+        public SetCharacterBaseAtkShot(int cardID, int attack, int? modifeidAtk) {
+            messages.Add(duration, new SetCharacterAttackMessage {
+                    CardID = cardID,
+                    Attack = attack
+            });
+
+            if (modifeidAtk != null) {
+                messages.Add(duration, new ShowCharacterFloatingMessage {
+                    CardID = cardID,
+                    PowerBonus = (int) modifeidAtk
+                });
+            }
+        }
+    }
+}

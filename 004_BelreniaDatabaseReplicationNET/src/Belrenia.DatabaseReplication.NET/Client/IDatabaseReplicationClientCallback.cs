@@ -1,0 +1,7 @@
+namespace DrasaBex.Client
+{
+    public interface IDatabaseReplicationClientCallback
+    {
+        void AssertFail(string message);
+    }
+}
