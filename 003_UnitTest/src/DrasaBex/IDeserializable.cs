@@ -1,0 +1,7 @@
+namespace DrasaBex
+{
+    public interface IDeserializable
+    {
+        void Deserialize(BinaryReaderForCpp r_);
+    }
+}

@@ -1,0 +1,7 @@
+namespace DrasaBex
+{
+    public interface IHasTypeId<T>
+    {
+        T GetTypeId();
+    }
+}

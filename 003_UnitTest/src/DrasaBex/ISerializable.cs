@@ -1,0 +1,7 @@
+namespace DrasaBex
+{
+    public interface ISerializable
+    {
+        void Serialize(BinaryWriterForCpp w_);
+    }
+}
