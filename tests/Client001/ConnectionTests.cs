@@ -5,6 +5,7 @@ using System.Threading;
 using DrasaBex;
 using GameServer;
 using Xunit;
+using Assert = Xunit.Assert;
 
 namespace Tests.Client001
 {
