@@ -116,7 +116,18 @@ namespace GameServer
                     }
                     foreach (var peer in peers.ToArray())
                     {
-                        Poll(peer);
+                        if (!peers.Contains(peer))
+                        {
+                            continue; // closed meanwhile (replaced by a repair)
+                        }
+                        try
+                        {
+                            Poll(peer);
+                        }
+                        catch (Exception)
+                        {
+                            Close(peer); // a message it could not read
+                        }
                     }
                 }
                 Thread.Sleep(1);
