@@ -1,6 +1,6 @@
 // Stands in for Unity's Android JNI bridge: AndroidJavaObject, a C# handle on a Java object.
-// No Java VM runs on this machine: the handle keeps the Java class name and constructor
-// arguments, and every call into Java fails as a missing Java class does on the phone.
+// No Java VM runs on this machine: the handle keeps the Java class name, and every call
+// into Java fails as a missing Java class does on the phone.
 using System;
 
 namespace UnityEngine
@@ -8,12 +8,10 @@ namespace UnityEngine
 	public class AndroidJavaObject : IDisposable
 	{
 		readonly string className;
-		readonly object[] constructorArgs;
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
 			this.className = className;
-			constructorArgs = args;
 		}
 
 		public void Call(string methodName, params object[] args)
@@ -33,11 +31,6 @@ namespace UnityEngine
 
 		public void Dispose()
 		{
-		}
-
-		public override string ToString()
-		{
-			return className + "(" + string.Join(", ", constructorArgs) + ")";
 		}
 
 		protected Exception NoJavaVM(string member)
