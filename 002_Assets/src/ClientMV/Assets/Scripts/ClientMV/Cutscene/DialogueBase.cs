@@ -1133,5 +1133,9 @@ namespace ClientMV.Cutscene
                 CutsceneController.Free("DialogueBase.PlayWorldmapTransition");
             });
         }
+
+        public void ShowEventPopup(string eventPopupName)
+        {
+        }
     }
 }

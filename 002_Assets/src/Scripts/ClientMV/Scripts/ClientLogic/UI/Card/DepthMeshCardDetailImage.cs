@@ -1,4 +1,5 @@
 using ClientMV.Data.DB;
+using EvtaRel.Data;
 using ClientMV.Presentation;
 using Melvezo;
 using UnityEngine;
@@ -100,6 +101,34 @@ namespace ClientMV.UI
                 fxSetter.SetFX(cardName);
             }
             RotationPivot.localRotation = Quaternion.identity;
+        }
+
+        public void SetCardImage(string cardName, bool showFX, bool setViewData)
+        {
+            depthMapMesh.Generate(cardName);
+
+            if (fxSetter != null)
+            {
+                fxSetter.HideAll();
+                if (showFX)
+                {
+                    fxSetter.SetFX(cardName);
+                }
+            }
+
+            RotationPivot.localRotation = Quaternion.identity;
+
+            if (setViewData)
+            {
+                var viewData = CardDataRepository.FindCardViewData(cardName, CardViewType.DepthMeshDetail);
+                SetViewData(viewData);
+            }
+        }
+
+        private void SetViewData(CardViewData viewData)
+        {
+            CharacterOffset = new Vector3(viewData.CharacterOffset.x, viewData.CharacterOffset.y, depthMapMesh.RectTransform.localPosition.z);
+            CharacterScale = new Vector3(viewData.CharacterScale.x, viewData.CharacterScale.y, depthMapMesh.RectTransform.localScale.z);
         }
     }
 }
