@@ -459,6 +459,11 @@ namespace ClientMV.DuelScene
     
     public class TonyStarkTransformTriggerShot : TriggerShotBase
     {
+        public TonyStarkTransformTriggerShot(EvtaRel.Duel.Duel duel, TriggerPresentationData trigger, Slot from, List<Slot> targets, List<DropCosmicCube> dropCosmics)
+            : this(duel, trigger, from, targets, dropCosmics, null)
+        {
+        }
+
         public TonyStarkTransformTriggerShot(EvtaRel.Duel.Duel duel, TriggerPresentationData trigger, Slot from, List<Slot> targets, List<DropCosmicCube> dropCosmics
             , TransformCharacter transformCharacter) : base(trigger)
         {
