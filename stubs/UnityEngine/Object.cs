@@ -1,0 +1,186 @@
+// Stands in for the Unity engine: UnityEngine.Object, the base of every engine object (name, Instantiate, Destroy, finding objects).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public partial class Object
+	{
+		private static int nextInstanceId = 1;
+
+		private string objectName;
+		private readonly int instanceId = nextInstanceId++;
+
+		// True once the object has been destroyed: such an object compares equal to null, as in Unity.
+		internal bool IsDestroyed;
+
+		public virtual string name
+		{
+			get { return objectName; }
+			set { objectName = value; }
+		}
+
+		public int GetInstanceID() => instanceId;
+
+		public override string ToString() => (name ?? "") + " (" + GetType().FullName + ")";
+
+		public override bool Equals(object other) => other is Object o ? this == o : other == null && IsDestroyed;
+
+		public override int GetHashCode() => instanceId;
+
+		public static implicit operator bool(Object exists) => !ReferenceEquals(exists, null) && !exists.IsDestroyed;
+
+		public static bool operator ==(Object x, Object y)
+		{
+			bool xNull = ReferenceEquals(x, null) || x.IsDestroyed;
+			bool yNull = ReferenceEquals(y, null) || y.IsDestroyed;
+			if (xNull || yNull)
+			{
+				return xNull && yNull;
+			}
+			return ReferenceEquals(x, y);
+		}
+
+		public static bool operator !=(Object x, Object y) => !(x == y);
+
+		public static Object Instantiate(Object original) => Clone(original, null);
+
+		public static Object Instantiate(Object original, Transform parent) => Clone(original, parent);
+
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent);
+
+		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
+
+		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);
+
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent);
+
+		// Copies the object; a GameObject or Component is copied with its whole hierarchy, and references
+		// inside the copied hierarchy are pointed at the copies, as Unity does.
+		internal static Object Clone(Object original, Transform parent)
+		{
+			if (!original)
+			{
+				throw new ArgumentException("The Object you want to instantiate is null.");
+			}
+
+			GameObject sourceObject = original as GameObject ?? (original as Component)?.gameObject;
+			if (sourceObject == null)
+			{
+				Object copy = (Object)original.MemberwiseClone();
+				copy.IsDestroyed = false;
+				copy.name = original.name + "(Clone)";
+				return copy;
+			}
+
+			var map = new Dictionary<Object, Object>();
+			GameObject cloned = sourceObject.CloneHierarchy(map);
+			cloned.name = sourceObject.name + "(Clone)";
+			foreach (Object copy in map.Values)
+			{
+				if (copy is Component component && !(copy is Transform))
+				{
+					RemapReferences(component, map);
+				}
+			}
+			cloned.transform.SetParent(parent);
+			cloned.ActivateCloned();
+			return original is GameObject ? cloned : map[original];
+		}
+
+		private static void RemapReferences(Component component, Dictionary<Object, Object> map)
+		{
+			for (Type type = component.GetType(); type != null && type != typeof(Component); type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (typeof(Object).IsAssignableFrom(field.FieldType) && field.GetValue(component) is Object value && map.TryGetValue(value, out Object copy))
+					{
+						field.SetValue(component, copy);
+					}
+				}
+			}
+		}
+
+		public static void Destroy(Object obj) => Destroy(obj, 0f);
+
+		// Destroys the object at the end of the current frame (or after t seconds).
+		public static void Destroy(Object obj, float t)
+		{
+			if (obj)
+			{
+				StandIn.EngineLoop.ScheduleDestroy(obj, Time.time + t);
+			}
+		}
+
+		public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
+
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		{
+			if (!obj)
+			{
+				return;
+			}
+
+			if (obj is GameObject gameObject)
+			{
+				gameObject.DestroyHierarchy();
+			}
+			else if (obj is Component component)
+			{
+				component.gameObject.RemoveComponent(component);
+			}
+			else
+			{
+				obj.IsDestroyed = true;
+			}
+		}
+
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject gameObject = target as GameObject ?? (target as Component)?.gameObject;
+			if (gameObject != null)
+			{
+				gameObject.transform.root.gameObject.KeptOnLoad = true;
+			}
+		}
+
+		public static Object FindObjectOfType(Type type)
+		{
+			Object[] found = FindObjectsOfType(type);
+			return found.Length > 0 ? found[0] : null;
+		}
+
+		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+
+		// Active objects only, as in Unity.
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			var result = new List<Object>();
+			foreach (GameObject gameObject in GameObject.All)
+			{
+				if (!gameObject.activeInHierarchy)
+				{
+					continue;
+				}
+
+				if (type.IsInstanceOfType(gameObject))
+				{
+					result.Add(gameObject);
+				}
+
+				foreach (Component component in gameObject.Components)
+				{
+					if (type.IsInstanceOfType(component) && (!(component is Behaviour behaviour) || behaviour.enabled))
+					{
+						result.Add(component);
+					}
+				}
+			}
+			return result.ToArray();
+		}
+
+		public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
+	}
+}
