@@ -1,14 +1,57 @@
 // The engine's part of the start: builds the first scene's object and runs the frame loop on the Unity stand-in.
 using System;
+using Melvezo;
+using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace Host
 {
 	public static class Program
 	{
+		// The player settings: the product name the game's code implies (namespace ClientMV: InitialExecution looks for "ClientMVBootstrap").
+		public const string ProductName = "ClientMV";
+		public const string FirstScene = "StartScene";
+
+		// Usage: host [--frames N] [--bootstrap TypeName]
 		public static int Main(string[] args)
 		{
-			Console.WriteLine("host: the boot is not built yet");
+			int frames = 600;
+			string bootstrapName = null;
+			for (int i = 0; i + 1 < args.Length; i += 2)
+			{
+				switch (args[i])
+				{
+					case "--frames":
+						frames = int.Parse(args[i + 1]);
+						break;
+					case "--bootstrap":
+						bootstrapName = args[i + 1];
+						break;
+					default:
+						Console.Error.WriteLine("usage: host [--frames N] [--bootstrap TypeName]");
+						return 2;
+				}
+			}
+
+			Boot(bootstrapName);
+			int ran = EngineLoop.Run(frames);
+			Console.WriteLine("host: ran " + ran + " frames" + (EngineLoop.QuitRequested ? " (quit)" : string.Empty));
 			return 0;
+		}
+
+		// The first scene as Unity loads it: the object with InitialExecution and LastExecution, its fields set, then Awake.
+		public static GameObject Boot(string bootstrapName)
+		{
+			EngineLoop.Start(ProductName, FirstScene);
+			EngineLoop.ExecutionOrder[typeof(InitialExecution)] = InitialExecution.SCRIPT_EXE_ORDER;
+			EngineLoop.ExecutionOrder[typeof(LastExecution)] = LastExecution.SCRIPT_EXE_ORDER;
+
+			var execution = new GameObject("InitialExecution");
+			execution.SetActive(false);
+			execution.AddComponent<LastExecution>();
+			execution.AddComponent<InitialExecution>().BootstrapName = bootstrapName;
+			execution.SetActive(true);
+			return execution;
 		}
 	}
 }

@@ -75,7 +75,7 @@ namespace UnityEngine
 		{
 			if (active)
 			{
-				foreach (Component component in Components.ToArray())
+				foreach (Component component in Components.OrderBy(StandIn.EngineLoop.OrderOf).ToArray())
 				{
 					(component as MonoBehaviour)?.Activate();
 				}

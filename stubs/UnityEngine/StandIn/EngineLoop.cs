@@ -21,6 +21,9 @@ namespace UnityEngine.StandIn
 		// Seconds per frame of the stand-in's clock.
 		public static float FrameSeconds = 1f / 60f;
 
+		// The project's script execution order (lower first; 0 for scripts not named), set by the host.
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+
 		private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		private static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
@@ -30,8 +33,20 @@ namespace UnityEngine.StandIn
 		public static bool QuitRequested => Application.QuitRequested;
 
 		// Sets what the player settings would hold, and opens the first scene (empty, objects are made by the caller).
+		// Objects of an earlier run are destroyed first.
 		public static Scene Start(string productName, string firstScene, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
 		{
+			foreach (GameObject gameObject in GameObject.All.ToArray())
+			{
+				Object.DestroyImmediate(gameObject);
+			}
+			behaviours.Clear();
+			invokes.Clear();
+			operations.Clear();
+			destroys.Clear();
+			Time.frameCount = 0;
+			Time.time = Time.unscaledTime = Time.fixedTime = Time.LevelLoadTime = 0f;
+			fixedAccumulator = 0f;
 			Application.productName = productName;
 			Application.platform = platform;
 			Application.isPlaying = true;
@@ -60,7 +75,9 @@ namespace UnityEngine.StandIn
 
 		internal static bool IsInvoking(MonoBehaviour target, string method) => invokes.Any(i => i.Target == target && i.Method == method);
 
-		private static MonoBehaviour[] Running() => behaviours.Where(b => b && b.isActiveAndEnabled).ToArray();
+		internal static int OrderOf(Component component) => ExecutionOrder.TryGetValue(component.GetType(), out int order) ? order : 0;
+
+		private static MonoBehaviour[] Running() => behaviours.Where(b => b && b.isActiveAndEnabled).OrderBy(OrderOf).ToArray();
 
 		// Runs one frame.
 		public static void Step()

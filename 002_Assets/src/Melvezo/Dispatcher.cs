@@ -1,0 +1,166 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace Melvezo
+{
+	/// <summary>
+	/// 메시지를 [Handler] 메서드로 보냅니다. 메시지 타입(과 그 부모 타입)별 핸들러 목록을 우선순위 순으로 가집니다.
+	/// </summary>
+	public class Dispatcher
+	{
+		private class Handler
+		{
+			public object Target;
+			public MethodInfo Method;
+			public object Filter;
+			public int Priority;
+			public bool Removed;
+		}
+
+		private const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+		private static readonly Dictionary<Type, List<KeyValuePair<MethodInfo, HandlerAttribute>>> methodCache = new Dictionary<Type, List<KeyValuePair<MethodInfo, HandlerAttribute>>>();
+
+		private readonly Dictionary<Type, List<Handler>> handlers = new Dictionary<Type, List<Handler>>();
+
+		public void Initialize()
+		{
+		}
+
+		public void Cleanup()
+		{
+			handlers.Clear();
+		}
+
+		/// <summary>
+		/// obj 의 [Handler] 메서드를 모두 등록합니다. overrideFilter 가 있으면 속성의 filter 대신 씁니다.
+		/// </summary>
+		public void RegisterMethods(object obj, object overrideFilter = null)
+		{
+			foreach (var pair in GetHandlerMethods(obj.GetType()))
+			{
+				var handler = new Handler();
+				handler.Target = obj;
+				handler.Method = pair.Key;
+				handler.Filter = overrideFilter ?? pair.Value.Filter;
+				handler.Priority = pair.Value.Priority;
+
+				var list = handlers.GetOrNew(pair.Key.GetParameters()[0].ParameterType);
+				int index = list.FindLastIndex(h => h.Priority <= handler.Priority);
+				list.Insert(index + 1, handler);
+			}
+		}
+
+		public void UnregisterMethods(object obj, object overrideFilter = null)
+		{
+			foreach (var list in handlers.Values)
+			{
+				for (int i = list.Count - 1; i >= 0; --i)
+				{
+					if (ReferenceEquals(list[i].Target, obj))
+					{
+						list[i].Removed = true;
+						list.RemoveAt(i);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// 메시지 타입과 filter 가 맞는 핸들러를 우선순위 순으로 부릅니다. receiver 가 있으면 그 객체의 핸들러만.
+		/// bool 을 돌려주는 핸들러는 false 로 처리하지 않았음을, IEnumerator 를 돌려주는 핸들러는 코루틴으로 실행됩니다.
+		/// </summary>
+		/// <returns>처리한 핸들러가 있으면 true</returns>
+		public bool Dispatch(object receiver, MessageBase msg, object filter)
+		{
+			bool handled = false;
+			for (Type type = msg.GetType(); type != null && type != typeof(MessageCore); type = type.BaseType)
+			{
+				List<Handler> list;
+				if (!handlers.TryGetValue(type, out list) || list.Count == 0)
+				{
+					continue;
+				}
+
+				foreach (Handler handler in list.ToArray())
+				{
+					if (handler.Removed || !Equals(handler.Filter, filter) || (receiver != null && !ReferenceEquals(receiver, handler.Target)))
+					{
+						continue;
+					}
+
+					handled |= Invoke(handler, msg);
+				}
+			}
+			return handled;
+		}
+
+		private bool Invoke(Handler handler, MessageBase msg)
+		{
+			object result;
+			try
+			{
+				result = handler.Method.Invoke(handler.Target, new object[] { msg });
+			}
+			catch (TargetInvocationException e)
+			{
+				Debug.LogException(e.InnerException);
+				return false;
+			}
+
+			if (result is bool)
+			{
+				return (bool)result;
+			}
+
+			var routine = result as IEnumerator;
+			if (routine != null)
+			{
+				GameSystem.CoroutineProcessor.StartCoroutine(routine);
+			}
+			return true;
+		}
+
+		private static List<KeyValuePair<MethodInfo, HandlerAttribute>> GetHandlerMethods(Type type)
+		{
+			List<KeyValuePair<MethodInfo, HandlerAttribute>> methods;
+			if (methodCache.TryGetValue(type, out methods))
+			{
+				return methods;
+			}
+
+			methods = new List<KeyValuePair<MethodInfo, HandlerAttribute>>();
+			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+			{
+				foreach (MethodInfo method in t.GetMethods(FLAGS))
+				{
+					var attr = method.GetAttribute<HandlerAttribute>(false);
+					if (attr == null)
+					{
+						continue;
+					}
+
+					ParameterInfo[] parameters = method.GetParameters();
+					if (parameters.Length != 1 || !typeof(MessageBase).IsAssignableFrom(parameters[0].ParameterType))
+					{
+						Debug.LogError("Dispatcher.RegisterMethods(): A handler takes one message: " + method.DumpString());
+						continue;
+					}
+
+					// 재정의된 가상 메서드는 한 번만
+					if (method.IsVirtual && methods.Exists(m => m.Key.GetBaseDefinition() == method.GetBaseDefinition()))
+					{
+						continue;
+					}
+
+					methods.Add(new KeyValuePair<MethodInfo, HandlerAttribute>(method, attr));
+				}
+			}
+			methodCache.Add(type, methods);
+			return methods;
+		}
+	}
+}

@@ -1,0 +1,256 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Melvezo
+{
+	/// <summary>
+	/// 메인 스레드의 프레임워크: 모듈, 메시지 디스패치, 주입, 카탈로그. InitialExecution/LastExecution 이 프레임마다 부릅니다.
+	/// </summary>
+	public static partial class GameSystem
+	{
+		public static bool IsInitialized { get; private set; }
+
+		public static Dispatcher Dispatcher { get; private set; }
+
+		public static DelayedMessageQueue DelayedMessageQueue { get; private set; }
+
+		public static TypeCatalog TypeCatalog { get; private set; }
+
+		public static ModuleManager ModuleManager { get; private set; }
+
+		public static AssemblyCatalog AssemblyCatalog { get; private set; }
+
+		public static MessageSerializer MessageSerializer { get; private set; }
+
+		public static Watcher Watcher { get; private set; }
+
+		public static Logger Logger { get; private set; }
+
+		/// <summary>
+		/// IEnumerator 핸들러 등 코루틴을 돌려 줄 MonoBehaviour. (InitialExecution)
+		/// </summary>
+		public static MonoBehaviour CoroutineProcessor { get; set; }
+
+		public static void Initialize()
+		{
+			if (IsInitialized)
+			{
+				return;
+			}
+
+			Dispatcher = new Dispatcher();
+			Dispatcher.Initialize();
+			DelayedMessageQueue = new DelayedMessageQueue();
+			TypeCatalog = new TypeCatalog();
+			TypeCatalog.Initialize(Dispatcher);
+			ModuleManager = new ModuleManager();
+			AssemblyCatalog = new AssemblyCatalog();
+			MessageSerializer = new MessageSerializer();
+			Watcher = new Watcher();
+			Logger = new Logger();
+			Logger.Initialize();
+			InitializeParts();
+
+			IsInitialized = true;
+		}
+
+		public static void Cleanup()
+		{
+			if (!IsInitialized)
+			{
+				return;
+			}
+
+			CleanupParts();
+			ModuleManager.Cleanup(false);
+			DelayedMessageQueue.Clear();
+			TypeCatalog.Cleanup();
+			Dispatcher.Cleanup();
+			AssemblyCatalog.Clear();
+			Logger.Cleanup();
+			CoroutineProcessor = null;
+
+			IsInitialized = false;
+		}
+
+		// 다른 파일의 GameSystem 부분(Config 등)이 빌드에 있으면 그 초기화와 정리.
+		static partial void InitializeParts();
+
+		static partial void CleanupParts();
+
+		#region Module
+
+		public static void RegisterModule(IModule module, ModulePriority priority = ModulePriority.Default)
+		{
+			RegisterModule(module, (int)priority);
+		}
+
+		/// <summary>
+		/// 타입으로 찾을 수 있게 등록하고, [Injection] 을 채우고, [Handler] 를 등록한 뒤 OnRegistered() 를 부릅니다.
+		/// </summary>
+		public static void RegisterModule(IModule module, int priority)
+		{
+			TypeCatalog.Register(module);
+			TypeCatalog.Inject(module);
+			Dispatcher.RegisterMethods(module);
+			if (!ModuleManager.Add(module, priority))
+			{
+				Dispatcher.UnregisterMethods(module);
+				TypeCatalog.Uninject(module);
+				TypeCatalog.Unregister(module);
+			}
+		}
+
+		public static bool UnregisterModule(IModule module)
+		{
+			if (module == null || !ModuleManager.Remove(module))
+			{
+				return false;
+			}
+
+			Dispatcher.UnregisterMethods(module);
+			TypeCatalog.Uninject(module);
+			TypeCatalog.Unregister(module);
+			return true;
+		}
+
+		public static bool UnregisterModule<T>() where T : class, IModule
+		{
+			return UnregisterModule(FindModule<T>());
+		}
+
+		/// <summary>
+		/// 나중에 등록된 모듈부터 해제합니다.
+		/// </summary>
+		public static void UnregisterAllModules()
+		{
+			for (int i = ModuleManager.Modules.Count - 1; i >= 0; --i)
+			{
+				if (i < ModuleManager.Modules.Count)
+				{
+					UnregisterModule(ModuleManager.Modules[i].Module);
+				}
+			}
+		}
+
+		public static T FindModule<T>() where T : class
+		{
+			return ModuleManager.Find<T>();
+		}
+
+		#endregion
+
+		#region Object
+
+		/// <summary>
+		/// 모듈이 아닌 객체: [Injection] 을 채우고 [Handler] 를 등록합니다.
+		/// </summary>
+		public static void RegisterObject(object obj, object overrideFilter = null)
+		{
+			TypeCatalog.Inject(obj);
+			Dispatcher.RegisterMethods(obj, overrideFilter);
+		}
+
+		public static void UnregisterObject(object obj, object overrideFilter = null)
+		{
+			Dispatcher.UnregisterMethods(obj, overrideFilter);
+			TypeCatalog.Uninject(obj);
+		}
+
+		public static void Inject(object obj)
+		{
+			TypeCatalog.Inject(obj);
+		}
+
+		public static void Uninject(object obj)
+		{
+			TypeCatalog.Uninject(obj);
+		}
+
+		#endregion
+
+		#region Message
+
+		public static bool Dispatch(MessageBase msg, object filter = null)
+		{
+			return Dispatcher.Dispatch(null, msg, filter);
+		}
+
+		/// <summary>
+		/// time 초 뒤의 Update 에서 디스패치합니다.
+		/// </summary>
+		public static void DelayedDispatch(float time, MessageBase msg, object filter = null)
+		{
+			DelayedMessageQueue.EnqueueDispatch(time, null, msg, filter);
+		}
+
+		#endregion
+
+		#region Frame (InitialExecution, LastExecution)
+
+		public static void BeginFixedUpdate()
+		{
+			ModuleManager.FixedUpdate();
+			FixedUpdateParts();
+		}
+
+		public static void EndFixedUpdate()
+		{
+			EndFixedUpdateParts();
+		}
+
+		public static void Update()
+		{
+			DelayedMessageQueue.DispatchAll(Dispatcher);
+			UpdateParts();
+			ModuleManager.Update();
+		}
+
+		public static void LastUpdate()
+		{
+			ModuleManager.LastUpdate();
+		}
+
+		/// <summary>
+		/// ILateUpdate 엔티티들을 LateUpdatePriority 순으로.
+		/// </summary>
+		public static void LateUpdate()
+		{
+			List<ILateUpdate> list = EntitySystem.GetList<ILateUpdate>();
+			if (list == null || list.Count == 0)
+			{
+				return;
+			}
+
+			var sorted = new List<ILateUpdate>(list);
+			sorted.Sort((a, b) => a.LateUpdatePriority - b.LateUpdatePriority);
+			for (int i = 0; i < sorted.Count; ++i)
+			{
+				sorted[i].LateUpdate();
+			}
+		}
+
+		public static void EndFrame()
+		{
+			EndFrameParts();
+		}
+
+		public static void OnDisplaying()
+		{
+			OnDisplayingParts();
+		}
+
+		// 다른 파일의 GameSystem 부분(Chore 스케줄러 등)이 빌드에 있으면 그 프레임 단계.
+		static partial void FixedUpdateParts();
+
+		static partial void EndFixedUpdateParts();
+
+		static partial void UpdateParts();
+
+		static partial void EndFrameParts();
+
+		static partial void OnDisplayingParts();
+
+		#endregion
+	}
+}

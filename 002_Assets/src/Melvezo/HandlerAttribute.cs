@@ -1,0 +1,43 @@
+using System;
+using JetBrains.Annotations;
+
+namespace Melvezo
+{
+	/// <summary>
+	/// 메시지 하나를 인자로 받는 메서드를 그 메시지의 핸들러로 표시합니다.
+	/// Filter 가 있으면 같은 filter 로 디스패치된 메시지만 받고, Priority 가 낮은 핸들러가 먼저 불립니다.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Method)]
+	[MeansImplicitUse(ImplicitUseKindFlags.Access)]
+	public class HandlerAttribute : Attribute
+	{
+		public object Filter;
+		public int Priority = (int)HandlerPriority.Default;
+		public bool Local { get; set; }
+
+		public HandlerAttribute()
+		{
+		}
+
+		public HandlerAttribute(object filter)
+		{
+			Filter = filter;
+		}
+
+		public HandlerAttribute(HandlerPriority priority)
+		{
+			Priority = (int)priority;
+		}
+
+		public HandlerAttribute(int priority)
+		{
+			Priority = priority;
+		}
+
+		public HandlerAttribute(object filter, HandlerPriority priority)
+		{
+			Filter = filter;
+			Priority = (int)priority;
+		}
+	}
+}
