@@ -1,0 +1,11 @@
+// Stands in for the Unity engine: UnityEngine.SerializeField, an inspector/editor marker that does nothing at run time.
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public class SerializeField : Attribute
+	{
+
+	}
+}

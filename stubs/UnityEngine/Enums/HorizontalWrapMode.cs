@@ -1,0 +1,9 @@
+// Stands in for the Unity engine: UnityEngine.HorizontalWrapMode, text wrapping.
+namespace UnityEngine
+{
+	public enum HorizontalWrapMode
+	{
+		Wrap,
+		Overflow,
+	}
+}
