@@ -1,0 +1,10 @@
+// Stands in for the Unity engine: UnityEngine.UI.MaskableGraphic, a Graphic that a Mask can clip.
+namespace UnityEngine.UI
+{
+	public abstract class MaskableGraphic : Graphic, IMaterialModifier
+	{
+		public bool maskable { get; set; } = true;
+
+		public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
+	}
+}
