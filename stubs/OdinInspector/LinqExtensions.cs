@@ -1,0 +1,15 @@
+// Stands in for Odin Inspector's utilities (Sirenix.Utilities.LinqExtensions): ForEach over any sequence.
+using System;
+using System.Collections.Generic;
+
+namespace Sirenix.Utilities
+{
+    public static class LinqExtensions
+    {
+        public static IEnumerable<T> ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var item in source) action(item);
+            return source;
+        }
+    }
+}
