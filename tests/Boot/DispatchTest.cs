@@ -41,6 +41,7 @@ namespace Tests.Boot
 			Assert.False(new Ping { Value = 5 }.Dispatch("elsewhere"));
 			Assert.Equal(3, target.Received);
 			Assert.Same(target, user.Target);
+			Assert.Same(target, GameSystem.FindModule<Target>());
 
 			GameSystem.UnregisterAllModules();
 			Assert.False(new Ping { Value = 1 }.Dispatch());

@@ -12,6 +12,15 @@ namespace Melvezo
 			return s != null && (s.Equals(bool.TrueString, System.StringComparison.OrdinalIgnoreCase) || s.Equals(bool.FalseString, System.StringComparison.OrdinalIgnoreCase));
 		}
 
+		/// <summary>
+		/// index 자리의 글자(구분자)를 빼고 앞과 뒤로 나눕니다.
+		/// </summary>
+		public static void Slice(this string s, int index, out string left, out string right)
+		{
+			left = s.Substring(0, index);
+			right = s.Substring(index + 1);
+		}
+
 		public static bool IsBoolTrueString(this string s)
 		{
 			return s != null && s.Equals(bool.TrueString, System.StringComparison.OrdinalIgnoreCase);
