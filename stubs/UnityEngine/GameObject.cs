@@ -185,7 +185,7 @@ namespace UnityEngine
 				}
 			}
 
-			transform.SetParent(null);
+			transform.Detach();
 			foreach (Component component in Components)
 			{
 				component.IsDestroyed = true;

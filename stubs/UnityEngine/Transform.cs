@@ -38,6 +38,13 @@ namespace UnityEngine
 			}
 		}
 
+		// Leaves the parent without activation messages (the object is being destroyed).
+		internal void Detach()
+		{
+			parentValue?.Children.Remove(this);
+			parentValue = null;
+		}
+
 		public int childCount => Children.Count;
 
 		public Transform GetChild(int index) => Children[index];

@@ -27,6 +27,34 @@ namespace Tests.Boot
 			[Injection] public Target Target;
 		}
 
+		private class Sum : RequestBase
+		{
+			public int A;
+			public int B;
+			[Reply] public int Result;
+		}
+
+		private class Adder : Module
+		{
+			[RequestHandler]
+			private void OnSum(Sum req)
+			{
+				req.Result = req.A + req.B;
+				req.Reply();
+			}
+		}
+
+		private class Asker
+		{
+			public int Answer;
+
+			[ReplyHandler]
+			private void OnSum(Sum req)
+			{
+				Answer = req.Result;
+			}
+		}
+
 		[Fact]
 		public void DispatchedMessageReachesHandlerAndInjectionIsFilled()
 		{
@@ -45,6 +73,27 @@ namespace Tests.Boot
 
 			GameSystem.UnregisterAllModules();
 			Assert.False(new Ping { Value = 1 }.Dispatch());
+			GameSystem.Cleanup();
+		}
+
+		[Fact]
+		public void RequestReachesRequestHandlerAndReplyReachesTheAsker()
+		{
+			GameSystem.Cleanup();
+			GameSystem.Initialize();
+			GameSystem.RegisterModule(new Adder());
+			var asker = new Asker();
+			var other = new Asker();
+			GameSystem.RegisterObject(asker);
+			GameSystem.RegisterObject(other);
+
+			Assert.True(new Sum { A = 2, B = 5 }.Request(asker));
+			Assert.Equal(7, asker.Answer);
+			Assert.Equal(0, other.Answer);
+
+			GameSystem.UnregisterObject(other);
+			GameSystem.UnregisterObject(asker);
+			GameSystem.UnregisterAllModules();
 			GameSystem.Cleanup();
 		}
 	}

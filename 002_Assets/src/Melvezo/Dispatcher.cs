@@ -7,7 +7,8 @@ using UnityEngine;
 namespace Melvezo
 {
 	/// <summary>
-	/// 메시지를 [Handler] 메서드로 보냅니다. 메시지 타입(과 그 부모 타입)별 핸들러 목록을 우선순위 순으로 가집니다.
+	/// 메시지를 [Handler] 메서드로, 요청을 [RequestHandler] 로, 답을 [ReplyHandler] 로 보냅니다.
+	/// 종류와 메시지 타입(과 그 부모 타입)별 핸들러 목록을 우선순위 순으로 가집니다.
 	/// </summary>
 	public class Dispatcher
 	{
@@ -24,7 +25,7 @@ namespace Melvezo
 
 		private static readonly Dictionary<Type, List<KeyValuePair<MethodInfo, HandlerAttribute>>> methodCache = new Dictionary<Type, List<KeyValuePair<MethodInfo, HandlerAttribute>>>();
 
-		private readonly Dictionary<Type, List<Handler>> handlers = new Dictionary<Type, List<Handler>>();
+		private readonly Dictionary<KeyValuePair<DispatchKind, Type>, List<Handler>> handlers = new Dictionary<KeyValuePair<DispatchKind, Type>, List<Handler>>();
 
 		public void Initialize()
 		{
@@ -48,7 +49,8 @@ namespace Melvezo
 				handler.Filter = overrideFilter ?? pair.Value.Filter;
 				handler.Priority = pair.Value.Priority;
 
-				var list = handlers.GetOrNew(pair.Key.GetParameters()[0].ParameterType);
+				var key = new KeyValuePair<DispatchKind, Type>(pair.Value.Kind, pair.Key.GetParameters()[0].ParameterType);
+				var list = handlers.GetOrNew(key);
 				int index = list.FindLastIndex(h => h.Priority <= handler.Priority);
 				list.Insert(index + 1, handler);
 			}
@@ -70,17 +72,43 @@ namespace Melvezo
 		}
 
 		/// <summary>
-		/// 메시지 타입과 filter 가 맞는 핸들러를 우선순위 순으로 부릅니다. receiver 가 있으면 그 객체의 핸들러만.
+		/// 메시지 타입과 filter 가 맞는 [Handler] 를 우선순위 순으로 부릅니다. receiver 가 있으면 그 객체의 핸들러만.
 		/// bool 을 돌려주는 핸들러는 false 로 처리하지 않았음을, IEnumerator 를 돌려주는 핸들러는 코루틴으로 실행됩니다.
 		/// </summary>
 		/// <returns>처리한 핸들러가 있으면 true</returns>
 		public bool Dispatch(object receiver, MessageBase msg, object filter)
 		{
+			return Call(DispatchKind.Dispatch, receiver, msg, filter);
+		}
+
+		/// <summary>
+		/// 요청을 [RequestHandler] 로 보냅니다. 답은 replyAs 의 [ReplyHandler] 로 갑니다.
+		/// </summary>
+		public bool Request(RequestBase req, object replyAs, object filter)
+		{
+			req.ReplyAs = replyAs;
+			return Call(DispatchKind.Request, null, req, filter);
+		}
+
+		/// <summary>
+		/// 답을 요청한 객체의 [ReplyHandler] 로, 요청한 객체가 없으면 req.Filter 로 등록된 [ReplyHandler] 로 보냅니다.
+		/// </summary>
+		public bool Reply(RequestBase req)
+		{
+			if (req.ReplyAs != null)
+			{
+				return Call(DispatchKind.Reply, req.ReplyAs, req, null);
+			}
+			return Call(DispatchKind.Reply, null, req, req.Filter);
+		}
+
+		private bool Call(DispatchKind kind, object receiver, MessageBase msg, object filter)
+		{
 			bool handled = false;
 			for (Type type = msg.GetType(); type != null && type != typeof(MessageCore); type = type.BaseType)
 			{
 				List<Handler> list;
-				if (!handlers.TryGetValue(type, out list) || list.Count == 0)
+				if (!handlers.TryGetValue(new KeyValuePair<DispatchKind, Type>(kind, type), out list) || list.Count == 0)
 				{
 					continue;
 				}
@@ -144,7 +172,8 @@ namespace Melvezo
 					}
 
 					ParameterInfo[] parameters = method.GetParameters();
-					if (parameters.Length != 1 || !typeof(MessageBase).IsAssignableFrom(parameters[0].ParameterType))
+					Type takes = attr.Kind == DispatchKind.Dispatch ? typeof(MessageBase) : typeof(RequestBase);
+					if (parameters.Length != 1 || !takes.IsAssignableFrom(parameters[0].ParameterType))
 					{
 						Debug.LogError("Dispatcher.RegisterMethods(): A handler takes one message: " + method.DumpString());
 						continue;

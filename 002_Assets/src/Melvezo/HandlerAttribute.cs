@@ -39,5 +39,13 @@ namespace Melvezo
 			Filter = filter;
 			Priority = (int)priority;
 		}
+
+		/// <summary>
+		/// 어떤 디스패치로 불리는지: 메시지(Dispatch), 요청(RequestHandler), 답(ReplyHandler).
+		/// </summary>
+		public virtual DispatchKind Kind
+		{
+			get { return DispatchKind.Dispatch; }
+		}
 	}
 }

@@ -1,0 +1,12 @@
+using System;
+
+namespace Melvezo
+{
+	/// <summary>
+	/// 요청을 처리한 쪽이 채워 돌려주는 필드.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+	public class ReplyAttribute : Attribute
+	{
+	}
+}
