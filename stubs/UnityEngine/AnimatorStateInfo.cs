@@ -1,0 +1,12 @@
+// Stands in for the Unity engine: UnityEngine.AnimatorStateInfo, the state an Animator layer is in.
+namespace UnityEngine
+{
+	public struct AnimatorStateInfo
+	{
+		internal string Name;
+
+		public float normalizedTime { get; internal set; }
+
+		public bool IsName(string name) => Name == name;
+	}
+}
