@@ -1,0 +1,26 @@
+// Stands in for the Unity engine: UnityEngine.ParticleSystem.MainModule, the main settings of a particle system (writes go to the system).
+namespace UnityEngine
+{
+	public sealed partial class ParticleSystem
+	{
+		public struct MainModule
+		{
+			private readonly ParticleSystem system;
+
+			internal MainModule(ParticleSystem system)
+			{
+				this.system = system;
+			}
+
+			public int maxParticles { get => system.MaxParticles; set => system.MaxParticles = value; }
+
+			public float duration => system.Duration;
+
+			public float simulationSpeed { get => system.SimulationSpeed; set => system.SimulationSpeed = value; }
+
+			public MinMaxCurve startSpeed { get => system.StartSpeed; set => system.StartSpeed = value; }
+
+			public MinMaxGradient startColor { get => system.StartColor; set => system.StartColor = value; }
+		}
+	}
+}

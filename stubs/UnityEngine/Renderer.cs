@@ -1,0 +1,48 @@
+// Stands in for the Unity engine: UnityEngine.Renderer, what draws an object: its materials and sorting (kept; nothing is drawn).
+namespace UnityEngine
+{
+	public class Renderer : Component
+	{
+		private Material[] sharedMaterialList = new Material[0];
+		private bool instanced;
+
+		public bool enabled { get; set; } = true;
+
+		public int sortingOrder { get; set; }
+
+		public Material sharedMaterial
+		{
+			get { return sharedMaterialList.Length > 0 ? sharedMaterialList[0] : null; }
+			set { sharedMaterialList = new[] { value }; instanced = false; }
+		}
+
+		public Material[] sharedMaterials
+		{
+			get { return (Material[])sharedMaterialList.Clone(); }
+			set { sharedMaterialList = (Material[])value.Clone(); instanced = false; }
+		}
+
+		// The renderer's own copy of its first material, made on first use as Unity does.
+		public Material material
+		{
+			get
+			{
+				if (!instanced && sharedMaterial != null)
+				{
+					sharedMaterialList[0] = new Material(sharedMaterial);
+					instanced = true;
+				}
+				return sharedMaterial;
+			}
+			set
+			{
+				sharedMaterial = value;
+				instanced = true;
+			}
+		}
+
+		public void SetPropertyBlock(MaterialPropertyBlock properties)
+		{
+		}
+	}
+}
