@@ -1,4 +1,6 @@
 // Stands in for the Unity engine: UnityEngine.Mesh, vertex and index arrays held in memory.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public sealed class Mesh : Object
@@ -8,6 +10,44 @@ namespace UnityEngine
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
+
+		public Color32[] colors32
+		{
+			get { return System.Array.ConvertAll(colors, c => (Color32)c); }
+			set { colors = System.Array.ConvertAll(value, c => (Color)c); }
+		}
+
+		public void GetVertices(List<Vector3> vertices)
+		{
+			vertices.Clear();
+			vertices.AddRange(this.vertices);
+		}
+
+		public void GetColors(List<Color32> colors)
+		{
+			colors.Clear();
+			colors.AddRange(colors32);
+		}
+
+		// Only the first channel holds coordinates here.
+		public void GetUVs(int channel, List<Vector2> uvs)
+		{
+			uvs.Clear();
+			if (channel == 0)
+			{
+				uvs.AddRange(uv);
+			}
+		}
+
+		// A single sub-mesh: all triangles.
+		public void GetTriangles(List<int> triangles, int submesh)
+		{
+			triangles.Clear();
+			if (submesh == 0)
+			{
+				triangles.AddRange(this.triangles);
+			}
+		}
 
 		public void Clear()
 		{

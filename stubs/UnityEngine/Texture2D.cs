@@ -44,6 +44,22 @@ namespace UnityEngine
 
 		public Color[] GetPixels() => (Color[])pixels.Clone();
 
+		public Color32[] GetPixels32() => System.Array.ConvertAll(pixels, c => (Color32)c);
+
+		// The colour at (u, v) in 0..1, blended from the four nearest pixels.
+		public Color GetPixelBilinear(float u, float v)
+		{
+			float x = u * width - 0.5f;
+			float y = v * height - 0.5f;
+			int x0 = Mathf.FloorToInt(x);
+			int y0 = Mathf.FloorToInt(y);
+			float tx = x - x0;
+			float ty = y - y0;
+			Color bottom = Color.LerpUnclamped(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
+			Color top = Color.LerpUnclamped(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
+			return Color.LerpUnclamped(bottom, top, ty);
+		}
+
 		public void SetPixels(Color[] colors) => System.Array.Copy(colors, pixels, System.Math.Min(colors.Length, pixels.Length));
 
 		public bool Resize(int width, int height)
@@ -64,6 +80,52 @@ namespace UnityEngine
 					SetPixel(destX + x, destY + y, Color.clear);
 				}
 			}
+		}
+
+		// Takes the size of a PNG or JPEG image (its pixels are not decoded: they turn white); false when the bytes are neither.
+		public bool LoadImage(byte[] data) => LoadImage(data, false);
+
+		public bool LoadImage(byte[] data, bool markNonReadable)
+		{
+			if (data == null || !TryReadImageSize(data, out int w, out int h))
+			{
+				return false;
+			}
+			Resize(w, h);
+			for (int i = 0; i < pixels.Length; i++)
+			{
+				pixels[i] = Color.white;
+			}
+			return true;
+		}
+
+		private static bool TryReadImageSize(byte[] d, out int w, out int h)
+		{
+			w = h = 0;
+			if (d.Length >= 24 && d[0] == 0x89 && d[1] == (byte)'P' && d[2] == (byte)'N' && d[3] == (byte)'G')
+			{
+				w = (d[16] << 24) | (d[17] << 16) | (d[18] << 8) | d[19];
+				h = (d[20] << 24) | (d[21] << 16) | (d[22] << 8) | d[23];
+				return w > 0 && h > 0;
+			}
+			if (d.Length >= 4 && d[0] == 0xFF && d[1] == 0xD8)
+			{
+				// Walk the JPEG segments to a start-of-frame marker, which holds height then width.
+				int i = 2;
+				while (i + 9 < d.Length && d[i] == 0xFF)
+				{
+					byte marker = d[i + 1];
+					int length = (d[i + 2] << 8) | d[i + 3];
+					if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+					{
+						h = (d[i + 5] << 8) | d[i + 6];
+						w = (d[i + 7] << 8) | d[i + 8];
+						return w > 0 && h > 0;
+					}
+					i += 2 + length;
+				}
+			}
+			return false;
 		}
 
 		public void Apply()

@@ -1,5 +1,6 @@
 // Stands in for the Unity engine: UnityEngine.UI.Graphic, a UI element with a colour and material (values kept; the mesh is built
 // on request through OnPopulateMesh and the mesh effects, nothing is drawn).
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -11,6 +12,9 @@ namespace UnityEngine.UI
 		protected static VertexHelper s_VertexHelper = new VertexHelper();
 
 		protected Material m_Material;
+		private UnityAction dirtyLayoutCallback;
+		private UnityAction dirtyVerticesCallback;
+		private UnityAction dirtyMaterialCallback;
 		private Color colorValue = Color.white;
 
 		public static Material defaultGraphicMaterial => s_DefaultUI ?? (s_DefaultUI = new Material(Shader.Find("UI/Default")));
@@ -81,15 +85,26 @@ namespace UnityEngine.UI
 			SetMaterialDirty();
 		}
 
-		public virtual void SetLayoutDirty()
-		{
-		}
+		public virtual void SetLayoutDirty() => dirtyLayoutCallback?.Invoke();
 
-		public virtual void SetVerticesDirty()
-		{
-		}
+		public virtual void SetVerticesDirty() => dirtyVerticesCallback?.Invoke();
 
-		public virtual void SetMaterialDirty()
+		public virtual void SetMaterialDirty() => dirtyMaterialCallback?.Invoke();
+
+		public void RegisterDirtyLayoutCallback(UnityAction action) => dirtyLayoutCallback += action;
+
+		public void UnregisterDirtyLayoutCallback(UnityAction action) => dirtyLayoutCallback -= action;
+
+		public void RegisterDirtyVerticesCallback(UnityAction action) => dirtyVerticesCallback += action;
+
+		public void UnregisterDirtyVerticesCallback(UnityAction action) => dirtyVerticesCallback -= action;
+
+		public void RegisterDirtyMaterialCallback(UnityAction action) => dirtyMaterialCallback += action;
+
+		public void UnregisterDirtyMaterialCallback(UnityAction action) => dirtyMaterialCallback -= action;
+
+		// Nothing is drawn, so a rebuild has no geometry to send.
+		public virtual void Rebuild(CanvasUpdate update)
 		{
 		}
 

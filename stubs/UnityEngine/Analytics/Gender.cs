@@ -1,0 +1,10 @@
+// Stands in for the Unity engine: UnityEngine.Analytics.Gender.
+namespace UnityEngine.Analytics
+{
+	public enum Gender
+	{
+		Male,
+		Female,
+		Unknown,
+	}
+}

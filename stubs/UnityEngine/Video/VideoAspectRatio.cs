@@ -1,0 +1,13 @@
+// Stands in for the Unity engine: UnityEngine.Video.VideoAspectRatio, how a video fits its target.
+namespace UnityEngine.Video
+{
+	public enum VideoAspectRatio
+	{
+		NoScaling,
+		FitVertically,
+		FitHorizontally,
+		FitInside,
+		FitOutside,
+		Stretch,
+	}
+}
