@@ -49,7 +49,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void Clear()
+		public void Clear() => Clear(true);
+
+		public void Clear(bool keepVertexLayout)
 		{
 			vertices = new Vector3[0];
 			triangles = new int[0];

@@ -8,5 +8,8 @@ namespace UnityEngine
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
 		public virtual int mipmapCount => 1;
+
+		// No graphics device here, so there is no native texture.
+		public System.IntPtr GetNativeTexturePtr() => System.IntPtr.Zero;
 	}
 }

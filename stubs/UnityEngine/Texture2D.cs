@@ -44,6 +44,9 @@ namespace UnityEngine
 
 		public Color[] GetPixels() => (Color[])pixels.Clone();
 
+		// Mipmaps are not kept: every level reads the full image.
+		public Color[] GetPixels(int miplevel) => GetPixels();
+
 		public Color32[] GetPixels32() => System.Array.ConvertAll(pixels, c => (Color32)c);
 
 		// The colour at (u, v) in 0..1, blended from the four nearest pixels.
@@ -61,6 +64,8 @@ namespace UnityEngine
 		}
 
 		public void SetPixels(Color[] colors) => System.Array.Copy(colors, pixels, System.Math.Min(colors.Length, pixels.Length));
+
+		public void SetPixels(Color[] colors, int miplevel) => SetPixels(colors);
 
 		public bool Resize(int width, int height)
 		{

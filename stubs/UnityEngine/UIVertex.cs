@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: UnityEngine.UIVertex, one vertex of a UI mesh.
+// Stands in for the Unity engine: UnityEngine.UIVertex, one vertex of a UI mesh (texture coordinates as Vector2, as the game's Unity version has them).
 namespace UnityEngine
 {
 	public struct UIVertex
@@ -7,8 +7,8 @@ namespace UnityEngine
 		public Vector3 normal;
 		public Vector4 tangent;
 		public Color32 color;
-		public Vector4 uv0;
-		public Vector4 uv1;
+		public Vector2 uv0;
+		public Vector2 uv1;
 
 		public static UIVertex simpleVert => new UIVertex { position = Vector3.zero, normal = Vector3.back, tangent = new Vector4(1f, 0f, 0f, -1f), color = new Color32(255, 255, 255, 255) };
 	}

@@ -29,6 +29,7 @@ namespace UnityEngine
 		public Vector2 normalized { get { var v = this; v.Normalize(); return v; } }
 
 		public void Set(float newX, float newY) { x = newX; y = newY; }
+		public void Scale(Vector2 scale) { x *= scale.x; y *= scale.y; }
 		public void Normalize() { var m = magnitude; if (m > 1E-05f) this = this / m; else this = zero; }
 
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }

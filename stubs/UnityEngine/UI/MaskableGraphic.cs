@@ -3,6 +3,13 @@ namespace UnityEngine.UI
 {
 	public abstract class MaskableGraphic : Graphic, IMaterialModifier
 	{
+		[System.Serializable]
+		public class CullStateChangedEvent : Events.UnityEvent<bool>
+		{
+		}
+
+		public CullStateChangedEvent onCullStateChanged { get; set; } = new CullStateChangedEvent();
+
 		public bool maskable { get; set; } = true;
 
 		public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
