@@ -1,4 +1,4 @@
-// Stands in for DOTween (DG.Tweening.ShortcutExtensions and its UI and sprite modules): the DO... shortcuts on cameras, UI, sprites and materials.
+// Stands in for DOTween (DG.Tweening.ShortcutExtensions and its UI module): the DO... shortcuts on cameras, UI and materials.
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using UnityEngine;
@@ -71,16 +71,6 @@ namespace DG.Tweening
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
             return DOTween.To(() => target.alpha, x => target.alpha = x, endValue, duration).SetTarget(target);
-        }
-
-        public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
-        {
-            return DOTween.To(() => target.color, x => target.color = x, endValue, duration).SetTarget(target);
-        }
-
-        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
-        {
-            return DOTween.ToAlpha(() => target.color, x => target.color = x, endValue, duration).SetTarget(target);
         }
 
         public static Tweener DOColor(this Material target, Color endValue, float duration)
