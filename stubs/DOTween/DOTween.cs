@@ -20,7 +20,16 @@ namespace DG.Tweening
             foreach (var tween in playing)
             {
                 if (!tween.active || tween.sequenceParent != null) continue;
-                tween.Update(tween.isIndependentUpdate ? unscaledDeltaTime : deltaTime);
+                try
+                {
+                    tween.Update(tween.isIndependentUpdate ? unscaledDeltaTime : deltaTime);
+                }
+                catch (Exception e)
+                {
+                    // safe mode: a tween whose target is gone (or whose callback throws) is killed, the others play on
+                    Debug.LogWarning("DOTween: a tween was killed after an error in its update: " + e.Message);
+                    tween.DoKill();
+                }
             }
         }
 
