@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 using Melvezo;
-using Melvezo.InitialExecution;
+using static Melvezo.InitialExecution;
 using ClientMV.Localization;
 using ClientMV.Data.DB;
 
