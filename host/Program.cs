@@ -33,6 +33,7 @@ namespace Host
 				}
 			}
 
+			Console.WriteLine("host: " + ProductName + ", first scene " + FirstScene + ", up to " + frames + " frames");
 			Boot(bootstrapName);
 			int ran = EngineLoop.Run(frames);
 			Console.WriteLine("host: ran " + ran + " frames" + (EngineLoop.QuitRequested ? " (quit)" : string.Empty));

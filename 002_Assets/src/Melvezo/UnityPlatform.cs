@@ -37,6 +37,7 @@ namespace Melvezo
 			get { return Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor; }
 		}
 
+		// RuntimePlatform.WebGLPlayer, by name (the stand-in's RuntimePlatform has no WebGL member).
 		public static bool IsForWebGL
 		{
 			get { return Application.platform.ToString() == "WebGLPlayer"; }
