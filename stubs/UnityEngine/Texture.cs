@@ -7,6 +7,8 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
+
+		public float mipMapBias { get; set; }
 		public virtual int mipmapCount => 1;
 
 		// No graphics device here, so there is no native texture.
