@@ -136,7 +136,7 @@ namespace DG.Tweening
             return list;
         }
 
-        public static int Kill(object targetOrId, bool complete = false)
+        internal static int Kill(object targetOrId, bool complete = false)
         {
             int killed = 0;
             foreach (var tween in tweens.ToArray())
@@ -148,7 +148,7 @@ namespace DG.Tweening
             return killed;
         }
 
-        public static int TogglePause(object targetOrId)
+        internal static int TogglePause(object targetOrId)
         {
             int toggled = 0;
             foreach (var tween in tweens)

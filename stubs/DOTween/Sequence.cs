@@ -50,7 +50,7 @@ namespace DG.Tweening
 
         internal float LastTweenPosition => lastTweenAt;
 
-        // Moves everything placed so far later by the given time (Prepend).
+        // Moves everything placed so far later by the given time (PrependInterval).
         internal void ShiftAll(float by)
         {
             foreach (var item in items) item.at += by;

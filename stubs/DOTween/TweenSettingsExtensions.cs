@@ -141,14 +141,6 @@ namespace DG.Tweening
             return s;
         }
 
-        public static Sequence Prepend(this Sequence s, Tween t)
-        {
-            if (s == null || t == null) return s;
-            s.ShiftAll(t.delay + t.FullDuration);
-            s.AddTween(t, 0f);
-            return s;
-        }
-
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
         {
             if (s != null) s.AddCallback(callback, s.duration);
