@@ -1,0 +1,10 @@
+namespace Melvezo
+{
+	/// <summary>
+	/// 성공 여부를 응답하는 요청.
+	/// </summary>
+	public abstract class SuccessRequestBase : RequestBase
+	{
+		[Reply] public bool Success;
+	}
+}
