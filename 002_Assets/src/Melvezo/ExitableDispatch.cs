@@ -17,7 +17,7 @@ namespace Melvezo
 			Filter = null;
 			if (msg != null)
 			{
-				Cord.Current.GetDispatcher().Dispatch(null, msg, filter);
+				GameSystem.Dispatcher.Dispatch(null, msg, filter);
 			}
 		}
 	}

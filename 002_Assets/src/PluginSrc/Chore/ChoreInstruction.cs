@@ -43,10 +43,10 @@ namespace Melvezo
 
 
 		// for easy use purpose.
-		internal static WaitForSecondsInstruction WaitForSeconds { get { return Cord.Current.GetChoreInstuctionDepot().waitForSecond; } }
-		internal static ExitableAction ExitableAction { get { return Cord.Current.GetChoreInstuctionDepot().exitableAction; } }
-		internal static ExitableDispatch ExitableDispatch { get { return Cord.Current.GetChoreInstuctionDepot().exitableDispatch; } }
-		internal static ExitableCleanupEntity ExitableCleanupEntity { get { return Cord.Current.GetChoreInstuctionDepot().exitableCleanupEntity; } }
+		internal static WaitForSecondsInstruction WaitForSeconds { get { return GameSystem.ChoreInstructionDepot.waitForSecond; } }
+		internal static ExitableAction ExitableAction { get { return GameSystem.ChoreInstructionDepot.exitableAction; } }
+		internal static ExitableDispatch ExitableDispatch { get { return GameSystem.ChoreInstructionDepot.exitableDispatch; } }
+		internal static ExitableCleanupEntity ExitableCleanupEntity { get { return GameSystem.ChoreInstructionDepot.exitableCleanupEntity; } }
 		
 
 		private WaitForSecondsInstruction waitForSecond = new WaitForSecondsInstruction();

@@ -212,7 +212,7 @@ namespace Melvezo
 		// Execute the chore.
 		public bool Execute()
 		{
-			ChoreScheduler sched = Cord.Current.GetChoreScheduler();
+			ChoreScheduler sched = GameSystem.ChoreScheduler;
 			return Execute( sched );
 		}
 
@@ -394,7 +394,7 @@ namespace Melvezo
 			CustomHosting = true;
 			CustomUpdatable = false;
 			Signal = null;
-			Scheduler = Cord.Current.GetChoreScheduler();
+			Scheduler = GameSystem.ChoreScheduler;
 			Scheduler.CustomExecute( this );
 			return true;
 		}
