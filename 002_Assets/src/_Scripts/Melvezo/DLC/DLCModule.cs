@@ -1,5 +1,4 @@
 using BestHTTP;
-using MelvezoExtensions;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-using MelvezoExtensions;
 using System;
 
 namespace Melvezo

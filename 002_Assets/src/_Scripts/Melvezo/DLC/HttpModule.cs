@@ -1,6 +1,4 @@
 using BestHTTP;
-using BestHTTP.Authentication;
-using MelvezoExtensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using MelvezoExtensions;
 
 namespace Melvezo
 {

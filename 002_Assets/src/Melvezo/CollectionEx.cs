@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Melvezo
+{
+	public static class CollectionEx
+	{
+		public static bool IsNullOrEmpty<T>(this ICollection<T> collection)
+		{
+			return collection == null || collection.Count == 0;
+		}
+	}
+}
