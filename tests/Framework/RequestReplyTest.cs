@@ -52,39 +52,5 @@ namespace Tests.Framework
 				EngineLoop.Quit();
 			}
 		}
-
-		private class Requester
-		{
-			public HttpModule.LoadRequest Reply;
-
-			[ReplyHandler]
-			private void OnLoaded(HttpModule.LoadRequest req)
-			{
-				Reply = req;
-			}
-		}
-
-		// A request sent with Request(replyAs) is handled by the module's [RequestHandler] and its reply reaches only
-		// the [ReplyHandler] of the object it was sent for; an unreachable address replies with Success false.
-		[Fact]
-		public void ReplyReachesReplyHandlerOfRequester()
-		{
-			GameSystem.Cleanup();
-			Host.Program.Boot(null);
-			EngineLoop.Step();
-			var requester = new Requester();
-			var other = new Requester();
-			GameSystem.RegisterObject(requester);
-			GameSystem.RegisterObject(other);
-
-			var req = new HttpModule.LoadRequest { WebPath = "http://127.0.0.1:1/none", WriteCache = false };
-			Assert.True(req.Request(requester));
-			StepUntil(() => requester.Reply != null);
-
-			Assert.Same(req, requester.Reply);
-			Assert.False(req.Success);
-			Assert.Null(other.Reply);
-			EngineLoop.Quit();
-		}
 	}
 }

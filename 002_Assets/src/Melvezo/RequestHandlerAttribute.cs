@@ -4,7 +4,7 @@ using JetBrains.Annotations;
 namespace Melvezo
 {
 	/// <summary>
-	/// 요청(RequestBase) 하나를 인자로 받아 처리하고 Reply() 하는 메서드.
+	/// RequestBase 하나를 받는 메서드를 그 요청의 핸들러로 표시합니다 (Request() 로 불림).
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Method)]
 	[MeansImplicitUse(ImplicitUseKindFlags.Access)]
@@ -14,9 +14,13 @@ namespace Melvezo
 		{
 		}
 
-		public RequestHandlerAttribute(object filter)
-			: base(filter)
+		public RequestHandlerAttribute(object filter) : base(filter)
 		{
+		}
+
+		public override DispatchKind Kind
+		{
+			get { return DispatchKind.Request; }
 		}
 	}
 }
