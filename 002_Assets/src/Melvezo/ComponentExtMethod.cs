@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Melvezo
+{
+	public static class ComponentExtMethod
+	{
+		public static T GetOrAddComponent<T>(this Component component) where T : Component
+		{
+			return component.gameObject.GetOrAddComponent<T>();
+		}
+	}
+}
