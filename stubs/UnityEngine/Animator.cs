@@ -8,7 +8,7 @@ namespace UnityEngine
 	{
 		private PlayableGraph graph;
 		private string stateName;
-		private float stateTime;
+		private float stateSeconds;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
@@ -33,9 +33,12 @@ namespace UnityEngine
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			this.stateName = stateName;
-			stateTime = normalizedTime;
+			stateSeconds = 0f;
 		}
 
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { Name = stateName, normalizedTime = stateTime };
+		// Advances the current state by deltaTime at the animator's speed (no curves are applied).
+		public void Update(float deltaTime) => stateSeconds += deltaTime * speed;
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { Name = stateName };
 	}
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
 	{
 		internal string Name;
 
-		public float normalizedTime { get; internal set; }
-
 		public bool IsName(string name) => Name == name;
 	}
 }
