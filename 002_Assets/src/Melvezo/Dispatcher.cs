@@ -147,7 +147,7 @@ namespace Melvezo
 			var routine = result as IEnumerator;
 			if (routine != null)
 			{
-				GameSystem.CoroutineProcessor.StartCoroutine(routine);
+				Chore.Execute(routine);
 			}
 			return true;
 		}

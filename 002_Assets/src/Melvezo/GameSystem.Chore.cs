@@ -26,6 +26,11 @@ namespace Melvezo
 			ChoreScheduler.Update();
 		}
 
+		static partial void CleanupChoreParts()
+		{
+			ChoreScheduler.Cleanup();
+		}
+
 		static partial void EndFrameParts()
 		{
 			ChoreScheduler.EndFrame();

@@ -62,6 +62,7 @@ namespace Melvezo
 			}
 
 			CleanupParts();
+			CleanupChoreParts();
 			ModuleManager.Cleanup(false);
 			DelayedMessageQueue.Clear();
 			TypeCatalog.Cleanup();
@@ -77,6 +78,8 @@ namespace Melvezo
 		static partial void InitializeParts();
 
 		static partial void CleanupParts();
+
+		static partial void CleanupChoreParts();
 
 		#region Module
 
