@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.AI;
-using EvtaRel.Duel.Character;
 using EvtaRel.Duel.Execution;
 using EvtaRel.Duel.Score;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using EvtaRel.Duel.Execution;
-using EvtaRel.Utility;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

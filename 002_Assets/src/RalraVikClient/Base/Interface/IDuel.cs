@@ -2,11 +2,6 @@ using System.Collections.Generic;
 using EvtaRel.Data;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
-using EvtaRel.Duel.CardSlotModule;
-using EvtaRel.Duel.StateModule;
-using EvtaRel.Protocol;
-using EvtaRel.Datasheets;
-using EvtaRel.Duel.CombatModule;
 
 namespace EvtaRel
 {

@@ -1,6 +1,4 @@
-using EvtaRel.Base.Datasheet;
 using EvtaRel.Data;
-using EvtaRel.Protocol;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

@@ -1,5 +1,3 @@
-using EvtaRel.Protocol;
-using EvtaRel.Datasheets;
 
 namespace EvtaRel.Data
 {

@@ -1,4 +1,3 @@
-using UnityEngine;
 using Newtonsoft.Json;
 
 namespace EvtaRel

@@ -1,4 +1,3 @@
-using EvtaRel.Duel.Event;
 using EvtaRel.Data;
 
 namespace EvtaRel.Duel

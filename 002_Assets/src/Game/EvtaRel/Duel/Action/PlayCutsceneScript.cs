@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using EvtaRel.Duel.Execution;
-using UnityEngine;
 using Newtonsoft.Json;
 
 namespace EvtaRel.Duel.Action

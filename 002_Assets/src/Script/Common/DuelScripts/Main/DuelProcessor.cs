@@ -4,7 +4,6 @@ using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Execution;
 using System.Collections.Generic;
 using EvtaRel.Duel.Score;
-using EvtaRel.Duel.Targeting;
 
 namespace EvtaRel.Duel
 {

@@ -1,4 +1,3 @@
-using Boomlagoon.JSON;
 using System;
 using System.Collections.Generic;
 using EvtaRel.Duel;

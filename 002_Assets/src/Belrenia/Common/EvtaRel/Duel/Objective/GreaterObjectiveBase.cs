@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using UnityEngine;
 
 namespace EvtaRel.Duel.Objective
 {

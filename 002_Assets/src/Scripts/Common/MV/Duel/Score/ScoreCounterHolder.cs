@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using EvtaRel.Duel.Execution;
 using Newtonsoft.Json;
-using UnityEngine;
 
 namespace EvtaRel.Duel.Score
 {
