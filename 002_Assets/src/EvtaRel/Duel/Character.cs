@@ -142,8 +142,10 @@ namespace EvtaRel.Duel
 		[JsonIgnore]
 		public int CardCost { get { return CardDesc.CardCost; } }
 
-		[JsonIgnore]
-		public bool IsTriggerUsable { get { return CardDesc.IsTriggerUsable; } }
+		public bool IsTriggerUsable()
+		{
+			return CardDesc.IsTriggerUsable;
+		}
 
 		public int GetCardID() { return CardId; }
 

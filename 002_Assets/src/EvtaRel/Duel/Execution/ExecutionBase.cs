@@ -5,7 +5,12 @@ namespace EvtaRel.Duel.Execution
   /// </summary>
   public abstract class ExecutionBase : IExecution
   {
-    public abstract void Execute(Duel duel);
+    /// <summary>
+    /// 연출용 기록만 남기는 Execution 은 Duel 을 바꾸지 않는다.
+    /// </summary>
+    public virtual void Execute(Duel duel)
+    {
+    }
 
     public override string ToString()
     {
