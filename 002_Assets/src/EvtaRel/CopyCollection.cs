@@ -27,7 +27,7 @@ namespace EvtaRel
 			return new Queue<T>(queue.Select(CloneItem));
 		}
 
-		public static Dictionary<TKey, TValue> Clone<TKey, TValue>(Dictionary<TKey, TValue> dictionary)
+		public static Dictionary<TKey, TValue> Clone<TKey, TValue>(this Dictionary<TKey, TValue> dictionary)
 		{
 			if (dictionary == null)
 			{
@@ -36,7 +36,7 @@ namespace EvtaRel
 			return dictionary.ToDictionary(pair => pair.Key, pair => CloneItem(pair.Value));
 		}
 
-		public static Dictionary<TKey, TValue> Copy<TKey, TValue>(Dictionary<TKey, TValue> dictionary)
+		public static Dictionary<TKey, TValue> Copy<TKey, TValue>(this Dictionary<TKey, TValue> dictionary)
 		{
 			if (dictionary == null)
 			{

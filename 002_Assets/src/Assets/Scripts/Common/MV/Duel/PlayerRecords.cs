@@ -52,6 +52,11 @@ namespace EvtaRel.Duel
             return 0;
         }
 
+        public void Increase(ObjectiveType type)
+        {
+            Increase(type, string.Empty);
+        }
+
         public void Increase(ObjectiveType type, string target, int count = 1)
         {
             if (!Data.ContainsKey(type))

@@ -4,7 +4,6 @@ using EvtaRel.Data;
 using EvtaRel.Duel.Execution;
 using EvtaRel.Duel.Scenario;
 using Newtonsoft.Json;
-using Validation;
 
 namespace EvtaRel.Duel
 {
