@@ -16,5 +16,13 @@ namespace EvtaRel
 			}
 			return playerNo;
 		}
+
+		/// <summary>
+		/// 듀얼하는 두 플레이어 중 하나인지
+		/// </summary>
+		public static bool IsPlayer(this PlayerNo playerNo)
+		{
+			return playerNo == PlayerNo.Player1 || playerNo == PlayerNo.Player2;
+		}
 	}
 }

@@ -7,7 +7,7 @@ namespace Melvezo
 	/// </summary>
 	public static class EnumEx
 	{
-		public static T Parse<T>(string value, bool ignoreCase = false) where T : struct
+		public static T Parse<T>(this string value, bool ignoreCase = false) where T : struct
 		{
 			return (T)Enum.Parse(typeof(T), value.Trim(), ignoreCase);
 		}

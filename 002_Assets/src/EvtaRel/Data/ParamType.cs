@@ -75,5 +75,6 @@ namespace EvtaRel.Data
     ,MinimumTargetCount
     ,IsMarkFromHand
     ,IsMinion
+    ,Overlap
   }
 }

@@ -63,6 +63,12 @@ namespace EvtaRel.Duel
 			return values.TryGetValue(ToKey(keys), out list) ? list.ToList() : new List<string>();
 		}
 
+		public void Reset()
+		{
+			counts.Clear();
+			values.Clear();
+		}
+
 		public object Clone()
 		{
 			return new Archive(new Dictionary<string, int>(counts), values.ToDictionary(pair => pair.Key, pair => pair.Value.ToList()));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+using EvtaRel.Duel.Execution;
 using Melvezo;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -65,6 +66,18 @@ namespace EvtaRel.Duel
 
 		[JsonIgnore]
 		public int BattlefieldSize { get { return slots.Count; } }
+
+		/// <summary>
+		/// 이 전장의 줄 수
+		/// </summary>
+		[JsonIgnore]
+		public int BattlefieldRow { get { return FieldType == BattlefieldType.Elimination ? EliminationColumn : Row; } }
+
+		/// <summary>
+		/// 이 전장의 한 줄의 칸 수
+		/// </summary>
+		[JsonIgnore]
+		public int BattlefieldColumn { get { return FieldType == BattlefieldType.Elimination ? EliminationRow : Column; } }
 
 		public static int GetSize(BattlefieldType fieldType)
 		{
@@ -251,7 +264,7 @@ namespace EvtaRel.Duel
 		{
 			var character = RemoveCharacter(from);
 			GetSlot(to).SetCharacter(character);
-			character.SetCharacterMoveFlag(from.GetIndex(), to.GetIndex());
+			character.SetFlag(CharacterFlag.Moved);
 		}
 
 		public void SwapCharacter(SlotEnum a, SlotEnum b)
@@ -272,6 +285,16 @@ namespace EvtaRel.Duel
 			}
 		}
 
+		public void SwapCharacter(int cardIdA, int cardIdB)
+		{
+			var slotA = FindSlot(cardIdA);
+			var slotB = FindSlot(cardIdB);
+			if (slotA != null && slotB != null)
+			{
+				SwapCharacter(slotA.SlotEnum, slotB.SlotEnum);
+			}
+		}
+
 		#endregion
 
 		#region AreaCondition
@@ -284,6 +307,16 @@ namespace EvtaRel.Duel
 		public void RemoveAreaCondition(int conditionId)
 		{
 			AreaConditions.RemoveAll(condition => condition.ConditionId == conditionId);
+		}
+
+		/// <summary>
+		/// sourceCardId 가 건 영역 상태들을 지우는 Execution
+		/// </summary>
+		public List<IExecution> CreateRemoveAreaConditionExecution(int sourceCardId)
+		{
+			return AreaConditions.Where(condition => condition.SourceId == sourceCardId)
+				.Select(condition => (IExecution)new RemoveAreaCondition(condition.ConditionId))
+				.ToList();
 		}
 
 		public AreaCondition FindAreaConditionByConditionId(int conditionId)

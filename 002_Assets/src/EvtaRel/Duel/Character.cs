@@ -27,9 +27,8 @@ namespace EvtaRel.Duel
 			Name = cardDesc.Name;
 			Level = cardDesc.Level;
 
-			var enhance = GetLevelEnhance(cardData.rarity, cardDesc.Level, enhanceTable);
-			BaseHp = cardData.hp + enhance;
-			BaseAttack = cardData.atk + enhance;
+			BaseHp = CalculateBaseHp(duelType, cardDesc, cardData, enhanceTable);
+			BaseAttack = CalculateBaseAttack(duelType, cardDesc, cardData, enhanceTable);
 			MaxHP = BaseHp;
 			Hp = BaseHp;
 			Attack = BaseAttack;
@@ -198,6 +197,23 @@ namespace EvtaRel.Duel
 			SetAttack(Attack + diff);
 		}
 
+		/// <summary>
+		/// 대기 상태인지 (대기 중인 캐릭터는 공격하지 않는다)
+		/// </summary>
+		public bool IsStandby()
+		{
+			return HasFlag(CharacterFlag.ProcessStandBy);
+		}
+
+		/// <summary>
+		/// 쌓는 상태(StackCondition)가 최대치까지 찼는지
+		/// </summary>
+		public bool IsCharged()
+		{
+			var stack = GetCondition<StackCondition>();
+			return stack != null && stack.StackMaxCount.HasValue && stack.StackCount >= stack.StackMaxCount.Value;
+		}
+
 		public bool CanAttack()
 		{
 			return GetAttack() > 0 && !HasFlag(CharacterFlag.CanNotAttack);
@@ -298,6 +314,22 @@ namespace EvtaRel.Duel
 		public object Clone()
 		{
 			return new Character(this);
+		}
+
+		/// <summary>
+		/// 카드 데이터의 HP 에 카드 레벨 강화치를 더한 기본 HP
+		/// </summary>
+		public static int CalculateBaseHp(DuelType duelType, CardDesc cardDesc, CardData cardData, Dictionary<CardRarity, List<int>> enhanceTable)
+		{
+			return cardData.hp + GetLevelEnhance(cardData.rarity, cardDesc.Level, enhanceTable);
+		}
+
+		/// <summary>
+		/// 카드 데이터의 공격력에 카드 레벨 강화치를 더한 기본 공격력
+		/// </summary>
+		public static int CalculateBaseAttack(DuelType duelType, CardDesc cardDesc, CardData cardData, Dictionary<CardRarity, List<int>> enhanceTable)
+		{
+			return cardData.atk + GetLevelEnhance(cardData.rarity, cardDesc.Level, enhanceTable);
 		}
 
 		/// <summary>

@@ -43,5 +43,6 @@ namespace EvtaRel.Duel
     ,BattleLineWin
 
     ,ProcessStandBy
+    ,CanNotAbsorbResource
   }
 }

@@ -4,5 +4,6 @@ namespace EvtaRel.Duel
   {
     Normal
     ,Trap
+    ,EveryTurn
   }
 }

@@ -44,5 +44,6 @@ namespace EvtaRel.Duel
     ,CanNotMove
 
     ,SlotReady
+    ,ImmutableHp
   }
 }

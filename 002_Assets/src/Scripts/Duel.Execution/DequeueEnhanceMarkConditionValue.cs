@@ -13,7 +13,7 @@ namespace EvtaRel.Duel.Execution {
       this.sourceId = sourceId;
     }
     public override void Execute(Duel duel) {
-      EvtaRel.AreaCondition ac = duel.Battlefield.FindAreaConditionByConditionId(conditionId);
+      AreaCondition ac = duel.Battlefield.FindAreaConditionByConditionId(conditionId);
       if (ac.SourceId == sourceId) {
         EnhanceMarkAreaCondition emac = ac as EnhanceMarkAreaCondition;
         if (emac != null) {

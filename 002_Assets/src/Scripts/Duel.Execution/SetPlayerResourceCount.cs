@@ -24,6 +24,18 @@ namespace EvtaRel.Duel.Execution {
       IsMuteGetResourceVoice = isMuteGetResourceVoice;
     }
 
+    public SetPlayerResourceCount(PlayerNo playerNo, int resultResourceCount, int changeResourceCount, bool isGainFromBasicGainRule)
+      : this(playerNo, resultResourceCount, changeResourceCount) {
+      IsGainFromBasicGainRule = isGainFromBasicGainRule;
+    }
+
+    public SetPlayerResourceCount(PlayerNo playerNo, int setPlayerResourceCount, int addPlayerResourceCount, int newFieldResourceCount)
+      : this(playerNo, setPlayerResourceCount, addPlayerResourceCount) {
+    }
+
+    [JsonProperty]
+    public readonly bool IsGainFromBasicGainRule;
+
     public override void Execute(Duel duel) {
       var resourcePlayer = duel.GetPlayer(PlayerNo);
       resourcePlayer.ResourceCount = ResultResourceCount;

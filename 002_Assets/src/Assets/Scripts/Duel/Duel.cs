@@ -178,6 +178,15 @@ namespace EvtaRel.Duel {
 			InfinityFieldResource = infinityFieldResource;
 		}
 
+		public Duel(int turn, int resourceTurn, int campaignStartTurn, PlayerNo turnSide, Phase phase, bool isDuelEnd, PlayerNo winner, DuelType duelType, int stageID, Battlefield battlefield, PlayerNo myPlayerNo, Queue<UsedEventCardInfo> usedEventCardInfos, Queue<UsedTriggerEventCardInfo> usedTriggerEventCardInfos, UsedEventCardInfo lastUsedEventCardInfo, Player[] players, List<DuelFlag> flags,
+			int conditionId, Wave wave, List<string> notToDrawCardsList, List<AIPlayer> aiPlayers, int campaignStep, Dictionary<string, string> dialogues, int[] initialPlayerResource, int initialFieldResource,
+			DateTime duelTimerStartTime, TimeSpan duelTime, DateTime mainPhaseEndTime, int aiPanelty, bool isDebugUsable, int duelVersion, List<int> turnTimeTable, EvtaRel.Data.BattleConfigData battleConfig, DropRewardCount dropRewardCount, int infinityTotalTurn, ScoreCounterHolder scoreCounterHolder)
+			: this(turn, resourceTurn, campaignStartTurn, turnSide, phase, isDuelEnd, winner, duelType, stageID, battlefield, myPlayerNo, usedEventCardInfos, usedTriggerEventCardInfos, lastUsedEventCardInfo, players, flags,
+				conditionId, wave, notToDrawCardsList, aiPlayers, campaignStep, dialogues, initialPlayerResource, initialFieldResource,
+				duelTimerStartTime, duelTime, mainPhaseEndTime, aiPanelty, isDebugUsable, duelVersion, turnTimeTable, battleConfig, dropRewardCount, infinityTotalTurn, scoreCounterHolder,
+				null, null, null) {
+		}
+
 		public Duel(Duel inputDuel) {
 			Player player1 = inputDuel.GetPlayer(PlayerNo.Player1);
 			Player player2 = inputDuel.GetPlayer(PlayerNo.Player2);
@@ -633,6 +642,10 @@ namespace EvtaRel.Duel {
 
 		public static bool IsLeaderId(int id) {
 			return id == DuelConstant.Player1LeaderId || id == DuelConstant.Player2LeaderId;
+		}
+
+		public List<Slot> GetMatchedSlots(PlayerNo playerNo, bool horizontal, bool vertical, bool diagonal) {
+			return DuelCalculator.GetMatchedSlots(this, playerNo, horizontal, vertical, diagonal);
 		}
 
 		public bool HasFlag(DuelFlag duelFlag) {

@@ -100,8 +100,8 @@ namespace EvtaRel.Duel {
     }
 
 
-    public class DamageOverTimeSlotCondntion : SlotCondition {
-        public DamageOverTimeSlotCondntion(int sourceId, int conditionId, int? duration, int damage, SlotFloorEffect slotFloorEffect) : base(sourceId, conditionId, duration) {
+    public class DamageOverTimeSlotCondition : SlotCondition {
+        public DamageOverTimeSlotCondition(int sourceId, int conditionId, int? duration, int damage, SlotFloorEffect slotFloorEffect) : base(sourceId, conditionId, duration) {
             this.Damage = damage;
             this.SlotFloorEffect = slotFloorEffect;
         }
@@ -150,7 +150,7 @@ namespace EvtaRel.Duel {
             var slot = duel.Battlefield.GetSlot(slotEnum);
             var hasSlotFloorEffect = false;
             slot.ForeachSlotCondition((slotCondition) => {
-                if (slotCondition is DamageOverTimeSlotCondntion && slotCondition.ConditionId != this.ConditionId) {
+                if (slotCondition is DamageOverTimeSlotCondition && slotCondition.ConditionId != this.ConditionId) {
                     hasSlotFloorEffect = true;
                 }
             });
@@ -164,7 +164,7 @@ namespace EvtaRel.Duel {
         }
 
         public override object Clone() {
-            var slotCondition = new DamageOverTimeSlotCondntion(this.SourceId, this.ConditionId, this.Duration, this.Damage, this.SlotFloorEffect);
+            var slotCondition = new DamageOverTimeSlotCondition(this.SourceId, this.ConditionId, this.Duration, this.Damage, this.SlotFloorEffect);
             slotCondition.ProcessTurn = this.ProcessTurn;
             slotCondition.ElapsedTurn = this.ElapsedTurn;
             return slotCondition;

@@ -29,11 +29,6 @@ namespace EvtaRel.Duel.AI
     {
     }
 
-    public int this[ScoreCase scoreCase]
-    {
-      get { return GetWeight(scoreCase); }
-    }
-
     public int GetWeight(ScoreCase scoreCase)
     {
       int weight;

@@ -5,26 +5,15 @@ namespace EvtaRel.Duel.Execution
   /// <summary>
   /// 손패 카드가 다른 카드의 효과로 사용 불가/가능해졌음을 손패 UI 에 보여주는 기록. CardDesc.HandCardUIExecutions 에 남는다.
   /// </summary>
-  public class HandCardCardAvailableUIExecution : ExecutionBase
+  public class HandCardCardAvailableUIExecution : HandCardUIExecution
   {
-    [JsonProperty]
-    public readonly int SourceCardId;
-
-    [JsonProperty]
-    public readonly string SourceCardName;
-
-    [JsonProperty]
-    public readonly int TargetCardId;
-
     [JsonProperty]
     public readonly bool IsLocked;
 
     [JsonConstructor]
     public HandCardCardAvailableUIExecution(int sourceCardId, string sourceCardName, int targetCardId, bool isLocked)
+      : base(sourceCardId, sourceCardName, targetCardId)
     {
-      SourceCardId = sourceCardId;
-      SourceCardName = sourceCardName;
-      TargetCardId = targetCardId;
       IsLocked = isLocked;
     }
 

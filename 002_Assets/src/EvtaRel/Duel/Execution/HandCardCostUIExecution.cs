@@ -6,17 +6,8 @@ namespace EvtaRel.Duel.Execution
   /// <summary>
   /// 손패 카드의 비용이 다른 카드의 효과로 바뀌었음을 손패 UI 에 보여주는 기록
   /// </summary>
-  public class HandCardCostUIExecution : ExecutionBase
+  public class HandCardCostUIExecution : HandCardUIExecution
   {
-    [JsonProperty]
-    public readonly int SourceCardId;
-
-    [JsonProperty]
-    public readonly string SourceCardName;
-
-    [JsonProperty]
-    public readonly int TargetCardId;
-
     [JsonProperty, JsonConverter(typeof(StringEnumConverter))]
     public readonly HandCardCostModifyType ModifyType;
 
@@ -25,10 +16,8 @@ namespace EvtaRel.Duel.Execution
 
     [JsonConstructor]
     public HandCardCostUIExecution(int sourceCardId, string sourceCardName, int targetCardId, HandCardCostModifyType modifyType, int changeCost)
+      : base(sourceCardId, sourceCardName, targetCardId)
     {
-      SourceCardId = sourceCardId;
-      SourceCardName = sourceCardName;
-      TargetCardId = targetCardId;
       ModifyType = modifyType;
       ChangeCost = changeCost;
     }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
@@ -16,10 +15,10 @@ namespace EvtaRel.Duel.Execution
         [JsonProperty]
         public readonly string Json;
         [JsonProperty]
-        public readonly Dictionary<string, string> Parameters;
+        public readonly string[] Parameters;
 
         [JsonConstructor]
-        public PlayCutscene(CutsceneType type, string key, string json, Dictionary<string, string> parameters)
+        public PlayCutscene(CutsceneType type, string key, string json, string[] parameters)
         {
             Type = type;
             Key = key;

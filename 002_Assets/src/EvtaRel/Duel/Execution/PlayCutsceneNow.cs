@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
@@ -14,10 +13,10 @@ namespace EvtaRel.Duel.Execution
         [JsonProperty]
         public readonly string Json;
         [JsonProperty]
-        public readonly Dictionary<string, string> Parameters;
+        public readonly string[] Parameters;
 
         [JsonConstructor]
-        public PlayCutsceneNow(CutsceneType type, string json, Dictionary<string, string> parameters)
+        public PlayCutsceneNow(CutsceneType type, string json, string[] parameters)
         {
             Type = type;
             Json = json;

@@ -365,6 +365,24 @@ namespace EvtaRel.Duel
             });
         }
 
+        public static ConditionTriggerExecution CreateConditionTriggerExecution(Duel duel, int sourceCardId,
+            int conditionId, int targetCharacterId, bool isAdd)
+        {
+            return CreateConditionTriggerExecution(duel, sourceCardId, conditionId, targetCharacterId, isAdd ? ConditionStatus.Add : ConditionStatus.Remove);
+        }
+
+        public static ConditionTriggerExecution CreateConditionTriggerExecution(Duel duel, int sourceCardId,
+            int conditionId, PlayerNo targetPlayer, bool isAdd)
+        {
+            return CreateConditionTriggerExecution(duel, sourceCardId, conditionId, targetPlayer, isAdd ? ConditionStatus.Add : ConditionStatus.Remove);
+        }
+
+        public static ConditionTriggerExecution CreateConditionTriggerExecution(Duel duel, int sourceCardId,
+            int conditionId, SlotEnum slotEnum, bool isAdd)
+        {
+            return CreateConditionTriggerExecution(duel, sourceCardId, conditionId, slotEnum, isAdd ? ConditionStatus.Add : ConditionStatus.Remove);
+        }
+
         private static ConditionTriggerExecution CreateConditionTriggerExecution(Duel duel, int sourceCardId,
             int conditionId, ConditionStatus status, System.Func<List<TargetInfo>> targetFunc)
         {

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 
 using EvtaRel.Data;
-using EvtaRel.Duel.Condition;
 
 using UnityEngine;
 

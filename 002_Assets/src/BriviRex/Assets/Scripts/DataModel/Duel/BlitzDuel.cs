@@ -371,27 +371,27 @@ namespace EvtaRel.Duel
                 if (p1HpRate > p2HpRate) {
                     // P2にダメージ
                     retExes.Add(new SetLeaderHp(
-                        playerNo: PlayerNo.Player2,
-                        additiveHp: 0, damage: 9999, isInstantWinAble: true, hasRemains: false
+                        PlayerNo.Player2,
+                        0, 9999, true, false
                     ));
                 } else if (p2HpRate > p1HpRate) {
                     // P1にダメージ
                     retExes.Add(new SetLeaderHp(
-                        playerNo: PlayerNo.Player1,
-                        additiveHp: 0, damage: 9999, isInstantWinAble: true, hasRemains: false
+                        PlayerNo.Player1,
+                        0, 9999, true, false
                     ));
                 }
                 // 同じHP、半々
                 else {
                     // P2にダメージ
                     retExes.Add(new SetLeaderHp(
-                        playerNo: PlayerNo.Player2,
-                        additiveHp: 0, damage: 9999, isInstantWinAble: true, hasRemains: false
+                        PlayerNo.Player2,
+                        0, 9999, true, false
                     ));
                     // P1にダメージ
                     retExes.Add(new SetLeaderHp(
-                        playerNo: PlayerNo.Player1,
-                        additiveHp: 0, damage: 9999, isInstantWinAble: true, hasRemains: false
+                        PlayerNo.Player1,
+                        0, 9999, true, false
                     ));
                 }
             } else if (!p1HasCardWheelCard) {
@@ -560,15 +560,15 @@ namespace EvtaRel.Duel
             // 直接攻撃の演出開始なので、最後に残っているダメージ演出を描画する
             retExes.Add(
                 new AllOutAttack(
-                    turnPlayerNo: playerNo,
-                    combatPerSlotLeaderResultList: combatResultList,
-                    attackUnitNames: attackUnitNames,
-                    hasRemains: hasRemains,
-                    isPerfectVictory: isPerfectVictory,
-                    isBlitzMatch: true,
-                    isLeaderAwakenable: false,
-                    isLeaderAwakening: false,
-                    isLeaderTrialCompleteEnable: false
+                    playerNo,
+                    combatResultList,
+                    attackUnitNames,
+                    !hasRemains,
+                    isPerfectVictory,
+                    true,
+                    false,
+                    false,
+                    false
                 )
             );
 

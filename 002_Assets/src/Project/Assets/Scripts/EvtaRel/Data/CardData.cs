@@ -13,7 +13,7 @@ namespace EvtaRel.Data
 	{
 		public static bool IsCharacterCard(this CardType cardType)
 		{
-			return (cardType == CardType.CharacterCard) || (cardType == CardType.RangeCharacterCard);
+			return (cardType == CardType.MeleeCharacterCard) || (cardType == CardType.RangeCharacterCard);
 		}
 	}
 

@@ -26,7 +26,7 @@ namespace EvtaRel.Duel {
 		public override List<IExecution> ProcessAttacked(Duel duel, int id, int? attackerId, AttackedType attackedType, ref int damage)
 		{
 			var execute = new List<IExecution>();
-			if (attackedType != AttackedType.Attack)
+			if (attackedType != AttackedType.Battle)
 				return execute;
 			// ダメージを0にする。
 			damage = 0;

@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using System.Linq;
+using EvtaRel;
+using EvtaRel.Data;
+using EvtaRel.Duel;
+using EvtaRel.Duel.Action;
+using EvtaRel.Duel.AI;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Tests.Duel
+{
+    /// <summary>
+    /// The duel rules (EvtaRel) through EvtaRel.Duel.Duel built from a DuelParameter, as the game builds it.
+    /// </summary>
+    public class DuelRuleTests
+    {
+        // Cards of the test decks: "Hero" costs nothing, "Giant" costs more than a player has at the start.
+        private const string CardsJson = @"{
+            ""Hero"":  { ""name"": ""Hero"",  ""cardType"": ""MeleeCharacterCard"", ""rarity"": ""Common"", ""season"": ""S1"", ""cost"": 0, ""hp"": 3, ""atk"": 3 },
+            ""Giant"": { ""name"": ""Giant"", ""cardType"": ""MeleeCharacterCard"", ""rarity"": ""Rare"",   ""season"": ""S1"", ""cost"": 5, ""hp"": 9, ""atk"": 9 }
+        }";
+
+        private class TestCards : ICardFactory
+        {
+            private readonly Dictionary<string, CardData> cards = JsonConvert.DeserializeObject<Dictionary<string, CardData>>(CardsJson);
+            public CardData GetCardData(CardDesc desc) { return cards[desc.Name]; }
+            public CardData GetCardData(string name) { return cards.TryGetValue(name, out var data) ? data : null; }
+            public List<string> GetAllCardNames() { return cards.Keys.ToList(); }
+        }
+
+        private static readonly TestCards Cards = new TestCards();
+        private static readonly TriggerTable Triggers = new TriggerTable(new Dictionary<string, List<TriggerData>>());
+        private static readonly CardLevelEnhanceTable Enhance = new CardLevelEnhanceTable(new Dictionary<CardRarity, List<int>>());
+        private static readonly TurnByCosmicFragmentTable Fragments = new TurnByCosmicFragmentTable(new Dictionary<string, TurnByCosmicFragmentData>());
+
+        private static SynergyTable Synergies()
+        {
+            return new SynergyTable { SynergyDataTable = JsonSheet<string, SynergyData>.Deserialize("{}") };
+        }
+
+        private static EvtaRel.Duel.Duel NewPveDuel()
+        {
+            // four cards: the whole deck is the opening hand
+            var deck = new List<CardInfo> { new CardInfo("Hero", 1), new CardInfo("Giant", 1), new CardInfo("Hero", 1), new CardInfo("Hero", 1) };
+            var parameter = new DuelParameter(DuelType.PVE, PlayerNo.Player1,
+                new[] { new Leader("LeaderA", 20, false), new Leader("LeaderB", 20, false) },
+                new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
+                new[] { new DeckInfo("Mine", "LeaderA", deck), new DeckInfo("AI", "LeaderB", deck.ToList()) },
+                new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
+                0, new[] { 0, 0 }, 0, new List<int> { 60 }, false);
+            return new EvtaRel.Duel.Duel(parameter, Cards, Triggers, Synergies(), Enhance, Fragments, new BattleConfigData(), null);
+        }
+
+        // Ends phases as the game does until the turn player may act.
+        private static void ToMainPhase(EvtaRel.Duel.Duel duel)
+        {
+            for (var i = 0; i < 20 && duel.Phase != Phase.MainPhase; i++)
+            {
+                duel.ExecuteAction(duel.CreateEndPhaseAction(false));
+            }
+            Assert.Equal(Phase.MainPhase, duel.Phase);
+        }
+
+        private static int HandCard(EvtaRel.Duel.Duel duel, PlayerNo playerNo, string name)
+        {
+            return duel.GetPlayer(playerNo).GetHand().GetCardList().First(card => card.Name == name).CardId;
+        }
+
+        [Fact]
+        public void RecruitPutsTheCharacterOnItsSlotAndIsRefusedWhereItsRuleSays()
+        {
+            var duel = NewPveDuel();
+            ToMainPhase(duel);
+            var me = duel.TurnSide;
+            var other = me.GetOppositePlayerNo();
+
+            // refused: too expensive, not this player's turn
+            var giant = HandCard(duel, me, "Giant");
+            Assert.False(DuelProcessor.ValidateAction(duel, new DuelActionRecruitCharacter(me, giant, SlotEnum.Slot5)));
+            Assert.False(DuelProcessor.ValidateAction(duel, new DuelActionRecruitCharacter(other, HandCard(duel, other, "Hero"), SlotEnum.Slot5)));
+            var refused = duel.ExecuteAction(new DuelActionRecruitCharacter(me, giant, SlotEnum.Slot5));
+            Assert.Equal("RecoverHandWhenUseCardActionFail", Assert.Single(refused).name);
+            Assert.Null(duel.Battlefield.GetSlot(SlotEnum.Slot5).GetCharacter());
+
+            var hero = HandCard(duel, me, "Hero");
+            duel.ExecuteAction(new DuelActionRecruitCharacter(me, hero, SlotEnum.Slot5));
+
+            var character = duel.Battlefield.GetSlot(SlotEnum.Slot5).GetCharacter();
+            Assert.Equal(hero, character.CardId);
+            Assert.Equal(me, character.Controller);
+            Assert.Equal(3, character.GetHp());
+            Assert.Null(duel.GetPlayer(me).GetHand().FindCardById(hero));
+            Assert.NotEqual(Phase.MainPhase, duel.Phase);
+
+            // refused: the slot is taken now
+            ToMainPhase(duel);
+            Assert.False(DuelProcessor.ValidateAction(duel, new DuelActionRecruitCharacter(duel.TurnSide, HandCard(duel, duel.TurnSide, "Hero"), SlotEnum.Slot5)));
+        }
+
+        [Fact]
+        public void MovingOntoAnEnemyAttacksItAndKnockedOutCharactersLeaveTheField()
+        {
+            var duel = NewPveDuel();
+            ToMainPhase(duel);
+            var first = duel.TurnSide;
+            duel.ExecuteAction(new DuelActionRecruitCharacter(first, HandCard(duel, first, "Hero"), SlotEnum.Slot5));
+            ToMainPhase(duel);
+            var second = duel.TurnSide;
+            Assert.NotEqual(first, second);
+            var defender = HandCard(duel, second, "Hero");
+            duel.ExecuteAction(new DuelActionRecruitCharacter(second, defender, SlotEnum.Slot4));
+            ToMainPhase(duel);
+
+            // a character may not move onto an ally, nor further than its neighbours
+            Assert.False(DuelProcessor.ValidateAction(duel, new DuelActionMoveCharacter(first, SlotEnum.Slot5, SlotEnum.Slot5)));
+            Assert.False(DuelProcessor.ValidateAction(duel, new DuelActionMoveCharacter(first, SlotEnum.Slot5, SlotEnum.Slot12)));
+
+            var attacker = duel.Battlefield.GetSlot(SlotEnum.Slot5).GetCharacter().CardId;
+            duel.ExecuteAction(new DuelActionMoveCharacter(first, SlotEnum.Slot5, SlotEnum.Slot4));
+
+            // 3 attack against 3 HP both ways: both are knocked out and go to their owners' used zones
+            Assert.Null(duel.Battlefield.FindCharacter(attacker));
+            Assert.Null(duel.Battlefield.FindCharacter(defender));
+            Assert.NotNull(duel.GetPlayer(first).GetUsedZone().FindCardById(attacker));
+            Assert.NotNull(duel.GetPlayer(second).GetUsedZone().FindCardById(defender));
+            Assert.Equal(1, duel.GetPlayer(first).Records.Get(ObjectiveType.KnockOut));
+        }
+
+        [Fact]
+        public void TheDuelSerialisesToJsonAndBackToTheSameState()
+        {
+            var duel = NewPveDuel();
+            ToMainPhase(duel);
+            duel.ExecuteAction(new DuelActionRecruitCharacter(duel.TurnSide, HandCard(duel, duel.TurnSide, "Hero"), SlotEnum.Slot7));
+
+            var json = duel.Serialize();
+            var restored = EvtaRel.Duel.Duel.Deserialize(json, Cards, Triggers, Synergies(), Enhance, Fragments);
+
+            Assert.Equal(json, restored.Serialize());
+            Assert.Equal(duel.TurnSide, restored.TurnSide);
+            Assert.Equal(duel.Battlefield.GetSlot(SlotEnum.Slot7).GetCharacter().CardId, restored.Battlefield.GetSlot(SlotEnum.Slot7).GetCharacter().CardId);
+            Assert.Equal(duel.Battlefield.GetSlot(SlotEnum.Slot7).GetCharacter().Controller, restored.Battlefield.GetSlot(SlotEnum.Slot7).GetCharacter().Controller);
+        }
+    }
+}
