@@ -42,7 +42,11 @@ namespace Tests.Duel
         private static EvtaRel.Duel.Duel NewPveDuel()
         {
             // four cards: the whole deck is the opening hand
-            var deck = new List<CardInfo> { new CardInfo("Hero", 1), new CardInfo("Giant", 1), new CardInfo("Hero", 1), new CardInfo("Hero", 1) };
+            return NewPveDuel(new List<CardInfo> { new CardInfo("Hero", 1), new CardInfo("Giant", 1), new CardInfo("Hero", 1), new CardInfo("Hero", 1) });
+        }
+
+        private static EvtaRel.Duel.Duel NewPveDuel(List<CardInfo> deck)
+        {
             var parameter = new DuelParameter(DuelType.PVE, PlayerNo.Player1,
                 new[] { new Leader("LeaderA", 20, false), new Leader("LeaderB", 20, false) },
                 new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
@@ -141,6 +145,48 @@ namespace Tests.Duel
             Assert.Equal(duel.TurnSide, restored.TurnSide);
             Assert.Equal(duel.Battlefield.GetSlot(SlotEnum.Slot7).GetCharacter().CardId, restored.Battlefield.GetSlot(SlotEnum.Slot7).GetCharacter().CardId);
             Assert.Equal(duel.Battlefield.GetSlot(SlotEnum.Slot7).GetCharacter().Controller, restored.Battlefield.GetSlot(SlotEnum.Slot7).GetCharacter().Controller);
+        }
+
+        private static readonly System.Reflection.MethodInfo CalculateAction =
+            typeof(EvtaRel.Duel.Duel).Assembly.GetType("ClientMV.DuelScene.AICalculator").GetMethod("CalculateAction");
+
+        [Fact]
+        public void TheAiPlaysBothSidesOfAPveDuelToAWinner()
+        {
+            var deck = Enumerable.Repeat(new CardInfo("Hero", 1), 12).ToList();
+            var duel = NewPveDuel(deck);
+            for (var step = 0; step < 2000 && !duel.IsDuelEnd; step++)
+            {
+                if (duel.Phase != Phase.MainPhase)
+                {
+                    duel.ExecuteAction(duel.CreateEndPhaseAction(false));
+                    continue;
+                }
+                // the actions the AI may take: recruit a hand card to a slot, move a character
+                var playerNo = duel.TurnSide;
+                var candidates = new List<IDuelAction>();
+                foreach (var card in duel.GetPlayer(playerNo).GetHand().GetCardList())
+                {
+                    candidates.AddRange(duel.Battlefield.GetSlotEnumList().Select(slot => (IDuelAction)new DuelActionRecruitCharacter(playerNo, card.CardId, slot)));
+                }
+                foreach (var slot in duel.Battlefield.GetCharacterSlots(playerNo))
+                {
+                    candidates.AddRange(duel.Battlefield.GetSlotEnumList().Select(to => (IDuelAction)new DuelActionMoveCharacter(playerNo, slot.SlotEnum, to)));
+                }
+                candidates = candidates.Where(action => DuelProcessor.ValidateAction(duel, action)).ToList();
+                // ClientMV.DuelScene.AICalculator (internal, as the game's AIBrain calls it) scores them and picks one
+                var arguments = new object[] { duel, playerNo, duel.GetAIPlayer(playerNo), candidates };
+                var chosen = (IDuelAction)CalculateAction.Invoke(null, arguments);
+                duel.ExecuteAction(chosen ?? duel.CreateEndPhaseAction(false));
+                if (chosen != null)
+                {
+                    duel.GetAIPlayer(playerNo).EnqueueAIBestAction(chosen);
+                }
+            }
+
+            Assert.True(duel.IsDuelEnd);
+            Assert.True(duel.GetPlayer(duel.Winner.GetOppositePlayerNo()).HP <= 0);
+            Assert.True(duel.GetPlayer(duel.Winner).HP > 0);
         }
     }
 }
