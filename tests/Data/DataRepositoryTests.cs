@@ -1,0 +1,57 @@
+using System.IO;
+using System.Linq;
+using ClientMV.Data;
+using IxmeZa;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Tests.Data
+{
+	// DB is static: the tests of this class run one after another.
+	public class DataRepositoryTests
+	{
+		public DataRepositoryTests()
+		{
+			BundleResources.LocalPath = System.AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+		}
+
+		[Fact]
+		public void DBLoadsTheEncodedDataFilesAndAnswersLookups()
+		{
+			Assert.True(DB.IsInitialized);
+			Assert.Equal(1000, DB.CommonConstants["LeaderHpDefault"]);
+
+			var tips = DB.TipSentenceDataRepository;
+			Assert.Equal(new[] { "Tip_CosmicFragment", "Tip_Deck", "Tip_Synergy" }, tips.GetAllKeys().OrderBy(x => x));
+			Assert.Equal("Text/Tip/CosmicFragment", tips.GetData("Tip_CosmicFragment").SentenceKey);
+			Assert.Equal(3, tips.GetData("Tip_CosmicFragment").MinExposureLevel);
+
+			// an unknown id gives an empty tip shown at every level, as TipPresenter expects
+			var unknown = tips.GetData("NoSuchTip");
+			Assert.Equal(string.Empty, unknown.SentenceKey);
+			Assert.Equal(999, unknown.MaxExposureLevel);
+		}
+
+		[Fact]
+		public void SynergyTeamsTakeTheirCollectionAndMinionCards()
+		{
+			var synergy = DB.SynergyDataRepository;
+			Assert.Equal("Avengers", synergy.GetSynergyTeamByCharacter("IronManModel38TonyStark").Name);
+			Assert.Equal("Avengers", synergy.GetSynergyTeamByCharacter("BlackPantherTChalla").Name);
+			Assert.Equal("Asgard", synergy.GetSynergyTeamByCollectionName("AsgardRoyal").Name);
+			Assert.Equal("Asgard", synergy.GetSynergyTeamByCharacter("EinherjarGuard").Name);
+			Assert.Null(synergy.GetSynergyTeamByCharacter("ThanosWithInfinityGauntlet"));
+		}
+
+		[Fact]
+		public void MissingDataFileLeavesTheRepositoryEmpty()
+		{
+			BundleResources.LocalPath = Path.Combine(Path.GetTempPath(), "no-bundle-resources");
+			var tips = new TipSentenceDataRepository();
+			Assert.Empty(tips.GetAllKeys());
+			Assert.Null(BundleResources.LoadEncodedJson<object>("Data/TipSentenceData"));
+		}
+	}
+}
