@@ -1,0 +1,30 @@
+using System;
+using DrasaBex;
+
+namespace ClientMV.Protocol
+{
+	public partial class SilvervineRPC
+	{
+		private LoginHandler loginHandler;
+
+		public LoginHandler Login
+		{
+			get { return loginHandler ?? (loginHandler = new LoginHandler(connection)); }
+		}
+
+		public class LoginHandler
+		{
+			private readonly ISilvervineConnection connection;
+
+			public LoginHandler(ISilvervineConnection connection)
+			{
+				this.connection = connection;
+			}
+
+			public void SetTutorialProgressAsync(string newProgress, Action<Login_SetTutorialProgress.Ret> callback, Action<LogicError> errorCallback)
+			{
+				connection.SendAsync<Login_SetTutorialProgress.Arg, Login_SetTutorialProgress.Ret>("Login", "SetTutorialProgress", new Login_SetTutorialProgress.Arg(newProgress), callback, errorCallback);
+			}
+		}
+	}
+}
