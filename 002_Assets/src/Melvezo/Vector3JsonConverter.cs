@@ -1,0 +1,37 @@
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+namespace Melvezo
+{
+	/// <summary>
+	/// Vector3 을 {"x":..,"y":..,"z":..} 로 읽고 씁니다.
+	/// </summary>
+	public class Vector3JsonConverter : JsonConverter
+	{
+		public override bool CanConvert(Type objectType)
+		{
+			return objectType == typeof(Vector3);
+		}
+
+		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+		{
+			var obj = JObject.Load(reader);
+			return new Vector3((float)obj["x"], (float)obj["y"], (float)obj["z"]);
+		}
+
+		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+		{
+			var vector = (Vector3)value;
+			writer.WriteStartObject();
+			writer.WritePropertyName("x");
+			writer.WriteValue(vector.x);
+			writer.WritePropertyName("y");
+			writer.WriteValue(vector.y);
+			writer.WritePropertyName("z");
+			writer.WriteValue(vector.z);
+			writer.WriteEndObject();
+		}
+	}
+}
