@@ -3,6 +3,7 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Data;
 using IxmeZa;
+using ClientMV.Data;
 using System.Linq;
 using System.Text;
 using UnityEngine;
