@@ -46,6 +46,16 @@ namespace Tests.Data
 		}
 
 		[Fact]
+		public void OnlyCardsInsideTheirRenewalWindowAreRenewed()
+		{
+			var renewal = DB.CardRenewalDataRepository;
+			Assert.True(renewal.IsOpen);
+			Assert.Equal(new[] { "IronManModel38TonyStark" }, renewal.GetAllBeforeCard().Select(x => x.RawValue));
+			Assert.Equal(3, renewal.GetCardData("IronManModel38TonyStark").cost);
+			Assert.Equal(2100, renewal.EndTime.ToDateTime(DrasaBex.Timezone.UTC).Year);
+		}
+
+		[Fact]
 		public void MissingDataFileLeavesTheRepositoryEmpty()
 		{
 			BundleResources.LocalPath = Path.Combine(Path.GetTempPath(), "no-bundle-resources");
