@@ -1,5 +1,6 @@
 // Stands in for Master Audio (DarkTonic.MasterAudio.MasterAudio): the sound groups known by name, the playlists'
-// mute state, and the sounds asked to play (kept in PlayedSounds, since the stand-in's player makes no sound).
+// mute state, the sounds asked to play (kept in PlayedSounds, since the stand-in's player makes no sound), and the
+// playlist playing (kept in PlayingPlaylist; every start kept in StartedPlaylists).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,6 +24,24 @@ namespace DarkTonic.MasterAudio
         public static bool PlaylistsMuted { get; private set; }
 
         public static IList<string> PlayedSounds => playedSounds;
+
+        static readonly List<string> startedPlaylists = new List<string>();
+
+        public static IList<string> StartedPlaylists => startedPlaylists;
+
+        // The playlist playing, or null when none plays.
+        public static string PlayingPlaylist { get; private set; }
+
+        public static void StartPlaylist(string playlistName)
+        {
+            PlayingPlaylist = playlistName;
+            startedPlaylists.Add(playlistName);
+        }
+
+        public static void StopAllPlaylists()
+        {
+            PlayingPlaylist = null;
+        }
 
         void Awake()
         {

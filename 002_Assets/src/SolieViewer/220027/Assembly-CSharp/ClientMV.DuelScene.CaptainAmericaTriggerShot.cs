@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Melvezo;
-using Melvezo.Sound;
 using DG.Tweening;
 using ClientMV.Data;
 using ClientMV.Data.DB;

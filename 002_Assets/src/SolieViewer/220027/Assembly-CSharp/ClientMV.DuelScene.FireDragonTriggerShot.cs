@@ -1,5 +1,4 @@
 using Melvezo;
-using Melvezo.Sound;
 using DG.Tweening;
 using ClientMV.Data;
 using ClientMV.Data.DB;

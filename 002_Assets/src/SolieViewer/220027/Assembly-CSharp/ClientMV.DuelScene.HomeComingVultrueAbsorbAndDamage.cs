@@ -4,7 +4,6 @@ using ClientMV.Presentation;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using Melvezo;
-using Melvezo.Sound;
 using DG.Tweening;
 using IxmeZa;
 using Silvervine.VoiceLogManager;
