@@ -1,0 +1,21 @@
+// Stands in for the Unity engine: UnityEngine.AudioSource, a sound player on a GameObject. It makes no sound: it keeps
+// whether it plays and whether it loops.
+namespace UnityEngine
+{
+	public class AudioSource : Behaviour
+	{
+		public bool loop { get; set; }
+
+		public bool isPlaying { get; private set; }
+
+		public void Play()
+		{
+			isPlaying = true;
+		}
+
+		public void Stop()
+		{
+			isPlaying = false;
+		}
+	}
+}
