@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Ionic.Zip;
-using ClientMV.CommonTools;
 using ClientMV.Presentation;
 using Ionic.Zlib;
 using Melvezo;

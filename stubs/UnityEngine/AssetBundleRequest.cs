@@ -1,0 +1,16 @@
+// Stands in for the Unity engine: UnityEngine.AssetBundleRequest, an asset load from a bundle, finished on the next frame.
+namespace UnityEngine
+{
+	public class AssetBundleRequest : AsyncOperation
+	{
+		internal AssetBundleRequest(Object loaded, Object[] all) : base(() => { })
+		{
+			asset = loaded;
+			allAssets = all ?? (loaded != null ? new[] { loaded } : new Object[0]);
+		}
+
+		public Object asset { get; }
+
+		public Object[] allAssets { get; }
+	}
+}
