@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ClientMV.Presentation;
 using UnityEngine;
 using UnityEngine.Animations;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
 using UnityEngine.Playables;
 using UnityEngine.Timeline;

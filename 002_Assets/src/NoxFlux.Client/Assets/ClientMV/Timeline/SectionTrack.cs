@@ -1,7 +1,6 @@
 using ClientMV.Presentation;
 using Melvezo;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Playables;
 using UnityEngine.Timeline;
 

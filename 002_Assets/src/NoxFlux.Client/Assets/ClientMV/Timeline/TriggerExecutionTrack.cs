@@ -7,7 +7,6 @@ using EvtaRel.Duel.Execution;
 using Melvezo;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Playables;
 using UnityEngine.Timeline;
 
