@@ -1,7 +1,3 @@
-<<<<<<< HEAD
-// Stands in for the Unity engine: UnityEngine.AssetBundle, a packed file of assets. No bundle format is read here, so loading a
-// bundle gives null, as Unity does for a file that holds no bundle; the members below serve a bundle that was loaded.
-=======
 // Stands in for the Unity engine: UnityEngine.AssetBundle. The asset server is not rebuilt: a bundle is a folder on this
 // machine, its assets the files in it, named without their extension. A text/json/bytes file loads as a TextAsset, an
 // image as a Texture2D; a GameObject or any other asset type is a blank placeholder of that type named after the file
@@ -10,38 +6,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
->>>>>>> h13
 namespace UnityEngine
 {
 	public class AssetBundle : Object
 	{
-<<<<<<< HEAD
-		private AssetBundle()
-		{
-		}
-
-		public static AssetBundle LoadFromFile(string path) => null;
-
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest(LoadFromFile(path));
-
-		public static AssetBundle LoadFromStream(System.IO.Stream stream) => null;
-
-		public string[] GetAllAssetNames() => new string[0];
-
-		public string[] GetAllScenePaths() => new string[0];
-
-		public Object LoadAsset(string name, System.Type type) => null;
-
-		public T LoadAsset<T>(string name) where T : Object => null;
-
-		public T[] LoadAllAssets<T>() where T : Object => new T[0];
-
-		public AssetBundleRequest LoadAssetAsync(string name, System.Type type) => new AssetBundleRequest(LoadAsset(name, type));
-
-		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest(LoadAsset<T>(name));
-
-		public void Unload(bool unloadAllLoadedObjects) => IsDestroyed = true;
-=======
 		private readonly string folder;
 
 		private AssetBundle(string folder)
@@ -55,6 +23,17 @@ namespace UnityEngine
 		{
 			return Directory.Exists(path) ? new AssetBundle(path) : null;
 		}
+
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest(LoadFromFile(path));
+
+		// A stream holds no folder: no bundle, as Unity gives for data that is not a bundle.
+		public static AssetBundle LoadFromStream(Stream stream) => null;
+
+		public string[] GetAllScenePaths() => new string[0];
+
+		public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
+
+		public T[] LoadAllAssets<T>() where T : Object => (T[])LoadAllAssetsAsync<T>().allAssets;
 
 		public string[] GetAllAssetNames()
 		{
@@ -83,6 +62,8 @@ namespace UnityEngine
 			return new AssetBundleRequest(LoadAsset(name, type), null);
 		}
 
+		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => LoadAssetAsync(name, typeof(T));
+
 		public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object
 		{
 			var assets = new List<T>();
@@ -97,9 +78,7 @@ namespace UnityEngine
 			return new AssetBundleRequest(all.Length > 0 ? all[0] : null, all);
 		}
 
-		public void Unload(bool unloadAllLoadedObjects)
-		{
-		}
+		public void Unload(bool unloadAllLoadedObjects) => IsDestroyed = true;
 
 		private static Object Load(string file, Type type)
 		{
@@ -130,6 +109,5 @@ namespace UnityEngine
 			asset.name = Path.GetFileNameWithoutExtension(file);
 			return asset;
 		}
->>>>>>> h13
 	}
 }

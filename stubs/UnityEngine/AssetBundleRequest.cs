@@ -1,20 +1,12 @@
-<<<<<<< HEAD
-// Stands in for the Unity engine: UnityEngine.AssetBundleRequest, an asset load from a bundle finished on the next frame.
-=======
 // Stands in for the Unity engine: UnityEngine.AssetBundleRequest, an asset load from a bundle, finished on the next frame.
->>>>>>> h13
 namespace UnityEngine
 {
 	public class AssetBundleRequest : AsyncOperation
 	{
-<<<<<<< HEAD
-		internal AssetBundleRequest(Object loaded) : base(() => { })
+		internal AssetBundleRequest(Object loaded) : this(loaded, null)
 		{
-			asset = loaded;
 		}
 
-		public Object asset { get; }
-=======
 		internal AssetBundleRequest(Object loaded, Object[] all) : base(() => { })
 		{
 			asset = loaded;
@@ -24,6 +16,5 @@ namespace UnityEngine
 		public Object asset { get; }
 
 		public Object[] allAssets { get; }
->>>>>>> h13
 	}
 }

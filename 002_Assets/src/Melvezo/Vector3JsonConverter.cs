@@ -10,7 +10,6 @@ namespace Melvezo
 	/// </summary>
 	public class Vector3JsonConverter : JsonConverter
 	{
-<<<<<<< HEAD
 		public override bool CanConvert(Type type)
 		{
 			return type == typeof(Vector3);
@@ -27,36 +26,12 @@ namespace Melvezo
 			writer.WritePropertyName("z");
 			writer.WriteValue(v.z);
 			writer.WriteEndObject();
-=======
-		public override bool CanConvert(Type objectType)
-		{
-			return objectType == typeof(Vector3);
->>>>>>> hdata
 		}
 
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
-<<<<<<< HEAD
 			JObject obj = JObject.Load(reader);
 			return new Vector3((float)obj["x"], (float)obj["y"], (float)obj["z"]);
 		}
-=======
-			var obj = JObject.Load(reader);
-			return new Vector3((float)obj["x"], (float)obj["y"], (float)obj["z"]);
-		}
-
-		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
-		{
-			var vector = (Vector3)value;
-			writer.WriteStartObject();
-			writer.WritePropertyName("x");
-			writer.WriteValue(vector.x);
-			writer.WritePropertyName("y");
-			writer.WriteValue(vector.y);
-			writer.WritePropertyName("z");
-			writer.WriteValue(vector.z);
-			writer.WriteEndObject();
-		}
->>>>>>> hdata
 	}
 }
