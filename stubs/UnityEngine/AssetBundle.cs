@@ -28,6 +28,8 @@ namespace UnityEngine
 
 		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest(LoadAsset<T>(name));
 
+		public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object => new AssetBundleRequest(null, LoadAllAssets<T>());
+
 		public void Unload(bool unloadAllLoadedObjects) => IsDestroyed = true;
 	}
 }

@@ -3,11 +3,18 @@ namespace UnityEngine
 {
 	public class AssetBundleRequest : AsyncOperation
 	{
-		internal AssetBundleRequest(Object loaded) : base(() => { })
+		internal AssetBundleRequest(Object loaded) : this(loaded, loaded != null ? new[] { loaded } : new Object[0])
+		{
+		}
+
+		internal AssetBundleRequest(Object loaded, Object[] all) : base(() => { })
 		{
 			asset = loaded;
+			allAssets = all;
 		}
 
 		public Object asset { get; }
+
+		public Object[] allAssets { get; }
 	}
 }

@@ -13,6 +13,14 @@ namespace UnityEngine
 		{
 		}
 
+		public static void TexCoord2(float x, float y)
+		{
+		}
+
+		public static void Vertex3(float x, float y, float z)
+		{
+		}
+
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor)
 		{
 		}

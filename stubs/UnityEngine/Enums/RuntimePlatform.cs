@@ -11,5 +11,6 @@ namespace UnityEngine
 		Android = 11,
 		LinuxPlayer = 13,
 		LinuxEditor = 16,
+		WebGLPlayer = 17,
 	}
 }
