@@ -78,8 +78,6 @@ namespace UnityEngine
 			return new AssetBundleRequest(all.Length > 0 ? all[0] : null, all);
 		}
 
-		public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object => new AssetBundleRequest(null, LoadAllAssets<T>());
-
 		public void Unload(bool unloadAllLoadedObjects) => IsDestroyed = true;
 
 		private static Object Load(string file, Type type)

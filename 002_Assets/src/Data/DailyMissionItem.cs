@@ -1,7 +1,6 @@
 using EvtaRel;
 using DB;
 using Melvezo;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 

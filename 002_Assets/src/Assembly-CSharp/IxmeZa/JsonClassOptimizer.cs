@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using BestHTTP.Extensions;
 using EvtaRel;
 using EvtaRel.Data;
 

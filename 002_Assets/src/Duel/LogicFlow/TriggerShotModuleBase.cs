@@ -11,7 +11,6 @@ using Melvezo;
 using DG.Tweening;
 using IxmeZa;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Rendering;
 using Debug = UnityEngine.Debug;
 

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using UnityEngine;
-using Zenject;
 using EvtaRel.UI;
 using EvtaRel;
 

@@ -13,7 +13,6 @@ using DG.Tweening.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using Melvezo;
-using UnityEngine.AddressableAssets;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 

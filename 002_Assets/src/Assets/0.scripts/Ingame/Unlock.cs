@@ -28,7 +28,6 @@ using ClientMV.Model;
 using Melvezo;
 using ClientMV;
 using Browser;
-using PopupRequest = Browser.PopupRequest;
 using Newtonsoft.Json;
 
 namespace ClientMV.Unlock

@@ -11,7 +11,6 @@ using DrasaBex;
 using ClientMV.Protocol;
 using ClientMV.UI.Modal;
 using ClientMV.Atomics;
-using Coffee.UIExtensions;
 using ClientMV.Atomics.UI.Tutorial;
 using ClientMV.UI.Tutorial;
 using System.Linq;

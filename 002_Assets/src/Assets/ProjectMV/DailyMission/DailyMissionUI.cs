@@ -4,7 +4,6 @@ using ClientMV.UI;
 using ClientMV.UI.Modal;
 using ClientMV.UI.Scroll;
 using ClientMV.UI.Tab;
-using Coffee.UIExtensions;
 using Melvezo;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using ClientMV.Cutscene.Insert;
 

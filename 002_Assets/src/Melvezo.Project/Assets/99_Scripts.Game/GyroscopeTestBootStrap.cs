@@ -6,7 +6,6 @@ using ClientMV.DebugMenu;
 using Melvezo;
 using EvtaRel.Data;
 using ClientMV.Data;
-using DigitalRuby.ThunderAndLightning;
 using ClientMV.UI.Effect;
 using ClientMV;
 

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using EvtaRel.View.Duel.Presentation;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Playables;
 using ClientMV.DuelScene;
 

@@ -1,4 +1,3 @@
-using UnityEngine.Assertions;
 using EvtaRel.Duel;
 using EvtaRel.StageFactory;
 using EvtaRel.Datasheets;

@@ -6,7 +6,6 @@ using ClientMV.UI.Effect;
 using ClientMV.UI.StateSelector;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using Melvezo;
 

@@ -1,4 +1,3 @@
-using UnityEngine.Assertions;
 
 namespace ClientMV.Roguelike
 {

@@ -7,7 +7,6 @@ using DG.Tweening;
 using IxmeZa;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace ClientMV.UI

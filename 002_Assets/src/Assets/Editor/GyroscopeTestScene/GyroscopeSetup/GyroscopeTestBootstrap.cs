@@ -6,7 +6,6 @@ using ClientMV.DuelScene;
 using EvtaRel.Data;
 using UnityEngine;
 using UnityEngine.UI;
-using B1.OpenApi;
 
 internal partial class GyroscopeTestBootstrap : UnityEngine.MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using Melvezo;
-using SgLib;
 using UnityEngine.EventSystems;
 
 namespace ClientMV

@@ -1,5 +1,4 @@
 using Melvezo;
-using SgLib;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using UnityEngine;

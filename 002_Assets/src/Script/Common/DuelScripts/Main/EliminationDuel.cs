@@ -5,7 +5,6 @@ using EvtaRel.Duel.Execution;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using UnityEngine.Assertions;
 using EvtaRel.Duel.Score;
 
 namespace EvtaRel.Duel

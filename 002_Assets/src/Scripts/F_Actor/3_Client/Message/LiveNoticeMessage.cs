@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Google.Protobuf;
-using Google.Protobuf.Collections;
 using UnityEngine;
 using IxmeZa.Transfer;
 using Silvervine;

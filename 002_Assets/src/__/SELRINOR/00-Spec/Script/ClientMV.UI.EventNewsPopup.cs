@@ -11,8 +11,6 @@ using SELRINOR.Network;
 using DrasaBex;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
-using UnityEngine.UI.Extensions.Examples.ScrollView;
 
 namespace ClientMV.UI
 {

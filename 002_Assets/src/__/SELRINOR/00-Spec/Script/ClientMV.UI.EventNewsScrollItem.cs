@@ -10,7 +10,6 @@ using Melvezo.ToyModule;
 using DrasaBex;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions.Examples.ScrollView;
 
 namespace ClientMV.UI
 {

@@ -5,7 +5,6 @@ using Silvervine.Client.NET.Data.Catalog;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using UnityEngine;
-using UnityEngine.ResourceManagement.AsyncOperations;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
 using Object = UnityEngine.Object;

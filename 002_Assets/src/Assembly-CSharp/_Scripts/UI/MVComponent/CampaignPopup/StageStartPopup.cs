@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.ProceduralImage;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Data;

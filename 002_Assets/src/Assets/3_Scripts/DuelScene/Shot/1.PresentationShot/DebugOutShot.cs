@@ -1,5 +1,4 @@
 using ClientMV.Presentation;
-using UniRx;
 using UnityEngine;
 
 using Melvezo;

@@ -7,7 +7,6 @@ using ClientMV.Sound;
 using Melvezo;
 using IxmeZa;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 
 namespace ClientMV.UI.OriginalStory

@@ -11,7 +11,6 @@ namespace ClientMV.Data
     using DG.Tweening;
     using DG.Tweening.Core.Easing;
     using DG.Tweening.Plugins;
-    using DG.Tweening.Plugins.Core.PathCore;
     using IxmeZa;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Converters;

@@ -7,7 +7,6 @@ using DarkTonic.MasterAudio;
 using DG.Tweening;
 using Melvezo;
 using IxmeZa;
-using Luna.Metadata;
 using ClientMV.CameraPostEffect;
 using ClientMV.Cutscene.Take;
 using ClientMV.Cutscene.Take.Show;

@@ -7,7 +7,6 @@ using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using Melvezo;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace ClientMV.DuelScene
 {

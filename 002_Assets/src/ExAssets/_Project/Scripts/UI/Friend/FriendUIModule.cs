@@ -24,7 +24,6 @@ using DG.Tweening;
 using DuelEvent;
 using SELRINOR.Network;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.SceneManagement;
 using Random = UnityEngine.Random;
 

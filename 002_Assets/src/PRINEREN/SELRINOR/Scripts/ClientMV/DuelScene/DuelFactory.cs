@@ -20,7 +20,6 @@ using Melvezo.ToyModule;
 using SELRINOR;
 using SELRINOR.Network;
 using UnityEngine;
-using UnityEngine.Assertions;
 namespace ClientMV.DuelScene
 {
     public static class DuelFactory

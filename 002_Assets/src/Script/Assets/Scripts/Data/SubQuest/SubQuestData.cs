@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using UnityEngine;
 using Melvezo;
-using UnityEngine.Assertions;
 using EvtaRel.Duel;
 using IxmeZa;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Melvezo;
-using UnityEngine.Assertions;
 using EvtaRel.Duel;
 using IxmeZa;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using EvtaRel.Duel.Execution;
-using MoonCard.Common;
 using System;
 
 namespace EvtaRel.Duel.Action

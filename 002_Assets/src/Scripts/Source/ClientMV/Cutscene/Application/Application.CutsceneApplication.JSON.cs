@@ -15,7 +15,6 @@ using DG.Tweening;
 using Ionic.Zlib;
 using Silvervine.Client.NET.UI;
 using Spine;
-using Spine.Unity.Modules;
 using UnityEngine;
 using UnityEngine.Timeline;
 using UnityEngine.Networking;

@@ -16,7 +16,6 @@ using Ionic.Zlib;
 using Silvervine.Client.NET.UI;
 using Silvervine.Core.NET;
 using Spine;
-using Spine.Unity.Modules;
 using UnityEngine;
 using UnityEngine.Timeline;
 using UnityEngine.Networking;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using UnityEngine.AI;
 using System;
 using ClientMV.Data.DB;
 using ClientMV.Localization;

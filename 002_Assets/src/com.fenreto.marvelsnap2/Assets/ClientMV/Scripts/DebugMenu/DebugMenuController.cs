@@ -24,7 +24,6 @@ using ClientMV.Cutscene;
 using System;
 using ClientMV.Presentation;
 using ClientMV.Glossary;
-using TMPro;
 using ClientMV.UI.Modal;
 using ClientMV.UI.LanguageSetting;
 using ClientMV.UI.Setting;

@@ -6,7 +6,6 @@ using Melvezo;
 using IxmeZa;
 using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace ClientMV

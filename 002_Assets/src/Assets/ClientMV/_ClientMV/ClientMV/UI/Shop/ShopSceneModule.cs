@@ -10,7 +10,6 @@ using Melvezo.ToyModule;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
-using TMPro;
 using ClientMV.Modal;
 using ToyModule.ActionModule;
 using ClientMV.Presentation.Scenes;

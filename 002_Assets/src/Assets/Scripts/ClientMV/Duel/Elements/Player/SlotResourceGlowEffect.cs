@@ -1,6 +1,5 @@
 using Melvezo;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace ClientMV.DuelScene
 {

@@ -4,7 +4,6 @@ using Sirenix.OdinInspector;
 using EvtaRel.Data;
 using ClientMV.Data.DB;
 using ClientMV.AssetBundle;
-using UnityEngine.Assertions;
 using IxmeZa;
 
 namespace ClientMV.DuelScene

@@ -1,6 +1,5 @@
 using ClientMV.CommonTools;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace ClientMV.DuelScene
 {

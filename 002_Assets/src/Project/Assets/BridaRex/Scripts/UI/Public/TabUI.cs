@@ -3,12 +3,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System.Collections.Generic;
-using Onestore;
 using DarkTonic.MasterAudio;
 using System;
 using Melvezo;
 
-using DigitalOpus.MB.Core;
 using Sirenix.OdinInspector;
 
 namespace ClientMV.UI.Tab

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 using Melvezo;
 
-using NGUI.Types;
 
 using ClientMV.Data.DB;
 using ClientMV.Localization;

@@ -7,7 +7,6 @@ using ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using ClientMV.Localization;
 
-using NGUI.Types;
 
 using EvtaRel;
 using EvtaRel.Data;

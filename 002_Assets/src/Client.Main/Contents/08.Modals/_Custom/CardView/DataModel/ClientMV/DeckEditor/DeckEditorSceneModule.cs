@@ -21,7 +21,6 @@ using AssetImpl;
 using AssetImpl.DB;
 using EvtaRel.ServerControl;
 using EvtaRel.ServerControl.Data;
-using LocalNotification;
 
 namespace ClientMV.DeckEditor
 {
