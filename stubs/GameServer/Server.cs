@@ -19,6 +19,9 @@ namespace GameServer
         // Login: the client's login parameters in; false kicks it with KickReason.LoginFailed. null lets every login in.
         public Func<Dictionary<string, string>, bool> LoginCheck;
 
+        // Called on the server's thread when a session has logged in (its id), after LoginOK: the place to Push what a new session gets.
+        public Action<long> LoggedIn;
+
         private readonly bool useWeakEncryption;
         private readonly TcpListener listener;
         private readonly Thread thread;
@@ -73,6 +76,19 @@ namespace GameServer
                     {
                         Kick(session.Peer, reason);
                     }
+                }
+            }
+        }
+
+        // Sends a game-logic message of the server's own (not an answer) to the session; kept until acknowledged.
+        public void Push(long sessionId, byte[] payload)
+        {
+            lock (sync)
+            {
+                Session session;
+                if (sessions.TryGetValue(sessionId, out session))
+                {
+                    SendGameLogic(session, payload);
                 }
             }
         }
@@ -191,6 +207,10 @@ namespace GameServer
 
                 Send(peer, new SC_LoginOK(session.Id, session.Secret, null));
                 Send(peer, new SC_SetSessionKey(session.Key));
+                if (LoggedIn != null)
+                {
+                    LoggedIn(session.Id);
+                }
             }
             else if (msgType == MessageTypeCS.RepairSession)
             {
@@ -245,10 +265,7 @@ namespace GameServer
                     }
                     if (answer != null)
                     {
-                        uint id = ++session.LastSentMessageId;
-                        ArraySegment<byte> encoded = Encode(new SC_GameLogicMessage(id, new ArraySegment<byte>(answer)));
-                        session.Unacked.Enqueue(new KeyValuePair<uint, ArraySegment<byte>>(id, encoded));
-                        peer.Stream.Send(encoded);
+                        SendGameLogic(session, answer);
                     }
                 }
                 // A message already taken (sent again after a repair) is acknowledged again.
@@ -269,6 +286,17 @@ namespace GameServer
                 Send(peer, new SC_Pong());
             }
             // MessageTypeCS.DebugCommand: this stand-in has no debug commands.
+        }
+
+        private void SendGameLogic(Session session, byte[] payload)
+        {
+            uint id = ++session.LastSentMessageId;
+            ArraySegment<byte> encoded = Encode(new SC_GameLogicMessage(id, new ArraySegment<byte>(payload)));
+            session.Unacked.Enqueue(new KeyValuePair<uint, ArraySegment<byte>>(id, encoded));
+            if (session.Peer != null)
+            {
+                session.Peer.Stream.Send(encoded);
+            }
         }
 
         private void Attach(Peer peer, Session session)

@@ -88,6 +88,21 @@ namespace SELRINOR.Network
 
 		}
 
+		[Handler]
+		private void OnDocumentResync(ClientMV.Connect.DocumentResyncReceived msg)
+		{
+			if (User == null || User.DocId != msg.DocId)
+				Initialize(msg.DocId, msg.Tables);
+			else
+				ResyncDocumentTable(msg.Tables);
+		}
+
+		[Handler]
+		private void OnDocumentPatch(ClientMV.Connect.DocumentPatchReceived msg)
+		{
+			PatchDocument(msg.Patch);
+		}
+
 		public void PatchDocument(DocumentPatch docPatch)
 		{
 			if (docPatch == null)

@@ -1,9 +1,6 @@
 using Ionic.Zip;
 using Silvervine.Client.NET;
-using Silvervine.Client.NET.Presentation;
 using Silvervine.Core.NET;
-using Silvervine.Core.NET.JSON;
-using Silvervine.DatabaseReplication.NET;
 
 namespace ClientMV.Connect
 {

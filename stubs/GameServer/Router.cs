@@ -1,0 +1,92 @@
+// Stands in for the game server: the game's requests, in the JSON that 002's ClientMV.Connect.SilvervineConnection
+// sends inside a game-logic message ({"id","category","method","arg"}), answered from the UserState it keeps
+// ({"id","ret"} or {"id","error":{"msg"}}); the user document's resync ({"resync":{"docId","tables"}}) is pushed after
+// login and each change goes back in the answer's userPatch. DocumentPatch/DocumentTableResync: 004's binary, base64.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using DrasaBex;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class Router
+    {
+        public readonly UserState User;
+        private readonly Server server;
+
+        public Router(Server server, UserState user)
+        {
+            this.server = server;
+            User = user;
+            server.Handler = Handle;
+            server.LoggedIn = OnLoggedIn;
+        }
+
+        private void OnLoggedIn(long sessionId)
+        {
+            var tables = new JArray();
+            foreach (DocumentTableResync table in User.Document.Resync())
+            {
+                tables.Add(ToBase64(table));
+            }
+            var resync = new JObject { ["docId"] = User.Document.DocId, ["tables"] = tables };
+            server.Push(sessionId, ToBytes(new JObject { ["resync"] = resync }));
+        }
+
+        private byte[] Handle(byte[] payload)
+        {
+            JObject request = JObject.Parse(Encoding.UTF8.GetString(payload));
+            var reply = new JObject { ["id"] = request["id"] };
+            try
+            {
+                reply["ret"] = Call(request.Value<string>("category") + "." + request.Value<string>("method"), (JObject)request["arg"]);
+            }
+            catch (GameLogicException e)
+            {
+                User.Document.TakePatch(); // a refused request changes nothing
+                reply["error"] = new JObject { ["msg"] = e.Message };
+            }
+            return ToBytes(reply);
+        }
+
+        private JObject Call(string method, JObject arg)
+        {
+            switch (method)
+            {
+                case "Deck.AddDeck":
+                    User.AddDeck(arg.Value<string>("deckName"), arg.Value<string>("leaderCard"), arg["cards"].ToObject<List<string>>());
+                    break;
+                case "Deck.ModifyDeck":
+                    User.ModifyDeck(arg.Value<int>("deckIndex"), arg.Value<string>("leaderCard"), arg["cards"].ToObject<List<string>>());
+                    break;
+                case "Deck.Rename":
+                    User.RenameDeck(arg.Value<int>("deckIndex"), arg.Value<string>("newName"));
+                    break;
+                case "Deck.DeleteDeck":
+                    User.DeleteDeck(arg.Value<int>("deckIndex"));
+                    break;
+                default:
+                    throw new GameLogicException("UNKNOWN_METHOD " + method);
+            }
+            return new JObject { ["userPatch"] = ToBase64(User.Document.TakePatch()) };
+        }
+
+        private static string ToBase64(ISerializable value)
+        {
+            var stream = new MemoryStream();
+            using (var w = new BinaryWriterForCpp(stream))
+            {
+                value.Serialize(w);
+            }
+            return Convert.ToBase64String(stream.ToArray());
+        }
+
+        private static byte[] ToBytes(JObject message)
+        {
+            return Encoding.UTF8.GetBytes(message.ToString(Formatting.None));
+        }
+    }
+}

@@ -1,0 +1,97 @@
+// Stands in for the game server: what it keeps of the user (account, level, money, cards, decks), in the user
+// document the client replicates. Fields in the order 002's rows read them (AccountRow, LevelAndExpRow, MoneyRow,
+// CardRow, DeckRow), table type ids as 002's DatabaseMetadata gives them.
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace GameServer
+{
+    public class UserState
+    {
+        public const int AccountTypeId = 2100000001;
+        public const int LevelAndExpTypeId = 2100000004;
+        public const int MoneyTypeId = 2100000007;
+        public const int CardTypeId = 2100000107;
+        public const int DeckTypeId = 2100000113;
+
+        public readonly ServerDocument Document;
+
+        public UserState(long userId, string userName, int level)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Document = new ServerDocument(userId);
+            Document.Add(AccountTypeId, null, userId, "account" + userId, userName, null, false, null, level, "", now, "", null, null, 1, null, null);
+            Document.Add(LevelAndExpTypeId, null, level, 0, null);
+        }
+
+        public void SetMoney(string moneyType, int free, int cash)
+        {
+            ServerDocument.Row row = Document.Find(MoneyTypeId, moneyType);
+            if (row == null)
+            {
+                Document.Add(MoneyTypeId, moneyType, free, cash);
+            }
+            else
+            {
+                Document.Update(row, free, cash);
+            }
+        }
+
+        public void AddCard(string cardName, int level)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Document.Add(CardTypeId, cardName, level, 0, now, now);
+        }
+
+        // Deck.AddDeck: every card must be one the user has.
+        public void AddDeck(string deckName, string leaderCard, List<string> cards)
+        {
+            CheckCards(cards);
+            Document.Add(DeckTypeId, null, deckName, leaderCard, JsonConvert.SerializeObject(cards));
+        }
+
+        public void ModifyDeck(int deckIndex, string leaderCard, List<string> cards)
+        {
+            ServerDocument.Row deck = Deck(deckIndex);
+            CheckCards(cards);
+            Document.Update(deck, deck.Fields[0], leaderCard, JsonConvert.SerializeObject(cards));
+        }
+
+        public void RenameDeck(int deckIndex, string newName)
+        {
+            ServerDocument.Row deck = Deck(deckIndex);
+            if (string.IsNullOrEmpty(newName))
+            {
+                throw new GameLogicException("INVALID_DECK_NAME");
+            }
+            Document.Update(deck, newName, deck.Fields[1], deck.Fields[2]);
+        }
+
+        public void DeleteDeck(int deckIndex)
+        {
+            Document.Delete(Deck(deckIndex));
+        }
+
+        private ServerDocument.Row Deck(int deckIndex)
+        {
+            List<ServerDocument.Row> decks = Document.Table(DeckTypeId);
+            if (deckIndex < 0 || deckIndex >= decks.Count)
+            {
+                throw new GameLogicException("INVALID_DECK_INDEX");
+            }
+            return decks[deckIndex];
+        }
+
+        private void CheckCards(List<string> cards)
+        {
+            foreach (string card in cards)
+            {
+                if (Document.Find(CardTypeId, card) == null)
+                {
+                    throw new GameLogicException("NOT_OWNED_CARD " + card);
+                }
+            }
+        }
+    }
+}
