@@ -30,5 +30,15 @@ namespace Melvezo
 				list.Add(default(T));
 			}
 		}
+
+		/// <summary>
+		/// index 자리에 마지막 요소를 옮겨 놓고 마지막을 지웁니다 (순서는 바뀝니다).
+		/// </summary>
+		public static void SwitchingRemoveAt<T>(this List<T> list, int index)
+		{
+			int last = list.Count - 1;
+			list[index] = list[last];
+			list.RemoveAt(last);
+		}
 	}
 }

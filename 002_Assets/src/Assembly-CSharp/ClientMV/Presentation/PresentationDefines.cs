@@ -2,13 +2,13 @@ using Melvezo;
 using EvtaRel;
 using System.Collections.Generic;
 using EvtaRel.Data;
-using EvtaRel.Data.Effect;
 
 namespace ClientMV.Presentation
 {
 	#region Base
 	public class PresentationMessageBase : MessageBase
 	{
+		public object Filter; // 스케줄러가 디스패치할 때 쓰는 필터
 	}
 
 	public class PresentationQueryBase : QueryBase

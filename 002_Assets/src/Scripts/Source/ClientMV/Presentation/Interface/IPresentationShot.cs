@@ -1,5 +1,4 @@
 using EvtaRel.Data;
-using Silvervine.Client.NET.Extensions;
 
 namespace ClientMV.Presentation
 {

@@ -1,7 +1,5 @@
 using EvtaRel.Data;
 using Silvervine.Client.NET;
-using Silvervine.Client.NET.Extensions;
-using Silvervine.Core.NET.Debug;
 
 namespace ClientMV.Presentation
 {
