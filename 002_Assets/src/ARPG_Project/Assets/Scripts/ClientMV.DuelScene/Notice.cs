@@ -1,7 +1,6 @@
 using ClientMV.AssetBundle;
 using ClientMV.Localization;
 using EvtaRel;
-using EvtaRel.Contents;
 using Melvezo;
 using DG.Tweening;
 using UnityEngine;

@@ -1,19 +1,14 @@
 using UnityEngine;
-using ClientMV.Data.Localization_OLD;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
 using ClientMV.CommonTools;
 using ClientMV.Data;
 using ClientMV.UI;
-using ClientMV.UI.Objects;
 using DG.Tweening;
 using Melvezo;
 using IxmeZa;
 using UnityEngine.UI;
-using ClientMV.DuelScene.Stage;
-using ClientMV.Scenes;
-using ClientMV.Scenes.Main;
-using ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 
 namespace ClientMV.DuelScene

@@ -1,5 +1,5 @@
 using ClientMV.CommonTools;
-using ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI;

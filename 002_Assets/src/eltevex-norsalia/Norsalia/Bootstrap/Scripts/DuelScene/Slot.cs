@@ -8,7 +8,7 @@ using DG.Tweening;
 using UnityEngine.UI;
 using ClientMV.UI.StateSelector;
 using ClientMV.Data;
-using ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Cutscene;
 using ClientMV.CommonTools;
 using ClientMV.Sound;
