@@ -25,6 +25,10 @@ namespace ClientMV.Presentation
         protected Dictionary<string, Ease> Easing;
         protected Data.TriggerPresentationData Trigger;
 
+        protected TriggerShotBase()
+        {
+        }
+
         protected TriggerShotBase(Data.TriggerPresentationData trigger)
         {
             Trigger = trigger;
