@@ -1,0 +1,52 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using GameServer;
+using Melvezo;
+using SELRINOR.Network;
+using Xunit;
+
+namespace Tests.Network
+{
+	// The game's RPCModule connected to the game-server stand-in on 127.0.0.1, pumped by GameSystem.Update as the frame loop does.
+	internal class Connected : IDisposable
+	{
+		public readonly Server Server = new Server(0);
+		public readonly Router Router;
+		public readonly RPCModule Rpc;
+
+		// modules: registered before RPCModule, as the bootstrap registers them before the start scene connects
+		public Connected(UserState user, params IModule[] modules)
+		{
+			Router = new Router(Server, user);
+			GameSystem.Cleanup();
+			GameSystem.Initialize();
+			foreach (IModule module in modules)
+			{
+				GameSystem.RegisterModule(module);
+			}
+			RPCModule.SetServerEndpoint(Server.Endpoint);
+			Rpc = new RPCModule();
+			GameSystem.RegisterModule(Rpc);
+			PumpUntil(() => Rpc.State == DrasaBex.Connection.State.ConnectionEstablished);
+		}
+
+		public void PumpUntil(Func<bool> done)
+		{
+			var watch = Stopwatch.StartNew();
+			while (!done())
+			{
+				Assert.True(watch.ElapsedMilliseconds < 5000, "timed out in state " + Rpc?.State);
+				GameSystem.Update();
+				Thread.Sleep(1);
+			}
+		}
+
+		public void Dispose()
+		{
+			GameSystem.UnregisterAllModules();
+			GameSystem.Cleanup();
+			Server.Dispose();
+		}
+	}
+}
