@@ -3,7 +3,7 @@ using System;
 namespace Melvezo
 {
 	/// <summary>
-	/// 질의(QueryBase)의 필드 중 핸들러가 답으로 채우는 것.
+	/// 질의를 처리한 쪽이 채워 돌려주는 필드.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public class QueryReplyAttribute : Attribute
