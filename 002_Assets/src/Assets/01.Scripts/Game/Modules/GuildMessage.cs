@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Melvezo;
-using AW.UI.Message;
-using AW.UI;
 using UnityEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

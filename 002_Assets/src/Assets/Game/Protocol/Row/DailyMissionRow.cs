@@ -1,5 +1,4 @@
 using EvtaRel;
-using SilvervineMV;
 using DrasaBex;
 
 namespace ClientMV.Protocol

@@ -1,6 +1,5 @@
 using EvtaRel;
 using Newtonsoft.Json;
-using SilvervineClient.NET;
 using DrasaBex;
 using System.Collections.Generic;
 using UnityEngine;

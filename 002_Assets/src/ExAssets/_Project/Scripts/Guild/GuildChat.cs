@@ -2,15 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Protocol;
 using EvtaRel;
-using EvtaRel.Vip;
 using Melvezo;
 using SELRINOR.Network;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ClientMV.ReddotIndicator;
 using ClientMV.UI;
-using ClientMV.UI.MailBox;
-using ServerCommon.Scheduler;
 
 namespace ClientMV
 {

@@ -1,14 +1,9 @@
 using System.Collections.Generic;
-using Google.Protobuf;
-using Google.Protobuf.Collections;
 using UnityEngine;
-using IxmeZa.Transfer;
 using Silvervine;
-using Silvervine.Transfer.Client;
 using ClientMV;
 using ClientMV.UI;
 using ClientMV.Data;
-using ClientMV.Journal;
 using Melvezo;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

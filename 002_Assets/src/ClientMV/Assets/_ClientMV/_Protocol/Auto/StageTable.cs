@@ -1,8 +1,6 @@
 using System;
 using System.Net.Sockets;
-using SilvervineClient;
 using DrasaBex;
-using ClientServerCommon;
 using EvtaRel;
 
 namespace ClientMV.Protocol

@@ -1,0 +1,50 @@
+using System;
+
+namespace EvtaRel
+{
+	// 1970-01-01 부터 센 날짜. TBorder(EpochDateBorder.*) 가 날짜가 바뀌는 시각을 정합니다.
+	public struct EpochDate<TBorder> : IEquatable<EpochDate<TBorder>> where TBorder : IEpochDateBorder
+	{
+		public readonly int RawValue;
+
+		private EpochDate(int rawValue)
+		{
+			RawValue = rawValue;
+		}
+
+		public static EpochDate<TBorder> FromRawValue(int rawValue)
+		{
+			return new EpochDate<TBorder>(rawValue);
+		}
+
+		public bool Equals(EpochDate<TBorder> other)
+		{
+			return RawValue == other.RawValue;
+		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is EpochDate<TBorder> && Equals((EpochDate<TBorder>)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return RawValue;
+		}
+
+		public static bool operator ==(EpochDate<TBorder> x, EpochDate<TBorder> y)
+		{
+			return x.Equals(y);
+		}
+
+		public static bool operator !=(EpochDate<TBorder> x, EpochDate<TBorder> y)
+		{
+			return !x.Equals(y);
+		}
+
+		public override string ToString()
+		{
+			return RawValue.ToString();
+		}
+	}
+}
