@@ -1,4 +1,5 @@
 using EvtaRel;
+using EpochDateBorder = EvtaRel.EpochDateBorder;
 using DrasaBex;
 using System;
 

@@ -1,4 +1,5 @@
 using DrasaBex;
+using EvtaRel;
 
 // [TESTING] ブースターパックのボーナスチケットを増やし、直ちに使用する
 namespace ClientMV.Protocol
