@@ -21,8 +21,8 @@ namespace GameServer
         {
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             Document = new ServerDocument(userId);
-            Document.Add(AccountTypeId, null, userId, "account" + userId, userName, null, false, null, level, "", now, "", null, null, 1, null, null);
-            Document.Add(LevelAndExpTypeId, null, level, 0, null);
+            Document.Add(AccountTypeId, "", userId, "account" + userId, userName, null, false, null, level, "", now, "", null, null, 1, null, null);
+            Document.Add(LevelAndExpTypeId, "", level, 0, null);
         }
 
         public void SetMoney(string moneyType, int free, int cash)

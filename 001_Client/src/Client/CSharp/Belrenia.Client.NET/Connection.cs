@@ -21,6 +21,9 @@ namespace DrasaBex
 
             Kicked,
             Disposed,
+
+            Connected = ConnectionEstablished, // StartSceneModule 이 부르는 이름
+            Ready = ConnectionEstablished, // ReconnectSceneMainModule 이 부르는 이름
         }
         private State state;
 

@@ -1,4 +1,5 @@
 using DrasaBex;
+using EvtaRel;
 
 namespace ClientMV.Protocol
 {

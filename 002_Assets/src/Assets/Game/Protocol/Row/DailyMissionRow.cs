@@ -1,5 +1,5 @@
 using EvtaRel;
-using SilvervineMV;
+using EpochDateBorder = EvtaRel.EpochDateBorder;
 using DrasaBex;
 
 namespace ClientMV.Protocol

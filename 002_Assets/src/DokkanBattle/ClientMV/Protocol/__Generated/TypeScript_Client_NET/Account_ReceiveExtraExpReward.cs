@@ -1,4 +1,5 @@
 using DrasaBex;
+using EvtaRel;
 
 // 追加で経験値報酬を受け取る
 namespace ClientMV.Protocol
