@@ -13,7 +13,8 @@ namespace ClientMV.UI
 
         protected virtual void Awake()
         {
-            injectionHelper.Fill(this);
+            // object 로 넘겨 파생 타입의 [SceneObject] 까지 채웁니다.
+            injectionHelper.Fill((object)this);
             GameSystem.RegisterObject(this);
         }
 
@@ -32,7 +33,12 @@ namespace ClientMV.UI
         protected virtual void OnDestroy()
         {
             GameSystem.UnregisterObject(this);
-            injectionHelper.Clear(this);
+            injectionHelper.Clear((object)this);
+        }
+
+        public void SetActive(bool active)
+        {
+            gameObject.SetActive(active);
         }
     }
 }

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Melvezo;
-using SgLib;
 using System;
 using System.Collections;
 using System.Collections.Generic;
