@@ -8,6 +8,7 @@ namespace ClientMV.UI
 		public class MVUIMessageBase : MessageBase
 		{
 			public GameObject GameObject;
+			public object Filter; // 보낸 쪽이 디스패치한 필터: MVUIInputModule 이 MVUIClick 등을 같은 필터로 다시 보냅니다
 		}
 
 		public class AssistClick : MVUIMessageBase { }
