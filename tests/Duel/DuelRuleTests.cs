@@ -147,9 +147,6 @@ namespace Tests.Duel
             Assert.Equal(duel.Battlefield.GetSlot(SlotEnum.Slot7).GetCharacter().Controller, restored.Battlefield.GetSlot(SlotEnum.Slot7).GetCharacter().Controller);
         }
 
-        private static readonly System.Reflection.MethodInfo CalculateAction =
-            typeof(EvtaRel.Duel.Duel).Assembly.GetType("ClientMV.DuelScene.AICalculator").GetMethod("CalculateAction");
-
         [Fact]
         public void TheAiPlaysBothSidesOfAPveDuelToAWinner()
         {
@@ -174,9 +171,8 @@ namespace Tests.Duel
                     candidates.AddRange(duel.Battlefield.GetSlotEnumList().Select(to => (IDuelAction)new DuelActionMoveCharacter(playerNo, slot.SlotEnum, to)));
                 }
                 candidates = candidates.Where(action => DuelProcessor.ValidateAction(duel, action)).ToList();
-                // ClientMV.DuelScene.AICalculator (internal, as the game's AIBrain calls it) scores them and picks one
-                var arguments = new object[] { duel, playerNo, duel.GetAIPlayer(playerNo), candidates };
-                var chosen = (IDuelAction)CalculateAction.Invoke(null, arguments);
+                // ClientMV.DuelScene.AICalculator scores them and picks one, as the game's AIBrain calls it
+                var chosen = ClientMV.DuelScene.AICalculator.CalculateAction(duel, playerNo, duel.GetAIPlayer(playerNo), ref candidates);
                 duel.ExecuteAction(chosen ?? duel.CreateEndPhaseAction(false));
                 if (chosen != null)
                 {
