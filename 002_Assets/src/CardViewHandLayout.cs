@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.AssetBundle;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using EvtaRel.Data;

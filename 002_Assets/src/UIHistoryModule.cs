@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ClientMV.Sound;
 using ClientMV.Presentation;
 using ClientMV.UI.Modal;
-using ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine;
 

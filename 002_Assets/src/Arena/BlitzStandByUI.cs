@@ -2,7 +2,6 @@ using System;
 using Melvezo;
 using IxmeZa;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;

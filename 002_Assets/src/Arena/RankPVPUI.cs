@@ -4,7 +4,6 @@ using System.Linq;
 using Melvezo;
 using IxmeZa;
 using ClientMV.Localization;
-using ClientMV.Data.DB;
 using EvtaRel.Duel;
 using Sirenix.OdinInspector;
 using ClientMV.Sound;

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using EvtaRel.Duel;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.Localization;
 using ClientMV.Presentation.SceneTransition;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Melvezo;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.UI.StateSelector;

@@ -3,7 +3,6 @@ using UnityEngine;
 using Melvezo;
 using UnityEngine.UI;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 using EvtaRel.Book;
 using EvtaRel;
 using ClientMV.UI;

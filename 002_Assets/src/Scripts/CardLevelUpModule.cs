@@ -2,7 +2,6 @@ using System;
 using Melvezo;
 using SELRINOR.Network;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
 using ClientMV.UI.DeckEditor;

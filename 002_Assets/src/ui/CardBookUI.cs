@@ -8,7 +8,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.ReddotIndicator;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;

@@ -10,7 +10,6 @@ using SELRINOR.Network.Message;
 using SELRINOR.Network.Message.DeckEdit;
 using ClientMV.Data;
 using ClientMV.Logic;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.StyleGuide;
 using SELRINOR.Network.Game.Payload;

@@ -8,7 +8,6 @@ using ClientMV.Presentation;
 using ClientMV.UI.MessagePopupModule;
 using EvtaRel.Duel;
 using ClientMV.Protocol;
-using ClientMV.Data.DB;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

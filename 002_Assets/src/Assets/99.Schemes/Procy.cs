@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using ClientMV.UI.Modal;
 using ClientMV.DeckEditor;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.Models;
 using ClientMV.Protocol;

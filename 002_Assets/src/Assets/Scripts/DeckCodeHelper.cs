@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using EvtaRel.Data;
 using Melvezo;
 using System;

@@ -6,7 +6,6 @@ using UnityEngine;
 using Melvezo;
 using static Melvezo.InitialExecution;
 using ClientMV.Localization;
-using ClientMV.Data.DB;
 
 namespace ClientMV
 {

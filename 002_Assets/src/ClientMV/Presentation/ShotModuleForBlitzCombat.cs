@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
 using EvtaRel;

@@ -2,7 +2,6 @@ using IxmeZa;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using UnityEngine;
 using UnityEngine.UI;
 using static ClientMV.Localization.FontEnum;

@@ -4,7 +4,6 @@ using ClientMV.UI;
 using EvtaRel;
 using ClientMV.Common;
 using ClientMV.Audio;
-using ClientMV.Data.DB;
 using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene

@@ -1,6 +1,5 @@
 using ClientMV.Common;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 

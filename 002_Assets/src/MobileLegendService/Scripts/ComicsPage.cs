@@ -6,7 +6,6 @@ using Melvezo;
 using UnityEngine;
 using UnityEngine.Playables;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 namespace ClientMV.Cutscene {
     /// <summary>
     /// 表示漫畫中的一頁。

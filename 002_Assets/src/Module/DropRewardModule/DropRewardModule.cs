@@ -2,7 +2,6 @@ using EvtaRel.Duel;
 using System.Collections.Generic;
 using EvtaRel;
 using System.Linq;
-using ClientMV.Data.DB;
 
 namespace ClientMV
 {

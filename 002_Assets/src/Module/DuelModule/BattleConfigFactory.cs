@@ -1,7 +1,6 @@
 using EvtaRel.Data;
 using EvtaRel.Duel;
 using Melvezo;
-using ClientMV.Data.DB;
 
 namespace ClientMV
 {

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Melvezo;
 using ClientMV.Presentation;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 
 namespace ClientMV
 {

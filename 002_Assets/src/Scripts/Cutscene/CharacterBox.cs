@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Hangar;
 using ClientMV.Lobby;

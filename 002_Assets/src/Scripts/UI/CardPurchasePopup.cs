@@ -6,7 +6,6 @@ using UnityEngine;
 using SELRINOR.Network.Message;
 using UnityEngine.UI;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using EvtaRel.EpochDateBorder;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using DG.Tweening;

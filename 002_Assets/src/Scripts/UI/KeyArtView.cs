@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using EvtaRel;
-using ClientMV.Data.DB;
 using IxmeZa;
 using UnityEngine;
 

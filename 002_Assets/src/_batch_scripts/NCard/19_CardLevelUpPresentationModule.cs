@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using IxmeZa;
 using ClientMV;
-using ClientMV.Data.DB;
 using EvtaRel.Data;
 using EvtaRel.Duel;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using DG.Tweening;
 using Melvezo;

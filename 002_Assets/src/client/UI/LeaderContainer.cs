@@ -1,6 +1,5 @@
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.AssetBundle;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using DG.Tweening;

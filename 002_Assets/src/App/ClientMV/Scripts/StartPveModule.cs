@@ -5,7 +5,6 @@ using ClientMV.Data;
 using ClientMV.UI;
 using Silvervine.DatabaseReplication.NET.Utility;
 using Silvervine.Core.NET.Schema;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.Windows.Popup;
 using ClientMV.UI.Windows.Popup.CampaignClearResult;

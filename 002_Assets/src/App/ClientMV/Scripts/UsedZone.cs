@@ -9,7 +9,6 @@ using ClientMV.UI;
 using ClientMV.UI.Objects;
 using ClientMV.Data;
 using ClientMV.Data.Pack;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 
 using ClientMV.Presentation;

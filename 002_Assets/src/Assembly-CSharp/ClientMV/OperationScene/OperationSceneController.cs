@@ -3,7 +3,6 @@ using Melvezo;
 using ClientMV.DuelScene;
 using SELRINOR.Network;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.UI;
 
 namespace ClientMV.OperationScene

@@ -11,7 +11,6 @@ using ClientDataMV;
 using SilverNative;
 using ClientMV.Data;
 using ClientMV.Const;
-using ClientMV.Data.DB;
 using ClientMV.Port;
 using ClientMV.Sound;
 using ClientMV.UI;

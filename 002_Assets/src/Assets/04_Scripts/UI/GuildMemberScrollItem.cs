@@ -1,5 +1,4 @@
 using System;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
 using ClientMV.UI.StateSelector;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;
-using ClientMV.Data.DB;
 
 namespace ClientMV
 {

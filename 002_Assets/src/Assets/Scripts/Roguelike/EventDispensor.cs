@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Melvezo;
 using IxmeZa;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 
 namespace ClientMV.Roguelike
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Melvezo;
 using IxmeZa;
 using EvtaRel;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 
 namespace ClientMV.Roguelike

@@ -6,7 +6,6 @@ using Melvezo;
 using EvtaRel.Data;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;
-using ClientMV.Data.DB;
 
 namespace ClientMV.Roguelike
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Melvezo;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.UI.Modal;
 using MVStateModule;

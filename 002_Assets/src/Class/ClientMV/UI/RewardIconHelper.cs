@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;

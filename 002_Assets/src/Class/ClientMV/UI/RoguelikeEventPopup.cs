@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Roguelike;
 using ClientMV.Sound;

@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using Resource;
 
 namespace ClientMV.StageFactory

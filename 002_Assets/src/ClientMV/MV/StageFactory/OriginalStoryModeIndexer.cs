@@ -1,5 +1,4 @@
 using System;
-using ClientMV.Data.DB;
 
 namespace ClientMV
 {

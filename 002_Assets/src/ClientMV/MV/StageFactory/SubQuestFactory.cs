@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ClientMV.Cutscene;
 using ClientMV.Cutscene.Take;
-using ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Execution;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 using EvtaRel;
 
 namespace ClientMV.DuelScene

@@ -6,7 +6,6 @@ namespace ClientMV.UI.Shop
 	using ClientMV;
 	using ClientMV.UI.Modal;
 	using ClientMV.UI.StateSelector;
-	using ClientMV.Data.DB;
 	using EvtaRel.Data;
 	using DG.Tweening;
 	using Melvezo;
@@ -18,7 +17,6 @@ namespace ClientMV.UI.Shop
 	using ClientMV.Localization;
 	using ClientMV.Painting.Model;
 	using ClientMV.Painting.View;
-	using ClientMV.Data.DB;
 	using ClientMV.Sound;
 
 	public class SpecialCardDealPopup : BasePopup

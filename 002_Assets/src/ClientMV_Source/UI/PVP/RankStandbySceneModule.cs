@@ -6,7 +6,6 @@ using MVStateModule;
 using ClientMV.Blitz;
 using ClientMV.UI;
 using ClientMV.UI.Rank;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 using DrasaBex;
 using ClientMV.UI.Modal;

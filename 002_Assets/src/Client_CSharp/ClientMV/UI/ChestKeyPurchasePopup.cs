@@ -8,7 +8,6 @@ namespace ClientMV.UI
     using Melvezo;
     using EvtaRel;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
 
     public class ChestKeyPurchasePopup : BasePopup
     {

@@ -1,6 +1,5 @@
 namespace ClientMV.UI
 {
-    using ClientMV.Data.DB;
     using ClientMV.Localization;
     using Melvezo;
     using DG.Tweening;

@@ -19,7 +19,6 @@ namespace ClientMV.Cutscene
     using ClientMV.Cutscene.Take;
     using ClientMV.Cutscene.Take.Show;
     using ClientMV.CameraPostEffect;
-    using ClientMV.Data.DB;
     using ClientMV.DuelScene;
     using ClientMV.Presentation;
     using ClientMV.Sound;

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using ClientMV.UI;
 using ClientMV.DuelScene;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using EvtaRel;
 using Melvezo;
 using IxmeZa;

@@ -13,7 +13,6 @@ using ClientMV;
 using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Devtool;
 using ClientMV.Devtool.ProfileModule;
 using ClientMV.Localization;

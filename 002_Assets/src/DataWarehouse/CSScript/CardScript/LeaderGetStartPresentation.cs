@@ -6,7 +6,6 @@ using Melvezo;
 using IxmeZa;
 using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.UI;
 using ClientMV.UI.Battle;

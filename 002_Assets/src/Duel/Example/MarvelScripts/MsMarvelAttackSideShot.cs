@@ -1,7 +1,6 @@
 using ClientMV.Presentation;
 using System.Collections.Generic;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using UnityEngine;
 using static ClientMV.DuelScene.BaseMeleeAttackTriggerShot;
 

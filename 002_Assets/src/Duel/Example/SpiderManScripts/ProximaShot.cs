@@ -4,7 +4,6 @@ using ClientMV.Data;
 using Melvezo;
 using System.Collections.Generic;
 using UnityEngine;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

@@ -1,7 +1,6 @@
 using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using System.Linq;
 

@@ -1,6 +1,5 @@
 using ClientMV.DuelScene;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using System.Collections.Generic;
 using Melvezo;

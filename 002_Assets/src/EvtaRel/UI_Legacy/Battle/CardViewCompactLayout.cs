@@ -1,6 +1,5 @@
 using System.Linq;
 using Battle;
-using ClientMV.Data.DB;
 using ClientMV.UI.StateSelector;
 using EvtaRel.Data;
 using EvtaRel.Duel;

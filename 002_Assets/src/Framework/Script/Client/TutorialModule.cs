@@ -13,7 +13,6 @@ using ClientMV.UI.Modal;
 using ClientMV.Cutscene;
 using ClientMV.Threading;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using SELRINOR.Network;
 using EvtaRel.Duel;
 using Melvezo;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Presentation.SceneTransition;
 using ClientMV.Protocol;

@@ -13,7 +13,6 @@ using EvtaRel.Data;
 using TemplMV.Data;
 using ClientMV.UI;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.AssetBundle;
 using ClientMV.Battle.BM;

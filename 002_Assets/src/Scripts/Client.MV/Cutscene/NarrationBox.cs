@@ -4,7 +4,6 @@ using DG.Tweening;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
-using ClientMV.Data.DB;
 
 namespace ClientMV.Cutscene
 {

@@ -4,7 +4,6 @@ using DG.Tweening;
 using Melvezo;
 using IxmeZa;
 using ClientMV.UI;
-using ClientMV.Data.DB;
 
 
 namespace ClientMV.Cutscene

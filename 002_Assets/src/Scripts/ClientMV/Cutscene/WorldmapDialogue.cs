@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Melvezo;
 using IxmeZa;
-using ClientMV.Data.DB;
 using ClientMV.CommonTools;
 using ClientMV.Localization;
 

@@ -1,7 +1,6 @@
 namespace ClientMV.DuelScene
 {
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using ClientMV.Presentation;
     using EvtaRel;
     using EvtaRel.Data;

@@ -10,7 +10,6 @@ using DG.Tweening;
 using IxmeZa;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.CommonTools;
 using ClientMV.Localization;
 using ClientMV.Presentation;

@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using EvtaRel.Duel;
 using Melvezo;
 using System.Collections;

@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Melvezo;
-using ClientMV.Data.DB;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using DG.Tweening;

@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using DG.Tweening;
 using Melvezo;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ClientMV.Data.DB;
 using ClientMV.UI.Shop;
 using ClientMV.UI.Shop.Desk;
 using ClientMV.UI.Shop.Desk.Top;

@@ -8,7 +8,6 @@ using ClientMV.Data;
 using ClientMV.UI.Card;
 using ClientMV.ReddotIndicator;
 using Sirenix.OdinInspector;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 
 namespace ClientMV.UI.DeckEditor

@@ -10,7 +10,6 @@ using ClientMV.AnnounceMessage;
 using ClientMV.Card;
 using ClientMV.Common;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.Localization;
 using ClientMV.UI.Card;

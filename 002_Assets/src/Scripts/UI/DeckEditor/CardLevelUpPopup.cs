@@ -3,7 +3,6 @@ using ClientLib.PlayHistory;
 using EvtaRel;
 using ClientMV;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.Localization;
 using ClientMV.UI.StubBoard;

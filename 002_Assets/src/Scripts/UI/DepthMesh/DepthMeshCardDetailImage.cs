@@ -1,7 +1,6 @@
 using EvtaRel;
 using EvtaRel.Data;
 using IxmeZa;
-using ClientMV.Data.DB;
 using ClientMV.Networking;
 using Melvezo;
 using ClientMV.Presentation;

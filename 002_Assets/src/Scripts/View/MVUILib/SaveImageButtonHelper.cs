@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 
 namespace ClientMV.UI
 {

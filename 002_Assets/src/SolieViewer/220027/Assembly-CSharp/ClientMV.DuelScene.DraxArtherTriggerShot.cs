@@ -1,7 +1,6 @@
 using Melvezo;
 using DG.Tweening;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using UnityEngine;
 using EvtaRel.Duel;

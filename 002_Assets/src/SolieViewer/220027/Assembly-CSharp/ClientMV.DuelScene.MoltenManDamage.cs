@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Melvezo;
 using DG.Tweening;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Melvezo;
 using DG.Tweening;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ClientMV.CommonTools;
-using ClientMV.Data.DB;
 using Ionic.Zlib;
 using Melvezo;
 using UnityEngine;

@@ -7,7 +7,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.UI;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Cutscene.Take;
 using ClientMV.DeckTrain;

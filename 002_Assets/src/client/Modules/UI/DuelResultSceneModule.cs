@@ -5,7 +5,6 @@ namespace ClientMV.UI {
   using System.Collections.Generic;
   using System.Linq;
   using ClientMV.AssetBundle;
-  using ClientMV.Data.DB;
   using ClientMV.Data;
   using IxmeZa;
   using EvtaRel.Duel;

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Melvezo;
 using ClientMV;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
 using ClientMV.UI;

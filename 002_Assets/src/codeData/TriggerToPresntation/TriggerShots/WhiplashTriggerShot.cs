@@ -4,7 +4,6 @@ using ClientMV;
 using ClientMV.Data;
 using ClientMV.DuelScene;
 using EvtaRel.Conditions;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.DuelRoyale;
 using ClientMV.DuelScene;

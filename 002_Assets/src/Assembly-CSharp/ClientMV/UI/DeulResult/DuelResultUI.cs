@@ -6,7 +6,6 @@ using EvtaRel.Duel;
 using Melvezo;
 using IxmeZa;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
 using ClientMV.Presentation.SceneTransition;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Melvezo;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 
 namespace ClientMV.UI.DeulResult

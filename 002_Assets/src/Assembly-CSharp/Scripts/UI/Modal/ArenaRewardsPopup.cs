@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI.Battle.BattleModule;

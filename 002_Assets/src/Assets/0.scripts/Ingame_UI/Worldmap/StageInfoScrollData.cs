@@ -9,7 +9,6 @@ using ClientMV.Sound;
 using ClientMV.Story;
 using ClientMV.UI.SpecialMission;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 
 using Language = ClientMV.Localization.Language;

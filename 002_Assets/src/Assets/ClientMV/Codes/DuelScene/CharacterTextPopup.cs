@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using DG.Tweening;

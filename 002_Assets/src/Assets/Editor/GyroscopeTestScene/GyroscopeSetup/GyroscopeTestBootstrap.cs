@@ -1,7 +1,6 @@
 using Melvezo;
 using ClientMV;
 using ClientMV.DebugMenu;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using EvtaRel.Data;
 using UnityEngine;

@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using ClientMV;
 using IxmeZa;
 using SELRINOR.Network;
-using ClientMV.Data.DB;
 using EvtaRel;
 
 /// <summary>

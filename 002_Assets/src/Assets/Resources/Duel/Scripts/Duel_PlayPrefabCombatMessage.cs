@@ -1,6 +1,5 @@
 using System;
 using ClientMV.Presentation;
-using ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine;
 using Sirenix.OdinInspector;

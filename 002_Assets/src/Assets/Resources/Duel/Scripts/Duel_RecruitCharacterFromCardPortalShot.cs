@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using EvtaRel;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Sound;
 using UnityEngine;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using EvtaRel;
-using ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.SceneManagement;

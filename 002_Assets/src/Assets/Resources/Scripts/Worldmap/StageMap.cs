@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Melvezo;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using IxmeZa;
 using ClientMV.Localization;
 using ClientMV.Sound;

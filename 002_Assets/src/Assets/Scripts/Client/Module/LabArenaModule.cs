@@ -5,7 +5,6 @@ using Melvezo;
 using SELRINOR.Network;
 using UnityEngine;
 
-using ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 using ClientMV.UI;
 using EvtaRel;

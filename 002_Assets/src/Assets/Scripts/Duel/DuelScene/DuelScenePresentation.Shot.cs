@@ -20,7 +20,6 @@ using ClientMV.Duel;
 
 using Melvezo;
 
-using ClientMV.Data.DB;
 
 
 

@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using ClientMV.Protocol;
 using Melvezo;
 using SELRINOR.Network;

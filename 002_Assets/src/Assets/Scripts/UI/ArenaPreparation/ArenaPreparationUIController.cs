@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.Tab;
 using EvtaRel;

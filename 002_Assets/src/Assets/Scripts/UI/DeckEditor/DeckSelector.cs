@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.UI.DeckEditor.DeckEditorMessage;
 using EvtaRel.Data;
 using EvtaRel.DeckInfoExtension;

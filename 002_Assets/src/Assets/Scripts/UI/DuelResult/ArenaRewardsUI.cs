@@ -2,7 +2,6 @@ using ClientMV.UI.StateSelector;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Localization;
-using ClientMV.Data.DB;
 using ClientMV.UI.DeulResult;
 using Melvezo;
 namespace ClientMV.UI.DuelResult

@@ -15,7 +15,6 @@ using ClientMV.UI.StateSelector;
 using ClientMV.UI.Battle;
 using ClientMV.UI.Battle.BattleModule;
 using ClientMV.UI.Battle.Component;
-using ClientMV.Data.DB;
 
 namespace ClientMV.UI.Modal
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using DrasaBex;
-using ClientMV.Data.DB;
 using ClientMV.UI.Tab;
 using ClientMV.Protocol;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using ClientMV.Cutscene;
-using ClientMV.Data.DB;
 using ClientMV.UI.DeckEditor;
 using ClientMV.UI.DeckEditor.DeckEditorMessage;
 using ClientMV.UI.Shop.ShopMessage;

@@ -1,7 +1,6 @@
 using System;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.UI.DeckEditor;
 using ClientMV.UI.DeckEditor.DeckEditorMessage;
 using ClientMV.UI.Shop.ShopMessage;

@@ -4,7 +4,6 @@ using EvtaRel;
 using ClientMV.Presentation;
 using ClientMV.Data;
 using Melvezo;
-using ClientMV.Data.DB;
 using Silvervine.Core;
 using EvtaRel.Duel;
 using Silvervine;

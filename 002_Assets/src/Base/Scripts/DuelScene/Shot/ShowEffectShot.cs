@@ -1,6 +1,5 @@
 using ClientMV.Common;
 using ClientMV.Components;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using UnityEngine;
 using DG.Tweening;

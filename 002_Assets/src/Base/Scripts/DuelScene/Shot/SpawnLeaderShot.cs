@@ -1,5 +1,4 @@
 using ClientMV.Common;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Util;
 using EvtaRel;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Melvezo;
-using ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;

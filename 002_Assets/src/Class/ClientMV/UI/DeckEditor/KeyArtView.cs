@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using EvtaRel;
 using IxmeZa;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using Melvezo;

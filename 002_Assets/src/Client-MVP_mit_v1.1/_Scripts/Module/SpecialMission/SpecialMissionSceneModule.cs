@@ -4,7 +4,6 @@ using Melvezo;
 using ClientMV.ServiceProtocol;
 using Sirenix.Utilities;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.UI.SpecialMission;
 
 namespace ClientMV

@@ -1,6 +1,5 @@
 using EvtaRel.Data;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using Melvezo.Localization;
 using ClientMV.Localization;
 using Melvezo;

@@ -10,7 +10,6 @@ using ClientMV.UI.Modal;
 using EvtaRel;
 using Melvezo;
 using Melvezo.ToyModule;
-using ClientMV.Data.DB;
 using SELRINOR.Network;
 using SELRINOR.Remote;
 using UnityEngine;

@@ -2,7 +2,6 @@ using ClientMV.DuelScene;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;
-using ClientMV.Data.DB;
 using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene

@@ -1,5 +1,4 @@
 using EvtaRel;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using IxmeZa;
 using UnityEngine;

@@ -6,7 +6,6 @@ using Silvervine;
 using UnityEngine;
 using ClientMV.Presentation;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using UnityEngine.UI;
 
 namespace ClientMV.DuelScene

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ClientMV.Data.DB;
 using ClientMV.UI;
 using DG.Tweening;
 using UnityEngine;

@@ -4,7 +4,6 @@ using Melvezo;
 using DG.Tweening;
 using Sirenix.OdinInspector;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.UI.StateSelector;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;

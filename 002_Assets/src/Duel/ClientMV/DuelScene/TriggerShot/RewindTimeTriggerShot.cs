@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using ClientMV.Data;
 using ClientMV.Manager;
 using ClientMV.Presentation;
-using ClientMV.Data.DB;
 using UnityEngine;
 
 namespace ClientMV.DuelScene

@@ -1,5 +1,4 @@
 using Melvezo;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using DG.Tweening;

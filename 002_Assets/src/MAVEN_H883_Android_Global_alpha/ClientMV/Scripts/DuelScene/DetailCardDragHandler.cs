@@ -1,5 +1,4 @@
 using Melvezo;
-using ClientMV.Data.DB;
 using ClientMV.UI;
 using DG.Tweening;
 using UnityEngine;

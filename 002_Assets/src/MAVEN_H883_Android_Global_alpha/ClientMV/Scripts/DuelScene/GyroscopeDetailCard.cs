@@ -1,5 +1,4 @@
 using Melvezo;
-using ClientMV.Data.DB;
 using UnityEngine;
 
 namespace ClientMV.DuelScene

@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Melvezo;
 using ClientMV.UI.Common;
-using ClientMV.Data.DB;
 using ClientMV.Data.Assets;
 using ClientMV.Localization;
 using ClientMV.Events;

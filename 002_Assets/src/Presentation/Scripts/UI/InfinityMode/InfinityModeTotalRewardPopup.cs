@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using UnityEngine;
 using UnityEngine.UI;

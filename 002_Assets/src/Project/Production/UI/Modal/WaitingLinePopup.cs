@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine.UI;
 using ClientMV.Localization;

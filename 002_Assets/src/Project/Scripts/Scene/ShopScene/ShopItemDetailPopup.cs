@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
 using ClientMV.Protocol;

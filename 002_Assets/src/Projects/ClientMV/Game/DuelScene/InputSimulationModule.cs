@@ -6,7 +6,6 @@ using IxmeZa;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using ClientMV.Data.DB;
 using EvtaRel;
 
 namespace ClientMV.DuelScene

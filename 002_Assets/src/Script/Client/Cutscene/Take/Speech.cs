@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using ClientMV.Data.DB;
 
 namespace ClientMV.Cutscene.Take
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using ClientMV.Data.DB;
 using Melvezo;
 using Newtonsoft.Json;
 using UnityEngine;

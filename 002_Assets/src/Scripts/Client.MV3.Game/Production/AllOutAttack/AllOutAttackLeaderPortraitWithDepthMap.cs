@@ -8,7 +8,6 @@ using DG.Tweening;
 using IxmeZa;
 using UnityEngine.UI;
 using ClientMV.CommonTools;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using UnityEngine.Playables;

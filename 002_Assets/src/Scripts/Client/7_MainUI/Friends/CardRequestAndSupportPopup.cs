@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using ClientMV.Protocol;
 using Melvezo;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using EvtaRel.Data;
 using ClientMV.UI;

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using ClientMV.Localization;
-using ClientMV.Data.DB;
 
 namespace ClientMV.UI.Guild
 {

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 using ClientMV.Protocol;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.Localization;
 

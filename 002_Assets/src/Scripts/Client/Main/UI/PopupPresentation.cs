@@ -8,7 +8,6 @@ using IxmeZa;
 using ClientMV.Data;
 using ClientMV.Protocol;
 using EvtaRel;
-using ClientMV.Data.DB;
 
 namespace ClientMV.UI
 {

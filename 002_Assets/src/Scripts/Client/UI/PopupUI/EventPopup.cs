@@ -1,5 +1,4 @@
 using ClientMV.Cutscene;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI;
 using EvtaRel.Data;

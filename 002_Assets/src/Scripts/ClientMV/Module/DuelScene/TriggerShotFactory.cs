@@ -7,7 +7,6 @@ using IxmeZa;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Melvezo;
 using ClientMV.Presentation;
 using ClientMV.UI;

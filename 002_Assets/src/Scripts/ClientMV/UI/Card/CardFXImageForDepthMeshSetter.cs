@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,6 @@ namespace ClientMV.UI.Shop
 {
     using ClientMV.CommonTools;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using ClientMV.Manager;
     using ClientMV.Presentation;
     using ClientMV.Sound;

@@ -1,5 +1,4 @@
 using ClientMV.CommonTools;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using ClientMV.Localization;
 using ClientMV.Protocol;
-using ClientMV.Data.DB;
 using EvtaRel.Data;
 using ClientMV.Sound;
 

@@ -4,7 +4,6 @@ using ClientMV;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 
 namespace ClientMV
 {

@@ -3,7 +3,6 @@ using IxmeZa;
 using DG.Tweening;
 using UnityEngine;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.UI;
 using ClientMV.DuelScene;
 using ClientMV.Cutscene;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ClientMV.Data;
 using ClientMV.AssetBundle;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

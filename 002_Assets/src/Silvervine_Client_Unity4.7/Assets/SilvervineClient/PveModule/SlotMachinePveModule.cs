@@ -1,7 +1,6 @@
 using System;
 using EvtaRel;
 using EvtaRel.Duel;
-using ClientMV.Data.DB;
 using EvtaRel.Duel.Action;
 using ClientMV.Protocol;
 using EvtaRel.Data;

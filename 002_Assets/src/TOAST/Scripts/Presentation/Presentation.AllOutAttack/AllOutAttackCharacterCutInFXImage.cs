@@ -1,6 +1,5 @@
 using ClientMV.AssetBundle;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DailyMission;
 using ClientMV.Protocol;
 using ClientMV.UI.Menu.EventMode;

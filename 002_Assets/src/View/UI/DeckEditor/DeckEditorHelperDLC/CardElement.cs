@@ -2,7 +2,6 @@ namespace ClientMV.DeckEditor
 {
     using ClientMV.Protocol;
     using EvtaRel.Data;
-    using ClientMV.Data.DB;
 
     public class CardElement
     {

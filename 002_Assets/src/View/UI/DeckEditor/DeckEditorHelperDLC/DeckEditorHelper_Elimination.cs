@@ -7,7 +7,6 @@ namespace ClientMV.DeckEditor
     using DependencyInjector;
     using System.Collections.Generic;
     using UI;
-    using ClientMV.Data.DB;
 
     public class DeckEditorHelper_Elimination : DeckEditorHelper
     {

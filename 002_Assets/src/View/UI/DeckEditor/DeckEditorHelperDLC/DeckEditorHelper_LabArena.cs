@@ -5,7 +5,6 @@ namespace ClientMV.DeckEditor
     using System.Collections.Generic;
     using DependencyInjector;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using System.Linq;
     using BalanceTool.Sheets;
 

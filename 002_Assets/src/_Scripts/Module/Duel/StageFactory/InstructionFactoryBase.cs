@@ -5,7 +5,6 @@ using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Objective;
 using EvtaRel.Duel.Scenario;
 using EvtaRel.Duel.Scenario.Condition;
-using ClientMV.Data.DB;
 
 namespace ClientMV.StageFactory
 {

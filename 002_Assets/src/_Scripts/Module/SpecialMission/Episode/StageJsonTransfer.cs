@@ -10,7 +10,6 @@ using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Scenario;
 using Melvezo;
 using IxmeZa;
-using ClientMV.Data.DB;
 using ClientMV.StageFactory;
 using WaveDataLoader = ClientMV.StageFactory.WaveDataLoader;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.Sound;
 using ClientMV.UI;

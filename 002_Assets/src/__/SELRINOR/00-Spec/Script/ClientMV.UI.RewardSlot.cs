@@ -1,5 +1,4 @@
 using System;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using EvtaRel.Data;

@@ -2,7 +2,6 @@ using Melvezo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 using IxmeZa;
 using SELRINOR.Network;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Text;
-using ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Data.DB;
 
 namespace ClientMV.UI.PVP
 {

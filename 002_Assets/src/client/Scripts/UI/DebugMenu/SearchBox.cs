@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using ClientMV.Data.DB;
 using Melvezo;
 using EvtaRel;
 using ClientMV.Localization;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.Extension;
 using ClientMV.Localization;

@@ -1,6 +1,5 @@
 using System;
 using System.IO.Compression;
-using ClientMV.Data.DB;
 using ClientMV.Extension;
 using ClientMV.Localization;
 using ClientMV.Protocol;

@@ -1,5 +1,4 @@
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 using Sirenix.OdinInspector;
 using Newtonsoft.Json;
 using ClientMV.Data;

@@ -6,7 +6,6 @@ using Melvezo;
 using Melvezo.GameSystem;
 using DG.Tweening;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using EvtaRel.Data;
 using ClientMV.Localization;
 using ClientMV.Sound;

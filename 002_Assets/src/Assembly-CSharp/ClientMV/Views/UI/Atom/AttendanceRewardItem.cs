@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using ClientMV.Data;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 using IxmeZa;
 
 namespace ClientMV.UI

@@ -1,7 +1,6 @@
 using Melvezo;
 using Melvezo.ToyModule;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using IxmeZa;
 using System.Collections.Generic;

@@ -11,7 +11,6 @@ using ClientMV.AssetBundle;
 using ClientMV.Cutscene;
 using ClientMV.DeckEditor;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.Localization;

@@ -3,7 +3,6 @@ using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;
 using DG.Tweening;
-using ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.UI.DeckEditor;
 using UnityEngine;

@@ -10,7 +10,6 @@ using ClientMV.UI.Modal;
 using ClientMV;
 using EvtaRel;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 
 namespace ClientMV.UI.ArenaPreparation
 {

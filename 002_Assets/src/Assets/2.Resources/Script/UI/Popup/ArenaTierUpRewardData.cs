@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.UI.StateSelector;

@@ -5,7 +5,6 @@ using Melvezo;
 using EvtaRel.Duel.Execution;
 
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using EvtaRel;
 
 namespace ClientMV.DuelScene {

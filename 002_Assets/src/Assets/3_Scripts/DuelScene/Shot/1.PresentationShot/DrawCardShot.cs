@@ -7,7 +7,6 @@ using ClientMV.Presentation;
 using ClientMV.Data;
 using Melvezo;
 using ClientMV.Controller;
-using ClientMV.Data.DB;
 
 
 namespace ClientMV.DuelScene {

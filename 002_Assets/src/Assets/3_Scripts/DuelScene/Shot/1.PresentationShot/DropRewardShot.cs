@@ -1,6 +1,5 @@
 using ClientMV.Presentation;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using EvtaRel;
 
 using Melvezo;

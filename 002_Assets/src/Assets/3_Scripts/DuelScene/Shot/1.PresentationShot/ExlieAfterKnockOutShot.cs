@@ -1,7 +1,6 @@
 using ClientMV.Presentation;
 using EvtaRel;
 using Melvezo;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene {
   public class ExlieAfterKnockOutMessage : PresentationMessageBase

@@ -1,7 +1,6 @@
 using ClientMV.Presentation;
 using EvtaRel;
 using Melvezo;
-using ClientMV.Data.DB;
 using ClientMV.Protocol;
 
 namespace ClientMV.DuelScene {

@@ -9,7 +9,6 @@ using EvtaRel.Protocol;
 using ClientMV.Protocol;
 using ClientMV.DuelScene;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 
 namespace ClientMV {
     internal class StoryDuelModule : ScenarioDuelModule {

@@ -1,7 +1,6 @@
 using System;
 using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using Melvezo;
 using DG.Tweening;

@@ -5,7 +5,6 @@ using Melvezo;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using IxmeZa;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 
 namespace ClientMV.UI.OriginalStory {

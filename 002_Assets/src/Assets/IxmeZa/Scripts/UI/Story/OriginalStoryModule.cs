@@ -3,7 +3,6 @@ using IxmeZa;
 using Melvezo;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using DG.Tweening;
 using ClientMV.Sound;

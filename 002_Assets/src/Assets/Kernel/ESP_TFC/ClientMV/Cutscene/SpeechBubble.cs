@@ -1,7 +1,6 @@
 using ClientMV.AssetBundle;
 using EvtaRel.Data;
 using ClientMV.CommonTools;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI;

@@ -11,7 +11,6 @@ namespace ClientMV
 	using System;
 	using System.Text;
 	using Melvezo;
-	using ClientMV.Data.DB;
 	using UnityEngine;
 	using DrasaBex;
 

@@ -6,7 +6,6 @@ using Melvezo;
 using SELRINOR.Network;
 using System.Collections.Generic;
 using UnityEngine;
-using ClientMV.Data.DB;
 using ClientMV.UI;
 using System;
 using DrasaBex;

@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using ClientMV.UI;
 using Melvezo;
 using DG.Tweening;

@@ -3,7 +3,6 @@ using EvtaRel.Duel;
 using EvtaRel.Snapshot;
 using ClientDataBoundary;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
 using EvtaRel.Duel.Execution;

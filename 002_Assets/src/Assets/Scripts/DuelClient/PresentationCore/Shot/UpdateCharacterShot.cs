@@ -2,7 +2,6 @@ using EvtaRel;
 using ClientDataBoundary;
 using EvtaRel.Duel;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel.Duel.Execution;
 

@@ -7,7 +7,6 @@ namespace ClientMV.UI.PVP
     using System.Linq;
     using System.Runtime.CompilerServices;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using ClientMV.Protocol;
     using ClientMV.UI;
     using ClientMV.UI.ArenaPreparation;

@@ -8,7 +8,6 @@ namespace ClientMV.UI.Rank
     using UnityEngine;
     using ClientMV.CardGetScene;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using ClientMV.DuelScene;
     using ClientMV.Protocol;
     using ClientMV.UI;

@@ -1,6 +1,5 @@
 namespace ClientMV.UI.PVP
 {
-    using ClientMV.Data.DB;
     using ClientMV.Duel;
     using ClientMV.Duel.RuleSelector;
     using ClientMV.UI.PlayerInfo;

@@ -1,7 +1,6 @@
 using System;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using EvtaRel;

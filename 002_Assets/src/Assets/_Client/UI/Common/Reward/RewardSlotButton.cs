@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.UIPointerHandler;
 using DG.Tweening;

@@ -11,7 +11,6 @@ using ClientMV.UI.Popup;
 using ClientMV.UI.StateSelector;
 using ClientMV.Data;
 using ClientMV.ResourceLoader;
-using ClientMV.Data.DB;
 using ClientMV.BattleScene.BattleInfo;
 using ClientMV.Sound;
 using ClientMV.Localization;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using Duel.Shared;
 using Duel.Shared.Data;

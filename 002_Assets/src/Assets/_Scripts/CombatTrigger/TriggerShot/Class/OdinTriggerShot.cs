@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel.Data;
 using EvtaRel.Duel.Execution;

@@ -11,7 +11,6 @@ using ClientMV.CameraPostEffect;
 using ClientMV.Cutscene.Take;
 using ClientMV.Cutscene.Take.Show;
 using ClientMV.Cutscene.Take.Show.Play;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
 using ClientMV.Presentation;

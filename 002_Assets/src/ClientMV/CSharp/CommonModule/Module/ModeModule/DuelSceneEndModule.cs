@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Controller;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.DuelResult;

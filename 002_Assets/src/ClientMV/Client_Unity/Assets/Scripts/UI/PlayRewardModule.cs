@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.CommonTools;
 using ClientMV.Presentation;
 using ClientMV.Services;

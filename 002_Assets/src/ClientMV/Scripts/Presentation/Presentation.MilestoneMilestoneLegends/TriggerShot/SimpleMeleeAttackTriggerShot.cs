@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using EvtaRel.Data;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

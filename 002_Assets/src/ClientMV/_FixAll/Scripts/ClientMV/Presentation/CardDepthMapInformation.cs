@@ -1,5 +1,4 @@
 using ClientMV.AssetBundle;
-using ClientMV.Data.DB;
 using StageDAL;
 using UnityEngine;
 

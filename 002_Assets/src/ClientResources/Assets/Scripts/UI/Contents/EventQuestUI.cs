@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Sound;

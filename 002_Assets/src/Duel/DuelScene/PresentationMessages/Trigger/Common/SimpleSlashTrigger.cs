@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using Melvezo;
 using ClientMV.Presentation;
 using Sirenix.OdinInspector;

@@ -8,7 +8,6 @@ using ClientMV.BattleLineScene.WebView;
 using ClientMV.CacheList;
 using ClientMV.Chat;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DataCache;
 using ClientMV.DuelScene;
 using ClientMV.DuelScene.WebView;

@@ -1,6 +1,5 @@
 using System.Linq;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.UI.DeckEditor;

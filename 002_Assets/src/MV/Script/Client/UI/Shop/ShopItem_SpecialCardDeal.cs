@@ -6,7 +6,6 @@ using SELRINOR.Network;
 using EvtaRel;
 using EvtaRel.Data;
 using ClientMV;
-using ClientMV.Data.DB;
 using ClientMV.UI.StateSelector;
 using ClientMV.UI.Shop;
 using ClientMV.Sound;

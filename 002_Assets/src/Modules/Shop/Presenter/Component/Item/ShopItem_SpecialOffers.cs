@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using Melvezo;

@@ -1,6 +1,5 @@
 using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
-using ClientMV.Data.DB;
 using ClientMV.GraphicsConfigModule;
 using ClientMV.Presentation;
 using DG.Tweening;

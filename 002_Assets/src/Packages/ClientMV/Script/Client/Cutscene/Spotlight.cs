@@ -1,7 +1,6 @@
 using System.Collections;
 using DG.Tweening;
 using UnityEngine;
-using ClientMV.Data.DB;
 using Melvezo;
 using IxmeZa;
 using ClientMV.UI;

@@ -12,7 +12,6 @@ using UnityEngine.UI;
 using DataTrigger = ClientMV.Data.Trigger;
 using ClientMV.Duel;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.CommonTools;
 using ClientMV.AssetBundle;
 using ClientMV.Input;

@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using DG.Tweening;
 using Melvezo;
 using IxmeZa;

@@ -8,7 +8,6 @@ using Melvezo;
 using TOYSDK.Resource;
 using IxmeZa;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;

@@ -6,7 +6,6 @@ using Sirenix.OdinInspector;
 
 using IxmeZa;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
 using ClientMV.Localization;

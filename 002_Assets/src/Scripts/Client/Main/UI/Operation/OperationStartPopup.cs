@@ -9,7 +9,6 @@ using Melvezo;
 using ClientMV.AssetBundle;
 using ClientMV.Localization;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using EvtaRel;
 using DG.Tweening;

@@ -5,7 +5,6 @@ using DG.Tweening;
 using ClientMV.DuelScene;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using Melvezo;
 

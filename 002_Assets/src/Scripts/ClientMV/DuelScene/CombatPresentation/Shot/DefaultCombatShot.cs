@@ -1,6 +1,5 @@
 using UnityEngine;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using Melvezo;
 using ClientMV;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Message;
 

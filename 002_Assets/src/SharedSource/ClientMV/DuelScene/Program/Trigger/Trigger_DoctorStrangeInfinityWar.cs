@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 using Melvezo;
 using ClientMV;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;

@@ -2,7 +2,6 @@ namespace ClientMV.DuelScene
 {
     using AssetBundle;
     using System.Collections.Generic;
-    using ClientMV.Data.DB;
     using Melvezo;
     using IxmeZa;
     using UnityEngine;

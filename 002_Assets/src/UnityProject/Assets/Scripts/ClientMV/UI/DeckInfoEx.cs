@@ -1,6 +1,5 @@
 using EvtaRel;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 using SELRINOR.Network;
 using Melvezo;
 

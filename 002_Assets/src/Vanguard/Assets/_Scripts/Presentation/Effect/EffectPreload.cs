@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using Melvezo;
 using IxmeZa;
 using UnityEngine;

@@ -7,7 +7,6 @@ using DG.Tweening;
 using SELRINOR.Network;
 using ClientMV.UI.Popup;
 using ClientMV.UI.StateCrossFade;
-using ClientMV.Data.DB;
 using EvtaRel.Data;
 using ClientMV.Protocol;
 using UnityEngine.UI;

@@ -10,7 +10,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.Data.Effect.RandomEffect;
 

@@ -2,7 +2,6 @@ using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using Melvezo;
-using ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using Sirenix.OdinInspector;
 using UnityEngine;

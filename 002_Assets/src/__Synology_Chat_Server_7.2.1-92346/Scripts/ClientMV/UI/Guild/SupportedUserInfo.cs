@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using ClientMV.UI.MainMenu;
 using ClientMV.Presentation;
 using EvtaRel;
-using ClientMV.Data.DB;
 using UI.Intro;
 using ClientMV.Field;
 using DG.Tweening;

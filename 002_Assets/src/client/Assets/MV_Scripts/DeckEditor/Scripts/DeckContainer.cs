@@ -8,7 +8,6 @@ using ClientMV.DeckEditor;
 using ClientMV.UI.Modal;
 using ClientMV.UI.Modal.ModalModule;
 using ClientMV.Localization;
-using ClientMV.Data.DB;
 using ClientMV.UI.StateSelector;
 using ClientMV.Sound;
 using IxmeZa;

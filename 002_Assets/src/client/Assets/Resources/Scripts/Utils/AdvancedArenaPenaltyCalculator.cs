@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Data;
 using System.Collections.Generic;

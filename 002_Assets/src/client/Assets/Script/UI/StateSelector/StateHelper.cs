@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using System;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using UnityEngine.UI;

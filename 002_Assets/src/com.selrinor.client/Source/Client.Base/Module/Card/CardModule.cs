@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Melvezo;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Protocol;
 using EvtaRel;
 using SELRINOR.Network;

@@ -7,7 +7,6 @@ namespace ClientMV.CardGetScene
     using IxmeZa;
     using ClientMV.AssetBundle;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using ClientMV.Duel;
     using ClientMV.DuelScene.GyroscopeDetailCard;
     using ClientMV.Presentation;

@@ -5,7 +5,6 @@ namespace ClientMV.DeckEditor
     using EvtaRel.Duel;
     using System.Collections.Generic;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using ClientMV.Protocol;
     using Melvezo;
 

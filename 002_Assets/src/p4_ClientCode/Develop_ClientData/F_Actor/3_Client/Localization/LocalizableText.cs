@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using ClientMV.Data.Net;
 using ClientMV.UI.Book;
 using ClientMV.UI.Modal;

@@ -17,7 +17,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.DuelScene;
 using ClientMV.Localization;

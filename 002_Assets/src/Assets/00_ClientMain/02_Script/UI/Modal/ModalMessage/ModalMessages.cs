@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Localization;
 using ClientMV.UI.Main;
-using ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 using ClientMV.UI.Popup;
 using ClientMV.UI.Indicator;

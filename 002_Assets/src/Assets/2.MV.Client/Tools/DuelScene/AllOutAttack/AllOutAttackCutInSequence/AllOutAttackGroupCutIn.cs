@@ -10,7 +10,6 @@ using UnityEngine.UI;
 using System.Linq;
 using Melvezo;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

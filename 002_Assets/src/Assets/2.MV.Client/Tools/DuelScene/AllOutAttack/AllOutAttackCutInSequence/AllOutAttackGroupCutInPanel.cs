@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using System.Linq;
 using Melvezo;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 
 namespace ClientMV.DuelScene

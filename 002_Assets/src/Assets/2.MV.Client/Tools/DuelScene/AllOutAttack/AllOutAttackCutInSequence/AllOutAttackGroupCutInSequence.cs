@@ -1,7 +1,6 @@
 using Audio;
 using ClientMV.CommonTools;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Sound;
 using EvtaRel.Duel;

@@ -2,7 +2,6 @@ using ClientMV.Sound;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
-using ClientMV.Data.DB;
 
 namespace ClientMV.UI.Guild
 {

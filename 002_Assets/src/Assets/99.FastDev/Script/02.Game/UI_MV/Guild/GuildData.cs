@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using DrasaBex;
 using System.Collections.Generic;
 

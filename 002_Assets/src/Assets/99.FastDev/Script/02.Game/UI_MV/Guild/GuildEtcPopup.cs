@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using UnityEngine.Events;
-using ClientMV.Data.DB;
 using ClientMV.ReddotIndicator;
 
 namespace ClientMV.UI.Guild

@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using ClientMV;
 using UnityEngine.Playables;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.CommonTools;
 using DG.Tweening;

@@ -1,6 +1,5 @@
 using ClientMV.Data;
 using EvtaRel;
-using ClientMV.Data.DB;
 using ClientMV.Network.Web;
 using System.Collections;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using UnityEngine.Video;
 using ClientMV.Presentation;
 using ClientMV.Data;
 using EvtaRel.Emoticon;
-using ClientMV.Data.DB;
 using UnityEngine.UI;
 using IxmeZa.Coroutines;
 

@@ -1,6 +1,5 @@
 using ClientMV.Presentation;
 using EvtaRel;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

@@ -1,7 +1,6 @@
 using System;
 using ClientMV.Presentation;
 using EvtaRel;
-using ClientMV.Data.DB;
 using EvtaRel.Duel;
 using Melvezo;
 

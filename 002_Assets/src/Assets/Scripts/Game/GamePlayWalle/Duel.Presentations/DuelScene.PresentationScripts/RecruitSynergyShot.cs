@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ClientMV.Presentation;
-using ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel.Duel;
 

@@ -3,7 +3,6 @@ using Melvezo.UI;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 using IxmeZa;
 using Silvervine.Client;

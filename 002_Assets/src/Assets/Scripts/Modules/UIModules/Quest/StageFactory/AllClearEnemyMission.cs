@@ -4,7 +4,6 @@ namespace ClientMV.StageFactory
 	using System.Linq;
 	using System.Text;
 	using ClientMV.Data;
-	using ClientMV.Data.DB;
 	using CsvHelper;
 	using EvtaRel;
 	using EvtaRel.Duel;

@@ -5,7 +5,6 @@ namespace ClientMV.StageFactory
 	using System.Linq;
 	using System.Text;
 	using ClientMV.Data;
-	using ClientMV.Data.DB;
 	using ClientMV.UI.MissionInfo;
 	using ClientMV.UI.StageSelect;
 	using CsvHelper;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Sirenix.OdinInspector;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using IxmeZa;
 

@@ -5,7 +5,6 @@ using IxmeZa;
 using ClientMV.UI;
 using ClientMV.Data;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

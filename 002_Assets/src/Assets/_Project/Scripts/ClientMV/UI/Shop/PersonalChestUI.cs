@@ -6,7 +6,6 @@ using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using DG.Tweening;
 using ClientMV.Localization;
 using ClientMV.Presentation;

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

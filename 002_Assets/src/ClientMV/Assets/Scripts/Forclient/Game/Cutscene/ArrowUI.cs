@@ -11,7 +11,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 
 namespace ClientMV.Cutscene

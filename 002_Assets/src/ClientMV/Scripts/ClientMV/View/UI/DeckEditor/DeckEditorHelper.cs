@@ -3,7 +3,6 @@ namespace ClientMV.DeckEditor
     using Melvezo;
     using SELRINOR.Network;
     using Newtonsoft.Json;
-    using ClientMV.Data.DB;
     using ClientMV.Data;
     using System.Collections.Generic;
     using System.Linq;

@@ -3,7 +3,6 @@ using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 
 namespace ClientMV.UI.Guild

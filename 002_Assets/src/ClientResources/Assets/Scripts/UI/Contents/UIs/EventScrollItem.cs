@@ -7,7 +7,6 @@ using ClientMV.Data;
 using ClientMV.UI.Dialog;
 using Melvezo;
 using System;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using UnityEngine.UI;
 using ClientMV.UI.Modal;

@@ -2,7 +2,6 @@ using System;
 using Melvezo.Core.Pooling.SharedPool;
 using System.Collections.Generic;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Data;

@@ -1,6 +1,5 @@
 using Melvezo.Core.Pooling.SharedPool;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using System;

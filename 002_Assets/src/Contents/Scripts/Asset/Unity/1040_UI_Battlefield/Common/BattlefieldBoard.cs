@@ -9,7 +9,6 @@ namespace ClientMV.UI
     using System.Collections.Generic;
     using ClientMV.Cutscene;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using ClientMV.DuelScene;
     using ClientMV.DuelScene.Leader;
     using ClientMV.Presentation;

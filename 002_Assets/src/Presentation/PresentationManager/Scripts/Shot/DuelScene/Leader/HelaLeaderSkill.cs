@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using UnityEngine;
 

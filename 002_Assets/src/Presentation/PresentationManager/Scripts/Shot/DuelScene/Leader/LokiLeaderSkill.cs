@@ -2,7 +2,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using System.Collections.Generic;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using Melvezo;
 

@@ -6,7 +6,6 @@ using ClientMV.Presentation;
 using ClientMV.Data;
 using System;
 using ClientMV;
-using ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine;
 using Object = UnityEngine.Object;

@@ -3,7 +3,6 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

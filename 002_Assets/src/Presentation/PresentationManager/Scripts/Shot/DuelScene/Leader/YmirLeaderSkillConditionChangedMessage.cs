@@ -2,7 +2,6 @@ using System;
 using EvtaRel;
 using UnityEngine;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using Melvezo;
 using Object = UnityEngine.Object;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Effect;

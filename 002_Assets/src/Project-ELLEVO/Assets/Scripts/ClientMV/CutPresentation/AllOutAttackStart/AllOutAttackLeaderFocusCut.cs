@@ -1,7 +1,6 @@
 using System;
 using ClientMV.CommonTools;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.AssetBundle;
 using Melvezo;

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using DG.Tweening;
 using IxmeZa;
 using UnityEngine;

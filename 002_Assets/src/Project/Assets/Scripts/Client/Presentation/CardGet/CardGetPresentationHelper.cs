@@ -1,6 +1,5 @@
 using System;
 using ClientMV.CardGetScene;
-using ClientMV.Data.DB;
 using Melvezo;
 using IxmeZa;
 using UnityEngine;

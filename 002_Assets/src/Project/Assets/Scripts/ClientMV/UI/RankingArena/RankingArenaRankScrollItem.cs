@@ -1,5 +1,4 @@
 using Client.NET;
-using ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.Localization;
 using ClientMV.UI.Modal.ModalModule;

@@ -1,6 +1,5 @@
 using Client.NET;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using ClientMV.UI.Tab;

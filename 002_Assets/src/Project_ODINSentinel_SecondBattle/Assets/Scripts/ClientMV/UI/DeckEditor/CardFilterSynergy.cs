@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 using EvtaRel.Data;
 using Melvezo;

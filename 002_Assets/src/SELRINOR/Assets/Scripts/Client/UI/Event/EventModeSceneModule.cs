@@ -1,6 +1,5 @@
 using Melvezo;
 using ClientMV.Presentation.SceneTransition;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.DuelScene;
 using System.Collections;

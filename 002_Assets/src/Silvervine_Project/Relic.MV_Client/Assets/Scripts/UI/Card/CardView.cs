@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using Melvezo;
 
 
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.AssetBundle;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 
 /// <summary>
 /// 대장카드 레이아웃 (작은거)

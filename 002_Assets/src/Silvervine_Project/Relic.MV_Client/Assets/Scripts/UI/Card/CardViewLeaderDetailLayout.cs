@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using Melvezo;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using ClientMV.Localization;
 

@@ -4,7 +4,6 @@ namespace ClientMV.DuelScene
     using Melvezo;
     using ClientMV.AssetBundle;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using ClientMV.Localization;
     using ClientMV.Sound;
     using UnityEngine;

@@ -11,7 +11,6 @@ using ClientMV.DeckEditor;
 using ClientMV.Sound;
 using ClientMV.ReddotIndicator;
 using ClientMV.Localization;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene.GyroscopeDetailCard;
 
 namespace ClientMV.UI.DeckEditor

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using Melvezo;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;

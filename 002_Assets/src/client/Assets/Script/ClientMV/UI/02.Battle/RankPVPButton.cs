@@ -6,7 +6,6 @@ namespace ClientMV.UI.Battle
     using System;
     using System.Linq;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using ClientMV.Localization;
     using Melvezo;
     using UnityEngine;

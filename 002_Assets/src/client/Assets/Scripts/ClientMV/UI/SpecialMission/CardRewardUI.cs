@@ -7,7 +7,6 @@ namespace ClientMV.UI.SpecialMission
 	using EvtaRel.Data;
 	using ClientMV;
 	using ClientMV.Data;
-	using ClientMV.Data.DB;
 	using ClientMV.Protocol;
 	using ClientMV.Localization;
 	using Melvezo.Core.EventSpec;

@@ -10,7 +10,6 @@ namespace ClientMV.UI.SpecialMission
     using EvtaRel;
     using EvtaRel.Duel;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using ClientMV.DuelScene;
     using ClientMV.Protocol;
     using ClientMV.ContentUnlock;

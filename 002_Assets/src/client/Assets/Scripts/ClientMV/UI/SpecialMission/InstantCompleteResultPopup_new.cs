@@ -8,7 +8,6 @@ namespace ClientMV.UI.SpecialMission
 	using DG.Tweening;
     using Melvezo;
     using ClientMV.Data;
-    using ClientMV.Data.DB;
     using ClientMV.UI.Modal;
     using ClientMV.UI.StateSelector;
     using ClientMV.Localization;

@@ -8,7 +8,6 @@ namespace ClientMV.UI.SpecialMission
     using ClientMV.Sound;
     using ClientMV.UI.Common;
     using ClientMV.UI.TechnicianAcademy;
-    using ClientMV.Data.DB;
     using ClientMV.Data;
     using ClientMV.UI.StateSelector;
     using ClientMV.Localization;

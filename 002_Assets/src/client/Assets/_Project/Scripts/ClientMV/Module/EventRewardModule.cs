@@ -3,7 +3,6 @@ using Melvezo;
 using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
-using ClientMV.Data.DB;
 
 namespace ClientMV
 {

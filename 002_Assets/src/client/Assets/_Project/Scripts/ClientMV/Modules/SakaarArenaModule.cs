@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Melvezo;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using DrasaBex;
 using ClientMV.Protocol;
 using ClientMV.UI.Modal;

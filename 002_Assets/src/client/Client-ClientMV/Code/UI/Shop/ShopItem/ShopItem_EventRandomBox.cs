@@ -9,7 +9,6 @@ using UnityEngine.UI;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using IxmeZa;
 
 namespace ClientMV.UI.Shop

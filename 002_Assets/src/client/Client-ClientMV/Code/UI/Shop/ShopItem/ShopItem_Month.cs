@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static ShopSceneModule;
 using ClientMV.Localization;
-using ClientMV.Data.DB;
 using ClientMV.Protocol;
 using IxmeZa;
 

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Localization;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Protocol;
 using IxmeZa;
 

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ClientMV.Localization;
-using ClientMV.Data.DB;
 using ClientMV.Protocol;
 using IxmeZa;
 

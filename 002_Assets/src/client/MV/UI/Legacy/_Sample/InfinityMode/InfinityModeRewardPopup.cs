@@ -10,7 +10,6 @@ using ClientMV.Localization;
 using ClientMV.Data;
 using ClientMV.UI.Modal;
 using ClientMV.ReddotIndicator;
-using ClientMV.Data.DB;
 
 namespace ClientMV.UI.InfinityMode
 {

@@ -3,7 +3,6 @@ using EvtaRel.Duel;
 using ClientMV.Data;
 using ClientMV.Point;
 using ClientMV.Presentation;
-using ClientMV.Data.DB;
 using EvtaRel;
 
 namespace ClientMV.DuelScene

@@ -6,7 +6,6 @@ using EvtaRel.Data;
 using ClientMV.Data;
 using ClientMV.Point;
 using ClientMV.Presentation;
-using ClientMV.Data.DB;
 using EvtaRel.Data.DB;
 using System.Linq;
 

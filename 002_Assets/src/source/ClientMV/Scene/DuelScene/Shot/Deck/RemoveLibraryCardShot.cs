@@ -3,7 +3,6 @@ using EvtaRel;
 using ClientMV.Point;
 using ClientMV.Presentation;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

@@ -1,7 +1,6 @@
 using UI;
 using ClientMV.Point;
 using ClientMV.Presentation;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

@@ -1,7 +1,6 @@
 using UI;
 using ClientMV.Presentation;
 using EvtaRel;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

@@ -1,7 +1,6 @@
 using UI;
 using EvtaRel;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Point;
 using ClientMV.Presentation;
 

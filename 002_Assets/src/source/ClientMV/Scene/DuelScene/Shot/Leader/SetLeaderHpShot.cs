@@ -2,7 +2,6 @@ using UI;
 using EvtaRel;
 using ClientMV.Presentation;
 using ClientMV.Point;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

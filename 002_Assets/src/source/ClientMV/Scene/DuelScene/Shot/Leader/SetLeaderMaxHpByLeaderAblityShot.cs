@@ -2,7 +2,6 @@ using UI;
 using EvtaRel;
 using ClientMV.Point;
 using ClientMV.Presentation;
-using ClientMV.Data.DB;
 using DG.Tweening;
 using ClientMV.Data;
 using Melvezo;

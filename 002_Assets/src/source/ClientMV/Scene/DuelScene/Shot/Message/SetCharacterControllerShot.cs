@@ -2,7 +2,6 @@ using EvtaRel;
 using ClientMV.Point;
 using ClientMV.Presentation;
 using EvtaRel.Data;
-using ClientMV.Data.DB;
 using UI;
 
 namespace ClientMV.DuelScene

@@ -1,7 +1,6 @@
 using ClientMV.Point;
 using ClientMV.Presentation;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using Melvezo;
 using EvtaRel;
 

@@ -2,7 +2,6 @@ using EvtaRel;
 using ClientMV.Presentation;
 using ClientMV.Data;
 using Melvezo;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

@@ -3,7 +3,6 @@ using ClientMV.Data;
 using ClientMV.Point;
 using EvtaRel.Data;
 using ClientMV.Presentation;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

@@ -1,6 +1,5 @@
 using ClientMV;
 using ClientMV.AssetBundle;
-using ClientMV.Data.DB;
 using ClientMV.UI;
 using EvtaRel.Data;
 using Melvezo;

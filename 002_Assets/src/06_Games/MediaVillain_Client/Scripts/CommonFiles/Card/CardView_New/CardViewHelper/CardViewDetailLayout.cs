@@ -1,5 +1,4 @@
 using ClientMV;
-using ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.UI;
 using ClientMV.UI.StateSelector;

@@ -1,4 +1,3 @@
-using ClientMV.Data.DB;
 using IxmeZa;
 using EvtaRel.Data;
 using ClientMV.Data;

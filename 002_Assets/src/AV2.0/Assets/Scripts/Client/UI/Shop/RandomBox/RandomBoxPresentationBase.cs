@@ -5,7 +5,6 @@ using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using ClientMV.Protocol;

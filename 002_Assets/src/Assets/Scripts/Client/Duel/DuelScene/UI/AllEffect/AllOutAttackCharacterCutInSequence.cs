@@ -4,7 +4,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.CommonTools;
-using ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
 using Melvezo;

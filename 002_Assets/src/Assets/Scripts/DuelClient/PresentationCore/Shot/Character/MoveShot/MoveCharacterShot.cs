@@ -3,7 +3,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using DG.Tweening;
 using IxmeZa;

@@ -1,7 +1,6 @@
 namespace ClientMV
 {
     using Melvezo;
-    using ClientMV.Data.DB;
     using System.Collections.Generic;
     using System.Linq;
     using EvtaRel.Data;

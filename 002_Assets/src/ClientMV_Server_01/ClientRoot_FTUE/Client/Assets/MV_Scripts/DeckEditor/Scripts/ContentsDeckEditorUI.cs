@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Melvezo;
 using ClientMV.UI.Modal;
 using ClientMV.Localization;
-using ClientMV.Data.DB;
 using ClientMV.Sound;
 
 namespace ClientMV.UI.DeckEditor

@@ -16,7 +16,6 @@ using ClientMV.Sound;
 using ClientMV.Scripts.CommonTools;
 using ClientMV.UI.StateSelector;
 using ClientMV.Protocol;
-using ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.DuelScene;
 using ClientMV.CommonTools;

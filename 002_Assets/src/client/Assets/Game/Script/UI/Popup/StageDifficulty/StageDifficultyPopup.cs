@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.ReddotIndicator;
 using ClientMV.SpecialMissionMessage;
 

@@ -2,7 +2,6 @@ using ClientMV.Presentation;
 using ClientMV.Data;
 using EvtaRel;
 using EvtaRel.World;
-using ClientMV.Data.DB;
 using Melvezo;
 
 namespace ClientMV.DuelScene

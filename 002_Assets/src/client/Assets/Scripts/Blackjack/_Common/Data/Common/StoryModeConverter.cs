@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using EvtaRel.Duel;
 using Melvezo;

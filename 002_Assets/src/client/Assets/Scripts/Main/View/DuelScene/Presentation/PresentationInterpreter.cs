@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Duel.Executors;
 using Duel.Servants;
 using AlternativeDatas;
-using ClientMV.Data.DB;
 using Melvezo;
 using ClientMV.Presentation;
 using EvtaRel;

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using System;
 using System.Collections.Generic;
 using Melvezo;

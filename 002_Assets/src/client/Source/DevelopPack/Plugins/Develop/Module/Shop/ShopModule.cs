@@ -6,7 +6,6 @@ using ClientMV;
 using EvtaRel;
 using ClientMV.Protocol;
 using Newtonsoft.Json;
-using ClientMV.Data.DB;
 using ClientMV.UI.Shop;
 using ClientMV.UI.DeckEditor;
 using ClientMV.UI.Modal;

@@ -9,7 +9,6 @@ using EvtaRel;
 using EvtaRel.Data;
 using Melvezo.ToyModule;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;
 using ClientMV.UI;

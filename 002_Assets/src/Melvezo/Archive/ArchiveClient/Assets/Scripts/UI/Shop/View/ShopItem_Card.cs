@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.Modal.ModalModule;
 using EvtaRel;

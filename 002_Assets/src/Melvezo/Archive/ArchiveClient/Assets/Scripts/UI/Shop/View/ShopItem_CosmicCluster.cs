@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.Modal.ModalModule;
 using EvtaRel;

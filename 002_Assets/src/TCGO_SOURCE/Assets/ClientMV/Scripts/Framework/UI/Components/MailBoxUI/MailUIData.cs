@@ -5,7 +5,6 @@ using SELRINOR.Network;
 using Newtonsoft.Json;
 using DrasaBex;
 using ClientMV.Protocol;
-using ClientMV.Data.DB;
 using EvtaRel;
 
 namespace ClientMV.UI

@@ -8,7 +8,6 @@ using DG.Tweening;
 using Sirenix.OdinInspector;
 using SELRINOR.Network;
 using ClientMV.UI.Modal;
-using ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 

@@ -1,6 +1,5 @@
 using ClientMV.CommonTools;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using ClientMV.Sound;

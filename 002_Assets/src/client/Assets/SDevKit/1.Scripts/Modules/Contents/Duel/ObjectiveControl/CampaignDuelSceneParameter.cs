@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using Newtonsoft.Json;
 
 namespace ClientMV.DuelScene

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.ObjectiveControl;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Melvezo;
 using ClientMV.Localization;
 using System.Linq;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DebugMenu
 {

@@ -8,7 +8,6 @@ using EvtaRel;
 using EvtaRel.Data;
 using IxmeZa;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.UI.Common;
 using ClientMV.UI.Modal;

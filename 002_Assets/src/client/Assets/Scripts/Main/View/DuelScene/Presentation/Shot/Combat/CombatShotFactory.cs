@@ -4,7 +4,6 @@ using Melvezo;
 using IxmeZa;
 using UnityEngine;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using ClientMV.Data;
-using ClientMV.Data.DB;
 using EvtaRel.Duel.Rule;
 using Melvezo;
 using EvtaRel;

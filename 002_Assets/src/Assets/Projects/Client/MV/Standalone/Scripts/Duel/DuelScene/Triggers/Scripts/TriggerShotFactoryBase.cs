@@ -4,7 +4,6 @@ using ClientMV.Presentation;
 using ClientMV.Data;
 using IxmeZa;
 using ClientMV.Cutscene;
-using ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
