@@ -8,7 +8,7 @@ using ClientMV.UI.Rank;
 using ClientMV.UI.RankingArena;
 using EvtaRel;
 using Melvezo;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using SELRINOR.Network;
 using DrasaBex;
 using UnityEngine;

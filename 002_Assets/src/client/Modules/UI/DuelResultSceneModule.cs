@@ -20,7 +20,7 @@ namespace ClientMV.UI {
   using DrasaBex;
   using ClientMV.UI.Modal.CongratulationsPopup;
   using ClientMV.UI.Modal.ModalModule;
-  using Melvezo.ToyModule;
+  using static Melvezo.ToyModule;
 
   public class DuelResultSceneModule : Module {
     private readonly ShowResultView pvpData;

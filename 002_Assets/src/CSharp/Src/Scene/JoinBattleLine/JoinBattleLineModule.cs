@@ -14,7 +14,7 @@ using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;
 using Melvezo;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using DG.Tweening;
 using IxmeZa.Presentation;
 using IxmeZa.Util;

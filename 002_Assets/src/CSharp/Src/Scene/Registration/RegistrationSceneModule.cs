@@ -10,7 +10,7 @@ using ZenviRen.Presentation;
 using ZenviRen.Sound;
 using ZenviRen.UI.StateSelector;
 using Melvezo;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using DG.Tweening;
 using IxmeZa;
 using IxmeZa.Presentation;

@@ -9,7 +9,7 @@ using ClientMV.UI.History;
 using ClientMV.UI.Modal;
 using EvtaRel;
 using Melvezo;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using SELRINOR.Network;
 using SELRINOR.Remote;
 using UnityEngine;

@@ -16,7 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Melvezo;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using SELRINOR;
 using SELRINOR.Network;
 using UnityEngine;

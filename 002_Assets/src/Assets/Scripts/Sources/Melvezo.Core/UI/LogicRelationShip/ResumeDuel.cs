@@ -10,7 +10,7 @@ using EvtaRel.Data;
 using MVStateModule;
 using Melvezo;
 using SELRINOR.Network;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 
 using ClientMV.Protocol;
 using DuelType = EvtaRel.Duel.DuelType;

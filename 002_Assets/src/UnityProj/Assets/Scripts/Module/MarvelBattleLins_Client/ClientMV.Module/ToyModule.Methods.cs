@@ -593,6 +593,9 @@ namespace Melvezo
 				case LocalPushType.EliminationClose:
 				case LocalPushType.ChallengeClose:
 				case LocalPushType.ChallengeReward:
+				case LocalPushType.BlitzChallengeClose:
+				case LocalPushType.BlitzChallengeReward:
+				case LocalPushType.SakaarArenaClose:
 					{
 						welvivik.cancelLocalPush((int)msg.localPushType);
 
@@ -621,6 +624,9 @@ namespace Melvezo
 				type == LocalPushType.LabArenaClose ||
 				type == LocalPushType.BlitzArenaClose ||
 				type == LocalPushType.EliminationClose ||
+				type == LocalPushType.BlitzChallengeClose ||
+				type == LocalPushType.BlitzChallengeReward ||
+				type == LocalPushType.SakaarArenaClose ||
 				type == LocalPushType.DailyOfferVaultKey)
 			{
 				if (time.Hour >= 00 && time.Hour < 8)

@@ -4,7 +4,6 @@ using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
-using ClientMV.Protocol.SilvervineRPC;
 using ClientMV.UI.Modal;
 using ClientMV.UI.Shop;
 using IxmeZa;

@@ -84,6 +84,9 @@ namespace Melvezo
 			DailyOfferVaultKey = 32,
 			RefreshShop = 33,
 			EliminationClose = 34,
+			BlitzChallengeClose = 35,
+			BlitzChallengeReward = 36,
+			SakaarArenaClose = 37,
 		}
 		#endregion
 

@@ -7,7 +7,7 @@ using Melvezo;
 using ClientMV;
 using EvtaRel;
 using EvtaRel.Data;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using ClientMV.Data;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;

@@ -26,7 +26,7 @@ using UnityEngine.Rendering;
 using Melvezo.Client;
 using Melvezo.Protocol;
 using FragmentData;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using DG.Tweening;
 
 namespace ClientMV.UI.DeckEditor
