@@ -1,5 +1,5 @@
 // Stands in for the Tapjoy SDK (ads, offers, event tracking): no Tapjoy server is reached, so
-// connecting succeeds at once and the token, events and purchases tracked go nowhere.
+// connecting succeeds at once; the device's push token is kept, and events and purchases tracked go nowhere.
 namespace TapjoyUnity
 {
 using System;
@@ -11,7 +11,10 @@ public static class Tapjoy {
 		IsConnected = true;
 	}
 
+	public static String DeviceToken { get; private set; }
+
 	public static void SetDeviceToken(String deviceToken) {
+		DeviceToken = deviceToken;
 	}
 
 	public static void SetUserCohortVariable(int variableIndex, String value) {

@@ -8,5 +8,10 @@ namespace Melvezo
 		{
 			return collection == null || collection.Count == 0;
 		}
+
+		public static bool IsEmpty<T>(this ICollection<T> collection)
+		{
+			return collection.Count == 0;
+		}
 	}
 }
