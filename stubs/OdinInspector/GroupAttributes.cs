@@ -30,6 +30,10 @@ namespace Sirenix.OdinInspector
         public bool ShowLabel;
         public bool CenterLabel;
         public BoxGroupAttribute(string group = "_DefaultBoxGroup", bool showLabel = true, bool centerLabel = false, float order = 0) { }
+        public LabelAlignment Alignment;
+        public bool CenterChildren;
+        public bool SplitLongTextLabel;
+        public GroupStyles Style;
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]

@@ -4,7 +4,6 @@ using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;
 using System.Collections.Generic;
-using EvtaRel.AI;
 using EvtaRel.Duel.Execution;
 using EvtaRel.Duel;
 

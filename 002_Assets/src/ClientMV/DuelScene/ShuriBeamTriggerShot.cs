@@ -1,5 +1,4 @@
 using ClientMV.Presentation;
-using Common;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ClientMV.Data;
 using ClientMV.Presentation;
-using Common;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;

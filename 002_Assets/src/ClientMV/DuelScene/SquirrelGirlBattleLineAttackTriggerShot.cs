@@ -1,6 +1,5 @@
 using ClientMV.Data;
 using ClientMV.Presentation;
-using Common;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;

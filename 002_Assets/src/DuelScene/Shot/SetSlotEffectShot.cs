@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ClientMV.Common;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;

@@ -1,9 +1,6 @@
-using ClientMV.Common.Sound;
 using ClientMV.Presentation;
 using ClientMV.UI;
 using EvtaRel;
-using ClientMV.Common;
-using ClientMV.Audio;
 using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene

@@ -1,10 +1,7 @@
-using ClientMV.Common.Sound;
 using ClientMV.Presentation;
 using ClientMV.UI;
 using EvtaRel;
 using Silvervine.Core;
-using ClientMV.Common;
-using ClientMV.Audio;
 using System.Collections.Generic;
 using EvtaRel.Duel;
 using System.Linq;

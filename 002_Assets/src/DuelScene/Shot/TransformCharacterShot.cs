@@ -1,4 +1,3 @@
-using ClientMV.Common;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;

@@ -1,21 +1,9 @@
 using Melvezo;
-using Gameplay;
 using DG.Tweening;
 using ClientMV.Data;
 using ClientMV.UI;
-using Silvervine.DatabaseReplication.NET.Utility;
-using Silvervine.Core.NET.Schema;
 using ClientMV.Sound;
-using ClientMV.UI.Windows.Popup;
-using ClientMV.UI.Windows.Popup.CampaignClearResult;
-using Silvervine.Core.NET.Services;
-using ClientMV.Data.Localization_OLD;
-using ClientMV.Data.Pack;
 using ClientMV.Presentation;
-using ClientMV.Specialized;
-using ClientMV.UI.Windows.Popup.CsCompareTutorial;
-using ClientMV.UI.Windows.Popup.TutoCutSceneMessage;
-using EvtaRel.Specialized;
 
 namespace ClientMV.DuelScene
 {

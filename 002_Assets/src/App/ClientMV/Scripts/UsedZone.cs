@@ -6,14 +6,11 @@ using Melvezo;
 using IxmeZa;
 using ClientMV;
 using ClientMV.UI;
-using ClientMV.UI.Objects;
 using ClientMV.Data;
-using ClientMV.Data.Pack;
 using ClientMV.Sound;
 
 using ClientMV.Presentation;
 using EvtaRel;
-using Duel;
 using System.Linq;
 
 namespace ClientMV.DuelScene

@@ -11,7 +11,7 @@ using UnityEngine;
 namespace ClientMV.DuelScene {
 	[MeansImplicitUse]
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-	public class ShotAttribute : Attribute {
+	public class ShotAttribute : System.Attribute {
 		public string Filter;
 
 		public ShotAttribute(string filter = null) {
@@ -19,7 +19,7 @@ namespace ClientMV.DuelScene {
 		}
 	}
 
-	public class PresentationShotFactoryBase : Module {
+	public class PresentationShotFactoryBase : Melvezo.Module {
 		public class QueryShot : QueryBase {
 			public readonly IExecution Execution;
 			public readonly Duel Duel;

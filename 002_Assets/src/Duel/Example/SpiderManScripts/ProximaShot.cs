@@ -1,4 +1,3 @@
-using ClientMV.DatabaseReplication;
 using ClientMV.Presentation;
 using ClientMV.Data;
 using Melvezo;

@@ -2,7 +2,6 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;
-using EvtaRel.Duel.Actions;
 using UnityEngine;
 
 namespace ClientMV.DuelScene

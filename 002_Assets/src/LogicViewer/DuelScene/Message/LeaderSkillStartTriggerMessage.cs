@@ -3,7 +3,6 @@ using EvtaRel;
 using Melvezo;
 using UnityEngine;
 using ClientMV.Presentation;
-using ClientMV.Common;
 
 namespace ClientMV.DuelScene
 {

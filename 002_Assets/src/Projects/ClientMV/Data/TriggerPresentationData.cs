@@ -7,7 +7,7 @@ using UnityEngine;
 using ClientMV.Attribute;
 
 namespace ClientMV.Data {
-    [IxmeZa.BoxGroup(ShowLabel = false,Alignment = IxmeZa.LabelAlignment.Center,CenterLabel = false ,CenterChildren =true , SplitLongTextLabel = false , Style = IxmeZa.GroupStyles.Box)]
+    [BoxGroup(ShowLabel = false,Alignment = LabelAlignment.Center,CenterLabel = false ,CenterChildren =true , SplitLongTextLabel = false , Style = GroupStyles.Box)]
     public class TriggerPresentationData {
         public TriggerPresentationData(string functionName = "") {
             FunctionName = functionName;
@@ -129,7 +129,7 @@ namespace ClientMV.Data {
         /// <summary>
         /// 트리거 설명 문구입니다.
         /// </summary>
-        [IxmeZa.ShowIf("DebugMode"), IxmeZa.Required]
+        [ShowIf("DebugMode"), Required]
         [IxmeZa.DebugModeProperty]
         public Dictionary<string, string> TriggerDiscription { get; set; }
         

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Melvezo;
 using DG.Tweening;
 using ClientMV.Data;
-using ClientMV.Data.UI;
 using ClientMV.Presentation;
 using EvtaRel.Duel;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ClientMV.Data;
-using EvtaRel.Conditions;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 

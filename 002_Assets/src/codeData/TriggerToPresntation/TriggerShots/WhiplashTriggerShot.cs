@@ -3,7 +3,6 @@ using System.Linq;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.DuelScene;
-using EvtaRel.Conditions;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

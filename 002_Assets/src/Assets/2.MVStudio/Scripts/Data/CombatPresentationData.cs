@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.Attribute;
-using ClientMV.Presentation.Transition;
 using DG.Tweening;
 using IxmeZa;
 

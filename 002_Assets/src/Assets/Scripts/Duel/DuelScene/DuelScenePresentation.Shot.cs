@@ -16,7 +16,6 @@ using ClientMV.Data;
 
 using Sirenix.OdinInspector;
 
-using ClientMV.Duel;
 
 using Melvezo;
 

@@ -1,7 +1,6 @@
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel.Execution;
-using EvtaRel.Utility;
 using UnityEngine;
 
 namespace ClientMV.DuelScene

@@ -2,7 +2,6 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel.Execution;
-using EvtaRel.Utility;
 
 namespace ClientMV.DuelScene
 {

@@ -1,7 +1,6 @@
 using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel.Duel.Execution;
-using EvtaRel.Utility;
 using System.Collections.Generic;
 
 namespace ClientMV.DuelScene

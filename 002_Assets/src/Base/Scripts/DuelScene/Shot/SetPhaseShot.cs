@@ -1,5 +1,3 @@
-using ClientMV.Audio;
-using ClientMV.Common;
 using EvtaRel;
 using ClientMV.Presentation;
 using ClientMV.Data;

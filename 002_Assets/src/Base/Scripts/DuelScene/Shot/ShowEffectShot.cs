@@ -1,5 +1,3 @@
-using ClientMV.Common;
-using ClientMV.Components;
 using ClientMV.Presentation;
 using UnityEngine;
 using DG.Tweening;

@@ -1,6 +1,4 @@
-using ClientMV.Common;
 using ClientMV.Presentation;
-using ClientMV.Util;
 using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;

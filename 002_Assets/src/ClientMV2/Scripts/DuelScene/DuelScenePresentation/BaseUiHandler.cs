@@ -9,7 +9,6 @@ using ClientMV.UI;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using static ClientMV.UI.HandCardController;
-using ClientMV.DuelScene.CheerSkill;
 using DuelDescMessageOps = ClientMV.DuelScene.DuelDescMessageHandler.DescMsgOp;
 
 namespace ClientMV.DuelScene

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Tween = DG.Tweening.Tween;
 
-namespace ZenviRen.Presentation
+namespace ClientMV.Presentation
 {
     // board 연출
     public class SetResourceMaxMessage : PlayerMessageBase

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Manager;
 using ClientMV.Presentation;
 using UnityEngine;
 

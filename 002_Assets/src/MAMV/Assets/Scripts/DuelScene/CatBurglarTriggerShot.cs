@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using ClientMV.Domain;
 using ClientMV.Presentation;
 using UnityEngine;
 using EvtaRel;

@@ -1,16 +1,13 @@
 using EvtaRel.Data;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
-using EvtaRel.Utility;
 using Melvezo;
 using IxmeZa;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using ClientMV.Melvezo;
 using ClientMV.Presentation;
 using ClientMV.UI;
-using TOYSDK.Server.Game;
 using UnityEngine;
 
 namespace ClientMV.DuelScene

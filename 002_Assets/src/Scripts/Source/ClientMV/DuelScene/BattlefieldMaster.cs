@@ -1,5 +1,4 @@
 using ClientMV.Presentation;
-using Silvervine.Client.FrameWork.Sound;
 using Silvervine.Client.NET;
 using Silvervine.Client.NET.Data;
 using EvtaRel.Data;

@@ -1,7 +1,6 @@
 using ClientMV.Presentation;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
-using EvtaRel.DataTable;
 
 using Melvezo;
 

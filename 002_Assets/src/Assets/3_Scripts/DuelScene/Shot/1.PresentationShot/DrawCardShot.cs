@@ -6,7 +6,6 @@ using EvtaRel;
 using ClientMV.Presentation;
 using ClientMV.Data;
 using Melvezo;
-using ClientMV.Controller;
 
 
 namespace ClientMV.DuelScene {

@@ -1,6 +1,6 @@
 using ClientMV.Presentation;
 using EvtaRel;
-using EvtaRel.Duel.Execution.DropCosmicCube;
+using static EvtaRel.Duel.Execution.DropCosmicCube;
 using Melvezo;
 
 namespace ClientMV.DuelScene {

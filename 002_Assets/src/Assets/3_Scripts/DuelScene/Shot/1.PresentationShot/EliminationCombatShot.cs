@@ -2,7 +2,6 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 
 using EvtaRel.Duel;
-using EvtaRel.DataTable;
 using Melvezo;
 
 namespace ClientMV.DuelScene

@@ -1,6 +1,5 @@
 using EvtaRel;
 using EvtaRel.Duel;
-using EvtaRel.DataTable;
 using Melvezo;
 using ClientMV.Presentation;
 using ClientMV.Data;

@@ -1,4 +1,3 @@
-using EvtaRel.DataTable;
 using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;

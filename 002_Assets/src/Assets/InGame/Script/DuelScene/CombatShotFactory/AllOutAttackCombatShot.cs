@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using ClientMV.Data.Presentation;
 using ClientMV.Presentation;
 using Melvezo;
 using IxmeZa;

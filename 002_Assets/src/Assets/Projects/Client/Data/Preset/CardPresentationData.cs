@@ -6,7 +6,7 @@ namespace ClientMV.Data
     using ClientMV.Data;
     using EvtaRel;
     using EvtaRel.Data;
-    using DB;
+    using static DB;
     using Melvezo;
     using DG.Tweening;
     using DG.Tweening.Core.Easing;

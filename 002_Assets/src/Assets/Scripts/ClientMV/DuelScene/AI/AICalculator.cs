@@ -13,7 +13,7 @@ namespace ClientMV.DuelScene
         {
             int playerResource = duel.GetPlayer(playerNo).ResourceCount;
             List<int> targetCardList = new List<int>();
-            Hand hand = duel.GetPlayer(playerNo).GetHand();
+            EvtaRel.Duel.Hand hand = duel.GetPlayer(playerNo).GetHand();
             Player player = duel.GetPlayer(playerNo);
 
             if(player.HasFlag(PlayerFlag.CantNotDiscard)) return null;

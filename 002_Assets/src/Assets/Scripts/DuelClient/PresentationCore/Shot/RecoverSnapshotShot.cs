@@ -1,7 +1,5 @@
 using EvtaRel;
 using EvtaRel.Duel;
-using EvtaRel.Snapshot;
-using ClientDataBoundary;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using ClientMV.Protocol;

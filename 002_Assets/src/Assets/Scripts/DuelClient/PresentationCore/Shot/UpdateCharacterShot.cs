@@ -1,5 +1,4 @@
 using EvtaRel;
-using ClientDataBoundary;
 using EvtaRel.Duel;
 using ClientMV.Data;
 using ClientMV.Presentation;

@@ -5,9 +5,6 @@ using ClientMV.UI;
 using EvtaRel.Data;
 using EvtaRel.Duel.Execution;
 using Melvezo;
-using Duel.Shared;
-using Duel.Shared.Constant;
-using Duel.Shared.Data;
 
 namespace ClientMV.DuelScene
 {

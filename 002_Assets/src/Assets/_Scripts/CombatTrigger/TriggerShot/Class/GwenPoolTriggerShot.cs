@@ -3,8 +3,6 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using ClientMV.UI;
 using EvtaRel.Data;
-using Duel.Shared;
-using Duel.Shared.Data;
 
 namespace ClientMV.DuelScene
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using ClientMV.Data;
 using ClientMV.Presentation;
-using Duel.Shared;
-using Duel.Shared.Data;
 
 namespace ClientMV.DuelScene
 {

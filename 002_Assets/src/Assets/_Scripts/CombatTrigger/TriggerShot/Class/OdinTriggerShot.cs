@@ -4,9 +4,6 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel.Data;
 using EvtaRel.Duel.Execution;
-using Duel.Shared;
-using Duel.Shared.Constant;
-using Duel.Shared.Data;
 
 namespace ClientMV.DuelScene
 {

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using ClientMV.Data;
 using EvtaRel.Data;
 using Melvezo;
-using Duel.Shared;
-using Duel.Shared.Data;
 
 namespace ClientMV.DuelScene
 {

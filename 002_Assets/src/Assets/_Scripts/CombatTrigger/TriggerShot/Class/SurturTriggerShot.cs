@@ -1,7 +1,5 @@
 using ClientMV.Data;
 using ClientMV.Presentation;
-using Duel.Shared;
-using Duel.Shared.Data;
 
 namespace ClientMV.DuelScene
 {

@@ -1,8 +1,6 @@
 using ClientMV.Data;
 using ClientMV.Presentation;
 using ClientMV.UI;
-using Duel.Shared;
-using Duel.Shared.Data;
 
 namespace ClientMV.DuelScene
 {

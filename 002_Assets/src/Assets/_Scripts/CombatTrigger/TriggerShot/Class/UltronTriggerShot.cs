@@ -2,8 +2,6 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel.Data;
 using EvtaRel.Duel.Execution;
-using Duel.Shared;
-using Duel.Shared.Data;
 
 namespace ClientMV.DuelScene
 {

@@ -2,18 +2,17 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ClientMV.Controller;
 using ClientMV.Data;
 using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.DuelResult;
 using ClientMV.UI.Modal;
-using ClientMV.UI.PVP.ResultView;
 using EvtaRel.Duel;
 using Melvezo;
 using DrasaBex;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.DuelScene
 {

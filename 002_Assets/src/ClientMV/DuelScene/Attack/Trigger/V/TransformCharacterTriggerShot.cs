@@ -1,7 +1,5 @@
 using ClientMV.Data;
 using ClientMV.Presentation;
-using ClientMV.ResourcesMV.Icon.Component;
-using ClientMV.ResourcesMV.Prefab.Component;
 using EvtaRel;
 using UnityEngine;
 

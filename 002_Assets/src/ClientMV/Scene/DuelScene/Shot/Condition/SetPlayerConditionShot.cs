@@ -1,6 +1,4 @@
 using EvtaRel;
-using ClientMV.Point;
-using ClientMV.AssetBank;
 using ClientMV.Data;
 using ClientMV.Presentation;
 

@@ -1,5 +1,4 @@
 using ClientMV.AssetBundle;
-using StageDAL;
 using UnityEngine;
 
 namespace ClientMV.Presentation

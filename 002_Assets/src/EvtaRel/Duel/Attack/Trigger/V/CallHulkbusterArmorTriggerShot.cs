@@ -1,6 +1,5 @@
 using ClientMV.Data;
 using ClientMV.Presentation;
-using ClientMV.Settings;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
 using ClientMV.Presentation;
-using ClientMV.Settings;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;

@@ -1,7 +1,6 @@
 using System.Linq;
 using ClientMV.Data;
 using ClientMV.Presentation;
-using ClientMV.Settings;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;

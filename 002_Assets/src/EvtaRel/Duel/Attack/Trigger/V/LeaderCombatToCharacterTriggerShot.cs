@@ -1,14 +1,12 @@
 using System.Collections.Generic;
 using ClientMV.Data;
 using ClientMV.Presentation;
-using ClientMV.Settings;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using Melvezo;
 using UnityEngine;
 using EvtaRel.Data;
-using ClientMV.ResourcesMV.Sound.Component;
 
 namespace ClientMV.DuelScene
 {

@@ -1,25 +1,21 @@
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.AI;
-using EvtaRel.TutorialText;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
-using ClientMV.Network;
 using ClientMV.Protocol;
-using ClientMV.Replay;
 using ClientMV.Cutscene;
 using ClientMV.Roguelike;
 using Newtonsoft.Json.Linq;
-using Silvervine.ECS.Component;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Melvezo;
-using Melvezo.ToyModule;
 using SELRINOR;
 using SELRINOR.Network;
 using UnityEngine;
+using DuelType = EvtaRel.Duel.DuelType;
 namespace ClientMV.DuelScene
 {
     public static class DuelFactory

@@ -10,11 +10,9 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
 using DataTrigger = ClientMV.Data.Trigger;
-using ClientMV.Duel;
 using ClientMV.Data;
 using ClientMV.CommonTools;
 using ClientMV.AssetBundle;
-using ClientMV.Input;
 using IxmeZa;
 using Melvezo;
 

@@ -7,15 +7,10 @@ using UnityEngine.Animations;
 using UnityEngine.EventSystems;
 using Spine;
 using Silvervine.Client.NET;
-using Silvervine.Client.NET.Presentation;
 using Silvervine.Client.NET.Data;
 using EvtaRel.Data;
 using EvtaRel.Duel;
-using EvtaRel.Duel.ActionResult;
-using EvtaRel.Duel.Data;
 using EvtaRel.Duel.Execution;
-using EvtaRel.Duel.GameMaster;
-using EvtaRel.Duel.PowerUp;
 
 namespace ClientMV.Presentation
 {

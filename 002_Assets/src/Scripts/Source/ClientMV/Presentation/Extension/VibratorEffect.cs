@@ -1,5 +1,4 @@
 using Silvervine.Client.NET;
-using Silvervine.Client.NET.Presentation;
 
 namespace ClientMV.Presentation
 {

@@ -4,7 +4,6 @@ using Melvezo;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.Presentation;
-using ClientMV.Message;
 
 namespace ClientMV.DuelScene
 {

@@ -10,7 +10,6 @@ using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
-using ClientMV.Message;
 
 namespace ClientMV.DuelScene
 {

@@ -3,7 +3,6 @@ using UnityEngine.EventSystems;
 using Melvezo;
 using ClientMV;
 using ClientMV.Data;
-using ClientMV.Message;
 
 namespace ClientMV.DuelScene
 {

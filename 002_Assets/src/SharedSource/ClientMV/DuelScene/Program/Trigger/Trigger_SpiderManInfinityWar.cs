@@ -7,7 +7,6 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
-using ClientMV.Message;
 
 namespace ClientMV.DuelScene
 {

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Observer;
 using ClientMV.Presentation;
 using Melvezo;
 using UnityEngine;

@@ -2,7 +2,6 @@ using Sirenix.OdinInspector;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using System;
-using Audio;
 using IxmeZa;
 using SimpleJSON;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Audio;
 using IxmeZa;
 using SimpleJSON;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Audio;
 using ClientMV.CommonTools;
 using ClientMV.Data;
 using ClientMV.Presentation;

@@ -6,9 +6,7 @@ using UnityEngine;
 using UnityEngine.Video;
 using ClientMV.Presentation;
 using ClientMV.Data;
-using EvtaRel.Emoticon;
 using UnityEngine.UI;
-using IxmeZa.Coroutines;
 
 namespace ClientMV.DuelScene
 {

@@ -5,7 +5,6 @@ using ClientMV.AssetBundle;
 using ClientMV.Data;
 using IxmeZa;
 using UnityEngine;
-using ClientMV.Actions;
 
 namespace ClientMV.DuelScene
 {

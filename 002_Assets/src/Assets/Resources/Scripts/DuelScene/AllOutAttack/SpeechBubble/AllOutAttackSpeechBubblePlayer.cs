@@ -1,8 +1,6 @@
 using Melvezo;
 using UnityEngine;
 using ClientMV.Cutscene;
-using IxmeZa.Coroutines;
-using Melvezo.FlowChart;
 
 namespace ClientMV.DuelScene
 {

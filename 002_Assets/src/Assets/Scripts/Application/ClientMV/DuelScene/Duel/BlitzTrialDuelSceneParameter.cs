@@ -1,6 +1,5 @@
 using ClientMV.Data;
 using EvtaRel.Duel;
-using EvtaRel.Protocol;
 using Newtonsoft.Json;
 
 namespace ClientMV.DuelScene

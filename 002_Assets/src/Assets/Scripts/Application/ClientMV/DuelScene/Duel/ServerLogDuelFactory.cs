@@ -3,7 +3,7 @@ using ClientMV.Protocol;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.AI;
-using EvtaRel.Protocol;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.DuelScene
 {

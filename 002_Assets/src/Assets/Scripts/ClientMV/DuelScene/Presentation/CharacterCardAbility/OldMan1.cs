@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using ClientMV.Data;
 using ClientMV.Presentation;
-using EvtaRel.Duel.Command;
 using Object = UnityEngine.Object;
 using System;
 

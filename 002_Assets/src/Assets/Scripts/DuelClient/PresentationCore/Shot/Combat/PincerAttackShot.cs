@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using EvtaRel;
 using EvtaRel.Duel;
-using ClientDataBoundary;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using UnityEngine;

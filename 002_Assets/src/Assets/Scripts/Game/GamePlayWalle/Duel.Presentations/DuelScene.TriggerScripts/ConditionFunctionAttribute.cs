@@ -7,13 +7,11 @@ using Melvezo;
 using EvtaRel.Duel;
 using EvtaRel.Data;
 using EvtaRel.Duel.Execution;
-using EvtaRel.Duel.Event;
-using EvtaRel.Duel.TriggerStuff;
 
 namespace ClientMV.DuelScene
 {
     [MeansImplicitUse, AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    internal class ConditionFunctionAttribute : Attribute
+    internal class ConditionFunctionAttribute : System.Attribute
     {
         public string Name;
         public ConditionFunctionAttribute(string name)

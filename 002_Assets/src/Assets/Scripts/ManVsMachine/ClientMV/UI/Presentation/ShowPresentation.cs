@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ClientMV.UI.Shop;
-using EvtaRel.Hero;
-using EvtaRel.Team;
 using Melvezo;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using DG.Tweening;
 using IxmeZa;
-using Text.Presentation.ClientMV.Presentation;
 using UnityEngine;
 
 namespace ClientMV.DuelScene

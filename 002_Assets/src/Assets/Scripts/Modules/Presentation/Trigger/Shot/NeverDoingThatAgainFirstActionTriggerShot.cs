@@ -4,7 +4,6 @@ using ClientMV.Presentation;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using Melvezo;
-using Text.Presentation.ClientMV.Presentation;
 
 namespace ClientMV.DuelScene
 {

@@ -5,7 +5,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using Melvezo;
-using Text.Presentation.ClientMV.Presentation;
 using UnityEngine;
 
 namespace ClientMV.DuelScene

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Text.Presentation.ClientMV.Presentation;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel.Duel.Execution;

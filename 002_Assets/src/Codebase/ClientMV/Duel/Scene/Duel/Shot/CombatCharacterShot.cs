@@ -1,5 +1,4 @@
 using System;
-using Melvezo.Core.Pooling.SharedPool;
 using System.Collections.Generic;
 using ClientMV.Data;
 using ClientMV.Presentation;

@@ -1,4 +1,3 @@
-using Melvezo.Core.Pooling.SharedPool;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;

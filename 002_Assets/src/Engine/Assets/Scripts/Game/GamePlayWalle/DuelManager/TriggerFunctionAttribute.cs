@@ -7,13 +7,11 @@ using Melvezo;
 using EvtaRel.Duel;
 using EvtaRel.Data;
 using EvtaRel.Duel.Execution;
-using EvtaRel.Duel.Event;
-using EvtaRel.Duel.Trigger;
 
 namespace ClientMV.DuelScene
 {
     [MeansImplicitUse, AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    internal class TriggerFunctionAttribute : Attribute
+    internal class TriggerFunctionAttribute : System.Attribute
     {
         public TriggerType T;
         public string Name;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using RC.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.Presentation;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using RC.Presentation;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;

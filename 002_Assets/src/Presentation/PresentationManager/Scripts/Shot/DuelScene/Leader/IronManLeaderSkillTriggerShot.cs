@@ -5,7 +5,6 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using UnityEngine;
 using Melvezo;
-using Melvezo.GameSystem;
 
 namespace ClientMV.DuelScene
 {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using RC.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.Presentation;

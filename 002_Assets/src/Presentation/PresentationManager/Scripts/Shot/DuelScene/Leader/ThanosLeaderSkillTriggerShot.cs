@@ -1,4 +1,3 @@
-using RC.Presentation;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;

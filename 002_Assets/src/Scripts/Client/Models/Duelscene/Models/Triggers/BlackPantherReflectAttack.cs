@@ -1,7 +1,6 @@
 using ClientMV.Data;
 using ClientMV.Presentation;
 using Melvezo;
-using Melvezo.Mvc;
 using System.Collections.Generic;
 
 namespace ClientMV.DuelScene

@@ -3,7 +3,6 @@ using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
-using Melvezo.Language;
 using System.Collections.Generic;
 
 namespace ClientMV.DuelScene

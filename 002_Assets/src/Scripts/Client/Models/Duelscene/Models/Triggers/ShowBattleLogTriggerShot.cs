@@ -1,7 +1,6 @@
 using UnityEngine;
 using EvtaRel;
 using Melvezo;
-using Client.ViewModels;
 
 namespace ClientMV.DuelScene
 {

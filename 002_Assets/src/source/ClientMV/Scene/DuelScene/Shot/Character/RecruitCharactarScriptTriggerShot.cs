@@ -1,7 +1,6 @@
 using EvtaRel.Data;
 using EvtaRel.Duel;
 using ClientMV.Data;
-using ClientMV.Point;
 using ClientMV.Presentation;
 using EvtaRel;
 

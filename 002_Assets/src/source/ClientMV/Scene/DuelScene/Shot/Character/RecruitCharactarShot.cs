@@ -1,12 +1,9 @@
-using UI;
 using System.Collections.Generic;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Data;
 using ClientMV.Data;
-using ClientMV.Point;
 using ClientMV.Presentation;
-using EvtaRel.Data.DB;
 using System.Linq;
 
 namespace ClientMV.DuelScene

@@ -1,6 +1,4 @@
-using ClientMV.Point;
 using ClientMV.Presentation;
-using UI;
 using EvtaRel;
 using EvtaRel.Data;
 

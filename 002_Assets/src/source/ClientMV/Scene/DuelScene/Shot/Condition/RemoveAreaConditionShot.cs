@@ -1,5 +1,4 @@
 using EvtaRel.Duel;
-using ClientMV.Point;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

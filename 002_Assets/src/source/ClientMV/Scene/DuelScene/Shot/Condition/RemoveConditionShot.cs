@@ -1,8 +1,5 @@
-using ClientMV.Point;
 using ClientMV.Presentation;
 using EvtaRel.Data;
-using EvtaRel.Data.DB;
-using UI;
 
 namespace ClientMV.DuelScene
 {

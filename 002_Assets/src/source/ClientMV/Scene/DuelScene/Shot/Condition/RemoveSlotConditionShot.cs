@@ -1,9 +1,6 @@
 using EvtaRel;
-using UIStageScript;
 using ClientMV.Presentation;
-using ClientMV.Point;
 using EvtaRel.Data;
-using UI;
 using Melvezo;
 
 namespace ClientMV.DuelScene

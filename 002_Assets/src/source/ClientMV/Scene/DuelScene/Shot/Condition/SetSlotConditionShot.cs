@@ -1,6 +1,4 @@
-using UIStageScript;
 using EvtaRel.Duel;
-using ClientMV.Point;
 using EvtaRel;
 using ClientMV.Presentation;
 

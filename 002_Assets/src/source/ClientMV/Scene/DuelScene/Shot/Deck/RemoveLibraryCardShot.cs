@@ -1,6 +1,4 @@
-using UI;
 using EvtaRel;
-using ClientMV.Point;
 using ClientMV.Presentation;
 using EvtaRel.Data;
 

@@ -1,6 +1,4 @@
 using EvtaRel;
-using UI;
-using ClientMV.Point;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

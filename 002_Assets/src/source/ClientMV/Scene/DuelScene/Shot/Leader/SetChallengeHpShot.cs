@@ -1,4 +1,3 @@
-using UI;
 using ClientMV.Presentation;
 using EvtaRel;
 

@@ -1,7 +1,5 @@
-using UI;
 using EvtaRel;
 using ClientMV.Data;
-using ClientMV.Point;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

@@ -1,7 +1,5 @@
-using UI;
 using EvtaRel;
 using ClientMV.Presentation;
-using ClientMV.Point;
 
 namespace ClientMV.DuelScene
 {

@@ -1,4 +1,3 @@
-using ClientMV.Point;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

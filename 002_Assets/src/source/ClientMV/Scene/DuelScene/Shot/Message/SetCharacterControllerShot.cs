@@ -1,8 +1,6 @@
 using EvtaRel;
-using ClientMV.Point;
 using ClientMV.Presentation;
 using EvtaRel.Data;
-using UI;
 
 namespace ClientMV.DuelScene
 {

@@ -1,4 +1,3 @@
-using ClientMV.Point;
 using ClientMV.Presentation;
 using ClientMV.Data;
 using Melvezo;

@@ -1,5 +1,3 @@
-using UI;
-using ClientMV.Point;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

@@ -2,7 +2,6 @@ using ClientMV.Presentation;
 using EvtaRel;
 using Melvezo;
 using System;
-using UI;
 
 namespace ClientMV.DuelScene
 {

@@ -1,6 +1,5 @@
 using EvtaRel.Duel;
 using ClientMV.Data;
-using ClientMV.Point;
 using EvtaRel.Data;
 using ClientMV.Presentation;
 

@@ -1,6 +1,5 @@
 using System;
 using EvtaRel.Duel;
-using ClientMV.Point;
 using ClientMV.Presentation;
 using Melvezo;
 

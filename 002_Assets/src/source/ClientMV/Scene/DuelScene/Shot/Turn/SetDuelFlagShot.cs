@@ -1,4 +1,3 @@
-using ClientMV.Point;
 using EvtaRel.Duel;
 using ClientMV.Presentation;
 

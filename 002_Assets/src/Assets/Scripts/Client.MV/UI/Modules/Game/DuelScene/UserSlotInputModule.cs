@@ -1,5 +1,4 @@
 using ClientMV.Cutscene;
-using ClientMV.Leader;
 using ClientMV.Sound;
 using ClientMV.UI;
 using EvtaRel;

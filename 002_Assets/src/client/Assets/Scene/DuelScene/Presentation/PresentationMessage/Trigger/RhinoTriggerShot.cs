@@ -1,7 +1,6 @@
 using ClientMV.Presentation;
 using ClientMV.Data;
 using EvtaRel;
-using EvtaRel.World;
 using Melvezo;
 
 namespace ClientMV.DuelScene

@@ -1,15 +1,9 @@
 using System.Collections.Generic;
-using Duel.Executors;
-using Duel.Servants;
-using AlternativeDatas;
 using Melvezo;
 using ClientMV.Presentation;
 using EvtaRel;
-using EvtaRel.Duel.DynamicMethod;
 using EvtaRel.Duel.Execution;
-using EvtaRel.Duel.Rule;
 using IxmeZa;
-using EvtaRel.DataTable;
 using System;
 
 namespace ClientMV.DuelScene

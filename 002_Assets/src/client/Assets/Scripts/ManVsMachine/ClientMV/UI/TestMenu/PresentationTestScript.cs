@@ -1,4 +1,3 @@
-using ClientMV.Inven;
 using ClientMV.Presentation;
 using Melvezo;
 using UnityEngine;

@@ -8,15 +8,13 @@ using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;
 using DG.Tweening;
-using DuelClient.Duel;
 using Melvezo;
 using IxmeZa;
 using System;
 using System.Collections.Generic;
 using ClientMV.Localization;
 using UnityEngine;
-using Visualize.Duel;
-using MVUIInputModule;
+using static MVUIInputModule;
 using DG.Tweening.Core;
 
 

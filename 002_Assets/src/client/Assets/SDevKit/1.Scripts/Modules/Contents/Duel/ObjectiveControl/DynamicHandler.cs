@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ClientMV.Presentation;
 using EvtaRel;
-using EvtaRel.ObjectiveControl;
-using EvtaRel.Table;
 using DG.Tweening;
 using Melvezo;
 using IxmeZa;

@@ -1,5 +1,4 @@
 using EvtaRel;
-using EvtaRel.Duel.Rule;
 using Melvezo;
 using IxmeZa;
 using UnityEngine;

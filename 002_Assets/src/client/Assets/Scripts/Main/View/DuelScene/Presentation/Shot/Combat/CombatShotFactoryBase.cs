@@ -3,14 +3,13 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using ClientMV.Data;
-using EvtaRel.Duel.Rule;
 using Melvezo;
 using EvtaRel;
 using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene
 {
-	public class CombatShotFactoryBase:Module
+	public class CombatShotFactoryBase:Melvezo.Module
 	{
 		protected CombatShotFactoryBase()
 		{

@@ -13,7 +13,7 @@ using System.Reflection;
 
 namespace ClientMV.DuelScene
 {
-	public class TriggerShotFactoryBase : Module
+	public class TriggerShotFactoryBase : Melvezo.Module
 	{
 		[Injection] protected BattlefieldModule BattlefieldModule;
 		[Injection] protected DuelSceneMainModule DuelSceneMainModule;
