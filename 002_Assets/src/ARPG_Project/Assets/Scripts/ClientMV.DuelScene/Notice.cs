@@ -38,7 +38,7 @@ namespace ClientMV.DuelScene
 
         public CardDesc Card { get; set; }
 
-        public Duel.RecruitOption Option { get; set; }
+        public EvtaRel.Duel.RecruitOption Option { get; set; }
 
         private void InitializeFigureImage(string cardName)
         {

@@ -13,6 +13,7 @@ using DrasaBex;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using DuelType = EvtaRel.Duel.DuelType;
+using static ClientMV.UI.PVP.ResultView;
 
 namespace ClientMV.DuelScene
 {

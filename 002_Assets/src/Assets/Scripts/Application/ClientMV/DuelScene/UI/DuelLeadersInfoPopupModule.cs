@@ -10,6 +10,7 @@ using Melvezo;
 using IxmeZa;
 using Sirenix.OdinInspector;
 using ClientMV.UI.StateSelector;
+using static ClientMV.UI.Modal.ModalModule;
 
 namespace ClientMV.DuelScene
 {
