@@ -2,18 +2,18 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ClientMV.Controller;
 using ClientMV.Data;
 using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.DuelResult;
 using ClientMV.UI.Modal;
-using ClientMV.UI.PVP.ResultView;
 using EvtaRel.Duel;
 using Melvezo;
 using DrasaBex;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using DuelType = EvtaRel.Duel.DuelType;
+using static ClientMV.UI.PVP.ResultView;
 
 namespace ClientMV.DuelScene
 {

@@ -4,14 +4,12 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using ClientMV.Sound;
 using ClientMV.UI;
-using ClientMV.UI.Modal.ModalModule;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel.Action;
 using DG.Tweening;
 using Melvezo;
 using IxmeZa;
-using Leader;
 using SELRINOR.UI;
 using System;
 using System.Collections;
@@ -19,6 +17,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Sirenix.OdinInspector;
+using static ClientMV.UI.Modal.ModalModule;
 
 
 

@@ -3,7 +3,6 @@ using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI;
-using ClientMV.UI.Modal.ModalModule;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -11,6 +10,7 @@ using Melvezo;
 using IxmeZa;
 using Sirenix.OdinInspector;
 using ClientMV.UI.StateSelector;
+using static ClientMV.UI.Modal.ModalModule;
 
 namespace ClientMV.DuelScene
 {
