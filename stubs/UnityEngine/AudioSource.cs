@@ -6,6 +6,9 @@ namespace UnityEngine
 	{
 		public bool loop { get; set; }
 
+		// -1 left, 0 centre, 1 right.
+		public float panStereo { get; set; }
+
 		public bool isPlaying { get; private set; }
 
 		public void Play()

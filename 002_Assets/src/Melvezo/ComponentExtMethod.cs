@@ -8,5 +8,10 @@ namespace Melvezo
 		{
 			return component.gameObject.GetOrAddComponent<T>();
 		}
+
+		public static void SetActive(this Component component, bool active)
+		{
+			component.gameObject.SetActive(active);
+		}
 	}
 }

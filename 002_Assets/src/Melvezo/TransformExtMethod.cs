@@ -53,5 +53,25 @@ namespace Melvezo
 			}
 			return null;
 		}
+
+		/// <summary>
+		/// 자식들 중에서(깊이 우선) 이름이 name 인 것을 찾습니다.
+		/// </summary>
+		public static Transform FindChildByName(this Transform tr, string name)
+		{
+			foreach (Transform child in tr)
+			{
+				if (child.name == name)
+				{
+					return child;
+				}
+				Transform found = child.FindChildByName(name);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
 	}
 }

@@ -169,5 +169,31 @@ namespace UnityEngine.Playables
 				node.Behaviour?.ProcessFrame(playable, info, playerData);
 			}
 		}
+
+		public void Disconnect<U>(U input, int inputPort) where U : struct, IPlayable
+		{
+			PlayableNode node = input.GetHandle().Node;
+			node.Inputs[inputPort] = null;
+			node.Weights[inputPort] = 0f;
+		}
+
+		// A root playable is one that no other playable of the graph takes as input.
+		public Playable GetRootPlayable(int index)
+		{
+			var inputs = new System.Collections.Generic.HashSet<PlayableNode>();
+			foreach (PlayableNode node in Data.Nodes)
+			{
+				inputs.UnionWith(node.Inputs);
+			}
+			int found = 0;
+			foreach (PlayableNode node in Data.Nodes)
+			{
+				if (!node.Destroyed && !inputs.Contains(node) && found++ == index)
+				{
+					return new Playable(new PlayableHandle(node));
+				}
+			}
+			return Playable.Null;
+		}
 	}
 }

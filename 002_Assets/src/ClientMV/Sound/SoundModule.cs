@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using Melvezo;
 using UnityEngine;
@@ -88,6 +89,51 @@ namespace ClientMV.Sound
         public static void UnMuteForVideo()
         {
             MasterAudio.UnmuteAllPlaylists();
+        }
+        /// <summary>
+        /// Master Audio 에 아직 없는 사운드 그룹들을 keyword(쓰임새: UsedUrgently, UsedInDuel...) 아래에 만들어 올립니다.
+        /// </summary>
+        public void LoadSoundGroups(string keyword, string[] groupNames)
+        {
+            var missing = new List<string>();
+            foreach (var groupName in groupNames)
+            {
+                if (!string.IsNullOrEmpty(groupName) && !MasterAudio.SoundGroupExists(groupName) && !missing.Contains(groupName))
+                    missing.Add(groupName);
+            }
+            if (missing.Count == 0)
+                return;
+
+            var creatorObject = new GameObject("SoundGroups_" + keyword);
+            creatorObject.SetActive(false);
+            foreach (var groupName in missing)
+            {
+                var groupObject = new GameObject(groupName);
+                groupObject.transform.SetParent(creatorObject.transform);
+                groupObject.AddComponent<DynamicSoundGroup>();
+                var variationObject = new GameObject(groupName);
+                variationObject.transform.SetParent(groupObject.transform);
+                variationObject.AddComponent<AudioSource>();
+                variationObject.AddComponent<SoundGroupVariation>();
+            }
+            creatorObject.AddComponent<DynamicSoundGroupCreator>();
+            creatorObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// 사운드 그룹을 전장의 줄(왼쪽, 가운데, 오른쪽) 쪽에서 들리게 재생합니다.
+        /// </summary>
+        public PlaySoundResult PlaySoundByLane(string groupName, MusicLane lane, float delay = 0f)
+        {
+            var result = MasterAudio.PlaySound(groupName, 1f, null, delay);
+            if (result.ActingVariation != null && result.ActingVariation.VarAudio != null)
+                result.ActingVariation.VarAudio.panStereo = (int)lane - (int)MusicLane.Center;
+            return result;
+        }
+
+        public void PlaySoundByLaneAndForget(string groupName, MusicLane lane, float delay = 0f)
+        {
+            PlaySoundByLane(groupName, lane, delay);
         }
     }
 }

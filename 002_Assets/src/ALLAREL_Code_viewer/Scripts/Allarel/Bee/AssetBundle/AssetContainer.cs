@@ -1,7 +1,5 @@
 using System;
-using Silvervine.Client.FrameWork.Assets;
 using Silvervine.Client.NET;
-using Silvervine.Client.NET.Data.Catalog;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using UnityEngine;

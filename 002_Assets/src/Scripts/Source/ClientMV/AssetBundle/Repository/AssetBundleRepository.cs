@@ -8,7 +8,6 @@ using UnityEngine;
 using ClientMV.AssetBundle.DownloadPresentation;
 using ClientMV.Data;
 using ClientMV.Localization;
-using Debug = Silvervine.Core.NET.Debug;
 
 namespace ClientMV.AssetBundle
 {

@@ -1,6 +1,5 @@
 using ClientMV.Presentation;
 using Silvervine.Client.NET;
-using Silvervine.Client.NET.Presentation;
 using Spine.Unity;
 using UnityEngine;
 
