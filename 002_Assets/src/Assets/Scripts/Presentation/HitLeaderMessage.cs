@@ -1,4 +1,4 @@
-namespace ZenviRen.Presentation
+namespace ClientMV.Presentation
 {
     public class HitLeaderMessage : PlayerMessageBase
     {

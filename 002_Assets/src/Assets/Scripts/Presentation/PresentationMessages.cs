@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using Melvezo;
 using EvtaRel;
-using ZenviRen.Data;
-using ZenviRen.UI;
-using ZenviRen.Protocol;
-using ZenviRen.DuelScene;
+using ClientMV.Data;
+using ClientMV.UI;
+using ClientMV.Protocol;
+using ClientMV.DuelScene;
 using DG.Tweening;
 using UnityEngine;
 
-namespace ZenviRen.Presentation
+namespace ClientMV.Presentation
 {
     // 배경 변경
     public class ChangeBackGroundImgMessage : PresentationMessageBase

@@ -3,7 +3,7 @@ using System;
 using Melvezo;
 using UnityEngine;
 
-namespace ZenviRen.Presentation
+namespace ClientMV.Presentation
 {
     // 리더 1인 전투 체력 세팅
     public class SetLeaderMaxHpMessage : PlayerMessageBase
