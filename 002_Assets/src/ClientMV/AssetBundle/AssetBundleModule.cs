@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Melvezo;
@@ -23,6 +24,40 @@ namespace ClientMV.AssetBundle
 			}
 		}
 
+		// 번들을 다 받아서 게임을 시작할 수 있을 때.
+		public class StartPlayMessage : MessageBase { }
+
+		public class LoadingCompleteMessage : MessageBase { }
+
+		// 더 내려받을 번들의 크기(바이트).
+		public class DownloadableAssetBundleSizeMessage : MessageBase
+		{
+			public long DownloadTotalSize;
+		}
+
+		public class TryGetDownloadableAssetBundleSizeQuery : QueryBase
+		{
+			public long DownloadTotalSize;
+		}
+
+		// 로딩 다음 단계로 넘어가도 되는지(다운로드 연출이 끝났는지) 묻습니다.
+		public class AllowToGoAfterLoadingStepQuery : QueryBase
+		{
+			public bool IsAllowed;
+		}
+
+		public class ValidBundlesQuery : QueryBase
+		{
+			public enum BundleType
+			{
+				All,
+				CardData,
+			}
+
+			public BundleType FilterType;
+			public List<string> ValidAssetBundleNames = new List<string>();
+		}
+
 		readonly Dictionary<string, BundleEntry> bundles = new Dictionary<string, BundleEntry>(StringComparer.OrdinalIgnoreCase);
 
 		public static string BundleRootPath
@@ -36,6 +71,53 @@ namespace ClientMV.AssetBundle
 
 		public override void OnRegistered()
 		{
+			ReadBundleFolder();
+		}
+
+		/// <summary>
+		/// 에셋 서버(assetHost) 대신 이 기기의 번들 폴더를 다시 읽습니다. 내려받을 것이 없으므로 곧바로 로딩을 마치고 StartPlayMessage 를 보냅니다.
+		/// 로딩 다음 단계로는 다운로드 연출이 허락할 때(묻는 곳이 없으면 바로) 넘어갑니다.
+		/// </summary>
+		public IEnumerator Initialize(string assetHost, bool isTutorialEnd, bool useProgressiveDownload)
+		{
+			Debug.LogFormat("에셋 서버 {0} 대신 {1}의 번들을 씁니다.", assetHost, BundleRootPath);
+			ReadBundleFolder();
+
+			new DownloadableAssetBundleSizeMessage { DownloadTotalSize = 0 }.Dispatch();
+			new LoadingCompleteMessage().Dispatch();
+
+			while (true)
+			{
+				var query = new AllowToGoAfterLoadingStepQuery();
+				if (query.Query() == false || query.IsAllowed)
+					break;
+				yield return WaitFor.Update();
+			}
+
+			new StartPlayMessage().Dispatch();
+		}
+
+		[Handler]
+		bool OnQuery(TryGetDownloadableAssetBundleSizeQuery query)
+		{
+			query.DownloadTotalSize = 0;
+			return true;
+		}
+
+		[Handler]
+		bool OnQuery(ValidBundlesQuery query)
+		{
+			query.ValidAssetBundleNames.Clear();
+			foreach (var bundleName in bundles.Keys)
+			{
+				if (query.FilterType == ValidBundlesQuery.BundleType.All || bundleName.StartsWith(AssetBundleManager.CardDataBundlePrefix, StringComparison.OrdinalIgnoreCase))
+					query.ValidAssetBundleNames.Add(bundleName);
+			}
+			return true;
+		}
+
+		void ReadBundleFolder()
+		{
 			bundles.Clear();
 			var root = BundleRootPath;
 			if (Directory.Exists(root) == false)
@@ -44,8 +126,35 @@ namespace ClientMV.AssetBundle
 				return;
 			}
 
-			foreach (var folder in Directory.GetDirectories(root))
-				bundles[System.IO.Path.GetFileName(folder)] = new BundleEntry { Path = folder };
+			// 파일이 든 폴더 하나가 번들 하나, 이름은 상대 경로("carddata/spiderman")입니다.
+			foreach (var folder in Directory.GetDirectories(root, "*", SearchOption.AllDirectories))
+			{
+				if (Directory.GetFiles(folder).Length == 0)
+					continue;
+
+				var bundleName = folder.Substring(root.Length).TrimStart(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar).Replace(System.IO.Path.DirectorySeparatorChar, '/');
+				bundles[bundleName] = new BundleEntry { Path = folder };
+			}
+
+			// 이 폴더의 번들은 내려받을 필요 없이 모두 쓸 수 있습니다.
+			foreach (var bundleName in new List<string>(bundles.Keys))
+				new AssetBundleManager.BundleAvailableMessage { BundleName = bundleName }.Dispatch();
+		}
+
+		/// <summary>
+		/// 고화질 카드 번들이 있는지.
+		/// </summary>
+		public bool IsHQReady
+		{
+			get
+			{
+				foreach (var bundleName in bundles.Keys)
+				{
+					if (bundleName.EndsWith(AssetBundleManager.HQCardBundleNameSuffix, StringComparison.OrdinalIgnoreCase))
+						return true;
+				}
+				return false;
+			}
 		}
 
 		public override void OnUnregistering()
@@ -74,6 +183,33 @@ namespace ClientMV.AssetBundle
 				bundle.AssetBundle = UnityEngine.AssetBundle.LoadFromFile(bundle.Path);
 
 			return bundle.IsSettled;
+		}
+
+		public T LoadAsset<T>(string bundleName, string assetName, bool showErrorLog = true) where T : UnityEngine.Object
+		{
+			if (bundleName == null || SettleAssetBundle(bundleName) == false)
+			{
+				if (showErrorLog)
+					Debug.LogErrorFormat("에셋번들 {0}이 존재하지 않습니다.", bundleName);
+				return null;
+			}
+
+			var loadTo = bundles[bundleName].AssetBundle.LoadAsset(assetName, typeof(T)) as T;
+			if (loadTo == null && showErrorLog)
+				Debug.LogErrorFormat("에셋({0}, {1})가 해당 에셋번들 안에 존재하지 않습니다.", bundleName, assetName);
+			return loadTo;
+		}
+
+		public T[] LoadAllAssets<T>(string bundleName, bool showErrorLog = true) where T : UnityEngine.Object
+		{
+			if (bundleName == null || SettleAssetBundle(bundleName) == false)
+			{
+				if (showErrorLog)
+					Debug.LogErrorFormat("에셋번들 {0}이 존재하지 않습니다.", bundleName);
+				return null;
+			}
+
+			return bundles[bundleName].AssetBundle.LoadAllAssets<T>();
 		}
 	}
 }

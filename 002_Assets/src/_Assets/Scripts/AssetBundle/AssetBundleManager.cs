@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ClientMV.CommonTools;
 using Ionic.Zlib;
 using Melvezo;
 using UnityEngine;
