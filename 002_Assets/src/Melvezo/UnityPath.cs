@@ -14,5 +14,25 @@ namespace Melvezo
 		{
 			return Path.Combine(path1, path2).Replace('/', Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar);
 		}
+
+		/// <summary>
+		/// '/' 로 합칩니다(에셋, 번들 안 경로).
+		/// </summary>
+		public static string Combine(string path1, string path2)
+		{
+			if (string.IsNullOrEmpty(path1))
+				return path2;
+			if (string.IsNullOrEmpty(path2))
+				return path1;
+			return path1.TrimEnd('/', '\\') + "/" + path2.TrimStart('/', '\\');
+		}
+
+		/// <summary>
+		/// URL 을 '/' 로 합칩니다.
+		/// </summary>
+		public static string WebCombine(string url, string path)
+		{
+			return Combine(url, path).Replace('\\', '/');
+		}
 	}
 }
