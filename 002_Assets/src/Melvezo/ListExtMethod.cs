@@ -40,5 +40,20 @@ namespace Melvezo
 			list[index] = list[last];
 			list.RemoveAt(last);
 		}
+
+		/// <summary>
+		/// match(요소, key) 가 참인 첫 요소, 없으면 기본값.
+		/// </summary>
+		public static T FindByKey<T, K>(this List<T> list, System.Func<T, K, bool> match, K key)
+		{
+			foreach (T item in list)
+			{
+				if (match(item, key))
+				{
+					return item;
+				}
+			}
+			return default(T);
+		}
 	}
 }

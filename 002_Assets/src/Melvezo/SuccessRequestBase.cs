@@ -6,5 +6,14 @@ namespace Melvezo
 	public abstract class SuccessRequestBase : RequestBase
 	{
 		[Reply] public bool Success;
+
+		/// <summary>
+		/// Success 를 정해 답합니다.
+		/// </summary>
+		public bool ReplyResult(bool success)
+		{
+			Success = success;
+			return Reply();
+		}
 	}
 }
