@@ -18,5 +18,14 @@ namespace Melvezo
 			Transform child = gameObj.transform.Find(path);
 			return child != null ? child.gameObject : null;
 		}
+
+		/// <summary>
+		/// 자식들 중에서(깊이 우선) 이름이 name 인 것을 찾습니다. 없으면 null.
+		/// </summary>
+		public static GameObject FindChildByName(this GameObject gameObj, string name)
+		{
+			Transform child = gameObj.transform.FindChildByName(name);
+			return child != null ? child.gameObject : null;
+		}
 	}
 }

@@ -29,6 +29,30 @@ namespace ClientMV.AssetBundle
 
 		public class LoadingCompleteMessage : MessageBase { }
 
+		// 번들을 내려받는 중.
+		public class DownloadProgress : MessageBase
+		{
+			public string DescriptionText;
+			public long DownloadedSize;
+			public long TotalSize;
+		}
+
+		// 앱에 든 번들을 옮기는 중.
+		public class InitializeProgress : MessageBase
+		{
+			public string DescriptionText;
+			public int CurrentCount;
+			public int TotalCount;
+		}
+
+		// 번들을 읽는 중.
+		public class LoadingProgress : MessageBase
+		{
+			public string DescriptionText;
+			public int CurrentLoadingCount;
+			public int TotalLoadingCount;
+		}
+
 		// 더 내려받을 번들의 크기(바이트).
 		public class DownloadableAssetBundleSizeMessage : MessageBase
 		{
@@ -84,6 +108,7 @@ namespace ClientMV.AssetBundle
 			ReadBundleFolder();
 
 			new DownloadableAssetBundleSizeMessage { DownloadTotalSize = 0 }.Dispatch();
+			new LoadingProgress { CurrentLoadingCount = bundles.Count, TotalLoadingCount = bundles.Count }.Dispatch();
 			new LoadingCompleteMessage().Dispatch();
 
 			while (true)

@@ -13,6 +13,10 @@ public class LineHeaderAttribute : PropertyAttribute
     public readonly string TextColor;
     public readonly string LineColor;
 
+    // 이름 붙은 인자로 주는 색(hexColor = "#..."): 글자색과 선색.
+    public string hexColor { get; set; }
+    public string hexLineColor { get; set; }
+
     public LineHeaderAttribute(string header, bool upper = false, string textColor = "#B4B4B499", string lineColor = "#ffffff20")
     {
         Header = header;
