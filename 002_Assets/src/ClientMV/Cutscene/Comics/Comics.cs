@@ -3,7 +3,6 @@ using DG.Tweening;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
-using ClientMV.Cutscene.Insert;
 
 namespace ClientMV.Cutscene {
 	[System.Serializable]

@@ -1,5 +1,3 @@
-using ClientMV.Cutscene.Insert;
-using ClientMV.StorageManager;
 using Melvezo;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -11,6 +9,9 @@ namespace ClientMV.Cutscene.Take
     /// </summary>
     public class LocalizableText
     {
+        [JsonIgnore]
+        private readonly string localizationPrefix;
+
         /// <summary>
         /// 로컬라이징 키
         /// </summary>
@@ -22,6 +23,11 @@ namespace ClientMV.Cutscene.Take
         /// </summary>
         [JsonProperty]
         public string Text;
+
+        public LocalizableText(string localizationPrefix, Localization.Language defaultLanguage)
+        {
+            this.localizationPrefix = localizationPrefix;
+        }
 
         /// <summary>
         /// 각 언어별 Dictionary의 Key값으로 사용될 문자열을 리턴
