@@ -58,5 +58,38 @@ namespace IxmeZa
 			string text = LoadEncodedText(assetPath);
 			return text == null ? default(T) : JsonConvert.DeserializeObject<T>(text, jsonSettings);
 		}
+
+		// 에셋 로드. 번들 대신 Resources 에서 읽습니다. 컴포넌트 타입이면 프리팹 GameObject 를 읽어 그 컴포넌트를 돌려줍니다.
+		public static T Load<T>(string assetPath) where T : UnityEngine.Object
+		{
+			if (typeof(UnityEngine.Component).IsAssignableFrom(typeof(T)))
+			{
+				var prefab = UnityEngine.Resources.Load<UnityEngine.GameObject>(assetPath);
+				return prefab != null ? prefab.GetComponent<T>() : null;
+			}
+			return UnityEngine.Resources.Load<T>(assetPath);
+		}
+
+		// cache 가 비었을 때만 읽어 채웁니다.
+		public static T LoadIfNull<T>(ref T cache, string assetPath) where T : UnityEngine.Object
+		{
+			if (cache == null)
+			{
+				cache = Load<T>(assetPath);
+			}
+			return cache;
+		}
+
+		// Chore 안에서 WaitFor.Return 으로 기다리는 로드. 한 프레임 뒤에 결과를 돌려줍니다.
+		public static System.Collections.Generic.IEnumerator<Melvezo.ChoreReturn<T>> LoadAsync<T>(string assetPath) where T : UnityEngine.Object
+		{
+			return LoadAsyncInternal<T>(assetPath);
+		}
+
+		public static System.Collections.Generic.IEnumerator<Melvezo.ChoreReturn<T>> LoadAsyncInternal<T>(string assetPath) where T : UnityEngine.Object
+		{
+			yield return Melvezo.ChoreReturn.Control(Melvezo.WaitFor.Update());
+			yield return Melvezo.ChoreReturn.Return(Load<T>(assetPath));
+		}
 	}
 }

@@ -8,5 +8,23 @@ namespace Melvezo
 		{
 			return component.gameObject.GetOrAddComponent<T>();
 		}
+
+		/// <summary>
+		/// 컴포넌트가 붙은 GameObject 를 켜고 끕니다.
+		/// </summary>
+		public static void SetActive(this Component component, bool active)
+		{
+			component.gameObject.SetActive(active);
+		}
+
+		public static bool GetActiveSelf(this Component component)
+		{
+			return component.gameObject.activeSelf;
+		}
+
+		public static void ToggleActive(this Component component)
+		{
+			component.gameObject.SetActive(!component.gameObject.activeSelf);
+		}
 	}
 }

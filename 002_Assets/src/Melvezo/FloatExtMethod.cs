@@ -7,7 +7,7 @@ namespace Melvezo
 		/// <summary>
 		/// 두 값이 거의 같은지 (Mathf.Approximately)
 		/// </summary>
-		public static bool Approximately(float a, float b)
+		public static bool Approximately(this float a, float b)
 		{
 			return Mathf.Approximately(a, b);
 		}

@@ -18,5 +18,83 @@ namespace Melvezo
 			Transform child = gameObj.transform.Find(path);
 			return child != null ? child.gameObject : null;
 		}
+
+		/// <summary>
+		/// 자식들 가운데(손자까지 깊이 우선) 이름이 name 인 첫 오브젝트. 꺼진 자식도 찾습니다. 없으면 null.
+		/// </summary>
+		public static GameObject FindChildByName(this GameObject gameObj, string name)
+		{
+			Transform child = gameObj.transform.FindChildByName(name);
+			return child != null ? child.gameObject : null;
+		}
+
+		public static T FindChildByName<T>(this GameObject gameObj, string name) where T : Component
+		{
+			return gameObj.transform.FindChildByName<T>(name);
+		}
+
+		public static Component FindChildByName(this GameObject gameObj, System.Type type, string name)
+		{
+			Transform child = gameObj.transform.FindChildByName(name);
+			return child != null ? child.GetComponent(type) : null;
+		}
+
+		/// <summary>
+		/// 이름이 name 인 빈 자식 오브젝트를 만들어 붙입니다 (레이어는 부모를 따릅니다).
+		/// </summary>
+		public static GameObject AddChild(this GameObject gameObj, string name)
+		{
+			var child = new GameObject(name);
+			child.layer = gameObj.layer;
+			child.transform.SetParent(gameObj.transform, false);
+			return child;
+		}
+
+		public static void SetLayer(this GameObject gameObj, int layer, bool recursive = false)
+		{
+			gameObj.layer = layer;
+			if (recursive)
+			{
+				foreach (Transform child in gameObj.transform)
+				{
+					child.gameObject.SetLayer(layer, true);
+				}
+			}
+		}
+
+		public static void SetLayer(this GameObject gameObj, string layerName, bool recursive = false)
+		{
+			gameObj.SetLayer(LayerMask.NameToLayer(layerName), recursive);
+		}
+
+		public static void ToggleActive(this GameObject gameObj)
+		{
+			gameObj.SetActive(!gameObj.activeSelf);
+		}
+
+		/// <summary>
+		/// 계층 이름. fullPath 면 루트부터의 경로 "Root/Child/Self", 아니면 자기 이름.
+		/// </summary>
+		public static string GetHierarchyName(this GameObject gameObj, bool fullPath)
+		{
+			return fullPath ? gameObj.transform.GetFullName() : gameObj.name;
+		}
+
+		/// <summary>
+		/// root 아래에서의 경로 "Child/Self" (root 는 넣지 않습니다). root 아래가 아니면 루트부터의 경로.
+		/// </summary>
+		public static string GetHierarchyName(this GameObject gameObj, GameObject root)
+		{
+			string name = gameObj.name;
+			for (Transform parent = gameObj.transform.parent; parent != null; parent = parent.parent)
+			{
+				if (root != null && parent == root.transform)
+				{
+					break;
+				}
+				name = parent.name + "/" + name;
+			}
+			return name;
+		}
 	}
 }

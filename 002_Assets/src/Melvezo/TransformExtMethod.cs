@@ -53,5 +53,97 @@ namespace Melvezo
 			}
 			return null;
 		}
+
+		/// <summary>
+		/// 자식들 가운데(손자까지 깊이 우선) 이름이 name 인 첫 Transform. 꺼진 자식도 찾습니다. 없으면 null.
+		/// </summary>
+		public static Transform FindChildByName(this Transform tr, string name)
+		{
+			for (int i = 0; i < tr.childCount; ++i)
+			{
+				Transform child = tr.GetChild(i);
+				if (child.name == name)
+				{
+					return child;
+				}
+
+				Transform found = child.FindChildByName(name);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		public static T FindChildByName<T>(this Transform tr, string name) where T : Component
+		{
+			Transform child = tr.FindChildByName(name);
+			return child != null ? child.GetComponent<T>() : null;
+		}
+
+		/// <summary>
+		/// 경로("Child/Grandchild")로 자식을 찾습니다. 없으면 null.
+		/// </summary>
+		public static Transform FindChildByPath(this Transform tr, string path)
+		{
+			return tr.Find(path);
+		}
+
+		public static T FindChildByPath<T>(this Transform tr, string path) where T : Component
+		{
+			Transform child = tr.Find(path);
+			return child != null ? child.GetComponent<T>() : null;
+		}
+
+		/// <summary>
+		/// 자식 오브젝트를 모두 없앱니다.
+		/// </summary>
+		public static void ClearChildren(this Transform tr)
+		{
+			for (int i = tr.childCount - 1; i >= 0; --i)
+			{
+				Object.Destroy(tr.GetChild(i).gameObject);
+			}
+		}
+
+		public static void SetLocalPositionX(this Transform tr, float x)
+		{
+			Vector3 p = tr.localPosition;
+			p.x = x;
+			tr.localPosition = p;
+		}
+
+		public static void SetLocalPositionY(this Transform tr, float y)
+		{
+			Vector3 p = tr.localPosition;
+			p.y = y;
+			tr.localPosition = p;
+		}
+
+		public static void SetLocalPositionZ(this Transform tr, float z)
+		{
+			Vector3 p = tr.localPosition;
+			p.z = z;
+			tr.localPosition = p;
+		}
+
+		public static void SetLocalScaleY(this Transform tr, float y)
+		{
+			Vector3 s = tr.localScale;
+			s.y = y;
+			tr.localScale = s;
+		}
+
+		/// <summary>
+		/// rectTransform 의 사각형을 other 의 로컬 좌표로 나타냅니다.
+		/// </summary>
+		public static Rect GetRectInOtherTransform(this RectTransform rectTransform, Transform other)
+		{
+			Rect rect = rectTransform.rect;
+			Vector3 min = other.InverseTransformPoint(rectTransform.TransformPoint(rect.min));
+			Vector3 max = other.InverseTransformPoint(rectTransform.TransformPoint(rect.max));
+			return Rect.MinMaxRect(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y), Mathf.Max(min.x, max.x), Mathf.Max(min.y, max.y));
+		}
 	}
 }
