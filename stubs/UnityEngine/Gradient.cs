@@ -41,5 +41,8 @@ namespace UnityEngine
 			}
 			return valueOf(count - 1);
 		}
+
+		// How keys blend; kept for callers that copy or compare it (Evaluate blends either way).
+		public GradientMode mode { get; set; }
 	}
 }

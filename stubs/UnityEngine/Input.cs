@@ -18,5 +18,7 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) => false;
 		public static Touch GetTouch(int index) => throw new System.ArgumentException("Index out of bounds.");
 		public static AccelerationEvent GetAccelerationEvent(int index) => throw new System.ArgumentException("Index out of bounds.");
+
+		public static bool GetMouseButtonUp(int button) => false;
 	}
 }

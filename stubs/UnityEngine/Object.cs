@@ -182,5 +182,10 @@ namespace UnityEngine
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
+
+		// The old name of Destroy.
+		public static void DestroyObject(Object obj) => Destroy(obj);
+
+		public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
 	}
 }

@@ -57,5 +57,8 @@ namespace UnityEngine.EventSystems
 		public bool IsPointerOverGameObject() => false;
 
 		public bool IsPointerOverGameObject(int pointerId) => false;
+
+		// The input module on the event system's object.
+		public BaseInputModule currentInputModule => GetComponent<BaseInputModule>();
 	}
 }

@@ -21,6 +21,8 @@ namespace UnityEngine
 			public MinMaxCurve startSpeed { get => system.StartSpeed; set => system.StartSpeed = value; }
 
 			public MinMaxGradient startColor { get => system.StartColor; set => system.StartColor = value; }
+
+			public bool useUnscaledTime { get => system.UseUnscaledTime; set => system.UseUnscaledTime = value; }
 		}
 	}
 }

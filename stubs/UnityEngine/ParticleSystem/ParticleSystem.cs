@@ -86,5 +86,7 @@ namespace UnityEngine
 				system.pausedState = true;
 			}
 		}
+
+		internal bool UseUnscaledTime;
 	}
 }

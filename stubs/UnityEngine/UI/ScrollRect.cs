@@ -177,5 +177,8 @@ namespace UnityEngine.UI
 		public virtual void SetLayoutVertical()
 		{
 		}
+
+		// The rect the content scrolls in: the viewport, or the scroll rect itself when none is set.
+		public RectTransform viewRect => viewport != null ? viewport : (RectTransform)transform;
 	}
 }

@@ -51,5 +51,22 @@ namespace UnityEngine.UI
 		}
 
 		public virtual float preferredHeight => m_Text.Split('\n').Length * fontSize * lineSpacing;
+
+		// The settings a TextGenerator lays this text out with, inside extents.
+		public TextGenerationSettings GetGenerationSettings(Vector2 extents)
+		{
+			return new TextGenerationSettings
+			{
+				font = font,
+				fontSize = fontSize,
+				fontStyle = fontStyle,
+				lineSpacing = lineSpacing,
+				richText = supportRichText,
+				textAnchor = alignment,
+				horizontalOverflow = horizontalOverflow,
+				generationExtents = extents,
+				scaleFactor = 1f,
+			};
+		}
 	}
 }
