@@ -19,6 +19,9 @@ namespace Melvezo
 			public object Filter;
 			public int Priority;
 			public bool Removed;
+			// RegisterHandler/Register 로 등록된 델리게이트 (메서드 대신 부릅니다)
+			public Delegate Callback;
+			public bool Once;
 		}
 
 		private const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -128,10 +131,15 @@ namespace Melvezo
 
 		private bool Invoke(Handler handler, MessageBase msg)
 		{
+			if (handler.Once)
+			{
+				RemoveHandler(handler);
+			}
+
 			object result;
 			try
 			{
-				result = handler.Method.Invoke(handler.Target, new object[] { msg });
+				result = handler.Callback != null ? handler.Callback.DynamicInvoke(msg) : handler.Method.Invoke(handler.Target, new object[] { msg });
 			}
 			catch (TargetInvocationException e)
 			{
@@ -190,6 +198,75 @@ namespace Melvezo
 			}
 			methodCache.Add(type, methods);
 			return methods;
+		}
+
+		/// <summary>
+		/// 델리게이트를 type 메시지의 핸들러로 등록합니다 (desc 의 종류, 우선순위로). [Handler] 메서드와 같은 순서 규칙을 따릅니다.
+		/// </summary>
+		public void Register(Type type, Delegate handler, object filter, HandlerDesc desc)
+		{
+			var entry = new Handler();
+			entry.Target = handler.Target;
+			entry.Method = handler.Method;
+			entry.Callback = handler;
+			entry.Filter = filter;
+			entry.Priority = (int)desc.Priority;
+			entry.Once = desc.Once;
+
+			var list = handlers.GetOrNew(new KeyValuePair<DispatchKind, Type>(desc.Kind, type));
+			int index = list.FindLastIndex(h => h.Priority <= entry.Priority);
+			list.Insert(index + 1, entry);
+		}
+
+		public void Register(Type type, Delegate handler, object filter, HandlerPriority priority = HandlerPriority.Default, ChoreScheme scheme = ChoreScheme.Default, DispatchKind kind = DispatchKind.Dispatch)
+		{
+			Register(type, handler, filter, new HandlerDesc(priority, scheme, kind));
+		}
+
+		/// <summary>
+		/// Register 로 등록한 델리게이트를 (같은 종류, filter 로) 해제합니다.
+		/// </summary>
+		public void Unregister(Type type, Delegate handler, object filter, HandlerDesc desc)
+		{
+			List<Handler> list;
+			if (!handlers.TryGetValue(new KeyValuePair<DispatchKind, Type>(desc.Kind, type), out list))
+			{
+				return;
+			}
+
+			Handler found = list.Find(h => h.Callback != null && h.Callback.Equals(handler) && Equals(h.Filter, filter));
+			if (found != null)
+			{
+				found.Removed = true;
+				list.Remove(found);
+			}
+		}
+
+		public void Unregister(Type type, Delegate handler, object filter, HandlerPriority priority = HandlerPriority.Default, ChoreScheme scheme = ChoreScheme.Default, DispatchKind kind = DispatchKind.Dispatch)
+		{
+			Unregister(type, handler, filter, new HandlerDesc(priority, scheme, kind));
+		}
+
+		/// <summary>
+		/// T 메시지의 핸들러로 델리게이트를 등록합니다. once 면 한 번 불린 뒤 해제됩니다.
+		/// </summary>
+		public void RegisterHandler<T>(Action<T> handler, object filter = null, HandlerPriority priority = HandlerPriority.Default, DispatchKind kind = DispatchKind.Dispatch, bool once = false) where T : MessageCore
+		{
+			Register(typeof(T), handler, filter, new HandlerDesc(priority, ChoreScheme.Default, kind, once));
+		}
+
+		public void UnregisterHandler<T>(Action<T> handler, object filter = null, DispatchKind kind = DispatchKind.Dispatch) where T : MessageCore
+		{
+			Unregister(typeof(T), handler, filter, new HandlerDesc(HandlerPriority.Default, ChoreScheme.Default, kind));
+		}
+
+		private void RemoveHandler(Handler handler)
+		{
+			handler.Removed = true;
+			foreach (var list in handlers.Values)
+			{
+				list.Remove(handler);
+			}
 		}
 	}
 }

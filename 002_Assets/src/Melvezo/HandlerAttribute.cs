@@ -47,5 +47,13 @@ namespace Melvezo
 		{
 			get { return DispatchKind.Dispatch; }
 		}
+
+		/// <summary>
+		/// 이 속성대로 등록하는 방법 (델리게이트로 등록하는 FSM 이 씁니다).
+		/// </summary>
+		public HandlerDesc Desc
+		{
+			get { return new HandlerDesc((HandlerPriority)Priority, ChoreScheme.Default, Kind); }
+		}
 	}
 }
