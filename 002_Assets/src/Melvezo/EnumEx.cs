@@ -17,7 +17,7 @@ namespace Melvezo
 			return IsParsable(typeof(T), value, ignoreCase);
 		}
 
-		public static bool IsParsable(Type enumType, string value, bool ignoreCase = false)
+		public static bool IsParsable(this Type enumType, string value, bool ignoreCase = false)
 		{
 			if (string.IsNullOrEmpty(value))
 			{

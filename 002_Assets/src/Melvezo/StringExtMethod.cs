@@ -74,5 +74,56 @@ namespace Melvezo
 		{
 			return s.Substring(begin, end - begin);
 		}
+
+		/// <summary>
+		/// quote 로 감싸여 있는지.
+		/// </summary>
+		public static bool IsQuoted(this string s, char quote)
+		{
+			return s != null && s.Length >= 2 && s[0] == quote && s[s.Length - 1] == quote;
+		}
+
+		public static string DecorateQuote(this string s, char quote)
+		{
+			return quote + s + quote;
+		}
+
+		/// <summary>
+		/// 감싼 quote 를 벗깁니다. 감싸여 있지 않으면 그대로.
+		/// </summary>
+		public static string UndecorateQuote(this string s, char quote)
+		{
+			return s.IsQuoted(quote) ? s.Substring(1, s.Length - 2) : s;
+		}
+
+		/// <summary>
+		/// suffix 로 끝나면 떼어냅니다.
+		/// </summary>
+		public static string RemoveSuffix(this string s, string suffix)
+		{
+			return s.EndsWith(suffix, System.StringComparison.Ordinal) ? s.Substring(0, s.Length - suffix.Length) : s;
+		}
+
+		public static int IgnoreCaseCompare(this string s, string other)
+		{
+			return string.Compare(s, other, System.StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>
+		/// 첫 separator 에서 둘로 나누고 양쪽 공백을 없앱니다. separator 가 없으면 false.
+		/// </summary>
+		public static bool SliceWithTrim(this string s, char separator, out string left, out string right)
+		{
+			int index = s.IndexOf(separator);
+			if (index < 0)
+			{
+				left = s.Trim();
+				right = null;
+				return false;
+			}
+			left = s.Substring(0, index).Trim();
+			right = s.Substring(index + 1).Trim();
+			return true;
+		}
 	}
 }

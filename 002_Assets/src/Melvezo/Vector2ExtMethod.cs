@@ -29,5 +29,16 @@ namespace Melvezo
 		{
 			return Mathf.Approximately(a.x, b.x) && Mathf.Approximately(a.y, b.y);
 		}
+
+		/// <summary>
+		/// degrees 만큼 반시계 방향으로 돌린 벡터.
+		/// </summary>
+		public static Vector2 Rotate(this Vector2 v, float degrees)
+		{
+			float rad = degrees * Mathf.Deg2Rad;
+			float cos = Mathf.Cos(rad);
+			float sin = Mathf.Sin(rad);
+			return new Vector2(v.x * cos - v.y * sin, v.x * sin + v.y * cos);
+		}
 	}
 }

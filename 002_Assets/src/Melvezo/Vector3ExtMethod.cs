@@ -26,5 +26,13 @@ namespace Melvezo
 		{
 			return Mathf.Approximately(a.x, b.x) && Mathf.Approximately(a.y, b.y) && Mathf.Approximately(a.z, b.z);
 		}
+
+		/// <summary>
+		/// NaN 이나 무한대가 없는지.
+		/// </summary>
+		public static bool IsValid(this Vector3 v)
+		{
+			return !float.IsNaN(v.x) && !float.IsNaN(v.y) && !float.IsNaN(v.z) && !float.IsInfinity(v.x) && !float.IsInfinity(v.y) && !float.IsInfinity(v.z);
+		}
 	}
 }
