@@ -32,5 +32,10 @@ namespace Melvezo
 			}
 			return false;
 		}
+
+		public static object Parse(Type enumType, string value, bool ignoreCase = false)
+		{
+			return Enum.Parse(enumType, value.Trim(), ignoreCase);
+		}
 	}
 }

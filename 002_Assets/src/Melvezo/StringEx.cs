@@ -25,5 +25,21 @@ namespace Melvezo
 		{
 			return s != null && s.Equals(bool.TrueString, System.StringComparison.OrdinalIgnoreCase);
 		}
+
+		/// <summary>
+		/// 첫 separator 에서 앞과 뒤로 나눕니다. separator 가 없으면 false (left 는 전체, right 는 null).
+		/// </summary>
+		public static bool Slice(this string s, char separator, out string left, out string right)
+		{
+			int index = s.IndexOf(separator);
+			if (index < 0)
+			{
+				left = s;
+				right = null;
+				return false;
+			}
+			s.Slice(index, out left, out right);
+			return true;
+		}
 	}
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Melvezo
 {
-    public class MaterialEx
+    public static class MaterialEx
     {
         ////////////////////////////////////////////////////////////////////////
         // New instantiation
@@ -253,7 +253,7 @@ namespace Melvezo
             Debug.LogError("MaterialEx.Despawn(): Not pooled instance: " + mat.name);
         }
 
-        public static void SafeDespawn(Material mat)
+        public static void SafeDespawn(this Material mat)
         {
             if (DespawnIfSpawnedByPath(mat))
             {
