@@ -5,12 +5,11 @@ namespace Melvezo
 	public static class ColorExtMethod
 	{
 		/// <summary>
-		/// 알파만 alpha 로 바꾼 색.
+		/// 알파만 바꾼 색.
 		/// </summary>
 		public static Color OverrideAlpha(this Color color, float alpha)
 		{
-			color.a = alpha;
-			return color;
+			return new Color(color.r, color.g, color.b, alpha);
 		}
 	}
 }
