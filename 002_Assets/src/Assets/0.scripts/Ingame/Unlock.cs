@@ -7,26 +7,14 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DG.Tweening;
-using ClientDataMV;
-using SilverNative;
 using ClientMV.Data;
-using ClientMV.Const;
-using ClientMV.Port;
 using ClientMV.Sound;
 using ClientMV.UI;
-using ClientMV.UI.Character;
 using ClientMV.UI.Modal;
-using ClientMV.UI.Card;
 using ClientMV.Worldmap;
-using ClientMV.Story;
-using ClientMV.Portrait;
-using ClientMV.Environment;
-using ClientMV.VideoPlayer;
 using ClientMV.Localization;
-using ClientMV.Model;
 using Melvezo;
 using ClientMV;
-using Browser;
 using Newtonsoft.Json;
 
 namespace ClientMV.Unlock

@@ -19,7 +19,7 @@ namespace ClientMV.UI {
   using SELRINOR.Network;
   using DrasaBex;
   using ClientMV.UI.Modal.CongratulationsPopup;
-  using ClientMV.UI.Modal.ModalModule;
+  using static ClientMV.UI.Modal.ModalModule;
   using Melvezo.ToyModule;
 
   public class DuelResultSceneModule : Module {

@@ -6,7 +6,6 @@ using Melvezo;
 using System.Collections;
 using System.Collections.Generic;
 using ClientMV.Protocol;
-using ClientMV.DB;
 using ClientMV.Cutscene;
 using EvtaRel;
 using EvtaRel.Data;
@@ -352,7 +351,7 @@ namespace ClientMV.UI.Modal
 		public class OpenCongraturationsPopup : MessageBase
 		{
 			public CongratulationsPopup.CongraturationType Type;
-			public DuelType DuelType;
+			public EvtaRel.Duel.DuelType DuelType;
 			public string Tier;
 			public Action OnClose;
 			public Action OnClickReward;
@@ -465,7 +464,7 @@ namespace ClientMV.UI.Modal
 		
 		public class OpenCardSortPopup : MessageBase
 		{ 
-			public ClientMV.UI.DeckEditor.SortType Current;
+			public ClientMV.UI.SortType Current;
 			public List<SortType> List;
 			public Vector3 Position;
 		}
@@ -533,7 +532,7 @@ namespace ClientMV.UI.Modal
 		private bool blockQualityOptionControl;
 
 		private Stack<bool> instances = new Stack<bool>();
-		private Stack<WeakReference<GameObject>> modalInstances = new Stack<WeakReference<GameObject>>();
+		private Stack<IxmeZa.WeakReference<GameObject>> modalInstances = new Stack<IxmeZa.WeakReference<GameObject>>();
 		private Stack<IPopup> popups = new Stack<IPopup>();
 		private List<GameObject> cachedPopups = new List<GameObject>();
 		private Queue<OpenMailRewardCall> rewardQueue = new Queue<OpenMailRewardCall>();

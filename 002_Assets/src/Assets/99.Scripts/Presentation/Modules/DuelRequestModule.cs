@@ -2,7 +2,7 @@ using System;
 using ClientMV.Data;
 using ClientMV.DuelScene;
 using ClientMV.UI.Modal;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using EvtaRel.Duel;
 using Melvezo;
 using SELRINOR.Network;

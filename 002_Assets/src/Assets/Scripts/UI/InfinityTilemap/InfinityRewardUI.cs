@@ -1,6 +1,6 @@
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using Melvezo;
 using System.Collections.Generic;
 using UnityEngine;

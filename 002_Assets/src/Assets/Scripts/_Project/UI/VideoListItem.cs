@@ -1,4 +1,4 @@
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using Melvezo;
 using IxmeZa;
 using UnityEngine;

@@ -19,7 +19,6 @@ namespace ClientMV.UI.PVP
     using ClientMV.UI.Rank;
     using ClientMV.UI.Rank.RankStandByPage;
     using ClientMV.UI.Modal;
-    using ClientMV.UI.Modal.ModalModule;
     using EvtaRel;
     using EvtaRel.Data;
     using EvtaRel.Duel;

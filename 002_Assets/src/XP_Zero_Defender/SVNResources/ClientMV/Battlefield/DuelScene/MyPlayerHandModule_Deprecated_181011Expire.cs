@@ -4,7 +4,7 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using ClientMV.Sound;
 using ClientMV.UI;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel.Action;

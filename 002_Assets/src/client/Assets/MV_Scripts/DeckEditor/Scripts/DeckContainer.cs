@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using ClientMV.DeckEditor;
 using ClientMV.UI.Modal;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using ClientMV.Sound;

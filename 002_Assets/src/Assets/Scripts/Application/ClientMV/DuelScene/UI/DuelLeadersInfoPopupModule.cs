@@ -3,7 +3,7 @@ using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -4,7 +4,7 @@ using System.Linq;
 using ClientMV.Sound;
 using ClientMV.TutorialModule;
 using ClientMV.UI;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using ClientMV.UI.StateSelector;
 using ClientMV.Localization;
 using DG.Tweening;

@@ -3,7 +3,7 @@ using ClientMV;
 using ClientMV.Localization;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;

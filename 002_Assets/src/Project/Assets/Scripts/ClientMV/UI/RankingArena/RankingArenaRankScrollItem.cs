@@ -1,7 +1,7 @@
 using Client.NET;
 using ClientMV.DeckEditor;
 using ClientMV.Localization;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using ClientMV.UI.StateSelector;
 using Melvezo;
 using ClientMV.Protocol;

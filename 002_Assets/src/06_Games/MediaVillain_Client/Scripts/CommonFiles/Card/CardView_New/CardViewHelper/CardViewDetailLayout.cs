@@ -8,7 +8,7 @@ using DG.Tweening;
 using Melvezo;
 using IxmeZa;
 using ClientMV.Sound;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using ClientMV.Localization;
 using ClientMV.CommonTools;
 using Sirenix.OdinInspector;

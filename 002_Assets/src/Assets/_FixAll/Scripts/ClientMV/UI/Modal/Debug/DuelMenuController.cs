@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using IxmeZa;
 using ClientMV.Sound;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using ClientMV.DuelScene;
 
 namespace ClientMV.DebugMenu

@@ -14,7 +14,7 @@ using ClientMV.ReddotIndicator;
 using ClientMV.UI;
 using ClientMV.UI.DeckEditor;
 using ClientMV.UI.Modal;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using SELRINOR.Network;
 using AssetImpl;
 using AssetImpl.DB;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ClientMV.Localization;
-using ClientMV.UI.Modal.ModalModule;
 using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ClientMV.Data;
 using ClientMV.Localization;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;

@@ -19,7 +19,7 @@ using ClientMV.Service.Server;
 using SELRINOR.Network;
 using System.Runtime.CompilerServices;
 using ClientMV.Localization;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using Toy;
 using Toy.Config;
 using UnityEngine.Rendering;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ClientMV.DeckEditor;
-using ClientMV.UI.Modal.ModalModule;
+using static ClientMV.UI.Modal.ModalModule;
 using ClientMV.UI.Modal.Messages;
 using EvtaRel;
 using EvtaRel.Data;

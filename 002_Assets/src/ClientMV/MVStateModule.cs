@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using Melvezo;
+using UnityEngine;
+
+namespace ClientMV
+{
+	/// <summary>
+	/// 화면 상태 모듈. 상태를 바꾸면 그 상태의 장면("상태이름" + "Scene")을 불러오고, 다 불러오면 StateSwitchComplete 를 보냅니다.
+	/// 상태 안에서 연 화면(팝업, 스크롤 위치)은 AddHistory 로 남겨 두었다가 그 상태로 돌아오면 다시 엽니다.
+	/// </summary>
+	public class MVStateModule : Module
+	{
+		public enum State
+		{
+			None,
+			Registration,
+			MainMenu,
+			Worldmap,
+			CampaignComics,
+			Shop,
+			DeckEditor,
+			ContentsDeckEditor,
+			Decompose,
+			CardBook,
+			Laboratory,
+			ArenaPreparation,
+			RankStandby,
+			Blitz,
+			Battle,
+			Operation,
+			EventMode,
+			EventModeDaily,
+			SpecialMission,
+			Infinity,
+			Guild,
+			Duel,
+		}
+
+		public class SwitchToState : MessageBase
+		{
+			public State State;
+
+			public SwitchToState(State state)
+			{
+				State = state;
+			}
+		}
+
+		public class SwitchToWorldmap : MessageBase
+		{
+			public int? InitialStageID;
+			public int? AutoStartStageID;
+		}
+
+		public class SwitchToLaboratory : MessageBase
+		{
+		}
+
+		public class SwitchToShop : MessageBase
+		{
+			public string ShopType;
+		}
+
+		/// <summary> 상태의 장면을 다 불러왔습니다 </summary>
+		public class StateSwitchComplete : MessageBase
+		{
+			public State State;
+		}
+
+		/// <summary> 지금 상태에서 연 화면. 이 상태로 돌아오면 Action 으로 다시 엽니다 </summary>
+		public class AddHistory : MessageBase
+		{
+			public string Name;
+			public Action Action;
+		}
+
+		public class PopHistory : MessageBase
+		{
+		}
+
+		public class ClearHistory : MessageBase
+		{
+		}
+
+		[Injection] private MVSceneLoadModule sceneLoadModule;
+
+		private readonly Dictionary<State, List<AddHistory>> histories = new Dictionary<State, List<AddHistory>>();
+
+		public State CurrentState { get; private set; }
+
+		public static string GetSceneName(State state)
+		{
+			return state + "Scene";
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToState msg)
+		{
+			Switch(msg.State);
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToWorldmap msg)
+		{
+			Switch(State.Worldmap);
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToLaboratory msg)
+		{
+			Switch(State.Laboratory);
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToShop msg)
+		{
+			Switch(State.Shop);
+		}
+
+		[Handler]
+		private void OnHandle(AddHistory msg)
+		{
+			GetHistory(CurrentState).Add(msg);
+		}
+
+		[Handler]
+		private void OnHandle(PopHistory msg)
+		{
+			List<AddHistory> history = GetHistory(CurrentState);
+			if (history.Count > 0)
+			{
+				history.RemoveAt(history.Count - 1);
+			}
+		}
+
+		[Handler]
+		private void OnHandle(ClearHistory msg)
+		{
+			GetHistory(CurrentState).Clear();
+		}
+
+		private List<AddHistory> GetHistory(State state)
+		{
+			List<AddHistory> history;
+			if (histories.TryGetValue(state, out history) == false)
+			{
+				history = new List<AddHistory>();
+				histories.Add(state, history);
+			}
+			return history;
+		}
+
+		private void Switch(State state)
+		{
+			Debug.Log("MVStateModule: " + CurrentState + " -> " + state);
+			CurrentState = state;
+			sceneLoadModule.Load(GetSceneName(state), onCompleted: (sceneName, success, elapsed) =>
+			{
+				if (success == false || CurrentState != state)
+				{
+					return;
+				}
+
+				foreach (AddHistory history in GetHistory(state).ToArray())
+				{
+					history.Action?.Invoke();
+				}
+				new StateSwitchComplete { State = state }.Dispatch();
+			});
+		}
+	}
+}
