@@ -6,13 +6,12 @@ using System.Text;
 using Melvezo;
 using ClientMV.Presentation;
 using ClientMV.UI.Modal;
-using MVStateModule;
+using static ClientMV.MVStateModule;
 using xxHashSharp;
 using UnityEngine;
 using SELRINOR.Network;
-using ClientMV.Blitz;
 using ClientMV.Data;
-using ClientMV.UI.UserProfile;
+using static ClientMV.UI.UserProfile;
 using DrasaBex;
 
 namespace ClientMV

@@ -1,9 +1,7 @@
 using System.Linq;
 using System;
-using DrasaBex.Data;
 using Melvezo;
-using MVStateModule;
-using ClientMV.Blitz;
+using static ClientMV.MVStateModule;
 using ClientMV.UI;
 using ClientMV.UI.Rank;
 using ClientMV.Data;
@@ -12,7 +10,6 @@ using ClientMV.UI.Modal;
 using SELRINOR.Network;
 using ClientMV.Protocol;
 using ClientMV.UI.RankingArena;
-using ClientMV.UI.UserProfile;
 
 namespace ClientMV.UI.PVP
 {

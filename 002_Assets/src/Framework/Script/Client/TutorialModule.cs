@@ -11,7 +11,6 @@ using ClientMV.UI.Battle;
 using ClientMV.UI.Shop;
 using ClientMV.UI.Modal;
 using ClientMV.Cutscene;
-using ClientMV.Threading;
 using ClientMV.Data;
 using SELRINOR.Network;
 using EvtaRel.Duel;

@@ -12,15 +12,14 @@ namespace ClientMV.UI {
   using ClientMV.UI.Modal;
   using ClientMV.UI.DuelResult;
   using ClientMV.DuelScene;
-  using EvtaRel.Resource;
-  using ClientMV.UI.PVP.ResultView;
-  using ClientMV.UI.DuelResult.DuelResultMessage;
+  using static ClientMV.UI.PVP.ResultView;
+  using static ClientMV.UI.DuelResult.DuelResultMessage;
   using ClientMV.Protocol;
   using SELRINOR.Network;
   using DrasaBex;
-  using ClientMV.UI.Modal.CongratulationsPopup;
+  using static ClientMV.UI.Modal.CongratulationsPopup;
   using static ClientMV.UI.Modal.ModalModule;
-  using Melvezo.ToyModule;
+  using static Melvezo.ToyModule;
 
   public class DuelResultSceneModule : Module {
     private readonly ShowResultView pvpData;

@@ -16,8 +16,6 @@ using ClientMV.AssetBundle;
 using ClientMV.Presentation;
 using ClientMV.Localization;
 using SELRINOR.Network;
-using SELRINOR.CommonData;
-using SELRINOR.Data.DB;
 using DrasaBex;
 using Newtonsoft.Json;
 using Chore = Melvezo.Chore;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
 using ClientMV.DeckEditor;
-using ClientMV.DuelRoyale;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.UI.Rank;

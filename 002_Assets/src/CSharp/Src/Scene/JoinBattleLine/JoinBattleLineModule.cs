@@ -1,25 +1,17 @@
 using System;
 using System.Collections.Generic;
 using ZenviRen;
-using ZenviRen.AssetBundle;
 using ZenviRen.Cutscene;
 using ZenviRen.Data;
 using ZenviRen.DuelScene;
-using ZenviRen.DuelScene.DuelReward;
 using ZenviRen.Presentation;
-using ZenviRen.UI.MainMenu.Worldmap;
-using ZenviRen.UI.Modal;
-using ZenviRen.Unlock;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;
 using Melvezo;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using DG.Tweening;
-using IxmeZa.Presentation;
-using IxmeZa.Util;
 using UnityEngine;
-using ZenviRen.Sound;
 
 namespace ZenviRen
 {

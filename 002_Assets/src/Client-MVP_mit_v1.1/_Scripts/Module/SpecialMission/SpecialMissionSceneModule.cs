@@ -1,7 +1,6 @@
 using EvtaRel.Duel;
 using UnityEngine;
 using Melvezo;
-using ClientMV.ServiceProtocol;
 using Sirenix.Utilities;
 using ClientMV.Data;
 using ClientMV.UI.SpecialMission;

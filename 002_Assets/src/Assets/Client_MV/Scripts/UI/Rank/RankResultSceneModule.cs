@@ -5,7 +5,7 @@ using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.UI.DuelResult;
 using ClientMV.UI.Modal;
-using ClientMV.UI.PVP.ResultView;
+using static ClientMV.UI.PVP.ResultView;
 using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;

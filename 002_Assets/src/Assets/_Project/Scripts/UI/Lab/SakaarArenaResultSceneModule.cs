@@ -8,7 +8,7 @@ using ClientMV.Presentation;
 using ClientMV.Protocol;
 using ClientMV.UI.DuelResult;
 using ClientMV.UI.Modal;
-using ClientMV.UI.PVP.ResultView;
+using static ClientMV.UI.PVP.ResultView;
 using ClientMV.UI.Rank;
 using Melvezo;
 using IxmeZa;

@@ -1,6 +1,5 @@
 using System;
 using EvtaRel;
-using EvtaRel.DateTimeExtention;
 using Melvezo;
 using UnityEngine;
 using SELRINOR.Network;

@@ -1,5 +1,5 @@
 using Melvezo;
-using ClientMV.Presentation.SceneTransition;
+using static ClientMV.Presentation.SceneTransition;
 using ClientMV.Data;
 using ClientMV.DuelScene;
 using System.Collections;

@@ -4,7 +4,6 @@ using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
 using EvtaRel;
-using EvtaRel.CustomAlgorithm;
 using Melvezo;
 using DG.Tweening;
 using IxmeZa;

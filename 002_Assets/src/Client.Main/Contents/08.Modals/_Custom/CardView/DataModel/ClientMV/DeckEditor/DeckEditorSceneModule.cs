@@ -7,7 +7,7 @@ using Melvezo;
 using ClientMV;
 using EvtaRel;
 using EvtaRel.Data;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using ClientMV.Data;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;
@@ -16,10 +16,6 @@ using ClientMV.UI.DeckEditor;
 using ClientMV.UI.Modal;
 using static ClientMV.UI.Modal.ModalModule;
 using SELRINOR.Network;
-using AssetImpl;
-using AssetImpl.DB;
-using EvtaRel.ServerControl;
-using EvtaRel.ServerControl.Data;
 
 namespace ClientMV.DeckEditor
 {
