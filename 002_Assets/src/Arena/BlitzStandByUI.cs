@@ -6,12 +6,9 @@ using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
 using ClientMV.UI.Tab;
-using EvtaRel.Arena;
-using EvtaRel.Arena.AI;
 using UnityEngine;
 using ClientMV.DeckEditor;
 using EvtaRel;
-using ClientMV.UI.Deck;
 using ClientMV.UI.ArenaPreparation;
 
 namespace ClientMV.UI.Rank

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Data.DB.Localization;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Presentation;
@@ -17,7 +16,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.CommonTools;
-using ClientMV.UI.CardMessageBox;
 
 namespace ClientMV.UI.Shop
 {

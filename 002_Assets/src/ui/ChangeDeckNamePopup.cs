@@ -6,17 +6,10 @@ using ClientMV.UI;
 using ClientMV.UI.Modal;
 using EvtaRel;
 using SELRINOR.Network;
-using SELRINOR.Network.Message;
-using SELRINOR.Network.Message.DeckEdit;
 using ClientMV.Data;
-using ClientMV.Logic;
 using ClientMV.Sound;
-using ClientMV.UI.StyleGuide;
-using SELRINOR.Network.Game.Payload;
 using EvtaRel.Data;
 using ClientMV.Presentation;
-using SELRINOR.Network.Const;
-using SELRINOR.Network.DeckEditor;
 
 namespace ClientMV.UI
 {

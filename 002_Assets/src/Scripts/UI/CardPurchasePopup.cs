@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using EvtaRel;
 using Melvezo;
 using UnityEngine;
-using SELRINOR.Network.Message;
 using UnityEngine.UI;
 using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using EvtaRel.EpochDateBorder;
-using Melvezo.Core.Dispatchables;
 using ClientMV.Sound;
 using System.Linq;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Melvezo;
 using Melvezo.Core;
-using Melvezo.Core.Dispatchables;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using Melvezo;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using ClientMV.Localization;
-using ClientMV.Networking;
 
 namespace ClientMV.UI
 {

@@ -4,7 +4,6 @@ using Melvezo;
 using DG.Tweening;
 using IxmeZa;
 using ClientMV.Localization;
-using ClientMV.Localization.JoCat;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
 

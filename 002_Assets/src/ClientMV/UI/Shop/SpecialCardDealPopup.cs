@@ -15,8 +15,6 @@ namespace ClientMV.UI.Shop
 	using UnityEngine.EventSystems;
 	using UnityEngine.UI;
 	using ClientMV.Localization;
-	using ClientMV.Painting.Model;
-	using ClientMV.Painting.View;
 	using ClientMV.Sound;
 
 	public class SpecialCardDealPopup : BasePopup

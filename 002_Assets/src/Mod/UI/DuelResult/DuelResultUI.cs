@@ -5,7 +5,7 @@ using System.Text;
 using ClientMV.Cutscene;
 using ClientMV.Data;
 using ClientMV.DuelScene;
-using ClientMV.Presentation.SceneTransition;
+using static ClientMV.Presentation.SceneTransition;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;
 using ClientMV.Sound;

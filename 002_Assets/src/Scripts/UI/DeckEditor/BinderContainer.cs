@@ -6,17 +6,12 @@ using UnityEngine.UI;
 using Melvezo;
 using EvtaRel;
 using EvtaRel.Data;
-using ClientMV.AnnounceMessage;
-using ClientMV.Card;
-using ClientMV.Common;
 using ClientMV.Data;
 using ClientMV.DeckEditor;
 using ClientMV.Localization;
-using ClientMV.UI.Card;
 using ClientMV.UI.Common;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
-using ClientMV.Utility;
 
 namespace ClientMV.UI.DeckEditor
 {

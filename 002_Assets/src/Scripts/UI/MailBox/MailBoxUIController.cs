@@ -2,7 +2,6 @@ using ClientMV.Data;
 using ClientMV.Protocol;
 using ClientMV.UI.Modal;
 using Melvezo;
-using Melvezo.ToyModule;
 using System;
 using System.Collections.Generic;
 using System.Linq;

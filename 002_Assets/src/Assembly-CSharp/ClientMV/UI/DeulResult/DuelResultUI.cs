@@ -8,7 +8,7 @@ using IxmeZa;
 using ClientMV.Data;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
-using ClientMV.Presentation.SceneTransition;
+using static ClientMV.Presentation.SceneTransition;
 using ClientMV.Sound;
 using ClientMV.UI.DuelResult;
 using SELRINOR.Network;

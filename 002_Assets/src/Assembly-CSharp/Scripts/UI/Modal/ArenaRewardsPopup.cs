@@ -1,6 +1,6 @@
 using ClientMV.Localization;
 using ClientMV.Sound;
-using ClientMV.UI.Battle.BattleModule;
+using static ClientMV.UI.Battle.BattleModule;
 using ClientMV.UI.StateSelector;
 using EvtaRel;
 using Melvezo;

@@ -6,8 +6,6 @@ using ClientMV.Localization;
 using ClientMV.UI.Tab;
 using EvtaRel;
 using EvtaRel.Data;
-using ClientMV.Extension;
-using ClientMV.UI.DeckEditor.DeckEditorMessage;
 using ClientMV.UI.Modal;
 using ClientMV.Protocol;
 using ClientMV.UI.DeulResult;

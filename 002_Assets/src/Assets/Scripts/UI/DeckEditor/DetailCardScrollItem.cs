@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.UI.AboutCharacter.State;
 using ClientMV.UI.Modal;
 using ClientMV.UI.StateSelector;
 using EvtaRel.Data;

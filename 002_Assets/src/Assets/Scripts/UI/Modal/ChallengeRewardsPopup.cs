@@ -8,13 +8,11 @@ using Sirenix.OdinInspector;
 
 using EvtaRel;
 using IxmeZa;
-using ClientMV.Core;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
 using ClientMV.UI.Battle;
-using ClientMV.UI.Battle.BattleModule;
-using ClientMV.UI.Battle.Component;
+using static ClientMV.UI.Battle.BattleModule;
 
 namespace ClientMV.UI.Modal
 {

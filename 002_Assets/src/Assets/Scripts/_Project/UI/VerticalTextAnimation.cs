@@ -1,5 +1,4 @@
 using ClientMV.Localization;
-using ClientMV.Resources;
 using Melvezo;
 using DG.Tweening;
 using Sirenix.OdinInspector;

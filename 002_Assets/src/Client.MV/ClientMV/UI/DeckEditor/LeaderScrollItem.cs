@@ -1,6 +1,5 @@
 using EvtaRel.Data;
 using ClientMV.Data;
-using Melvezo.Localization;
 using ClientMV.Localization;
 using Melvezo;
 using SELRINOR.Network;

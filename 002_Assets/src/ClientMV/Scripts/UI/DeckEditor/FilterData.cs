@@ -1,4 +1,3 @@
-using ClientMV.Collection;
 using ClientMV.Data;
 
 namespace ClientMV.UI.DeckEditor

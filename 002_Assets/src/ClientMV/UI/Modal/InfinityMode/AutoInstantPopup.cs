@@ -8,7 +8,6 @@ using ClientMV.UI.StateSelector;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using ClientMV.Localization;
-using ClientMV.Localization.JoCat;
 using ClientMV.Cutscene;
 using ClientMV.DuelScene;
 using EvtaRel.Duel.Action;

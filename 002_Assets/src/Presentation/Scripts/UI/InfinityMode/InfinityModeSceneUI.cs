@@ -1,5 +1,4 @@
 using ClientMV.UI.ArenaPreparation;
-using ClientMV.UI.ArenaPreparation.DeckCardList;
 using ClientMV.UI.Modal;
 using EvtaRel;
 using EvtaRel.Data;
@@ -8,10 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Melvezo;
 using ClientMV.UI.Common;
-using ClientMV.Data.Assets;
 using ClientMV.Localization;
-using ClientMV.Events;
-using ClientMV.NotificationCenter;
 using ClientMV.Sound;
 
 namespace ClientMV.UI.InfinityMode

@@ -2,7 +2,6 @@ using UnityEngine;
 using Sirenix.OdinInspector;
 using Melvezo;
 using ClientMV.Localization;
-using ClientMV.Localization.JoCat;
 
 namespace ClientMV.UI.Modal
 {

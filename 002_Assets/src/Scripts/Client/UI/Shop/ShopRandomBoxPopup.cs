@@ -6,7 +6,7 @@ using EvtaRel;
 using EvtaRel.Data;
 using DG.Tweening;
 using Melvezo;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using IxmeZa;
 using Sirenix.OdinInspector;
 using System.Collections;

@@ -1,4 +1,3 @@
-using ClientMV.UI.MessageBox;
 
 namespace ClientMV.UI.OriginalStory
 {

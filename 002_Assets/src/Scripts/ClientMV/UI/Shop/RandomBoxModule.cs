@@ -2,10 +2,8 @@ namespace ClientMV.UI.Shop
 {
     using ClientMV.CommonTools;
     using ClientMV.Data;
-    using ClientMV.Manager;
     using ClientMV.Presentation;
     using ClientMV.Sound;
-    using ClientMV.UI.Intro;
     using ClientMV.UI.MainMenu;
     using ClientMV.UI.Modal;
     using EvtaRel;
@@ -16,8 +14,6 @@ namespace ClientMV.UI.Shop
     using UnityEngine;
     using UnityEngine.UI;
     using IxmeZa;
-    using ClientMV.Field.Unit;
-    using ClientMV.UI.MainMenu.Formation;
 
     public class RandomBoxModule : Module
     {

@@ -5,7 +5,7 @@ using ClientMV.Sound;
 using ClientMV.UI;
 using ClientMV.UI.StateSelector;
 using Melvezo;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using DrasaBex;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using EvtaRel.Data;
 using Melvezo;
 using DG.Tweening;
 using IxmeZa;
-using SELRINOR.Animation;
 using UnityEngine;
 using UnityEngine.UI;
 

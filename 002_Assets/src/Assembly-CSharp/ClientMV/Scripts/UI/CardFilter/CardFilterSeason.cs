@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
 using ClientMV.DeckEditor;
-using ClientMV.Extension;
 using ClientMV.Protocol;
 using Melvezo;
 using UnityEngine;

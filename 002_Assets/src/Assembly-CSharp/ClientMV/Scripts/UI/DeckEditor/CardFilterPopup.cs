@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using ClientMV.DeckEditor;
-using ClientMV.Extension;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Sound;

@@ -1,12 +1,10 @@
 using System;
 using System.IO.Compression;
-using ClientMV.Extension;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using Melvezo;
 using DG.Tweening;
 using Silvervine;
-using Silvervine.Client.Protocol;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -3,7 +3,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Melvezo;
-using Melvezo.GameSystem;
+using static Melvezo.GameSystem;
 using DG.Tweening;
 using ClientMV.Data;
 using EvtaRel.Data;

@@ -1,5 +1,5 @@
 using Melvezo;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using ClientMV.Data;
 using ClientMV.Sound;
 using IxmeZa;

@@ -10,7 +10,6 @@ using ClientMV.Localization;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.UI.StateSelector;
-using ClientMV.UI.StateSelector.IndividualImpl;
 
 namespace ClientMV.UI.ArenaPreparation
 {

@@ -4,7 +4,7 @@ using EvtaRel.Duel;
 using Melvezo;
 using Sirenix.OdinInspector;
 using ClientMV.DuelScene;
-using ClientMV.UI.PVP.ResultView;
+using static ClientMV.UI.PVP.ResultView;
 using static ClientMV.UI.DeulResult.DuelResultUI;
 
 namespace ClientMV.UI.DeulResult

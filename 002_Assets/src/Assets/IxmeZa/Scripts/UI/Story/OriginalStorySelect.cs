@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ClientMV.Data;
-using ClientMV.Data.SFS;
 using ClientMV.Sound;
 using Melvezo;
 using IxmeZa;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using ClientMV.Localization;
 using ClientMV.Sound;
-using ClientMV.UI.Popup;
-using ClientMV.UI.Tutorial;
 using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;

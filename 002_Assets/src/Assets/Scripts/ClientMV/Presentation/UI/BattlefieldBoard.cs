@@ -8,7 +8,6 @@ using ClientMV.CommonTools;
 using EvtaRel;
 using Cutscene = ClientMV.Cutscene;
 using ClientMV.DuelScene;
-using ClientMV.DuelScene.Leader;
 using ClientMV.Presentation;
 using DG.Tweening;
 using IxmeZa;

@@ -12,7 +12,7 @@ namespace ClientMV.UI.Rank
     using ClientMV.Protocol;
     using ClientMV.UI;
     using ClientMV.UI.Rank;
-    using ClientMV.UI.PVP.ResultView;
+    using static ClientMV.UI.PVP.ResultView;
     using EvtaRel;
     using EvtaRel.Duel;
     using Melvezo;

@@ -1,8 +1,5 @@
 namespace ClientMV.UI.PVP
 {
-    using ClientMV.Duel;
-    using ClientMV.Duel.RuleSelector;
-    using ClientMV.UI.PlayerInfo;
     using EvtaRel;
     using EvtaRel.Duel;
     using Melvezo;

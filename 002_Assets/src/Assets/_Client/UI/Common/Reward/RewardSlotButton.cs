@@ -1,5 +1,4 @@
 using ClientMV.Sound;
-using ClientMV.UI.UIPointerHandler;
 using DG.Tweening;
 using Melvezo;
 using IxmeZa;

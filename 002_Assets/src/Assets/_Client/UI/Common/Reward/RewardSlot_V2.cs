@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using ClientMV.Module;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.Analytics;

@@ -7,15 +7,11 @@ using System.Linq;
 using Melvezo;
 using DG.Tweening;
 using ClientMV.UI;
-using ClientMV.UI.Popup;
 using ClientMV.UI.StateSelector;
 using ClientMV.Data;
-using ClientMV.ResourceLoader;
-using ClientMV.BattleScene.BattleInfo;
 using ClientMV.Sound;
 using ClientMV.Localization;
 using ClientMV.ReddotIndicator;
-using ClientMV.BattleScene.DataType;
 using ClientMV.Presentation;
 
 namespace ClientMV.UI.SpecialMission

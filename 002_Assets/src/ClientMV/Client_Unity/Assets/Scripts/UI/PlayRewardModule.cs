@@ -1,7 +1,6 @@
 using ClientMV.Data;
 using ClientMV.CommonTools;
 using ClientMV.Presentation;
-using ClientMV.Services;
 using ClientMV.UI.Modal;
 using EvtaRel.Data;
 using UnityEngine;

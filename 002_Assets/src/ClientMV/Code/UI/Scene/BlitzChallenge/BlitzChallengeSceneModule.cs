@@ -1,17 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using EvtaRel;
-using EvtaRel.Server;
-using ClientMV.UI.ArenaPreparation.DeckCardList;
 using ClientMV.UI.BlitzChallenge;
 using ClientMV.Protocol;
 using Melvezo;
 using SELRINOR.Network;
-using SELRINOR.Resource;
-using SELRINOR.Unity;
 using UnityEngine;
 using System;
-using ClientMV.UI.History;
 using DG.Tweening;
 using Sirenix.Utilities;
 

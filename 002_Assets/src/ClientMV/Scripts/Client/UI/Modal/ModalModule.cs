@@ -1,11 +1,6 @@
 using System;
-using ClientMV.UI.Factory;
-using ClientMV.UI.Modal.ModalMessage;
 using EvtaRel;
-using EvtaRel.CardEffectMessage;
 using EvtaRel.Data;
-using EvtaRel.Data.Leader;
-using EvtaRel.Data.SpecialMission;
 using Melvezo;
 using UnityEngine;
 using Random = UnityEngine.Random;

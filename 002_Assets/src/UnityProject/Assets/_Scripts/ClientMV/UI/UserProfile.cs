@@ -6,22 +6,15 @@ using EvtaRel.Data;
 using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.Sound;
-using ClientMV.UI.Popup;
 using ClientMV.UI.Shop;
 using ClientMV.UI.StateSelector;
-using ClientMV.User;
 using Melvezo;
 using DG.Tweening;
-using SELRINOR.AI;
-using SELRINOR.Card;
 using SELRINOR.Network;
-using SELRINOR.User;
 using UnityEngine;
 using UnityEngine.UI;
-using ClientMV.UI.Ex;
 using Newtonsoft.Json.Linq;
 using ClientMV.UI.Modal;
-using ClientMV.UI.Modal.Intro;
 
 namespace ClientMV.UI
 {

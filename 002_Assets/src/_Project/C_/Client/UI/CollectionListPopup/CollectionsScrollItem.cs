@@ -5,8 +5,6 @@ using UnityEngine.RectTransformExtension;
 using Melvezo;
 using DG.Tweening;
 using SELRINOR.Network;
-using ClientMV.UI.Popup;
-using ClientMV.UI.StateCrossFade;
 using EvtaRel.Data;
 using ClientMV.Protocol;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using ClientMV.AssetBundle;
-using ClientMV.Scene;
 using DG.Tweening;
 using IxmeZa;
 using EvtaRel;
@@ -11,7 +10,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using ClientMV.Data;
-using ClientMV.Data.Effect.RandomEffect;
 
 namespace ClientMV.UI.Rank
 {

@@ -1,14 +1,11 @@
 using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;
-using IxmeZa.Sirenix;
 using System.Linq;
 using Sirenix.OdinInspector;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ClientMV.UI.Popup;
-using ClientMV.RandomBox;
 using ClientMV.Protocol;
 
 namespace ClientMV.UI.Shop

@@ -6,12 +6,9 @@ using ClientMV.UI.MainMenu;
 using ClientMV.Presentation;
 using EvtaRel;
 using UI.Intro;
-using ClientMV.Field;
 using DG.Tweening;
 using ClientMV.CommonTools;
 using ClientMV.Localization;
-using ClientMV.UI.Popup;
-using ClientMV.Network;
 using ClientMV.UI.Shop;
 
 	public class SupportedUserData

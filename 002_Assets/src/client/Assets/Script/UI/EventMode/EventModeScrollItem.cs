@@ -4,7 +4,6 @@ using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;
 using ClientMV.Sound;
-using ClientMV.StateSelector;
 using ClientMV.UI.StateSelector;
 using Melvezo;
 using DG.Tweening;

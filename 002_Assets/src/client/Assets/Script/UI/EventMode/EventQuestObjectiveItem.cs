@@ -1,5 +1,4 @@
 using ClientMV.Localization;
-using ClientMV.StateSelector;
 using ClientMV.UI.StateSelector;
 using Melvezo;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Sound;
-using ClientMV.StateSelector;
 using ClientMV.UI.StateSelector;
 using Melvezo;
 using System.Collections.Generic;

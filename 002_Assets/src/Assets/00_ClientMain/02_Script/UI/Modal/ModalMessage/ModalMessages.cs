@@ -5,23 +5,14 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Localization;
-using ClientMV.UI.Main;
 using ClientMV.UI.Modal;
-using ClientMV.UI.Popup;
-using ClientMV.UI.Indicator;
-using ClientMV.UI.Overlay;
-using ClientMV.UI.Profile;
 using ClientMV.Protocol;
 using ClientMV.Data;
-using ClientMV.UI.InGame;
 using TOYSDK;
-using SELRINOR.Utility;
 using System.Text.RegularExpressions;
 using DG.Tweening;
 using ClientMV.UI.Guild;
 using ClientMV.UI.Battle;
-using ClientMV.Scene.Adventure;
-using ClientMV.UI.Training;
 using static ClientMV.UI.Modal.ModalModule;
 
 namespace ClientMV.UI.Guild

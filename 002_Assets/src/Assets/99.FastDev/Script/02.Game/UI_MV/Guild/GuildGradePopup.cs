@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Sound;
-using DrasaBex.Front;
 
 namespace ClientMV.UI.Guild
 {

@@ -1,7 +1,6 @@
 using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.Sound;
-using ClientMV.UI.BaseAnimationClip;
 using ClientMV.UI.StateSelector;
 using Melvezo;
 using DrasaBex;

@@ -13,7 +13,6 @@ using ClientMV.Sound;
 using ClientMV.UI.Modal;
 using ClientMV.UI.MVLayoutGroup;
 using ClientMV.UI.StateSelector;
-using ClientMV.UI.Toast;
 using ClientMV.Protocol;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using ClientMV.UI.StateSelector;
 using System.Collections.Generic;
 using UnityEngine;
 using ClientMV.Data;
-using ClientMV.UI.Dialog;
 using Melvezo;
 using System;
 using ClientMV.Localization;

@@ -1,6 +1,5 @@
 using Client.NET;
 using ClientMV.DeckEditor;
-using ClientMV.Gateway;
 using EvtaRel;
 using EvtaRel.Data;
 using ClientMV.Protocol;

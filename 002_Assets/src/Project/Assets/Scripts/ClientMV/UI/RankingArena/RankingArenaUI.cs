@@ -5,7 +5,6 @@ using ClientMV.UI.StateSelector;
 using ClientMV.UI.Tab;
 using EvtaRel;
 using EvtaRel.Data;
-using ClientMV.Gateway;
 using ClientMV.Protocol;
 using Melvezo;
 using DrasaBex;

@@ -11,7 +11,7 @@ using ClientMV.DeckEditor;
 using ClientMV.Sound;
 using ClientMV.ReddotIndicator;
 using ClientMV.Localization;
-using ClientMV.DuelScene.GyroscopeDetailCard;
+using static ClientMV.DuelScene.GyroscopeDetailCard;
 
 namespace ClientMV.UI.DeckEditor
 {

@@ -2,7 +2,6 @@ using DrasaBex;
 
 namespace ClientMV.UI.Battle
 {
-    using ClientMV.RewardSystem;
     using System;
     using System.Linq;
     using ClientMV.Data;

@@ -3,7 +3,6 @@ using ClientMV.DeckEditor;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using Melvezo;
-using SELRINOR.Client;
 using System;
 using System.Linq;
 using Tutorial;

@@ -9,9 +9,7 @@ namespace ClientMV.UI.SpecialMission
 	using ClientMV.Data;
 	using ClientMV.Protocol;
 	using ClientMV.Localization;
-	using Melvezo.Core.EventSpec;
 	using System;
-	using ClientMV.UI.TechnicianAcademy;
     using ClientMV.UI.Modal;
 	
 	public class CardRewardUI : MVUIPartBehaviour

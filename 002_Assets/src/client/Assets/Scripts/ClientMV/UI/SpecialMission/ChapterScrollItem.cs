@@ -3,7 +3,6 @@ namespace ClientMV.UI.SpecialMission
 	using System.Collections.Generic;
 	using ClientMV;
 	using ClientMV.Data;
-	using ClientMV.UI.Stage;
     using Melvezo;
 
 	public class ChapterScrollItem : ScrollItem

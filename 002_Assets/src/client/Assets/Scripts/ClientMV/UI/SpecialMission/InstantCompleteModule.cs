@@ -12,7 +12,6 @@ namespace ClientMV.UI.SpecialMission
     using ClientMV.Data;
     using ClientMV.DuelScene;
     using ClientMV.Protocol;
-    using ClientMV.ContentUnlock;
 
     public class InstantCompleteModule : Module
     {

@@ -14,7 +14,6 @@ namespace ClientMV.UI.SpecialMission
     using System;
     using ClientMV.Sound;
     using EvtaRel.Data;
-    using ClientMV.ContentUnlock;
     using EvtaRel;
     using ClientMV.UI.Common;
     public class InstantCompleteResultPopup_new : BasePopup

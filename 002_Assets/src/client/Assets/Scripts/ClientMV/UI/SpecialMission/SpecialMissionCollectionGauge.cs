@@ -7,7 +7,6 @@ namespace ClientMV.UI.SpecialMission
     using ClientMV.Protocol;
     using ClientMV.Sound;
     using ClientMV.UI.Common;
-    using ClientMV.UI.TechnicianAcademy;
     using ClientMV.Data;
     using ClientMV.UI.StateSelector;
     using ClientMV.Localization;

@@ -8,12 +8,10 @@ using Melvezo;
 using DG.Tweening;
 
 using ClientMV.UI.Modal;
-using ClientMV.InputModule;
 using ClientMV.Presentation;
 using ClientMV.Localization;
 using ClientMV.Data;
 using ClientMV.Sound;
-using ClientMV.Scripts.CommonTools;
 using ClientMV.UI.StateSelector;
 using ClientMV.Protocol;
 using ClientMV.DeckEditor;

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 using ClientMV.Data;
 using ClientMV.ReddotIndicator;
-using ClientMV.SpecialMissionMessage;
+using static ClientMV.SpecialMissionMessage;
 
 namespace ClientMV.UI
 {

@@ -12,10 +12,7 @@ using ClientMV.DeckEditor;
 using ClientMV.UI.Common;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
-using ClientMV.Resource;
-using ClientMV.UI.Modal.Messages;
 using Melvezo;
-using ClientMV.Service.Server;
 using SELRINOR.Network;
 using System.Runtime.CompilerServices;
 using ClientMV.Localization;
@@ -23,10 +20,8 @@ using static ClientMV.UI.Modal.ModalModule;
 using Toy;
 using Toy.Config;
 using UnityEngine.Rendering;
-using Melvezo.Client;
-using Melvezo.Protocol;
 using FragmentData;
-using Melvezo.ToyModule;
+using static Melvezo.ToyModule;
 using DG.Tweening;
 
 namespace ClientMV.UI.DeckEditor

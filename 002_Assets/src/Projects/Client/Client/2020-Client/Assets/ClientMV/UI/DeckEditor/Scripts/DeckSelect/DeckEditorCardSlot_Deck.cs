@@ -5,7 +5,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ClientMV.DeckEditor;
 using static ClientMV.UI.Modal.ModalModule;
-using ClientMV.UI.Modal.Messages;
 using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;
