@@ -12,14 +12,13 @@ namespace ClientMV.UI {
   using ClientMV.UI.Modal;
   using ClientMV.UI.DuelResult;
   using ClientMV.DuelScene;
-  using EvtaRel.Resource;
-  using ClientMV.UI.PVP.ResultView;
-  using ClientMV.UI.DuelResult.DuelResultMessage;
+  using static ClientMV.UI.PVP.ResultView;
+  using static ClientMV.UI.DuelResult.DuelResultMessage;
   using ClientMV.Protocol;
   using SELRINOR.Network;
   using DrasaBex;
-  using ClientMV.UI.Modal.CongratulationsPopup;
-  using ClientMV.UI.Modal.ModalModule;
+  using static ClientMV.UI.Modal.CongratulationsPopup;
+  using static ClientMV.UI.Modal.ModalModule;
   using static Melvezo.ToyModule;
 
   public class DuelResultSceneModule : Module {

@@ -4,12 +4,14 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using ClientMV.Sound;
 using ClientMV.UI;
+using static ClientMV.UI.Modal.ModalModule;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel.Action;
 using DG.Tweening;
 using Melvezo;
 using IxmeZa;
+using Leader;
 using SELRINOR.UI;
 using System;
 using System.Collections;
@@ -17,7 +19,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Sirenix.OdinInspector;
-using static ClientMV.UI.Modal.ModalModule;
 
 
 

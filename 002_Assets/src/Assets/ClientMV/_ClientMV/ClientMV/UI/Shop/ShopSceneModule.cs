@@ -1,6 +1,5 @@
 using ClientMV.Data;
 using EvtaRel;
-using ClientMV.Network.Web;
 using System.Collections;
 using System.Collections.Generic;
 using System;
@@ -9,19 +8,11 @@ using static Melvezo.ToyModule;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
-using ClientMV.Modal;
-using ToyModule.ActionModule;
-using ClientMV.Presentation.Scenes;
-using SELRINOR.Input;
-using SELRINOR.Event;
-using ClientMV.Message;
 using ClientMV.ReddotIndicator;
 using SELRINOR.Network;
-using Silvervine.Client.Data.DB;
 using ClientMV.UI.StateSelector;
-using ClientMV.Presentation.SceneTransition;
+using static ClientMV.Presentation.SceneTransition;
 using ClientMV.UI.Modal;
-using EvtaRel.TableData;
 using ClientMV.Sound;
 using ClientMV.Protocol;
 

@@ -3,6 +3,7 @@ using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI;
+using static ClientMV.UI.Modal.ModalModule;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -10,7 +11,6 @@ using Melvezo;
 using IxmeZa;
 using Sirenix.OdinInspector;
 using ClientMV.UI.StateSelector;
-using static ClientMV.UI.Modal.ModalModule;
 
 namespace ClientMV.DuelScene
 {
