@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
-using ClientMV.Connect;
 using DrasaBex;
 using GameServer;
 using Melvezo;
@@ -12,15 +10,13 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Network
 {
-	// The game's RPC (the base RPCModule builds on) over a SilvervineConnection to the game-server stand-in on 127.0.0.1,
-	// made with the argument RPCModule.CreateConnection makes; pumped as RPCModule.Update and the frame loop do.
-	// (RPCModule itself stays out of the build until Inbox builds.)
+	// The game's RPCModule, pointed at the game-server stand-in on 127.0.0.1 and registered as StartSceneModule.ConnectRPC
+	// does (SetServerEndpoint, new RPCModule, RegisterModule, wait for the connection); pumped by the frame loop's GameSystem.Update.
 	internal class Connected : IDisposable
 	{
 		public readonly Server Server = new Server(0);
 		public readonly Router Router;
-		public readonly RPC Rpc;
-		private readonly SilvervineConnection connection;
+		public readonly RPCModule Rpc;
 
 		// modules: registered before connecting, as the bootstrap registers them before the start scene connects
 		public Connected(UserState user, params IModule[] modules)
@@ -32,16 +28,10 @@ namespace Tests.Network
 			{
 				GameSystem.RegisterModule(module);
 			}
-			var arg = new ConnectionArgument
-			{
-				ServerEndpoint = Server.Endpoint,
-				GameName = "ProjectMV",
-				ConnectTimeoutMS = new int[] { 2000, 3000, 5000 },
-				LoginParameters = new Dictionary<string, string>(),
-			};
-			connection = new SilvervineConnection(arg, false, (error, code) => Assert.Fail("connection error " + error + " " + code), msg => { });
-			Rpc = new RPC(connection);
-			PumpUntil(() => connection.State == Connection.State.ConnectionEstablished);
+			RPCModule.SetServerEndpoint(Server.Endpoint);
+			Rpc = new RPCModule();
+			GameSystem.RegisterModule(Rpc);
+			PumpUntil(() => Rpc.State == Connection.State.Connected);
 		}
 
 		public void PumpUntil(Func<bool> done)
@@ -49,8 +39,8 @@ namespace Tests.Network
 			var watch = Stopwatch.StartNew();
 			while (!done())
 			{
-				Assert.True(watch.ElapsedMilliseconds < 5000, "timed out in state " + connection?.State);
-				Rpc.PerformIO();
+				Assert.True(watch.ElapsedMilliseconds < 5000, "timed out in state " + Rpc?.State);
+				Assert.True(Rpc == null || Rpc.IsValid(), "connection failed in state " + Rpc?.State);
 				GameSystem.Update();
 				Thread.Sleep(1);
 			}

@@ -147,22 +147,4 @@ namespace ClientMV
             UpdateNewChatIndex(msg.ChatIndex);
         }
     }
-
-    internal class GuildChatMessage : MessageBase
-    {
-        public long ChatIndex { get; private set; }
-        public bool Update { get; private set; }
-
-        public GuildChatMessage(ChatNotification notification)
-        {
-            ChatIndex = notification.ChatIndex;
-            Update = notification.Update;
-        }
-
-        public static GuildChatMessage Parse(string msg)
-        {
-            var notification = JArray.Parse(msg)[0].ToObject<ChatNotification>();
-            return new GuildChatMessage(notification);
-        }
-    }
 }
