@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using Silvervine.Core.NET;
 using DrasaBex;
-using SilvervineDB;
 using EvtaRel;
 using ClientMV;
 

@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using Silvervine.Core.NET;
 using DrasaBex;
-using SilvervineDB;
 using EvtaRel;
 using ClientMV;
 

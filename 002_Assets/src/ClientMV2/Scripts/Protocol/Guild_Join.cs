@@ -1,10 +1,8 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using Silvervine.Core.NET;
 using DrasaBex;
-using SilvervineDB;
 using EvtaRel;
 using ClientMV;
-using EvtaRel.Tournament;
 
 namespace ClientMV.Protocol
 {

@@ -1,8 +1,6 @@
 using System.ComponentModel.DataAnnotations.Schema;
-using EvtaRel.Tournament;
 using Silvervine.Core.NET;
 using DrasaBex;
-using SilvervineDB;
 using EvtaRel;
 using ClientMV;
 
