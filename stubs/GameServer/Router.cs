@@ -1,7 +1,8 @@
 // Stands in for the game server: the game's requests, in the JSON that 002's ClientMV.Connect.SilvervineConnection
 // sends inside a game-logic message ({"id","category","method","arg"}), answered from the UserState it keeps
 // ({"id","ret"} or {"id","error":{"msg"}}); the user document's resync ({"resync":{"docId","tables"}}) is pushed after
-// login and each change goes back in the answer's userPatch. DocumentPatch/DocumentTableResync: 004's binary, base64.
+// login and each change goes back in the answer's userPatch; PushInbox pushes inbox messages ({"inbox":{"type","msg"}}).
+// DocumentPatch/DocumentTableResync: 004's binary, base64.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +17,7 @@ namespace GameServer
     {
         public readonly UserState User;
         private readonly Server server;
+        private readonly List<long> sessions = new List<long>(); // logged in (added on the server's thread)
 
         public Router(Server server, UserState user)
         {
@@ -25,8 +27,19 @@ namespace GameServer
             server.LoggedIn = OnLoggedIn;
         }
 
+        // Pushes an inbox message to every session that logged in: type as 002's InboxType number, msg its JSON text.
+        public void PushInbox(int type, string msg)
+        {
+            byte[] payload = ToBytes(new JObject { ["inbox"] = new JObject { ["type"] = type, ["msg"] = msg } });
+            foreach (long sessionId in sessions.ToArray())
+            {
+                server.Push(sessionId, payload);
+            }
+        }
+
         private void OnLoggedIn(long sessionId)
         {
+            sessions.Add(sessionId);
             var tables = new JArray();
             foreach (DocumentTableResync table in User.Document.Resync())
             {
@@ -54,8 +67,15 @@ namespace GameServer
 
         private JObject Call(string method, JObject arg)
         {
+            var ret = new JObject();
             switch (method)
             {
+                case "Card.LevelUp":
+                    ret["rewardExp"] = User.LevelUpCard(arg.Value<string>("cardName"));
+                    break;
+                case "Card.AddSeen":
+                    User.AddSeenCards(arg["cardNames"].ToObject<List<string>>());
+                    break;
                 case "Deck.AddDeck":
                     User.AddDeck(arg.Value<string>("deckName"), arg.Value<string>("leaderCard"), arg["cards"].ToObject<List<string>>());
                     break;
@@ -71,7 +91,8 @@ namespace GameServer
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }
-            return new JObject { ["userPatch"] = ToBase64(User.Document.TakePatch()) };
+            ret["userPatch"] = ToBase64(User.Document.TakePatch());
+            return ret;
         }
 
         private static string ToBase64(ISerializable value)

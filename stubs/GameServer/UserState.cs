@@ -1,6 +1,6 @@
 // Stands in for the game server: what it keeps of the user (account, level, money, cards, decks), in the user
 // document the client replicates. Fields in the order 002's rows read them (AccountRow, LevelAndExpRow, MoneyRow,
-// CardRow, DeckRow), table type ids as 002's DatabaseMetadata gives them.
+// CardRow, DeckRow, SeenCardRow), table type ids as 002's DatabaseMetadata gives them.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -14,6 +14,7 @@ namespace GameServer
         public const int MoneyTypeId = 2100000007;
         public const int CardTypeId = 2100000107;
         public const int DeckTypeId = 2100000113;
+        public const int SeenCardTypeId = 2100000152;
 
         public readonly ServerDocument Document;
 
@@ -42,6 +43,34 @@ namespace GameServer
         {
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             Document.Add(CardTypeId, cardName, level, 0, now, now);
+        }
+
+        // Card.LevelUp: the card must be the user's; its level goes up by one and the user gets the new level as exp
+        // (the stand-in's own rule: the game's level-up costs are not kept here). Returns the exp given.
+        public int LevelUpCard(string cardName)
+        {
+            ServerDocument.Row card = Document.Find(CardTypeId, cardName);
+            if (card == null)
+            {
+                throw new GameLogicException("NOT_OWNED_CARD " + cardName);
+            }
+            int level = (int)card.Fields[0] + 1;
+            Document.Update(card, level, card.Fields[1], card.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            ServerDocument.Row levelAndExp = Document.Find(LevelAndExpTypeId, "");
+            Document.Update(levelAndExp, levelAndExp.Fields[0], (int)levelAndExp.Fields[1] + level, levelAndExp.Fields[2]);
+            return level;
+        }
+
+        // Card.AddSeen: cards the user has seen; those already seen or owned are skipped.
+        public void AddSeenCards(List<string> cardNames)
+        {
+            foreach (string card in cardNames)
+            {
+                if (Document.Find(CardTypeId, card) == null && Document.Find(SeenCardTypeId, card) == null)
+                {
+                    Document.Add(SeenCardTypeId, card);
+                }
+            }
         }
 
         // Deck.AddDeck: every card must be one the user has.

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using ClientMV;
 using ClientMV.Protocol;
 using GameServer;
+using Melvezo;
 using Xunit;
 
 namespace Tests.Network
@@ -8,6 +10,17 @@ namespace Tests.Network
 	[Collection("Engine")]
 	public class RpcTests
 	{
+		private class ChatListener : Module
+		{
+			public GuildChatMessage Received;
+
+			[Handler]
+			private void OnChat(GuildChatMessage msg)
+			{
+				Received = msg;
+			}
+		}
+
 		private static UserState UserWithOneDeck()
 		{
 			var user = new UserState(7, "tester", 3);
@@ -39,6 +52,19 @@ namespace Tests.Network
 				net.PumpUntil(() => error != null);
 
 				Assert.Equal("INVALID_DECK_INDEX", error.msg);
+			}
+		}
+
+		[Fact]
+		public void InboxMessageFromTheServerIsDispatched()
+		{
+			var chat = new ChatListener();
+			using (var net = new Connected(UserWithOneDeck(), chat))
+			{
+				net.Router.PushInbox((int)InboxType.Chat, "[{\"ChatIndex\":12,\"Update\":true}]");
+				net.PumpUntil(() => chat.Received != null);
+
+				Assert.Equal(12, chat.Received.ChatIndex);
 			}
 		}
 	}
