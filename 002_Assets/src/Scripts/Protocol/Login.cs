@@ -1,3 +1,5 @@
+using EvtaRel;
+
 namespace ClientMV.Protocol {
     public class Login_ReadEventNews {
         public class Arg : DrasaBex.IJsonMessage {

@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using DrasaBex;
-using SilvervineClientEngine;
 using UnityEngine;
 
 namespace ClientMV.Protocol

@@ -1,5 +1,6 @@
 using System;
 using EvtaRel;
+using EpochDateBorder = EvtaRel.EpochDateBorder;
 using DrasaBex;
 
 namespace ClientMV.Protocol

@@ -1,5 +1,3 @@
-using SilvervineEngineAPI;
-using SilvervineClient;
 using Sv = DrasaBex;
 using Data = ClientMV.Data;
 

@@ -1,6 +1,7 @@
 using System;
 using DrasaBex;
 using EvtaRel;
+using EpochDateBorder = EvtaRel.EpochDateBorder;
 
 
 
