@@ -76,6 +76,24 @@ namespace GameServer
                 case "Card.AddSeen":
                     User.AddSeenCards(arg["cardNames"].ToObject<List<string>>());
                     break;
+                case "Mail.DeliverParcel":
+                    User.DeliverMail(arg.Value<long>("rowId"));
+                    break;
+                case "Mail.DeliverParcelMany":
+                    foreach (long rowId in arg["rowIds"].ToObject<List<long>>())
+                    {
+                        User.DeliverMail(rowId);
+                    }
+                    break;
+                case "Mail.Remove":
+                    User.RemoveRows(UserState.MailTypeId, arg["rowIds"].ToObject<List<long>>());
+                    break;
+                case "Receipt.Remove":
+                    User.RemoveRows(UserState.ReceiptTypeId, arg["rowIds"].ToObject<List<long>>());
+                    break;
+                case "Mail.Sync":
+                case "Receipt.Sync":
+                    break; // mails and receipts are kept in the user document itself: nothing more to bring in
                 case "Deck.AddDeck":
                     User.AddDeck(arg.Value<string>("deckName"), arg.Value<string>("leaderCard"), arg["cards"].ToObject<List<string>>());
                     break;

@@ -1,9 +1,10 @@
 // Stands in for the game server: what it keeps of the user (account, level, money, cards, decks), in the user
 // document the client replicates. Fields in the order 002's rows read them (AccountRow, LevelAndExpRow, MoneyRow,
-// CardRow, DeckRow, SeenCardRow), table type ids as 002's DatabaseMetadata gives them.
+// CardRow, DeckRow, SeenCardRow, MailRow, ReceiptRow), table type ids as 002's DatabaseMetadata gives them.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -15,6 +16,8 @@ namespace GameServer
         public const int CardTypeId = 2100000107;
         public const int DeckTypeId = 2100000113;
         public const int SeenCardTypeId = 2100000152;
+        public const int MailTypeId = 2100000117;
+        public const int ReceiptTypeId = 2100000160;
 
         public readonly ServerDocument Document;
 
@@ -71,6 +74,66 @@ namespace GameServer
                     Document.Add(SeenCardTypeId, card);
                 }
             }
+        }
+
+        // A mail with a parcel, rows as ParcelOutput keeps them: ["card", name, count] or ["money", moneyType, amount].
+        // MailRow's fields in wire order: templateMsg, customMsg, parcelOutput, creationTime, parcelInput, customMsgTitle, expireTime.
+        public void AddMail(string title, string message, List<string[]> parcel)
+        {
+            string parcelOutput = parcel == null ? null : new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+            Document.Add(MailTypeId, null, null, message, parcelOutput, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), null, title, null);
+        }
+
+        // Mail.DeliverParcel: the mail's parcel goes to the user (cards and money only) and the mail is removed.
+        public void DeliverMail(long rowId)
+        {
+            ServerDocument.Row mail = Row(MailTypeId, rowId);
+            List<string[]> parcel = mail.Fields[2] == null ? new List<string[]>() : JObject.Parse((string)mail.Fields[2])["Data"].ToObject<List<string[]>>();
+            foreach (string[] item in parcel)
+            {
+                if (item[0] != "card" && item[0] != "money")
+                {
+                    throw new GameLogicException("UNSUPPORTED_PARCEL " + item[0]);
+                }
+            }
+            foreach (string[] item in parcel)
+            {
+                int count = int.Parse(item[2]);
+                ServerDocument.Row row = Document.Find(item[0] == "card" ? CardTypeId : MoneyTypeId, item[1]);
+                if (item[0] == "money")
+                {
+                    SetMoney(item[1], (row == null ? 0 : (int)row.Fields[0]) + count, row == null ? 0 : (int)row.Fields[1]);
+                }
+                else if (row == null)
+                {
+                    long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                    Document.Add(CardTypeId, item[1], 1, count - 1, now, now);
+                }
+                else
+                {
+                    Document.Update(row, row.Fields[0], (int)row.Fields[1] + count, row.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+                }
+            }
+            Document.Delete(mail);
+        }
+
+        // Mail.Remove, Receipt.Remove
+        public void RemoveRows(int typeId, List<long> rowIds)
+        {
+            foreach (long rowId in rowIds)
+            {
+                Document.Delete(Row(typeId, rowId));
+            }
+        }
+
+        private ServerDocument.Row Row(int typeId, long rowId)
+        {
+            ServerDocument.Row row = Document.Table(typeId).Find(r => r.RowId == rowId);
+            if (row == null)
+            {
+                throw new GameLogicException("NO_ROW " + rowId);
+            }
+            return row;
         }
 
         // Deck.AddDeck: every card must be one the user has.
