@@ -117,6 +117,11 @@ namespace ClientMV.Protocol
 				connection.SendAsync<Testing_EnforceSetLevelAndExp.Arg, Testing_EnforceSetLevelAndExp.Ret>("Testing", "EnforceSetLevelAndExp", new Testing_EnforceSetLevelAndExp.Arg(level, exp), callback, errorCallback);
 			}
 
+			public void ForceJoinGuildAsync(string account, Action<Testing_ForceJoinGuild.Ret> callback, Action<LogicError> errorCallback)
+			{
+				connection.SendAsync<Testing_ForceJoinGuild.Arg, Testing_ForceJoinGuild.Ret>("Testing", "ForceJoinGuild", new Testing_ForceJoinGuild.Arg(account), callback, errorCallback);
+			}
+
 			public void ForceDummyUserJoinGuildAsync(int count, Action<Testing_ForceDummyUserJoinGuild.Ret> callback, Action<LogicError> errorCallback)
 			{
 				connection.SendAsync<Testing_ForceDummyUserJoinGuild.Arg, Testing_ForceDummyUserJoinGuild.Ret>("Testing", "ForceDummyUserJoinGuild", new Testing_ForceDummyUserJoinGuild.Arg(count), callback, errorCallback);

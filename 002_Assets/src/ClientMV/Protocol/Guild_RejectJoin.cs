@@ -1,0 +1,28 @@
+using EvtaRel;
+using DrasaBex;
+using System.Collections.Generic;
+
+namespace ClientMV.Protocol
+{
+    public class Guild_RejectJoin
+    {
+        public class Arg : IJsonMessage
+        {
+            public string targetUserName;
+            public Arg(string targetUserName)
+            {
+                this.targetUserName = targetUserName;
+                Assert.IsNotNull(targetUserName, "must not be null: targetUserName string");
+            }
+        }
+
+        public class Ret : IJsonMessage
+        {
+            public GuildResponse response;
+            public Ret(GuildResponse response)
+            {
+                this.response = response;
+            }
+        }
+    }
+}
