@@ -1,0 +1,25 @@
+using EvtaRel;
+using DrasaBex;
+using System.Collections.Generic;
+
+namespace ClientMV.Protocol
+{
+    public class Elimination_ReceiveReward
+    {
+        public class Arg : IJsonMessage
+        {
+            public Arg()
+            {
+            }
+        }
+
+        public class Ret : IJsonMessage
+        {
+            public DocumentPatch userPatch;
+            public Ret(DocumentPatch userPatch)
+            {
+                this.userPatch = userPatch;
+            }
+        }
+    }
+}
