@@ -94,6 +94,12 @@ namespace GameServer
                 case "Mail.Sync":
                 case "Receipt.Sync":
                     break; // mails and receipts are kept in the user document itself: nothing more to bring in
+                case "CardBox.Reset":
+                    User.ResetCardBox(arg.Value<string>("cardBoxKey"));
+                    break;
+                case "CardBox.WriteAutoResetRarity":
+                    User.WriteAutoResetRarity(arg.Value<string>("cardBoxKey"), arg.Value<string>("autoResetRarity"));
+                    break;
                 case "Deck.AddDeck":
                     User.AddDeck(arg.Value<string>("deckName"), arg.Value<string>("leaderCard"), arg["cards"].ToObject<List<string>>());
                     break;

@@ -1,6 +1,6 @@
 // Stands in for the game server: what it keeps of the user (account, level, money, cards, decks), in the user
 // document the client replicates. Fields in the order 002's rows read them (AccountRow, LevelAndExpRow, MoneyRow,
-// CardRow, DeckRow, SeenCardRow, MailRow, ReceiptRow), table type ids as 002's DatabaseMetadata gives them.
+// CardRow, DeckRow, SeenCardRow, MailRow, ReceiptRow, CardBoxRow), table type ids as 002's DatabaseMetadata gives them.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -18,8 +18,10 @@ namespace GameServer
         public const int SeenCardTypeId = 2100000152;
         public const int MailTypeId = 2100000117;
         public const int ReceiptTypeId = 2100000160;
+        public const int CardBoxTypeId = 2100000175;
 
         public readonly ServerDocument Document;
+        private readonly Dictionary<string, Dictionary<string, int>> cardBoxContents = new Dictionary<string, Dictionary<string, int>>();
 
         public UserState(long userId, string userName, int level)
         {
@@ -134,6 +136,38 @@ namespace GameServer
                 throw new GameLogicException("NO_ROW " + rowId);
             }
             return row;
+        }
+
+        // A card box: its full contents (card name -> count), kept to fill it again on CardBox.Reset.
+        // CardBoxRow's fields: remainCards (JSON object), countPerPick, autoResetRarity.
+        public void AddCardBox(string cardBoxKey, Dictionary<string, int> cards, int countPerPick)
+        {
+            cardBoxContents[cardBoxKey] = new Dictionary<string, int>(cards);
+            Document.Add(CardBoxTypeId, cardBoxKey, JsonConvert.SerializeObject(cards), countPerPick, null);
+        }
+
+        // CardBox.Reset: the box is full again.
+        public void ResetCardBox(string cardBoxKey)
+        {
+            ServerDocument.Row box = CardBox(cardBoxKey);
+            Document.Update(box, JsonConvert.SerializeObject(cardBoxContents[cardBoxKey]), box.Fields[1], box.Fields[2]);
+        }
+
+        // CardBox.WriteAutoResetRarity: the rarity (CardRarity's name) whose pick fills the box again.
+        public void WriteAutoResetRarity(string cardBoxKey, string rarity)
+        {
+            ServerDocument.Row box = CardBox(cardBoxKey);
+            Document.Update(box, box.Fields[0], box.Fields[1], rarity);
+        }
+
+        private ServerDocument.Row CardBox(string cardBoxKey)
+        {
+            ServerDocument.Row box = Document.Find(CardBoxTypeId, cardBoxKey);
+            if (box == null)
+            {
+                throw new GameLogicException("NO_CARD_BOX " + cardBoxKey);
+            }
+            return box;
         }
 
         // Deck.AddDeck: every card must be one the user has.

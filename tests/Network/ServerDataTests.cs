@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ClientMV;
 using ClientMV.Protocol;
 using EvtaRel;
 using GameServer;
@@ -33,16 +34,17 @@ namespace Tests.Network
 		public void ChangeMadeByARequestComesBackAsAPatch()
 		{
 			var user = new UserState(7, "tester", 3);
-			user.AddCard("Card_A", 1);
+			user.AddCardBox("Box_A", new Dictionary<string, int> { { "Card_A", 3 } }, 1);
 			var data = new ServerDataModule();
-			using (var net = new Connected(user, data))
+			var cardBox = new CardBoxModule();
+			using (var net = new Connected(user, data, cardBox))
 			{
 				net.PumpUntil(() => data.User != null);
 				bool answered = false;
-				net.Rpc.Deck.AddDeckAsync("Second", LeaderName.FromRawValue("Leader_A"), new List<CardName> { CardName.FromRawValue("Card_A") }, r => answered = true, e => Assert.Fail(e.msg));
+				cardBox.WriteAutoResetRarity("Box_A", CardRarity.Epic, () => answered = true);
 				net.PumpUntil(() => answered);
 
-				Assert.Equal("Second", data.User.Deck.ReadAll()[0].deckName);
+				Assert.Equal(CardRarity.Epic, data.User.CardBox.ReadByKey("Box_A").autoResetRarity);
 			}
 		}
 	}
