@@ -1,9 +1,10 @@
 // Stands in for the game server: what it keeps of the user (account, level, money, cards, decks), in the user
 // document the client replicates. Fields in the order 002's rows read them (AccountRow, LevelAndExpRow, MoneyRow,
-// CardRow, DeckRow), table type ids as 002's DatabaseMetadata gives them.
+// CardRow, DeckRow, SeenCardRow, MailRow, ReceiptRow, CardBoxRow), table type ids as 002's DatabaseMetadata gives them.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -14,8 +15,13 @@ namespace GameServer
         public const int MoneyTypeId = 2100000007;
         public const int CardTypeId = 2100000107;
         public const int DeckTypeId = 2100000113;
+        public const int SeenCardTypeId = 2100000152;
+        public const int MailTypeId = 2100000117;
+        public const int ReceiptTypeId = 2100000160;
+        public const int CardBoxTypeId = 2100000175;
 
         public readonly ServerDocument Document;
+        private readonly Dictionary<string, Dictionary<string, int>> cardBoxContents = new Dictionary<string, Dictionary<string, int>>();
 
         public UserState(long userId, string userName, int level)
         {
@@ -42,6 +48,126 @@ namespace GameServer
         {
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             Document.Add(CardTypeId, cardName, level, 0, now, now);
+        }
+
+        // Card.LevelUp: the card must be the user's; its level goes up by one and the user gets the new level as exp
+        // (the stand-in's own rule: the game's level-up costs are not kept here). Returns the exp given.
+        public int LevelUpCard(string cardName)
+        {
+            ServerDocument.Row card = Document.Find(CardTypeId, cardName);
+            if (card == null)
+            {
+                throw new GameLogicException("NOT_OWNED_CARD " + cardName);
+            }
+            int level = (int)card.Fields[0] + 1;
+            Document.Update(card, level, card.Fields[1], card.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            ServerDocument.Row levelAndExp = Document.Find(LevelAndExpTypeId, "");
+            Document.Update(levelAndExp, levelAndExp.Fields[0], (int)levelAndExp.Fields[1] + level, levelAndExp.Fields[2]);
+            return level;
+        }
+
+        // Card.AddSeen: cards the user has seen; those already seen or owned are skipped.
+        public void AddSeenCards(List<string> cardNames)
+        {
+            foreach (string card in cardNames)
+            {
+                if (Document.Find(CardTypeId, card) == null && Document.Find(SeenCardTypeId, card) == null)
+                {
+                    Document.Add(SeenCardTypeId, card);
+                }
+            }
+        }
+
+        // A mail with a parcel, rows as ParcelOutput keeps them: ["card", name, count] or ["money", moneyType, amount].
+        // MailRow's fields in wire order: templateMsg, customMsg, parcelOutput, creationTime, parcelInput, customMsgTitle, expireTime.
+        public void AddMail(string title, string message, List<string[]> parcel)
+        {
+            string parcelOutput = parcel == null ? null : new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+            Document.Add(MailTypeId, null, null, message, parcelOutput, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), null, title, null);
+        }
+
+        // Mail.DeliverParcel: the mail's parcel goes to the user (cards and money only) and the mail is removed.
+        public void DeliverMail(long rowId)
+        {
+            ServerDocument.Row mail = Row(MailTypeId, rowId);
+            List<string[]> parcel = mail.Fields[2] == null ? new List<string[]>() : JObject.Parse((string)mail.Fields[2])["Data"].ToObject<List<string[]>>();
+            foreach (string[] item in parcel)
+            {
+                if (item[0] != "card" && item[0] != "money")
+                {
+                    throw new GameLogicException("UNSUPPORTED_PARCEL " + item[0]);
+                }
+            }
+            foreach (string[] item in parcel)
+            {
+                int count = int.Parse(item[2]);
+                ServerDocument.Row row = Document.Find(item[0] == "card" ? CardTypeId : MoneyTypeId, item[1]);
+                if (item[0] == "money")
+                {
+                    SetMoney(item[1], (row == null ? 0 : (int)row.Fields[0]) + count, row == null ? 0 : (int)row.Fields[1]);
+                }
+                else if (row == null)
+                {
+                    long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                    Document.Add(CardTypeId, item[1], 1, count - 1, now, now);
+                }
+                else
+                {
+                    Document.Update(row, row.Fields[0], (int)row.Fields[1] + count, row.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+                }
+            }
+            Document.Delete(mail);
+        }
+
+        // Mail.Remove, Receipt.Remove
+        public void RemoveRows(int typeId, List<long> rowIds)
+        {
+            foreach (long rowId in rowIds)
+            {
+                Document.Delete(Row(typeId, rowId));
+            }
+        }
+
+        private ServerDocument.Row Row(int typeId, long rowId)
+        {
+            ServerDocument.Row row = Document.Table(typeId).Find(r => r.RowId == rowId);
+            if (row == null)
+            {
+                throw new GameLogicException("NO_ROW " + rowId);
+            }
+            return row;
+        }
+
+        // A card box: its full contents (card name -> count), kept to fill it again on CardBox.Reset.
+        // CardBoxRow's fields: remainCards (JSON object), countPerPick, autoResetRarity.
+        public void AddCardBox(string cardBoxKey, Dictionary<string, int> cards, int countPerPick)
+        {
+            cardBoxContents[cardBoxKey] = new Dictionary<string, int>(cards);
+            Document.Add(CardBoxTypeId, cardBoxKey, JsonConvert.SerializeObject(cards), countPerPick, null);
+        }
+
+        // CardBox.Reset: the box is full again.
+        public void ResetCardBox(string cardBoxKey)
+        {
+            ServerDocument.Row box = CardBox(cardBoxKey);
+            Document.Update(box, JsonConvert.SerializeObject(cardBoxContents[cardBoxKey]), box.Fields[1], box.Fields[2]);
+        }
+
+        // CardBox.WriteAutoResetRarity: the rarity (CardRarity's name) whose pick fills the box again.
+        public void WriteAutoResetRarity(string cardBoxKey, string rarity)
+        {
+            ServerDocument.Row box = CardBox(cardBoxKey);
+            Document.Update(box, box.Fields[0], box.Fields[1], rarity);
+        }
+
+        private ServerDocument.Row CardBox(string cardBoxKey)
+        {
+            ServerDocument.Row box = Document.Find(CardBoxTypeId, cardBoxKey);
+            if (box == null)
+            {
+                throw new GameLogicException("NO_CARD_BOX " + cardBoxKey);
+            }
+            return box;
         }
 
         // Deck.AddDeck: every card must be one the user has.
