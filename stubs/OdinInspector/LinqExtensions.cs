@@ -1,4 +1,4 @@
-// Stands in for Odin Inspector's utilities (Sirenix.Utilities.LinqExtensions): ForEach over any sequence.
+// Stands in for Odin Inspector's utilities (Sirenix.Utilities.LinqExtensions): ForEach over any sequence, Convert of an untyped sequence.
 using System;
 using System.Collections.Generic;
 
@@ -10,6 +10,11 @@ namespace Sirenix.Utilities
         {
             foreach (var item in source) action(item);
             return source;
+        }
+
+        public static IEnumerable<T> Convert<T>(this System.Collections.IEnumerable source, Func<object, T> converter)
+        {
+            foreach (var item in source) yield return converter(item);
         }
     }
 }

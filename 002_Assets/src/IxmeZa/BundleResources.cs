@@ -58,5 +58,16 @@ namespace IxmeZa
 			string text = LoadEncodedText(assetPath);
 			return text == null ? default(T) : JsonConvert.DeserializeObject<T>(text, jsonSettings);
 		}
+
+		// 에셋 로드. 로컬 폴더에서 읽을 수 있는 에셋은 텍스트 에셋(TextAsset)이고, 파일이 없는 에셋은 Unity 처럼 null 입니다.
+		public static T Load<T>(string assetPath) where T : UnityEngine.Object
+		{
+			if (typeof(T).IsAssignableFrom(typeof(UnityEngine.TextAsset)) == false)
+			{
+				return null;
+			}
+			string text = LoadText(assetPath);
+			return text == null ? null : (T)(UnityEngine.Object)new UnityEngine.TextAsset(text);
+		}
 	}
 }

@@ -12,5 +12,23 @@ namespace Melvezo
 		{
 			return member.DeclaringType == type;
 		}
+
+		/// <summary>
+		/// 필드나 프로퍼티의 값을 읽습니다.
+		/// </summary>
+		public static object GetValue(this MemberInfo member, object target)
+		{
+			var field = member as FieldInfo;
+			if (field != null)
+			{
+				return field.GetValue(target);
+			}
+			var property = member as PropertyInfo;
+			if (property != null)
+			{
+				return property.GetValue(target, null);
+			}
+			throw new ArgumentException(member.Name + " is neither a field nor a property");
+		}
 	}
 }

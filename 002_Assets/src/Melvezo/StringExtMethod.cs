@@ -15,5 +15,13 @@ namespace Melvezo
 			int value;
 			return int.TryParse(s, out value) ? value : defaultValue;
 		}
+
+		/// <summary>
+		/// begin 부터 end 앞까지의 부분 문자열.
+		/// </summary>
+		public static string Mid(string s, int begin, int end)
+		{
+			return s.Substring(begin, end - begin);
+		}
 	}
 }

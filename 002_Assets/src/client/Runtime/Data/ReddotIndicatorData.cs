@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Melvezo;
+using ClientMV.Data;
 
 namespace ZenviRen.Data
 {
@@ -144,17 +145,17 @@ namespace ZenviRen.Data
             return IndicatorData.Mission;
         }
 
-        public static IndicatorData ConvertBottomButtonTypeToIndicatorData(ZenviRen.UI.MainMenu.ButtonType type)
+        public static IndicatorData ConvertBottomButtonTypeToIndicatorData(ClientMV.UI.MainMenu.ButtonType type)
         {
             switch (type)
             {
-                case ZenviRen.UI.MainMenu.ButtonType.Mission:
+                case ClientMV.UI.MainMenu.ButtonType.Mission:
                     return IndicatorData.Mission;
-                case ZenviRen.UI.MainMenu.ButtonType.DeckEditor:
+                case ClientMV.UI.MainMenu.ButtonType.DeckEditor:
                     return IndicatorData.DeckEditor;
-                case ZenviRen.UI.MainMenu.ButtonType.Community:
+                case ClientMV.UI.MainMenu.ButtonType.Community:
                     return IndicatorData.Guild;
-                case ZenviRen.UI.MainMenu.ButtonType.Shop:
+                case ClientMV.UI.MainMenu.ButtonType.Shop:
                     return IndicatorData.Shop;
                 default:
                     throw new System.ArgumentOutOfRangeException(nameof(type), type, null);

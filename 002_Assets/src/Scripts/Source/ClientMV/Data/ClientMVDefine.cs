@@ -1,10 +1,7 @@
 using System;
 using ClientMV.Presentation;
 using Silvervine.Client.NET.Data;
-using Silvervine.Client.NET.Extensions;
-using Silvervine.Client.NET.Presentation;
 using EvtaRel.Data;
-using EvtaRel.Duel.GameMaster;
 using Sirenix.OdinInspector;
 using UnityEngine;
 
