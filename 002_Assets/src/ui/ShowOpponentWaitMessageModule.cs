@@ -11,7 +11,7 @@ using ClientMV.Protocol;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using StringID = ClientMV.Data.DB.LocalizationDataRepository.StringID;
+using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

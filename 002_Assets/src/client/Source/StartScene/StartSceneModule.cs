@@ -21,11 +21,12 @@ using SELRINOR.Data.DB;
 using DrasaBex;
 using Newtonsoft.Json;
 using Chore = Melvezo.Chore;
-using LocalizationDataRepository = ClientMV.Data.DB.LocalizationDataRepository;
 using TapjoyUnity;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
+
     internal class StartSceneModule : Module
     {
         [Injection] private MVSceneLoadModule sceneLoadModule;

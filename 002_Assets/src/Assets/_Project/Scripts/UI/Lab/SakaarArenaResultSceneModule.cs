@@ -16,9 +16,8 @@ using SELRINOR.Network;
 using DrasaBex;
 using UnityEngine;
 using KoreanFormatter = Melvezo.KoreanFormatter;
-using PVPBattleRuleLaboratoryDataRepository = ClientMV.Data.DB.PVPBattleRuleLaboratoryDataRepository;
 using PVPBattleRuleLaboratoryData = ClientMV.Data.PVPBattleRuleLaboratoryData;
-using LocalizationDataRepository = ClientMV.Data.DB.LocalizationDataRepository;
+using static ClientMV.Data.DB;
 using ModalModule = ClientMV.UI.Modal.ModalModule;
 using VoiceHelper = IxmeZa.VoiceHelper;
 

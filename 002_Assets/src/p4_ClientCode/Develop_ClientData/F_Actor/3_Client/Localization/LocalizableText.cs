@@ -1,5 +1,3 @@
-using ClientMV.Data.Net;
-using ClientMV.UI.Book;
 using ClientMV.UI.Modal;
 using Melvezo;
 using IxmeZa;
