@@ -126,7 +126,7 @@ namespace ClientMV.Data
 			var Names = new List<string>();
 			foreach (var cardData in cardDataTable)
 			{
-				if (cardData.Value.cardType == CardType.CharacterCard ||
+				if (cardData.Value.cardType == CardType.MeleeCharacterCard ||
 					cardData.Value.cardType == CardType.RangeCharacterCard)
 				{
 					Names.Add(cardData.Key.RawValue);
@@ -187,7 +187,7 @@ namespace ClientMV.Data
 			var Names = new List<string>();
 			foreach (var cardData in cardDataTable)
 			{
-				if (cardData.Value.cardType == CardType.CharacterCard ||
+				if (cardData.Value.cardType == CardType.MeleeCharacterCard ||
 					cardData.Value.cardType == CardType.RangeCharacterCard)
 				{
 					var aliasKey = DB.LocalizationDataRepository.TranslateText(cardData.Value.currentAliasKey);
