@@ -56,6 +56,19 @@ namespace Tests.Data
 		}
 
 		[Fact]
+		public void AIPracticeTakesASampleDeckOfTheLeaderElseAnyOther()
+		{
+			var decks = DB.InitialDeckDataRepository;
+			Assert.Equal("LokiLaufeyson", decks.Get("SampleDeck3").LeaderCard);
+			Assert.Null(decks.Get("NoSuchDeck"));
+
+			var lokiDeck = decks.GetAIPracticeDeck("LokiLaufeyson");
+			Assert.Equal("Trickster", lokiDeck.DeckName);
+			Assert.Equal(30, lokiDeck.Cards.Count);
+			Assert.Contains(decks.GetAIPracticeDeck("ThanosWithInfinityGauntlet").DeckName, new[] { "Heroes", "Asgard", "Trickster", "Hel" });
+		}
+
+		[Fact]
 		public void MissingDataFileLeavesTheRepositoryEmpty()
 		{
 			BundleResources.LocalPath = Path.Combine(Path.GetTempPath(), "no-bundle-resources");

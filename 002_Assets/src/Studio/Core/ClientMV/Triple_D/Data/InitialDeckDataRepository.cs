@@ -99,13 +99,13 @@ namespace ClientMV
 			{
 				var randomIndex = new System.Random();
 				var deck = matchedSampleDecks[randomIndex.Next(matchedSampleDecks.Count)];
-				return deck as DeckInfo;
+				return (DeckInfo)deck;
 			}
 			else
 			{
 				var randomIndex = new System.Random();
 				var deck = sampleDecks[randomIndex.Next(sampleDecks.Count)];
-				return deck as DeckInfo;
+				return (DeckInfo)deck;
 			}
 		}
 	}
