@@ -60,8 +60,17 @@ namespace IxmeZa
 		}
 
 		// 에셋 로드. 번들 대신 Resources 에서 읽습니다. 컴포넌트 타입이면 프리팹 GameObject 를 읽어 그 컴포넌트를 돌려줍니다.
+		// 텍스트 에셋(TextAsset)은 로컬 폴더에 파일이 있으면 그것을 읽습니다.
 		public static T Load<T>(string assetPath) where T : UnityEngine.Object
 		{
+			if (typeof(T).IsAssignableFrom(typeof(UnityEngine.TextAsset)))
+			{
+				string text = LoadText(assetPath);
+				if (text != null)
+				{
+					return (T)(UnityEngine.Object)new UnityEngine.TextAsset(text);
+				}
+			}
 			if (typeof(UnityEngine.Component).IsAssignableFrom(typeof(T)))
 			{
 				var prefab = UnityEngine.Resources.Load<UnityEngine.GameObject>(assetPath);

@@ -19,11 +19,12 @@ using SELRINOR.Network;
 using DrasaBex;
 using Newtonsoft.Json;
 using Chore = Melvezo.Chore;
-using LocalizationDataRepository = ClientMV.Data.DB.LocalizationDataRepository;
 using TapjoyUnity;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
+
     internal class StartSceneModule : Module
     {
         [Injection] private MVSceneLoadModule sceneLoadModule;
