@@ -8,8 +8,9 @@ using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Execution;
 using Melvezo;
-using Melvezo.GameSystem;
+using static Melvezo.GameSystem;
 using UnityEngine;
+using Slot = EvtaRel.Duel.Slot;
 
 namespace ClientMV
 {

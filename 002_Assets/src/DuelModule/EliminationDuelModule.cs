@@ -2,7 +2,7 @@ using System;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
-using Melvezo.GameSystem;
+using static Melvezo.GameSystem;
 using ClientMV.DuelScene;
 using ClientMV.Data;
 using Melvezo;

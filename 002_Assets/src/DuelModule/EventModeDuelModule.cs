@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Melvezo;
-using Melvezo.GameSystem;
+using static Melvezo.GameSystem;
 using ClientMV.DuelScene;
 using ClientMV.Data;
 using EvtaRel;

@@ -5,7 +5,7 @@ using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Execution;
 using ClientMV.DuelScene;
-using Melvezo.GameSystem;
+using static Melvezo.GameSystem;
 
 namespace ClientMV
 {

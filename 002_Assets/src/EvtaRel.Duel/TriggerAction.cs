@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Melvezo;
 using EvtaRel.Data;
 using EvtaRel.Duel.Execution;
-using EvtaRel.External;
-using EvtaRel.External.Source;
 
 namespace EvtaRel.Duel
 {

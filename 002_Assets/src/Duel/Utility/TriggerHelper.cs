@@ -351,6 +351,26 @@ namespace EvtaRel.Duel
         }
 
         /// <summary>
+        /// トークン名のキャラクターをレベル指定で登録する。isLastowner なら相手が最後に使ったカードの写し(代理カード)として登録する
+        /// </summary>
+        public static List<IExecution> RecruitTokenCharacters(
+            Duel duel, PlayerNo playerNo, TargetInfo target, string tokenName, bool isLastowner = false, int? level = null)
+        {
+            List<IExecution> ret = RecruitTokenCharacters(duel, playerNo, target, tokenName, null, null, level);
+            if (isLastowner)
+            {
+                foreach (IExecution execution in ret)
+                {
+                    if (execution is RegisterTokenCard register)
+                    {
+                        register.CardDesc.IsSurrogatedCard = true;
+                    }
+                }
+            }
+            return ret;
+        }
+
+        /// <summary>
         /// 指定したカードを手札にドローする
         /// </summary>
         /// <param name="duel"></param>
@@ -856,7 +876,7 @@ namespace EvtaRel.Duel
         }
 
         public static List<IExecution> ProcessEnhanceAttack(
-            Duel duel, TargetInfo target, int sourceId, int attackEnhance, int? duration)
+            Duel duel, TargetInfo target, int sourceId, int attackEnhance, int? duration = null)
         {
             List<IExecution> executions = new List<IExecution>();
 
@@ -876,7 +896,7 @@ namespace EvtaRel.Duel
         }
 
         public static List<IExecution> ProcessEnhanceRandomAttack(
-            Duel duel, TargetInfo target, int sourceId, int minAttackEnhance, int maxAttackEnhance, int? duration)
+            Duel duel, TargetInfo target, int sourceId, int minAttackEnhance, int maxAttackEnhance, int? duration = null)
         {
             int attackEnhance = RANDOM.Next(minAttackEnhance, maxAttackEnhance + 1);
             return ProcessEnhanceAttack(duel, target, sourceId, attackEnhance, duration);
@@ -926,7 +946,7 @@ namespace EvtaRel.Duel
 
         public static List<IExecution> RegisterTokenEventCard(
             Duel duel, PlayerNo pno, CardDesc sourceCard, 
-            string triggerEventCardName, List<TargetInfo> targets, int order, 
+            string triggerEventCardName, List<TargetInfo> targets, int order = 0, 
             Dictionary<string, string> parameters = null)
         {
             List<IExecution> ret = new List<IExecution>();

@@ -260,6 +260,76 @@ namespace EvtaRel.Duel
 			return character;
 		}
 
+		public Character RemoveCharacter(int cardId)
+		{
+			var slot = FindSlot(cardId);
+			return slot == null ? null : RemoveCharacter(slot.SlotEnum);
+		}
+
+		/// <summary>
+		/// 변신: 슬롯의 캐릭터를 바꿔 놓는다. 새로 모집한 것이 아니므로 등장 표시는 붙이지 않는다.
+		/// </summary>
+		public void TransformCharacter(SlotEnum slotEnum, Character character)
+		{
+			GetSlot(slotEnum).SetCharacter(character);
+		}
+
+		/// <summary>
+		/// cardId 를 조종하는 플레이어의 상대 캐릭터가 있는 슬롯들
+		/// </summary>
+		public List<Slot> FindEnemyCharacterSlots(int cardId)
+		{
+			var slot = FindSlot(cardId);
+			if (slot == null)
+			{
+				return new List<Slot>();
+			}
+			return GetCharacterSlots(slot.GetCharacter().Controller.GetOppositePlayerNo());
+		}
+
+		/// <summary>
+		/// cardId 의 주위(이웃) 슬롯 가운데 캐릭터가 있는 슬롯들
+		/// </summary>
+		public List<Slot> FindSurroundCharacter(int cardId)
+		{
+			var slot = FindSlot(cardId);
+			if (slot == null)
+			{
+				return new List<Slot>();
+			}
+			return GetSurroundSlots(slot.SlotEnum).Where(surround => surround.GetCharacter() != null).ToList();
+		}
+
+		public List<Slot> FindSurroundAllyCharacter(int cardId)
+		{
+			var controller = FindCharacter(cardId)?.Controller;
+			return FindSurroundCharacter(cardId).Where(slot => slot.GetCharacter().Controller == controller).ToList();
+		}
+
+		public List<Slot> FindSurroundEnemyCharacter(int cardId)
+		{
+			var controller = FindCharacter(cardId)?.Controller;
+			return FindSurroundCharacter(cardId).Where(slot => slot.GetCharacter().Controller != controller).ToList();
+		}
+
+		/// <summary>
+		/// cardId 의 주위 슬롯 가운데 자원(코스믹 큐브)이 놓인 슬롯들
+		/// </summary>
+		public List<Slot> FindSurroundResourceSlots(int cardId)
+		{
+			var slot = FindSlot(cardId);
+			if (slot == null)
+			{
+				return new List<Slot>();
+			}
+			return GetSurroundSlots(slot.SlotEnum).Where(surround => surround.HasResource()).ToList();
+		}
+
+		public static bool IsValidLine(int line)
+		{
+			return line >= FirstLine && line < Row;
+		}
+
 		public void MoveCharacter(SlotEnum from, SlotEnum to)
 		{
 			var character = RemoveCharacter(from);

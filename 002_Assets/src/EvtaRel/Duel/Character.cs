@@ -136,6 +136,9 @@ namespace EvtaRel.Duel
 		public PlayerNo Owner { get { return CardDesc.Owner; } }
 
 		[JsonIgnore]
+		public int RecruitCount { get { return CardDesc.RecruitCount; } }
+
+		[JsonIgnore]
 		public bool IsToken { get { return CardDesc.IsToken; } }
 
 		[JsonIgnore]
@@ -295,6 +298,17 @@ namespace EvtaRel.Duel
 		public void ForeachCondition(Action<Condition> action)
 		{
 			foreach (var condition in conditions.ToList())
+			{
+				action(condition);
+			}
+		}
+
+		/// <summary>
+		/// 나중에 붙은 상태부터 거꾸로 돈다.
+		/// </summary>
+		public void ReverseForeachCondition(Action<Condition> action)
+		{
+			foreach (var condition in Enumerable.Reverse(conditions.ToList()))
 			{
 				action(condition);
 			}

@@ -83,7 +83,7 @@ namespace EvtaRel.Duel
 		/// <summary>
 		/// 덱 맨 위에서 count 장을 뽑는다. 손패 최대치를 넘으면 그만 뽑는다.
 		/// </summary>
-		public static List<IExecution> CreateDrawCardExecutions(Duel duel, PlayerNo playerNo, int count, bool isReplaced)
+		public static List<IExecution> CreateDrawCardExecutions(Duel duel, PlayerNo playerNo, int count, bool isReplaced = false)
 		{
 			var executions = new List<IExecution>();
 			var player = duel.GetPlayer(playerNo);
@@ -295,7 +295,7 @@ namespace EvtaRel.Duel
 		/// <summary>
 		/// 최대 HP 와 현재 HP 를 enhance 만큼 바꾼다.
 		/// </summary>
-		public static List<IExecution> CreateHpEnhanceExecutions(Duel duel, int cardId, int enhance)
+		public static List<IExecution> CreateHpEnhanceExecutions(Duel duel, int cardId, int enhance, bool hasShot = true)
 		{
 			var executions = new List<IExecution>();
 			var character = duel.Battlefield.FindCharacter(cardId);
@@ -305,14 +305,14 @@ namespace EvtaRel.Duel
 			}
 			var maxHp = Math.Max(1, character.MaxHP + enhance);
 			executions.Add(new SetCharacterMaxHp(cardId, maxHp));
-			executions.Add(new SetCharacterHp(cardId, Math.Min(maxHp, character.GetHp() + enhance), enhance, true));
+			executions.Add(new SetCharacterHp(cardId, Math.Min(maxHp, character.GetHp() + enhance), enhance, hasShot));
 			return executions;
 		}
 
 		/// <summary>
 		/// 캐릭터가 damage 를 받는다. 상태(방어막 등)가 데미지를 바꿀 수 있다. HP 가 0 이하가 되면 트리거 처리에서 퇴장한다.
 		/// </summary>
-		public static List<IExecution> CreateDamageExecutions(Duel duel, int sourceId, int targetCardId, int damage, bool hasShot, AttackedType attackedType, bool hasFloatingMessage)
+		public static List<IExecution> CreateDamageExecutions(Duel duel, int sourceId, int targetCardId, int damage, bool hasShot, AttackedType attackedType, bool hasFloatingMessage = false)
 		{
 			var executions = new List<IExecution>();
 			var target = duel.Battlefield.FindCharacter(targetCardId);
@@ -338,6 +338,58 @@ namespace EvtaRel.Duel
 				knockoutedPlayerNo = duel.GetController(attackerId.Value);
 			}
 			executions.Add(new SetCharacterAttackedResult(targetCardId, new CharacterAttackedResult(attackedType, attackerId, damage), knockoutedPlayerNo));
+			return executions;
+		}
+
+		/// <summary>
+		/// 슬롯에 주는 데미지: 그 슬롯의 캐릭터가 받는다. 빈 슬롯이면 아무 일도 없다.
+		/// </summary>
+		public static List<IExecution> CreateSlotDamageExecutions(Duel duel, int sourceId, SlotEnum slotEnum, int damage, bool hasShot, AttackedType attackedType)
+		{
+			var character = duel.Battlefield.GetSlot(slotEnum).GetCharacter();
+			if (character == null)
+			{
+				return new List<IExecution>();
+			}
+			return CreateDamageExecutions(duel, sourceId, character.CardId, damage, hasShot, attackedType);
+		}
+
+		/// <summary>
+		/// 효과를 낸 쪽으로 공격 종류를 정한다: 리더는 리더 스킬, 액션 카드는 이벤트 카드, 그 밖(캐릭터)은 트리거.
+		/// </summary>
+		public static AttackedType FindAttackedType(Duel duel, int sourceId)
+		{
+			if (Duel.IsLeaderId(sourceId))
+			{
+				return AttackedType.LeaderSkill;
+			}
+			if (duel.Battlefield.FindCharacter(sourceId) != null)
+			{
+				return AttackedType.Trigger;
+			}
+			var cardDesc = duel.FindCardDesc(sourceId);
+			var cardData = cardDesc == null || duel.CardFactory == null ? null : duel.CardFactory.GetCardData(cardDesc);
+			if (cardData != null && cardData.cardType.IsCharacterCard() == false)
+			{
+				return AttackedType.EventCard;
+			}
+			return AttackedType.Trigger;
+		}
+
+		/// <summary>
+		/// 캐릭터를 지치게 한다 (전열 공격 한 번을 쉰다). 이미 지친 캐릭터에는 다시 걸지 않는다.
+		/// </summary>
+		public static List<IExecution> CreateExhaustCondition(Duel duel, int cardId)
+		{
+			var executions = new List<IExecution>();
+			var character = duel.Battlefield.FindCharacter(cardId);
+			if (character == null || character.GetCondition<ExhaustCondition>() != null)
+			{
+				return executions;
+			}
+			var conditionId = duel.GetNextConditionId();
+			executions.Add(new RegisterConditionId(conditionId));
+			executions.AddRange(ConditionFactory.CreateSetConditionExecution(duel, cardId, new ExhaustCondition(cardId, conditionId, 1)));
 			return executions;
 		}
 
@@ -506,6 +558,112 @@ namespace EvtaRel.Duel
 			return executions;
 		}
 
+		/// <summary>
+		/// 두 슬롯의 캐릭터를 맞바꾼다. 한쪽이 비어 있으면 다른 쪽 캐릭터가 그리로 옮겨 간다.
+		/// </summary>
+		public static List<IExecution> CreateSwapExecutions(Duel duel, SlotEnum a, SlotEnum b)
+		{
+			var executions = new List<IExecution>();
+			var characterA = duel.Battlefield.GetSlot(a).GetCharacter();
+			var characterB = duel.Battlefield.GetSlot(b).GetCharacter();
+			if (a == b || (characterA == null && characterB == null))
+			{
+				return executions;
+			}
+			if (characterA == null)
+			{
+				return CreateMoveExecutions(duel, b, a);
+			}
+			if (characterB == null)
+			{
+				return CreateMoveExecutions(duel, a, b);
+			}
+			executions.Add(new SwapCharacter(characterA.CardId, characterB.CardId, a, b));
+			return executions;
+		}
+
+		/// <summary>
+		/// 슬롯을 잠근다 (LockSlotCondition): 잠긴 슬롯에는 모집할 수 없다.
+		/// </summary>
+		public static List<IExecution> CreateLockSlotExecution(Duel duel, int sourceId, SlotEnum slotEnum)
+		{
+			var executions = new List<IExecution>();
+			var conditionId = duel.GetNextConditionId();
+			executions.Add(new RegisterConditionId(conditionId));
+			executions.AddRange(SlotConditionFactory.CreateSetSlotConditionExecution(duel, slotEnum, new LockSlotCondition(sourceId, conditionId, null)));
+			return executions;
+		}
+
+		/// <summary>
+		/// from 슬롯의 자원(코스믹 큐브)을 to 슬롯으로 옮긴다.
+		/// </summary>
+		public static List<IExecution> CreateMoveResourceExecutions(Duel duel, SlotEnum from, SlotEnum to)
+		{
+			var executions = new List<IExecution>();
+			var resource = duel.Battlefield.GetSlot(from).GetResourceCondition();
+			if (resource == null || from == to)
+			{
+				return executions;
+			}
+			executions.Add(new RemoveSlotCondition(from, resource.ConditionId));
+			executions.Add(new SetSlotCondition(to, resource.Clone() as SlotCondition));
+			return executions;
+		}
+
+		/// <summary>
+		/// 두 슬롯의 자원(코스믹 큐브)을 맞바꾼다.
+		/// </summary>
+		public static List<IExecution> CreateSwapResourceExecutions(Duel duel, SlotEnum a, SlotEnum b)
+		{
+			var executions = new List<IExecution>();
+			var resourceA = duel.Battlefield.GetSlot(a).GetResourceCondition();
+			var resourceB = duel.Battlefield.GetSlot(b).GetResourceCondition();
+			if (a == b)
+			{
+				return executions;
+			}
+			if (resourceA != null)
+			{
+				executions.Add(new RemoveSlotCondition(a, resourceA.ConditionId));
+			}
+			if (resourceB != null)
+			{
+				executions.Add(new RemoveSlotCondition(b, resourceB.ConditionId));
+				executions.Add(new SetSlotCondition(a, resourceB.Clone() as SlotCondition));
+			}
+			if (resourceA != null)
+			{
+				executions.Add(new SetSlotCondition(b, resourceA.Clone() as SlotCondition));
+			}
+			return executions;
+		}
+
+		/// <summary>
+		/// 캐릭터 카드인지 (리더와 액션 카드는 아니다)
+		/// </summary>
+		public static bool IsCharacterCard(Duel duel, int cardId)
+		{
+			var cardDesc = Duel.IsLeaderId(cardId) ? null : duel.FindCardDesc(cardId);
+			if (cardDesc == null || duel.CardFactory == null)
+			{
+				return false;
+			}
+			var cardData = duel.CardFactory.GetCardData(cardDesc);
+			return cardData != null && cardData.cardType.IsCharacterCard();
+		}
+
+		/// <summary>
+		/// center 를 뺀 모든 슬롯을 center 에서 가까운 순서로.
+		/// </summary>
+		public static List<SlotDistancePair> GetSlotDistancePairs(Duel duel, Slot center)
+		{
+			return duel.Battlefield.GetSlotEnumList().Select(slotEnum => duel.Battlefield.GetSlot(slotEnum))
+				.Where(slot => slot != center)
+				.Select(slot => new SlotDistancePair(center, slot))
+				.OrderBy(pair => pair.Distance)
+				.ToList();
+		}
+
 		#endregion
 
 		#region 전열 공격 (라인)
@@ -553,6 +711,11 @@ namespace EvtaRel.Duel
 		public static List<Slot> GetMatchedSlots(Duel duel, PlayerNo playerNo, bool horizontal, bool vertical, bool diagonal)
 		{
 			return GetBattleLines(duel, playerNo, horizontal, vertical, diagonal).SelectMany(line => line).Distinct().ToList();
+		}
+
+		public static bool IsBattleLineAttackContainsTargetCharacter(Duel duel, PlayerNo playerNo, int cardId)
+		{
+			return IsBattleLineAttackContainsTargetCharacter(duel, playerNo, cardId, true, true, true);
 		}
 
 		public static bool IsBattleLineAttackContainsTargetCharacter(Duel duel, PlayerNo playerNo, int cardId, bool horizontal, bool vertical, bool diagonal)

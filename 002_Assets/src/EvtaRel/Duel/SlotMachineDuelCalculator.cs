@@ -4,7 +4,6 @@ using EvtaRel.Data;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Execution;
 using System.Linq;
-using EvtaRel.Util;
 using Melvezo.Core;
 
 namespace EvtaRel.Duel

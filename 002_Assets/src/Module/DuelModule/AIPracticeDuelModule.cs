@@ -8,7 +8,6 @@ using SELRINOR.Network;
 using IxmeZa;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
-using Melvezo.Secure;
 
 namespace ClientMV
 {

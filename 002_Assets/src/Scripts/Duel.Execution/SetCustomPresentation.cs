@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using UnityEngine;
-using EvtaRel.UI;
 using EvtaRel;
 
 namespace EvtaRel.Duel.Execution {

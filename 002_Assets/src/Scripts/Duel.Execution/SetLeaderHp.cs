@@ -22,6 +22,14 @@ namespace EvtaRel.Duel.Execution {
       IsRecoveryEffect = isRecoveryEffect;
     }
 
+    public SetLeaderHp(PlayerNo playerNo, int hp, int damage)
+      : this(playerNo, hp, damage, true, false) {
+    }
+
+    public SetLeaderHp(PlayerNo playerNo, int hp, int damage, bool isPresentation)
+      : this(playerNo, hp, damage, isPresentation, false) {
+    }
+
     public override void Execute(Duel duel) {
       var leaderPlayer = duel.GetPlayer(PlayerNo);
       leaderPlayer.SetHp(Hp);

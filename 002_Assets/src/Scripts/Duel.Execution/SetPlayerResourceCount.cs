@@ -16,12 +16,13 @@ namespace EvtaRel.Duel.Execution {
 
 
     [JsonConstructor]
-    public SetPlayerResourceCount(PlayerNo playerNo, int resultResourceCount, int changeResourceCount, int fromSlotEnum = -1, bool isMuteGetResourceVoice = false) {
+    public SetPlayerResourceCount(PlayerNo playerNo, int resultResourceCount, int changeResourceCount, int fromSlotEnum = -1, bool isMuteGetResourceVoice = false, bool battleLineAttackContainsTargetCharacter = false) {
       this.PlayerNo = playerNo;
       this.ResultResourceCount = resultResourceCount;
       this.ChangeResourceCount = changeResourceCount;
       this.FromSlotEnum = fromSlotEnum;
       IsMuteGetResourceVoice = isMuteGetResourceVoice;
+      BattleLineAttackContainsTargetCharacter = battleLineAttackContainsTargetCharacter;
     }
 
     public SetPlayerResourceCount(PlayerNo playerNo, int resultResourceCount, int changeResourceCount, bool isGainFromBasicGainRule)
@@ -35,6 +36,8 @@ namespace EvtaRel.Duel.Execution {
 
     [JsonProperty]
     public readonly bool IsGainFromBasicGainRule;
+    [JsonProperty]
+    public readonly bool BattleLineAttackContainsTargetCharacter;
 
     public override void Execute(Duel duel) {
       var resourcePlayer = duel.GetPlayer(PlayerNo);

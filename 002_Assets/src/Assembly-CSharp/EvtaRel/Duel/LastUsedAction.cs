@@ -1,6 +1,5 @@
 using System;
 using IxmeZa;
-using FrontMV;
 using Newtonsoft.Json;
 
 namespace EvtaRel.Duel {

@@ -16,7 +16,7 @@ namespace EvtaRel.Duel.Execution
         public readonly bool Replace;
 
         [JsonConstructor]
-        public DiscardCard(PlayerNo playerNo, List<int> cardIdList, bool replace)
+        public DiscardCard(PlayerNo playerNo, List<int> cardIdList, bool replace = false)
         {
             this.PlayerNo = playerNo;
             this.CardIdList = cardIdList;

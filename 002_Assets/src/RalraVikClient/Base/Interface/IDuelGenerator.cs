@@ -1,9 +1,5 @@
 using EvtaRel;
-using EvtaRel.Datasheets;
 using EvtaRel.Duel;
-using EvtaRel.Protocol;
-using ClientMV.Utils;
-using EvtaRel.UserData;
 
 namespace EvtaRel
 {

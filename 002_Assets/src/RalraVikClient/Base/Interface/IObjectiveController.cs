@@ -1,6 +1,4 @@
 using EvtaRel.Duel;
-using EvtaRel.StageFactory;
-using EvtaRel.Datasheets;
 using Debug = UnityEngine.Debug;
 
 namespace EvtaRel

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using EvtaRel.Duel;
-using EvtaRel.Duel.Event;
 using Newtonsoft.Json;
 using System;
 using EvtaRel.Duel.Action;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using EvtaRel.StringLib;
 
 namespace EvtaRel.Duel.Objective
 {

@@ -39,13 +39,15 @@ namespace EvtaRel.Duel.Execution
         [JsonProperty] public readonly int CardId;
         [JsonProperty] public readonly int BaseHp;
         [JsonProperty] public bool HasShot = false;
+        [JsonProperty] public readonly bool IsSetMaxHp;
 
         [JsonConstructor]
-        public SetCharacterBaseHp(int cardId, int baseHp, bool hasShot = true)
+        public SetCharacterBaseHp(int cardId, int baseHp, bool hasShot = true, bool isSetMaxHp = false)
         {
             this.CardId = cardId;
             this.BaseHp = baseHp;
             this.HasShot = hasShot;
+            this.IsSetMaxHp = isSetMaxHp;
         }
 
         #region Implementation of IExecution
@@ -58,6 +60,11 @@ namespace EvtaRel.Duel.Execution
 
             var character = slot.GetCharacter();
             character.SetBaseHP(this.BaseHp);
+            if (this.IsSetMaxHp)
+            {
+                character.SetMaxHp(this.BaseHp);
+                character.SetHP(this.BaseHp);
+            }
         }
         #endregion
     }

@@ -1,5 +1,4 @@
 using EvtaRel.Duel.Execution;
-using EvtaRel.Duel.Message;
 using System;
 using System.Collections.Generic;
 

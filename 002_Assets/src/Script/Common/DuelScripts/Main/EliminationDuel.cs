@@ -1,6 +1,5 @@
 using EvtaRel.Data;
 using EvtaRel.Duel.AI;
-using EvtaRel.Duel.CampaignEvent;
 using EvtaRel.Duel.Execution;
 using Newtonsoft.Json;
 using System;

@@ -1,6 +1,5 @@
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Execution;
-using EvtaRel.Dump;
 using Newtonsoft.Json;
 
 namespace EvtaRel.Duel.Execution

@@ -38,8 +38,11 @@ namespace EvtaRel
         public List<IExecution> HandCardUIExecutions;
 
         public CardDesc(string name, int id, int level, PlayerNo owner,
-            int cardCost, bool isToken = false, bool isReplaced = false, bool isVisible = false
+            int cardCost, bool isToken = false, bool isReplaced = false, bool isVisible = false,
+            bool isSurrogatedCard = false, bool isFlipped = false
         ) {
+            IsSurrogatedCard = isSurrogatedCard;
+            IsFlipped = isFlipped;
             Name = name;
             CardId = id;
             Level = level;
@@ -56,6 +59,11 @@ namespace EvtaRel
             IsTriggerUsable = true;
             HandCardUIExecutions = new List<IExecution>();
         }
+
+        [JsonProperty]
+        public bool IsSurrogatedCard { get; set; }
+        [JsonProperty]
+        public bool IsFlipped { get; set; }
 
         [JsonConstructor]
         public CardDesc(string name, int cardId, int level, PlayerNo owner, PlayerNo controller,

@@ -5,7 +5,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Scenario;
-using EvtaRel.Protocol;
 using ClientMV.Protocol;
 using ClientMV.DuelScene;
 using ClientMV.Data;

@@ -1,6 +1,5 @@
 using System.Reflection.Emit;
 using EvtaRel.Data;
-using SELRINOR.Utility;
 using Newtonsoft.Json;
 
 namespace EvtaRel.Duel

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using EvtaRel.Duel.Parser;
 using Newtonsoft.Json;
 
 namespace EvtaRel.Data

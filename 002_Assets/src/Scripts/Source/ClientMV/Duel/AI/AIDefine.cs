@@ -1,7 +1,6 @@
 using Silvervine.Client.NET.Data;
 using EvtaRel.Data;
 using EvtaRel.Duel;
-using EvtaRel.Duel.GameMaster;
 
 namespace ClientMV.DuelScene
 {

@@ -2,17 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EvtaRel.Data;
-using EvtaRel.Duel.Message;
-using EvtaRel.Duel.Result;
-using EvtaRel.Extension;
-using DeckData.Extension;
-using DeckData.MatchMV;
-using Common;
-using Marvelous;
 using Silvervine;
 using Silvervine.Client;
-using Silvervine.Adv;
-using Silvervine.Procedure;
 using UnityEngine;
 using EvtaRel.Duel;
 

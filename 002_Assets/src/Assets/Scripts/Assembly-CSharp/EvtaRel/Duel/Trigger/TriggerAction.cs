@@ -215,7 +215,7 @@ namespace EvtaRel.Duel
 
             foreach (TargetInfo target in targets)
             {
-                executionList.Add(new SetCharacterHp(target.CharacterId.Value, hp: 0, attack: -9999, true, consider0toZero: true));
+                executionList.Add(new SetCharacterHp(target.CharacterId.Value, 0, -9999, true));
                 executionList.Add(new SetCharacterAttackedResult(
                     target.CharacterId.Value,
                     new CharacterAttackedResult(AttackedType.LeaderSkill, id, int.MaxValue)

@@ -2,7 +2,6 @@ using System.Reflection;
 using System;
 using System.Collections.Generic;
 using EvtaRel.Data;
-using EvtaRel.Duel.Scripts;
 using System.Linq;
 using EvtaRel.Duel.Action;
 

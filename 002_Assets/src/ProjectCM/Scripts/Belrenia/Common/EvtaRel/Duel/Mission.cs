@@ -1,4 +1,3 @@
-using Validation;
 
 namespace EvtaRel.Duel
 {

@@ -5,8 +5,14 @@ namespace EvtaRel.Duel
 {
     public class ShieldCondition : Condition
     {
+        [Newtonsoft.Json.JsonConstructor]
         public ShieldCondition(int sourceCardId, int conditionId, int? duration)
             : base(sourceCardId, conditionId, duration)
+        {
+        }
+
+        public ShieldCondition(int sourceCardId, int conditionId, int turn)
+            : this(sourceCardId, conditionId, (int?)turn)
         {
         }
 

@@ -1,0 +1,9 @@
+namespace EvtaRel.Duel.Execution
+{
+    /// <summary>
+    /// リビングフレイム(The Eternal Flame) の演出を記録する。デュエルは変えない (デュエル側の変化は同じトリガーの他の Execution が行う)。
+    /// </summary>
+    public class LivingFlameExecution : ExecutionBase
+    {
+    }
+}
