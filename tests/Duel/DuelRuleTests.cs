@@ -5,6 +5,7 @@ using EvtaRel.Data;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.AI;
+using EvtaRel.Duel.Scenario;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -47,13 +48,18 @@ namespace Tests.Duel
 
         private static EvtaRel.Duel.Duel NewPveDuel(List<CardInfo> deck)
         {
+            return NewPveDuel(deck, Triggers);
+        }
+
+        private static EvtaRel.Duel.Duel NewPveDuel(List<CardInfo> deck, TriggerTable triggers)
+        {
             var parameter = new DuelParameter(DuelType.PVE, PlayerNo.Player1,
                 new[] { new Leader("LeaderA", 20, false), new Leader("LeaderB", 20, false) },
                 new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
                 new[] { new DeckInfo("Mine", "LeaderA", deck), new DeckInfo("AI", "LeaderB", deck.ToList()) },
                 new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
                 0, new[] { 0, 0 }, 0, new List<int> { 60 }, false);
-            return new EvtaRel.Duel.Duel(parameter, Cards, Triggers, Synergies(), Enhance, Fragments, new BattleConfigData(), null);
+            return new EvtaRel.Duel.Duel(parameter, Cards, triggers, Synergies(), Enhance, Fragments, new BattleConfigData(), null);
         }
 
         // Ends phases as the game does until the turn player may act.
@@ -183,6 +189,52 @@ namespace Tests.Duel
             Assert.True(duel.IsDuelEnd);
             Assert.True(duel.GetPlayer(duel.Winner.GetOppositePlayerNo()).HP <= 0);
             Assert.True(duel.GetPlayer(duel.Winner).HP > 0);
+        }
+
+        [Fact]
+        public void AnEnterTheBattlefieldTriggerFiresWhenItsCharacterIsRecruited()
+        {
+            // "Hero" deals 5 damage to the opponent's leader when it enters the battlefield (TriggerAction.Damage)
+            var damage = new TriggerData("HeroEntrance", TriggerType.EnterTheBattlefield,
+                new TargettingData(false, new List<TargettingInfo> { new TargettingInfo(TargettingBase.OpponentLeader, null, null) }),
+                ActionType.Damage, new Dictionary<int, Dictionary<string, string>> { { 1, new Dictionary<string, string> { { "Damage", "5" } } } });
+            var triggers = new TriggerTable(new Dictionary<string, List<TriggerData>> { { "Hero", new List<TriggerData> { damage } } });
+            var duel = NewPveDuel(new List<CardInfo> { new CardInfo("Hero", 1), new CardInfo("Giant", 1), new CardInfo("Hero", 1), new CardInfo("Hero", 1) }, triggers);
+            ToMainPhase(duel);
+            var me = duel.TurnSide;
+            var other = me.GetOppositePlayerNo();
+            Assert.Equal(20, duel.GetPlayer(other).HP);
+
+            duel.ExecuteAction(new DuelActionRecruitCharacter(me, HandCard(duel, me, "Hero"), SlotEnum.Slot5));
+
+            Assert.Equal(15, duel.GetPlayer(other).HP);
+            Assert.Equal(20, duel.GetPlayer(me).HP);
+        }
+
+        [Fact]
+        public void AScenarioInstructionActsOnlyWhenItsConditionsHold()
+        {
+            // the scenario ends Player2's first main phase at once
+            var duel = NewPveDuel();
+            var instruction = new Instruction(PlayerNo.Player2, Phase.MainPhase);
+            instruction.AddEndPhase();
+            duel.Scenario = new Scenario(new List<Instruction> { instruction });
+
+            var seen = new List<(PlayerNo, Phase)>();
+            for (var i = 0; i < 40 && seen.Count(state => state == (PlayerNo.Player2, Phase.MainPhase)) < 1; i++)
+            {
+                duel.ExecuteAction(duel.CreateEndPhaseAction(false));
+                seen.Add((duel.TurnSide, duel.Phase));
+            }
+
+            Assert.Equal(0, instruction.Remains);
+            var firstPlayer2Main = seen.IndexOf((PlayerNo.Player2, Phase.MainPhase));
+            var player1Main = seen.IndexOf((PlayerNo.Player1, Phase.MainPhase));
+            Assert.True(player1Main >= 0);
+            // Player2's first turn passed its main phase without stopping there; its next one stops
+            var firstPlayer2BattleLineAttack = seen.IndexOf((PlayerNo.Player2, Phase.BattleLineAttackPhase));
+            Assert.True(firstPlayer2BattleLineAttack >= 0);
+            Assert.True(firstPlayer2Main > firstPlayer2BattleLineAttack);
         }
     }
 }
