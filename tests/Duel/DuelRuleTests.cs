@@ -158,6 +158,9 @@ namespace Tests.Duel
         {
             var deck = Enumerable.Repeat(new CardInfo("Hero", 1), 12).ToList();
             var duel = NewPveDuel(deck);
+            // the game's duel module starts a duel with DuelActionStartDuel from its own side: turn 1, Player1 begins
+            duel.ExecuteAction(new DuelActionStartDuel(duel.MyPlayerNo));
+            Assert.Equal((1, PlayerNo.Player1, true), (duel.Turn, duel.TurnSide, duel.HasFlag(DuelFlag.DuelStarted)));
             for (var step = 0; step < 2000 && !duel.IsDuelEnd; step++)
             {
                 if (duel.Phase != Phase.MainPhase)

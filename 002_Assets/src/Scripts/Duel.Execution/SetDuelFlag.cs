@@ -10,7 +10,7 @@ namespace EvtaRel.Duel.Execution {
     [JsonProperty]
     public readonly bool Value;
 
-    public SetDuelFlag(DuelFlag flag, bool value) {
+    public SetDuelFlag(DuelFlag flag, bool value = true) {
       Flag = flag;
       Value = value;
     }

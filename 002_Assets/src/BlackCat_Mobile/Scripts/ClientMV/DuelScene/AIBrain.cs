@@ -8,6 +8,7 @@ using EvtaRel.Data;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.AI;
+using static ClientMV.Data.DB;
 using UnityEngine;
 
 namespace ClientMV.DuelScene

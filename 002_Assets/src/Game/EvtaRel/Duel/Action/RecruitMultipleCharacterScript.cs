@@ -1,3 +1,4 @@
+using EvtaRel.Data;
 using EvtaRel.Duel.AI;
 using EvtaRel.Duel.Execution;
 using System.Collections.Generic;

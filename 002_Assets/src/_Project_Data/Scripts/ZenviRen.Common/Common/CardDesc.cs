@@ -39,8 +39,9 @@ namespace EvtaRel
 
         public CardDesc(string name, int id, int level, PlayerNo owner,
             int cardCost, bool isToken = false, bool isReplaced = false, bool isVisible = false,
-            bool isSurrogatedCard = false, bool isFlipped = false
+            bool isSurrogatedCard = false, bool isFlipped = false, bool isVanish = false
         ) {
+            IsVanish = isVanish;
             IsSurrogatedCard = isSurrogatedCard;
             IsFlipped = isFlipped;
             Name = name;
@@ -64,6 +65,8 @@ namespace EvtaRel
         public bool IsSurrogatedCard { get; set; }
         [JsonProperty]
         public bool IsFlipped { get; set; }
+        [JsonProperty] // スクリプトが生成した、消えるトークンの印
+        public bool IsVanish { get; set; }
 
         [JsonConstructor]
         public CardDesc(string name, int cardId, int level, PlayerNo owner, PlayerNo controller,

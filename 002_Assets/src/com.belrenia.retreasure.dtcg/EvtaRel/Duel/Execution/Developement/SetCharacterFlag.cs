@@ -12,7 +12,7 @@ namespace EvtaRel.Duel.Execution
         private readonly bool isSet;
 
         [JsonConstructor]
-        public SetCharacterFlag(int cardId, CharacterFlag characterFlag, bool isSet)
+        public SetCharacterFlag(int cardId, CharacterFlag characterFlag, bool isSet = true)
         {
             this.cardId = cardId;
             this.characterFlag = characterFlag;
