@@ -653,6 +653,32 @@ namespace EvtaRel.Duel
 		}
 
 		/// <summary>
+		/// 손의 캐릭터 카드 cardId 를 놓으면 전열(가로/세로/대각선)이 완성되는 빈 슬롯과, 그 슬롯이 들어가는 전열의 수 (UI 의 추천 표시).
+		/// </summary>
+		public static EnumDictionary<SlotEnum, int> GetRecommendRecruitMatchingSlots(Duel duel, PlayerNo playerNo, int cardId)
+		{
+			var result = new EnumDictionary<SlotEnum, int>();
+			var cardDesc = duel.FindCardDesc(cardId);
+			var cardData = cardDesc == null ? null : duel.CardFactory.GetCardData(cardDesc);
+			if (cardData == null || cardData.cardType.IsCharacterCard() == false)
+			{
+				return result;
+			}
+			foreach (var slot in duel.Battlefield.GetEmptySlots().Where(slot => slot.AbleToRecruit()))
+			{
+				var simulated = duel.Clone() as Duel;
+				var character = new Character(simulated.DuelType, simulated.FindCardDesc(cardId), cardData, simulated.CardEnhanceTable.EnhanceTable);
+				simulated.Battlefield.RecruitCharacter(slot.SlotEnum, character, false);
+				var lineCount = GetBattleLines(simulated, playerNo, true, true, true).Count(line => line.Any(lineSlot => lineSlot.SlotEnum == slot.SlotEnum));
+				if (lineCount > 0)
+				{
+					result[slot.SlotEnum] = lineCount;
+				}
+			}
+			return result;
+		}
+
+		/// <summary>
 		/// center 를 뺀 모든 슬롯을 center 에서 가까운 순서로.
 		/// </summary>
 		public static List<SlotDistancePair> GetSlotDistancePairs(Duel duel, Slot center)
