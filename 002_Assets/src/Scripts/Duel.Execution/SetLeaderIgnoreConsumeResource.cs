@@ -10,7 +10,7 @@ namespace EvtaRel.Duel.Execution {
     public readonly bool IsPresentation;
 
     [JsonConstructor]
-    public SetLeaderIgnoreConsumeResource(PlayerNo playerNo, bool ignoreConsumeResource, bool isPresentation) {
+    public SetLeaderIgnoreConsumeResource(PlayerNo playerNo, bool ignoreConsumeResource, bool isPresentation = true) {
       this.PlayerNo = playerNo;
       this.IgnoreConsumeResource = ignoreConsumeResource;
       this.IsPresentation = isPresentation;

@@ -10,7 +10,7 @@ namespace EvtaRel.Duel.Execution {
     public readonly bool IsPresentation;
 
     [JsonConstructor]
-    public SetLeaderIgnoreDamage(PlayerNo playerNo, bool ignoreDamage, bool isPresentation) {
+    public SetLeaderIgnoreDamage(PlayerNo playerNo, bool ignoreDamage, bool isPresentation = true) {
       this.PlayerNo = playerNo;
       this.IgnoreDamage = ignoreDamage;
       this.IsPresentation = isPresentation;

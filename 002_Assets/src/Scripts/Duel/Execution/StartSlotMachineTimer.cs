@@ -9,10 +9,10 @@ namespace EvtaRel.Duel.Execution
         [JsonProperty] public readonly PlayerNo PlayerNo;
         [JsonProperty] public readonly float Time;
         [JsonProperty] public readonly bool ShowTimer;
-        public readonly Action StopAction;
+        public readonly System.Action StopAction;
 
         [JsonConstructor]
-        public StartSlotMachineTimer(PlayerNo playerNo, float time, bool showTimer, Action stopAction)
+        public StartSlotMachineTimer(PlayerNo playerNo, float time, bool showTimer, System.Action stopAction)
         {
             PlayerNo = playerNo;
             Time = time;

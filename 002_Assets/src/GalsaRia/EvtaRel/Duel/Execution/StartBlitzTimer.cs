@@ -14,10 +14,10 @@ namespace EvtaRel.Duel.Execution
         [JsonProperty]
         public readonly bool ShowTimer;
 
-        public readonly Action StopAction;  // UI専用Actionクラスを追加するのは冗長になるので
+        public readonly System.Action StopAction;  // UI専用Actionクラスを追加するのは冗長になるので
 
         [JsonConstructor]
-        public StartBlitzTimer(PlayerNo playerNo, float time, bool showTimer, Action stopAction)
+        public StartBlitzTimer(PlayerNo playerNo, float time, bool showTimer, System.Action stopAction)
         {
             this.PlayerNo = playerNo;
             this.Time = time;

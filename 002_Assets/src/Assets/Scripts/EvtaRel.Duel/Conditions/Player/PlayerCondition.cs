@@ -6,7 +6,7 @@ namespace EvtaRel.Duel
 {
     public abstract class PlayerCondition : ICloneable
     {
-        protected PlayerCondition(int sourceId, int conditionId, int? duration)
+        protected PlayerCondition(int sourceId, int conditionId, int? duration = null)
         {
             SourceId = sourceId;
             ConditionId = conditionId;

@@ -4,7 +4,7 @@ using System.Linq;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Execution;
 using Debug = UnityEngine.Debug;
-using Hand = EvtaRel.Duel.Execution.Hand;
+using Hand = EvtaRel.Duel.Hand;
 using Newtonsoft.Json;
 using PlayerPrefs = UnityEngine.PlayerPrefs;
 

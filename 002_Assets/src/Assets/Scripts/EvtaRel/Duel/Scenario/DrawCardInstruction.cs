@@ -32,7 +32,7 @@ namespace EvtaRel.Duel.Scenario
             }
             Player player = duel.GetPlayer(PlayerNo);
             Library library = player.GetLibrary();
-            EvtaRel.Duel.Execution.Hand hand = player.GetHand();
+            EvtaRel.Duel.Hand hand = player.GetHand();
             CardDesc cardDesc = library.FindCardByName(Name);
             if( cardDesc != null && hand.Count < hand.MaxHandAfterDraw)
             {

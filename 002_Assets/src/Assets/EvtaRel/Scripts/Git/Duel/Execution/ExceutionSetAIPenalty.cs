@@ -14,7 +14,7 @@ namespace EvtaRel.Duel.Execution
 
         public override void Execute(Duel duel)
         {
-            duel.AIPenalty = aiPenalty;
+            duel.AIPanelty = aiPenalty;
         }
     }
 }
