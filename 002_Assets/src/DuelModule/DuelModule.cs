@@ -8,7 +8,6 @@ using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Execution;
 using Melvezo;
-using static Melvezo.GameSystem;
 using UnityEngine;
 using Slot = EvtaRel.Duel.Slot;
 
@@ -68,7 +67,7 @@ namespace ClientMV
                 new InitializeHandCardExecution(handCardIds)
             };
             
-            PresentationInterpreter presentation = ModuleManager.Find<PresentationInterpreter>();
+            PresentationInterpreter presentation = GameSystem.ModuleManager.Find<PresentationInterpreter>();
             presentation?.AddPresentation(executions);
         }
 

@@ -3,6 +3,7 @@ using EvtaRel.Duel;
 using ClientMV.Protocol;
 using SELRINOR.Network;
 using Melvezo;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV
 {
