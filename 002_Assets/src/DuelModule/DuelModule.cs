@@ -67,7 +67,7 @@ namespace ClientMV
                 new InitializeHandCardExecution(handCardIds)
             };
             
-            PresentationInterpreter presentation = ModuleManager.Find<PresentationInterpreter>();
+            PresentationInterpreter presentation = GameSystem.ModuleManager.Find<PresentationInterpreter>();
             presentation?.AddPresentation(executions);
         }
 
