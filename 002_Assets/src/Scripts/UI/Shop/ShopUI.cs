@@ -13,7 +13,6 @@ namespace ClientMV.UI.Shop
     using MessageBase = Melvezo.MessageBase;
     using SuccessRequestBase = Melvezo.SuccessRequestBase;
     using QueryBase = Melvezo.QueryBase;
-    using RequestOnThisScene = Melvezo.RequestOnThisScene;
     using Exit = Melvezo.Exit;
     using CompletedTransition = Presentation.SceneTransition.CompletedTransition;
     using SoundModule = Sound.SoundModule;

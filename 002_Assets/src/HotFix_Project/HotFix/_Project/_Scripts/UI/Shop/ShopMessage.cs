@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using ClientMV.Data;
 using ClientMV.UI.Common;
-using ClientMV.UI.Lobby;
 using Melvezo;
 using IxmeZa;
 using SELRINOR.Network;
-using SELRINOR.Network.Game;
 using UnityEngine;
 
 namespace ClientMV.UI.Shop
