@@ -116,5 +116,12 @@ namespace DG.Tweening
             }
             return t.duration <= 0f ? (t.isComplete ? 1f : 0f) : Elapsed(t, false) / t.duration;
         }
+
+        public static void Restart(this Tween t, bool includeDelay, float changeDelayTo)
+        {
+            if (t == null || !t.active) return;
+            if (changeDelayTo >= 0f) t.delay = changeDelayTo;
+            Restart(t, includeDelay);
+        }
     }
 }
