@@ -14,12 +14,11 @@ using ClientMV.UI;
 using ClientMV.Unlock;
 using ClientMV.AssetBundle;
 using ClientMV.Presentation;
-using ClientMV.Localization;
 using SELRINOR.Network;
 using DrasaBex;
 using Newtonsoft.Json;
 using Chore = Melvezo.Chore;
-using LocalizationDataRepository = ClientMV.Data.DB.LocalizationDataRepository;
+using static ClientMV.Data.DB;
 using TapjoyUnity;
 
 namespace ClientMV
