@@ -14,11 +14,14 @@ using ClientMV.UI;
 using ClientMV.Unlock;
 using ClientMV.AssetBundle;
 using ClientMV.Presentation;
-using ClientMV.Localization;
 using SELRINOR.Network;
 using DrasaBex;
 using Newtonsoft.Json;
 using Chore = Melvezo.Chore;
+<<<<<<< HEAD
+=======
+using static ClientMV.Data.DB;
+>>>>>>> sJ
 using TapjoyUnity;
 
 namespace ClientMV
