@@ -179,6 +179,12 @@ namespace Melvezo
 						continue;
 					}
 
+					// [FSM, Handler] 메서드는 FSM 이 그 상태에 있는 동안만 등록합니다
+					if (method.IsDefined(typeof(FSMAttribute), false))
+					{
+						continue;
+					}
+
 					ParameterInfo[] parameters = method.GetParameters();
 					Type takes = attr.Kind == DispatchKind.Dispatch ? typeof(MessageBase) : typeof(RequestBase);
 					if (parameters.Length != 1 || !takes.IsAssignableFrom(parameters[0].ParameterType))

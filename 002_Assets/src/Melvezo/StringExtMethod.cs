@@ -104,6 +104,14 @@ namespace Melvezo
 			return s.EndsWith(suffix, System.StringComparison.Ordinal) ? s.Substring(0, s.Length - suffix.Length) : s;
 		}
 
+		/// <summary>
+		/// prefix 로 시작하면 떼어냅니다.
+		/// </summary>
+		public static string RemovePrefix(this string s, string prefix)
+		{
+			return s.StartsWith(prefix, System.StringComparison.Ordinal) ? s.Substring(prefix.Length) : s;
+		}
+
 		public static int IgnoreCaseCompare(this string s, string other)
 		{
 			return string.Compare(s, other, System.StringComparison.OrdinalIgnoreCase);

@@ -1,5 +1,5 @@
 using Melvezo;
-using Melvezo.Easing;
+using static Melvezo.Easing;
 using System;
 using UnityEngine;
 
