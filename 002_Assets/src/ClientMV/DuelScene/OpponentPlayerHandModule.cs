@@ -1,3 +1,4 @@
+using ClientMV.Data;
 using ClientMV.Presentation;
 using DG.Tweening;
 using Melvezo;
@@ -7,7 +8,7 @@ using UnityEngine;
 namespace ClientMV.DuelScene
 {
     /// <summary>
-    /// 상대 손패 모듈: 상대 손패(씬의 OpponentPlayerHand 아래의 카드 오브젝트들)를 숨기고/보이고, 부채꼴로 다시 늘어놓는다.
+    /// 상대 손패 모듈: 상대 손패(씬의 OpponentPlayerHand 아래의 카드 오브젝트들)를 화면 밖으로 치우고/되돌리고, 부채꼴로 다시 늘어놓는다.
     /// 손패 카드 오브젝트의 이름은 카드 ID 다.
     /// </summary>
     public class OpponentPlayerHandModule : Module
@@ -63,21 +64,28 @@ namespace ClientMV.DuelScene
         [Handler]
         void OnHandle(HideHandMessage msg)
         {
+            if (isHide || transform == null)
+                return;
+
             isHide = true;
-            if (transform != null)
-            {
-                transform.gameObject.SetActive(false);
-            }
+
+            // 상대 손패는 화면 위쪽에 있으므로 위로 치운다.
+            transform.DOLocalMoveY(500, PresentationTimingConstants.HudAppearDuration)
+                .SetRelative()
+                .SetEase(Ease.OutBack);
         }
 
         [Handler]
         void OnHandle(ShowHandMessage msg)
         {
+            if (!isHide || transform == null)
+                return;
+
             isHide = false;
-            if (transform != null)
-            {
-                transform.gameObject.SetActive(true);
-            }
+
+            transform.DOLocalMoveY(-500, PresentationTimingConstants.HudAppearDuration)
+                .SetRelative()
+                .SetEase(Ease.OutBack);
         }
 
         [Handler]

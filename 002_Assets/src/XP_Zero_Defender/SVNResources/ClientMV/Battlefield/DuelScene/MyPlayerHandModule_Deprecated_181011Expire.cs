@@ -24,7 +24,7 @@ using Sirenix.OdinInspector;
 
 namespace ClientMV.DuelScene
 {
-    class MyPlayerHandModule_Deprecated_181011Expire : Module
+    public class MyPlayerHandModule : Module
     {
         [Injection]
         private DetailCardModule detailCardModule = null;
@@ -68,7 +68,7 @@ namespace ClientMV.DuelScene
             DetailDrag
         }
 
-        private enum CardUsage
+        public enum CardUsage
         {
             Hand,
             Dummy,
@@ -957,6 +957,17 @@ namespace ClientMV.DuelScene
             }
 
             return null;
+        }
+
+        public GameObject GetCardObject(int cardID)
+        {
+            var elem = FindHandCardElementByCardID(cardID);
+            return elem == null ? null : elem.gameObject;
+        }
+
+        public bool IsHide()
+        {
+            return isHide;
         }
 
         public bool IsAvailable(int handIndex)
