@@ -45,6 +45,7 @@ namespace Tests.DuelScene
 		{
 			GameSystem.Cleanup();
 			Host.Program.Boot(null);
+			Scheduler.Clear();
 			var main = new DuelSceneMainModule();
 			GameSystem.RegisterModule(main);
 			var receiver = new Receiver();

@@ -50,7 +50,6 @@ namespace ClientMV.DuelScene
 
         public override void OnRegistered()
         {
-            Scheduler.Clear();
             Scheduler.Register();
         }
 
