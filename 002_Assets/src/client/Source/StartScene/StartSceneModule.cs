@@ -18,10 +18,6 @@ using SELRINOR.Network;
 using DrasaBex;
 using Newtonsoft.Json;
 using Chore = Melvezo.Chore;
-<<<<<<< HEAD
-=======
-using static ClientMV.Data.DB;
->>>>>>> sJ
 using TapjoyUnity;
 
 namespace ClientMV
