@@ -133,7 +133,7 @@ namespace ClientMV.DuelScene
         {
             var simulated = duel.Clone() as Duel;
             var battlefield = simulated.Battlefield;
-            Character moving = null;
+            EvtaRel.Duel.Character moving = null;
             if (exceptSlot.HasValue)
             {
                 moving = battlefield.RemoveCharacter(exceptSlot.Value);
@@ -150,7 +150,7 @@ namespace ClientMV.DuelScene
                 {
                     return false;
                 }
-                placed = any.GetCharacter().Clone() as Character;
+                placed = any.GetCharacter().Clone() as EvtaRel.Duel.Character;
                 placed.CardDesc = any.GetCharacter().CardDesc;
             }
             battlefield.RemoveCharacter(slotEnum);
