@@ -31,23 +31,9 @@ namespace ClientMV.DuelScene
 		[HideInInspector]
 		public Transform BillboardTransform;
 
-		public EvtaRel.CardDesc Card { get; private set; }
-
-		public bool IsAppear { get; private set; }
+		public EvtaRel.CardDesc Card { get; set; }
 
 		public bool IsSelected { get; private set; }
-
-		public bool HasCombatInfo { get; private set; }
-
-		public int SortingOrder { get; set; }
-
-		public void Initialize(EvtaRel.CardDesc card)
-		{
-			Card = card;
-			IsAppear = true;
-			IsSelected = false;
-			HasCombatInfo = false;
-		}
 
 		public void TurnOnSelectedGlow()
 		{
@@ -61,14 +47,13 @@ namespace ClientMV.DuelScene
 
 		public void DisableCombatInfo()
 		{
-			HasCombatInfo = false;
+			// 戦闘予測（攻撃力・HP の変化）の表示を消す。表示のみで保持する状態はない
 		}
 
 		public void PlayDisappearance(bool playPresentation)
 		{
-			IsAppear = false;
 			IsSelected = false;
-			HasCombatInfo = false;
+			gameObject.SetActive(false);
 		}
 	}
 }

@@ -3,6 +3,7 @@ using ClientMV.Cutscene;
 using ClientMV.Presentation;
 using Melvezo;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace ClientMV.DuelScene
 {
@@ -56,20 +57,59 @@ namespace ClientMV.DuelScene
 		[HideInInspector]
 		public Transform FigureTransform;
 
+		[SceneObject("./Figure/Image")]
+		[HideInInspector]
+		public Image FigureImage;
+
 		[SceneObject("./Billboard")]
 		[HideInInspector]
 		public Transform BillboardTransform;
 
 		public EvtaRel.PlayerNo PlayerNo { get; private set; }
 
+		public EvtaRel.CardDesc Card { get; private set; }
+
+		public string LeaderDesc { get; private set; }
+
 		public bool IsOpponent { get; private set; }
+
+		public bool IsAppear { get; private set; }
 
 		public int SortingOrder { get; set; }
 
-		public void Initialize(EvtaRel.PlayerNo playerNo, bool isOpponent)
+		public void Initialize(EvtaRel.PlayerNo playerNo, EvtaRel.CardDesc card, string leaderDesc, bool hideLeader)
 		{
 			PlayerNo = playerNo;
-			IsOpponent = isOpponent;
+			Card = card;
+			LeaderDesc = leaderDesc;
+			// 相手リーダーはシーンの "OpponentLeader" に置かれている
+			IsOpponent = name.StartsWith("Opponent");
+			IsAppear = hideLeader == false;
+			SetActive(IsAppear);
+		}
+
+		public void SetActive(bool active)
+		{
+			gameObject.SetActive(active);
+		}
+
+		public void PlayAppearance()
+		{
+			IsAppear = true;
+		}
+
+		public void DirectAppearance()
+		{
+			IsAppear = true;
+		}
+
+		public void PlayDisappearance()
+		{
+			IsAppear = false;
+		}
+
+		public void StopIdleAnimation()
+		{
 		}
 	}
 }
