@@ -1,4 +1,3 @@
-using ClientMV.Presentation.Transition;
 using DG.Tweening;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

@@ -161,7 +161,7 @@ namespace ClientMV.Data
 
         private CardPresentationData GetDefault()
         {
-            return CardDataRepository.GetCardPresentationData("Default");
+            return DB.CardDataRepository.GetCardPresentationData("Default");
         }
     }
     #endregion CharacterCommon
@@ -268,7 +268,7 @@ namespace ClientMV.Data
             {
                 MaxLevel currentVersion = (MaxLevel)Enum.Parse(typeof(MaxLevel), featureMatrix);
 
-                return currentVersion > MaxLevel.None && currentVersion <= this.MaxLevel;
+                return currentVersion > MaxLevel.NotUsed && currentVersion <= this.MaxLevel;
             }
 
             return false;
@@ -348,7 +348,7 @@ namespace ClientMV.Data
 
         private CardPresentationData GetDefault()
         {
-            return CardDataRepository.GetCardPresentationData("Default");
+            return DB.CardDataRepository.GetCardPresentationData("Default");
         }
 
         public Trigger GetTriggerData(TriggerType type)
