@@ -9,6 +9,10 @@ namespace ClientMV.Data
     {
         public Gradient PageCurlShadowGradient;
 
+        // PresentationData.Init 이 항목이 없을 때 만든다.
+        public ComicsPresentationData() { }
+
+        [JsonConstructor]
         public ComicsPresentationData(
             Ease scaleZoomEase, Ease moveEase, float zoomDuration,
             Ease pageCurlEaseType, float pageCurlDuration, float backfaceContrast, float backfaceBrightness,
