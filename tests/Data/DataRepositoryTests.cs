@@ -76,5 +76,16 @@ namespace Tests.Data
 			Assert.Empty(tips.GetAllKeys());
 			Assert.Null(BundleResources.LoadEncodedJson<object>("Data/TipSentenceData"));
 		}
+
+		[Fact]
+		public void CensoredWordsRefuseNicknamesAndMaskChat()
+		{
+			var censored = DB.CensoredWordDataRepository;
+			Assert.True(censored.IsCensoredName("TheAdmin"));      // a nick word anywhere in the name
+			Assert.True(censored.IsCensoredName("nano"));          // a word of a character name, less its not-character words
+			Assert.False(censored.IsCensoredName("spray"));
+			Assert.False(censored.IsCensoredName("Player"));
+			Assert.Equal("**** it", censored.GetCensoredChat(ClientMV.Localization.Language.English, "damn it"));
+		}
 	}
 }
