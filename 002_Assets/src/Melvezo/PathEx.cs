@@ -9,7 +9,7 @@ namespace Melvezo
 		/// </summary>
 		public static string Combine(string path1, string path2)
 		{
-			return Path.Combine(path1, path2).Replace('\\', '/');
+			return UnityPath.Combine(path1, path2);
 		}
 
 		/// <summary>
