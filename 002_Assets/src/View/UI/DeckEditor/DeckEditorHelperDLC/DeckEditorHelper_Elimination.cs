@@ -4,7 +4,6 @@ namespace ClientMV.DeckEditor
     using ClientMV.Protocol;
     using EvtaRel.Data;
     using EvtaRel.SaveData;
-    using DependencyInjector;
     using System.Collections.Generic;
     using UI;
 

@@ -3,7 +3,6 @@ namespace ClientMV.DeckEditor
     using EvtaRel.Data;
     using EvtaRel.SELRINORData;
     using System.Collections.Generic;
-    using DependencyInjector;
     using ClientMV.Data;
     using System.Linq;
     using BalanceTool.Sheets;

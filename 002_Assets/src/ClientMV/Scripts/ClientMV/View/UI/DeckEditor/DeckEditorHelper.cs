@@ -8,7 +8,6 @@ namespace ClientMV.DeckEditor
     using System.Linq;
     using UnityEngine;
     using Network;
-    using DependencyInjector;
     using ReddotIndicator;
     using EvtaRel.Data;
     using UI;
