@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using ClientMV.AssetBundle;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using EvtaRel.Data;

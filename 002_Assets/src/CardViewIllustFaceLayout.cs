@@ -1,3 +1,5 @@
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel.Data;
 using Melvezo;
 using UnityEngine;

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using ClientMV.Sound;
 using ClientMV.Presentation;
 using ClientMV.UI.Modal;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine;
 

@@ -2,6 +2,8 @@ using System;
 using Melvezo;
 using IxmeZa;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;

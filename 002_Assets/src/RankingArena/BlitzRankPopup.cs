@@ -4,6 +4,8 @@ using System.Linq;
 using System.Text;
 using Melvezo;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.UI.StateSelector;

@@ -8,6 +8,8 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.ReddotIndicator;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;

@@ -8,6 +8,8 @@ using ClientMV.Presentation;
 using ClientMV.UI.MessagePopupModule;
 using EvtaRel.Duel;
 using ClientMV.Protocol;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

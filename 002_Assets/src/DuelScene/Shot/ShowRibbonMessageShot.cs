@@ -2,6 +2,7 @@ using ClientMV.Presentation;
 using ClientMV.UI;
 using EvtaRel;
 using EvtaRel.Duel;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

@@ -2,6 +2,8 @@ using EvtaRel.Duel;
 using System.Collections.Generic;
 using EvtaRel;
 using System.Linq;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

@@ -6,6 +6,8 @@ using UnityEngine.UI;
 using Melvezo;
 using ClientMV.Presentation;
 using EvtaRel.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

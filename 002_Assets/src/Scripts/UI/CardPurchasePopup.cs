@@ -5,6 +5,8 @@ using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using EvtaRel.EpochDateBorder;

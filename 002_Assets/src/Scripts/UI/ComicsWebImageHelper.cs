@@ -1,5 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using DG.Tweening;

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using DG.Tweening;
 using Melvezo;

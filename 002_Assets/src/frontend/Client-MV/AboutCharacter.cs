@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.AssetBundle;
 using EvtaRel.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using DG.Tweening;

@@ -7,6 +7,7 @@ using IxmeZa;
 using ClientMV;
 using ClientMV.UI;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
 using ClientMV.Sound;
 
 using ClientMV.Presentation;

@@ -8,6 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DG.Tweening;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI;
 using ClientMV.UI.Modal;

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Melvezo;
 using IxmeZa;
 using EvtaRel;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Data;
 
 namespace ClientMV.Roguelike

@@ -6,6 +6,8 @@ using Melvezo;
 using EvtaRel.Data;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.Roguelike
 {

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using ClientMV.Cutscene;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Roguelike;
 using ClientMV.Sound;

@@ -1,4 +1,3 @@
-using Resource;
 
 namespace ClientMV.StageFactory
 {

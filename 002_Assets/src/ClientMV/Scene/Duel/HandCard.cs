@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using EvtaRel.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel;
 
 namespace ClientMV.DuelScene

@@ -6,6 +6,8 @@ namespace ClientMV.UI.Shop
 	using ClientMV;
 	using ClientMV.UI.Modal;
 	using ClientMV.UI.StateSelector;
+	using static ClientMV.Data.DB;
+	using static ClientMV.Data.DB;
 	using EvtaRel.Data;
 	using DG.Tweening;
 	using Melvezo;

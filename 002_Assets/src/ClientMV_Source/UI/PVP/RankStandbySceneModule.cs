@@ -4,6 +4,8 @@ using Melvezo;
 using static ClientMV.MVStateModule;
 using ClientMV.UI;
 using ClientMV.UI.Rank;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Data;
 using DrasaBex;
 using ClientMV.UI.Modal;

@@ -8,6 +8,8 @@ namespace ClientMV.UI
     using Melvezo;
     using EvtaRel;
     using ClientMV.Data;
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
 
     public class ChestKeyPurchasePopup : BasePopup
     {

@@ -1,5 +1,7 @@
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
     using ClientMV.Localization;
     using Melvezo;
     using DG.Tweening;

@@ -19,6 +19,8 @@ namespace ClientMV.Cutscene
     using ClientMV.Cutscene.Take;
     using ClientMV.Cutscene.Take.Show;
     using ClientMV.CameraPostEffect;
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
     using ClientMV.DuelScene;
     using ClientMV.Presentation;
     using ClientMV.Sound;

@@ -5,6 +5,8 @@ using UnityEngine.UI;
 using ClientMV.UI;
 using ClientMV.DuelScene;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel;
 using Melvezo;
 using IxmeZa;

@@ -13,6 +13,8 @@ using ClientMV;
 using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Devtool;
 using ClientMV.Devtool.ProfileModule;
 using ClientMV.Localization;

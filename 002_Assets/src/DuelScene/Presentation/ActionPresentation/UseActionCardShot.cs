@@ -1,6 +1,8 @@
 using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using System.Linq;
 

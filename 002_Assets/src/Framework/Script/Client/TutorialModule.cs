@@ -12,6 +12,8 @@ using ClientMV.UI.Shop;
 using ClientMV.UI.Modal;
 using ClientMV.Cutscene;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using SELRINOR.Network;
 using EvtaRel.Duel;
 using Melvezo;

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Text;
 using ClientMV.Cutscene;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using static ClientMV.Presentation.SceneTransition;
 using ClientMV.Protocol;

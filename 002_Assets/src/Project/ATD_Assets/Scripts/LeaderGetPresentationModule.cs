@@ -13,6 +13,8 @@ using EvtaRel.Data;
 using TemplMV.Data;
 using ClientMV.UI;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.AssetBundle;
 using ClientMV.Battle.BM;

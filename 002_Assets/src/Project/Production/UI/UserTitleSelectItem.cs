@@ -1,3 +1,5 @@
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using Melvezo;
 using System;
 using EvtaRel;

@@ -4,6 +4,8 @@ using DG.Tweening;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.Cutscene
 {

@@ -3,6 +3,8 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Melvezo;
 using IxmeZa;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.CommonTools;
 using ClientMV.Localization;
 

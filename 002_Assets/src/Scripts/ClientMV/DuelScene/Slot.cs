@@ -10,6 +10,8 @@ using DG.Tweening;
 using IxmeZa;
 using ClientMV.Cutscene;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.CommonTools;
 using ClientMV.Localization;
 using ClientMV.Presentation;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Melvezo;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using UnityEngine;
 using UnityEngine.UI;
 

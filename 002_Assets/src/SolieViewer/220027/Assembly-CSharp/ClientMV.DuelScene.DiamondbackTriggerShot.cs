@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using Melvezo;
 using DG.Tweening;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using UnityEngine;
 using EvtaRel.Duel;

@@ -4,6 +4,7 @@ using Ionic.Zlib;
 using Melvezo;
 using UnityEngine;
 using EvtaRel;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.AssetBundle
 {

@@ -7,6 +7,8 @@ using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.UI;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Cutscene.Take;
 using ClientMV.DeckTrain;

@@ -5,6 +5,8 @@ namespace ClientMV.UI {
   using System.Collections.Generic;
   using System.Linq;
   using ClientMV.AssetBundle;
+  using static ClientMV.Data.DB;
+  using static ClientMV.Data.DB;
   using ClientMV.Data;
   using IxmeZa;
   using EvtaRel.Duel;

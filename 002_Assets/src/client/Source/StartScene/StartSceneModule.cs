@@ -8,6 +8,8 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Melvezo;
 using ClientMV;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
 using ClientMV.UI;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 

@@ -6,6 +6,8 @@ using EvtaRel.Duel;
 using Melvezo;
 using IxmeZa;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
 using static ClientMV.Presentation.SceneTransition;

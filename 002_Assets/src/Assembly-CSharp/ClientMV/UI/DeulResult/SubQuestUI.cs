@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using Melvezo;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Data;
 
 namespace ClientMV.UI.DeulResult

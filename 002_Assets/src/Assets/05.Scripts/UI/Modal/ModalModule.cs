@@ -13,6 +13,8 @@ using ClientMV.DeckEditor;
 using ClientMV.Data;
 using System.Linq;
 using DrasaBex;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel.Duel;
 using ClientMV.UI.DeckEditor;
 using ClientMV.UI.Friend;

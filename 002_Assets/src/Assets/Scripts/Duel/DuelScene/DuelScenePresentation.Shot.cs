@@ -1,3 +1,5 @@
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using System.Collections.Generic;
 
 using EvtaRel.Duel;

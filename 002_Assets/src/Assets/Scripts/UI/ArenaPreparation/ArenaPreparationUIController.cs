@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Linq;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.Tab;
 using EvtaRel;

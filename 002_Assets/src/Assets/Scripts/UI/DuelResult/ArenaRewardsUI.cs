@@ -2,6 +2,8 @@ using ClientMV.UI.StateSelector;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Localization;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.UI.DeulResult;
 using Melvezo;
 namespace ClientMV.UI.DuelResult

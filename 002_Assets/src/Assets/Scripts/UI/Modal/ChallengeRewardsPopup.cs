@@ -13,6 +13,7 @@ using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
 using ClientMV.UI.Battle;
 using static ClientMV.UI.Battle.BattleModule;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.UI.Modal
 {

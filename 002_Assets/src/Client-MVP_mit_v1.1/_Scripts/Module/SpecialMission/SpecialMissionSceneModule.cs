@@ -3,6 +3,8 @@ using UnityEngine;
 using Melvezo;
 using Sirenix.Utilities;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.UI.SpecialMission;
 
 namespace ClientMV

@@ -18,6 +18,7 @@ using System.Text;
 using System;
 using System.Linq;
 using ClientMV.UI.PVP.ResultView;
+using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

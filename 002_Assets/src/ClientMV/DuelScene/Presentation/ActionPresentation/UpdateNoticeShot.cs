@@ -2,6 +2,8 @@ using ClientMV.DuelScene;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene

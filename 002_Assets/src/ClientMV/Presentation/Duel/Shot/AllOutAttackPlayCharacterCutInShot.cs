@@ -1,4 +1,6 @@
 using EvtaRel;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using IxmeZa;
 

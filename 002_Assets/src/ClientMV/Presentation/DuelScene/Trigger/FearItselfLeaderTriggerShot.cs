@@ -6,6 +6,8 @@ using Silvervine;
 using UnityEngine;
 using ClientMV.Presentation;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using UnityEngine.UI;
 
 namespace ClientMV.DuelScene

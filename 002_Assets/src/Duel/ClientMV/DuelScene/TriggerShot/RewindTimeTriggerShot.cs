@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using UnityEngine;
 

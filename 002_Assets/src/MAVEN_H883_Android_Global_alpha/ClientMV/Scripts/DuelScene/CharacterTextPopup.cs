@@ -1,4 +1,6 @@
 using Melvezo;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using DG.Tweening;

@@ -1,4 +1,6 @@
 using Melvezo;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.UI;
 using DG.Tweening;
 using UnityEngine;

@@ -7,6 +7,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Melvezo;
 using ClientMV.UI.Common;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 

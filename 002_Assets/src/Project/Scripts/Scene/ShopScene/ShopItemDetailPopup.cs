@@ -1,3 +1,5 @@
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
 using ClientMV.Protocol;

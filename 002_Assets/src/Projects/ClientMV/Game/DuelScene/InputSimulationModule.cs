@@ -6,6 +6,8 @@ using IxmeZa;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel;
 
 namespace ClientMV.DuelScene

@@ -8,6 +8,8 @@ using DG.Tweening;
 using IxmeZa;
 using UnityEngine.UI;
 using ClientMV.CommonTools;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using UnityEngine.Playables;

@@ -5,6 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using ClientMV.Localization;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.UI.Guild
 {

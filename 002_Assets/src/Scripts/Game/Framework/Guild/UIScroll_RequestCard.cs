@@ -5,6 +5,8 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using ClientMV.Localization;
 using ClientMV.Protocol;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel.Data;
 using ClientMV.Sound;
 

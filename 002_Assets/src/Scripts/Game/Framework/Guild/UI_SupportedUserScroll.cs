@@ -1,3 +1,5 @@
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using Melvezo;

@@ -4,6 +4,8 @@ using ClientMV;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

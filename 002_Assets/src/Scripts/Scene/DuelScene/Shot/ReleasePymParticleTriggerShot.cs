@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using ClientMV.Data;
 using ClientMV.AssetBundle;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

@@ -1,5 +1,7 @@
 using ClientMV.AssetBundle;
 using EvtaRel.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

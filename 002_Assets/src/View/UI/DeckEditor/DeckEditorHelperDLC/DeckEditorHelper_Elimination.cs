@@ -6,6 +6,8 @@ namespace ClientMV.DeckEditor
     using EvtaRel.SaveData;
     using System.Collections.Generic;
     using UI;
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
 
     public class DeckEditorHelper_Elimination : DeckEditorHelper
     {

@@ -4,6 +4,8 @@ namespace ClientMV.DeckEditor
     using EvtaRel.SELRINORData;
     using System.Collections.Generic;
     using ClientMV.Data;
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
     using System.Linq;
     using BalanceTool.Sheets;
 

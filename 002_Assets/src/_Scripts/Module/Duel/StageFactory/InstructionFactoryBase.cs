@@ -5,6 +5,8 @@ using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Objective;
 using EvtaRel.Duel.Scenario;
 using EvtaRel.Duel.Scenario.Condition;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.StageFactory
 {

@@ -10,6 +10,8 @@ using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Scenario;
 using Melvezo;
 using IxmeZa;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.StageFactory;
 using WaveDataLoader = ClientMV.StageFactory.WaveDataLoader;
 

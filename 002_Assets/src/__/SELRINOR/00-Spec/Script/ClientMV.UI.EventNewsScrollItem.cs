@@ -1,4 +1,6 @@
 using System;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Sound;

@@ -4,6 +4,8 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using Melvezo;
 using EvtaRel;
 using ClientMV.Localization;

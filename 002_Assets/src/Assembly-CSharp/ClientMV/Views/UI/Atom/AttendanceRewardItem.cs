@@ -6,6 +6,8 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using ClientMV.Data;
 using EvtaRel.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using IxmeZa;
 
 namespace ClientMV.UI

@@ -1,6 +1,8 @@
 using Melvezo;
 using static Melvezo.ToyModule;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using IxmeZa;
 using System.Collections.Generic;

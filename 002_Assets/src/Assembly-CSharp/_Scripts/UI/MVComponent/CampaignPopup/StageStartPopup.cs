@@ -11,6 +11,8 @@ using ClientMV.AssetBundle;
 using ClientMV.Cutscene;
 using ClientMV.DeckEditor;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.Localization;

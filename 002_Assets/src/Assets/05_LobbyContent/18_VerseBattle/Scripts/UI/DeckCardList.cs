@@ -3,6 +3,8 @@ using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;
 using DG.Tweening;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.UI.DeckEditor;
 using UnityEngine;

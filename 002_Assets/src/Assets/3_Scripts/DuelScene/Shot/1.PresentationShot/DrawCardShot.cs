@@ -5,6 +5,7 @@ using EvtaRel;
 
 using ClientMV.Presentation;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
 using Melvezo;
 
 

@@ -1,5 +1,7 @@
 using ClientMV.Presentation;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel;
 
 using Melvezo;

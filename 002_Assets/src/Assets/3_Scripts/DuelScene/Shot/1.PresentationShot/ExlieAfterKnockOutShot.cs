@@ -1,6 +1,8 @@
 using ClientMV.Presentation;
 using EvtaRel;
 using Melvezo;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene {
   public class ExlieAfterKnockOutMessage : PresentationMessageBase

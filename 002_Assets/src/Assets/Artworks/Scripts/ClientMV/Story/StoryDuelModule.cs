@@ -8,6 +8,8 @@ using EvtaRel.Duel.Scenario;
 using ClientMV.Protocol;
 using ClientMV.DuelScene;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV {
     internal class StoryDuelModule : ScenarioDuelModule {

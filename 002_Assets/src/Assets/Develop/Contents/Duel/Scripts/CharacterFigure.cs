@@ -1,6 +1,8 @@
 using System;
 using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using Melvezo;
 using DG.Tweening;

@@ -1,6 +1,8 @@
 using ClientMV.AssetBundle;
 using EvtaRel.Data;
 using ClientMV.CommonTools;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI;

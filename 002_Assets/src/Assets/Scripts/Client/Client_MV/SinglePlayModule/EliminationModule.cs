@@ -11,6 +11,8 @@ namespace ClientMV
 	using System;
 	using System.Text;
 	using Melvezo;
+	using static ClientMV.Data.DB;
+	using static ClientMV.Data.DB;
 	using UnityEngine;
 	using DrasaBex;
 

@@ -1,4 +1,6 @@
 using ClientMV.AssetBundle;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel.Duel;
 using Melvezo;
 using SELRINOR.Network;

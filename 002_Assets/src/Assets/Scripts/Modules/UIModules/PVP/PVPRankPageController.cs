@@ -7,6 +7,8 @@ namespace ClientMV.UI.PVP
     using System.Linq;
     using System.Runtime.CompilerServices;
     using ClientMV.Data;
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
     using ClientMV.Protocol;
     using ClientMV.UI;
     using ClientMV.UI.ArenaPreparation;

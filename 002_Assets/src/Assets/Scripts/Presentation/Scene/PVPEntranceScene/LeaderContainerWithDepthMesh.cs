@@ -1,6 +1,8 @@
 using System;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using EvtaRel;

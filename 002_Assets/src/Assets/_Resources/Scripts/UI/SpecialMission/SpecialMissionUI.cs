@@ -9,6 +9,7 @@ using DG.Tweening;
 using ClientMV.UI;
 using ClientMV.UI.StateSelector;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.Localization;
 using ClientMV.ReddotIndicator;

@@ -9,6 +9,8 @@ using Melvezo;
 using ClientMV.AssetBundle;
 using ClientMV.Localization;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using EvtaRel;
 using DG.Tweening;

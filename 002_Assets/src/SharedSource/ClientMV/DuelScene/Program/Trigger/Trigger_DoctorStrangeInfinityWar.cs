@@ -6,6 +6,8 @@ using UnityEngine.EventSystems;
 using Melvezo;
 using ClientMV;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;

@@ -1,5 +1,7 @@
 using EvtaRel;
 using EvtaRel.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using SELRINOR.Network;
 using Melvezo;
 

@@ -2,6 +2,8 @@ using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using Melvezo;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using Sirenix.OdinInspector;
 using UnityEngine;

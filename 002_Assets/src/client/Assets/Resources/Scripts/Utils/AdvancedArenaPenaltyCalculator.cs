@@ -1,4 +1,6 @@
 using UnityEngine;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Data;
 using System.Collections.Generic;

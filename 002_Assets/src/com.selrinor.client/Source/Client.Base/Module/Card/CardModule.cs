@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Melvezo;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using EvtaRel;
 using SELRINOR.Network;

@@ -5,6 +5,8 @@ namespace ClientMV.DeckEditor
     using EvtaRel.Duel;
     using System.Collections.Generic;
     using ClientMV.Data;
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
     using ClientMV.Protocol;
     using Melvezo;
 

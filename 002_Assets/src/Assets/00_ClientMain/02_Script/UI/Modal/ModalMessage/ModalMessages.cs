@@ -8,6 +8,7 @@ using ClientMV.Localization;
 using ClientMV.UI.Modal;
 using ClientMV.Protocol;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
 using TOYSDK;
 using System.Text.RegularExpressions;
 using DG.Tweening;

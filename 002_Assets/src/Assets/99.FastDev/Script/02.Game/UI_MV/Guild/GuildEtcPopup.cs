@@ -5,6 +5,8 @@ using UnityEngine.UI;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using UnityEngine.Events;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.ReddotIndicator;
 
 namespace ClientMV.UI.Guild

@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using ClientMV;
 using UnityEngine.Playables;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.CommonTools;
 using DG.Tweening;

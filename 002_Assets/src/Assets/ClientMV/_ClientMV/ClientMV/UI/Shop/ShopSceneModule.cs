@@ -1,5 +1,7 @@
 using ClientMV.Data;
 using EvtaRel;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Video;
 using ClientMV.Presentation;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
 using UnityEngine.UI;
 
 namespace ClientMV.DuelScene

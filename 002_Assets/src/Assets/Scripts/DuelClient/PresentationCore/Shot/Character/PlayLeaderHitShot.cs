@@ -1,5 +1,7 @@
 using ClientMV.Presentation;
 using EvtaRel;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

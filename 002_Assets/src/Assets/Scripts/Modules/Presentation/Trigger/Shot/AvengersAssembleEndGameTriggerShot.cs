@@ -1,4 +1,6 @@
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel.Duel.Execution;
 using Melvezo;

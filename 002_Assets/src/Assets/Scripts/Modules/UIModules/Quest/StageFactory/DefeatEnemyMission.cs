@@ -4,6 +4,8 @@ namespace ClientMV.StageFactory
 	using System.Linq;
 	using System.Text;
 	using ClientMV.Data;
+	using static ClientMV.Data.DB;
+	using static ClientMV.Data.DB;
 	using CsvHelper;
 	using EvtaRel;
 	using EvtaRel.Duel;

@@ -1,4 +1,6 @@
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,6 +3,8 @@ namespace ClientMV.DeckEditor
     using Melvezo;
     using SELRINOR.Network;
     using Newtonsoft.Json;
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
     using ClientMV.Data;
     using System.Collections.Generic;
     using System.Linq;

@@ -3,6 +3,8 @@ using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 
 namespace ClientMV.UI.Guild

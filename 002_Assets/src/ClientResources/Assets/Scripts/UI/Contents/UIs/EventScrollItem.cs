@@ -6,6 +6,8 @@ using UnityEngine;
 using ClientMV.Data;
 using Melvezo;
 using System;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using UnityEngine.UI;
 using ClientMV.UI.Modal;

@@ -9,6 +9,8 @@ namespace ClientMV.UI
     using System.Collections.Generic;
     using ClientMV.Cutscene;
     using ClientMV.Data;
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
     using ClientMV.DuelScene;
     using ClientMV.DuelScene.Leader;
     using ClientMV.Presentation;

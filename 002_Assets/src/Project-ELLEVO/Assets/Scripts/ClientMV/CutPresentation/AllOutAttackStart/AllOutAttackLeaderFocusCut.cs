@@ -1,6 +1,8 @@
 using System;
 using ClientMV.CommonTools;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.AssetBundle;
 using Melvezo;

@@ -1,5 +1,7 @@
 using System;
 using ClientMV.CardGetScene;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using Melvezo;
 using IxmeZa;
 using UnityEngine;

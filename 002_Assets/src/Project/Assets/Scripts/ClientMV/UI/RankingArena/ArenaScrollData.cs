@@ -1,4 +1,6 @@
 using Client.NET;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using EvtaRel;
 using EvtaRel.Data;

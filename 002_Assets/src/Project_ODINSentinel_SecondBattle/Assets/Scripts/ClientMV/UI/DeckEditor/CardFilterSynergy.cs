@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using EvtaRel.Data;
 using Melvezo;

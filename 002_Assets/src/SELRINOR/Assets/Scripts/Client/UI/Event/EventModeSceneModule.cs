@@ -1,6 +1,7 @@
 using Melvezo;
 using static ClientMV.Presentation.SceneTransition;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,5 @@
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using System;
 using System.Collections;
 using System.Collections.Generic;

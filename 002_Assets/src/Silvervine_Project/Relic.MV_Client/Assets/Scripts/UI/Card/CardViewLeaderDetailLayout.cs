@@ -3,6 +3,8 @@ using UnityEngine.UI;
 
 using Melvezo;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using ClientMV.Localization;
 

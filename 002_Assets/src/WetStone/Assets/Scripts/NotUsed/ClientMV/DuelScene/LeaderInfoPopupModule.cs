@@ -4,6 +4,8 @@ namespace ClientMV.DuelScene
     using Melvezo;
     using ClientMV.AssetBundle;
     using ClientMV.Data;
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
     using ClientMV.Localization;
     using ClientMV.Sound;
     using UnityEngine;

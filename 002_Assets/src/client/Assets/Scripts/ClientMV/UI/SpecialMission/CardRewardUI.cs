@@ -7,6 +7,8 @@ namespace ClientMV.UI.SpecialMission
 	using EvtaRel.Data;
 	using ClientMV;
 	using ClientMV.Data;
+	using static ClientMV.Data.DB;
+	using static ClientMV.Data.DB;
 	using ClientMV.Protocol;
 	using ClientMV.Localization;
 	using System;

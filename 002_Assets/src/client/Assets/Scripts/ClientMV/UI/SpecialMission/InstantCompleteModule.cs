@@ -10,6 +10,8 @@ namespace ClientMV.UI.SpecialMission
     using EvtaRel;
     using EvtaRel.Duel;
     using ClientMV.Data;
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
     using ClientMV.DuelScene;
     using ClientMV.Protocol;
 

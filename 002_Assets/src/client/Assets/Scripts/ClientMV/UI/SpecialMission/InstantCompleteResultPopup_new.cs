@@ -8,6 +8,8 @@ namespace ClientMV.UI.SpecialMission
 	using DG.Tweening;
     using Melvezo;
     using ClientMV.Data;
+    using static ClientMV.Data.DB;
+    using static ClientMV.Data.DB;
     using ClientMV.UI.Modal;
     using ClientMV.UI.StateSelector;
     using ClientMV.Localization;

@@ -3,6 +3,8 @@ using Melvezo;
 using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

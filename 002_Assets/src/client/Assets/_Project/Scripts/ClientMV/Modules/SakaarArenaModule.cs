@@ -3,6 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Melvezo;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using DrasaBex;
 using ClientMV.Protocol;
 using ClientMV.UI.Modal;

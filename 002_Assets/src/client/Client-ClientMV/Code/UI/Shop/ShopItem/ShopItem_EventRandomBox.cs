@@ -9,6 +9,8 @@ using UnityEngine.UI;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using IxmeZa;
 
 namespace ClientMV.UI.Shop

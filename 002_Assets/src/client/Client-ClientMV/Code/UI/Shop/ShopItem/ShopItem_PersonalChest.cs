@@ -6,6 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Localization;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using IxmeZa;
 

@@ -10,6 +10,8 @@ using ClientMV.Localization;
 using ClientMV.Data;
 using ClientMV.UI.Modal;
 using ClientMV.ReddotIndicator;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.UI.InfinityMode
 {

@@ -4,6 +4,8 @@ using EvtaRel.Duel;
 using EvtaRel.Data;
 using ClientMV.Data;
 using ClientMV.Presentation;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using System.Linq;
 
 namespace ClientMV.DuelScene

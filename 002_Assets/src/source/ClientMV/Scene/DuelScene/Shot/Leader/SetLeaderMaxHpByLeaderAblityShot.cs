@@ -1,5 +1,7 @@
 using EvtaRel;
 using ClientMV.Presentation;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using DG.Tweening;
 using ClientMV.Data;
 using Melvezo;

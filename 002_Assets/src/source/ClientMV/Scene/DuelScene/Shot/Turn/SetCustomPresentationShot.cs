@@ -2,6 +2,8 @@ using EvtaRel.Duel;
 using ClientMV.Data;
 using EvtaRel.Data;
 using ClientMV.Presentation;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

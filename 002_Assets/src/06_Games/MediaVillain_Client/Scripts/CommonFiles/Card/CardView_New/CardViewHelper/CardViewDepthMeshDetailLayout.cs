@@ -1,5 +1,7 @@
 using ClientMV;
 using ClientMV.AssetBundle;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.UI;
 using EvtaRel.Data;
 using Melvezo;

@@ -1,4 +1,6 @@
 using ClientMV;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.UI;
 using ClientMV.UI.StateSelector;

@@ -1,3 +1,5 @@
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using IxmeZa;
 using EvtaRel.Data;
 using ClientMV.Data;

@@ -5,6 +5,8 @@ using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
 using ClientMV.Cutscene;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using ClientMV.Protocol;

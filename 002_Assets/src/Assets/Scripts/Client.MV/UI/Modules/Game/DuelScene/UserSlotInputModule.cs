@@ -1,4 +1,6 @@
 using ClientMV.Cutscene;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI;
 using EvtaRel;

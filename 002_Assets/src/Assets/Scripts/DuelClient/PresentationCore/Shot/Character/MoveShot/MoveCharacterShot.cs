@@ -3,6 +3,8 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using DG.Tweening;
 using IxmeZa;

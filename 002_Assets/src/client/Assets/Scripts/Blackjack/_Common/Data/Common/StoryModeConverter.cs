@@ -1,6 +1,8 @@
 using System;
 using System.Text;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using EvtaRel.Duel;
 using Melvezo;

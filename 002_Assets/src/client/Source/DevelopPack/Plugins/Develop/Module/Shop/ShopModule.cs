@@ -6,6 +6,8 @@ using ClientMV;
 using EvtaRel;
 using ClientMV.Protocol;
 using Newtonsoft.Json;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.UI.Shop;
 using ClientMV.UI.DeckEditor;
 using ClientMV.UI.Modal;

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using EvtaRel;
 using EvtaRel.Data;

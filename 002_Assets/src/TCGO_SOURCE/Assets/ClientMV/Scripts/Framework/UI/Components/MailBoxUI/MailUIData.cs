@@ -5,6 +5,8 @@ using SELRINOR.Network;
 using Newtonsoft.Json;
 using DrasaBex;
 using ClientMV.Protocol;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel;
 
 namespace ClientMV.UI

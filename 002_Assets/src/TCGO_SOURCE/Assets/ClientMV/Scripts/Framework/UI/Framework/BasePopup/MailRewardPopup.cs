@@ -8,6 +8,8 @@ using DG.Tweening;
 using Sirenix.OdinInspector;
 using SELRINOR.Network;
 using ClientMV.UI.Modal;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 

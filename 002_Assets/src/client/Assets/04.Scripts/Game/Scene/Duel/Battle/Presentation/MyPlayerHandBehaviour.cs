@@ -1,5 +1,7 @@
 using ClientMV.CommonTools;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using ClientMV.Sound;

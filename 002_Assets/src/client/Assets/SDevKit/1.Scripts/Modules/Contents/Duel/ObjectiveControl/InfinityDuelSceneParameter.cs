@@ -1,4 +1,6 @@
 using ClientMV.Data;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using Newtonsoft.Json;
 
 namespace ClientMV.DuelScene

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using Melvezo;
 using ClientMV.Localization;
 using System.Linq;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.DebugMenu
 {

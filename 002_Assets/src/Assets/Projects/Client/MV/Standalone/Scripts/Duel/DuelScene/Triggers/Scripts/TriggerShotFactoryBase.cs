@@ -4,6 +4,8 @@ using ClientMV.Presentation;
 using ClientMV.Data;
 using IxmeZa;
 using ClientMV.Cutscene;
+using static ClientMV.Data.DB;
+using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
