@@ -34,5 +34,19 @@ namespace UnityEngine
 			color = new Color(((rgba >> 24) & 0xFF) / 255f, ((rgba >> 16) & 0xFF) / 255f, ((rgba >> 8) & 0xFF) / 255f, (rgba & 0xFF) / 255f);
 			return true;
 		}
+
+		// The colour as an HTML hex string without '#': "RRGGBB".
+		public static string ToHtmlStringRGB(Color color)
+		{
+			Color32 c = color;
+			return string.Format("{0:X2}{1:X2}{2:X2}", c.r, c.g, c.b);
+		}
+
+		// The colour as an HTML hex string without '#': "RRGGBBAA".
+		public static string ToHtmlStringRGBA(Color color)
+		{
+			Color32 c = color;
+			return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a);
+		}
 	}
 }

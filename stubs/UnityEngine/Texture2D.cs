@@ -144,5 +144,13 @@ namespace UnityEngine
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
 		{
 		}
+
+		// linear: whether colours are kept without sRGB conversion (colours are kept as given here).
+		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain)
+		{
+		}
+
+		// Mipmaps are not kept, so there are none to recalculate.
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
 	}
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
 	{
 		public struct MinMaxCurve
 		{
-			public MinMaxCurve(float constant)
+			public MinMaxCurve(float constant) : this()
 			{
 				this.constant = constant;
 			}
@@ -13,6 +13,15 @@ namespace UnityEngine
 			public float constant { get; set; }
 
 			public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+
+			public ParticleSystemCurveMode mode { get; set; }
+
+			// The upper constant is the one value a Constant-mode curve has.
+			public float constantMax { get => constant; set => constant = value; }
+
+			public float constantMin { get; set; }
+
+			public float curveMultiplier { get; set; }
 		}
 	}
 }

@@ -20,7 +20,6 @@ using ClientMV.NotificationBanner;
 using ClientMV.UI.RankingArena;
 using SELRINOR;
 using SELRINOR.DuelCore;
-using TOYSDK;
 using IxmeZa;
 
 namespace ClientMV

@@ -1,6 +1,5 @@
 using IxmeZa;
 using Silvervine.Core.NET;
-using Tapjoy;
 using EvtaRel.Duel;
 using EvtaRel.Tournament;
 using DG.Tweening;

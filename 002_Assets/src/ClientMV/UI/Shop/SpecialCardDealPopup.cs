@@ -10,7 +10,6 @@ namespace ClientMV.UI.Shop
 	using DG.Tweening;
 	using Melvezo;
 	using WELVIVIK;
-	using ToySdk;
 	using UnityEngine;
 	using UnityEngine.EventSystems;
 	using UnityEngine.UI;

@@ -4,7 +4,6 @@ using ClientMV.Sound;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
 using Melvezo;
-using ToySDK;
 using UnityEngine;
 using UnityEngine.UI;
 

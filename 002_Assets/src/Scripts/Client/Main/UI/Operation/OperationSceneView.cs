@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 using Melvezo;
-using TOYSDK.Resource;
 using IxmeZa;
 using ClientMV.Data;
 using ClientMV.Protocol;

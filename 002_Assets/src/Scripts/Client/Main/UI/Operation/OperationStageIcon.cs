@@ -12,7 +12,6 @@ using ClientMV.Localization;
 using Melvezo;
 using DG.Tweening;
 using EvtaRel;
-using TOYSDK.Resource;
 
 namespace ClientMV.UI.Operation
 {

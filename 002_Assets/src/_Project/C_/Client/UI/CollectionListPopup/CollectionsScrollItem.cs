@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.RectTransformExtension;
 using Melvezo;
 using DG.Tweening;
 using SELRINOR.Network;

@@ -8,7 +8,6 @@ using ClientMV.Localization;
 using ClientMV.UI.Modal;
 using ClientMV.Protocol;
 using ClientMV.Data;
-using TOYSDK;
 using System.Text.RegularExpressions;
 using DG.Tweening;
 using ClientMV.UI.Guild;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Melvezo;
 using ClientMV;
-using TOYSDK.EventSystem;
 using ClientMV.Localization;
 using ClientMV.CommonTools;
 using IxmeZa;

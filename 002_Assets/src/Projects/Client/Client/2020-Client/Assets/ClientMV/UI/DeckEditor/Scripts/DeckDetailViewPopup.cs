@@ -17,8 +17,6 @@ using SELRINOR.Network;
 using System.Runtime.CompilerServices;
 using ClientMV.Localization;
 using static ClientMV.UI.Modal.ModalModule;
-using Toy;
-using Toy.Config;
 using UnityEngine.Rendering;
 using FragmentData;
 using static Melvezo.ToyModule;
