@@ -14,7 +14,6 @@ using ClientMV.Localization;
 using Melvezo;
 using DG.Tweening;
 using EvtaRel;
-using TOYSDK.Resource;
 
 namespace ClientMV.UI.Operation
 {

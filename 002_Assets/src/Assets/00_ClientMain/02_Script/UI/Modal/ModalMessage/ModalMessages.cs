@@ -9,7 +9,6 @@ using ClientMV.UI.Modal;
 using ClientMV.Protocol;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using TOYSDK;
 using System.Text.RegularExpressions;
 using DG.Tweening;
 using ClientMV.UI.Guild;
