@@ -51,6 +51,8 @@ namespace Host
 			execution.SetActive(false);
 			execution.AddComponent<LastExecution>();
 			execution.AddComponent<InitialExecution>().BootstrapName = bootstrapName;
+			// The framework runs the game's modules and chores from this object, so it outlives the scenes loaded after the first.
+			UnityEngine.Object.DontDestroyOnLoad(execution);
 			execution.SetActive(true);
 			return execution;
 		}

@@ -53,4 +53,12 @@ public class UIEffect : MonoBehaviour
 		get { return blendMode; }
 		set { blendMode = value; }
 	}
+
+	/// <summary>
+	/// 블렌드 모드의 다른 이름. Normal 은 섞지 않고 그리는 기본 모드입니다.
+	/// </summary>
+	public static class BlendModes
+	{
+		public const BlendMode Normal = BlendMode.Default;
+	}
 }

@@ -144,5 +144,15 @@ namespace UnityEngine
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
 		{
 		}
+
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+		{
+			ReadPixels(source, destX, destY);
+		}
+
+		// linear: colour space of the pixels; kept in memory the same way.
+		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain)
+		{
+		}
 	}
 }

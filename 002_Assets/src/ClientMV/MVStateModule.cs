@@ -94,6 +94,31 @@ namespace ClientMV
 			return state + "Scene";
 		}
 
+		/// <summary> 메인 UI(메뉴)를 띄우는 상태의 장면인지. 등록, 만화, 전투 장면과 상태에 없는 장면에서는 메인 UI를 숨깁니다 </summary>
+		public static bool IsShowMainUI(string sceneName)
+		{
+			foreach (State state in Enum.GetValues(typeof(State)))
+			{
+				if (GetSceneName(state) != sceneName)
+				{
+					continue;
+				}
+
+				switch (state)
+				{
+					case State.None:
+					case State.Registration:
+					case State.CampaignComics:
+					case State.Battle:
+					case State.Duel:
+						return false;
+					default:
+						return true;
+				}
+			}
+			return false;
+		}
+
 		[Handler]
 		private void OnHandle(SwitchToState msg)
 		{

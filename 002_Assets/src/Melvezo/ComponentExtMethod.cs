@@ -12,9 +12,9 @@ namespace Melvezo
 		/// <summary>
 		/// 컴포넌트가 붙은 GameObject 를 켜고 끕니다.
 		/// </summary>
-		public static void SetActive(this Component component, bool active)
+		public static void SetActive(this Component component, bool isActive)
 		{
-			component.gameObject.SetActive(active);
+			component.gameObject.SetActive(isActive);
 		}
 
 		public static bool GetActiveSelf(this Component component)

@@ -19,6 +19,17 @@ namespace Melvezo
 			return child != null ? child.gameObject : null;
 		}
 
+		public static T FindChild<T>(this GameObject gameObj, string path) where T : Component
+		{
+			GameObject child = gameObj.FindChild(path);
+			return child != null ? child.GetComponent<T>() : null;
+		}
+
+		public static void Destroy(this GameObject gameObj)
+		{
+			UnityEngine.Object.Destroy(gameObj);
+		}
+
 		/// <summary>
 		/// 자식들 가운데(손자까지 깊이 우선) 이름이 name 인 첫 오브젝트. 꺼진 자식도 찾습니다. 없으면 null.
 		/// </summary>

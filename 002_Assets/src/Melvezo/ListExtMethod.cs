@@ -21,6 +21,35 @@ namespace Melvezo
 		}
 
 		/// <summary>
+		/// match 에 맞는 첫 요소를 뺍니다. 뺐으면 true.
+		/// </summary>
+		public static bool Remove<T>(this List<T> list, System.Predicate<T> match)
+		{
+			int index = list.FindIndex(match);
+			if (index < 0)
+			{
+				return false;
+			}
+			list.RemoveAt(index);
+			return true;
+		}
+
+		/// <summary>
+		/// index 자리에 끼워 넣습니다. index 가 음수면 맨 뒤에 더합니다.
+		/// </summary>
+		public static void InsertOrAdd<T>(this List<T> list, int index, T item)
+		{
+			if (index < 0)
+			{
+				list.Add(item);
+			}
+			else
+			{
+				list.Insert(index, item);
+			}
+		}
+
+		/// <summary>
 		/// count 개가 될 때까지 기본값을 더합니다.
 		/// </summary>
 		public static void Fill<T>(this List<T> list, int count)

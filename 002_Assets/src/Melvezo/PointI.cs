@@ -7,6 +7,9 @@ namespace Melvezo
 		public int x;
 		public int y;
 
+		public int X => x;
+		public int Y => y;
+
 		public PointI(int x, int y)
 		{
 			this.x = x;

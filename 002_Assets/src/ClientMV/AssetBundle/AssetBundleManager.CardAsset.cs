@@ -26,9 +26,32 @@ namespace ClientMV.AssetBundle
 				asset = LoadDefaultResolutionCardAsset<T>(cardName, assetName, showErrorLog);
 
 			if (asset == null)
-				asset = LoadDefaultResolutionCardAsset<T>(CardDataRepository.GetDefaultCardName(cardName), assetName, showErrorLog);
+				asset = DefaultCardAsset<T>(cardName, assetName, showErrorLog);
 
 			return asset;
+		}
+
+		// resolution 에는 찾은 에셋의 해상도가 옵니다.
+		public static T LoadCardAsset<T>(string cardName, string assetName, out CardDataImageResolution resolution, bool showErrorLog = true) where T : UnityEngine.Object
+		{
+			resolution = CardDataImageResolution.High;
+			T asset = null;
+			if (assetName != "viewData" && assetName != "billboard" && CardDataImageInfo.CurrentImageResolution == CardDataImageResolution.High)
+				asset = LoadHQCardAsset<T>(cardName, assetName, showErrorLog);
+
+			if (asset == null)
+			{
+				resolution = CardDataImageResolution.Low;
+				asset = LoadDefaultResolutionCardAsset<T>(cardName, assetName, showErrorLog) ?? DefaultCardAsset<T>(cardName, assetName, showErrorLog);
+			}
+
+			return asset;
+		}
+
+		// 기본 카드 이름의 기본 번들에서 찾습니다.
+		public static T DefaultCardAsset<T>(string cardName, string assetName, bool showErrorLog = true) where T : UnityEngine.Object
+		{
+			return LoadDefaultResolutionCardAsset<T>(CardDataRepository.GetDefaultCardName(cardName), assetName, showErrorLog);
 		}
 
 		public static T LoadDefaultResolutionCardAsset<T>(string cardName, string assetName, bool showErrorLog = true) where T : UnityEngine.Object

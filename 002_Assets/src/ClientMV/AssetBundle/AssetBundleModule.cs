@@ -13,6 +13,11 @@ namespace ClientMV.AssetBundle
 	{
 		public const string BUNDLE_PATH_CONFIG_KEY = "AssetBundlePath";
 
+		// 튜토리얼의 마지막 캠페인 스테이지(JoinBattleLineModule.TUTORIAL_CAMPAIGN_ID). 이 뒤로는 받을 번들을 모두 받고 진행합니다.
+		public const int LastStageOfTutorial = 100002;
+
+		bool initializeDone;
+
 		class BundleEntry
 		{
 			public string Path;
@@ -110,6 +115,7 @@ namespace ClientMV.AssetBundle
 			new DownloadableAssetBundleSizeMessage { DownloadTotalSize = 0 }.Dispatch();
 			new LoadingProgress { CurrentLoadingCount = bundles.Count, TotalLoadingCount = bundles.Count }.Dispatch();
 			new LoadingCompleteMessage().Dispatch();
+			initializeDone = true;
 
 			while (true)
 			{
@@ -192,6 +198,15 @@ namespace ClientMV.AssetBundle
 			bundles.Clear();
 		}
 
+		/// <summary>
+		/// Initialize 의 번들 로딩이 끝날 때까지 기다립니다.
+		/// </summary>
+		public IEnumerator WaitDoneInitialize()
+		{
+			while (initializeDone == false)
+				yield return WaitFor.Update();
+		}
+
 		public bool IsAssetBundleExists(string bundleName)
 		{
 			return bundleName != null && bundles.ContainsKey(bundleName);
@@ -208,6 +223,17 @@ namespace ClientMV.AssetBundle
 				bundle.AssetBundle = UnityEngine.AssetBundle.LoadFromFile(bundle.Path);
 
 			return bundle.IsSettled;
+		}
+
+		// 메모리에 올린 번들을 내립니다(그 번들에서 불러온 에셋은 남습니다).
+		public void UnsettleAssetBundle(string bundleName)
+		{
+			BundleEntry bundle;
+			if (bundleName == null || bundles.TryGetValue(bundleName, out bundle) == false || bundle.IsSettled == false)
+				return;
+
+			bundle.AssetBundle.Unload(false);
+			bundle.AssetBundle = null;
 		}
 
 		public T LoadAsset<T>(string bundleName, string assetName, bool showErrorLog = true) where T : UnityEngine.Object

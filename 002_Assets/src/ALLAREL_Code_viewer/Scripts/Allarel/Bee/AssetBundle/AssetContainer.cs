@@ -19,6 +19,11 @@ namespace ClientMV.AssetBundle
     /// <summary>
     /// 고용량 이미지로 로드한다.
     /// </summary>
-    High = 10
+    High = 10,
+
+    /// <summary>
+    /// 기본 해상도(저용량) 이미지로 로드한다.
+    /// </summary>
+    Normal = Low
   }
 }

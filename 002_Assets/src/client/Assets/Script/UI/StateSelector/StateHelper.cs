@@ -132,9 +132,9 @@ namespace ClientMV.UI.StateSelector
         {
             if (UseText)
             {
-                if (LocalizationDataRepository.Contains(Text))
+                if (ClientMV.Data.DB.LocalizationDataRepository.Contains(Text))
                 {
-                    Component.CheckDefaultFont().text = LocalizationDataRepository.TranslateText(Text);
+                    Component.CheckDefaultFont().text = ClientMV.Data.DB.LocalizationDataRepository.TranslateText(Text);
                 }
                 else
                 {

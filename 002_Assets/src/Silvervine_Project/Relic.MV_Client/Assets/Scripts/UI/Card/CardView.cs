@@ -15,6 +15,7 @@ using EvtaRel;
 using EvtaRel.Data;
 
 using IxmeZa;
+using static ClientMV.Data.DB;
 
 /// <summary>
 /// 카드의 비주얼 레이아웃

@@ -151,7 +151,7 @@ namespace ClientMV.Presentation
             Chore transitChore = null;
 
             // Timing Type에 맞춰 시퀀스 생성
-            if (playingData.Timing == Transition.TimingType.Squential)
+            if (playingData.Timing == Transition.TimingType.Sequential)
             {
                 transitChore = Chore.Execute(SquentialTransit(msg.NextSceneName, showLoadingIcon, msg.OnLoadComplete, msg.OnTransitComplete, msg.ManualWait));
             }

@@ -35,7 +35,7 @@ namespace ClientMV
                     return ConvertStageTypeToString(DuelType.CampaignStage);
 
                 case 2:
-                    var difficulty = SpecialMissionDataManager.GetStageDifficultyByID(stageID);
+                    var difficulty = DB.SpecialMissionDataManager.GetStageDifficultyByID(stageID);
                     return ConvertStageTypeToString(DuelType.SpecialMission, difficulty);
 
                 case 3:
@@ -159,7 +159,7 @@ namespace ClientMV
                     return EventModeDataRepository.GetStageData(dueScenePara.StageId);
 
                 case Duel.DuelType.Infinity:
-                    return InfinityModeDataRepository.GetStageData(dueScenePara.StageId);
+                    return DB.InfinityModeDataRepository.GetStageData(dueScenePara.StageId);
                 
                 case Duel.DuelType.BlitzPVE:
                     return BlitzModeDataRepository.GetStageData(dueScenePara.StageId);
