@@ -3,7 +3,7 @@ using TapjoyUnity;
 using WELVIVIK;
 using Xunit;
 
-namespace Tests.Toy
+namespace Tests.ToySignIn
 {
 	// ToyModule (sign-in, push) joined to the TOY SDK and Tapjoy stand-ins through its own handlers.
 	[Collection("Engine")]

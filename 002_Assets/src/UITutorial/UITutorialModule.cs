@@ -11,6 +11,7 @@ using ZenviRen.CardGetScene;
 using System.Collections;
 using EvtaRel;
 using ZenviRen.Presentation;
+using ClientMV.Presentation;
 using ZenviRen.UI.Modal;
 using Sirenix.Utilities;
 

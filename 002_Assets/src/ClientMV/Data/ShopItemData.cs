@@ -14,8 +14,8 @@ namespace ClientMV.Data
         public readonly string DisplayNameKey;
         public readonly string DescriptionKey;
         public readonly string SubTextKey;
-        public readonly string ShopPriceType;
-        public readonly int ShopPrice;
+        public string ShopPriceType; // ToyModule 이 스토어 통화 코드로 바꿉니다
+        public int ShopPrice; // ToyModule 이 스토어 가격으로 바꿉니다
         public readonly float? IAPPrice;
         public readonly string ToyProductId;
         public string ToyLocalPrice; // 스토어에서 받은 현지 가격

@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using ZenviRen.Cutscene;
 using ZenviRen.Data;
 using ZenviRen.Presentation;
+using ClientMV.Presentation;
 using Melvezo;
 using static Melvezo.ToyModule;
 using DG.Tweening;

@@ -6,7 +6,7 @@ using SELRINOR.Network;
 using ClientMV;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using ClientMV.Localization;
+using Language = ClientMV.Localization.Language;
 using ClientMV.Presentation;
 using ClientMV.UI.Modal;
 using ClientMV.UI.Shop;
