@@ -2,26 +2,26 @@ namespace EvtaRel
 {
 	public static class ShopType
 	{
-		public static readonly string Tutorial = "Tutorial";
-		public static readonly string NewArrivals = "NewArrivals";
-		public static readonly string GemRecharge = "GemRecharge";
-		public static readonly string GoldRecharge = "GoldRecharge";
-		public static readonly string SpecialOffer = "SpecialOffer";
-		public static readonly string MonthlyPackage = "MonthlyPackage";
-        public static readonly string SpecialCardDeal = "SpecialCardDeal";
-        public static readonly string PersonalChest = "PersonalChest";
-        public static readonly string PersonalChest_10 = "PersonalChest_10";
-		public static readonly string DailyOffer = "DailyOffer";
-        public static readonly string CardPack = "CardPack";
-        public static readonly string CardPack_10 = "CardPack_10";
-        public static readonly string SpecialOps = "SpecialOps";
-        public static readonly string Trial = "Challenge";
-        public static readonly string Arena = "Arena";
-        public static readonly string RChallenge = "RChallenge";
-        public static readonly string PremiumCardDeal = "PremiumCardDeal";
-        public static readonly string NewSpecialOffer = "NewSpecialOffer";
-        public static readonly string Package = "Package";
-        public static readonly string CardByGold = "CardByGold";
-        public static readonly string DevOnly = "DevOnly";
+		public const string Tutorial = "Tutorial";
+		public const string NewArrivals = "NewArrivals";
+		public const string GemRecharge = "GemRecharge";
+		public const string GoldRecharge = "GoldRecharge";
+		public const string SpecialOffer = "SpecialOffer";
+		public const string MonthlyPackage = "MonthlyPackage";
+        public const string SpecialCardDeal = "SpecialCardDeal";
+        public const string PersonalChest = "PersonalChest";
+        public const string PersonalChest_10 = "PersonalChest_10";
+		public const string DailyOffer = "DailyOffer";
+        public const string CardPack = "CardPack";
+        public const string CardPack_10 = "CardPack_10";
+        public const string SpecialOps = "SpecialOps";
+        public const string Trial = "Challenge";
+        public const string Arena = "Arena";
+        public const string RChallenge = "RChallenge";
+        public const string PremiumCardDeal = "PremiumCardDeal";
+        public const string NewSpecialOffer = "NewSpecialOffer";
+        public const string Package = "Package";
+        public const string CardByGold = "CardByGold";
+        public const string DevOnly = "DevOnly";
 	}
 }

@@ -5,6 +5,8 @@ using SELRINOR.Network;
 using ClientMV;
 using EvtaRel;
 using ClientMV.Protocol;
+using ClientMV.Data;
+using static ClientMV.Data.DB;
 using Newtonsoft.Json;
 using ClientMV.UI.Shop;
 using ClientMV.UI.DeckEditor;
