@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using EvtaRel.Data;
+using static ClientMV.Data.DB;
 using EvtaRel;
 
 namespace ClientMV.DuelScene
