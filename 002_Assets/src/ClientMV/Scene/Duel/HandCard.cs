@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using EvtaRel.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel;
 
 namespace ClientMV.DuelScene
