@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EvtaRel;
-using EvtaRel.Exceptions;
 using IxmeZa;
 using Newtonsoft.Json.Linq;
 

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Modal
 {
-    public class ArenaRewardsPopup : BasePopup
+    public class RankingArenaRewardsPopup : BasePopup
     {
         public class PopupData
         {
@@ -26,6 +26,8 @@ namespace ClientMV.UI.Modal
             public int Lose;
             public int Concede;
             public int ResetScore;
+            public EvtaRel.Duel.DuelType DuelType;
+            public ClientMV.Data.CompetitiveArenaData TierData;
         }
 
         [SceneObject("./Frame/Text_Title")]
@@ -95,6 +97,10 @@ namespace ClientMV.UI.Modal
             titleText.ApplyTranslate(null);
             userNameText.CheckDefaultFont().text = data.UserName;
             rankText.CheckDefaultFont().text = data.Rank.ToString();
+            if (data.TierData != null)
+            {
+                data.Tier = data.TierData.Icon;
+            }
             tierText.CheckDefaultFont().text = data.Tier;
             tierIcon.Set(data.Tier);
             scoreText.SetStringFormatArgs(data.Score);

@@ -2,6 +2,7 @@ namespace ClientMV.DeckEditor
 {
     using ClientMV.Protocol;
     using EvtaRel.Data;
+    using static ClientMV.Data.DB;
 
     public class CardElement
     {
