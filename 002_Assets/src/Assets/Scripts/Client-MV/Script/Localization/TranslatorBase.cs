@@ -1,4 +1,5 @@
 using IxmeZa;
+using Melvezo;
 using UnityEngine;
 
 namespace ClientMV.Localization

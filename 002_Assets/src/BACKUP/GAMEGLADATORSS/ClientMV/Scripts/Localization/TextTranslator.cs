@@ -178,7 +178,7 @@ namespace ClientMV.Localization {
 
             if (font != null) {
                 var fontEnum = FontManager.FindFontEnum(font.name);
-                if (fontEnum == FontEnum.NONE) {   // 등록되지 않은 경우 언어에 따라 변경.
+                if (fontEnum == FontEnum.Default) {   // 등록되지 않은 경우 언어에 따라 변경.
                     text.font = FontManager.FindFont(fontEnum, language);
                 } else {                            // 등록된 경우 지정된 폰트로..
                     text.font = font;
