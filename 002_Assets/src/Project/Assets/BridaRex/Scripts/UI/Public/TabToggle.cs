@@ -9,7 +9,7 @@ namespace ClientMV.UI.Tab
         public void Set(string label, bool isHideLine = false)
         {
             var text = this.transform.FindChildByName<Text>("Text");
-            var translated = LocalizationDataRepository.TranslateText(label);
+            var translated = Data.DB.LocalizationDataRepository.TranslateText(label);
             if (translated.Length > 0)
             {
                 TextTranslatorEx.SetTextTranslator(text, label, new object[0]);

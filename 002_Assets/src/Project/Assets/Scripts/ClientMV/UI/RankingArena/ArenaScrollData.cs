@@ -1,4 +1,3 @@
-using Client.NET;
 using ClientMV.DeckEditor;
 using EvtaRel;
 using EvtaRel.Data;
