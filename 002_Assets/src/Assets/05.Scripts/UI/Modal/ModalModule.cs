@@ -21,6 +21,7 @@ using ClientMV.UI.InfinityMode;
 using ClientMV.UI.SpecialMission;
 using ClientMV.UI.RankingArena;
 using IxmeZa;
+using DeckType = ClientMV.DeckEditor.DeckType;
 
 namespace ClientMV.UI.Modal
 {
@@ -109,6 +110,21 @@ namespace ClientMV.UI.Modal
 			public Action OnClose;
 			public Action OnConfirm;
         }
+
+		public class OpenBlitzTrialStartMessage : MessageBase
+		{
+			public int StageID;
+			public Action OnClose;
+			public Action OnConfirm;
+			public bool IsPresentationOn = true;
+		}
+
+		public class OpenStageDeckDetailPopup : MessageBase
+		{
+			public DuelParameter.DuelType DuelType;
+			public List<DeckData> DeckDataList;
+			public int CurrentIndex;
+		}
 
 		public class OpenOptionMenu : MessageBase
 		{
@@ -1129,6 +1145,19 @@ namespace ClientMV.UI.Modal
 			popup.InitForEventMode(msg.StageID, msg.UseEntranceTicket, msg.OnClose, msg.OnConfirm);
 			popup.Open();
 		}
+
+		[Handler]
+		private void OnHandle(OpenBlitzTrialStartMessage msg)
+		{
+			if (Contains<StageStartPopup>())
+			{
+				return;
+			}
+
+			var popup = Instantiate<StageStartPopup>("Prefabs/UI/StageStartPopup", commonLayer.transform, false, true);
+			popup.InitForOperation(msg.StageID, msg.OnClose, msg.OnConfirm);
+			if (msg.IsPresentationOn) popup.Open();
+		}
 		#endregion
 
 		#region OptionMenus
@@ -1166,6 +1195,18 @@ namespace ClientMV.UI.Modal
 		#endregion
 
 		#region DeckDetailView
+
+		[Handler]
+		void OnHandle(OpenStageDeckDetailPopup msg)
+		{
+			if (Contains<Assets.Scripts.UI.Deck.StageDeckDetailPopup>())
+			{
+				return;
+			}
+
+			var popup = Instantiate<Assets.Scripts.UI.Deck.StageDeckDetailPopup>("Prefabs/UI/StageDeckDetailPopup", commonLayer.transform, false);
+			popup.Initialize(msg.DuelType, msg.DeckDataList, msg.CurrentIndex);
+		}
 
 		[Handler]
 		void OnHandle(OpenDeckDetailViewPopup msg)
