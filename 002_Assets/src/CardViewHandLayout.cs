@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ClientMV.AssetBundle;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using EvtaRel.Data;

@@ -5,7 +5,6 @@ using ClientMV.Sound;
 using ClientMV.Presentation;
 using ClientMV.UI.Modal;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine;
 

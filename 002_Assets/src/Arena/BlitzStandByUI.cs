@@ -3,7 +3,6 @@ using Melvezo;
 using IxmeZa;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using EvtaRel.Duel;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.Localization;
 using static ClientMV.Presentation.SceneTransition;

@@ -5,7 +5,6 @@ using System.Text;
 using Melvezo;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.UI.StateSelector;

@@ -3,7 +3,6 @@ using Melvezo;
 using SELRINOR.Network;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
 using ClientMV.UI.DeckEditor;

@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.ReddotIndicator;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;

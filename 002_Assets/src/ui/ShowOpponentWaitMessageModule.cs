@@ -9,11 +9,9 @@ using ClientMV.UI.MessagePopupModule;
 using EvtaRel.Duel;
 using ClientMV.Protocol;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

@@ -1,5 +1,4 @@
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel.Data;
 using Melvezo;
 using System;

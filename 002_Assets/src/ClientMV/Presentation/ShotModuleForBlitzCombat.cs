@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
 using EvtaRel;

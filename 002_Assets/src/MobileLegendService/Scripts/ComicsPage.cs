@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.Playables;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 namespace ClientMV.Cutscene {
     /// <summary>
     /// 表示漫畫中的一頁。

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using EvtaRel;
 using System.Linq;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

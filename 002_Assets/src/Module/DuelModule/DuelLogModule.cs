@@ -7,7 +7,6 @@ using Melvezo;
 using ClientMV.Presentation;
 using EvtaRel.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using EvtaRel.EpochDateBorder;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using DG.Tweening;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using IxmeZa;
 using ClientMV;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel.Data;
 using EvtaRel.Duel;
 

@@ -4,7 +4,6 @@ using System.Globalization;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using DG.Tweening;
 using Melvezo;

@@ -5,7 +5,6 @@ using System.Linq;
 using ClientMV.AssetBundle;
 using EvtaRel.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using DG.Tweening;

@@ -3,7 +3,6 @@ using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

@@ -4,7 +4,6 @@ using Melvezo;
 using IxmeZa;
 using EvtaRel;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 
 namespace ClientMV.Roguelike

@@ -7,7 +7,6 @@ using EvtaRel.Data;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.Roguelike
 {

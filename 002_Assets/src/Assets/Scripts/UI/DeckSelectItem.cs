@@ -1,6 +1,5 @@
 using System;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
 using ClientMV.UI.Modal;

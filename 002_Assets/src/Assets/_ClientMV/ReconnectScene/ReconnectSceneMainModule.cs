@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Melvezo;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.UI.Modal;
 using static ClientMV.MVStateModule;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;

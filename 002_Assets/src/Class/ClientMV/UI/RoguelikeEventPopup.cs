@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ClientMV.Cutscene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Roguelike;
 using ClientMV.Sound;

@@ -7,7 +7,6 @@ namespace ClientMV.UI.Shop
 	using ClientMV.UI.Modal;
 	using ClientMV.UI.StateSelector;
 	using static ClientMV.Data.DB;
-	using static ClientMV.Data.DB;
 	using EvtaRel.Data;
 	using DG.Tweening;
 	using Melvezo;

@@ -5,7 +5,6 @@ using static ClientMV.MVStateModule;
 using ClientMV.UI;
 using ClientMV.UI.Rank;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 using DrasaBex;
 using ClientMV.UI.Modal;

@@ -9,7 +9,6 @@ namespace ClientMV.UI
     using EvtaRel;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
 
     public class ChestKeyPurchasePopup : BasePopup
     {

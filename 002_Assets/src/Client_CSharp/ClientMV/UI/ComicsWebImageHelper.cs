@@ -1,7 +1,6 @@
 namespace ClientMV.UI
 {
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using ClientMV.Localization;
     using Melvezo;
     using DG.Tweening;

@@ -20,7 +20,6 @@ namespace ClientMV.Cutscene
     using ClientMV.Cutscene.Take.Show;
     using ClientMV.CameraPostEffect;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using ClientMV.DuelScene;
     using ClientMV.Presentation;
     using ClientMV.Sound;

@@ -6,7 +6,6 @@ using ClientMV.UI;
 using ClientMV.DuelScene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel;
 using Melvezo;
 using IxmeZa;

@@ -14,7 +14,6 @@ using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Devtool;
 using ClientMV.Devtool.ProfileModule;
 using ClientMV.Localization;

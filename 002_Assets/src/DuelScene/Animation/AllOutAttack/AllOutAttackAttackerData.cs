@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;

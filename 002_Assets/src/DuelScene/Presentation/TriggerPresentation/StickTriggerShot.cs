@@ -1,7 +1,6 @@
 using ClientMV.DuelScene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using System.Collections.Generic;
 using Melvezo;

@@ -1,7 +1,6 @@
 using System.Linq;
 using Battle;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI.StateSelector;
 using EvtaRel.Data;
 using EvtaRel.Duel;

@@ -13,7 +13,6 @@ using ClientMV.UI.Modal;
 using ClientMV.Cutscene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using SELRINOR.Network;
 using EvtaRel.Duel;
 using Melvezo;

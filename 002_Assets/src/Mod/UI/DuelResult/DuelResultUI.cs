@@ -5,7 +5,6 @@ using System.Text;
 using ClientMV.Cutscene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using static ClientMV.Presentation.SceneTransition;
 using ClientMV.Protocol;

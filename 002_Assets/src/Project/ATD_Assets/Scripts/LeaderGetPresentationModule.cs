@@ -14,7 +14,6 @@ using TemplMV.Data;
 using ClientMV.UI;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.AssetBundle;
 using ClientMV.Battle.BM;

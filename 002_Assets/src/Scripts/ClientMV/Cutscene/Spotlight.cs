@@ -5,7 +5,6 @@ using Melvezo;
 using IxmeZa;
 using ClientMV.UI;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 
 namespace ClientMV.Cutscene

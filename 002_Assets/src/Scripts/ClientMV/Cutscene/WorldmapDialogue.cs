@@ -4,7 +4,6 @@ using DG.Tweening;
 using Melvezo;
 using IxmeZa;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.CommonTools;
 using ClientMV.Localization;
 

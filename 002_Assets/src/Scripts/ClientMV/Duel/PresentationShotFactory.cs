@@ -2,7 +2,6 @@ namespace ClientMV.DuelScene
 {
     using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using ClientMV.Presentation;
     using EvtaRel;
     using EvtaRel.Data;

@@ -11,7 +11,6 @@ using IxmeZa;
 using ClientMV.Cutscene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.CommonTools;
 using ClientMV.Localization;
 using ClientMV.Presentation;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Melvezo;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using UnityEngine;
 using UnityEngine.UI;
 

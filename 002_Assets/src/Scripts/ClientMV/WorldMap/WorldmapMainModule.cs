@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using DG.Tweening;

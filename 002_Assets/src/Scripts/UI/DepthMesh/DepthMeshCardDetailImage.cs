@@ -2,7 +2,6 @@ using EvtaRel;
 using EvtaRel.Data;
 using IxmeZa;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Networking;
 using Melvezo;
 using ClientMV.Presentation;

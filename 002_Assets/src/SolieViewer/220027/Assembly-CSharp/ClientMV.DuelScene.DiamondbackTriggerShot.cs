@@ -3,7 +3,6 @@ using Melvezo;
 using DG.Tweening;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using UnityEngine;
 using EvtaRel.Duel;

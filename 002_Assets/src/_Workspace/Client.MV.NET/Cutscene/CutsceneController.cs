@@ -8,7 +8,6 @@ using EvtaRel.Duel;
 using ClientMV.UI;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Cutscene.Take;
 using ClientMV.DeckTrain;

@@ -6,7 +6,6 @@ namespace ClientMV.UI {
   using System.Linq;
   using ClientMV.AssetBundle;
   using static ClientMV.Data.DB;
-  using static ClientMV.Data.DB;
   using ClientMV.Data;
   using IxmeZa;
   using EvtaRel.Duel;

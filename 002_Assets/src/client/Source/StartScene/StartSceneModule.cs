@@ -9,7 +9,6 @@ using DG.Tweening;
 using Melvezo;
 using ClientMV;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
 using ClientMV.UI;
@@ -24,7 +23,6 @@ using TapjoyUnity;
 
 namespace ClientMV
 {
-    using static ClientMV.Data.DB;
 
     internal class StartSceneModule : Module
     {

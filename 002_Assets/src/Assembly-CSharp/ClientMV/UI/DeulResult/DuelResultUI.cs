@@ -7,7 +7,6 @@ using Melvezo;
 using IxmeZa;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
 using static ClientMV.Presentation.SceneTransition;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Melvezo;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 
 namespace ClientMV.UI.DeulResult

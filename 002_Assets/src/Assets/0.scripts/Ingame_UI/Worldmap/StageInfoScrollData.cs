@@ -10,7 +10,6 @@ using ClientMV.Story;
 using ClientMV.UI.SpecialMission;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 
 using Language = ClientMV.Localization.Language;

@@ -14,7 +14,6 @@ using ClientMV.Data;
 using System.Linq;
 using DrasaBex;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel.Duel;
 using ClientMV.UI.DeckEditor;
 using ClientMV.UI.Friend;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using EvtaRel;
 using EvtaRel.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Sound;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Melvezo;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using IxmeZa;
 using ClientMV.Localization;
 using ClientMV.Sound;

@@ -1,5 +1,4 @@
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using System.Collections.Generic;
 
 using EvtaRel.Duel;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.Protocol.SilvervineRPC;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.Tab;
 using EvtaRel;

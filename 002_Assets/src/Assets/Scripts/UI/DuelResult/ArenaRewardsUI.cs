@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Localization;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI.DeulResult;
 using Melvezo;
 namespace ClientMV.UI.DuelResult

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using DrasaBex;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI.Tab;
 using ClientMV.Protocol;
 using UnityEngine;

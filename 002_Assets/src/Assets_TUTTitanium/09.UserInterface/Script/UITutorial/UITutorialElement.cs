@@ -2,7 +2,6 @@ using System;
 using ClientMV.Cutscene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI.DeckEditor;
 using ClientMV.UI.DeckEditor.DeckEditorMessage;
 using ClientMV.UI.Shop.ShopMessage;

@@ -4,13 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Melvezo;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.AI;
-using static ClientMV.Data.DB;
 using UnityEngine;
 
 namespace ClientMV.DuelScene

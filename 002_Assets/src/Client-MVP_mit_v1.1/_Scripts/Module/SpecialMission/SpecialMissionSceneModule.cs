@@ -4,7 +4,6 @@ using Melvezo;
 using Sirenix.Utilities;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI.SpecialMission;
 
 namespace ClientMV

@@ -1,7 +1,6 @@
 using EvtaRel.Data;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using SELRINOR.Network;

@@ -3,7 +3,6 @@ using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene

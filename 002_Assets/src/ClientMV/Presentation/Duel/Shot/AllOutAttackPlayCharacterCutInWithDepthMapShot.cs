@@ -1,6 +1,5 @@
 using EvtaRel;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using IxmeZa;
 using UnityEngine;

@@ -7,7 +7,6 @@ using UnityEngine;
 using ClientMV.Presentation;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using UnityEngine.UI;
 
 namespace ClientMV.DuelScene

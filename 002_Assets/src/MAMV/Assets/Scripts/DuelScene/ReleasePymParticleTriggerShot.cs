@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Domain;
 using ClientMV.Presentation;
 using UnityEngine;

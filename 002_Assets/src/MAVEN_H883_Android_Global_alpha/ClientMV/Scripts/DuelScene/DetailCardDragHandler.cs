@@ -1,6 +1,5 @@
 using Melvezo;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI;
 using DG.Tweening;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Melvezo;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using UnityEngine;
 
 namespace ClientMV.DuelScene

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using Melvezo;
 using ClientMV.UI.Common;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 

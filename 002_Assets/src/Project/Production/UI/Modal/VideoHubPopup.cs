@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using Melvezo;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using Melvezo;
 using Newtonsoft.Json;
 using UnityEngine;

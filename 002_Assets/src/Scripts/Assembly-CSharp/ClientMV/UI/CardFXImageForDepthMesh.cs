@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -9,7 +9,6 @@ using IxmeZa;
 using UnityEngine.UI;
 using ClientMV.CommonTools;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using UnityEngine.Playables;

@@ -4,7 +4,6 @@ using System.Collections;
 using ClientMV.Protocol;
 using Melvezo;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using EvtaRel.Data;
 using ClientMV.UI;

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 using ClientMV.Localization;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.UI.Guild
 {

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using ClientMV.Protocol;
 using EvtaRel.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.Localization;
 

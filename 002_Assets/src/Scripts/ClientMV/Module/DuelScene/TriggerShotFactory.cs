@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.UI;
 using UnityEngine;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel.Data;
 using ClientMV.Sound;
 

@@ -1,5 +1,4 @@
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using Melvezo;

@@ -5,7 +5,6 @@ using ClientMV.Localization;
 using ClientMV.UI.Modal;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

@@ -4,7 +4,6 @@ using DG.Tweening;
 using UnityEngine;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI;
 using ClientMV.DuelScene;
 using ClientMV.Cutscene;

@@ -6,7 +6,6 @@ using UnityEngine;
 using ClientMV.Data;
 using ClientMV.AssetBundle;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

@@ -2,7 +2,6 @@ using System;
 using EvtaRel;
 using EvtaRel.Duel;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel.Duel.Action;
 using ClientMV.Protocol;
 using EvtaRel.Data;

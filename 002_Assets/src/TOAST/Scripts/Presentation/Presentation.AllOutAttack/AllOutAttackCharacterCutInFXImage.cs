@@ -1,7 +1,6 @@
 using ClientMV.AssetBundle;
 using EvtaRel.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ namespace ClientMV.DeckEditor
     using System.Collections.Generic;
     using UI;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
 
     public class DeckEditorHelper_Elimination : DeckEditorHelper
     {

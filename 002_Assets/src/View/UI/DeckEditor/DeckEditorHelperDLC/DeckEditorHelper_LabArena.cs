@@ -5,7 +5,6 @@ namespace ClientMV.DeckEditor
     using System.Collections.Generic;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using System.Linq;
     using BalanceTool.Sheets;
 

@@ -6,7 +6,6 @@ using EvtaRel.Duel.Objective;
 using EvtaRel.Duel.Scenario;
 using EvtaRel.Duel.Scenario.Condition;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.StageFactory
 {

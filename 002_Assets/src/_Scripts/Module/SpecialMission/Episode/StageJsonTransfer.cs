@@ -11,7 +11,6 @@ using EvtaRel.Duel.Scenario;
 using Melvezo;
 using IxmeZa;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.StageFactory;
 using WaveDataLoader = ClientMV.StageFactory.WaveDataLoader;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.Modal;

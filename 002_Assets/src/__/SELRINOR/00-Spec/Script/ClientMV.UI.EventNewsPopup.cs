@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.Sound;
 using ClientMV.UI;

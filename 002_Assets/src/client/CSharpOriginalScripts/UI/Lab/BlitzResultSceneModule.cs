@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 using IxmeZa;
 using SELRINOR.Network;

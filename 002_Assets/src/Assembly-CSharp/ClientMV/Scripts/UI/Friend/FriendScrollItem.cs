@@ -7,7 +7,6 @@ using static Melvezo.GameSystem;
 using DG.Tweening;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel.Data;
 using ClientMV.Localization;
 using ClientMV.Sound;

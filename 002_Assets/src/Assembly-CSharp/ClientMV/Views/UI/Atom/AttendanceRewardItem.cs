@@ -7,7 +7,6 @@ using UnityEngine.Events;
 using ClientMV.Data;
 using EvtaRel.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using IxmeZa;
 
 namespace ClientMV.UI

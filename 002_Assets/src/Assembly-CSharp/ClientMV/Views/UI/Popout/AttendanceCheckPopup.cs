@@ -2,7 +2,6 @@ using Melvezo;
 using static Melvezo.ToyModule;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using IxmeZa;
 using System.Collections.Generic;

@@ -12,7 +12,6 @@ using ClientMV.Cutscene;
 using ClientMV.DeckEditor;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.Localization;

@@ -4,7 +4,6 @@ using EvtaRel.Data;
 using Melvezo;
 using DG.Tweening;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.UI.DeckEditor;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using ClientMV.Presentation;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel;
 
 using Melvezo;

@@ -9,7 +9,6 @@ using ClientMV.Protocol;
 using ClientMV.DuelScene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV {
     internal class StoryDuelModule : ScenarioDuelModule {

@@ -2,7 +2,6 @@ using System;
 using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using Melvezo;
 using DG.Tweening;

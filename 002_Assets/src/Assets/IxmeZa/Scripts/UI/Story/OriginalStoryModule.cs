@@ -4,7 +4,6 @@ using Melvezo;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using DG.Tweening;
 using ClientMV.Sound;

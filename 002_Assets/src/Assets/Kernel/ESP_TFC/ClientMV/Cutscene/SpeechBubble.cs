@@ -2,7 +2,6 @@ using ClientMV.AssetBundle;
 using EvtaRel.Data;
 using ClientMV.CommonTools;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI;

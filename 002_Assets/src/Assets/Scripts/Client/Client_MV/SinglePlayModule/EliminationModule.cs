@@ -12,7 +12,6 @@ namespace ClientMV
 	using System.Text;
 	using Melvezo;
 	using static ClientMV.Data.DB;
-	using static ClientMV.Data.DB;
 	using UnityEngine;
 	using DrasaBex;
 

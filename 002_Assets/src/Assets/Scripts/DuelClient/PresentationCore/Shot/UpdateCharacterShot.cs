@@ -2,7 +2,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel.Duel.Execution;
 

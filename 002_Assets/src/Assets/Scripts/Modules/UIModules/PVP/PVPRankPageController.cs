@@ -8,7 +8,6 @@ namespace ClientMV.UI.PVP
     using System.Runtime.CompilerServices;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using ClientMV.Protocol;
     using ClientMV.UI;
     using ClientMV.UI.ArenaPreparation;

@@ -2,7 +2,6 @@ using System;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using EvtaRel;
 using EvtaRel.EntranceData;

@@ -2,7 +2,6 @@ using System;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using EvtaRel;

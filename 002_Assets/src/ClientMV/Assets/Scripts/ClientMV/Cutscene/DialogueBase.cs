@@ -12,7 +12,6 @@ using ClientMV.Cutscene.Take;
 using ClientMV.Cutscene.Take.Show;
 using ClientMV.Cutscene.Take.Show.Play;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
 using ClientMV.Presentation;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using EvtaRel.Data;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene

@@ -1,6 +1,5 @@
 using ClientMV.AssetBundle;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using UnityEngine;
 
 namespace ClientMV.Presentation

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;

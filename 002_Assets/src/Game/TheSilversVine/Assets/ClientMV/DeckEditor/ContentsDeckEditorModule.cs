@@ -1,7 +1,6 @@
 using System.Linq;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.UI.DeckEditor;

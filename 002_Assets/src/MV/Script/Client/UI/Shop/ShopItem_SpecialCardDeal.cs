@@ -7,7 +7,6 @@ using EvtaRel;
 using EvtaRel.Data;
 using ClientMV;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI.StateSelector;
 using ClientMV.UI.Shop;
 using ClientMV.Sound;

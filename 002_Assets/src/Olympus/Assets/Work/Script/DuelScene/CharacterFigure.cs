@@ -1,7 +1,6 @@
 using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.GraphicsConfigModule;
 using ClientMV.Presentation;
 using DG.Tweening;

@@ -2,7 +2,6 @@ using System.Collections;
 using DG.Tweening;
 using UnityEngine;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using Melvezo;
 using IxmeZa;
 using ClientMV.UI;

@@ -12,7 +12,6 @@ using UnityEngine.UI;
 using DataTrigger = ClientMV.Data.Trigger;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.CommonTools;
 using ClientMV.AssetBundle;
 using IxmeZa;

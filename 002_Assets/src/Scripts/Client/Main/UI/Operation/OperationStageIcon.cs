@@ -7,7 +7,6 @@ using Sirenix.OdinInspector;
 using IxmeZa;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
 using ClientMV.Localization;

@@ -10,7 +10,6 @@ using ClientMV.AssetBundle;
 using ClientMV.Localization;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using EvtaRel;
 using DG.Tweening;

@@ -6,7 +6,6 @@ using ClientMV.DuelScene;
 using ClientMV.Cutscene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;

@@ -7,7 +7,6 @@ using Melvezo;
 using ClientMV;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;

@@ -3,7 +3,6 @@ namespace ClientMV.DuelScene
     using AssetBundle;
     using System.Collections.Generic;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using Melvezo;
     using IxmeZa;
     using UnityEngine;

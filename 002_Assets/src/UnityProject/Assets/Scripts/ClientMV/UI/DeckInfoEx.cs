@@ -1,7 +1,6 @@
 using EvtaRel;
 using EvtaRel.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using SELRINOR.Network;
 using Melvezo;
 

@@ -10,7 +10,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 
 namespace ClientMV.UI.Rank

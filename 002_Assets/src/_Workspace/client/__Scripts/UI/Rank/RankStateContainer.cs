@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Melvezo;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using Sirenix.OdinInspector;
 using UnityEngine;

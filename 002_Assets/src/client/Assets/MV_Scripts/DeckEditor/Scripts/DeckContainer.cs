@@ -9,7 +9,6 @@ using ClientMV.UI.Modal;
 using static ClientMV.UI.Modal.ModalModule;
 using ClientMV.Localization;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI.StateSelector;
 using ClientMV.Sound;
 using IxmeZa;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Data;
 using System.Collections.Generic;

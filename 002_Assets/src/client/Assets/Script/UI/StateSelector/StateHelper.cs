@@ -3,7 +3,6 @@ using Sirenix.OdinInspector;
 using UnityEngine;
 using System;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using UnityEngine.UI;

@@ -8,7 +8,6 @@ namespace ClientMV.CardGetScene
     using ClientMV.AssetBundle;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using ClientMV.Duel;
     using ClientMV.DuelScene.GyroscopeDetailCard;
     using ClientMV.Presentation;

@@ -6,7 +6,6 @@ namespace ClientMV.DeckEditor
     using System.Collections.Generic;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using ClientMV.Protocol;
     using Melvezo;
 

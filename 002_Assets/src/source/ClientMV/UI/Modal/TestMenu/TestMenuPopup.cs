@@ -18,7 +18,6 @@ using UnityEngine.UI;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.DuelScene;
 using ClientMV.Localization;

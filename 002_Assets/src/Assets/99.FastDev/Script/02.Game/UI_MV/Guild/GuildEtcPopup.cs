@@ -6,7 +6,6 @@ using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using UnityEngine.Events;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.ReddotIndicator;
 
 namespace ClientMV.UI.Guild

@@ -1,5 +1,4 @@
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;

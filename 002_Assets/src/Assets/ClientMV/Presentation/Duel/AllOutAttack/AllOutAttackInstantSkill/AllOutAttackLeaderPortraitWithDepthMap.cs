@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ClientMV;
 using UnityEngine.Playables;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.CommonTools;
 using DG.Tweening;

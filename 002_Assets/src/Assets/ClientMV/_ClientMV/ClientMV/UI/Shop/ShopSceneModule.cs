@@ -1,7 +1,6 @@
 using ClientMV.Data;
 using EvtaRel;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -1,7 +1,6 @@
 using ClientMV.Presentation;
 using EvtaRel;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ClientMV.Presentation;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;

@@ -5,7 +5,6 @@ namespace ClientMV.StageFactory
 	using System.Text;
 	using ClientMV.Data;
 	using static ClientMV.Data.DB;
-	using static ClientMV.Data.DB;
 	using CsvHelper;
 	using EvtaRel;
 	using EvtaRel.Duel;

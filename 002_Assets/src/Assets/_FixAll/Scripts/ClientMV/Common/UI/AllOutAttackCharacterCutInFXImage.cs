@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Sirenix.OdinInspector;
 using EvtaRel.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using IxmeZa;
 

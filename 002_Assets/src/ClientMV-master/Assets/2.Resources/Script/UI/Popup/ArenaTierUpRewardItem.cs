@@ -1,6 +1,5 @@
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ namespace ClientMV.DeckEditor
     using SELRINOR.Network;
     using Newtonsoft.Json;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using ClientMV.Data;
     using System.Collections.Generic;
     using System.Linq;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 
 namespace ClientMV.UI.Guild

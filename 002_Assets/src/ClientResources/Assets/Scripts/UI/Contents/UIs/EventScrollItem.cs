@@ -7,7 +7,6 @@ using ClientMV.Data;
 using Melvezo;
 using System;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using UnityEngine.UI;
 using ClientMV.UI.Modal;

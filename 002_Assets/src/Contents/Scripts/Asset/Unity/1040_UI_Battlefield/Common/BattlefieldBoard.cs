@@ -10,7 +10,6 @@ namespace ClientMV.UI
     using ClientMV.Cutscene;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using ClientMV.DuelScene;
     using ClientMV.DuelScene.Leader;
     using ClientMV.Presentation;

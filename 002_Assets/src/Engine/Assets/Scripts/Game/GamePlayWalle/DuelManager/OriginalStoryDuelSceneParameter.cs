@@ -1,6 +1,5 @@
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using Newtonsoft.Json;
 
 namespace ClientMV.DuelScene

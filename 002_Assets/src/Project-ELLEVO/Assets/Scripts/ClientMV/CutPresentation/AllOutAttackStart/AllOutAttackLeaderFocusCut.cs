@@ -2,7 +2,6 @@ using System;
 using ClientMV.CommonTools;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.AssetBundle;
 using Melvezo;

@@ -1,7 +1,6 @@
 using System;
 using ClientMV.CardGetScene;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using Melvezo;
 using IxmeZa;
 using UnityEngine;

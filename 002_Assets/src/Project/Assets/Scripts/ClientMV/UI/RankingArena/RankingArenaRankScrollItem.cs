@@ -1,6 +1,5 @@
 using Client.NET;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.Localization;
 using static ClientMV.UI.Modal.ModalModule;

@@ -1,5 +1,4 @@
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +16,6 @@ using EvtaRel;
 using EvtaRel.Data;
 
 using IxmeZa;
-using static ClientMV.Data.DB;
 
 /// <summary>
 /// 카드의 비주얼 레이아웃

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Melvezo;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using ClientMV.Localization;
 

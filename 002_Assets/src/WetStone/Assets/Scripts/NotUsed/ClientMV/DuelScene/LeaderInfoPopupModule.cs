@@ -5,7 +5,6 @@ namespace ClientMV.DuelScene
     using ClientMV.AssetBundle;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using ClientMV.Localization;
     using ClientMV.Sound;
     using UnityEngine;

@@ -12,7 +12,6 @@ using ClientMV.Sound;
 using ClientMV.ReddotIndicator;
 using ClientMV.Localization;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using static ClientMV.DuelScene.GyroscopeDetailCard;
 
 namespace ClientMV.UI.DeckEditor

@@ -4,7 +4,6 @@ using System.Linq;
 using Melvezo;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;

@@ -8,7 +8,6 @@ namespace ClientMV.UI.SpecialMission
 	using ClientMV;
 	using ClientMV.Data;
 	using static ClientMV.Data.DB;
-	using static ClientMV.Data.DB;
 	using ClientMV.Protocol;
 	using ClientMV.Localization;
 	using System;

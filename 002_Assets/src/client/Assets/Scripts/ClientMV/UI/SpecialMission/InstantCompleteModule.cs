@@ -11,7 +11,6 @@ namespace ClientMV.UI.SpecialMission
     using EvtaRel.Duel;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using ClientMV.DuelScene;
     using ClientMV.Protocol;
 

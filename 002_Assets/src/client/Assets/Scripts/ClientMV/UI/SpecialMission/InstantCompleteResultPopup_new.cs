@@ -9,7 +9,6 @@ namespace ClientMV.UI.SpecialMission
     using Melvezo;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using static ClientMV.Data.DB;
     using ClientMV.UI.Modal;
     using ClientMV.UI.StateSelector;
     using ClientMV.Localization;

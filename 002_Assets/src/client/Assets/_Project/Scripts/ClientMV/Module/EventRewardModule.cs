@@ -4,7 +4,6 @@ using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using Melvezo;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using DrasaBex;
 using ClientMV.Protocol;
 using ClientMV.UI.Modal;

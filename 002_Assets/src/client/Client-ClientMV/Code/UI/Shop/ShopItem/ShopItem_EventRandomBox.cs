@@ -10,7 +10,6 @@ using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using IxmeZa;
 
 namespace ClientMV.UI.Shop

@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ClientMV.Localization;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using IxmeZa;
 

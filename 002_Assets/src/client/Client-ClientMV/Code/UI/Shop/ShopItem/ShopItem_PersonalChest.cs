@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using ClientMV.Localization;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using IxmeZa;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Sound;

@@ -11,7 +11,6 @@ using ClientMV.Data;
 using ClientMV.UI.Modal;
 using ClientMV.ReddotIndicator;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.UI.InfinityMode
 {

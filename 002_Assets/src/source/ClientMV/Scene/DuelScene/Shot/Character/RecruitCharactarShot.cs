@@ -5,7 +5,6 @@ using EvtaRel.Data;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using System.Linq;
 
 namespace ClientMV.DuelScene

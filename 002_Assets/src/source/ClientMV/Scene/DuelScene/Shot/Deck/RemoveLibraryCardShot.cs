@@ -2,7 +2,6 @@ using EvtaRel;
 using ClientMV.Presentation;
 using EvtaRel.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

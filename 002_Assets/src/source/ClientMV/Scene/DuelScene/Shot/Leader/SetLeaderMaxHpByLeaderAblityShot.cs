@@ -1,7 +1,6 @@
 using EvtaRel;
 using ClientMV.Presentation;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using DG.Tweening;
 using ClientMV.Data;
 using Melvezo;

@@ -3,7 +3,6 @@ using ClientMV.Data;
 using EvtaRel.Data;
 using ClientMV.Presentation;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.DuelScene
 {

@@ -1,7 +1,6 @@
 using ClientMV;
 using ClientMV.AssetBundle;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI;
 using EvtaRel.Data;
 using Melvezo;

@@ -1,6 +1,5 @@
 using ClientMV;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 using ClientMV.UI;
 using ClientMV.UI.StateSelector;

@@ -1,5 +1,4 @@
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using IxmeZa;
 using EvtaRel.Data;
 using ClientMV.Data;

@@ -6,7 +6,6 @@ using ClientMV.CommonTools;
 using ClientMV.Cutscene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using ClientMV.Protocol;

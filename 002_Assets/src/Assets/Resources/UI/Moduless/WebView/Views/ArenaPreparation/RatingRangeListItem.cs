@@ -1,6 +1,5 @@
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using EvtaRel;

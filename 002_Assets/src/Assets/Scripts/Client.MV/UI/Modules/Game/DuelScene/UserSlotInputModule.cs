@@ -1,6 +1,5 @@
 using ClientMV.Cutscene;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI;
 using EvtaRel;

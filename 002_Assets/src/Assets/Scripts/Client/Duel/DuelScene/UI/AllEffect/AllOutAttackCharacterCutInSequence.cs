@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.CommonTools;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
 using Melvezo;

@@ -4,7 +4,6 @@ using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using DG.Tweening;
 using IxmeZa;

@@ -1,6 +1,5 @@
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using Melvezo;
 using GameDataEditor;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using ClientMV.CommonTools;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;

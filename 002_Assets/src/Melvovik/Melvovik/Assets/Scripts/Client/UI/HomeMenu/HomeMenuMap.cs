@@ -15,7 +15,6 @@ using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
 using ClientMV.Protocol;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.DuelScene;
 using ClientMV.CommonTools;

@@ -1,7 +1,6 @@
 using System;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using IxmeZa;

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using EvtaRel.Duel;
 using Melvezo;

@@ -8,8 +8,6 @@ using ClientMV.Protocol;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
 using Newtonsoft.Json;
-using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.UI.Shop;
 using ClientMV.UI.DeckEditor;
 using ClientMV.UI.Modal;

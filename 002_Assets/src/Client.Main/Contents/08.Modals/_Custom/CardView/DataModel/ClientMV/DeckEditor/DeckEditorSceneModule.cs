@@ -10,7 +10,6 @@ using EvtaRel.Data;
 using static Melvezo.ToyModule;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;
 using ClientMV.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using EvtaRel;
 using EvtaRel.Data;

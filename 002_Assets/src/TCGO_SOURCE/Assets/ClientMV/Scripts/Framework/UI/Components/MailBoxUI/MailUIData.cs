@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using DrasaBex;
 using ClientMV.Protocol;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel;
 
 namespace ClientMV.UI

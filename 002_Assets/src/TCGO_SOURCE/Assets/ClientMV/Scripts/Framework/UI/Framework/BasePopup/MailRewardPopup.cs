@@ -9,7 +9,6 @@ using Sirenix.OdinInspector;
 using SELRINOR.Network;
 using ClientMV.UI.Modal;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 

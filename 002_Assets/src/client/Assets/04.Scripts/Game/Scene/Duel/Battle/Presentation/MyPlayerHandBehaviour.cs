@@ -1,7 +1,6 @@
 using ClientMV.CommonTools;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using ClientMV.Sound;

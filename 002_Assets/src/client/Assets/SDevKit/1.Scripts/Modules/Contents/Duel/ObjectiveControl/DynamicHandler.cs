@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using DG.Tweening;

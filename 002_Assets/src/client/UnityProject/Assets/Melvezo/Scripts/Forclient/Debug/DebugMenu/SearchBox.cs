@@ -7,7 +7,6 @@ using Melvezo;
 using ClientMV.Localization;
 using System.Linq;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.DebugMenu
 {

@@ -9,7 +9,6 @@ using EvtaRel.Data;
 using IxmeZa;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.UI.Common;
 using ClientMV.UI.Modal;

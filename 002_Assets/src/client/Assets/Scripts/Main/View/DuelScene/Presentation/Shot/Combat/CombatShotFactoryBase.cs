@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using Melvezo;
 using EvtaRel;
 using EvtaRel.Duel;

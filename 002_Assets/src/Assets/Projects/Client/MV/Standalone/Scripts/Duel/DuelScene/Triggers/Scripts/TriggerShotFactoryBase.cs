@@ -5,7 +5,6 @@ using ClientMV.Data;
 using IxmeZa;
 using ClientMV.Cutscene;
 using static ClientMV.Data.DB;
-using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
