@@ -10,6 +10,7 @@ using EvtaRel.Duel.Execution;
 using Melvezo;
 using UnityEngine;
 using Slot = EvtaRel.Duel.Slot;
+using Character = EvtaRel.Duel.Character;
 
 namespace ClientMV
 {
@@ -67,7 +68,7 @@ namespace ClientMV
                 new InitializeHandCardExecution(handCardIds)
             };
             
-            PresentationInterpreter presentation = GameSystem.ModuleManager.Find<PresentationInterpreter>();
+            IPresentationInterpreter presentation = GameSystem.ModuleManager.Find<IPresentationInterpreter>();
             presentation?.AddPresentation(executions);
         }
 

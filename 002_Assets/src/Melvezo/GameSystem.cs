@@ -187,6 +187,14 @@ namespace Melvezo
 			DelayedMessageQueue.EnqueueDispatch(time, null, msg, filter);
 		}
 
+		/// <summary>
+		/// 다음 Update 에서 디스패치합니다. 다른 스레드의 작업이 끝난 것을 메인 루프에 알릴 때 씁니다.
+		/// </summary>
+		public static void EnqueueDispatch(MessageBase msg, object filter = null)
+		{
+			DelayedMessageQueue.EnqueueDispatch(0, null, msg, filter);
+		}
+
 		#endregion
 
 		#region Frame (InitialExecution, LastExecution)

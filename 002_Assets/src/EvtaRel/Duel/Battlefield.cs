@@ -313,6 +313,20 @@ namespace EvtaRel.Duel
 		}
 
 		/// <summary>
+		/// cardId 의 주위 슬롯 가운데 캐릭터가 없거나 상대 캐릭터가 있는 슬롯들 (그 캐릭터가 옮겨 갈 수 있는 곳)
+		/// </summary>
+		public List<Slot> FindSurroundEnemyAndEmptySlots(int cardId)
+		{
+			var slot = FindSlot(cardId);
+			if (slot == null)
+			{
+				return new List<Slot>();
+			}
+			var controller = slot.GetCharacter().Controller;
+			return GetSurroundSlots(slot.SlotEnum).Where(surround => surround.GetCharacter() == null || surround.GetCharacter().Controller != controller).ToList();
+		}
+
+		/// <summary>
 		/// cardId 의 주위 슬롯 가운데 자원(코스믹 큐브)이 놓인 슬롯들
 		/// </summary>
 		public List<Slot> FindSurroundResourceSlots(int cardId)

@@ -750,6 +750,56 @@ namespace EvtaRel.Duel
 				.Any(line => line.Any(slot => slot.GetCharacter().CardId == cardId));
 		}
 
+		/// <summary>
+		/// playerNo 의 전열 공격이 상대 리더에게 주는 피해: 전열에 든 캐릭터마다 공격력 전부 (TriggerProcessor 의 전열 공격과 같이).
+		/// </summary>
+		private static int GetBattleLineAttackDamage(Duel duel, PlayerNo playerNo)
+		{
+			return GetMatchedSlots(duel, playerNo, true, true, true)
+				.Select(slot => slot.GetCharacter())
+				.Sum(character => character.GetAttack());
+		}
+
+		/// <summary>
+		/// from 의 캐릭터가 to 로 옮겨 간 뒤(to 의 상대 캐릭터는 쓰러진 것으로 봅니다) 그 캐릭터가 든 전열이 생기는지. damage 는 그때 전열 공격의 피해.
+		/// </summary>
+		public static bool CanMakeBattleLineAfterMove(this Duel duel, out int damage, SlotEnum from, SlotEnum to)
+		{
+			damage = 0;
+			var simulated = duel.Clone() as Duel;
+			var mover = simulated.Battlefield.GetSlot(from).GetCharacter();
+			if (mover == null)
+			{
+				return false;
+			}
+			if (simulated.Battlefield.GetSlot(to).GetCharacter() != null)
+			{
+				simulated.Battlefield.RemoveCharacter(to);
+			}
+			simulated.Battlefield.MoveCharacter(from, to);
+			if (IsBattleLineAttackContainsTargetCharacter(simulated, mover.Controller, mover.CardId) == false)
+			{
+				return false;
+			}
+			damage = GetBattleLineAttackDamage(simulated, mover.Controller);
+			return true;
+		}
+
+		/// <summary>
+		/// playerNo 가 cardDesc 를 slotEnum 에 모집한 뒤의 전열 공격 피해 (그 캐릭터가 전열에 들지 않으면 0). duel 을 바꾸므로 복제본을 넘깁니다.
+		/// </summary>
+		public static int GetBattleLineAttackDamageAfterRecruit(Duel duel, PlayerNo playerNo, CardDesc cardDesc, SlotEnum slotEnum)
+		{
+			var cardData = duel.CardFactory.GetCardData(cardDesc);
+			var character = new Character(duel.DuelType, cardDesc, cardData, duel.CardEnhanceTable.EnhanceTable);
+			duel.Battlefield.RecruitCharacter(slotEnum, character, false);
+			if (IsBattleLineAttackContainsTargetCharacter(duel, playerNo, cardDesc.CardId) == false)
+			{
+				return 0;
+			}
+			return GetBattleLineAttackDamage(duel, playerNo);
+		}
+
 		#endregion
 
 		#region 대상 범위

@@ -15,12 +15,21 @@ namespace EvtaRel.Duel.Execution
         [JsonProperty] // 墓場ではなくライブラリに戻っていたら、trueにして保存する
         public readonly bool Replace;
 
+        [JsonProperty] // 손에서 버리는 연출을 할지 (false: 예고 등으로 손을 떠나는 카드)
+        public readonly bool FromHand = true;
+
         [JsonConstructor]
         public DiscardCard(PlayerNo playerNo, List<int> cardIdList, bool replace = false)
         {
             this.PlayerNo = playerNo;
             this.CardIdList = cardIdList;
             this.Replace = replace;
+        }
+
+        public DiscardCard(PlayerNo playerNo, List<int> cardIdList, bool fromHand, bool replace = false)
+            : this(playerNo, cardIdList, replace)
+        {
+            this.FromHand = fromHand;
         }
 
         public override void Execute(Duel duel)

@@ -46,7 +46,7 @@ namespace ClientMV.DuelScene
                 var cardData = duel.CardFactory.GetCardData(card);
                 switch (cardData.cardType)
                 {
-                    case CardType.CharacterCard:
+                    case CardType.MeleeCharacterCard:
                     case CardType.RangeCharacterCard:
                         {
                             foreach (var slot in emptySlots)

@@ -1,26 +1,19 @@
 using Melvezo;
 using SELRINOR.Network;
-using Silvervine.DatabaseReplication.NET.Extend;
-using Silvervine.GameLibrary;
 using Sirenix.OdinInspector;
 using System.Collections.Generic;
 using UnityEngine;
-using ClientMV.RewardType;
 using Silvervine;
 using Silvervine.Client.NET;
 using ClientMV.DuelScene;
-using EvtaRel.ProtocolST;
-using ClientMV.Consts;
 using ClientMV.UI;
 using EvtaRel.Duel.Action;
 using ClientMV.DeckEditor;
 using ClientMV.Protocol;
-using ClientMV.Networks;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
-using MVLab.Extensions;
 using Newtonsoft.Json;
 
 namespace ClientMV

@@ -1,3 +1,4 @@
+using EvtaRel.Data;
 using EvtaRel.Duel.Execution;
 using System.Collections.Generic;
 using Newtonsoft.Json;

@@ -121,7 +121,7 @@ namespace ClientMV
             {
                 return;
             }
-            var presentationInterpreter = (PresentationInterpreter)GameSystem.ModuleManager.Find<PresentationInterpreter>();
+            var presentationInterpreter = GameSystem.ModuleManager.Find<IPresentationInterpreter>();
             AddDuelAction(action, Duel, presentationInterpreter);
         }
 

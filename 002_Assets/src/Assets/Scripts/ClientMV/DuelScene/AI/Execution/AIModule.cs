@@ -3,6 +3,7 @@ using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.AI;
 using Melvezo;
+using static ClientMV.Data.DB;
 using System;
 using System.Collections;
 using System.Collections.Generic;
