@@ -1,0 +1,135 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using EvtaRel;
+using EvtaRel.Duel;
+using EvtaRel.Duel.Action;
+using EvtaRel.Duel.AI;
+using IxmeZa;
+using Melvezo;
+using Xunit;
+using Assert = Xunit.Assert;
+using Leader = EvtaRel.Duel.Leader;
+
+namespace Tests.Duel
+{
+    /// <summary>
+    /// ClientMV.DuelModule creating a duel from the game's data tables (DB) and driving it; the AI's brain (AIBrain) choosing the actions.
+    /// The game's PvE module (PveModule) is not in the build yet, so a DuelModule that runs each action on the duel stands in for it.
+    /// </summary>
+    [Collection("Engine")]
+    public class DuelModuleTests
+    {
+        private class LocalDuelModule : ClientMV.DuelModule
+        {
+            public override void AddDuelAction(IDuelAction action) { Duel.ExecuteAction(action); }
+            public override void GiveUpDuel() { throw new NotSupportedException(); }
+            public override void Finish(ClientMV.Protocol.PVPResult result, Action success, Action failed) { throw new NotSupportedException(); }
+        }
+
+        private static LocalDuelModule StartPveDuel(List<CardInfo> deck)
+        {
+            BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+            DB.PreAssetBundleInit();
+            DB.PostAssetBundleInit();
+            GameSystem.Cleanup();
+            GameSystem.Initialize();
+            // the game's settings use the battle config table (Data/BattleConfig)
+            GameSystem.Config.SetBool("UseBattleConfig", true);
+            var parameter = new DuelParameter(DuelType.PVE, PlayerNo.Player1,
+                new[] { new Leader("PlayerMale01", 20, false), new Leader("PlayerFemale01", 20, false) },
+                new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
+                new[] { new DeckInfo("Mine", "PlayerMale01", deck), new DeckInfo("AI", "PlayerFemale01", deck.ToList()) },
+                new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
+                0, new[] { 0, 0 }, 0, new List<int> { 60 }, false);
+            var module = new LocalDuelModule();
+            GameSystem.RegisterModule(module);
+            module.CreateDuel(parameter);
+            module.StartDuel();
+            return module;
+        }
+
+        // AIModule's way without a thread: sub-routines run inside the routine that yields them
+        private static void Run(IEnumerator routine)
+        {
+            while (routine.MoveNext())
+            {
+                if (routine.Current is IEnumerator sub)
+                {
+                    Run(sub);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheAiBrainPlaysBothSidesOfADuelMadeFromTheGameDataTurnAfterTurn()
+        {
+            var deck = Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 12).ToList();
+            var module = StartPveDuel(deck);
+            var duel = module.Duel;
+            Assert.True(duel.HasFlag(DuelFlag.DuelStarted));
+            // the rules place no resources on the field yet: both sides start with enough for their decks
+            duel.GetPlayer(PlayerNo.Player1).ResourceCount = 24;
+            duel.GetPlayer(PlayerNo.Player2).ResourceCount = 24;
+            var recruited = 0;
+            for (var step = 0; step < 500 && duel.Turn <= 10 && !duel.IsDuelEnd; step++)
+            {
+                if (duel.Phase != Phase.MainPhase)
+                {
+                    module.AddDuelAction(duel.CreateEndPhaseAction(false));
+                    continue;
+                }
+                // AIModule.ProcessAIThink and ProcessAction
+                var aiPlayer = duel.GetAIPlayer(duel.TurnSide);
+                aiPlayer.SetAIScore(DB.AIDataRepository.GetAIScore(aiPlayer.AIMode));
+                var brain = new AIBrain(duel, duel.TurnSide, aiPlayer);
+                Run(brain.Think());
+                var action = brain.SelectedAction;
+                Assert.NotNull(action);
+                aiPlayer.EnqueueAIBestAction(action);
+                Assert.True(module.IsValidAction(action));
+                recruited += action is DuelActionRecruitCharacter ? 1 : 0;
+                module.AddDuelAction(action);
+            }
+
+            // every action the brain chose was valid and played; both sides recruited and the turns went on
+            Assert.True(duel.Turn > 10);
+            Assert.True(recruited >= 10);
+            Assert.NotEmpty(duel.Battlefield.GetCharacterSlots(PlayerNo.Player1));
+            Assert.NotEmpty(duel.Battlefield.GetCharacterSlots(PlayerNo.Player2));
+            GameSystem.Cleanup();
+        }
+
+        [Fact]
+        public void AnEventCardTriggerFromTheTriggerDataDealsTheCardsTriggerValue()
+        {
+            // Data/TriggerData: ThorJaneFoster deals {0} damage to the opponent leader, {0} being its triggerValue1 (1) at every level
+            var module = StartPveDuel(Enumerable.Repeat(new CardInfo("ThorJaneFoster", 1), 12).ToList());
+            var trigger = Assert.Single(DB.TriggerDataRepository.GetTriggerDatas("ThorJaneFoster"));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, trigger.Parameters.Keys.Where(level => level > 0).OrderBy(level => level));
+            Assert.All(trigger.Parameters.Values, parameters => Assert.Equal("1", parameters["Damage"]));
+
+            var duel = module.Duel;
+            for (var i = 0; i < 20 && duel.Phase != Phase.MainPhase; i++)
+            {
+                module.AddDuelAction(duel.CreateEndPhaseAction(false));
+            }
+            var me = duel.TurnSide;
+            var other = me.GetOppositePlayerNo();
+            var card = duel.GetPlayer(me).GetHand().GetCardList().First().CardId;
+            // cost 3: too dear at the start, the module refuses it
+            var use = new DuelActionUseActionCard(me, card, null);
+            Assert.False(module.IsValidAction(use));
+            duel.GetPlayer(me).ResourceCount = 3;
+            Assert.True(module.IsValidAction(use));
+            module.AddDuelAction(use);
+
+            Assert.Equal(19, duel.GetPlayer(other).HP);
+            Assert.NotNull(duel.GetPlayer(me).GetUsedZone().FindCardById(card));
+            GameSystem.Cleanup();
+        }
+    }
+}
