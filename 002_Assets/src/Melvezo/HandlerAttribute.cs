@@ -41,6 +41,16 @@ namespace Melvezo
 		}
 
 		/// <summary>
+		/// 핸들러를 부르는 방식 (Thread: 다른 스레드의 일). 여기서는 어떤 방식이든 디스패치한 곳에서 바로 부릅니다.
+		/// </summary>
+		public ChoreScheme Scheme = ChoreScheme.Default;
+
+		public HandlerAttribute(ChoreScheme scheme)
+		{
+			Scheme = scheme;
+		}
+
+		/// <summary>
 		/// 어떤 디스패치로 불리는지: 메시지(Dispatch), 요청(RequestHandler), 답(ReplyHandler).
 		/// </summary>
 		public virtual DispatchKind Kind
@@ -53,7 +63,7 @@ namespace Melvezo
 		/// </summary>
 		public HandlerDesc Desc
 		{
-			get { return new HandlerDesc((HandlerPriority)Priority, ChoreScheme.Default, Kind); }
+			get { return new HandlerDesc((HandlerPriority)Priority, Scheme, Kind); }
 		}
 	}
 }
