@@ -20,5 +20,7 @@ namespace UnityEngine
 		{
 			isPlaying = false;
 		}
+
+		public AudioClip clip { get; set; }
 	}
 }

@@ -8,5 +8,7 @@ namespace UnityEngine
 		public static float dpi => 96f;
 		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		// the part of the screen no notch or rounded corner covers: the whole display here unless a test sets it.
+		public static Rect safeArea { get; set; } = new Rect(0, 0, width, height);
 	}
 }

@@ -21,6 +21,7 @@ namespace ClientMV.Data
 			CreateSynergyDataRepository();
 			CreateSynergyIconDataRepository();
 			CreateLeaderDataRepository();
+			CreateLeaderSpeechDataRepository();
 			CreatePresentationDataRepository();
 			CreateAIDataRepository();
 			CreateAdvancedArenaDataRepository();
@@ -69,6 +70,7 @@ namespace ClientMV.Data
 		static partial void CreateSynergyDataRepository();
 		static partial void CreateSynergyIconDataRepository();
 		static partial void CreateLeaderDataRepository();
+		static partial void CreateLeaderSpeechDataRepository();
 		static partial void CreatePresentationDataRepository();
 		static partial void CreateAIDataRepository();
 		static partial void CreateAdvancedArenaDataRepository();
