@@ -4,8 +4,6 @@ using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
 using ClientMV.Data;
 using ClientMV.DuelScene;
-using ClientMV.Hangar;
-using ClientMV.Lobby;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;

@@ -9,8 +9,7 @@ using Melvezo;
 using IxmeZa;
 using ClientMV.CameraPostEffect;
 using ClientMV.Cutscene.Take;
-using ClientMV.Cutscene.Take.Show;
-using ClientMV.Cutscene.Take.Show.Play;
+using static ClientMV.Cutscene.Take.Show;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
 using ClientMV.Presentation;
@@ -22,6 +21,7 @@ using ClientMV.Sound;
 using Quaternion = UnityEngine.Quaternion;
 using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
+using Leader = ClientMV.DuelScene.Leader;
 using ClientMV.UI;
 
 namespace ClientMV.Cutscene
