@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using ZenviRen;
-using ZenviRen.Cutscene;
-using ZenviRen.Data;
-using ZenviRen.DuelScene;
-using ZenviRen.Presentation;
+using ClientMV;
+using ClientMV.Cutscene;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;
@@ -13,7 +13,7 @@ using static Melvezo.ToyModule;
 using DG.Tweening;
 using UnityEngine;
 
-namespace ZenviRen
+namespace ClientMV
 {
     public class JoinBattleLineModule : Module
     {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ClientMV.Data;
 using EvtaRel;
+using EpochDateBorder = EvtaRel.EpochDateBorder;
 using Melvezo;
 
 namespace ClientMV

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using ClientMV.Protocol;
+using EvtaRel;
+using Melvezo;
+using SELRINOR.Network;
+using EpochDateBorder = EvtaRel.EpochDateBorder;
+
+namespace ClientMV
+{
+	/// <summary>
+	/// 출석 보상(주간, 월간). 유저 문서의 AttendanceReward 줄로 오늘 보상을 받았는지 알려 주고, 받지 않았으면 출석 팝업을 엽니다.
+	/// 줄의 date 는 마지막으로 보상을 받은 날(BorderAttendance: 현지 시각 6시에 날이 바뀜)입니다.
+	/// </summary>
+	public class AttendanceCheckModule : Module
+	{
+		/// <summary> 출석 팝업의 탭이 바뀌었습니다: 그 탭의 보상 정보를 다시 보냅니다 </summary>
+		public class RefreshCall : MessageBase
+		{
+			public bool IsWeekly;
+		}
+
+		/// <summary> 출석 체크가 열렸습니다(튜토리얼): 받을 보상이 있으면 팝업을 엽니다 </summary>
+		public class AutoRewardCall : MessageBase
+		{
+		}
+
+		[Injection]
+		private ServerDataModule serverData;
+
+		private readonly Dictionary<AttendanceRewardType, AttendanceRewardRow> rows = new Dictionary<AttendanceRewardType, AttendanceRewardRow>();
+
+		public override void OnRegistered()
+		{
+			InitAttendanceData();
+		}
+
+		/// <summary> 유저 문서에서 출석 줄을 다시 읽습니다 </summary>
+		public void InitAttendanceData()
+		{
+			rows.Clear();
+
+			if (serverData == null || serverData.User == null)
+			{
+				return;
+			}
+
+			foreach (AttendanceRewardRow row in serverData.User.AttendanceReward.ReadAll())
+			{
+				rows[row.type] = row;
+			}
+		}
+
+		public bool IsWeeklyRewardReceived()
+		{
+			return IsRewardReceived(AttendanceRewardType.Weekly);
+		}
+
+		public bool IsMonthlyRewardReceived()
+		{
+			return IsRewardReceived(AttendanceRewardType.Monthly);
+		}
+
+		public bool HasNotReceivedReward()
+		{
+			return IsWeeklyRewardReceived() == false || IsMonthlyRewardReceived() == false;
+		}
+
+		[Handler]
+		private void OnHandle(RefreshCall msg)
+		{
+			InitAttendanceData();
+		}
+
+		[Handler]
+		private void OnHandle(AutoRewardCall msg)
+		{
+			InitAttendanceData();
+
+			if (HasNotReceivedReward())
+			{
+				new AttendanceCheckMessage.ShowAttendanceCheckPopup().Dispatch();
+			}
+		}
+
+		// 출석 줄이 없는 보상(기간이 아님)은 받을 것이 없으므로 받은 것으로 봅니다
+		private bool IsRewardReceived(AttendanceRewardType type)
+		{
+			AttendanceRewardRow row;
+			if (rows.TryGetValue(type, out row) == false)
+			{
+				return true;
+			}
+
+			return row.date == Today();
+		}
+
+		private static EpochDate<EpochDateBorder.BorderAttendance> Today()
+		{
+			EpochDateBorder.BorderAttendance border = new EpochDateBorder.BorderAttendance();
+			DateTime now = border.UseUTC ? DateTime.UtcNow : DateTime.Now;
+			DateTime day = (now - border.BorderTime).Date;
+			return EpochDate<EpochDateBorder.BorderAttendance>.FromRawValue((int)(day - new DateTime(1970, 1, 1)).TotalDays);
+		}
+	}
+}
