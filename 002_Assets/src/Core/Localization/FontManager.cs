@@ -17,7 +17,7 @@ namespace ClientMV.Localization
         public static void Initialize()
         {
             isAssetBundleLoaded = true;
-            GetDefaultFont(LocalizationDataRepository.TargetLanguage);
+            GetDefaultFont(DB.LocalizationDataRepository.TargetLanguage);
         }
 
         private static Font FindFontInternal(FontEnum fontEnum, Language language)
@@ -286,7 +286,7 @@ namespace ClientMV.Localization
 
             var fontEnum = FindFontEnum(text.font.name);
             if (fontEnum == BMDOHYEON)
-                text.font = FindFontInternal(fontEnum, LocalizationDataRepository.TargetLanguage);
+                text.font = FindFontInternal(fontEnum, DB.LocalizationDataRepository.TargetLanguage);
 
             return text;
         }
