@@ -18,5 +18,13 @@ namespace Melvezo
 			Filter = filter;
 			return GameSystem.Dispatch(this, filter);
 		}
+
+		/// <summary>
+		/// time 초 뒤에 GameSystem 으로 디스패치합니다.
+		/// </summary>
+		public void DelayedDispatch(float time, object filter = null)
+		{
+			GameSystem.DelayedDispatch(time, this, filter);
+		}
 	}
 }

@@ -11,6 +11,7 @@ using ClientMV;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
 using ClientMV.UI;
+using ClientMV.Localization;
 using ClientMV.Unlock;
 using ClientMV.AssetBundle;
 using ClientMV.Presentation;
