@@ -12,6 +12,7 @@ using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
 using ClientMV.UI;
+using ClientMV.Localization;
 using ClientMV.Unlock;
 using ClientMV.AssetBundle;
 using ClientMV.Presentation;
