@@ -290,9 +290,9 @@ namespace ClientMV.Cutscene
 
         private void ZoomCut()
         {
-            foreach (var cut in cuts)
+            foreach (var eachCut in cuts)
             {
-                cut.FadeOut();
+                eachCut.FadeOut();
             }
 
             cuts[currentCutIndex].FadeIn();

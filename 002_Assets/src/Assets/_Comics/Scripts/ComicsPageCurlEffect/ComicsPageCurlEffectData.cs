@@ -1,5 +1,5 @@
 using UnityEngine;
-using ClientMV.Presentation.Transition;
+using static ClientMV.Presentation.Transition;
 
 namespace ClientMV.Cutscene
 {

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Melvezo;
 using ClientMV.Presentation;
-using ClientMV.Presentation.Transition;
+using static ClientMV.Presentation.Transition;
 using ClientMV.Sound;
 
 namespace ClientMV.Cutscene

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Melvezo;
 
 namespace ClientMV.Cutscene
 {
