@@ -8,11 +8,11 @@ namespace ClientMV.Presentation
         private float slomoEndTime;
         private float slomoDuration;
 
-        public SlomoTimeCalculator(float slomoStartTime, float slomoEndTime, float slomoDuration)
+        public SlomoTimeCalculator(float slomoStartTime, float slomoEndTime, float totalDuration)
         {
             this.slomoStartTime = slomoStartTime;
             this.slomoEndTime = slomoEndTime;
-            this.slomoDuration = slomoDuration;
+            this.slomoDuration = totalDuration;
             this.Initialize();
         }
 

@@ -183,6 +183,12 @@ namespace ClientMV.Presentation
         public EvtaRel.Duel.Condition Condition;
     }
 
+    public class SetCharacterGradientMessage : CardIdMessageBase
+    {
+        public Character.GradientType GradientType;
+        public bool IsTurnOn;
+    }
+
     public class PlayExhaustedPresentationMessage : CardIdMessageBase
     {
         public bool IsTurnOn;
@@ -485,6 +491,15 @@ namespace ClientMV.Presentation
         public bool IsReUsable;
         public int AIPenaltyAddStatRatioAIPenalty;
         public EvtaRel.Duel.RecruitOption Option;
+    }
+
+    public class ShowCenterCardFromLibraryMessage : PlayerMessageBase
+    {
+        public CardDesc CardToShow;
+        public bool IsRemove;
+        public float? RemoveDelay;
+        public Action<GameObject> OnInitialize;
+        public Action OnComplete;
     }
 
     public class PlayCutsceneMessage : PresentationMessageBase

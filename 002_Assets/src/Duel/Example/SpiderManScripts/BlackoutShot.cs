@@ -1,4 +1,5 @@
 using ClientMV.Data;
+using ClientMV.Presentation;
 using Melvezo;
 using System.Collections.Generic;
 

@@ -19,7 +19,7 @@ namespace ClientMV.DuelScene
 			SelectRestAttackers();
 			SlotEnums = attackers.Select(attacker => attacker.SlotEnum).ToList();
 			FormationID = new AllOutAttackFormationID(SlotEnums);
-			AllOutAttackFormationRepository.GetFormation(FormationID);
+			Formation = Data.DB.AllOutAttackFormationRepository.GetFormation(FormationID);
 		}
 
 		public List<T> CombatResults

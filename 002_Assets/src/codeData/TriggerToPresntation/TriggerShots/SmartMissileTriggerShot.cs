@@ -1,5 +1,6 @@
 using ClientMV;
 using ClientMV.Data;
+using ClientMV.Presentation;
 using ClientMV.DuelScene;
 using System.Collections.Generic;
 

@@ -1,5 +1,6 @@
 using ClientMV;
 using ClientMV.DuelScene;
+using ClientMV.Presentation;
 using System.Collections.Generic;
 
 namespace ClientMV.DuelScene

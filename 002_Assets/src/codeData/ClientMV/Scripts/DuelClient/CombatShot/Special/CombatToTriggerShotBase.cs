@@ -12,11 +12,11 @@ namespace ClientMV.DuelScene
 
         private Slot from;
 
-        private CombatShotFactoryBase.DataType dataType;
+        private CombatDataType dataType;
         private bool playDefenderEffect;
 
         #region Public Methods
-        public CombatToTriggerShotBase(Slot from, List<Slot> targets, CombatShotFactoryBase.DataType dataType, bool playDefenderEffect = true)
+        public CombatToTriggerShotBase(Slot from, List<Slot> targets, CombatDataType dataType, bool playDefenderEffect = true)
         {
             this.targets = targets;
             this.from = from;
