@@ -37,6 +37,7 @@ namespace ClientMV.Data
 			CreateCardRenewalDataRepository();
 			CreateCensoredWordDataRepository();
 			CreateCollectionDataRepository();
+			CreateCompetitiveArenaDataRepository();
 			CreateCutsceneDataRepository();
 			CreateDuelPVPTierDataRepository();
 			CreateDuelSceneParameterDataRepository();
@@ -55,6 +56,7 @@ namespace ClientMV.Data
 			CreateShopItemDataRepository();
 			CreateSpecialMissionDataManager();
 			CreateSubObjectiveDataRepository();
+			CreateSubscriptionDataRepository();
 			CreateTipSentenceDataRepository();
 			CreateTitleDataRepository();
 			CreateTurnByCosmicFragmentDataRepository();
@@ -85,6 +87,7 @@ namespace ClientMV.Data
 		static partial void CreateCardRenewalDataRepository();
 		static partial void CreateCensoredWordDataRepository();
 		static partial void CreateCollectionDataRepository();
+		static partial void CreateCompetitiveArenaDataRepository();
 		static partial void CreateCutsceneDataRepository();
 		static partial void CreateDuelPVPTierDataRepository();
 		static partial void CreateDuelSceneParameterDataRepository();
@@ -103,6 +106,7 @@ namespace ClientMV.Data
 		static partial void CreateShopItemDataRepository();
 		static partial void CreateSpecialMissionDataManager();
 		static partial void CreateSubObjectiveDataRepository();
+		static partial void CreateSubscriptionDataRepository();
 		static partial void CreateTipSentenceDataRepository();
 		static partial void CreateTitleDataRepository();
 		static partial void CreateTurnByCosmicFragmentDataRepository();

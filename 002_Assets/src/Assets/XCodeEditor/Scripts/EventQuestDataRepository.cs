@@ -4,7 +4,6 @@ using System.Linq;
 using IxmeZa;
 using EvtaRel;
 using EvtaRel.Duel;
-using EvtaRel.Skill;
 using EvtaRel.Data;
 using Timestamp = System.Int64;
 

@@ -5,8 +5,6 @@ using IxmeZa;
 using SELRINOR.Network;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using Silvervine.DatabaseReplication;
-using Silvervine.DatabaseReplication.NET;
 using System.Collections.Generic;
 using System.Linq;
 

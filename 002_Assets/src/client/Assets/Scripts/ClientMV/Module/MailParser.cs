@@ -1,4 +1,5 @@
 using ClientMV.UI;
+using static ClientMV.Data.DB;
 using System.Collections.Generic;
 using System.Linq;
 

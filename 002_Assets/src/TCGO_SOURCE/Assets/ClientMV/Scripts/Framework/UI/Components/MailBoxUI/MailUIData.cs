@@ -190,7 +190,7 @@ namespace ClientMV.UI
 
             if (productType == ProductType.Deck.ToString())
             {
-                var initialDeck = InitialDeckDataRepository.Get(productName);
+                var initialDeck = ClientMV.Data.DB.InitialDeckDataRepository.Get(productName);
                 if (initialDeck != null)
                 {
                     var deckName = initialDeck.DisplayNameKey;
