@@ -28,6 +28,7 @@ namespace ClientMV.Data
 			CreateAllOutAttackSequenceDataRepository();
 			CreateBattleConfigDataRepository();
 			CreateBlitzArenaDataRepository();
+			CreateBlitzModeDataRepository();
 			CreateBlitzPVPTierDataRepository();
 			CreateBlitzTrialDataManager();
 			CreateBlitzTriggerDataRepository();
@@ -42,6 +43,7 @@ namespace ClientMV.Data
 			CreateDuelPVPTierDataRepository();
 			CreateDuelSceneParameterDataRepository();
 			CreateEliminationTierDataRepository();
+			CreateEventModeDataRepository();
 			CreateEventQuestDataRepository();
 			CreateGuildDataRepository();
 			CreateInfinityModeDataRepository();
@@ -78,6 +80,7 @@ namespace ClientMV.Data
 		static partial void CreateAllOutAttackSequenceDataRepository();
 		static partial void CreateBattleConfigDataRepository();
 		static partial void CreateBlitzArenaDataRepository();
+		static partial void CreateBlitzModeDataRepository();
 		static partial void CreateBlitzPVPTierDataRepository();
 		static partial void CreateBlitzTrialDataManager();
 		static partial void CreateBlitzTriggerDataRepository();
@@ -92,6 +95,7 @@ namespace ClientMV.Data
 		static partial void CreateDuelPVPTierDataRepository();
 		static partial void CreateDuelSceneParameterDataRepository();
 		static partial void CreateEliminationTierDataRepository();
+		static partial void CreateEventModeDataRepository();
 		static partial void CreateEventQuestDataRepository();
 		static partial void CreateGuildDataRepository();
 		static partial void CreateInfinityModeDataRepository();
