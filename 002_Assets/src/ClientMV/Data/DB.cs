@@ -29,6 +29,7 @@ namespace ClientMV.Data
 			CreateAllOutAttackSequenceDataRepository();
 			CreateBattleConfigDataRepository();
 			CreateBlitzArenaDataRepository();
+			CreateBlitzModeDataRepository();
 			CreateBlitzPVPTierDataRepository();
 			CreateBlitzTrialDataManager();
 			CreateBlitzTriggerDataRepository();
@@ -38,10 +39,12 @@ namespace ClientMV.Data
 			CreateCardRenewalDataRepository();
 			CreateCensoredWordDataRepository();
 			CreateCollectionDataRepository();
+			CreateCompetitiveArenaDataRepository();
 			CreateCutsceneDataRepository();
 			CreateDuelPVPTierDataRepository();
 			CreateDuelSceneParameterDataRepository();
 			CreateEliminationTierDataRepository();
+			CreateEventModeDataRepository();
 			CreateEventQuestDataRepository();
 			CreateGuildDataRepository();
 			CreateInfinityModeDataRepository();
@@ -56,6 +59,7 @@ namespace ClientMV.Data
 			CreateShopItemDataRepository();
 			CreateSpecialMissionDataManager();
 			CreateSubObjectiveDataRepository();
+			CreateSubscriptionDataRepository();
 			CreateTipSentenceDataRepository();
 			CreateTitleDataRepository();
 			CreateTurnByCosmicFragmentDataRepository();
@@ -78,6 +82,7 @@ namespace ClientMV.Data
 		static partial void CreateAllOutAttackSequenceDataRepository();
 		static partial void CreateBattleConfigDataRepository();
 		static partial void CreateBlitzArenaDataRepository();
+		static partial void CreateBlitzModeDataRepository();
 		static partial void CreateBlitzPVPTierDataRepository();
 		static partial void CreateBlitzTrialDataManager();
 		static partial void CreateBlitzTriggerDataRepository();
@@ -87,10 +92,12 @@ namespace ClientMV.Data
 		static partial void CreateCardRenewalDataRepository();
 		static partial void CreateCensoredWordDataRepository();
 		static partial void CreateCollectionDataRepository();
+		static partial void CreateCompetitiveArenaDataRepository();
 		static partial void CreateCutsceneDataRepository();
 		static partial void CreateDuelPVPTierDataRepository();
 		static partial void CreateDuelSceneParameterDataRepository();
 		static partial void CreateEliminationTierDataRepository();
+		static partial void CreateEventModeDataRepository();
 		static partial void CreateEventQuestDataRepository();
 		static partial void CreateGuildDataRepository();
 		static partial void CreateInfinityModeDataRepository();
@@ -105,6 +112,7 @@ namespace ClientMV.Data
 		static partial void CreateShopItemDataRepository();
 		static partial void CreateSpecialMissionDataManager();
 		static partial void CreateSubObjectiveDataRepository();
+		static partial void CreateSubscriptionDataRepository();
 		static partial void CreateTipSentenceDataRepository();
 		static partial void CreateTitleDataRepository();
 		static partial void CreateTurnByCosmicFragmentDataRepository();
