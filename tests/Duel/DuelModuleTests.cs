@@ -18,7 +18,8 @@ namespace Tests.Duel
 {
     /// <summary>
     /// ClientMV.DuelModule creating a duel from the game's data tables (DB) and driving it; the AI's brain (AIBrain) choosing the actions.
-    /// The game's PvE module (PveModule) is not in the build yet, so a DuelModule that runs each action on the duel stands in for it.
+    /// The game's PvE module (PveModule) is not in the build yet (it waits on ScoreboardController, whose file waits on StateSelector_V3,
+    /// the presentation messages and BattlefieldModule), so a DuelModule that runs each action on the duel stands in for it.
     /// </summary>
     [Collection("Engine")]
     public class DuelModuleTests
@@ -30,7 +31,7 @@ namespace Tests.Duel
             public override void Finish(ClientMV.Protocol.PVPResult result, Action success, Action failed) { throw new NotSupportedException(); }
         }
 
-        private static LocalDuelModule StartPveDuel(List<CardInfo> deck)
+        private static LocalDuelModule StartPveDuel(List<CardInfo> deck, int initialResource = 0, int initialFieldResource = 0)
         {
             BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
             DB.PreAssetBundleInit();
@@ -44,7 +45,7 @@ namespace Tests.Duel
                 new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
                 new[] { new DeckInfo("Mine", "PlayerMale01", deck), new DeckInfo("AI", "PlayerFemale01", deck.ToList()) },
                 new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
-                0, new[] { 0, 0 }, 0, new List<int> { 60 }, false);
+                0, new[] { initialResource, initialResource }, initialFieldResource, new List<int> { 60 }, false);
             var module = new LocalDuelModule();
             GameSystem.RegisterModule(module);
             module.CreateDuel(parameter);
@@ -68,14 +69,17 @@ namespace Tests.Duel
         public void TheAiBrainPlaysBothSidesOfADuelMadeFromTheGameDataTurnAfterTurn()
         {
             var deck = Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 12).ToList();
-            var module = StartPveDuel(deck);
+            // the campaign stages' start: 3 resources in hand (InitialResourceDefault), 2 on the field
+            var module = StartPveDuel(deck, 3, 2);
             var duel = module.Duel;
             Assert.True(duel.HasFlag(DuelFlag.DuelStarted));
-            // the rules place no resources on the field yet: both sides start with enough for their decks
-            duel.GetPlayer(PlayerNo.Player1).ResourceCount = 24;
-            duel.GetPlayer(PlayerNo.Player2).ResourceCount = 24;
+            Assert.Equal(3, duel.GetPlayer(PlayerNo.Player1).ResourceCount);
+            Assert.Equal(3, duel.GetPlayer(PlayerNo.Player2).ResourceCount);
+            var cubes = 0;
+            duel.Battlefield.ForEachSlot(slot => cubes += slot.SlotConditions.OfType<CosmicCubeCondition>().Count());
+            Assert.Equal(2, cubes);
             var recruited = 0;
-            for (var step = 0; step < 500 && duel.Turn <= 10 && !duel.IsDuelEnd; step++)
+            for (var step = 0; step < 1000 && duel.Turn <= 20 && !duel.IsDuelEnd; step++)
             {
                 if (duel.Phase != Phase.MainPhase)
                 {
@@ -95,9 +99,10 @@ namespace Tests.Duel
                 module.AddDuelAction(action);
             }
 
-            // every action the brain chose was valid and played; both sides recruited and the turns went on
-            Assert.True(duel.Turn > 10);
-            Assert.True(recruited >= 10);
+            // every action the brain chose was valid and played; the turns went on and both sides recruited
+            // more than their starting resources pay for: they picked up the resources dropped on the field
+            Assert.True(duel.Turn > 20);
+            Assert.True(recruited > 6);
             Assert.NotEmpty(duel.Battlefield.GetCharacterSlots(PlayerNo.Player1));
             Assert.NotEmpty(duel.Battlefield.GetCharacterSlots(PlayerNo.Player2));
             GameSystem.Cleanup();

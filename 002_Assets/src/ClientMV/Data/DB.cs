@@ -60,6 +60,7 @@ namespace ClientMV.Data
 			CreateTitleDataRepository();
 			CreateTurnByCosmicFragmentDataRepository();
 			CreateTutorialDataRepository();
+			CreateTurnTime();
 			IsInitialized = true;
 		}
 
@@ -109,5 +110,6 @@ namespace ClientMV.Data
 		static partial void CreateTitleDataRepository();
 		static partial void CreateTurnByCosmicFragmentDataRepository();
 		static partial void CreateTutorialDataRepository();
+		static partial void CreateTurnTime();
 	}
 }

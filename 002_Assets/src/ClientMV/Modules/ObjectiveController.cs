@@ -16,7 +16,6 @@ using DB = ClientMV.Data.DB;
 using Duel = EvtaRel.Duel.Duel;
 using DuelFlag = EvtaRel.Duel.DuelFlag;
 using DuelType = EvtaRel.Duel.DuelType;
-using Shot = Melvezo.Shot;
 using Sound = ClientMV.Sound;
 using TextTranslator = ClientMV.Localization.TextTranslator;
 using Presentation = ClientMV.Presentation;

@@ -52,5 +52,11 @@ namespace EvtaRel.Duel
       }
       return false;
     }
+
+    // 개발용 듀얼 행동(카드 뽑기, 손패 채우기 ...)을 쓸 수 있는 듀얼인지: 기록된 듀얼을 다시 보는 리플레이만
+    public static bool IsDebugUsable(this DuelType duelType)
+    {
+      return duelType == DuelType.Replay;
+    }
   }
 }

@@ -11,6 +11,7 @@ namespace Melvezo
         Disable,
         Hide,
         None,
+        On = Enable,
     }
     #endregion
 }

@@ -45,6 +45,26 @@ namespace EvtaRel.Duel.Action
 				executions.Add(new ShowOpponentLeader());
 			}
 			executions.Add(new ShowOpponentInitialDraw());
+
+			// 시작 자원: 플레이어마다 손에 드는 자원(InitialPlayerResource), 필드에 놓이는 자원(InitialFieldResource, 큐브 하나에 하나씩)
+			if (duel.InitialPlayerResource != null)
+			{
+				foreach (var pn in Duel.GetPlayerNoList())
+				{
+					var count = duel.InitialPlayerResource[(int)pn];
+					executions.Add(new SetPlayerResourceCount(pn, count, count - duel.GetPlayer(pn).ResourceCount));
+				}
+			}
+			var simulated = duel.Clone() as Duel;
+			for (var i = 0; i < duel.InitialFieldResource; i++)
+			{
+				var dropExecutions = DuelCalculator.CreateDropCosmicCubeExecutions(simulated, PlayerNo.Neutral, 1);
+				foreach (var execution in dropExecutions)
+				{
+					execution.Execute(simulated);
+				}
+				executions.AddRange(dropExecutions);
+			}
 			executions.Add(new SetDuelTimerStartTime(DateTime.UtcNow));
 			executions.Add(new SetTurn(1));
 			executions.Add(new SetTurnSide(PlayerNo.Player1));

@@ -48,7 +48,7 @@ namespace ClientMV.DuelScene
         /// </summary>
         public static DuelParameter Create(DuelType          type,
                                            PlayerNo          myPlayerNo,
-                                           Leader[]          leaders,
+                                           EvtaRel.Duel.Leader[] leaders,
                                            int[]             hps,
                                            int[]             maxHps,
                                            int[]             levels,
