@@ -64,6 +64,7 @@ namespace ClientMV.Data
 			CreateTitleDataRepository();
 			CreateTurnByCosmicFragmentDataRepository();
 			CreateTutorialDataRepository();
+			CreateTurnTime();
 			IsInitialized = true;
 		}
 
@@ -117,5 +118,6 @@ namespace ClientMV.Data
 		static partial void CreateTitleDataRepository();
 		static partial void CreateTurnByCosmicFragmentDataRepository();
 		static partial void CreateTutorialDataRepository();
+		static partial void CreateTurnTime();
 	}
 }
