@@ -3,6 +3,7 @@ using ClientMV.Protocol;
 using UnityEngine;
 using EvtaRel;
 using EvtaRel.Duel;
+using DuelType = EvtaRel.Duel.DuelType;
 using System.Collections.Generic;
 using ClientMV.Data;
 

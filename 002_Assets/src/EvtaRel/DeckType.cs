@@ -10,6 +10,7 @@ namespace EvtaRel
 		public static readonly DeckType Laboratory_Arena = new DeckType("Laboratory_Arena");
 		public static readonly DeckType Blitz = new DeckType("Blitz");
 		public static readonly DeckType Elimination = new DeckType("Elimination");
+		public static readonly DeckType Lab = new DeckType("Lab");
 
 		private DeckType(string name) : base(name) { }
 	}

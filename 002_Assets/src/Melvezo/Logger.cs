@@ -93,6 +93,11 @@ namespace Melvezo
 			}
 		}
 
+		public void Log(LogSource source, object channel, Exception e)
+		{
+			Log(source, LogLevel.Error, channel, e.Message, e.StackTrace);
+		}
+
 		public void LogError(object channel, string message)
 		{
 			Log(LogSource.DebugSystem, LogLevel.Error, channel, message, null);

@@ -6,10 +6,8 @@ using ClientMV.UI.Modal;
 using ClientMV.Protocol;
 using Melvezo;
 using static ClientMV.Data.DB;
-using ClientMV.UI.Toast;
 using ClientMV.UI;
 using Newtonsoft.Json;
-using MVStateModule = ClientMV.GameManager.MVStateModule;
 using EvtaRel;
 using ClientMV.DeckEditor;
 using ClientMV.DuelScene;
@@ -294,7 +292,7 @@ namespace ClientMV
                 case DeckType.Laboratory_Arena:
                     DB.CommonConstants.TryGetValue("CardTestArenaLeaderHPDefault", out baseHp);
                     // data
-                    var leaderData = LeaderDataRepository.Find(leaderName);
+                    var leaderData = DB.LeaderDataRepository.Find(leaderName);
                     baseHp += leaderData.DefaultHp;
                     break;
                 
@@ -317,7 +315,7 @@ namespace ClientMV
                     baseHp += healthBonus;
                 
                     // data
-                    var defaultLeaderData = LeaderDataRepository.Find(leaderName);
+                    var defaultLeaderData = DB.LeaderDataRepository.Find(leaderName);
                     baseHp += defaultLeaderData.DefaultHp;
                     break;
             }
@@ -414,6 +412,11 @@ namespace ClientMV
             }
 
             return null;
+        }
+
+        public DeckInfo GetDeckInfoByIndex(int index)
+        {
+            return GetDeckInfo(index);
         }
 
         private DeckInfo GetDeckInfo(int index)

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using ClientMV.UI.DeckEditor.DeckEditorMessage;
 using EvtaRel.Data;
-using EvtaRel.DeckInfoExtension;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
