@@ -4,6 +4,7 @@ using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using IxmeZa;
 using Melvezo;
+using ClientMV.UI;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -15,7 +15,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 using UnityObject = UnityEngine.Object;
-using MVUIInputModule;
+using static MVUIInputModule;
 using ClientMV.Sound;
 using SELRINOR.Network;
 using ClientMV.UI;

@@ -7,8 +7,6 @@ using EvtaRel.Data;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using Melvezo;
-using MVDatabaseReplication;
-using MVStateModule;
 using SELRINOR.Network;
 
 namespace ClientMV

@@ -1,6 +1,5 @@
 using Melvezo;
 using SELRINOR.Network;
-using Silvervine.DatabaseReplication.NET.Extend;
 using Silvervine.GameLibrary;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using ClientMV.Data.Json;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;

@@ -5,6 +5,7 @@ using EvtaRel.Duel;
 using System;
 using System.Collections;
 using Melvezo;
+using ClientMV.UI;
 using DrasaBex;
 using UnityEngine;
 using UnityEngine.UI;

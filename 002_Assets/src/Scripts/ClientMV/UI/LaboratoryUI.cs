@@ -1,5 +1,6 @@
 using EvtaRel.Duel;
 using Melvezo;
+using ClientMV.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using ClientMV.Data;
 using Melvezo;
 using IxmeZa;
-using Silvervine.DatabaseReplication;
 using UnityEngine;
 
 namespace ClientMV.Data

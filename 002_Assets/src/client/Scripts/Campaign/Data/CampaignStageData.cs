@@ -2,8 +2,6 @@ using EvtaRel;
 using Melvezo;
 using SELRINOR.Network;
 using Newtonsoft.Json;
-using Silvervine.DatabaseReplication;
-using Silvervine.DatabaseReplication.NET;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -4,8 +4,6 @@ using IxmeZa;
 using SELRINOR.Network;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Silvervine.DatabaseReplication;
-using Silvervine.DatabaseReplication.NET;
 using System;
 using System.Collections.Generic;
 using System.Linq;

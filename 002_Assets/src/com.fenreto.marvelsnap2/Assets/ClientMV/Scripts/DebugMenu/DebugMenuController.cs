@@ -6,7 +6,7 @@ using ClientMV.UI;
 using ClientMV.AssetBundle;
 using EvtaRel;
 using EvtaRel.Duel;
-using MVUIInputModule;
+using static MVUIInputModule;
 using IxmeZa;
 using IxmeZa.UI.Touch;
 using DarkTonic.MasterAudio;

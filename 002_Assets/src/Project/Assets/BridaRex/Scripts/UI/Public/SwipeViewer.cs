@@ -6,6 +6,7 @@ using DG.Tweening;
 using Sirenix.OdinInspector;
 using UnityEngine.EventSystems;
 using Melvezo;
+using ClientMV.UI;
 
 public class SwipeViewer : MVUIPartBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {

@@ -1,7 +1,6 @@
 using ClientMV.Data;
 using static ClientMV.Data.DB;
 using Melvezo;
-using GameDataEditor;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,6 +1,5 @@
 using ClientMV.Localization;
 using Melvezo;
-using GameDataEditor;
 using System;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,6 +1,5 @@
 using ClientMV.Data;
 using Melvezo;
-using GameDataEditor;
 using System;
 using System.Collections.Generic;
 using System.Linq;

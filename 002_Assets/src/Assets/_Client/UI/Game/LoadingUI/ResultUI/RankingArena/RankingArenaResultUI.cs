@@ -1,7 +1,6 @@
 using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
-using GameDataEditor;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,0 +1,7 @@
+namespace Melvezo
+{
+	public partial class KeyDataComponent
+	{
+		public KeyData Data = new KeyData();
+	}
+}
