@@ -185,5 +185,13 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Quaternion q && Equals(q);
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
 		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
+
+		public void ToAngleAxis(out float angle, out Vector3 axis)
+		{
+			float cw = Mathf.Clamp(w, -1f, 1f);
+			angle = 2f * Mathf.Acos(cw) * Mathf.Rad2Deg;
+			float s = Mathf.Sqrt(1f - cw * cw);
+			axis = s < 0.0001f ? new Vector3(1f, 0f, 0f) : new Vector3(x / s, y / s, z / s);
+		}
 	}
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using Melvezo;
+using ZenviRen;
 
 namespace ClientMV
 {

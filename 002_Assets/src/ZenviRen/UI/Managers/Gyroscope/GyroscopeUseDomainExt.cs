@@ -1,3 +1,5 @@
+using ClientMV;
+
 namespace ZenviRen {
     public static class GyroscopeUseDomainExt
     {
