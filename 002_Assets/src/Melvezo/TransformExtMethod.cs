@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
@@ -144,6 +145,56 @@ namespace Melvezo
 			Vector3 min = other.InverseTransformPoint(rectTransform.TransformPoint(rect.min));
 			Vector3 max = other.InverseTransformPoint(rectTransform.TransformPoint(rect.max));
 			return Rect.MinMaxRect(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y), Mathf.Max(min.x, max.x), Mathf.Max(min.y, max.y));
+		}
+
+		/// <summary>
+		/// 바로 아래 자식들 가운데 T 가 붙은 것들(꺼진 자식 포함, 자식 순서대로).
+		/// </summary>
+		public static List<T> FindChilds<T>(this Transform tr) where T : Component
+		{
+			var result = new List<T>();
+			for (int i = 0; i < tr.childCount; ++i)
+			{
+				T found = tr.GetChild(i).GetComponent<T>();
+				if (found != null)
+				{
+					result.Add(found);
+				}
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// 오브젝트에 붙은 어시스턴트들의 MessageReceiver 를 바꿉니다. (풀에 돌려보낼 때 null 로 씻어냅니다)
+		/// </summary>
+		public static bool SetReceiver(this Transform tr, object receiver)
+		{
+			return UnityAssistant.SetReceiver(tr, receiver);
+		}
+
+		/// <summary>
+		/// 부모 공간에서 사각형 가장자리의 위치 (x: 왼쪽, y: 아래, z: 오른쪽, w: 위).
+		/// </summary>
+		public static Vector4 GetEdgePositions(this RectTransform rectTransform)
+		{
+			Rect rect = rectTransform.rect;
+			Vector3 position = rectTransform.localPosition;
+			Vector3 scale = rectTransform.localScale;
+			return new Vector4(
+				position.x + rect.xMin * scale.x,
+				position.y + rect.yMin * scale.y,
+				position.x + rect.xMax * scale.x,
+				position.y + rect.yMax * scale.y);
+		}
+
+		/// <summary>
+		/// 월드 공간에서 사각형의 크기 (부모들의 스케일까지 곱한 크기).
+		/// </summary>
+		public static Vector2 GetWorldSize(this RectTransform rectTransform)
+		{
+			Vector2 size = rectTransform.rect.size;
+			Vector3 scale = rectTransform.lossyScale;
+			return new Vector2(size.x * scale.x, size.y * scale.y);
 		}
 	}
 }

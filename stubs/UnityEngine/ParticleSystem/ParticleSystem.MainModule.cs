@@ -23,6 +23,10 @@ namespace UnityEngine
 			public MinMaxGradient startColor { get => system.StartColor; set => system.StartColor = value; }
 
 			public bool useUnscaledTime { get => system.UseUnscaledTime; set => system.UseUnscaledTime = value; }
+
+			public MinMaxCurve startDelay { get => system.StartDelay; set => system.StartDelay = value; }
+
+			public MinMaxCurve startLifetime { get => system.StartLifetime; set => system.StartLifetime = value; }
 		}
 	}
 }

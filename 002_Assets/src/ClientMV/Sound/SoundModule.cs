@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using Melvezo;
@@ -134,6 +135,36 @@ namespace ClientMV.Sound
         public void PlaySoundByLaneAndForget(string groupName, MusicLane lane, float delay = 0f)
         {
             PlaySoundByLane(groupName, lane, delay);
+        }
+
+        /// <summary>
+        /// LoadSoundGroups 의 코루틴 판: 그룹들이 Master Audio 에 다 올라갈 때까지 기다립니다.
+        /// </summary>
+        public IEnumerator LoadSoundGroupsAsync(string keyword, string[] groupNames)
+        {
+            LoadSoundGroups(keyword, groupNames);
+            foreach (var groupName in groupNames)
+            {
+                while (!string.IsNullOrEmpty(groupName) && !MasterAudio.SoundGroupExists(groupName))
+                    yield return null;
+            }
+        }
+
+        /// <summary>
+        /// 월드 위치가 화면(메인 카메라)의 왼쪽, 가운데, 오른쪽 가운데 어느 삼분의 일에 있는지로 줄을 정합니다.
+        /// </summary>
+        public static MusicLane CalculateLaneByPosition(Vector3 position)
+        {
+            var camera = Camera.main;
+            if (camera == null)
+                return MusicLane.Center;
+
+            var x = camera.WorldToViewportPoint(position).x;
+            if (x < 1f / 3f)
+                return MusicLane.Left;
+            if (x > 2f / 3f)
+                return MusicLane.Right;
+            return MusicLane.Center;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using Debug = UnityEngine.Debug;
 

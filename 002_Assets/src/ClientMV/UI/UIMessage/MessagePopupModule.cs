@@ -1,3 +1,4 @@
+using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
 
