@@ -5,7 +5,7 @@ using ParticleSystem = UnityEngine.ParticleSystem;
 namespace ClientMV.DuelScene
 {
     // EffectPolisherProcessor 의 필드들: 다듬기 전 파티클 설정(되돌릴 때 씀)과 파티클 최소치 설정
-    public partial class EffectPolisherProcessor
+    public partial class EffectPolisherProcessor : MonoBehaviour
     {
         /// <summary>
         /// 켜질 때 그래픽 설정과 상관없이 파티클 최소치를 지킬지.
