@@ -78,19 +78,20 @@ namespace GameServer
             }
         }
 
-        // A mail with a parcel, rows as ParcelOutput keeps them: ["card", name, count] or ["money", moneyType, amount].
+        // A mail with a parcel still to deliver (parcelInput; the client lists mails whose parcelOutput is empty),
+        // rows as the parcel keeps them: ["card", name, count] or ["money", moneyType, amount].
         // MailRow's fields in wire order: templateMsg, customMsg, parcelOutput, creationTime, parcelInput, customMsgTitle, expireTime.
         public void AddMail(string title, string message, List<string[]> parcel)
         {
-            string parcelOutput = parcel == null ? null : new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
-            Document.Add(MailTypeId, null, null, message, parcelOutput, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), null, title, null);
+            string parcelInput = parcel == null ? null : new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+            Document.Add(MailTypeId, null, null, message, null, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), parcelInput, title, null);
         }
 
         // Mail.DeliverParcel: the mail's parcel goes to the user (cards and money only) and the mail is removed.
         public void DeliverMail(long rowId)
         {
             ServerDocument.Row mail = Row(MailTypeId, rowId);
-            List<string[]> parcel = mail.Fields[2] == null ? new List<string[]>() : JObject.Parse((string)mail.Fields[2])["Data"].ToObject<List<string[]>>();
+            List<string[]> parcel = mail.Fields[4] == null ? new List<string[]>() : JObject.Parse((string)mail.Fields[4])["Data"].ToObject<List<string[]>>();
             foreach (string[] item in parcel)
             {
                 if (item[0] != "card" && item[0] != "money")

@@ -26,11 +26,6 @@ namespace Tests.Data
 			DB.PostAssetBundleInit();
 		}
 
-		// MailRow wire order: templateMsg, customMsg, parcelOutput, creationTime, parcelInput, customMsgTitle, expireTime
-		private static void AddMail(UserState user, string title, string message, string parcelInput)
-		{
-			user.Document.Add(UserState.MailTypeId, null, null, message, null, Now, parcelInput, title, null);
-		}
 
 		// ReceiptRow wire order: templateMsg, parcelOutput, creationTime, expireTime
 		private static void AddReceipt(UserState user, string templateMsg, string parcelOutput)
@@ -42,9 +37,9 @@ namespace Tests.Data
 		public void MailsOfTheUserDocumentBecomeMailUIDataWithTheirRewards()
 		{
 			var user = new UserState(7, "tester", 3);
-			AddMail(user, "Gift", "For you",
-				"{\"Data\":[[\"card\",\"SpiderManPeterParker\",\"2\"],[\"money\",\"Gold\",\"300\"],[\"card\",\"SpiderManPeterParker\",\"1\"]]}");
-			user.AddMail("Delivered", "parcel already given", new List<string[]> { new[] { "money", "Gold", "5" } });
+			user.AddMail("Gift", "For you", new List<string[]> { new[] { "card", "SpiderManPeterParker", "2" }, new[] { "money", "Gold", "300" }, new[] { "card", "SpiderManPeterParker", "1" } });
+			// MailRow wire order: templateMsg, customMsg, parcelOutput, creationTime, parcelInput, customMsgTitle, expireTime
+			user.Document.Add(UserState.MailTypeId, null, null, "parcel already given", "{\"Data\":[[\"money\",\"Gold\",\"5\"]]}", Now, null, "Delivered", null);
 			var data = new ServerDataModule();
 			var mail = new MailModule();
 			using (var net = new Connected(user, data, mail))
