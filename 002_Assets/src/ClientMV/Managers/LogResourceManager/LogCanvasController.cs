@@ -148,7 +148,7 @@ namespace ClientMV
 
         void AddLog(string log)
         {
-            var go = UnityEngine.Object.Instantiate(logText, Content);
+            var go = Instantiate(logText, Content);
             go.GetComponent<Text>().text = log;
         }
 
