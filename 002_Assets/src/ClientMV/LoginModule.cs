@@ -13,9 +13,6 @@ namespace ClientMV
 	/// </summary>
 	internal class LoginModule : Module
 	{
-		// 튜토리얼의 마지막 캠페인 스테이지 (TutorialModule, AlertGoalPopup 과 같은 값)
-		private const int LAST_TUTORIAL_STAGE = 100002;
-
 		/// <summary>
 		/// 로그인 요청. 실패하면 FailReason 은 "코드[:인자...]" 형식입니다 (NO_SUCH_USER: 유저가 아직 만들어지지 않음).
 		/// 답을 받은 쪽이 다음 장면을 준비한 뒤 FinishLogin() 을 부르면 LoginSuccessMessage 가 나갑니다.
@@ -66,7 +63,7 @@ namespace ClientMV
 
 			req.UserID = account.userId;
 			req.UserName = account.userName;
-			req.IsTutorialEnd = LastFinishedCampaignStage(serverData.User) >= LAST_TUTORIAL_STAGE;
+			req.IsTutorialEnd = LastFinishedCampaignStage(serverData.User) >= AssetBundle.AssetBundleModule.LastStageOfTutorial;
 			req.FinishLogin = () => new LoginSuccessMessage().Dispatch();
 			IsLoggedIn = true;
 			yield return Exit.ReplyResult(req, true);
