@@ -1,11 +1,11 @@
 using EvtaRel;
-using DB;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace ClientMV.Data
 {
+    using static ClientMV.Data.DB;
     public class DailyMissionItem : UI.IScrollItemData
     {
         public readonly DailyMissionData Data;

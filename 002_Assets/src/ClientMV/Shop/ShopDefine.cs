@@ -1,4 +1,3 @@
-using EvtaRel.Shop;
 using Newtonsoft.Json;
 using UnityEngine;
 

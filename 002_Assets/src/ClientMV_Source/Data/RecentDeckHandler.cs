@@ -1,6 +1,5 @@
 using UnityEngine;
 using Newtonsoft.Json;
-using DrasaBex.Data;
 using Melvezo;
 
 namespace ClientMV

@@ -1,6 +1,5 @@
 using EvtaRel;
 using EvtaRel.Duel;
-using EvtaRel.Duel.Event;
 using EvtaRel.Duel.Objective;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Execution;

@@ -1,10 +1,7 @@
 using System;
 using AssetBundleModule = ClientMV.AssetBundle.AssetBundleModule;
 using DBModule = ClientMV.Data.DB;
-using DataTable = Melvezo.DataTable;
 using Melvezo;
-using ClientMV.Data.DT;
-using ClientMV.Data.DT.Types;
 using ClientMV.Localization;
 using UnityEngine;
 using UnityEngine.UI;

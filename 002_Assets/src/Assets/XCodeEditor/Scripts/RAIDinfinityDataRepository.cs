@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Melvezo;
 using EvtaRel.Duel;
+using ClientMV.Data;
 using Newtonsoft.Json;
 
 namespace ClientMV

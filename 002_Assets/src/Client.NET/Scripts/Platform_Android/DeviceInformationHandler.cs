@@ -1,5 +1,4 @@
 using Melvezo;
-using Melvezo.Core.AssistContent.Logging;
 using UnityEngine;
 
 namespace ClientMV

@@ -3,7 +3,7 @@ using System;
 namespace ClientMV.Data
 {
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = true)]
-    public class CardNameClassMatchAttribute : Attribute
+    public class CardNameClassMatchAttribute : System.Attribute
     {
         public CardNameClassMatchAttribute(string cardName, Type classType)
         {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Newtonsoft.Json;
-using DB;
 
 namespace ClientMV.Data
 {

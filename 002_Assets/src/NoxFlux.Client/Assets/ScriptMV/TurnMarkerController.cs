@@ -8,7 +8,6 @@ using Melvezo;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using EvtaRel.View.Duel.Presentation;
 using UnityEngine;
 using UnityEngine.Playables;
 using ClientMV.DuelScene;

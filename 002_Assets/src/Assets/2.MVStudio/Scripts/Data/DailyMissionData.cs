@@ -1,6 +1,6 @@
 using ClientMV.Protocol;
 using EvtaRel;
-using MVStateModule;
+using static ClientMV.MVStateModule;
 using Newtonsoft.Json;
 
 namespace ClientMV.Data

@@ -1,5 +1,4 @@
 using ClientMV.Presentation;
-using ClientMV.Presentation.EffectSequence;
 
 namespace ClientMV
 {

@@ -1,4 +1,3 @@
-using ClientMV.UI.Panels.Duel;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using System.Linq;
 using static ClientMV.Data.DB;
-using ClientMV.UI.Shop.ShopMessage;
+using static ClientMV.UI.Shop.ShopMessage;
 using Melvezo;
 
 namespace ClientMV

@@ -9,6 +9,7 @@ using IxmeZa;
 using SELRINOR.Network;
 using Newtonsoft.Json;
 using ClientMV.Protocol;
+using EpochDateBorder = EvtaRel.EpochDateBorder;
 
 namespace ClientMV.Data
 {

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Melvezo;
-using Melvezo.HttpModule;
+using static Melvezo.HttpModule;
 using UnityEngine;
-using Localization = ClientMV.Data.DB.LocalizationDataRepository;
 
 namespace ClientMV
 {
@@ -23,12 +22,12 @@ namespace ClientMV
 #if UNITY_ANDROID && !UNITY_EDITOR
         public void PrepareNotificationString()
         {
-            localizeStringDict = $"Text/Push/AssetDownload/NotificationChannelProgress|{Localization.TranslateText("Text/Push/AssetDownload/NotificationChannelProgress")}\n"
-                               + $"Text/Push/AssetDownload/NotificationChannelComplete|{Localization.TranslateText("Text/Push/AssetDownload/NotificationChannelComplete")}\n"
-                               + $"Text/Push/AssetDownload/ContentName|{Localization.TranslateText("Text/Push/AssetDownload/ContentName")}\n"
-                               + $"Text/Push/AssetDownload/DownloadComplete|{Localization.TranslateText("Text/Push/AssetDownload/DownloadComplete")}\n"
-                               + $"Text/Push/AssetDownload/DownloadFailed|{Localization.TranslateText("Text/Push/AssetDownload/DownloadFailed")}\n"
-                               + $"Text/Push/AssetDownload/DownloadProgress|{Localization.TranslateText("Text/Push/AssetDownload/DownloadProgress")}";
+            localizeStringDict = $"Text/Push/AssetDownload/NotificationChannelProgress|{Data.DB.LocalizationDataRepository.TranslateText("Text/Push/AssetDownload/NotificationChannelProgress")}\n"
+                               + $"Text/Push/AssetDownload/NotificationChannelComplete|{Data.DB.LocalizationDataRepository.TranslateText("Text/Push/AssetDownload/NotificationChannelComplete")}\n"
+                               + $"Text/Push/AssetDownload/ContentName|{Data.DB.LocalizationDataRepository.TranslateText("Text/Push/AssetDownload/ContentName")}\n"
+                               + $"Text/Push/AssetDownload/DownloadComplete|{Data.DB.LocalizationDataRepository.TranslateText("Text/Push/AssetDownload/DownloadComplete")}\n"
+                               + $"Text/Push/AssetDownload/DownloadFailed|{Data.DB.LocalizationDataRepository.TranslateText("Text/Push/AssetDownload/DownloadFailed")}\n"
+                               + $"Text/Push/AssetDownload/DownloadProgress|{Data.DB.LocalizationDataRepository.TranslateText("Text/Push/AssetDownload/DownloadProgress")}";
 
             AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");

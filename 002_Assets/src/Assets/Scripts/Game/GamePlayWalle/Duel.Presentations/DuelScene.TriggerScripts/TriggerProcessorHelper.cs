@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
-using EvtaRel.Duel.Trigger;
 
 namespace ClientMV
 {

@@ -7,7 +7,7 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Scenario;
 using EvtaRel.Data;
-using MVStateModule;
+using static ClientMV.MVStateModule;
 using Melvezo;
 using SELRINOR.Network;
 using static Melvezo.ToyModule;
