@@ -62,6 +62,44 @@ namespace ClientMV
 			public string ShopType;
 		}
 
+		public class SwitchToEventMode : MessageBase
+		{
+			public string EventName;
+			public string StageGroupId;
+			public bool IsDailyEvent;
+		}
+
+		public class SwitchToSpecialMission : MessageBase
+		{
+			public int? StageId;
+		}
+
+		/// <summary> 만화 장면(SceneName)을 보여 줍니다. 다 보면 NextAction (없으면 월드맵) </summary>
+		public class SwitchToCampaignComics : MessageBase
+		{
+			public string SceneName;
+			public int ComicsStageID;
+			public Action NextAction;
+		}
+
+		/// <summary> 저장해 둔 듀얼을 전투 장면에서 이어서 합니다 </summary>
+		public class SwitchToRecoverDuel : MessageBase
+		{
+			public EvtaRel.Duel.Duel Duel;
+			public DuelScene.DuelSceneParameter DuelSceneParameter;
+			public EvtaRel.Duel.Scenario.Scenario Scenario;
+		}
+
+		/// <summary> 기록해 둔 듀얼을 처음부터 기록된 행동대로 다시 봅니다 </summary>
+		public class SwitchToReplayDuel : MessageBase
+		{
+			public List<EvtaRel.Duel.ObserveAction> Actions;
+			public EvtaRel.Duel.DuelParameter DuelParameter;
+			public DuelScene.DuelSceneParameter DuelSceneParameter;
+			public bool IsObserveModeShowHand;
+			public EvtaRel.Duel.Hand Hand;
+		}
+
 		/// <summary> 상태의 장면을 다 불러왔습니다 </summary>
 		public class StateSwitchComplete : MessageBase
 		{
@@ -144,6 +182,49 @@ namespace ClientMV
 		}
 
 		[Handler]
+		private void OnHandle(SwitchToEventMode msg)
+		{
+			Switch(msg.IsDailyEvent ? State.EventModeDaily : State.EventMode);
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToSpecialMission msg)
+		{
+			Switch(State.SpecialMission);
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToCampaignComics msg)
+		{
+			Switch(State.CampaignComics);
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToRecoverDuel msg)
+		{
+			Switch(State.Duel, () =>
+			{
+				GameSystem.FindModule<DuelModule>().SetDuel(msg.Duel);
+				GameSystem.FindModule<DuelScene.DuelSceneMainModule>().RecoverDuel(msg.Duel.MyPlayerNo, msg.DuelSceneParameter, msg.Scenario);
+			});
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToReplayDuel msg)
+		{
+			Switch(State.Duel, () =>
+			{
+				DuelModule duelModule = GameSystem.FindModule<DuelModule>();
+				duelModule.CreateDuel(msg.DuelParameter);
+				GameSystem.FindModule<DuelScene.DuelSceneMainModule>().StartDuel(msg.DuelParameter.MyPlayerNo, msg.DuelSceneParameter);
+				foreach (EvtaRel.Duel.ObserveAction action in msg.Actions)
+				{
+					duelModule.AddDuelAction(action.Action);
+				}
+			});
+		}
+
+		[Handler]
 		private void OnHandle(AddHistory msg)
 		{
 			GetHistory(CurrentState).Add(msg);
@@ -176,7 +257,7 @@ namespace ClientMV
 			return history;
 		}
 
-		private void Switch(State state)
+		private void Switch(State state, Action onSwitched = null)
 		{
 			Debug.Log("MVStateModule: " + CurrentState + " -> " + state);
 			CurrentState = state;
@@ -191,6 +272,7 @@ namespace ClientMV
 				{
 					history.Action?.Invoke();
 				}
+				onSwitched?.Invoke();
 				new StateSwitchComplete { State = state }.Dispatch();
 			});
 		}

@@ -11,7 +11,7 @@ namespace Melvezo
 		}
 
 		/// <returns>파일이 없으면 null</returns>
-		public static string ReadAllText(string path)
+		public static string ReadAllText(this string path)
 		{
 			return File.Exists(path) ? File.ReadAllText(path) : null;
 		}

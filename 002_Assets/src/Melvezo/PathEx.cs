@@ -7,7 +7,7 @@ namespace Melvezo
 		/// <summary>
 		/// 두 경로를 '/' 로 잇습니다.
 		/// </summary>
-		public static string Combine(string path1, string path2)
+		public static string Combine(this string path1, string path2)
 		{
 			return UnityPath.Combine(path1, path2);
 		}

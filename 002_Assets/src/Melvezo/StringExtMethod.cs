@@ -133,5 +133,13 @@ namespace Melvezo
 			right = s.Substring(index + 1).Trim();
 			return true;
 		}
+
+		/// <summary>
+		/// 왼쪽에서 length 글자.
+		/// </summary>
+		public static string FromLeft(this string s, int length)
+		{
+			return s.Substring(0, length);
+		}
 	}
 }

@@ -196,5 +196,15 @@ namespace Melvezo
 			Vector3 scale = rectTransform.lossyScale;
 			return new Vector2(size.x * scale.x, size.y * scale.y);
 		}
+
+		/// <summary>
+		/// localScale 의 x 만 바꿉니다.
+		/// </summary>
+		public static void SetLocalScaleX(this Transform tr, float x)
+		{
+			Vector3 scale = tr.localScale;
+			scale.x = x;
+			tr.localScale = scale;
+		}
 	}
 }

@@ -33,6 +33,11 @@ namespace ClientMV.DuelScene
 
 		public EvtaRel.CardDesc Card { get; set; }
 
+		/// <summary>
+		/// 置かれているスロット（Slot.Link / Unlink が設定する）
+		/// </summary>
+		public Slot Slot { get; set; }
+
 		public bool IsSelected { get; private set; }
 
 		public void TurnOnSelectedGlow()

@@ -8,18 +8,20 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DG.Tweening;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
 using ClientMV.Worldmap;
 using ClientMV.Localization;
+using ZenviRen.Data;
 using Melvezo;
 using ClientMV;
 using Newtonsoft.Json;
 
 namespace ClientMV.Unlock
 {
+    using static ClientMV.Data.DB;
+
     /// <summary>
     /// 기능별 언락을 담당하는 모듈
     /// </summary>

@@ -92,7 +92,7 @@ namespace ClientMV.Data
         {
             int lastClearStageID = 0;
 
-            StoryModule.GetMaxFinishedQuery query = new StoryModule.GetMaxFinishedQuery(DuelParameter.DuelType.OriginalStory, StageDifficulty.Normal);
+            StoryHistoryModule.GetMaxFinishedQuery query = new StoryHistoryModule.GetMaxFinishedQuery(DuelType.OriginalStory, StageDifficulty.Normal);
             if (query.Query() && query.LastID != -1)
             {
                 lastClearStageID = query.LastID;

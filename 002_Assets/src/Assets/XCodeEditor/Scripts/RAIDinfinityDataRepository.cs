@@ -122,7 +122,7 @@ namespace ClientMV
 
         public InfinityStageData()
         {
-			ClearData = new StageClearData(0);
+			ClearData = new Data.StageClearData(0);
 		}
 
 	}
@@ -161,7 +161,7 @@ namespace ClientMV
 			}
             else
             {
-				infinityStageDatas.First().Value.ClearData.State = StageState.ToClear;
+				infinityStageDatas.First().Value.ClearData.State = Data.StageState.ToClear;
 				return;
 			}
 
@@ -170,18 +170,18 @@ namespace ClientMV
             {
 				if(stage.Value.ID <= lastFinishedStageId)
                 {
-					stage.Value.ClearData.State = StageState.Cleared;
+					stage.Value.ClearData.State = Data.StageState.Cleared;
 					continue;
 				}
 
 				if (!findToClear)
 				{
-					stage.Value.ClearData.State = StageState.ToClear;
+					stage.Value.ClearData.State = Data.StageState.ToClear;
 					findToClear = true;
 				}
 				else
                 {
-					stage.Value.ClearData.State = StageState.NotCleared;
+					stage.Value.ClearData.State = Data.StageState.NotCleared;
 				}
 			}
         }
@@ -276,7 +276,7 @@ namespace ClientMV
             {
 				var stage = GetStageData(i);
 
-				if(stage.ClearData.State == StageState.Cleared)
+				if(stage.ClearData.State == Data.StageState.Cleared)
 				{
 					clearStageCount++;
 				}

@@ -3,5 +3,6 @@ using UnityEngine;
 public enum GifCaptureMode
 {
 	Ratio,
-	Pixel
+	Pixel,
+	Area
 }

@@ -118,7 +118,7 @@ namespace ZenviRen.Data
             }
         }
 
-        public static IndicatorData ConvertUnlockFeatureToIndicatorData(string sceneName)
+        public static IndicatorData ConvertUnlockFeatureToIndicatorData(this string sceneName)
         {
             switch (sceneName)
             {

@@ -20,6 +20,13 @@ using EvtaRel.Duel.Scenario;
 using EvtaRel.Duel.Scenario.Condition;
 using EvtaRel.Duel.Objective;
 using EvtaRel.Snapshot;
+using Hand = EvtaRel.Duel.Hand;
+using Slot = EvtaRel.Duel.Slot;
+using Character = EvtaRel.Duel.Character;
+using UsedZone = EvtaRel.Duel.UsedZone;
+using Battlefield = EvtaRel.Duel.Battlefield;
+using TriggerData = EvtaRel.Data.TriggerData;
+using ScoreCase = EvtaRel.Duel.AI.ScoreCase;
 
 namespace ClientMV
 {

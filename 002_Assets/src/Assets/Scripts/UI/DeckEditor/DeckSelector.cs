@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using EvtaRel.Data;
 using Melvezo;
 using UnityEngine;
@@ -8,6 +7,8 @@ using UnityEngine.UI;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
+
     public class DeckData
     {
         public List<CardData> CardDataList;

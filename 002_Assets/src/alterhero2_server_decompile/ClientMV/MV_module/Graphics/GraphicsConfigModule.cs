@@ -266,6 +266,8 @@ namespace ClientMV
         {
             public GraphicsConfigModule.ConfigType ConfigType;
             public GraphicsConfigModule.ConfigValue ConfigValue;
+
+            public GraphicsConfigModule.QualityOption CurrentQuality => ConfigValue.GetValueQualityOption();
         }
 
         public class GraphicsConfigQuery : QueryBase

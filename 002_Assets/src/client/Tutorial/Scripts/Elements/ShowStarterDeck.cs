@@ -14,7 +14,7 @@ namespace ClientMV
 
 		public override void Parse()
 		{
-			var deckData = InitialDeckDataRepository.Get("StarterDeck");
+			var deckData = Data.DB.InitialDeckDataRepository.Get("StarterDeck");
 
 			new BuyDeckItemCall
 			{

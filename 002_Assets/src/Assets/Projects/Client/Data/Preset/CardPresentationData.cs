@@ -153,6 +153,9 @@ namespace ClientMV.Data
         [ToggleGroupBegin(ToggleActive.WhenFalse)]
         public bool UseDefault { get; private set; }
 
+        [LineHeader("원거리 공격"), JsonProperty]
+        public RangeCommonData RangeCommonData { get; private set; }
+
         [LineHeader("캐릭터 등장")]
         public CharacterAppear Appear { get; private set; }
 
@@ -345,6 +348,9 @@ namespace ClientMV.Data
         [Visible("CardType.RangeCharacterCard")]
         [JsonProperty]
         public LeaderPresentationData LeaderPresentationData { get; private set; }
+
+        [LineHeader("리더 원거리 공격"), JsonProperty]
+        public RangeData RangeData { get; private set; }
 
         private CardPresentationData GetDefault()
         {

@@ -120,7 +120,7 @@ namespace ClientMV.Data
         {
 			get
             {
-				return new EvtaRel.DayOfWeeks(RareRequestSunday, RareRequestMonday, RareRequestTuesday, RareRequestWednesday, RareRequestThursday, RareRequestFriday, RareRequestSaturday);
+				return EvtaRel.DayOfWeeksExtMethod.Of(RareRequestSunday, RareRequestMonday, RareRequestTuesday, RareRequestWednesday, RareRequestThursday, RareRequestFriday, RareRequestSaturday);
             }
         }
 

@@ -65,5 +65,15 @@ namespace ClientMV.UI.StateSelector
             }
         }
         #endregion
+
+        /// <summary>
+        /// 상태 이름. Set(nameof(Status.Show)) 처럼 넘깁니다.
+        /// </summary>
+        public enum Status
+        {
+            Show,
+            MyTurn,
+            OpponentTurn,
+        }
     }
 }

@@ -81,7 +81,7 @@ namespace ClientMV
             var exceptZero = binderList.Except(orderedZero);
             candidatedList.AddRange(exceptZero.Where(x => !x.IsInDeck).OrderByDescending(x => x.CardData.rarity).ThenBy(x => RandomEx.Random.Next()));
 
-            if (new ClientMV.CardView.IsBlitzMode().Query(null))
+            if (new CardView.IsBlitzMode().Query(null))
             {
                 candidatedList.RemoveAll(element => element.CardData.useBlitz == false);
             }
