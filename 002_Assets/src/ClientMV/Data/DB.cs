@@ -57,6 +57,7 @@ namespace ClientMV.Data
 			CreateRandomBoxDataRepository();
 			CreateRewardDataRepository();
 			CreateShopItemDataRepository();
+			CreateShopDataRepository();
 			CreateSpecialMissionDataManager();
 			CreateSubObjectiveDataRepository();
 			CreateSubscriptionDataRepository();
@@ -111,6 +112,7 @@ namespace ClientMV.Data
 		static partial void CreateRandomBoxDataRepository();
 		static partial void CreateRewardDataRepository();
 		static partial void CreateShopItemDataRepository();
+		static partial void CreateShopDataRepository();
 		static partial void CreateSpecialMissionDataManager();
 		static partial void CreateSubObjectiveDataRepository();
 		static partial void CreateSubscriptionDataRepository();

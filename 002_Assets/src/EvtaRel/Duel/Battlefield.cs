@@ -164,6 +164,19 @@ namespace EvtaRel.Duel
 			return GetCharacterSlots(playerNo);
 		}
 
+		/// <summary>
+		/// playerNo 가 조종하는 캐릭터들을 서 있는 슬롯별로.
+		/// </summary>
+		public EnumDictionary<SlotEnum, Character> GetSlotEnumCharacterPair(PlayerNo playerNo)
+		{
+			var pairs = new EnumDictionary<SlotEnum, Character>();
+			foreach (Slot slot in GetCharacterSlots(playerNo))
+			{
+				pairs.Add(slot.SlotEnum, slot.GetCharacter());
+			}
+			return pairs;
+		}
+
 		public List<Slot> GetCharacterNotExistSlots()
 		{
 			return OrderedSlots().Where(slot => slot.GetCharacter() == null).ToList();

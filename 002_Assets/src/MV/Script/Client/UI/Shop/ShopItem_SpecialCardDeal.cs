@@ -6,7 +6,7 @@ using SELRINOR.Network;
 using EvtaRel;
 using EvtaRel.Data;
 using ClientMV;
-using static ClientMV.Data.DB;
+using ClientMV.Data;
 using ClientMV.UI.StateSelector;
 using ClientMV.UI.Shop;
 using ClientMV.Sound;
@@ -19,6 +19,8 @@ using UnityEngine.UI;
 
 namespace ClientMV
 {
+	using static ClientMV.Data.DB;
+
 	namespace UI
 	{
 		namespace Shop
