@@ -66,6 +66,7 @@ namespace ClientMV
 		{
 			public string EventName;
 			public string StageGroupId;
+			public int? OpenPopupStageId;
 			public bool IsDailyEvent;
 		}
 

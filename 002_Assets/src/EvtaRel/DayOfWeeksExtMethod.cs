@@ -1,5 +1,3 @@
-using System;
-
 namespace EvtaRel
 {
 	public static class DayOfWeeksExtMethod
@@ -18,15 +16,6 @@ namespace EvtaRel
 			if (friday == true) days |= DayOfWeeks.Friday;
 			if (saturday == true) days |= DayOfWeeks.Saturday;
 			return days;
-		}
-
-		/// <summary>
-		/// 조합에 그 요일이 들어 있는지.
-		/// </summary>
-		public static bool Contains(this DayOfWeeks days, DayOfWeek day)
-		{
-			DayOfWeeks flag = (DayOfWeeks)(1 << (int)day);
-			return (days & flag) == flag;
 		}
 	}
 }
