@@ -3,7 +3,6 @@ using UnityEngine;
 using Melvezo;
 using UnityEngine.UI;
 using EvtaRel.Data;
-using EvtaRel.Book;
 using EvtaRel;
 using ClientMV.UI;
 using UnityEngine.EventSystems;

@@ -59,6 +59,7 @@ namespace ClientMV.Data
 			CreateShopItemDataRepository();
 			CreateSpecialMissionDataManager();
 			CreateSubObjectiveDataRepository();
+			CreateSubQuestDataRepository();
 			CreateSubscriptionDataRepository();
 			CreateTipSentenceDataRepository();
 			CreateTitleDataRepository();
@@ -113,6 +114,7 @@ namespace ClientMV.Data
 		static partial void CreateShopItemDataRepository();
 		static partial void CreateSpecialMissionDataManager();
 		static partial void CreateSubObjectiveDataRepository();
+		static partial void CreateSubQuestDataRepository();
 		static partial void CreateSubscriptionDataRepository();
 		static partial void CreateTipSentenceDataRepository();
 		static partial void CreateTitleDataRepository();

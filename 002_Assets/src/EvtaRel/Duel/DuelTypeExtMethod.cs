@@ -58,5 +58,17 @@ namespace EvtaRel.Duel
     {
       return duelType == DuelType.Replay;
     }
+
+    // 시나리오/모드 스크립트 행동(DuelScriptActionBase)을 쓸 수 있는 듀얼인지: 스테이지 데이터로 진행되는 듀얼과 로그라이크
+    public static bool IsScriptActionUsable(this DuelType duelType)
+    {
+      return duelType.IsScripted() || duelType == DuelType.Roguelike;
+    }
+
+    // 스테이지 리더(적 리더 교체 연출)가 나오는 듀얼인지: 스테이지 데이터로 진행되는 듀얼
+    public static bool IsStageLeaderApear(this DuelType duelType)
+    {
+      return duelType.IsScripted();
+    }
   }
 }

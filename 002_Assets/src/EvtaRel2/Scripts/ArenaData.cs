@@ -1,7 +1,6 @@
 using IxmeZa;
 using Silvervine.Core.NET;
 using EvtaRel.Duel;
-using EvtaRel.Tournament;
 using DG.Tweening;
 using EvtaRel.EpochDateBorder;
 using Newtonsoft.Json;

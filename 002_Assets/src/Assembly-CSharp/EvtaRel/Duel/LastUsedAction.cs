@@ -8,6 +8,8 @@ namespace EvtaRel.Duel {
 		public LastUsedActionType ActionType { get; private set; }
 		[JsonProperty]
 		public int? UsedCardId { get; private set; }
+		[JsonProperty]
+		public bool IsChecked { get; set; }
 
 		public LastUsedAction(LastUsedActionType actionType, int? usedCardId) {
 			ActionType = actionType;
@@ -15,7 +17,7 @@ namespace EvtaRel.Duel {
 		}
 
 		public object Clone() {
-			return new LastUsedAction(ActionType, UsedCardId);
+			return new LastUsedAction(ActionType, UsedCardId) { IsChecked = IsChecked };
 		}
 	}
 }

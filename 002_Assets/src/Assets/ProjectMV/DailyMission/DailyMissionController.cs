@@ -1,9 +1,7 @@
-using ClientMV.Atomics.UI.Tutorial;
 using ClientMV.Localization;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
 using Melvezo;
-using ClientMV.UI.Tutorial;
 using System.Collections.Generic;
 using SELRINOR.Network;
 using ClientMV.Sound;

@@ -2,7 +2,6 @@ using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
-using ClientMV.UI.Scroll;
 using ClientMV.UI.Tab;
 using Melvezo;
 using System;

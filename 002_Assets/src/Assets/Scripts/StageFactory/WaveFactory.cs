@@ -1,3 +1,4 @@
+using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Scenario;
 using Melvezo;

@@ -13,10 +13,10 @@ namespace ClientMV.StageFactory
     /// </summary>
     public class ScenarioPlanData : WavePlanData
     {
-        [JsonProperty(ItemConverterType = typeof(TypeHandlingConverter<Instruction>))]
+        [JsonProperty(ItemConverterType = typeof(EvtaRel.Duel.TypeHandlingConverter<Instruction>))]
         public List<Instruction> Instructions { get; set; }
 
-        [JsonProperty(ItemConverterType = typeof(TypeHandlingConverter<Instruction>))]
+        [JsonProperty(ItemConverterType = typeof(EvtaRel.Duel.TypeHandlingConverter<Instruction>))]
         public List<Instruction> BeforeStartDuelInstructions { get; set; }
 
         public bool IsEmpty()

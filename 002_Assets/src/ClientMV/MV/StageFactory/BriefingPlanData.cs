@@ -4,9 +4,8 @@ using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Scenario;
 using EvtaRel.Duel.Scenario.Condition;
 using EvtaRel.Duel.Execution;
-using EvtaRel.Duel.Wave;
+using static EvtaRel.Duel.Wave;
 using Newtonsoft.Json;
-using UiControll;
 
 namespace ClientMV.StageFactory
 {

@@ -8,6 +8,7 @@ using EvtaRel.Duel.Execution;
 using EvtaRel.Duel.Objective;
 using EvtaRel.Duel.Scenario;
 using EvtaRel.Duel.Scenario.Condition;
+using static ClientMV.Data.DB;
 
 namespace ClientMV.StageFactory
 {

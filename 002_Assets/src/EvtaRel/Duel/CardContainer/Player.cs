@@ -127,6 +127,7 @@ namespace EvtaRel.Duel
 			IgnoreConsumeResource = inputPlayer.IgnoreConsumeResource;
 
 			AbleToGetReward = inputPlayer.AbleToGetReward;
+			LastUsedAction = inputPlayer.LastUsedAction?.Clone() as LastUsedAction;
 		}
 
 		public int HP { get; private set; }
@@ -737,6 +738,14 @@ namespace EvtaRel.Duel
 		public void ResetSynergys()
 		{
 			synergys.Clear();
+		}
+
+		// 이 플레이어가 마지막으로 한 행동 (AddUsedAction/SetPlayerLastUsedAction 이 설정, ClearLastUsedAction 이 지움)
+		public LastUsedAction LastUsedAction { get; set; }
+
+		public LastUsedAction GetLastUsedAction()
+		{
+			return LastUsedAction;
 		}
 
 		public decimal GetHpRatio()

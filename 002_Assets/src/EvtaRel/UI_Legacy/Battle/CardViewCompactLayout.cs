@@ -1,6 +1,5 @@
 using System.Linq;
 using Battle;
-using static ClientMV.Data.DB;
 using ClientMV.UI.StateSelector;
 using EvtaRel.Data;
 using EvtaRel.Duel;
@@ -10,11 +9,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.UI;
 using ClientMV.Localization;
-using ClientMV.UI.Runtime;
-using ClientMV.State;
 using ClientMV.Data;
 namespace Battle
 {
+	using static ClientMV.Data.DB;
 	public class CardViewCompactLayout : CardViewLayout
 	{
 		[SceneObject("./NameText")] private Text characterNameText;

@@ -3,7 +3,6 @@ using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Objective;
 using Newtonsoft.Json;
 
-using Resource;
 using Logger = Melvezo.Logger;
 
 namespace ClientMV.StageFactory

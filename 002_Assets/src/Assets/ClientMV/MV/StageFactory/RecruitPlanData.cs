@@ -3,7 +3,7 @@ using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Scenario;
 using EvtaRel.Duel.Scenario.Condition;
-using EvtaRel.Duel.Wave;
+using static EvtaRel.Duel.Wave;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

@@ -25,7 +25,7 @@ namespace EvtaRel.Duel.Scenario
 
         public TryOccupySlotInstruction() { }
 
-        public TryOccupySlotInstruction(Wave.Number waveNumber, int waveTurn, PlayerNo playerNo, PhaseComparer.Phase phase)
+        public TryOccupySlotInstruction(Wave.Number waveNumber, int waveTurn, PlayerNo playerNo, Phase phase)
             : base(waveNumber, waveTurn, playerNo, phase) { }
 
         public override bool Validate(EvtaRel.Duel.Duel duel)

@@ -14,6 +14,9 @@ namespace ClientMV.StageFactory
         public List<KeyValuePair<int, WavePlanList>> WavePlanList = new List<KeyValuePair<int, WavePlanList>>();
         public Wave.Number WaveNumber { get; set; }
         public List<WaveDeckData> WaveDeck = new List<WaveDeckData>();
+        public ObjectiveData Objective { get; set; }
+        public List<MissionCharacterData> CharactorData { get; set; }
+        public string MidBossName { get; set; }
     }
 
     public class InstructionFactoryBase
@@ -51,6 +54,51 @@ namespace ClientMV.StageFactory
 
         public virtual void SetStagePlan(PlayerNo player, PlayerNo enemy)
         {
+        }
+
+        public bool IsFirstWave
+        {
+            get { return Data.WaveNumber == Wave.Number.First; }
+        }
+
+        public string TranslateMissionSuccessText()
+        {
+            return LocalizationDataRepository.TranslateText(Data.Objective.MissionSuccessText);
+        }
+
+        public string TranslateMissionFailedText()
+        {
+            return LocalizationDataRepository.TranslateText(Data.Objective.MissionFailText);
+        }
+
+        /// <summary>
+        /// 미션 안내 문구. isMainText 이면 MissionMainText, 아니면 MissionSubText 를 번역해 args 로 채웁니다.
+        /// </summary>
+        public string MissionMessage(bool isMainText, params object[] args)
+        {
+            string key = isMainText ? Data.Objective.MissionMainText : Data.Objective.MissionSubText;
+            string text = LocalizationDataRepository.TranslateText(key);
+            return args.Length == 0 ? text : string.Format(text, args);
+        }
+
+        public void SetEndTiming(out PlayerNo endSide, out Phase endPhase)
+        {
+            endSide = EndSide;
+            endPhase = EndPhase;
+        }
+
+        /// <summary>
+        /// 스테이지 시작 때 이미 전장에 나와 있는 캐릭터(CharactorData)를 소환합니다.
+        /// </summary>
+        public void RecruitCharacter()
+        {
+            if (Data.CharactorData == null)
+                return;
+
+            foreach (var character in Data.CharactorData)
+            {
+                WaveInstruction.AddAction(new DuelActionRecruitCharacterScript(character.playerNo, character.Slot, character.Name, true));
+            }
         }
     }
 }

@@ -17,9 +17,9 @@ namespace EvtaRel.Duel.Execution
             Battlefield battlefield = duel.Battlefield;
             Slot findSlot = battlefield.FindSlot(cardId);
             Character character = findSlot.GetCharacter();
-            if (character.GetFlags().ContainsKey(CharacterFlag.Move))
+            if (character.GetFlags().ContainsKey(CharacterFlag.Moved))
             {
-                character.RemoveFlag(CharacterFlag.Move);
+                character.RemoveFlag(CharacterFlag.Moved);
             }
         }
     }

@@ -3,7 +3,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Objective;
-using EvtaRel.Duel.Picker;
 using EvtaRel.Duel.Scenario.Condition;
 using System.Collections.Generic;
 

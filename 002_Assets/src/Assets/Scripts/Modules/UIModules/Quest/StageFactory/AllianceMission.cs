@@ -5,7 +5,6 @@ namespace ClientMV.StageFactory
 	using System.Text;
 	using ClientMV;
 	using ClientMV.Data;
-	using ClientMV.Duel;
 	using ClientMV.StageFactory;
 	using CsvHelper;
 	using EvtaRel;

@@ -5,8 +5,6 @@ namespace ClientMV.StageFactory
 	using System.Linq;
 	using System.Text;
 	using ClientMV.Data;
-	using ClientMV.UI.MissionInfo;
-	using ClientMV.UI.StageSelect;
 	using CsvHelper;
 	using EvtaRel;
 	using EvtaRel.Duel;

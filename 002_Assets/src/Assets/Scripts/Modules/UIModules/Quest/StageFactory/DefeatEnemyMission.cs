@@ -46,7 +46,7 @@ namespace ClientMV.StageFactory
 		{
 			this.SetObjective(player, enemy);
 
-			string keyWord = CardDataRepository.GetCardData(this.Data.Objective.MissionClearKeyWord).currentAliasKey;
+			string keyWord = DB.CardDataRepository.GetCardData(this.Data.Objective.MissionClearKeyWord).currentAliasKey;
 			string target = LocalizationDataRepository.TranslateText(keyWord);
 			StringBuilder message = new StringBuilder();
 			message.Append(this.MissionMessage(true, target));
