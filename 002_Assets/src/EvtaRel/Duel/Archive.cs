@@ -69,6 +69,13 @@ namespace EvtaRel.Duel
 			values.Clear();
 		}
 
+		// 한 기록(키)만 지운다
+		public void Reset(string key)
+		{
+			counts.Remove(key);
+			values.Remove(key);
+		}
+
 		public object Clone()
 		{
 			return new Archive(new Dictionary<string, int>(counts), values.ToDictionary(pair => pair.Key, pair => pair.Value.ToList()));

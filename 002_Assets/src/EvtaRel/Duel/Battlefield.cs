@@ -143,6 +143,11 @@ namespace EvtaRel.Duel
 			return OrderedSlots().Where(slot => slot.GetCharacter() != null && slot.GetCharacter().Name == characterName).ToList();
 		}
 
+		public List<Slot> FindSlots(PlayerNo playerNo, string characterName)
+		{
+			return FindSlots(characterName).Where(slot => slot.GetCharacter().Controller == playerNo).ToList();
+		}
+
 		public Character FindCharacter(int cardId)
 		{
 			var slot = FindSlot(cardId);

@@ -58,6 +58,14 @@ namespace EvtaRel.Duel
 		#region 덱, 손패, 자원
 
 		/// <summary>
+		/// 카드 목록을 섞는다 (덱 셔플 실행용).
+		/// </summary>
+		public static List<CardDesc> ShuffleCardDesc(List<CardDesc> cardList)
+		{
+			return InitialShuffleCardDesc(null, cardList);
+		}
+
+		/// <summary>
 		/// 듀얼 시작 때 덱을 섞는다. 처음에 뽑지 않을 카드(Duel.NotToDrawCardsList)는 맨 뒤로 보낸다.
 		/// </summary>
 		public static List<CardDesc> InitialShuffleCardDesc(Duel duel, List<CardDesc> cardList)
@@ -122,6 +130,14 @@ namespace EvtaRel.Duel
 				return 1;
 			}
 			return duel.TurnByCosmicFragmentTable.GetFragmentCountByTurn(turn, playerNo);
+		}
+
+		/// <summary>
+		/// 이번 턴에 떨어지는 코스믹 큐브의 조각(shard) 수: 기본으로 얻는 자원 수와 같다
+		/// </summary>
+		public static int GetCurrentShardCount(Duel duel, PlayerNo playerNo, int turn)
+		{
+			return GetCurrentCosmicGainCount(duel, playerNo, turn);
 		}
 
 		/// <summary>
@@ -827,6 +843,14 @@ namespace EvtaRel.Duel
 		}
 
 		#endregion
+
+		/// <summary>
+		/// 듀얼을 winner 의 승리로 바로 끝낸다 (EndDuel 실행과 같은 처리).
+		/// </summary>
+		public static void EndDuel(Duel duel, PlayerNo winner, DateTime duelEndTime, bool isForceLose)
+		{
+			duel.EndDuel(winner, duelEndTime, isForceLose);
+		}
 
 		#region 역직렬화
 

@@ -42,7 +42,7 @@ namespace EvtaRel.Duel.AI
     }
 
     [JsonProperty, JsonConverter(typeof(StringEnumConverter))]
-    public AIMode AIMode { get; private set; }
+    public AIMode AIMode { get; set; }
 
     [JsonProperty]
     public AIScore AIScore { get; private set; }

@@ -27,7 +27,7 @@ namespace EvtaRel.Duel.Action
             var damage = hp - player.HP;
             var executions = new List<IExecution>
             {
-                new SetLeaderHp(playerNo, hp, damage, true, isRecover: true)
+                new SetLeaderHp(playerNo, hp, damage, true, isRecoveryEffect: true)
             };
             return executions;
         }

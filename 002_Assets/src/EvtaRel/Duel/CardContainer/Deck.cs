@@ -37,6 +37,11 @@ namespace EvtaRel.Duel
 		[JsonProperty]
 		public string LeaderCard { get; private set; }
 
+		public List<CardDesc> Cards
+		{
+			get { return cards; }
+		}
+
 		public List<CardDesc> GetCards()
 		{
 			return cards;

@@ -35,6 +35,16 @@ namespace EvtaRel.Duel.Execution
             this.ConditionStatus = conditionStatus;
         }
 
+        [JsonProperty]
+        public readonly Dictionary<string, string> Params;
+
+        // 같은 상태 발동에 파라미터(ParamType 이름 → 값)를 붙인 복사본
+        public ConditionTriggerExecution(ConditionTriggerExecution execution, Dictionary<string, string> parameters)
+            : this(execution.SourceCardId, execution.ConditionId, execution.SourceCardName, execution.Targets, execution.ConditionStatus)
+        {
+            this.Params = parameters;
+        }
+
         public override void Execute(Duel duel)
         {
             // tips BroadcastExecutionで通知するだけで処理は必要なし

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using EvtaRel.Data;
 
 namespace EvtaRel.Duel
 {

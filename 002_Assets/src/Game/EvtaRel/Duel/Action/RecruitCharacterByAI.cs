@@ -85,7 +85,7 @@ namespace EvtaRel.Duel.Action
 
             }
             var aiPlayer = duel.GetAIPlayer(playerNo);
-            var action = AICalculator.CalculateAction(duel, playerNo, aiPlayer, ref actions);
+            var action = ClientMV.DuelScene.AICalculator.CalculateAction(duel, playerNo, aiPlayer, ref actions);
             return action.Process(duel);
         }
 

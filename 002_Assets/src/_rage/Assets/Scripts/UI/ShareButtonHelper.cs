@@ -15,6 +15,8 @@ namespace ZenviRen.UI
 		public Action<Action<string>> ImageFileForSharing { get; set; }
 		public Func<string> GetTextForSharing { get; set; }
 
+		private Button button;
+
 		private void Awake()
 		{
 			button = GetComponent<Button>();
