@@ -22,6 +22,10 @@ namespace ClientMV.UI
         {
         }
 
+        protected virtual void OnEnable()
+        {
+        }
+
         protected virtual void OnDisable()
         {
         }

@@ -214,6 +214,14 @@ namespace EvtaRel.Duel
 		}
 
 		/// <summary>
+		/// line 번째 가로줄의 슬롯들
+		/// </summary>
+		public List<Slot> GetLineSlots(int line)
+		{
+			return OrderedSlots().Where(slot => slot.GetLine() == line).ToList();
+		}
+
+		/// <summary>
 		/// 모든 줄과 모든 레인
 		/// </summary>
 		public List<List<Slot>> GetAllLines()

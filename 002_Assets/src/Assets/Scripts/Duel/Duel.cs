@@ -226,6 +226,7 @@ namespace EvtaRel.Duel {
 			}
 
 			Wave = inputDuel.Wave;
+			SubQuest = inputDuel.SubQuest;
 			NotToDrawCardsList = inputDuel.NotToDrawCardsList;
 
 			InitialPlayerResource = inputDuel.InitialPlayerResource;
@@ -348,6 +349,9 @@ namespace EvtaRel.Duel {
 		public UsedEventCardInfo LastUsedEventCardInfo { get; set; }
 
 		public Wave Wave { get; set; }
+
+		// 스테이지의 서브 퀘스트 (StartSubQuest 가 만든다)
+		public SubQuest SubQuest { get; set; }
 
 		public List<string> NotToDrawCardsList { get; set; }
 

@@ -748,6 +748,18 @@ namespace EvtaRel.Duel
 			return LastUsedAction;
 		}
 
+		// 이 플레이어가 기절시킨 캐릭터 수 (KnockOutRecord 가 기록)
+		public int KoCount
+		{
+			get { return Records.Get(ObjectiveType.KnockOut); }
+		}
+
+		// 이 플레이어가 상대 리더를 공격(전열 공격)한 횟수 (AllOutAttack 이 기록)
+		public int AttackCount
+		{
+			get { return Records.Get(ObjectiveType.LineAttack); }
+		}
+
 		public decimal GetHpRatio()
 		{
 			return (decimal)HP / MaxHp * 100;

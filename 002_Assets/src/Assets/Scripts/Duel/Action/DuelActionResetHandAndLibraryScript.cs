@@ -87,7 +87,7 @@ namespace EvtaRel.Duel.Action
             int maxDrawable = lib.Count - drawCount;
             int tempMax = Math.Min(maxDrawable, player.GetHand().MaxHandAfterDraw);
             int tempMaxDrawable = Math.Min(maxDrawable, tempMax);
-            executions.Add(new DrawCardScript(playerNo, drawCardList, tempMaxDrawable));
+            executions.Add(new DrawCard(playerNo, drawCardList, tempMaxDrawable));
 
             return executions;
         }

@@ -26,6 +26,12 @@ namespace EvtaRel.Duel.Action
             this.dialogueKey = dialogueKey;
         }
 
+        // 키 없이 대사 json 만으로 재생한다
+        public PlayCutsceneScript(PlayerNo playerNo, CutsceneType type, string jsonString)
+            : this(playerNo, type, string.Empty, jsonString)
+        {
+        }
+
         public override bool Validate(Duel duel)
         {
             return duel.IsDebugUsable;

@@ -33,8 +33,8 @@ namespace EvtaRel.Duel.Scenario
                 }
             }
 
-            actions.Add(new SetSlotFlagScript(PlayerNo, enableSlotList, SlotFlag.DisableRecruit, false));
-            actions.Add(new SetSlotFlagScript(PlayerNo, SlotList, SlotFlag.DisableRecruit, true));
+            actions.Add(new Action.SetSlotFlagScript(PlayerNo, enableSlotList, SlotFlag.DisableRecruit, false));
+            actions.Add(new Action.SetSlotFlagScript(PlayerNo, SlotList, SlotFlag.DisableRecruit, true));
             return actions;
         }
     }

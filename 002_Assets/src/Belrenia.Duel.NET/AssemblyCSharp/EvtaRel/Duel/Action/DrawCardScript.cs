@@ -26,7 +26,7 @@ namespace EvtaRel.Duel.Action
             var player = duel.GetPlayer(playerNo);
             var cardList = player.GetLibrary().GetCardList();
             var cardIDs = cardList.Where(cardDesc => cardDesc.Name == cardName).Select(cardDesc => cardDesc.CardId).ToList();
-            ret.Add(new EvtaRel.Duel.Execution.DrawCardScript(this.playerNo, cardIDs, cardList.Count));
+            ret.Add(new EvtaRel.Duel.Execution.DrawCard(this.playerNo, cardIDs, cardList.Count));
 
             return ret;
         }

@@ -51,7 +51,7 @@ namespace EvtaRel.Duel.Action
             var remains = library.Count - greatestCount;
             var validDrawCount1 = System.Math.Min(remains, player.GetHand().MaxHandAfterDraw);
             var validDrawCount = System.Math.Min(remains, validDrawCount1);
-            ret.Add(new EvtaRel.Duel.Execution.DrawCardScript(this.playerNo, drawCardIds, validDrawCount));
+            ret.Add(new EvtaRel.Duel.Execution.DrawCard(this.playerNo, drawCardIds, validDrawCount));
             return ret;
         }
     }

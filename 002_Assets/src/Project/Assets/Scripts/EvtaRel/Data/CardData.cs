@@ -256,13 +256,6 @@ namespace EvtaRel.Data
 		[JsonConverter(typeof(StringEnumConverter))]
 		public AbilityTag? AbilityTag { get; private set; }
 
-		// 카드의 능력 태그 목록 (AbilityTag 가 있으면 그 하나)
-		[JsonIgnore]
-		public List<AbilityTag> AbilityList
-		{
-			get { return AbilityTag.HasValue ? new List<AbilityTag> { AbilityTag.Value } : new List<AbilityTag>(); }
-		}
-
 		[JsonProperty]
 		public string artist { get; private set; }
 
@@ -309,6 +302,15 @@ namespace EvtaRel.Data
 			RelationActions = detailData.RelationActions;
 			RelationCharacters = detailData.RelationCharacters;
 		}
+
+		[JsonProperty]
+		public string SynergyData1 { get; private set; }
+
+		[JsonProperty]
+		public string SynergyData2 { get; private set; }
+
+		[JsonProperty]
+		public string SynergyData3 { get; private set; }
 	}
 
 	public class RelationData
@@ -370,15 +372,6 @@ namespace EvtaRel.Data
 
 		[JsonProperty]
 		public string RelationCharacters { get; private set; }
-
-		[JsonProperty]
-		public string SynergyData1 { get; private set; }
-
-		[JsonProperty]
-		public string SynergyData2 { get; private set; }
-
-		[JsonProperty]
-		public string SynergyData3 { get; private set; }
 	}
 	
 	
