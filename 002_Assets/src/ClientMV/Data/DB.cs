@@ -50,6 +50,7 @@ namespace ClientMV.Data
 			CreateInfinityModeDataRepository();
 			CreateInitialDeckDataRepository();
 			CreateMissionObjectiveDataRepository();
+			CreateMissionTargetDataRepository();
 			CreateNameRegexDataRepository();
 			CreateOriginalStoryDataManager();
 			CreatePVPBattleRuleLaboratoryDataRepository();
@@ -105,6 +106,7 @@ namespace ClientMV.Data
 		static partial void CreateInfinityModeDataRepository();
 		static partial void CreateInitialDeckDataRepository();
 		static partial void CreateMissionObjectiveDataRepository();
+		static partial void CreateMissionTargetDataRepository();
 		static partial void CreateNameRegexDataRepository();
 		static partial void CreateOriginalStoryDataManager();
 		static partial void CreatePVPBattleRuleLaboratoryDataRepository();

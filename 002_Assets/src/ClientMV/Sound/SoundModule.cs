@@ -38,6 +38,14 @@ namespace ClientMV.Sound
             PlaySoundGroup(UI_SOUND_GROUP_PREFIX + sound);
         }
 
+        // 소리를 낸 쪽이 UnityEngine.Object 가 아닌 경우 (모듈 등)
+        public static void PlayUISound(UISound sound, object source)
+        {
+            if (IsDebugging && source != null)
+                Debug.LogFormat("[Sound] {0} from {1}", sound, source);
+            PlaySoundGroup(UI_SOUND_GROUP_PREFIX + sound);
+        }
+
         public static void PlayToggleSound(bool isOn = true)
         {
             PlayUISound(isOn ? UISound.CheckboxDown : UISound.CheckboxUp);

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine;
 
 namespace ClientMV.DailyMission
 {
+    using static ClientMV.Data.DB;
     public class CommonMissionScrollItemData : IMissionScrollItemData
     {
         public readonly DailyMissionData Data;

@@ -182,7 +182,7 @@ public class DailyMissionScrollItem : ScrollItem
 			itemInst.transform.SetAsLastSibling();
 			itemInst.SetActive(true);
 
-			var frameSelector = itemInst.GetComponent<StateSelector.StateSelector_V3>();
+			var frameSelector = itemInst.GetComponent<UI.StateSelector.StateSelector_V3>();
 			frameSelector.Set(state);
 
 			var countTexts = itemInst.GetComponentsInChildren<Text>();
