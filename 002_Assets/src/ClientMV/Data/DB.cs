@@ -61,6 +61,7 @@ namespace ClientMV.Data
 			CreateShopDataRepository();
 			CreateSpecialMissionDataManager();
 			CreateSubObjectiveDataRepository();
+			CreateSubQuestDataRepository();
 			CreateSubscriptionDataRepository();
 			CreateTipSentenceDataRepository();
 			CreateTitleDataRepository();
@@ -117,6 +118,7 @@ namespace ClientMV.Data
 		static partial void CreateShopDataRepository();
 		static partial void CreateSpecialMissionDataManager();
 		static partial void CreateSubObjectiveDataRepository();
+		static partial void CreateSubQuestDataRepository();
 		static partial void CreateSubscriptionDataRepository();
 		static partial void CreateTipSentenceDataRepository();
 		static partial void CreateTitleDataRepository();

@@ -143,6 +143,11 @@ namespace EvtaRel.Duel
 			return OrderedSlots().Where(slot => slot.GetCharacter() != null && slot.GetCharacter().Name == characterName).ToList();
 		}
 
+		public List<Slot> FindSlots(PlayerNo playerNo, string characterName)
+		{
+			return FindSlots(characterName).Where(slot => slot.GetCharacter().Controller == playerNo).ToList();
+		}
+
 		public Character FindCharacter(int cardId)
 		{
 			var slot = FindSlot(cardId);
@@ -219,6 +224,14 @@ namespace EvtaRel.Duel
 				OrderedSlots().Where(slot => slot.GetLine() == slotEnum.GetLine()).ToList(),
 				OrderedSlots().Where(slot => slot.GetLane() == slotEnum.GetLane()).ToList(),
 			};
+		}
+
+		/// <summary>
+		/// line 번째 가로줄의 슬롯들
+		/// </summary>
+		public List<Slot> GetLineSlots(int line)
+		{
+			return OrderedSlots().Where(slot => slot.GetLine() == line).ToList();
 		}
 
 		/// <summary>

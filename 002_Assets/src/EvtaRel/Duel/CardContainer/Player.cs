@@ -127,6 +127,7 @@ namespace EvtaRel.Duel
 			IgnoreConsumeResource = inputPlayer.IgnoreConsumeResource;
 
 			AbleToGetReward = inputPlayer.AbleToGetReward;
+			LastUsedAction = inputPlayer.LastUsedAction?.Clone() as LastUsedAction;
 		}
 
 		public int HP { get; private set; }
@@ -737,6 +738,26 @@ namespace EvtaRel.Duel
 		public void ResetSynergys()
 		{
 			synergys.Clear();
+		}
+
+		// 이 플레이어가 마지막으로 한 행동 (AddUsedAction/SetPlayerLastUsedAction 이 설정, ClearLastUsedAction 이 지움)
+		public LastUsedAction LastUsedAction { get; set; }
+
+		public LastUsedAction GetLastUsedAction()
+		{
+			return LastUsedAction;
+		}
+
+		// 이 플레이어가 기절시킨 캐릭터 수 (KnockOutRecord 가 기록)
+		public int KoCount
+		{
+			get { return Records.Get(ObjectiveType.KnockOut); }
+		}
+
+		// 이 플레이어가 상대 리더를 공격(전열 공격)한 횟수 (AllOutAttack 이 기록)
+		public int AttackCount
+		{
+			get { return Records.Get(ObjectiveType.LineAttack); }
 		}
 
 		public decimal GetHpRatio()

@@ -302,6 +302,15 @@ namespace EvtaRel.Data
 			RelationActions = detailData.RelationActions;
 			RelationCharacters = detailData.RelationCharacters;
 		}
+
+		[JsonProperty]
+		public string SynergyData1 { get; private set; }
+
+		[JsonProperty]
+		public string SynergyData2 { get; private set; }
+
+		[JsonProperty]
+		public string SynergyData3 { get; private set; }
 	}
 
 	public class RelationData
