@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.ReddotIndicator;
 using ClientMV.Sound;
@@ -9,6 +8,7 @@ using UnityEngine;
 
 namespace ClientMV.UI.Guild
 {
+    using static ClientMV.Data.DB;
     public class GuildLevelUI : MVUIPartBehaviour
     {
         public class Show : MessageBase

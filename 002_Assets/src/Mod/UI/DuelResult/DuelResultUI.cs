@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using static ClientMV.Presentation.SceneTransition;
 using ClientMV.Protocol;
@@ -20,9 +19,11 @@ using SELRINOR.Network;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.UI.DuelResult
 {
+    using static ClientMV.Data.DB;
     public class DuelResultUI : MVUIPartBehaviour
     {
         [SceneObject("./TitleText")]
@@ -158,6 +159,37 @@ namespace ClientMV.UI.DuelResult
             public int TodaysWin;
             public int Lose;
             public int Concede;
+            public float WinningRate;
+        }
+
+        public class AdvancedArenaResultData
+        {
+            public int Rank;
+            public string TierIcon;
+
+            public float Exp;
+            public float ExpMax;
+            public int Score;
+            public int ScoreVariation;
+
+            public int TodaysWin;
+        }
+
+        public class BlitzChallengeResultData
+        {
+            public int Rank;
+            public string TierIcon;
+            public int TierIndex;
+            public int PreTierIndex;
+
+            public float Exp;
+            public float ExpMax;
+            public int Score;
+            public int ScoreVariation;
+
+            public int Win;
+            public int TodaysWin;
+            public int Lose;
             public float WinningRate;
         }
 

@@ -136,7 +136,7 @@ namespace ClientMV.UI.DeckEditor
 		}
 
 		[Handler]
-		private void Handler(CardSortPopup.Sort msg)
+		private void Handler(UI.CardSortPopup.Sort msg)
 		{
 			SetSortType(msg.SortType);
 		}

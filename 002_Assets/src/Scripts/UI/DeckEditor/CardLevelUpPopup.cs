@@ -1,5 +1,4 @@
 using System;
-using ClientLib.PlayHistory;
 using EvtaRel;
 using ClientMV;
 using ClientMV.Data;

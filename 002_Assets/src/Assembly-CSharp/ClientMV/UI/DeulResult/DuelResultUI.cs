@@ -6,7 +6,6 @@ using EvtaRel.Duel;
 using Melvezo;
 using IxmeZa;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
 using static ClientMV.Presentation.SceneTransition;
@@ -19,6 +18,7 @@ using Sirenix.OdinInspector;
 
 namespace ClientMV.UI.DeulResult
 {
+  using static ClientMV.Data.DB;
   public class DuelResultUI : MVUIPartBehaviour
   {
     public class ChallengeResultData

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using Melvezo;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 
 namespace ClientMV.UI.DeulResult
 {
+  using static ClientMV.Data.DB;
   public class SubQuestUI : MVUIPartBehaviour
   {
     [Injection]

@@ -13,7 +13,6 @@ using ClientMV.DeckEditor;
 using ClientMV.Data;
 using System.Linq;
 using DrasaBex;
-using static ClientMV.Data.DB;
 using EvtaRel.Duel;
 using ClientMV.UI.DeckEditor;
 using ClientMV.UI.Friend;
@@ -26,6 +25,7 @@ using DeckType = ClientMV.DeckEditor.DeckType;
 
 namespace ClientMV.UI.Modal
 {
+	using static ClientMV.Data.DB;
 	public class ModalModule : Module
 	{
 		#region Message

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.Tab;
 using EvtaRel;
@@ -19,6 +18,7 @@ using IScrollItemData = ClientMV.UI.Scroll.IScrollItemData;
 
 namespace ClientMV.UI.ArenaPreparation
 {
+    using static ClientMV.Data.DB;
     public class ArenaPreparationUIController : MVUIPartBehaviour
     {
         public class InitMyInfo : MessageBase

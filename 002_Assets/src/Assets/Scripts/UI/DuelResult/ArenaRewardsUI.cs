@@ -2,11 +2,11 @@ using ClientMV.UI.StateSelector;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Localization;
-using static ClientMV.Data.DB;
 using ClientMV.UI.DeulResult;
 using Melvezo;
 namespace ClientMV.UI.DuelResult
 {
+    using static ClientMV.Data.DB;
     public class ArenaRewardsUI : MVUIPartBehaviour
     {
         [SceneObject("./RankNumberText")] private Text rankNumberText;

@@ -13,10 +13,10 @@ using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
 using ClientMV.UI.Battle;
 using static ClientMV.UI.Battle.BattleModule;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.UI.Modal
 {
+    using static ClientMV.Data.DB;
     public class ChallengeRewardsPopup : BasePopup
     {
         [SceneObject( "./Frame/Text_Title" )]

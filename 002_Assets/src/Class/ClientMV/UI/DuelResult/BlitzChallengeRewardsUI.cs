@@ -1,4 +1,3 @@
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using Melvezo;
@@ -7,6 +6,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.DuelResult
 {
+    using static ClientMV.Data.DB;
     public class BlitzChallengeRewardsUI : MVUIPartBehaviour
     {
         [SceneObject("./RankNumberText")]

@@ -1,6 +1,5 @@
 using EvtaRel.Data;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using SELRINOR.Network;
@@ -9,6 +8,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.DeckEditor
 {
+	using static ClientMV.Data.DB;
 	public class LeaderScrollItem : ScrollItem
 	{
 		[SceneObject("./")]

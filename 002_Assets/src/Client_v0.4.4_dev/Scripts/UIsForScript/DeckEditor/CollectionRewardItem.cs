@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using Melvezo;
 using IxmeZa;
@@ -8,6 +7,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.DeckEditor
 {
+    using static ClientMV.Data.DB;
     public class CollectionRewardItem : MVUIPartBehaviour
     {
         public enum RewardState

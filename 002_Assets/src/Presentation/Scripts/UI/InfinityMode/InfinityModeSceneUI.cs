@@ -10,6 +10,7 @@ using ClientMV.UI.Common;
 using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
+using DeckInfo = EvtaRel.DeckInfo;
 
 namespace ClientMV.UI.InfinityMode
 {

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using ClientMV.Protocol;
 using Melvezo;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using EvtaRel.Data;
 using ClientMV.UI;
@@ -12,6 +11,7 @@ using ClientMV.Localization;
 
 namespace ClientMV.UI.Guild
 {
+    using static ClientMV.Data.DB;
     public class CardRequestAndSupportPopup : BasePopup
     {
         public class Show_RequestCard : MessageBase

@@ -7,12 +7,12 @@ using UnityEngine.UI;
 
 using ClientMV.Protocol;
 using EvtaRel.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.Localization;
 
 namespace ClientMV.UI.Guild
 {
+	using static ClientMV.Data.DB;
 	public class GuildChatScrollItem_RequestCard : ScrollItem, IHeight
 	{
 		[SceneObject("./")]

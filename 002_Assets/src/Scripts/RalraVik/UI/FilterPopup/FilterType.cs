@@ -8,5 +8,6 @@ namespace ClientMV.UI
         CardType,
         Ability,
         Season,
+        Synergy,
     }
 }

@@ -6,13 +6,13 @@ using Melvezo;
 using static Melvezo.GameSystem;
 using DG.Tweening;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using EvtaRel.Data;
 using ClientMV.Localization;
 using ClientMV.Sound;
 
 namespace ClientMV.UI.Friend
 {
+    using static ClientMV.Data.DB;
     public class FriendScrollItem : ScrollItem
     {
         [SceneObject("./")]

@@ -26,6 +26,8 @@ namespace ClientMV.UI.ArenaPreparation
 			public bool EnabledDetailViewButton;
 		}
 
+		public class ShowDeckDetailCall : MessageBase { }
+
 		[SceneObject( "./Text_AverageNunber" )]
 		private Text costText;
 
@@ -38,6 +40,7 @@ namespace ClientMV.UI.ArenaPreparation
         protected override void Awake()
         {
 			base.Awake();
+			this.deckDetailViewButton.onClick.AddListener(() => new ShowDeckDetailCall().Dispatch());
 		}
 
 

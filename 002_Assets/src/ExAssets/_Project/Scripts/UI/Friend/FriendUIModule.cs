@@ -11,7 +11,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;
 using DG.Tweening;
-using DuelEvent;
 using SELRINOR.Network;
 using UnityEngine;
 using UnityEngine.SceneManagement;

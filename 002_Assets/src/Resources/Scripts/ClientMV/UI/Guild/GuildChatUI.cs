@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;
@@ -15,6 +14,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Guild
 {
+    using static ClientMV.Data.DB;
     public class GuildChatUI : MVUIPartBehaviour
     {
         public class Show : MessageBase

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using ClientMV.UI.MainMenu;
 using ClientMV.Presentation;
 using EvtaRel;
-using UI.Intro;
 using DG.Tweening;
 using ClientMV.CommonTools;
 using ClientMV.Localization;

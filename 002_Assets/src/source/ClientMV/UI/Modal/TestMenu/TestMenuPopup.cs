@@ -17,7 +17,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
@@ -30,6 +29,7 @@ using ClientMV.UI.Modal.TestMenu;
 
 namespace ClientMV.UI.Modal
 {
+	using static ClientMV.Data.DB;
 	public class TestMenuPopup : MVUIPartBehaviour
 	{
 #pragma warning disable 649

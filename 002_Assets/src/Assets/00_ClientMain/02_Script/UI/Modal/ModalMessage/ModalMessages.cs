@@ -8,7 +8,6 @@ using ClientMV.Localization;
 using ClientMV.UI.Modal;
 using ClientMV.Protocol;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using System.Text.RegularExpressions;
 using DG.Tweening;
 using ClientMV.UI.Guild;
@@ -17,6 +16,7 @@ using static ClientMV.UI.Modal.ModalModule;
 
 namespace ClientMV.UI.Guild
 {
+    using static ClientMV.Data.DB;
     public class GuildSceneModule : Module
     {
         #region 변수, 메시지

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Sound;
@@ -15,6 +14,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Guild
 {
+    using static ClientMV.Data.DB;
     public class RequestCardListPopup : BasePopup
     {
         public class Show : MessageBase

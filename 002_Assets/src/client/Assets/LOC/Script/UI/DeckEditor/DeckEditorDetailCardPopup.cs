@@ -11,11 +11,11 @@ using ClientMV.DeckEditor;
 using ClientMV.Sound;
 using ClientMV.ReddotIndicator;
 using ClientMV.Localization;
-using static ClientMV.Data.DB;
 using static ClientMV.DuelScene.GyroscopeDetailCard;
 
 namespace ClientMV.UI.DeckEditor
 {
+    using static ClientMV.Data.DB;
     public class DeckEditorDetailCardPopup : BasePopup
     {
         [SceneObject("./")]

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using Melvezo;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;
@@ -15,6 +14,7 @@ using ReddotMsg = ClientMV.ReddotIndicator.ReddotIndicatorModule;
 
 namespace ClientMV.UI.Battle
 {
+    using static ClientMV.Data.DB;
     public class BattleModule : Module
     {
         [Injection]

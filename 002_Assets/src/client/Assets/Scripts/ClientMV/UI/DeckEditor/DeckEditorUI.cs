@@ -5,7 +5,6 @@ using ClientMV.Sound;
 using Melvezo;
 using System;
 using System.Linq;
-using Tutorial;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Sound;
@@ -19,6 +18,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.InfinityMode
 {
+    using static ClientMV.Data.DB;
     public class InfinityModeRankingScrollData : IScrollItemData
     {
         public readonly int Rank;

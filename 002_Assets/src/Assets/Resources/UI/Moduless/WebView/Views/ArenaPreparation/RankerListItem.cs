@@ -1,4 +1,3 @@
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
@@ -10,6 +9,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.ArenaPreparation
 {
+    using static ClientMV.Data.DB;
     public class RankerListItem : ScrollItem
     {
         public class ItemData : IScrollItemData

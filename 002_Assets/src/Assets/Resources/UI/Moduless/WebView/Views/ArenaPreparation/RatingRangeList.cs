@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Melvezo;
 using System;
 using System.Linq;
@@ -7,6 +6,7 @@ using UnityEngine;
 
 namespace ClientMV.UI.ArenaPreparation
 {
+    using static ClientMV.Data.DB;
     public class RatingRangeList : MVUIPartBehaviour
     {
         public class SetMyTier : MessageBase

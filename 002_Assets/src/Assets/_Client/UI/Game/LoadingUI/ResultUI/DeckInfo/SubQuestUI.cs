@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Melvezo;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,6 +6,7 @@ using UnityEngine.Events;
 
 namespace ClientMV.UI.DuelResult
 {
+    using static ClientMV.Data.DB;
     public class SubQuestUI : MVUIPartBehaviour
     {
         [Injection]

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Melvezo;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,6 +7,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.DuelResult
 {
+    using static ClientMV.Data.DB;
     public class UsedDeckListUI : MVUIPartBehaviour
     {
         [SceneObject("./TitleText")]

@@ -237,7 +237,7 @@ namespace ClientMV.UI.Guild
         }
 
         [Handler]
-        void OnHandler(CardSortPopup.Sort msg)
+        void OnHandler(UI.CardSortPopup.Sort msg)
         {
             sortType = msg.SortType;
 

@@ -14,7 +14,6 @@ using ClientMV.Data;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
 using ClientMV.Protocol;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.DuelScene;
 using ClientMV.CommonTools;
@@ -23,6 +22,7 @@ using IxmeZa;
 
 namespace ClientMV.UI.HomeMenu
 {
+    using static ClientMV.Data.DB;
     public class HomeMenuMap : MVUIPartBehaviour
     {
         [SceneObject("InputBlockCanvas/InputBlock")]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using Melvezo;
@@ -8,6 +7,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Modal
 {
+    using static ClientMV.Data.DB;
     public class SelectLanguagePopup : BasePopup
     {
         [SceneObject("./Background")] private BackgroundTrigger bgTrigger;

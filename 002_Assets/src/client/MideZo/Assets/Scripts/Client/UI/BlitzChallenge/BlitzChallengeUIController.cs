@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.UI.ArenaPreparation;
 using ClientMV.UI.Modal;
@@ -15,9 +14,11 @@ using DrasaBex;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using DeckInfo = EvtaRel.DeckInfo;
 
 namespace ClientMV.UI.BlitzChallenge
 {
+    using static ClientMV.Data.DB;
     public class BlitzChallengeUIController : MVUIPartBehaviour
     {
         public class InitMyInfo : MessageBase

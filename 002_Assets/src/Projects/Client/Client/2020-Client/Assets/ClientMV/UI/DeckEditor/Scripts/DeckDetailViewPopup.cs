@@ -8,7 +8,6 @@ using EvtaRel;
 using EvtaRel.Data;
 using IxmeZa;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.UI.Common;
 using ClientMV.UI.Modal;
@@ -19,12 +18,13 @@ using System.Runtime.CompilerServices;
 using ClientMV.Localization;
 using static ClientMV.UI.Modal.ModalModule;
 using UnityEngine.Rendering;
-using FragmentData;
+using ShareButtonHelper = ZenviRen.UI.ShareButtonHelper;
 using static Melvezo.ToyModule;
 using DG.Tweening;
 
 namespace ClientMV.UI.DeckEditor
 {
+    using static ClientMV.Data.DB;
     public class DeckDetailViewPopup : BasePopup
     {
         [SceneObject("./Button_Back")]
