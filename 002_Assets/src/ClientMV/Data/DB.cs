@@ -63,6 +63,7 @@ namespace ClientMV.Data
 			CreateTipSentenceDataRepository();
 			CreateTitleDataRepository();
 			CreateTurnByCosmicFragmentDataRepository();
+			CreateServerContantsRepository();
 			CreateTutorialDataRepository();
 			CreateTurnTime();
 			IsInitialized = true;
@@ -117,6 +118,7 @@ namespace ClientMV.Data
 		static partial void CreateTipSentenceDataRepository();
 		static partial void CreateTitleDataRepository();
 		static partial void CreateTurnByCosmicFragmentDataRepository();
+		static partial void CreateServerContantsRepository();
 		static partial void CreateTutorialDataRepository();
 		static partial void CreateTurnTime();
 	}

@@ -724,7 +724,7 @@ namespace ClientMV.UI.Modal
 
 				instances.Push(isSkipBackgrounds[isSkipBackgroundIndex]);
 				objectList[isSkipBackgroundIndex].transform.SetParent(commonLayer.transform, true);
-				modalInstances.Push(new WeakReference<GameObject>(objectList[isSkipBackgroundIndex]));
+				modalInstances.Push(new IxmeZa.WeakReference<GameObject>(objectList[isSkipBackgroundIndex]));
 				objectList[isSkipBackgroundIndex].SetActive(true);
 			}
 
@@ -959,7 +959,7 @@ namespace ClientMV.UI.Modal
 			var newModal = GameObject.Instantiate(prefab, parent);
 
 			instances.Push(hasFadeAnimation);
-			modalInstances.Push(new WeakReference<GameObject>(newModal.gameObject));
+			modalInstances.Push(new IxmeZa.WeakReference<GameObject>(newModal.gameObject));
 
 			SetBackgroundOrder();
 
@@ -1463,7 +1463,7 @@ namespace ClientMV.UI.Modal
 										deckEditorDetailCardModule.FilteredCardList :
 										deckEditorDetailCardModule.DeckCardList.Where(x => x != null).ToList();
 
-			var blitzQuery = new ClientMV.UI.DeckEditor.CardView.IsBlitzMode();
+			var blitzQuery = new global::CardView.IsBlitzMode();
 			bool isBlitzMode = blitzQuery.Query(null);
 
 			if (isBlitzMode && cardListSort != null)
@@ -1578,7 +1578,7 @@ namespace ClientMV.UI.Modal
 
 				popup.Initialize(msg.RewardKey, msg.RewardDataList, callBack);
 
-				new ClientMV.Tutorial.TutorialModule.MailRewardOpenCall().Dispatch();
+				new ClientMV.TutorialModule.MailRewardOpenCall().Dispatch();
 
 				yield return WaitFor.Update();
 			}

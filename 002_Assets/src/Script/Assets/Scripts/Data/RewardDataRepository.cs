@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ClientMV;
 using ClientMV.Data;
 using Melvezo;
 using IxmeZa;
@@ -21,6 +22,12 @@ namespace Assets.Scripts.Data
                 return data[rewardKey];
 
             return null;
+        }
+
+        public List<ProductData> GetAvilableRewardList(string rewardKey)
+        {
+            var rewardData = GetRewardData(rewardKey);
+            return rewardData == null ? new List<ProductData>() : rewardData.ToAvailableList();
         }
     }
 }

@@ -65,6 +65,7 @@ namespace ClientMV.UI
             Front,
             Center,
             Back,
+            Top = Front,
         }
 
         public ScrollRectIntEvent OnIndexChanged

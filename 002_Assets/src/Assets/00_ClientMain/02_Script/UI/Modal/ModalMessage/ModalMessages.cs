@@ -1096,7 +1096,7 @@ namespace ClientMV.UI.Guild
             guildData.OptionData.Notice = account.notice;
             guildData.OptionData.Location = account.region;
             guildData.OptionData.LimitType = LimitType.None;
-            guildData.OptionData.OpenType = account.open == false ? OpenType.Close : OpenType.Open;
+            guildData.OptionData.OpenType = account.open == false ? OpenType.Private : OpenType.Public;
             guildData.OptionData.MinLimitLevel = account.minLevel == null ? 0 : account.minLevel.Value;
             guildData.OptionData.MaxLimitLevel = account.maxLevel == null ? 50 : account.maxLevel.Value;
 

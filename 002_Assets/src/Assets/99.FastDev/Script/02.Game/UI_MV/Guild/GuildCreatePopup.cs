@@ -1,3 +1,5 @@
+using ClientMV.Data;
+using ClientMV.Localization;
 using ClientMV.Sound;
 using Melvezo;
 using UnityEngine;
@@ -5,6 +7,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Guild
 {
+    using static ClientMV.Data.DB;
     public class GuildCreatePopup : BasePopup
     {
         #region override

@@ -1,5 +1,6 @@
 using static ClientMV.Data.DB;
 using DrasaBex;
+using Melvezo;
 using System.Collections.Generic;
 
 namespace ClientMV.UI.Guild

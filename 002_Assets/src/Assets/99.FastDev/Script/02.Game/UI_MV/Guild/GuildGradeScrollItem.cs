@@ -1,5 +1,6 @@
 using static ClientMV.Data.DB;
 using Melvezo;
+using ClientMV.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 

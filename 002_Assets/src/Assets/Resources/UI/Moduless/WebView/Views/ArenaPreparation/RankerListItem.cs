@@ -22,7 +22,7 @@ namespace ClientMV.UI.ArenaPreparation
             public int Win;
             public int Lose;
             public int Score;
-            public DeckInfo DeckInfo;
+            public EvtaRel.DeckInfo DeckInfo;
             public bool IsMyData;
             public string GuildName;
             public int? GuildLevel;

@@ -24,6 +24,8 @@ namespace ClientMV.UI.DeckEditor
         {
             Binder,
             Deck,
+            OtherUserBinder,
+            CardCollection = Binder,
         }
 
         [SceneObject("./")]
