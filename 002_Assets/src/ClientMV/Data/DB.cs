@@ -29,6 +29,7 @@ namespace ClientMV.Data
 			CreateAllOutAttackSequenceDataRepository();
 			CreateBattleConfigDataRepository();
 			CreateBlitzArenaDataRepository();
+			CreateBlitzChallengeDataRepository();
 			CreateBlitzModeDataRepository();
 			CreateBlitzPVPTierDataRepository();
 			CreateBlitzTrialDataManager();
@@ -84,6 +85,7 @@ namespace ClientMV.Data
 		static partial void CreateAllOutAttackSequenceDataRepository();
 		static partial void CreateBattleConfigDataRepository();
 		static partial void CreateBlitzArenaDataRepository();
+		static partial void CreateBlitzChallengeDataRepository();
 		static partial void CreateBlitzModeDataRepository();
 		static partial void CreateBlitzPVPTierDataRepository();
 		static partial void CreateBlitzTrialDataManager();

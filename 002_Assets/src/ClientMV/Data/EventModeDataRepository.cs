@@ -22,5 +22,17 @@ namespace ClientMV.Data
                 return stageData;
             return null;
         }
+
+        // 스테이지 그룹의 마지막 스테이지 ID (그룹에 스테이지가 없으면 0)
+        public int GetLastStageId(string stageGroupId)
+        {
+            int lastStageId = 0;
+            foreach (var stageData in stageDataTable.Values)
+            {
+                if (stageData.StageGroupId == stageGroupId && stageData.ID > lastStageId)
+                    lastStageId = stageData.ID;
+            }
+            return lastStageId;
+        }
     }
 }

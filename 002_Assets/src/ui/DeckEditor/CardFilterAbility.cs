@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Sound;
+using Melvezo;
 
 namespace ClientMV.UI.DeckEditor
 {

@@ -179,7 +179,7 @@ namespace ClientMV.UI.Friend
                     break;
                 case FriendType.Test:
                     FriendUIModule.AiDuelRequest req = new FriendUIModule.AiDuelRequest();
-                    req.stageId = Config.GetInt("TestStageId");
+                    req.stageId = GameSystem.Config.GetInt("TestStageId");
                     req.Dispatch(null);
                     break;
             }

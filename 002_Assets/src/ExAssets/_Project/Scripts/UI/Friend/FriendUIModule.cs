@@ -9,6 +9,7 @@ using ClientMV.ReddotIndicator;
 using ClientMV.UI.Modal;
 using EvtaRel;
 using EvtaRel.Duel;
+using DuelType = EvtaRel.Duel.DuelType;
 using Melvezo;
 using DG.Tweening;
 using SELRINOR.Network;

@@ -234,7 +234,7 @@ namespace ClientMV.UI.Battle
             var stageState = stageData.ClearData.State;
             switch (stageState)
             {
-                case StageState.ToClear:
+                case ClientMV.Data.StageState.ToClear:
                     UnlockMessage.IsAvailableProgressQuery specialMissionQuery =
                         new UnlockMessage.IsAvailableProgressQuery("SpecialMission", true);
                     if (specialMissionQuery.Query() && !specialMissionQuery.IsAvailable)

@@ -23,6 +23,7 @@ namespace ClientMV.UI.ArenaPreparation
             public int Lose;
             public int Score;
             public EvtaRel.DeckInfo DeckInfo;
+            public ClientMV.DeckEditor.DeckType DeckType;
             public bool IsMyData;
             public string GuildName;
             public int? GuildLevel;
@@ -50,7 +51,7 @@ namespace ClientMV.UI.ArenaPreparation
 
             button.onClick.AddListener(() =>
             {
-                new Modal.ModalModule.OpenOpponentDeckDetailViewPopup { UserName = data.Name, UserLevel = data.Level, DeckInfo = data.DeckInfo }.Dispatch();
+                new Modal.ModalModule.OpenOpponentDeckDetailViewPopup { UserName = data.Name, UserLevel = data.Level, DeckType = data.DeckType, DeckInfo = data.DeckInfo }.Dispatch();
                 SoundModule.PlayUISound(UISound.Click, button.gameObject);
             });
         }

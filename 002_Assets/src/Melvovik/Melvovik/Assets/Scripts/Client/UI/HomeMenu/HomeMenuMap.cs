@@ -15,6 +15,7 @@ using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
 using ClientMV.Protocol;
 using ClientMV.DeckEditor;
+using DeckType = ClientMV.DeckEditor.DeckType;
 using ClientMV.DuelScene;
 using ClientMV.CommonTools;
 using ClientMV.ReddotIndicator;

@@ -10,6 +10,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.BlitzChallenge
 {
+    using static ClientMV.Data.DB;
     public class BlitzChallengePenaltyPopup : BasePopup
     {
         [SceneObject("./Background")]

@@ -5,6 +5,7 @@ using Melvezo;
 
 namespace ClientMV.UI.BlitzChallenge
 {
+    using static ClientMV.Data.DB;
     public class BlitzChallengeRatingRangeList : MVUIPartBehaviour
     {
         [SceneObject("./")]

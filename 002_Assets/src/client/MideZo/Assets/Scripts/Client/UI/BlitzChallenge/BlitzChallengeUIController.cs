@@ -15,6 +15,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using DeckInfo = EvtaRel.DeckInfo;
+using DeckType = ClientMV.DeckEditor.DeckType;
 
 namespace ClientMV.UI.BlitzChallenge
 {

@@ -9,6 +9,7 @@ using EvtaRel.Data;
 using IxmeZa;
 using ClientMV.Data;
 using ClientMV.DeckEditor;
+using DeckType = ClientMV.DeckEditor.DeckType;
 using ClientMV.UI.Common;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
