@@ -22,6 +22,11 @@ namespace Melvezo
 			return component.gameObject.activeSelf;
 		}
 
+		public static bool IsActive(this Component component)
+		{
+			return component.gameObject.activeSelf;
+		}
+
 		public static void ToggleActive(this Component component)
 		{
 			component.gameObject.SetActive(!component.gameObject.activeSelf);

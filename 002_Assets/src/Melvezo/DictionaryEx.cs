@@ -29,6 +29,13 @@ namespace Melvezo
 			return added;
 		}
 
+		public static bool AddOrUpdate<TKey, TValue>(this SortedDictionary<TKey, TValue> dict, TKey key, TValue value)
+		{
+			bool added = !dict.ContainsKey(key);
+			dict[key] = value;
+			return added;
+		}
+
 		public static bool Rename<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TKey newKey)
 		{
 			TValue value;

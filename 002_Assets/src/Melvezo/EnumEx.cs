@@ -33,7 +33,7 @@ namespace Melvezo
 			return false;
 		}
 
-		public static object Parse(Type enumType, string value, bool ignoreCase = false)
+		public static object Parse(this Type enumType, string value, bool ignoreCase = false)
 		{
 			return Enum.Parse(enumType, value.Trim(), ignoreCase);
 		}

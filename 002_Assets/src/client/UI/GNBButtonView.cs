@@ -101,7 +101,7 @@ namespace ClientMV.UI.MainMenu
 
 			new MVUIInputModule.MVUIClick().Dispatch(location);
 
-			var indicatorType = this.type.ConvertBottomButtonTypeToIndicatorData();
+			var indicatorType = ZenviRen.Data.IndicatorDataExtMethod.ConvertBottomButtonTypeToIndicatorData(this.type);
 			new ReddotMessage.CheckBottomMenuIndicatorMessage()
 			{
 				Type = indicatorType,
