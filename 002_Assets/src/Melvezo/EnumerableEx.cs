@@ -18,5 +18,22 @@ namespace Melvezo
 				}
 			}
 		}
+
+		/// <summary>
+		/// predicate 를 만족하는 첫 원소의 순서 (없으면 -1).
+		/// </summary>
+		public static int IndexOf<T>(this IEnumerable<T> source, System.Func<T, bool> predicate)
+		{
+			int index = 0;
+			foreach (var item in source)
+			{
+				if (predicate(item))
+				{
+					return index;
+				}
+				index++;
+			}
+			return -1;
+		}
 	}
 }

@@ -107,5 +107,13 @@ namespace Melvezo
 			}
 			return name;
 		}
+
+		/// <summary>
+		/// child 를 이 GameObject 의 자식으로 붙입니다 (로컬 위치 유지).
+		/// </summary>
+		public static void AttachChild(this GameObject gameObj, GameObject child)
+		{
+			child.transform.SetParent(gameObj.transform, false);
+		}
 	}
 }

@@ -133,5 +133,13 @@ namespace Melvezo
 			right = s.Substring(index + 1).Trim();
 			return true;
 		}
+
+		/// <summary>
+		/// 왼쪽부터 length 글자 (문자열이 더 짧으면 전부).
+		/// </summary>
+		public static string FromLeft(this string s, int length)
+		{
+			return s.Length <= length ? s : s.Substring(0, length);
+		}
 	}
 }

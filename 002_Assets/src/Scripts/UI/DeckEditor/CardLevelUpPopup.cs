@@ -144,7 +144,7 @@ namespace ClientMV.UI.DeckEditor
 
 
             upgradeButton.interactable = false;
-            SoundModule.PlayUISound(UISound.Confirm, upgradeButton.onClick);
+            SoundModule.PlayUISound(UISound.Confirm, upgradeButton.gameObject);
             Close();
         }
     }

@@ -7,6 +7,7 @@ using ClientMV.Sound;
 using EvtaRel.Data;
 using ClientMV.UI;
 
+using ClientMV.Data;
 using ClientMV.Localization;
 
 namespace ClientMV.UI.Guild

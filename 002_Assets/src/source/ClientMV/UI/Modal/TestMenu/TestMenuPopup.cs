@@ -26,6 +26,8 @@ using ClientMV.Sound;
 using ClientMV.UI.DeckEditor;
 using ClientMV.Unlock;
 using ClientMV.UI.Modal.TestMenu;
+using DeckType = ClientMV.DeckEditor.DeckType;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.UI.Modal
 {
