@@ -1,6 +1,7 @@
 using System.Linq;
 using ClientMV.Data;
 using ClientMV.DeckEditor;
+using DeckType = ClientMV.DeckEditor.DeckType;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.UI.Modal;

@@ -4,7 +4,6 @@ using Melvezo;
 using DG.Tweening;
 using Sirenix.OdinInspector;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.UI.StateSelector;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
@@ -15,6 +14,7 @@ using EvtaRel.Duel.Action;
 
 namespace ClientMV.UI.InfinityMode
 {
+    using static ClientMV.Data.DB;
     public class AutoInstantPopup : BasePopup
 	{
 		public const string INFINITY_SKIP_KEY = "Infinity_Skip_Popup";

@@ -2,7 +2,6 @@ using Melvezo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 using IxmeZa;
 using SELRINOR.Network;
@@ -19,6 +18,7 @@ using ClientMV.DuelScene;
 
 namespace ClientMV.UI.Lab
 {
+    using static ClientMV.Data.DB;
     class BlitzResultSceneModule : Module
     {
         [Injection] private BlitzDuelRankingManagerModule pvpManager;

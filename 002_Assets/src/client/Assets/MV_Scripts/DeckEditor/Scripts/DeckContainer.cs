@@ -8,13 +8,13 @@ using ClientMV.DeckEditor;
 using ClientMV.UI.Modal;
 using static ClientMV.UI.Modal.ModalModule;
 using ClientMV.Localization;
-using static ClientMV.Data.DB;
 using ClientMV.UI.StateSelector;
 using ClientMV.Sound;
 using IxmeZa;
 
 namespace ClientMV.UI.DeckEditor
 {        
+    using static ClientMV.Data.DB;
     public class DeckContainer : MVUIPartBehaviour
     {
         public class Initialize : MessageBase
