@@ -14,6 +14,12 @@ namespace Melvezo
 
 		static Dictionary<string, Dictionary<string, FeatureOption>> matrix;
 
+		// 다른 판의 이름: 기능 상태 (Activation = Enable)
+		public static class State
+		{
+			public const FeatureOption Activation = FeatureOption.Enable;
+		}
+
 		public static FeatureOption Get(string featureName)
 		{
 			if (matrix == null)

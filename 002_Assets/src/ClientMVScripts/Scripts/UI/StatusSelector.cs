@@ -285,6 +285,11 @@ namespace ClientMV.UI
 			return false;
 		}
 
+		public bool SetStatus(string name)
+		{
+			return Set(name);
+		}
+
 		private void AddTweenListDic(string key, List<Tween> tweenList)
 		{
 			if (tweenListDic.ContainsKey(key) == false)
