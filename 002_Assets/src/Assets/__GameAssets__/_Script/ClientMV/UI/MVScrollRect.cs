@@ -209,6 +209,11 @@ namespace ClientMV.UI
             return this.dataList;
         }
 
+        public List<IScrollItemData> GetData()
+        {
+            return GetDataList();
+        }
+
         public void SetData<T>(List<T> dataList) where T : IScrollItemData
         {
             ClearItemList();
