@@ -135,11 +135,11 @@ namespace Melvezo
 		}
 
 		/// <summary>
-		/// 왼쪽에서 length 글자.
+		/// 왼쪽부터 length 글자 (문자열이 더 짧으면 전부).
 		/// </summary>
 		public static string FromLeft(this string s, int length)
 		{
-			return s.Substring(0, length);
+			return s.Length <= length ? s : s.Substring(0, length);
 		}
 	}
 }

@@ -29,6 +29,7 @@ namespace ClientMV.Data
 			CreateAllOutAttackSequenceDataRepository();
 			CreateBattleConfigDataRepository();
 			CreateBlitzArenaDataRepository();
+			CreateBlitzChallengeDataRepository();
 			CreateBlitzModeDataRepository();
 			CreateBlitzPVPTierDataRepository();
 			CreateBlitzTrialDataManager();
@@ -66,6 +67,7 @@ namespace ClientMV.Data
 			CreateTipSentenceDataRepository();
 			CreateTitleDataRepository();
 			CreateTurnByCosmicFragmentDataRepository();
+			CreateServerContantsRepository();
 			CreateTutorialDataRepository();
 			CreateTurnTime();
 			IsInitialized = true;
@@ -86,6 +88,7 @@ namespace ClientMV.Data
 		static partial void CreateAllOutAttackSequenceDataRepository();
 		static partial void CreateBattleConfigDataRepository();
 		static partial void CreateBlitzArenaDataRepository();
+		static partial void CreateBlitzChallengeDataRepository();
 		static partial void CreateBlitzModeDataRepository();
 		static partial void CreateBlitzPVPTierDataRepository();
 		static partial void CreateBlitzTrialDataManager();
@@ -123,6 +126,7 @@ namespace ClientMV.Data
 		static partial void CreateTipSentenceDataRepository();
 		static partial void CreateTitleDataRepository();
 		static partial void CreateTurnByCosmicFragmentDataRepository();
+		static partial void CreateServerContantsRepository();
 		static partial void CreateTutorialDataRepository();
 		static partial void CreateTurnTime();
 	}

@@ -1,5 +1,4 @@
 using System;
-using ClientLib.PlayHistory;
 using EvtaRel;
 using ClientMV;
 using ClientMV.Data;
@@ -145,7 +144,7 @@ namespace ClientMV.UI.DeckEditor
 
 
             upgradeButton.interactable = false;
-            SoundModule.PlayUISound(UISound.Confirm, upgradeButton.onClick);
+            SoundModule.PlayUISound(UISound.Confirm, upgradeButton.gameObject);
             Close();
         }
     }

@@ -6,13 +6,13 @@ using Melvezo;
 using static Melvezo.GameSystem;
 using DG.Tweening;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using EvtaRel.Data;
 using ClientMV.Localization;
 using ClientMV.Sound;
 
 namespace ClientMV.UI.Friend
 {
+    using static ClientMV.Data.DB;
     public class FriendScrollItem : ScrollItem
     {
         [SceneObject("./")]
@@ -179,7 +179,7 @@ namespace ClientMV.UI.Friend
                     break;
                 case FriendType.Test:
                     FriendUIModule.AiDuelRequest req = new FriendUIModule.AiDuelRequest();
-                    req.stageId = Config.GetInt("TestStageId");
+                    req.stageId = GameSystem.Config.GetInt("TestStageId");
                     req.Dispatch(null);
                     break;
             }

@@ -65,6 +65,7 @@ namespace ClientMV.UI
             Front,
             Center,
             Back,
+            Top = Front,
         }
 
         public ScrollRectIntEvent OnIndexChanged
@@ -206,6 +207,11 @@ namespace ClientMV.UI
         public List<IScrollItemData> GetDataList()
         {
             return this.dataList;
+        }
+
+        public List<IScrollItemData> GetData()
+        {
+            return GetDataList();
         }
 
         public void SetData<T>(List<T> dataList) where T : IScrollItemData

@@ -17,7 +17,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
@@ -27,9 +26,12 @@ using ClientMV.Sound;
 using ClientMV.UI.DeckEditor;
 using ClientMV.Unlock;
 using ClientMV.UI.Modal.TestMenu;
+using DeckType = ClientMV.DeckEditor.DeckType;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.UI.Modal
 {
+	using static ClientMV.Data.DB;
 	public class TestMenuPopup : MVUIPartBehaviour
 	{
 #pragma warning disable 649

@@ -8,7 +8,6 @@ using ClientMV.Localization;
 using ClientMV.UI.Modal;
 using ClientMV.Protocol;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using System.Text.RegularExpressions;
 using DG.Tweening;
 using ClientMV.UI.Guild;
@@ -17,6 +16,7 @@ using static ClientMV.UI.Modal.ModalModule;
 
 namespace ClientMV.UI.Guild
 {
+    using static ClientMV.Data.DB;
     public class GuildSceneModule : Module
     {
         #region 변수, 메시지
@@ -1096,7 +1096,7 @@ namespace ClientMV.UI.Guild
             guildData.OptionData.Notice = account.notice;
             guildData.OptionData.Location = account.region;
             guildData.OptionData.LimitType = LimitType.None;
-            guildData.OptionData.OpenType = account.open == false ? OpenType.Close : OpenType.Open;
+            guildData.OptionData.OpenType = account.open == false ? OpenType.Private : OpenType.Public;
             guildData.OptionData.MinLimitLevel = account.minLevel == null ? 0 : account.minLevel.Value;
             guildData.OptionData.MaxLimitLevel = account.maxLevel == null ? 50 : account.maxLevel.Value;
 

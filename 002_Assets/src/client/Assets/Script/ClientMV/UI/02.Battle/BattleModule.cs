@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using Melvezo;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;
@@ -15,6 +14,7 @@ using ReddotMsg = ClientMV.ReddotIndicator.ReddotIndicatorModule;
 
 namespace ClientMV.UI.Battle
 {
+    using static ClientMV.Data.DB;
     public class BattleModule : Module
     {
         [Injection]
@@ -234,7 +234,7 @@ namespace ClientMV.UI.Battle
             var stageState = stageData.ClearData.State;
             switch (stageState)
             {
-                case StageState.ToClear:
+                case ClientMV.Data.StageState.ToClear:
                     UnlockMessage.IsAvailableProgressQuery specialMissionQuery =
                         new UnlockMessage.IsAvailableProgressQuery("SpecialMission", true);
                     if (specialMissionQuery.Query() && !specialMissionQuery.IsAvailable)

@@ -1,4 +1,3 @@
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
@@ -10,6 +9,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.ArenaPreparation
 {
+    using static ClientMV.Data.DB;
     public class RankerListItem : ScrollItem
     {
         public class ItemData : IScrollItemData
@@ -22,7 +22,8 @@ namespace ClientMV.UI.ArenaPreparation
             public int Win;
             public int Lose;
             public int Score;
-            public DeckInfo DeckInfo;
+            public EvtaRel.DeckInfo DeckInfo;
+            public ClientMV.DeckEditor.DeckType DeckType;
             public bool IsMyData;
             public string GuildName;
             public int? GuildLevel;
@@ -50,7 +51,7 @@ namespace ClientMV.UI.ArenaPreparation
 
             button.onClick.AddListener(() =>
             {
-                new Modal.ModalModule.OpenOpponentDeckDetailViewPopup { UserName = data.Name, UserLevel = data.Level, DeckInfo = data.DeckInfo }.Dispatch();
+                new Modal.ModalModule.OpenOpponentDeckDetailViewPopup { UserName = data.Name, UserLevel = data.Level, DeckType = data.DeckType, DeckInfo = data.DeckInfo }.Dispatch();
                 SoundModule.PlayUISound(UISound.Click, button.gameObject);
             });
         }

@@ -14,8 +14,8 @@ using ClientMV.Data;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
 using ClientMV.Protocol;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
+using DeckType = ClientMV.DeckEditor.DeckType;
 using ClientMV.DuelScene;
 using ClientMV.CommonTools;
 using ClientMV.ReddotIndicator;
@@ -23,6 +23,7 @@ using IxmeZa;
 
 namespace ClientMV.UI.HomeMenu
 {
+    using static ClientMV.Data.DB;
     public class HomeMenuMap : MVUIPartBehaviour
     {
         [SceneObject("InputBlockCanvas/InputBlock")]
