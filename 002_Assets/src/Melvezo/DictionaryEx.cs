@@ -40,5 +40,11 @@ namespace Melvezo
 			dict.Add(newKey, value);
 			return true;
 		}
+
+		public static TValue GetOrDefault<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TValue defaultValue)
+		{
+			TValue value;
+			return dict.TryGetValue(key, out value) ? value : defaultValue;
+		}
 	}
 }

@@ -10,6 +10,11 @@ namespace Melvezo
 			return Attribute.GetCustomAttribute(member, typeof(T), inherit) as T;
 		}
 
+		public static T GetAttribute<T>(this MemberInfo member) where T : Attribute
+		{
+			return Attribute.GetCustomAttribute(member, typeof(T)) as T;
+		}
+
 		public static string DumpString(this MemberInfo member)
 		{
 			return (member.DeclaringType != null ? member.DeclaringType.FullName + "." : string.Empty) + member.Name;

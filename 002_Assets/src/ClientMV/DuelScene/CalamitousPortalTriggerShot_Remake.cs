@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Data;
@@ -10,6 +9,7 @@ using Melvezo;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class CalamitousPortalDisappearTriggerMessage : TriggerPresentationMessageBase
     {
     }

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Data;
@@ -10,6 +9,7 @@ using System.Linq;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class SquirrelGirlBattleLineAttackTriggerShot : TriggerShotBase
     {
         public SquirrelGirlBattleLineAttackTriggerShot(TriggerPresentationData trigger, Slot from, Leader target,

@@ -12,6 +12,7 @@ using DG.Tweening;
 using IxmeZa;
 using UnityEngine;
 using UnityEngine.Rendering;
+using ZenviRen.DuelScene;
 using Debug = UnityEngine.Debug;
 
 namespace ClientMV.DuelScene
@@ -866,8 +867,8 @@ namespace ClientMV.DuelScene
                     if (msg.SelfDestroy)
                     {
                         DynamicHandler.SetOneTimeHandler<RemoveCharacterMessage>(
-                            condition: rMsg => character.Card.CardId == rMsg.CardID,
-                            handler: rMsg =>
+                            checkFunc: rMsg => character.Card.CardId == rMsg.CardID,
+                            action: rMsg =>
                             {
                                 DirectorTool.Destroy(helper.gameObject);
                             }

@@ -1,10 +1,10 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class TransformCharacterShot : PresentationShotBase
 	{
         public TransformCharacterShot(int cardID, CardDesc cardDesc, int attack, int modifiedAttack, int hp, int modifiedHp, SlotEnum slotEnum)

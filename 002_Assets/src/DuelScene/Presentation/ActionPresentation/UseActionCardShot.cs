@@ -1,12 +1,12 @@
 using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using System.Linq;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     /// <summary>
     /// 액티브 카드 사용시 비주얼처리
     /// </summary>

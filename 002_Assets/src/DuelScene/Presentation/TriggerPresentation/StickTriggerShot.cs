@@ -1,6 +1,5 @@
 using ClientMV.DuelScene;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using System.Collections.Generic;
 using Melvezo;
@@ -10,6 +9,7 @@ using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class StickTriggerMessage : TriggerPresentationMessageBase
     {
         public Slot Target;

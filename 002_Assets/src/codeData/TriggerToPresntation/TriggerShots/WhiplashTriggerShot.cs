@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class WhiplashTriggerMessage : TriggerPresentationMessageBase
     {
         public Slot Target;

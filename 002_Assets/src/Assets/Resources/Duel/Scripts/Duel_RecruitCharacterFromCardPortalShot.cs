@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     /// <summary>
     /// ブリッツのカードポータルからキャラクターをリクルートする
     /// </summary>

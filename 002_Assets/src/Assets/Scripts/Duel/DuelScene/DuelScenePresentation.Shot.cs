@@ -1,4 +1,3 @@
-using static ClientMV.Data.DB;
 using System.Collections.Generic;
 
 using EvtaRel.Duel;
@@ -25,6 +24,7 @@ using Melvezo;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class ActionRecordShot : PresentationShotBase
     {
         public ActionRecordShot(PlayerNo playerNo, List<string> key, int value)

@@ -2,11 +2,11 @@ using ClientMV.DuelScene;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;
-using static ClientMV.Data.DB;
 using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class UpdateNoticeShot : PresentationShotBase
     {
         public UpdateNoticeShot(PlayerNo playerNo, SlotEnum slotEnum_, int noticeCount_, CardDesc card, bool isETB, RecruitOption option_)

@@ -6,11 +6,11 @@ using Silvervine;
 using UnityEngine;
 using ClientMV.Presentation;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using UnityEngine.UI;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	using EvtaRel;
 	using EvtaRel.Duel;
 	using EvtaRel.Duel.Execution;

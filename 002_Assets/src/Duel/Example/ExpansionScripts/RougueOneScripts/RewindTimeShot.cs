@@ -1,10 +1,10 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using System.Collections.Generic;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class RewindTimeTriggerMessage : TriggerPresentationMessageBase
     {
         

@@ -6,13 +6,13 @@ using IxmeZa;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.UI;
 using UnityEngine;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class TriggerShotFactory : TriggerShotFactoryBase
     {
         [Shot]

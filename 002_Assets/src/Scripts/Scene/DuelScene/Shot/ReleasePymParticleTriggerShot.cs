@@ -5,11 +5,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using ClientMV.Data;
 using ClientMV.AssetBundle;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class ReleasePymParticleTriggerShot : TriggerShotBase
     {
         public ReleasePymParticleTriggerShot(TriggerPresentationData trigger, Slot center, List<Slot> targets, SetCharacterHp centerSetHp, Duel duel) :

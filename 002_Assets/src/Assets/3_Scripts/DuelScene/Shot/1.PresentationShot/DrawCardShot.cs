@@ -5,11 +5,11 @@ using EvtaRel;
 
 using ClientMV.Presentation;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Melvezo;
 
 
 namespace ClientMV.DuelScene {
+  using static ClientMV.Data.DB;
   public class AddMyCardShot : PresentationShotBase
   {
     public AddMyCardShot (List<CardDesc> cards, int libraryCnt)

@@ -1,6 +1,5 @@
 using ClientMV.Presentation;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using EvtaRel;
 
 using Melvezo;
@@ -8,6 +7,7 @@ using UnityEngine.UI;
 using UnityEngine;
 
 namespace ClientMV.DuelScene {
+  using static ClientMV.Data.DB;
   class DropRewardShot : PresentationShotBase
   {
     public DropRewardShot(Slot target, DropRewardPresentationData dropReward)

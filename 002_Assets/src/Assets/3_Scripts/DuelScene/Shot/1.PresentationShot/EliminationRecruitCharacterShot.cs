@@ -1,4 +1,3 @@
-using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;
@@ -6,6 +5,7 @@ using ClientMV.Presentation;
 using ClientMV.Data;
 
 namespace ClientMV.DuelScene {
+using static ClientMV.Data.DB;
 public class EliminationRecruitCharacterShot : PresentationShotBase
 {
     public EliminationRecruitCharacterShot(Duel duel, SlotEnum slotEnum, CardDesc card)

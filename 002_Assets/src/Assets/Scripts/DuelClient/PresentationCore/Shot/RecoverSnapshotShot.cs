@@ -1,14 +1,15 @@
 using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
 using EvtaRel.Duel.Execution;
+using EvtaRel.Snapshot;
 using Melvezo;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class RecoverSnapshotShot : PresentationShotBase
     {
         public RecoverSnapshotShot(EvtaRel.Duel.Duel duel, PlayerSnapshotResult myPlayerSnapshotResult, PlayerSnapshotResult opponentPlayerSnapshotResult, BattlefieldSnapshotResult battlefieldSnapshotResult, DuelValueSnapshotResult duelValueSnapshotResult)

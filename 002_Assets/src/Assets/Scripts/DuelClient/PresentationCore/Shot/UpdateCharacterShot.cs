@@ -1,12 +1,12 @@
 using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel.Duel.Execution;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class UpdateCharacterShot : PresentationShotBase
     {
         public UpdateCharacterShot(EvtaRel.Duel.Duel duel, SlotEnum slotEnum, EvtaRel.Duel.Character character)

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Melvezo;
 using ClientMV.Presentation;
 using Sirenix.OdinInspector;
 using UnityEngine;
 
 namespace ClientMV.DuelScene {
+using static ClientMV.Data.DB;
 public class SimpleSlashTriggerMessage : TriggerPresentationMessageBase
 {
 	public Slot Target;

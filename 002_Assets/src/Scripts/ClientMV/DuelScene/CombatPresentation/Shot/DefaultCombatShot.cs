@@ -1,10 +1,10 @@
 using UnityEngine;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class DefaultLeaderHitCombatShot : PresentationShotBase
     {
         public DefaultLeaderHitCombatShot(CombatTargetData defender, bool isFinalAttack)

@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 using Melvezo;
 using ClientMV;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;
@@ -14,6 +13,7 @@ using EvtaRel.Duel.Execution;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class DoctorStrangeInfinityWarTriggerShot : TriggerShotBase
     {
         public DoctorStrangeInfinityWarTriggerShot(TriggerPresentationData trigger, Slot from, List<Slot> targets, RecruitCharacterScript recruit, SetPlayerResourceCount setPlayerResource, Duel duel) : base(trigger)

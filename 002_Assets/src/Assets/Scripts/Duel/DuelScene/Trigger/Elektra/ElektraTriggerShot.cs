@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	public class ElecktraPreTriggerMessage : TriggerPresentationMessageBase { }
 	public class ElecktraPostTriggerMessage : TriggerPresentationMessageBase { }
 	

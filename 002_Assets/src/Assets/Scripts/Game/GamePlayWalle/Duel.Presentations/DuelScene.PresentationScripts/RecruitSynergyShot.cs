@@ -10,7 +10,7 @@ namespace ClientMV.DuelScene
 {
     public class RecruitSynergyShot : PresentationShotBase
     {
-        public RecruitSynergyShot(int cardId, SynergyInfo synergyInfo, int attackEnhance, int hpEnhance, Duel.Duel duel)
+        public RecruitSynergyShot(int cardId, SynergyInfo synergyInfo, int attackEnhance, int hpEnhance, EvtaRel.Duel.Duel duel)
         {
             List<string> SynergyList = new List<string>();
 

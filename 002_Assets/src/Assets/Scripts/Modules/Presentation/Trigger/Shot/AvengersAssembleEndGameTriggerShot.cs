@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel.Duel.Execution;
 using Melvezo;
@@ -8,6 +7,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	public class AvengersAssembleEndGameMessage : TriggerPresentationMessageBase
 	{
 		public SetLeaderHp SetLeaderHp;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
@@ -8,6 +7,7 @@ using Melvezo;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	public class NeverDoingThatAgainFirstActionTriggerMessage : TriggerPresentationMessageBase
 	{
 		public bool CanNextMove;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Data;
@@ -9,6 +8,7 @@ using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class CombatCharacterShot : PresentationShotBase
     {
         private readonly CombatPerSlotCharacterResult mainAttackresult;

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using System;
@@ -8,6 +7,7 @@ using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class CombatLeaderShot : PresentationShotBase
     {
         private PlayerNo defenderPlayerNo;

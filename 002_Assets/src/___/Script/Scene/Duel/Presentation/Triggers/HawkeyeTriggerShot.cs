@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using UnityEngine;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class ShootArrowMessage : TriggerPresentationMessageBase
     {
         public ProjectileBaseData ProjectileData;

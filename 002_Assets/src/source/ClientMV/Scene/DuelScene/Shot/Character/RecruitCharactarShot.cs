@@ -4,11 +4,11 @@ using EvtaRel.Duel;
 using EvtaRel.Data;
 using ClientMV.Data;
 using ClientMV.Presentation;
-using static ClientMV.Data.DB;
 using System.Linq;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	public class RecruitCharacterShot : PresentationShotBase {
 		public RecruitCharacterShot(Duel duel, PlayerNo playerNo, SlotEnum slotEnum, CardDesc card, int getResourceCount, RecruitOption option) : base()
 		{

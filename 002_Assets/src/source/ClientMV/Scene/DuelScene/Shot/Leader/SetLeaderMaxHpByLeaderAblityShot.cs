@@ -1,12 +1,12 @@
 using EvtaRel;
 using ClientMV.Presentation;
-using static ClientMV.Data.DB;
 using DG.Tweening;
 using ClientMV.Data;
 using Melvezo;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	/// <summary>
 	/// HPバーをHPにあわせる
 	/// </summary>

@@ -3,7 +3,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using DG.Tweening;
 using IxmeZa;
@@ -11,6 +10,7 @@ using UnityEngine;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     /// <summary>
     /// Message 몇개를 합쳐놓은 Shot클래스
     /// 씬 하나 만들때마다 클래스 하나 만들어서 MessageQueue와 Duration을 정리해둠

@@ -1,11 +1,11 @@
 using ClientMV.Presentation;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using EvtaRel;
 using Melvezo;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class RhinoPrePresentationTriggerMessage : TriggerPresentationMessageBase
     {
         public Slot FirstTarget;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Duel;
@@ -9,6 +8,7 @@ using UnityEngine;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	internal class YmirLeaderSkillShot : TriggerShotBase
 	{
 		public YmirLeaderSkillShot(PlayerNo playerNo, Data.Trigger leaderSkillTrigger, TriggerPresentationData trigger, List<Slot> targets) : base(trigger)

@@ -3,13 +3,13 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Melvezo;
 using EvtaRel;
 using EvtaRel.Duel;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	public class CombatShotFactoryBase:Melvezo.Module
 	{
 		protected CombatShotFactoryBase()

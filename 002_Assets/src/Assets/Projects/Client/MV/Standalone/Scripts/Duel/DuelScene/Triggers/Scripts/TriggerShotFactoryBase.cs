@@ -4,7 +4,6 @@ using ClientMV.Presentation;
 using ClientMV.Data;
 using IxmeZa;
 using ClientMV.Cutscene;
-using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
@@ -14,6 +13,7 @@ using System.Reflection;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	public class TriggerShotFactoryBase : Melvezo.Module
 	{
 		[Injection] protected BattlefieldModule BattlefieldModule;
