@@ -65,6 +65,7 @@ namespace ClientMV.Data
 			CreateTurnByCosmicFragmentDataRepository();
 			CreateTutorialDataRepository();
 			CreateTurnTime();
+			CreateQuickExitButtonOptionRepository();
 			IsInitialized = true;
 		}
 
@@ -119,5 +120,6 @@ namespace ClientMV.Data
 		static partial void CreateTurnByCosmicFragmentDataRepository();
 		static partial void CreateTutorialDataRepository();
 		static partial void CreateTurnTime();
+		static partial void CreateQuickExitButtonOptionRepository();
 	}
 }

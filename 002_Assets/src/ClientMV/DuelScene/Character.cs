@@ -6,7 +6,7 @@ namespace ClientMV.DuelScene
 	/// <summary>
 	/// 対戦画面のスロットに置かれるキャラクター表示（EvtaRel.Duel.Character のビュー）
 	/// </summary>
-	public class Character : MonoBehaviour
+	public partial class Character : MonoBehaviour
 	{
 		#region SubClass
 		public enum GradientType

@@ -5,6 +5,7 @@ using ClientMV.Presentation;
 using ClientMV.Protocol;
 using EvtaRel;
 using EvtaRel.Duel;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.DuelScene
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Presentation;
+using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;

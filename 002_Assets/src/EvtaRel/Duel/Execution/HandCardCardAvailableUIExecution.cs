@@ -18,6 +18,14 @@ namespace EvtaRel.Duel.Execution
     }
 
     /// <summary>
+    /// 사용 불가가 걸리면 표시를 붙이고, 풀리면 뗀다
+    /// </summary>
+    public override bool IsAdd
+    {
+      get { return IsLocked; }
+    }
+
+    /// <summary>
     /// 같은 카드가 같은 대상에 건 효과인지
     /// </summary>
     public bool IsSameExecution(HandCardCardAvailableUIExecution other)

@@ -1,3 +1,4 @@
+using EvtaRel.Data;
 using Newtonsoft.Json;
 
 namespace EvtaRel.Duel.Execution
@@ -21,6 +22,22 @@ namespace EvtaRel.Duel.Execution
       SourceCardId = sourceCardId;
       SourceCardName = sourceCardName;
       TargetCardId = targetCardId;
+    }
+
+    /// <summary>
+    /// 손패 UI 변화를 보여주는 소스 카드의 트리거 연출 종류
+    /// </summary>
+    public TriggerType TriggerType
+    {
+      get { return TriggerType.UIChanged; }
+    }
+
+    /// <summary>
+    /// 손패 카드에 효과 표시를 붙이는지(true), 떼는지(false)
+    /// </summary>
+    public virtual bool IsAdd
+    {
+      get { return true; }
     }
   }
 }

@@ -22,8 +22,8 @@ namespace ClientMV.DuelScene
                 messages.Add(duration, new ShowBattleLog(logMessage));
 
                 var cardData = CardDataRepository.GetCardData(card.Name);
-                var baseHp = Character.CalculateBaseHp(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
-                var baseAttack = Character.CalculateBaseAttack(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
+                var baseHp = EvtaRel.Duel.Character.CalculateBaseHp(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
+                var baseAttack = EvtaRel.Duel.Character.CalculateBaseAttack(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
 
                 messages.Add(duration, new RecruitCharacterBlitzMessage()
                 {

@@ -1,3 +1,4 @@
+using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;

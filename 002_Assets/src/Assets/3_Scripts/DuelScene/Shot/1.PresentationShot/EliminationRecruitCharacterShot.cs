@@ -12,8 +12,8 @@ public class EliminationRecruitCharacterShot : PresentationShotBase
     {
         var cardData = CardDataRepository.GetCardData( card.Name );
 
-        var hp = Character.CalculateBaseHp(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
-        var attack = Character.CalculateBaseAttack(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
+        var hp = EvtaRel.Duel.Character.CalculateBaseHp(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
+        var attack = EvtaRel.Duel.Character.CalculateBaseAttack(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
 
         var cardPresentationData = CardDataRepository.GetCardPresentationData(card.Name);
 

@@ -99,6 +99,16 @@ namespace ClientMV.DuelScene
 			}
 		}
 
+		/// <summary>
+		/// from 슬롯의 캐릭터가 target 슬롯을 공격하는 전투 연출 (트리거에서 전투 연출을 쓸 때)
+		/// </summary>
+		public CombatShotBase Invoke(Slot from, Slot target, CombatDataType dataType, bool playDefenderEffect)
+		{
+			var attacker = new CombatTargetData(from);
+			var defender = new CombatTargetData(target).SetPlayEffectFlag(playDefenderEffect);
+			return CreateShot(attacker, defender, GetCombatPresData(attacker.Name, dataType));
+		}
+
 		private CombatShotBase InvokeDefault()
 		{
 			var data = GetDefaultCombatData(CombatDataType.Character);
