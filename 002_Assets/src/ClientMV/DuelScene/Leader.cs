@@ -10,7 +10,7 @@ namespace ClientMV.DuelScene
 	/// <summary>
 	/// 対戦画面のリーダー表示（EvtaRel.Duel.Leader のビュー）
 	/// </summary>
-	public class Leader : MonoBehaviour
+	public partial class Leader : MonoBehaviour
 	{
 		#region SubClass
 		public enum SpeechTarget

@@ -58,5 +58,11 @@ namespace EvtaRel.Duel
     {
       return duelType == DuelType.Replay;
     }
+
+    // 서버와 주고받으며 진행되는 듀얼인지: PVP 와 서버 PVE
+    public static bool IsNetworked(this DuelType duelType)
+    {
+      return duelType.IsPvp() || duelType == DuelType.ServerPVE || duelType == DuelType.BlitzServerPVE;
+    }
   }
 }

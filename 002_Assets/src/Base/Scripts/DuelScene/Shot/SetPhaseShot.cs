@@ -15,6 +15,10 @@ namespace ClientMV.DuelScene
             duration += delay;
             messages.Add(duration, new SetPhaseMessage { Player = playerNo, PhaseToSet = phase });
         }
+
+        public SetPhaseShot(PlayerNo playerNo, Phase phase) : this(playerNo, phase, 0f)
+        {
+        }
     }
 
     //드로우 페이즈

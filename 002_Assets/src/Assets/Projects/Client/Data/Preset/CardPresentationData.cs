@@ -159,6 +159,10 @@ namespace ClientMV.Data
         [LineHeader("피격"), ToggleGroupEnd]
         public CharacterHitData Hit { get; private set; }
 
+        [LineHeader("근거리 공격")]
+        [JsonProperty]
+        public MeleeData MeleeData { get; private set; }
+
         private CardPresentationData GetDefault()
         {
             return DB.CardDataRepository.GetCardPresentationData("Default");

@@ -1594,6 +1594,12 @@ namespace ClientMV.DuelScene
 			return null;
 		}
 
+		public Character FindCharacter(int cardID)
+		{
+			var slot = GetSlot(cardID);
+			return slot != null ? slot.Character : null;
+		}
+
 		public void Hide()
 		{
 			foreach (var playerNo in EvtaRel.Duel.Duel.GetPlayerNoList())

@@ -181,6 +181,15 @@ namespace ClientMV.Presentation
 			CallPerTriggerPrefab(cardName, isEtb, EffectPrefabPool.TryPrepare);
 		}
 
+		/// <summary>
+		/// 카드의 전투 연출과 모든 트리거 연출(ETB 포함)을 미리 불러옵니다 (손패로 들어온 카드)
+		/// </summary>
+		public static void TryLoadCardEffects(string cardName)
+		{
+			TryLoadCardEffects(cardName, true);
+			CallPerTriggerPrefab(cardName, false, EffectPrefabPool.TryPrepare);
+		}
+
 		public static void TryLoadCardCombatEffects(string cardName)
 		{
 			CallPerCombatPrefab(cardName, EffectPrefabPool.TryPrepare);

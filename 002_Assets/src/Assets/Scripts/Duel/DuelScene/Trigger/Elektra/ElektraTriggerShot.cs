@@ -19,7 +19,7 @@ namespace ClientMV.DuelScene
 			});
 			
 			var attackType = MeleeAttackType.Sword;
-			var presentation = CardDataRepository.GetCardPresentationData((fromName)).Common.MeleeData.GetData(attackType, isGlobalDuel_Ex:false);
+			var presentation = CardDataRepository.GetCardPresentationData((fromName)).Common.MeleeData.GetData(attackType, ifDefaultRestore:false);
 			var customParam = trigger.TriggerTiming;
 			this.messages.Add(this.duration, new TriggerStartEffect
 			{

@@ -22,5 +22,16 @@ namespace ClientMV.DuelScene
 			messages.Add(duration, CreateSetCharacterAttackMessage());
 			messages.Add(duration, CreateSetCharacterHpMessage());
 		}
+
+		/// <summary>
+		/// 등장 연출의 길이만큼 기다린다
+		/// </summary>
+		public RecruitCharacterScriptTriggerShot(Duel duel, SlotEnum slotEnum, CardDesc card, CharacterAppear appearData, bool playSound)
+			: this(duel, slotEnum, card, appearData, playSound, appearData.Duration) {
+		}
+
+		public RecruitCharacterScriptTriggerShot(Duel duel, SlotEnum slotEnum, CardDesc card, CharacterAppear appearData)
+			: this(duel, slotEnum, card, appearData, true) {
+		}
 	}
 }

@@ -12,7 +12,7 @@ namespace ClientMV.DuelScene
 	public class RecruitCharacterShot : PresentationShotBase {
 		public RecruitCharacterShot(Duel duel, PlayerNo playerNo, SlotEnum slotEnum, CardDesc card, int getResourceCount, RecruitOption option) : base()
 		{
-			EffectPreload.TryLoadCardEffects(card.Name, toPreload:false);
+			EffectPreload.TryLoadCardEffects(card.Name, isEtb:false);
 
 			if (duel.MyPlayerNo == playerNo)
 			{
@@ -149,7 +149,7 @@ namespace ClientMV.DuelScene
         {
             if (duel.StageID > 100002)
             {
-               EffectPreload.TryLoadCardEffects(card.Name, toPreload: false);
+               EffectPreload.TryLoadCardEffects(card.Name, isEtb: false);
             }
             var data = CardDataRepository.GetCardPresentationData(card.Name);
             var appear = data.Common.Appear;
