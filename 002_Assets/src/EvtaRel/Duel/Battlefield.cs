@@ -101,6 +101,19 @@ namespace EvtaRel.Duel
 			return slots.Keys.OrderBy(slotEnum => slotEnum).ToList();
 		}
 
+		/// <summary>
+		/// 표준 전장의 line 번째 줄의 슬롯들 (레인 순)
+		/// </summary>
+		public static List<SlotEnum> GetLineSlotEnumList(int line)
+		{
+			var list = new List<SlotEnum>();
+			for (var lane = 0; lane < Column; lane++)
+			{
+				list.Add((line * Column + lane).ConvertIndexToSlotEnum());
+			}
+			return list;
+		}
+
 		public List<SlotEnum> GetShuffledSlotEnumList()
 		{
 			var list = GetSlotEnumList();
@@ -128,6 +141,14 @@ namespace EvtaRel.Duel
 		public void ForEachCharacter(Action<Slot, Character> action)
 		{
 			foreach (var slot in GetCharacterSlots())
+			{
+				action(slot, slot.GetCharacter());
+			}
+		}
+
+		public void ForEachCharacter(PlayerNo playerNo, Action<Slot, Character> action)
+		{
+			foreach (var slot in GetCharacterSlots(playerNo))
 			{
 				action(slot, slot.GetCharacter());
 			}

@@ -7,5 +7,6 @@ namespace EvtaRel.Duel
   public enum PresentationType
   {
     BlitzModeStart
+    ,StartSlotMachine
   }
 }

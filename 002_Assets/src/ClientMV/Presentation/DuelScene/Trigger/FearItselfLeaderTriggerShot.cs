@@ -380,8 +380,8 @@ namespace ClientMV.DuelScene
     {
         public IronManEndGameTriggerShot(TriggerPresentationData trigger, Slot from, List<Slot> targets, int sourceCardID, string sourceCardName) : base(trigger, from, targets, sourceCardID, sourceCardName)
         {
-            TriggerMessage.PlayPrefabUI(messages, Timing["ScanStartTime"], Prefab["MyScan"], uiPos:EffectUIPosition.LifeGauge, playerNo: PlayerNo.Player1);
-            TriggerMessage.PlayPrefabUI(messages, Timing["ScanStartTime"], Prefab["OppScan"], uiPos:EffectUIPosition.LifeGauge, playerNo: PlayerNo.Player2);
+            TriggerMessage.PlayPrefabUI(messages, Timing["ScanStartTime"], Prefab["MyScan"], position: EffectUIPosition.LifeGauge, targetPlayerNo: PlayerNo.Player1);
+            TriggerMessage.PlayPrefabUI(messages, Timing["ScanStartTime"], Prefab["OppScan"], position: EffectUIPosition.LifeGauge, targetPlayerNo: PlayerNo.Player2);
         }
     }
 
@@ -461,7 +461,7 @@ namespace ClientMV.DuelScene
         public OneMillionExplodingSunsTriggerShot(TriggerPresentationData trigger, List<Slot> targets) : base(trigger)
         {
             TriggerMessage.PlayBlink(messages, duration, trigger, null, targets, TargetBlinkType.Hit);
-            TriggerMessage.PlayPrefabUI(messages, Timing["EffectStartTime"], Prefab["Start"], uiPos: EffectUIPosition.FrontLayer);
+            TriggerMessage.PlayPrefabUI(messages, Timing["EffectStartTime"], Prefab["Start"], position: EffectUIPosition.FrontLayer);
             TriggerMessage.PlayCameraShake(messages, Timing["ShakeStartTime"], Timing["ShakeDuration"], Timing["ShakeStrength"], (int)Timing["ShakeVibrato"]);
             TriggerMessage.PlayDamaged(messages, Timing["HitStartTime"], targets, trigger.HitData, Prefab["Hit"]);
 

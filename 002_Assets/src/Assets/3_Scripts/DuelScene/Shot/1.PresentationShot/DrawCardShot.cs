@@ -12,6 +12,24 @@ namespace ClientMV.DuelScene {
   using static ClientMV.Data.DB;
   public class AddMyCardShot : PresentationShotBase
   {
+    /// <summary>
+    /// 덱 장수가 없을 때(처음 손패): 지금 듀얼의 내 덱 장수로 보여준다
+    /// </summary>
+    public AddMyCardShot (List<CardDesc> cards) : this(cards, GetMyLibraryCount())
+    {
+    }
+
+    static int GetMyLibraryCount()
+    {
+        var duelModule = Melvezo.GameSystem.FindModule<DuelModule>();
+        if (duelModule == null || duelModule.Duel == null)
+        {
+            return 0;
+        }
+        var duel = duelModule.Duel;
+        return duel.GetPlayer(duel.MyPlayerNo).GetLibrary().Count;
+    }
+
     public AddMyCardShot (List<CardDesc> cards, int libraryCnt)
     {
         buildFunc = () =>

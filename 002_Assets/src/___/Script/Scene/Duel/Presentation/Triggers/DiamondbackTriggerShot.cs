@@ -9,6 +9,7 @@ using UnityEngine;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class DiamondBackTriggerMessage : TriggerPresentationMessageBase
     {
         public float HitEffectStartDelay;
@@ -64,7 +65,7 @@ namespace ClientMV.DuelScene
                 : rangeAttack.Backstep.BackstepDuration;
 
             
-            if (rangeAttack.Advance.FireTiming == AttackActionFireTime.OnAdvanceAction)
+            if (rangeAttack.Advance.FireTiming == FireTiming.OnStart)
             {
                 duration += backStepTime;
 

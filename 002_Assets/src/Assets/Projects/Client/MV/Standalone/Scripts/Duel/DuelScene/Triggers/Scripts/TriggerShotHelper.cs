@@ -39,8 +39,8 @@ namespace ClientMV.DuelScene
 		public Slot GetCenterSlotOfLine(Slot slot)
 		{
 			int line = slot.SlotEnum.GetLine();
-			var slotEnumList = Battlefield.GetLineSlotEnumList(line);
-			int centerIndex = Mathf.CeilToInt(Battlefield.Column/2f) - 1;
+			var slotEnumList = EvtaRel.Duel.Battlefield.GetLineSlotEnumList(line);
+			int centerIndex = Mathf.CeilToInt(EvtaRel.Duel.Battlefield.Column/2f) - 1;
 			var centerSlot = battlefieldModule.GetSlot(slotEnumList[centerIndex]);
 			return centerSlot;
 		}
