@@ -25,5 +25,17 @@ namespace EvtaRel.Duel.Execution
             Json = json;
             Parameters = parameters;
         }
+
+        [JsonIgnore]
+        public string DialogueKey
+        {
+            get { return Key; }
+        }
+
+        [JsonIgnore]
+        public string JsonString
+        {
+            get { return Json; }
+        }
     }
 }

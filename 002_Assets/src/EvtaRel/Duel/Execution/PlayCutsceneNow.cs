@@ -22,5 +22,11 @@ namespace EvtaRel.Duel.Execution
             Json = json;
             Parameters = parameters;
         }
+
+        [JsonIgnore]
+        public string JsonString
+        {
+            get { return Json; }
+        }
     }
 }

@@ -1,6 +1,7 @@
+using ClientMV.Data;
+
 namespace ClientMV.DuelScene
 {
-    using ClientMV.Data;
     using static ClientMV.Data.DB;
     using ClientMV.Presentation;
     using EvtaRel;

@@ -59,6 +59,10 @@ namespace ClientMV.DuelScene
             messages.Add(duration, message);
             duration += PresentationDataRepository.Data.PlayerHand.AddMyHandCardDuration;
         }
+        public AddMyHandCardShot(List<CardDesc> cards) : this(cards, true)
+        {
+        }
+
         public AddMyHandCardShot(List<CardDesc> cards, bool showAnimation)
         {
             foreach (var card in cards)
@@ -74,6 +78,10 @@ namespace ClientMV.DuelScene
     }
     public class AddEnemyHandCardShot : PresentationShotBase
     {
+        public AddEnemyHandCardShot(int count) : this(count, true)
+        {
+        }
+
         public AddEnemyHandCardShot(int count, bool showAnimation)
         {
             messages.Add(duration, new AddOpponentHandCardMessage { Count = count });

@@ -10,6 +10,10 @@ namespace ClientMV.DuelScene
 {
 	using static ClientMV.Data.DB;
 	public class RecruitCharacterShot : PresentationShotBase {
+		public RecruitCharacterShot(Duel duel, PlayerNo playerNo, SlotEnum slotEnum, CardDesc card, int getResourceCount) : this(duel, playerNo, slotEnum, card, getResourceCount, null)
+		{
+		}
+
 		public RecruitCharacterShot(Duel duel, PlayerNo playerNo, SlotEnum slotEnum, CardDesc card, int getResourceCount, RecruitOption option) : base()
 		{
 			EffectPreload.TryLoadCardEffects(card.Name, isEtb:false);

@@ -6,6 +6,9 @@ namespace ClientMV.DuelScene
         /// <summary>
         /// キャラクターの基礎ATKを変更する
         /// </summary>
+        public SetCharacterBaseAtkShot(int cardID, int attack) : this(cardID, attack, null) {
+        }
+
         public SetCharacterBaseAtkShot(int cardID, int attack, int? modifeidAtk) {
             messages.Add(duration, new SetCharacterAttackMessage {
                     CardID = cardID,
