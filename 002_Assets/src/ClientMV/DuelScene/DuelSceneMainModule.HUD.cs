@@ -8,19 +8,23 @@ namespace ClientMV.DuelScene
     /// </summary>
     public partial class DuelSceneMainModule
     {
-        [SceneObject("Root/Front UI Layer")]
-        private Transform frontUILayer = null;
-        [SceneObject("Root/Back UI Layer")]
-        private Transform backUILayer = null;
+        private const string FrontUILayerPath = "Root/Front UI Layer";
+        private const string BackUILayerPath = "Root/Back UI Layer";
 
         public ClientMV.UI.BattlefieldBoard MyPlayerHUD
         {
-            get { return frontUILayer == null ? null : frontUILayer.GetComponentInChildren<ClientMV.UI.BattlefieldBoard>(true); }
+            get { return FindBoard(FrontUILayerPath); }
         }
 
         public ClientMV.UI.BattlefieldBoard OpponentPlayerHUD
         {
-            get { return backUILayer == null ? null : backUILayer.GetComponentInChildren<ClientMV.UI.BattlefieldBoard>(true); }
+            get { return FindBoard(BackUILayerPath); }
+        }
+
+        private static ClientMV.UI.BattlefieldBoard FindBoard(string layerPath)
+        {
+            var layer = GameObjectEx.SearchByPath(layerPath);
+            return layer == null ? null : layer.GetComponentInChildren<ClientMV.UI.BattlefieldBoard>(true);
         }
     }
 }

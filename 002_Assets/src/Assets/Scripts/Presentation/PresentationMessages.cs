@@ -135,6 +135,8 @@ namespace ClientMV.Presentation
         public SlotEnum StartSlotEnum;
         public SlotEnum TargetSlotEnum;
         public Func<Character, Vector3, Tween> MoveAction;
+        // 이동하면서 캐릭터 상태(공격 가능 등) 표시는 바꾸지 않는다
+        public bool IgnoreChangeState;
     }
 
     public class OnMoveCompleteMessage : CardIdMessageBase

@@ -27,6 +27,7 @@ namespace EvtaRel.Duel.Execution
     /// <summary>
     /// 손패 UI 변화를 보여주는 소스 카드의 트리거 연출 종류
     /// </summary>
+    [JsonIgnore]
     public TriggerType TriggerType
     {
       get { return TriggerType.UIChanged; }
@@ -35,6 +36,7 @@ namespace EvtaRel.Duel.Execution
     /// <summary>
     /// 손패 카드에 효과 표시를 붙이는지(true), 떼는지(false)
     /// </summary>
+    [JsonIgnore]
     public virtual bool IsAdd
     {
       get { return true; }

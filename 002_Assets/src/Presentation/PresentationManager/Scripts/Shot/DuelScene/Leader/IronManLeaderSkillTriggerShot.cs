@@ -22,7 +22,7 @@ namespace ClientMV.DuelScene
         public IronManLeaderSkillShot(TriggerPresentationData trigger, Leader leader, List<Slot> targets)
             : base(trigger, leader)
         {
-            if( Config.Get("FeatureMatrix") != "Trial" )
+            if( GameSystem.Config.Get("FeatureMatrix") != "Trial" )
             {
                 messages.Add(duration, new IronManLeaderSkillTriggerMessage { Targets = targets, Trigger = trigger });
                 duration += trigger.Duration;
