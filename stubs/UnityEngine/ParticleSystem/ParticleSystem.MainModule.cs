@@ -14,7 +14,7 @@ namespace UnityEngine
 
 			public int maxParticles { get => system.MaxParticles; set => system.MaxParticles = value; }
 
-			public float duration => system.Duration;
+			public float duration { get => system.Duration; set => system.Duration = value; }
 
 			public float simulationSpeed { get => system.SimulationSpeed; set => system.SimulationSpeed = value; }
 
