@@ -70,6 +70,7 @@ namespace ClientMV.Data
 			CreateServerContantsRepository();
 			CreateTutorialDataRepository();
 			CreateTurnTime();
+			CreateQuickExitButtonOptionRepository();
 			IsInitialized = true;
 		}
 
@@ -129,5 +130,6 @@ namespace ClientMV.Data
 		static partial void CreateServerContantsRepository();
 		static partial void CreateTutorialDataRepository();
 		static partial void CreateTurnTime();
+		static partial void CreateQuickExitButtonOptionRepository();
 	}
 }

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
-using System.Linq;
 using Newtonsoft.Json;
 
 namespace EvtaRel.Duel.Execution
 {
     /// <summary>
-    /// 사용한 카드 더미(UsedZone)의 카드를 라이브러리 맨 뒤로 옮긴다. CardIds 가 없으면 더미의 카드 전부를 옮긴다.
-    /// ShowPresentation 이면 옮기는 연출을 한다.
+    /// 플레이어(PlayerNo)의 사용한 카드들(CardIds, 없으면 사용 영역 전부)을 사용 영역에서 덱으로 되돌린다. ShowPresentation: 연출할지.
     /// </summary>
     public class AddCardToLibraryFromUsedZone : ExecutionBase
     {
@@ -14,7 +12,7 @@ namespace EvtaRel.Duel.Execution
         public readonly PlayerNo PlayerNo;
 
         [JsonProperty]
-        public readonly List<int> CardIds;
+        public List<int> CardIds { get; private set; }
 
         [JsonProperty]
         public readonly bool ShowPresentation;
@@ -28,24 +26,27 @@ namespace EvtaRel.Duel.Execution
         }
 
         public AddCardToLibraryFromUsedZone(PlayerNo playerNo)
-            : this(playerNo, null, false)
+            : this(playerNo, null, true)
         {
         }
 
         public override void Execute(Duel duel)
         {
-            Player player = duel.GetPlayer(PlayerNo);
-            UsedZone usedZone = player.GetUsedZone();
-            Library library = player.GetLibrary();
-            List<int> cardIds = CardIds ?? usedZone.CardIdList.ToList();
-            foreach (int cardId in cardIds)
+            var player = duel.GetPlayer(PlayerNo);
+            var usedZone = player.GetUsedZone();
+            var library = player.GetLibrary();
+            if (CardIds == null)
+            {
+                CardIds = new List<int>(usedZone.CardIdList);
+            }
+            foreach (var cardId in CardIds)
             {
                 if (usedZone.FindCardById(cardId) == null)
                 {
                     continue;
                 }
                 usedZone.RemoveCard(cardId);
-                library.Enqueue(cardId);
+                library.AddCard(cardId);
             }
         }
     }

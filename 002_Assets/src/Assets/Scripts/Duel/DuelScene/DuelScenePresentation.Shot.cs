@@ -1,4 +1,3 @@
-using static ClientMV.Data.DB;
 using System.Collections.Generic;
 
 using EvtaRel.Duel;
@@ -25,6 +24,7 @@ using Melvezo;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class ActionRecordShot : PresentationShotBase
     {
         public ActionRecordShot(PlayerNo playerNo, List<string> key, int value)
@@ -59,6 +59,10 @@ namespace ClientMV.DuelScene
             messages.Add(duration, message);
             duration += PresentationDataRepository.Data.PlayerHand.AddMyHandCardDuration;
         }
+        public AddMyHandCardShot(List<CardDesc> cards) : this(cards, true)
+        {
+        }
+
         public AddMyHandCardShot(List<CardDesc> cards, bool showAnimation)
         {
             foreach (var card in cards)
@@ -74,6 +78,10 @@ namespace ClientMV.DuelScene
     }
     public class AddEnemyHandCardShot : PresentationShotBase
     {
+        public AddEnemyHandCardShot(int count) : this(count, true)
+        {
+        }
+
         public AddEnemyHandCardShot(int count, bool showAnimation)
         {
             messages.Add(duration, new AddOpponentHandCardMessage { Count = count });

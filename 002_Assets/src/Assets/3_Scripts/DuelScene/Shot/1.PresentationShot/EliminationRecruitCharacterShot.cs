@@ -1,4 +1,3 @@
-using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;
@@ -6,14 +5,15 @@ using ClientMV.Presentation;
 using ClientMV.Data;
 
 namespace ClientMV.DuelScene {
+using static ClientMV.Data.DB;
 public class EliminationRecruitCharacterShot : PresentationShotBase
 {
     public EliminationRecruitCharacterShot(Duel duel, SlotEnum slotEnum, CardDesc card)
     {
         var cardData = CardDataRepository.GetCardData( card.Name );
 
-        var hp = Character.CalculateBaseHp(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
-        var attack = Character.CalculateBaseAttack(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
+        var hp = EvtaRel.Duel.Character.CalculateBaseHp(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
+        var attack = EvtaRel.Duel.Character.CalculateBaseAttack(duel.DuelType, card, cardData, duel.CardEnhanceTable.EnhanceTable);
 
         var cardPresentationData = CardDataRepository.GetCardPresentationData(card.Name);
 

@@ -4,15 +4,19 @@ using EvtaRel.Duel;
 using EvtaRel.Data;
 using ClientMV.Data;
 using ClientMV.Presentation;
-using static ClientMV.Data.DB;
 using System.Linq;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	public class RecruitCharacterShot : PresentationShotBase {
+		public RecruitCharacterShot(Duel duel, PlayerNo playerNo, SlotEnum slotEnum, CardDesc card, int getResourceCount) : this(duel, playerNo, slotEnum, card, getResourceCount, null)
+		{
+		}
+
 		public RecruitCharacterShot(Duel duel, PlayerNo playerNo, SlotEnum slotEnum, CardDesc card, int getResourceCount, RecruitOption option) : base()
 		{
-			EffectPreload.TryLoadCardEffects(card.Name, toPreload:false);
+			EffectPreload.TryLoadCardEffects(card.Name, isEtb:false);
 
 			if (duel.MyPlayerNo == playerNo)
 			{
@@ -149,7 +153,7 @@ namespace ClientMV.DuelScene
         {
             if (duel.StageID > 100002)
             {
-               EffectPreload.TryLoadCardEffects(card.Name, toPreload: false);
+               EffectPreload.TryLoadCardEffects(card.Name, isEtb: false);
             }
             var data = CardDataRepository.GetCardPresentationData(card.Name);
             var appear = data.Common.Appear;
