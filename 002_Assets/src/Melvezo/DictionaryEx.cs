@@ -54,10 +54,5 @@ namespace Melvezo
 			return true;
 		}
 
-		public static TValue GetOrDefault<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TValue defaultValue)
-		{
-			TValue value;
-			return dict.TryGetValue(key, out value) ? value : defaultValue;
-		}
 	}
 }
