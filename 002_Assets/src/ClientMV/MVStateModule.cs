@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using ClientMV.DuelScene;
+using EvtaRel.Duel;
 using Melvezo;
 using UnityEngine;
 
@@ -62,6 +64,14 @@ namespace ClientMV
 			public string ShopType;
 		}
 
+		/// <summary> 대전을 시작합니다. 대전 상태(장면)로 바꾸고, 장면의 대전 모듈이 DuelToStart 의 대전을 엽니다 (서버 대전이면 Duel 을 함께 줍니다) </summary>
+		public class SwitchToDuel : MessageBase
+		{
+			public DuelParameter DuelParameter;
+			public DuelSceneParameter DuelSceneParameter;
+			public EvtaRel.Duel.Duel Duel;
+		}
+
 		/// <summary> 상태의 장면을 다 불러왔습니다 </summary>
 		public class StateSwitchComplete : MessageBase
 		{
@@ -88,6 +98,9 @@ namespace ClientMV
 		private readonly Dictionary<State, List<AddHistory>> histories = new Dictionary<State, List<AddHistory>>();
 
 		public State CurrentState { get; private set; }
+
+		/// <summary> 마지막으로 요청된 대전. 대전 장면이 이것으로 대전을 엽니다 </summary>
+		public SwitchToDuel DuelToStart { get; private set; }
 
 		public static string GetSceneName(State state)
 		{
@@ -141,6 +154,13 @@ namespace ClientMV
 		private void OnHandle(SwitchToShop msg)
 		{
 			Switch(State.Shop);
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToDuel msg)
+		{
+			DuelToStart = msg;
+			Switch(State.Duel);
 		}
 
 		[Handler]

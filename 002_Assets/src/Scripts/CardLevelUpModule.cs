@@ -6,16 +6,11 @@ using static ClientMV.Data.DB;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
 using ClientMV.UI.DeckEditor;
-using ClientMV.UI.DeckEditor.DeckEditorMessage;
-using ClientMV.UI.StyleGuide;
+using static ClientMV.UI.DeckEditor.DeckEditorMessage;
 using Melvezo.Core;
-using Melvezo.Core.Dispatchables;
 using ClientMV.Sound;
 using EvtaRel;
-using SELRINOR.Network.DeckEditor;
 using ClientMV.UI.StateSelector;
-using Melvezo.Core.Dispatchables.UI;
-using SELRINOR.Network.Message;
 using UnityEngine;
 
 namespace ClientMV

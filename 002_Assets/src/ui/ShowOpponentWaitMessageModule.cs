@@ -5,7 +5,7 @@ using EvtaRel.Duel.Action;
 using Melvezo;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
-using ClientMV.UI.MessagePopupModule;
+using static ClientMV.UI.MessagePopupModule;
 using EvtaRel.Duel;
 using ClientMV.Protocol;
 using static ClientMV.Data.DB;

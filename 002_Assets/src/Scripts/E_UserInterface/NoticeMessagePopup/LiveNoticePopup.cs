@@ -2,7 +2,6 @@ using DG.Tweening;
 using ClientMV.Localization;
 using IxmeZa;
 using ClientMV.Data;
-using ClientMV.UI.Effect;
 using ClientMV.UI.StateSelector;
 using UnityEngine;
 using UnityEngine.SceneManagement;

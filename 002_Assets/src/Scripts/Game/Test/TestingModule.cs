@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using ClientMV.UI.Shop;
-using ClientMV.UI.Shop.Desk;
-using ClientMV.UI.Shop.Desk.Top;
 using EvtaRel;
 using Melvezo;
 using SELRINOR.Network;

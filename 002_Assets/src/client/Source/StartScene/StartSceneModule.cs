@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Melvezo;
 using ClientMV;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
 using ClientMV.UI;
@@ -24,6 +23,7 @@ using TapjoyUnity;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
 
     internal class StartSceneModule : Module
     {

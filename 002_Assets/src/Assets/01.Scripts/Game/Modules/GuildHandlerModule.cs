@@ -1,4 +1,3 @@
-using AW.UI.Message;
 using ClientMV.Data;
 using Melvezo;
 using SELRINOR.Network;

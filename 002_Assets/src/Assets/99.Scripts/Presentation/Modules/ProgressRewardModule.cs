@@ -1,5 +1,5 @@
 using ClientMV.Data;
-using ClientMV.UI.Modal.AlertGoalModule;
+using static ClientMV.UI.Modal.AlertGoalModule;
 using Melvezo;
 using SELRINOR.Network;
 using UnityEngine;

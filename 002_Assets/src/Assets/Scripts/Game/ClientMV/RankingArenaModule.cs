@@ -3,7 +3,6 @@ using System.Linq;
 using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
-using ClientMV.Protocol.SilvervineRPC;
 using ClientMV.UI.Modal;
 using ClientMV.UI.RankingArena;
 using EvtaRel;

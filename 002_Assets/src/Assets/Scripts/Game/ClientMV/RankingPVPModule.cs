@@ -5,14 +5,12 @@ using ClientMV.UI;
 namespace ClientMV
 {
     using ClientMV.UI.Modal;
-    using UI.MatchUI;
     using EvtaRel;
     using EvtaRel.Duel;
     using EvtaRel.Duel.Action;
     using Melvezo;
     using SELRINOR.Network;
     using Newtonsoft.Json;
-    using UI.Room;
 
     internal class RankingPVPModule : PvpModule
     {

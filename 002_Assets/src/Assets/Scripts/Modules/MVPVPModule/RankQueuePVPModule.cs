@@ -6,7 +6,6 @@ using UnityEngine;
 using ClientMV.Protocol;
 using SELRINOR.Network;
 using EvtaRel.Duel;
-using SELRINOR.Core;
 using ClientMV.Data;
 using ClientMV.UI;
 

@@ -1,8 +1,5 @@
 using ClientMV.Cutscene;
 using ClientMV.UI.DeckEditor;
-using ClientMV.UI.DeckEditor.DeckEditorMessage;
-using ClientMV.UI.Shop.ShopMessage;
-using ClientMV.Worldmap.WorldmapMainModule;
 
 namespace ClientMV
 {

@@ -3,11 +3,10 @@ using ClientMV.Cutscene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
 using ClientMV.UI.DeckEditor;
-using ClientMV.UI.DeckEditor.DeckEditorMessage;
-using ClientMV.UI.Shop.ShopMessage;
+using static ClientMV.UI.DeckEditor.DeckEditorMessage;
 using ClientMV.UI.StageSelect;
 using ClientMV.UI.StageSelect.MissionStageSelect;
-using ClientMV.Worldmap.WorldmapMainModule;
+using static ClientMV.Worldmap.WorldmapMainModule;
 using Melvezo;
 using UnityEngine;
 

@@ -1,11 +1,9 @@
 using Melvezo;
-using Melvezo.Core.AssistContent.Logging;
 using UnityEngine;
 using UnityEngine.UI;
 using IxmeZa;
 using ClientMV.AssetBundle;
 using ClientMV.Localization;
-using ClientMV.Network;
 
 namespace ClientMV
 {

@@ -1,6 +1,4 @@
 using Melvezo;
-using ClientMV.Networks;
-using Silvervine.GameLibrary;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using Silvervine.Client.NET;

@@ -1,23 +1,19 @@
 using System.Collections.Generic;
-using EvtaRel.Server;
-using ClientMV.DailyEvent;
 using ClientMV.DuelScene;
 using ClientMV.UI;
 using ClientMV.UI.DuelResult;
 using ClientMV.Protocol;
-using ClientMV.UI.History;
 using ClientMV.UI.Modal;
 using EvtaRel;
 using Melvezo;
 using static Melvezo.ToyModule;
 using SELRINOR.Network;
-using SELRINOR.Remote;
 using UnityEngine;
 using DrasaBex;
 using System.Text;
 using System;
 using System.Linq;
-using ClientMV.UI.PVP.ResultView;
+using static ClientMV.UI.PVP.ResultView;
 using static ClientMV.Data.DB;
 
 namespace ClientMV

@@ -1,13 +1,11 @@
 using ClientMV.Data;
 using ClientMV.DuelScene;
 using ClientMV.UI.DeckEditor;
-using ClientMV.UI.DeckEditor.BinderContainer;
-using ClientMV.UI.DeckEditor.CardAddToDeckPopup;
-using ClientMV.UI.DeckEditor.DeckContainer;
-using ClientMV.UI.DeckEditor.DeckEditorMessage;
-using ClientMV.UI.MyRank;
+using static ClientMV.UI.DeckEditor.BinderContainer;
+using static ClientMV.UI.DeckEditor.CardAddToDeckPopup;
+using static ClientMV.UI.DeckEditor.DeckContainer;
+using static ClientMV.UI.DeckEditor.DeckEditorMessage;
 using ClientMV.UI.Shop;
-using ClientMV.UI.Worldmap;
 using System;
 using System.Linq;
 using EvtaRel;
@@ -16,8 +14,6 @@ using Melvezo;
 using IxmeZa;
 using UnityEngine;
 using ClientMV.Worldmap;
-using ClientMV.Worldmap.WorldmapMainModule;
-using ClientMV.UI.Main;
 
 namespace ClientMV
 {

@@ -1,5 +1,3 @@
-using ClientMV.Data.DB.Table.Map;
-using ClientMV.Game.Duel.StageModeData;
 using ClientMV.Protocol;
 using EvtaRel;
 using Melvezo;

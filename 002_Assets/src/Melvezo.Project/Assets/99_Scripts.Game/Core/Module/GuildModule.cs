@@ -6,7 +6,6 @@ using EvtaRel;
 using UnityEngine;
 using Melvezo;
 using ClientMV.Protocol;
-using ClientMV.Network;
 using ClientMV.Data;
 using ClientMV.UI;
 using SELRINOR.Network;

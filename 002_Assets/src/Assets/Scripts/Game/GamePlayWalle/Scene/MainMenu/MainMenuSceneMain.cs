@@ -1,5 +1,3 @@
-using Melvezo.GameSound;
-using Melvezo.UI;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -8,7 +8,7 @@ namespace EvtaRel.Duel
 {
     public class DuelParameter : ICloneable
     {
-        public readonly DuelType Type;
+        public readonly EvtaRel.Duel.DuelType Type;
         public PlayerNo MyPlayerNo;
         public Leader MyLeader { get { return GetLeader(this.MyPlayerNo); } }
         public Leader OpponentLeader { get { return GetLeader(MyPlayerNo.GetOppositePlayerNo()); } }
@@ -26,6 +26,30 @@ namespace EvtaRel.Duel
         public readonly bool UseDevOption;
         public int stageID;
         public readonly List<int> TurnTimeTable;
+
+        // The duel types as the other version's callers name them (DuelParameter.DuelType); same members and order as EvtaRel.Duel.DuelType.
+        public enum DuelType
+        {
+            RandomPVP,
+            FriendPVP,
+            RankingPVP,
+            PVE,
+            ServerPVE,
+            SpecialMission,
+            CampaignStage,
+            OriginalStory,
+            Trial,
+            Challenge,
+            Roguelike,
+            RankingPVE,
+            Replay,
+            BlitzPVE,
+            BlitzServerPVE,
+            BlitzPVP,
+            Infinity,
+            LabArena,
+            Elimination
+        }
 
         public DuelParameter(DuelParameter inputParameter)
         {
@@ -48,7 +72,7 @@ namespace EvtaRel.Duel
         /// For JSON.NET
         /// </summary>
         [JsonConstructor]
-        public DuelParameter(DuelType type,
+        public DuelParameter(EvtaRel.Duel.DuelType type,
                              PlayerNo myPlayerNo, 
                              Leader[] leaders, 
                              int[] initialHps, 
