@@ -12,7 +12,6 @@ using static Melvezo.ToyModule;
 using SELRINOR.Network;
 using DrasaBex;
 using UnityEngine;
-using wwwMV;
 
 namespace ClientMV
 {

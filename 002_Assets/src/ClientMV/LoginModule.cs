@@ -4,6 +4,7 @@ using ClientMV.Protocol;
 using EvtaRel;
 using Melvezo;
 using SELRINOR.Network;
+using UnityEngine;
 
 namespace ClientMV
 {
@@ -32,6 +33,27 @@ namespace ClientMV
 		public class LoginSuccessMessage : MessageBase
 		{
 		}
+
+		/// <summary> 앱 바이너리 버전(Application.version 의 major.minor)을 서버가 받는지 묻습니다. 받지 않으면 Success 가 false 입니다 </summary>
+		public class BinaryVersionCheckRequest : SuccessRequestBase
+		{
+		}
+
+		/// <summary> 대기열 서버(WaitingLineServerAddress)에서 입장권을 받습니다 </summary>
+		public class RecieveEntryTicketRequest : SuccessRequestBase
+		{
+		}
+
+		/// <summary> 받은 입장권을 게임 서버에 냅니다. 대기열을 거치지 않아 입장권이 없으면 낼 것 없이 성공입니다 </summary>
+		public class SubmitEntryTicketRequest : SuccessRequestBase
+		{
+		}
+
+		/// <summary> 대기열 서버 주소와 입장 확인 간격(초). StartSceneModule 이 서버 목록에서 정합니다 </summary>
+		public string WaitingLineServerAddress { get; set; }
+		public float WaitingLineCheckDelaySecond { get; set; }
+
+		private string entryTicket;
 
 		public static bool IsLoggedIn { get; private set; }
 
@@ -67,6 +89,72 @@ namespace ClientMV
 			req.FinishLogin = () => new LoginSuccessMessage().Dispatch();
 			IsLoggedIn = true;
 			yield return Exit.ReplyResult(req, true);
+		}
+
+		[RequestHandler]
+		private IEnumerator OnBinaryVersionCheckRequest(BinaryVersionCheckRequest req)
+		{
+			string[] numbers = Application.version.Split('.');
+			int major = numbers.Length > 0 ? numbers[0].ToInt() : 0;
+			int minor = numbers.Length > 1 ? numbers[1].ToInt() : 0;
+
+			bool? available = null;
+			RPCModule rpc = GameSystem.FindModule<RPCModule>();
+			rpc.Anonymous.IsAvailableVersionAsync(new VersionInfo(major, minor),
+				result => available = result.isAvailable,
+				error =>
+				{
+					Debug.LogWarning("IsAvailableVersion failed: " + error.msg);
+					available = false;
+				});
+
+			while (available == null)
+			{
+				yield return WaitFor.Update();
+			}
+			yield return Exit.ReplyResult(req, available.Value);
+		}
+
+		[RequestHandler]
+		private IEnumerator OnRecieveEntryTicketRequest(RecieveEntryTicketRequest req)
+		{
+			entryTicket = null;
+			if (string.IsNullOrEmpty(WaitingLineServerAddress))
+			{
+				yield return Exit.ReplyResult(req, true);
+			}
+
+			// 대기열 서버의 프로토콜은 이 프로젝트에 없습니다: 입장권 없이 진행합니다
+			Debug.LogWarning("Waiting line server is not supported: " + WaitingLineServerAddress);
+			yield return Exit.ReplyResult(req, false);
+		}
+
+		[RequestHandler]
+		private IEnumerator OnSubmitEntryTicketRequest(SubmitEntryTicketRequest req)
+		{
+			ServerDataModule serverData = GameSystem.FindModule<ServerDataModule>();
+			AccountRow account = serverData.User == null ? null : serverData.User.Account.TryRead();
+			if (string.IsNullOrEmpty(entryTicket) || account == null)
+			{
+				yield return Exit.ReplyResult(req, true);
+			}
+
+			bool? submitted = null;
+			RPCModule rpc = GameSystem.FindModule<RPCModule>();
+			rpc.Anonymous.SubmitEntryTicketAsync(account.accountId, entryTicket,
+				result => submitted = true,
+				error =>
+				{
+					Debug.LogWarning("SubmitEntryTicket failed: " + error.msg);
+					submitted = false;
+				});
+
+			while (submitted == null)
+			{
+				yield return WaitFor.Update();
+			}
+			entryTicket = null;
+			yield return Exit.ReplyResult(req, submitted.Value);
 		}
 
 		public void Logout()

@@ -37,6 +37,7 @@ namespace ClientMV
 			Infinity,
 			Guild,
 			Duel,
+			Matching,
 		}
 
 		public class SwitchToState : MessageBase
@@ -62,6 +63,28 @@ namespace ClientMV
 		public class SwitchToShop : MessageBase
 		{
 			public string ShopType;
+		}
+
+		/// <summary> 덱 종류(랩 아레나, 블리츠, 엘리미네이션...)마다 따로 있는 덱 편집 화면으로 바꿉니다. 장면은 ContentsDeckType 으로 그 덱을 엽니다 </summary>
+		public class SwitchToContentsDeckEditor : MessageBase
+		{
+			public global::ClientMV.DeckEditor.DeckType DeckType;
+		}
+
+		/// <summary> 대전 상대 찾기 화면으로 바꿉니다. 장면은 MatchingDuelType 의 대기열에 들어갑니다 </summary>
+		public class SwitchToMatching : MessageBase
+		{
+			public DuelType DuelType;
+
+			public SwitchToMatching(DuelType duelType)
+			{
+				DuelType = duelType;
+			}
+
+			public SwitchToMatching(DuelParameter.DuelType duelType)
+				: this((DuelType)duelType)
+			{
+			}
 		}
 
 		/// <summary> 대전을 시작합니다. 대전 상태(장면)로 바꾸고, 장면의 대전 모듈이 DuelToStart 의 대전을 엽니다 (서버 대전이면 Duel 을 함께 줍니다) </summary>
@@ -102,6 +125,12 @@ namespace ClientMV
 		/// <summary> 마지막으로 요청된 대전. 대전 장면이 이것으로 대전을 엽니다 </summary>
 		public SwitchToDuel DuelToStart { get; private set; }
 
+		/// <summary> 마지막으로 연 덱 편집 화면의 덱 종류 </summary>
+		public global::ClientMV.DeckEditor.DeckType ContentsDeckType { get; private set; }
+
+		/// <summary> 마지막으로 상대를 찾기 시작한 대전 종류 </summary>
+		public DuelType MatchingDuelType { get; private set; }
+
 		public static string GetSceneName(State state)
 		{
 			return state + "Scene";
@@ -124,6 +153,7 @@ namespace ClientMV
 					case State.CampaignComics:
 					case State.Battle:
 					case State.Duel:
+					case State.Matching:
 						return false;
 					default:
 						return true;
@@ -154,6 +184,20 @@ namespace ClientMV
 		private void OnHandle(SwitchToShop msg)
 		{
 			Switch(State.Shop);
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToContentsDeckEditor msg)
+		{
+			ContentsDeckType = msg.DeckType;
+			Switch(State.ContentsDeckEditor);
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToMatching msg)
+		{
+			MatchingDuelType = msg.DuelType;
+			Switch(State.Matching);
 		}
 
 		[Handler]

@@ -2,7 +2,6 @@ using System;
 using Melvezo;
 using SELRINOR.Network;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
 using ClientMV.UI.DeckEditor;
@@ -15,6 +14,7 @@ using UnityEngine;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
     public class CardLevelUpModule : Module
     {
         private MVStateModule mvStateModule;

@@ -122,6 +122,32 @@ namespace ClientMV.Sound
         }
 
         /// <summary>
+        /// Resources 의 path + 그룹이름 프리팹(사운드 그룹)들을 keyword 아래에 올립니다. 프리팹이 없는 그룹은 LoadSoundGroups 로 만듭니다.
+        /// </summary>
+        public void LoadSoundGroupsFromResources(string keyword, string path, string[] groupNames)
+        {
+            var notInResources = new List<string>();
+            var creatorObject = new GameObject("SoundGroups_" + keyword);
+            creatorObject.SetActive(false);
+            foreach (var groupName in groupNames)
+            {
+                if (string.IsNullOrEmpty(groupName) || MasterAudio.SoundGroupExists(groupName))
+                    continue;
+                var prefab = Resources.Load<GameObject>(path + groupName);
+                if (prefab == null)
+                {
+                    notInResources.Add(groupName);
+                    continue;
+                }
+                var groupObject = Object.Instantiate(prefab, creatorObject.transform);
+                groupObject.name = groupName;
+            }
+            creatorObject.AddComponent<DynamicSoundGroupCreator>();
+            creatorObject.SetActive(true);
+            LoadSoundGroups(keyword, notInResources.ToArray());
+        }
+
+        /// <summary>
         /// 사운드 그룹을 전장의 줄(왼쪽, 가운데, 오른쪽) 쪽에서 들리게 재생합니다.
         /// </summary>
         public PlaySoundResult PlaySoundByLane(string groupName, MusicLane lane, float delay = 0f)

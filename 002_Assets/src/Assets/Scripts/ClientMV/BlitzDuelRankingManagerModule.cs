@@ -5,7 +5,7 @@ using ClientMV.Presentation;
 using ClientMV.Protocol;
 using EvtaRel.Duel;
 using Melvezo;
-using MVStateModule;
+using static ClientMV.MVStateModule;
 using SELRINOR.Network;
 
 namespace ClientMV

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using EvtaRel;
 using EvtaRel.Data;
@@ -13,6 +12,7 @@ using EvtaRel.Duel.Action;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
     class BlitzPveModule : ScenarioDuelModule
     {
         public override void CreateDuel(DuelParameter duelParameter)

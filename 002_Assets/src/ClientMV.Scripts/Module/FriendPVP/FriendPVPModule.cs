@@ -13,7 +13,6 @@ using ClientMV.Protocol;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Execution;
-using MVLab.Extensions;
 using Newtonsoft.Json;
 
 namespace ClientMV

@@ -8,6 +8,7 @@ using Melvezo;
 using SELRINOR.Network;
 using Newtonsoft.Json;
 using ClientMV.DuelScene;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV
 {

@@ -3,11 +3,11 @@ using UnityEngine;
 using Melvezo;
 using Sirenix.Utilities;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.UI.SpecialMission;
 
 namespace ClientMV
 {    
+    using static ClientMV.Data.DB;
     public class SpecialMissionSceneModule : Module
     {
         public override void OnRegistered()

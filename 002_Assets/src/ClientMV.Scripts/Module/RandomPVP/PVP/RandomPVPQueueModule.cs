@@ -7,6 +7,7 @@ using EvtaRel.Duel;
 using Melvezo;
 using System;
 using UnityEngine;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV
 {

@@ -2,6 +2,7 @@ using Melvezo;
 using SELRINOR.Network;
 using DrasaBex;
 using System.Collections.Generic;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV
 {

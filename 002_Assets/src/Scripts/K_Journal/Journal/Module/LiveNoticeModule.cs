@@ -4,10 +4,10 @@ using ClientMV;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
     internal class LiveNoticeModule : Module
     {
         public LiveNoticeModule() : base() { }

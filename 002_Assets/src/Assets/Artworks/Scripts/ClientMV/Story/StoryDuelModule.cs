@@ -8,9 +8,10 @@ using EvtaRel.Duel.Scenario;
 using ClientMV.Protocol;
 using ClientMV.DuelScene;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV {
+    using static ClientMV.Data.DB;
     internal class StoryDuelModule : ScenarioDuelModule {
     
         public StoryDuelModule() {}

@@ -11,6 +11,7 @@ using System;
 using EvtaRel.Duel.Scenario.Condition;
 using ClientMV.DuelScene;
 using EvtaRel.Duel.Scenario;
+using Hand = EvtaRel.Duel.Hand;
 
 namespace ClientMV
 {

@@ -12,6 +12,7 @@ using EvtaRel.Duel.Scenario.Condition;
 using ClientMV.DuelScene;
 using EvtaRel.Duel.Scenario;
 using Newtonsoft.Json;
+using Hand = EvtaRel.Duel.Hand;
 
 namespace ClientMV
 {

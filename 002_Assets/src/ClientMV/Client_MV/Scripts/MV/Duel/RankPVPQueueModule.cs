@@ -5,6 +5,7 @@ using Melvezo;
 using IxmeZa;
 using SELRINOR.Network;
 using UnityEngine;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV
 {

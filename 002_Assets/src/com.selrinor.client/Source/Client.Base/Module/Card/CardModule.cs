@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Melvezo;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using EvtaRel;
 using SELRINOR.Network;
 
 namespace ClientMV
 {
+	using static ClientMV.Data.DB;
 	/// <summary>
 	/// 카드 처리를 담당하는 모듈
 	/// </summary>

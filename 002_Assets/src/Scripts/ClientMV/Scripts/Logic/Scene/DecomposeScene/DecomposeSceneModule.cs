@@ -1,6 +1,5 @@
 using System;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
@@ -16,6 +15,7 @@ using ClientMV.Localization;
 
 namespace ClientMV
 {
+	using static ClientMV.Data.DB;
     public class DecomposeSceneModule : Module
     {
         [Injection] private ServerDataModule serverData;

@@ -5,6 +5,7 @@ using ClientMV.UI;
 using EvtaRel.Duel;
 using ClientMV.Protocol;
 using SELRINOR.Network;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV
 {

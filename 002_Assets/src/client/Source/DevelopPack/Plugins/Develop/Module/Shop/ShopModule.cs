@@ -6,7 +6,6 @@ using ClientMV;
 using EvtaRel;
 using ClientMV.Protocol;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Newtonsoft.Json;
 using ClientMV.UI.Shop;
 using ClientMV.UI.DeckEditor;
@@ -14,6 +13,7 @@ using ClientMV.UI.Modal;
 
 namespace ClientMV
 {	
+	using static ClientMV.Data.DB;
 	class ShopModule : Module
 	{
 		#region
