@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Melvezo
@@ -12,6 +13,9 @@ namespace Melvezo
 			this.x = x;
 			this.y = y;
 		}
+
+		[JsonIgnore] public float X { get { return x; } }
+		[JsonIgnore] public float Y { get { return y; } }
 
 		public Vector2 ToVector2()
 		{

@@ -112,6 +112,14 @@ namespace SELRINOR.Network
 			collector.DispatchChangeTable();
 		}
 
+		/// <summary>
+		/// RPC 답의 userPatch 를 반영하려는 호출자를 위한 것입니다. SilvervineConnection 이 답을 콜백에 넘기기 전에
+		/// userPatch 를 DocumentPatchReceived 로 이미 반영했으므로(PatchDocument) 같은 패치를 다시 적용하지 않습니다.
+		/// </summary>
+		public void ApplyPatch(DocumentPatch docPatch)
+		{
+		}
+
 		public void ResyncDocumentTable(List<DocumentTableResync> resyncList)
 		{
 			if (User == null || resyncList == null)

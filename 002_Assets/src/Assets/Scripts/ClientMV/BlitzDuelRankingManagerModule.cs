@@ -1,15 +1,16 @@
 using System;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
 using EvtaRel.Duel;
 using Melvezo;
 using static ClientMV.MVStateModule;
 using SELRINOR.Network;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV
 { 
+    using static ClientMV.Data.DB;
     class BlitzDuelRankingManagerModule : RankingManagerModule
     {
         public class IncreaseBlitzWinCall : MessageBase

@@ -2,12 +2,13 @@ using Melvezo;
 using SELRINOR.Network;
 using DrasaBex;
 using System.Collections.Generic;
-using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV
 {
 	using ClientMV.Protocol;
 	using EvtaRel.Duel;
+	using static ClientMV.Data.DB;
+	using DuelType = EvtaRel.Duel.DuelType;
 
 	internal class DuelRankingManagerModule : RankingManagerModule
 	{
