@@ -21,6 +21,12 @@ namespace ClientMV
 			public bool IsShowMessage;
 			[QueryReply] public bool IsAvailable;
 
+			/// <summary> Progress 를 나중에 채워 여러 기능을 차례로 묻습니다 </summary>
+			public IsAvailableProgressQuery()
+				: this((string)null)
+			{
+			}
+
 			public IsAvailableProgressQuery(string progress, bool isShowMessage = true)
 			{
 				Progress = progress;

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using IxmeZa;
+using UnityEngine;
+using UnityEngine.UI;
 
 namespace Melvezo
 {
@@ -38,6 +40,34 @@ namespace Melvezo
 				return option;
 			}
 			return FeatureOption.None;
+		}
+
+		/// <summary>
+		/// 기능 버튼을 표의 상태대로 둡니다: Enable 은 보이고 눌리고, Disable 은 보이지만 눌리지 않고, Hide 는 숨깁니다. 표에 없는 기능(None)은 그대로 둡니다.
+		/// </summary>
+		public static void SetFeatureButtonState(string featureName, GameObject button)
+		{
+			var selectable = button.GetComponent<Selectable>();
+			switch (Get(featureName))
+			{
+				case FeatureOption.Enable:
+					button.SetActive(true);
+					if (selectable != null)
+					{
+						selectable.interactable = true;
+					}
+					break;
+				case FeatureOption.Disable:
+					button.SetActive(true);
+					if (selectable != null)
+					{
+						selectable.interactable = false;
+					}
+					break;
+				case FeatureOption.Hide:
+					button.SetActive(false);
+					break;
+			}
 		}
 	}
 }

@@ -36,6 +36,7 @@ namespace ClientMV.Data
 			CreateCampaignStageDataManager();
 			CreateCardLevelEnhanceDataRepository();
 			CreateCardLevelUpRepository();
+			CreateCardRarityDataRepository();
 			CreateCardRenewalDataRepository();
 			CreateCensoredWordDataRepository();
 			CreateCollectionDataRepository();
@@ -90,6 +91,7 @@ namespace ClientMV.Data
 		static partial void CreateCampaignStageDataManager();
 		static partial void CreateCardLevelEnhanceDataRepository();
 		static partial void CreateCardLevelUpRepository();
+		static partial void CreateCardRarityDataRepository();
 		static partial void CreateCardRenewalDataRepository();
 		static partial void CreateCensoredWordDataRepository();
 		static partial void CreateCollectionDataRepository();

@@ -57,6 +57,11 @@ namespace EvtaRel.Duel
 			return value;
 		}
 
+		public int Get(string key)
+		{
+			return Get(new List<string> { key });
+		}
+
 		public List<string> GetList(List<string> keys)
 		{
 			List<string> list;

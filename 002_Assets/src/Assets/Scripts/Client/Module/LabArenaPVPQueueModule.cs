@@ -13,7 +13,7 @@ namespace ClientMV
 	{
         [Injection] RPCModule rpc;
 
-        public LabArenaPVPQueueModule() : base(MVStateModule.State.ContentsDeckEditor, Duel.DuelType.LabArena)
+        public LabArenaPVPQueueModule() : base(MVStateModule.State.ContentsDeckEditor, EvtaRel.Duel.DuelType.LabArena)
         {
         }
 

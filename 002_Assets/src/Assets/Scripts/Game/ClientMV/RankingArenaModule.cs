@@ -259,6 +259,11 @@ namespace ClientMV
                 });
         }
 
+        public bool IsRunningSeason()
+        {
+            return IsRunningSeason(true);
+        }
+
         public bool IsRunningSeason(bool showMessage)
         {
             if (!IsAvailableTime() || this.lastSeason.phase != SeasonPhase.Running)

@@ -1,4 +1,5 @@
 using Melvezo;
+using SELRINOR.Network;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using Silvervine.Client.NET;

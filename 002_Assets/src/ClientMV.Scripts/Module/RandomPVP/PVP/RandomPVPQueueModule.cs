@@ -5,6 +5,7 @@ using ClientMV.UI;
 using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;
+using SELRINOR.Network;
 using System;
 using UnityEngine;
 using DuelType = EvtaRel.Duel.DuelType;

@@ -291,14 +291,14 @@ namespace ClientMV
 				{
 					if (stage is CampaignStageData)
 					{
-						if (CampaignStageDataManager.GetStageClearStateFromUserDocument (stage.ID) == StageState.NotCleared) 
+						if (CampaignStageDataManager.GetStageClearStateFromUserDocument (stage.ID) == Data.StageState.NotCleared) 
 						{
 							continue;
 						}
 					}
 					else if (stage is SpecialMissionData)
 					{
-						if (SpecialMissionDataManager.GetStageClearStateFromUserDocument (stage.ID) == StageState.NotCleared) 
+						if (SpecialMissionDataManager.GetStageClearStateFromUserDocument (stage.ID) == Data.StageState.NotCleared) 
 						{
 							continue;
 						}
