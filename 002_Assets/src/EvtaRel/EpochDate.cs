@@ -1,4 +1,5 @@
 using System;
+using DrasaBex;
 
 namespace EvtaRel
 {
@@ -15,6 +16,19 @@ namespace EvtaRel
 		public static EpochDate<TBorder> FromRawValue(int rawValue)
 		{
 			return new EpochDate<TBorder>(rawValue);
+		}
+
+		// timestamp 가 속한 날짜. 날짜는 TBorder 의 BorderTime 에 바뀌고, UseUTC 가 아니면 그 시각은 유저의 시간대(timezoneOffset) 기준입니다.
+		public static EpochDate<TBorder> FromTimestamp(Timestamp timestamp, TimezoneOffset timezoneOffset)
+		{
+			TBorder border = Activator.CreateInstance<TBorder>();
+			DateTime time = timestamp.ToDateTime(Timezone.UTC);
+			if (border.UseUTC == false)
+			{
+				time += timezoneOffset.Offset;
+			}
+			TimeSpan sinceEpoch = time - border.BorderTime - new DateTime(1970, 1, 1, 0, 0, 0, time.Kind);
+			return new EpochDate<TBorder>((int)Math.Floor(sinceEpoch.TotalDays));
 		}
 
 		public bool Equals(EpochDate<TBorder> other)

@@ -7,6 +7,7 @@ using UnityEngine;
 using ClientMV.UI;
 using System;
 using DrasaBex;
+using EpochDateBorder = EvtaRel.EpochDateBorder;
 
 namespace ClientMV
 {
