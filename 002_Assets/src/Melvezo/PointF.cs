@@ -37,7 +37,7 @@ namespace Melvezo
 			return new PointF(v.x, v.y);
 		}
 
-		public static explicit operator Vector2(PointF p)
+		public static implicit operator Vector2(PointF p)
 		{
 			return p.ToVector2();
 		}

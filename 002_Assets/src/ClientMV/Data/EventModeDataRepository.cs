@@ -22,5 +22,10 @@ namespace ClientMV.Data
                 return stageData;
             return null;
         }
+
+        public List<int> GetAllStageIdList()
+        {
+            return new List<int>(stageDataTable.Keys);
+        }
     }
 }

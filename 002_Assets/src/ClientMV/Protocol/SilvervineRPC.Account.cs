@@ -37,6 +37,11 @@ namespace ClientMV.Protocol
 				connection.SendAsync<Account_SetTitle.Arg, Account_SetTitle.Ret>("Account", "SetTitle", new Account_SetTitle.Arg(titleName), callback, errorCallback);
 			}
 
+			public void SetTutorialProgressAsync(string newProgress, Action<Account_SetTutorialProgress.Ret> callback, Action<LogicError> errorCallback)
+			{
+				connection.SendAsync<Account_SetTutorialProgress.Arg, Account_SetTutorialProgress.Ret>("Account", "SetTutorialProgress", new Account_SetTutorialProgress.Arg(newProgress), callback, errorCallback);
+			}
+
 			public Account_Withdraw.Ret Withdraw()
 			{
 				return connection.Send<Account_Withdraw.Arg, Account_Withdraw.Ret>("Account", "Withdraw", new Account_Withdraw.Arg());

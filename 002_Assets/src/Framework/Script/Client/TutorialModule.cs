@@ -12,13 +12,13 @@ using ClientMV.UI.Shop;
 using ClientMV.UI.Modal;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using SELRINOR.Network;
 using EvtaRel.Duel;
 using Melvezo;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
     public class TutorialModule : Module
     {
         public class ProgressCall : MessageBase {}

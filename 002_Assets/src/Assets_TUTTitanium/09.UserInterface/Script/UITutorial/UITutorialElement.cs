@@ -1,17 +1,15 @@
 using System;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.UI.DeckEditor;
 using static ClientMV.UI.DeckEditor.DeckEditorMessage;
-using ClientMV.UI.StageSelect;
-using ClientMV.UI.StageSelect.MissionStageSelect;
 using static ClientMV.Worldmap.WorldmapMainModule;
 using Melvezo;
 using UnityEngine;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
     public class UITutorialElement
     {
         private UITutorialModule.Action action;

@@ -60,7 +60,7 @@ namespace ClientMV {
                     OperationDuelSceneParameter odp = ddp as OperationDuelSceneParameter;
                     if (odp != null)
                     {
-                        ClientMV.Data.OperationData operationData = odp.StageData;
+                        var operationData = odp.StageData;
                         DuelActionSetObjectiveControllerScript operationNumberScript =
                             new DuelActionSetObjectiveControllerScript(
                                 Duel.MyPlayerNo,
