@@ -84,6 +84,12 @@ namespace Melvezo
 			return Call(DispatchKind.Dispatch, receiver, msg, filter);
 		}
 
+		/// <summary> 받는 객체를 가리지 않고 디스패치합니다 </summary>
+		public bool Dispatch(MessageBase msg, object filter = null)
+		{
+			return Dispatch(null, msg, filter);
+		}
+
 		/// <summary>
 		/// 요청을 [RequestHandler] 로 보냅니다. 답은 replyAs 의 [ReplyHandler] 로 갑니다.
 		/// </summary>

@@ -10,6 +10,7 @@ using ClientMV.Protocol;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
     internal class TestingModule : Module
     {
         [Injection] private ServerDataModule serverData;
