@@ -15,5 +15,11 @@ namespace Melvezo
 			Success = success;
 			return Dispatch();
 		}
+
+		/// <summary> 성공으로 디스패치합니다 </summary>
+		public bool DispatchResult()
+		{
+			return DispatchResult(true);
+		}
 	}
 }
