@@ -5,6 +5,7 @@ using ClientMV.Cutscene;
 using ClientMV.Data;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
+using ClientMV.Unlock;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;
