@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ClientMV.DuelScene;
-using EvtaRel.Duel;
 using Melvezo;
 using UnityEngine;
 
@@ -74,15 +72,15 @@ namespace ClientMV
 		/// <summary> 대전 상대 찾기 화면으로 바꿉니다. 장면은 MatchingDuelType 의 대기열에 들어갑니다 </summary>
 		public class SwitchToMatching : MessageBase
 		{
-			public DuelType DuelType;
+			public EvtaRel.Duel.DuelType DuelType;
 
-			public SwitchToMatching(DuelType duelType)
+			public SwitchToMatching(EvtaRel.Duel.DuelType duelType)
 			{
 				DuelType = duelType;
 			}
 
-			public SwitchToMatching(DuelParameter.DuelType duelType)
-				: this((DuelType)duelType)
+			public SwitchToMatching(EvtaRel.Duel.DuelParameter.DuelType duelType)
+				: this((EvtaRel.Duel.DuelType)duelType)
 			{
 			}
 		}
@@ -90,8 +88,8 @@ namespace ClientMV
 		/// <summary> 대전을 시작합니다. 대전 상태(장면)로 바꾸고, 장면의 대전 모듈이 DuelToStart 의 대전을 엽니다 (서버 대전이면 Duel 을 함께 줍니다) </summary>
 		public class SwitchToDuel : MessageBase
 		{
-			public DuelParameter DuelParameter;
-			public DuelSceneParameter DuelSceneParameter;
+			public EvtaRel.Duel.DuelParameter DuelParameter;
+			public DuelScene.DuelSceneParameter DuelSceneParameter;
 			public EvtaRel.Duel.Duel Duel;
 		}
 
@@ -129,7 +127,7 @@ namespace ClientMV
 		public global::ClientMV.DeckEditor.DeckType ContentsDeckType { get; private set; }
 
 		/// <summary> 마지막으로 상대를 찾기 시작한 대전 종류 </summary>
-		public DuelType MatchingDuelType { get; private set; }
+		public EvtaRel.Duel.DuelType MatchingDuelType { get; private set; }
 
 		public static string GetSceneName(State state)
 		{
