@@ -2,24 +2,19 @@ using System;
 using Melvezo;
 using SELRINOR.Network;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
 using ClientMV.UI.DeckEditor;
-using ClientMV.UI.DeckEditor.DeckEditorMessage;
-using ClientMV.UI.StyleGuide;
+using static ClientMV.UI.DeckEditor.DeckEditorMessage;
 using Melvezo.Core;
-using Melvezo.Core.Dispatchables;
 using ClientMV.Sound;
 using EvtaRel;
-using SELRINOR.Network.DeckEditor;
 using ClientMV.UI.StateSelector;
-using Melvezo.Core.Dispatchables.UI;
-using SELRINOR.Network.Message;
 using UnityEngine;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
     public class CardLevelUpModule : Module
     {
         private MVStateModule mvStateModule;

@@ -34,5 +34,10 @@ namespace ClientMV.Data
             }
             return lastStageId;
         }
+
+        public List<int> GetAllStageIdList()
+        {
+            return new List<int>(stageDataTable.Keys);
+        }
     }
 }

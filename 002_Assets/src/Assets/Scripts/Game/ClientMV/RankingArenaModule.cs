@@ -3,7 +3,6 @@ using System.Linq;
 using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
-using ClientMV.Protocol.SilvervineRPC;
 using ClientMV.UI.Modal;
 using ClientMV.UI.RankingArena;
 using EvtaRel;
@@ -258,6 +257,11 @@ namespace ClientMV
                 {
                     Trace.Error("ReceiveRewardAsync is Failed: " + result.msg);
                 });
+        }
+
+        public bool IsRunningSeason()
+        {
+            return IsRunningSeason(true);
         }
 
         public bool IsRunningSeason(bool showMessage)

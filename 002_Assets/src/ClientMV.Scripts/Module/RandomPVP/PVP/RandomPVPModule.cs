@@ -1,6 +1,5 @@
 using Melvezo;
-using ClientMV.Networks;
-using Silvervine.GameLibrary;
+using SELRINOR.Network;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using Silvervine.Client.NET;

@@ -7,6 +7,8 @@ namespace ClientMV
 {
 	using ClientMV.Protocol;
 	using EvtaRel.Duel;
+	using static ClientMV.Data.DB;
+	using DuelType = EvtaRel.Duel.DuelType;
 
 	internal class DuelRankingManagerModule : RankingManagerModule
 	{

@@ -8,9 +8,10 @@ using EvtaRel.Duel.Scenario;
 using ClientMV.Protocol;
 using ClientMV.DuelScene;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV {
+    using static ClientMV.Data.DB;
     internal class StoryDuelModule : ScenarioDuelModule {
     
         public StoryDuelModule() {}
@@ -59,7 +60,7 @@ namespace ClientMV {
                     OperationDuelSceneParameter odp = ddp as OperationDuelSceneParameter;
                     if (odp != null)
                     {
-                        ClientMV.Data.OperationData operationData = odp.StageData;
+                        var operationData = odp.StageData;
                         DuelActionSetObjectiveControllerScript operationNumberScript =
                             new DuelActionSetObjectiveControllerScript(
                                 Duel.MyPlayerNo,

@@ -1,5 +1,3 @@
-using ClientMV.Data.DB.Table.Map;
-using ClientMV.Game.Duel.StageModeData;
 using ClientMV.Protocol;
 using EvtaRel;
 using Melvezo;
@@ -9,6 +7,7 @@ using UnityEngine;
 using ClientMV.UI;
 using System;
 using DrasaBex;
+using EpochDateBorder = EvtaRel.EpochDateBorder;
 
 namespace ClientMV
 {
