@@ -1,5 +1,4 @@
 using Melvezo.Core;
-using Melvezo.Core.Dlls;
 using UnityEngine;
 
 namespace Melvezo

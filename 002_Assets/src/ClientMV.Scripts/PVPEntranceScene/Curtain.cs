@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using ClientMV.Widget.GUI;
 using Melvezo;
-using ClientMV.Scenario;
 
 namespace ClientMV.PVPEntranceScene
 {

@@ -1,6 +1,5 @@
 using ClientMV.DebugMenu;
 using ClientMV.Sound;
-using ClientMV.Widget.GUI;
 using Melvezo;
 using SELRINOR.Network;
 using Newtonsoft.Json;

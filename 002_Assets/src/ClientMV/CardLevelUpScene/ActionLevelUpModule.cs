@@ -1,7 +1,6 @@
 using ClientMV.AssetBundle;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
-using ClientMV.Graph;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using ClientMV.UI;

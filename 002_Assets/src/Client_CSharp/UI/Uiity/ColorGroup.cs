@@ -1,5 +1,4 @@
 using Melvezo;
-using Framework.ObjectSystemExt;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

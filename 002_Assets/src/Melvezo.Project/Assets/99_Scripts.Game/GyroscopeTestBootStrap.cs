@@ -1,12 +1,10 @@
 using UnityEngine;
 using ClientMV.DuelScene;
-using Melvezo.UI.ScrollView;
 using UnityEngine.UI;
 using ClientMV.DebugMenu;
 using Melvezo;
 using EvtaRel.Data;
 using ClientMV.Data;
-using ClientMV.UI.Effect;
 using ClientMV;
 
 class GyroscopeTestBootstrap : MonoBehaviour

@@ -3,7 +3,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.EpochDateBorder;
 using Melvezo;
-using Melvezo.ExtensionMethod;
 using IxmeZa;
 using SELRINOR.Network;
 using Newtonsoft.Json;

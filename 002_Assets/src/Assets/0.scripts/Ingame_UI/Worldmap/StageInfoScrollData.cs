@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using ClientMV.UI;
 using ClientMV.Localization;
 using ClientMV.Sound;
-using ClientMV.Story;
 using ClientMV.UI.SpecialMission;
 using ClientMV.Data;
 using static ClientMV.Data.DB;

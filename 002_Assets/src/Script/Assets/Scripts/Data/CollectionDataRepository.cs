@@ -5,6 +5,7 @@ using IxmeZa;
 using UnityEngine;
 using Melvezo;
 using System.Linq;
+using ClientMV.Data;
 
 namespace Assets.Scripts.Data
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ClientMV.Data;
 using EvtaRel;
-using EvtaRel.Protocol;
 using Melvezo;
 using IxmeZa;
 using Newtonsoft.Json;

@@ -1,4 +1,3 @@
-using Silvervine.Client.NET.Data.Catalog;
 using Sirenix.OdinInspector;
 using ClientMV.Data;
 using UnityEngine;

@@ -3,7 +3,6 @@ namespace ClientMV.DeckEditor
     using SELRINOR.Network;
     using ClientMV.Protocol;
     using EvtaRel.Data;
-    using EvtaRel.SaveData;
     using System.Collections.Generic;
     using UI;
 

@@ -1,12 +1,10 @@
 namespace ClientMV.DeckEditor
 {
     using EvtaRel.Data;
-    using EvtaRel.SELRINORData;
     using System.Collections.Generic;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
     using System.Linq;
-    using BalanceTool.Sheets;
 
     public class DeckEditorHelper_LabArena : DeckEditorHelper
     {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Melvezo;
 using Newtonsoft.Json;
-using StarTable;
 using UnityEngine;
 
 namespace ClientMV.AssetBundle.DownloadPresentation

@@ -4,8 +4,6 @@ using DG.Tweening;
 using Sirenix.OdinInspector;
 using ClientMV.UI;
 using ClientMV.Sound;
-using ClientMV.TableData;
-using ClientMV.Main;
 
 public partial class SoundInspector : MonoBehaviour
 {

@@ -8,7 +8,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using static MVUIInputModule;
 using IxmeZa;
-using IxmeZa.UI.Touch;
 using DarkTonic.MasterAudio;
 using EvtaRel.Data;
 using ClientMV.Data;
@@ -16,23 +15,14 @@ using EvtaRel.Duel.AI;
 using ClientMV.Sound;
 using ClientMV.DuelScene;
 using System.Linq;
-using ClientMV.Scene.Title;
 using Sirenix.Utilities;
-using IxmeZa.ClientSetting;
 using UnityEngine.UI;
 using ClientMV.Cutscene;
 using System;
 using ClientMV.Presentation;
-using ClientMV.Glossary;
 using ClientMV.UI.Modal;
-using ClientMV.UI.LanguageSetting;
-using ClientMV.UI.Setting;
 using EvtaRel.Duel.Action;
-using Melvezo.ClearCache;
 using EvtaRel.Duel.Execution;
-using static ClientMV.DuelScene.CutInStorage;
-using ClientMV.DuelScene.Presenter;
-using ClientMV.BattleLine;
 
 
 namespace ClientMV.DebugMenu

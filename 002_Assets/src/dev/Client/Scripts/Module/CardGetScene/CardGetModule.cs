@@ -8,16 +8,12 @@ namespace ClientMV.CardGetScene
     using ClientMV.AssetBundle;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using ClientMV.Duel;
-    using ClientMV.DuelScene.GyroscopeDetailCard;
+    using static ClientMV.DuelScene.GyroscopeDetailCard;
     using ClientMV.Presentation;
     using ClientMV.Sound;
     using ClientMV.UI;
-    using ClientMV.UI.MVUIMessage;
     using EvtaRel.Data;
     using Melvezo;
-    using EventManager;
-    using Mod;
     using UnityEngine;
     using UnityEngine.UI;
     using AssistUp = ClientMV.UI.MVUIMessage.AssistUp;

@@ -8,7 +8,6 @@ namespace ClientMV.DeckEditor
     using System.Collections.Generic;
     using System.Linq;
     using UnityEngine;
-    using Network;
     using ReddotIndicator;
     using EvtaRel.Data;
     using UI;

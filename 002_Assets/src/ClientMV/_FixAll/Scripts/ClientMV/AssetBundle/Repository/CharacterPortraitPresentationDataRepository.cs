@@ -1,7 +1,5 @@
 using Melvezo;
-using EnumerationDefine;
 using IxmeZa;
-using StageDAL;
 using UnityEngine;
 
 namespace ClientMV.AssetBundle.DownloadPresentation

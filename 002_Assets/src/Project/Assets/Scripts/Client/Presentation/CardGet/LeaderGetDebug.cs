@@ -1,5 +1,4 @@
 using ClientMV.CardGetScene;
-using EvtaRel.Protocol;
 using DG.Tweening;
 using Melvezo;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Silvervine.Client.NET.Extensions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;

@@ -17,6 +17,8 @@ using ClientMV.UI.DeckEditor;
 using ClientMV.UI.Modal;
 using static ClientMV.UI.Modal.ModalModule;
 using SELRINOR.Network;
+using CardSortPopup = ClientMV.UI.CardSortPopup;
+using FilterType = ClientMV.UI.FilterType;
 
 namespace ClientMV.DeckEditor
 {
