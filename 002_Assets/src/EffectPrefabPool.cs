@@ -319,7 +319,7 @@ namespace ClientMV.Presentation
             return obj;
         }
 
-        public static void PreparePool(string prefabName, int count)
+        public static void PreparePool(string prefabName, int count = 1)
         {
             var pool = FindOrCreatePool(prefabName);
             if (pool == null)

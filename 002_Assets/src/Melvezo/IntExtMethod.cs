@@ -9,5 +9,23 @@ namespace Melvezo
 		{
 			return (value + 1) % count;
 		}
+
+		/// <summary>
+		/// 32비트 값의 맨 위 비트부터 처음 1 이 나올 때까지의 0 의 수 (0 이면 32).
+		/// </summary>
+		public static int CountLeadingZeroes(this int value)
+		{
+			uint bits = (uint)value;
+			if (bits == 0)
+				return 32;
+
+			int count = 0;
+			while ((bits & 0x80000000u) == 0)
+			{
+				bits <<= 1;
+				++count;
+			}
+			return count;
+		}
 	}
 }

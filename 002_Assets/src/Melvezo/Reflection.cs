@@ -45,5 +45,20 @@ namespace Melvezo
 
 			UnityEngine.Debug.Log("Reflection.Set(): No such Field/Property: " + type.Name + " / " + memberName);
 		}
+
+		/// <summary>
+		/// 이름으로 메서드를 부릅니다 (상속받은 protected 메서드도, 예: MemberwiseClone).
+		/// </summary>
+		public static object Invoke(object obj, string methodName, params object[] args)
+		{
+			System.Type type = obj.GetType();
+
+			MethodInfo method = type.GetMethod(methodName, MemberFlags);
+			if (method != null)
+				return method.Invoke(obj, args);
+
+			UnityEngine.Debug.Log("Reflection.Invoke(): No such Method: " + type.Name + " / " + methodName);
+			return null;
+		}
 	}
 }

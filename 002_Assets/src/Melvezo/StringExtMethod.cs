@@ -133,5 +133,13 @@ namespace Melvezo
 			right = s.Substring(index + 1).Trim();
 			return true;
 		}
+
+		/// <summary>
+		/// 로그에 찍을 문자열: 따옴표로 감쌉니다 (null 은 "null").
+		/// </summary>
+		public static string DumpString(this string s)
+		{
+			return s == null ? "null" : "\"" + s + "\"";
+		}
 	}
 }

@@ -24,6 +24,14 @@ namespace Melvezo
 		}
 
 		/// <summary>
+		/// Unity 경로(Resources, 번들 경로)로 합칩니다: 구분자는 '/'.
+		/// </summary>
+		public static string UnityCombine(string path1, string path2)
+		{
+			return Combine(path1, path2);
+		}
+
+		/// <summary>
 		/// URL 을 '/' 하나로 잇습니다 ("http://a/" + "/b" = "http://a/b").
 		/// </summary>
 		public static string WebCombine(string url, string path)

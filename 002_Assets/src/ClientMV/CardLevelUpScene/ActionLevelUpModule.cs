@@ -1,6 +1,5 @@
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using ClientMV.UI;
@@ -19,6 +18,7 @@ using Sequence = DG.Tweening.Sequence;
 
 namespace ClientMV.CardLevelUpScene
 {
+	using static ClientMV.Data.DB;
 	public class ActionLevelUpModule : Module
 	{
 		[SceneObject("ActionLevelUpRoot/CardLevelUp")]

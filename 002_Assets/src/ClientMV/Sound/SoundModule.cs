@@ -31,6 +31,14 @@ namespace ClientMV.Sound
             return result;
         }
 
+        public static PlaySoundResult PlaySoundGroup(string groupName, float volumePercentage = 1f, float delay = 0f)
+        {
+            var result = MasterAudio.PlaySound(groupName, volumePercentage, null, delay);
+            if (IsDebugging)
+                Debug.LogFormat("[Sound] {0} : {1}", groupName, result.SoundPlayed ? "played" : "not played");
+            return result;
+        }
+
         public static void PlayUISound(UISound sound, Object source = null)
         {
             if (IsDebugging && source != null)

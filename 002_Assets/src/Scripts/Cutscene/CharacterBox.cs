@@ -103,7 +103,7 @@ namespace ClientMV.Cutscene
             transform.sizeDelta = template.Size;
             transform.localPosition = offscreenPosition;
 
-            if (template.BackgroundType != CharacterBoxBackgroundType.Battlefield
+            if (template.BackgroundType != CharacterBoxBackgroundType.BattlefieldBackground
                 || TrySetBGAsBattlefieldBackground() == false)
                 ChangeToColorBackground(bgOffset.BackgroundColor);
 

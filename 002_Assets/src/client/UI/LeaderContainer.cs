@@ -1,6 +1,5 @@
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,6 +8,7 @@ using Melvezo;
 
 namespace ClientMV.PVPEntranceScene
 {
+    using static ClientMV.Data.DB;
     public class LeaderContainer : MonoBehaviour
     {
         public Text NameText;

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using IxmeZa;
@@ -10,6 +9,7 @@ using System.Linq;
 using UnityEngine;
 
 namespace ClientMV.PVPEntranceScene {
+    using static ClientMV.Data.DB;
     class Tier : MVUIPartBehaviour {
         private StateSelector_V3 challengeTierSelector;
         private GameObject rankPVP;

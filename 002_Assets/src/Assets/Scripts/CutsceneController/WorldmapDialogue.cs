@@ -104,7 +104,7 @@ namespace ClientMV.Cutscene
         {
             CharacterBox box = GetBox(key);
 
-            OpenSpeechBubble(key, position: box.transform.localPosition + box.GetSpeechBubbleOffset(), text: text, tailTarget: box.FacePivot.gameObject);
+            OpenSpeechBubble(key, position: box.transform.localPosition + box.GetSpeechBubbleOffset(), text: text, target: box.FacePivot.gameObject);
         }
 
         public void FireProjectile(string from, string to, string projectilePath, string hitEffectPath)

@@ -4,6 +4,7 @@ using ClientMV.UI.Shop;
 using Melvezo;
 using System.Collections.Generic;
 using UnityEngine;
+using ImageContainerOnCamera = ClientMV.UI.Shop.ImageContainerOnCamera;
 
 public class RandomBoxPresentationHelper
 {

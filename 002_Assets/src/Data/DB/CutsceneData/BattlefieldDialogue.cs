@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using ClientMV.UI;
 using ClientMV.DuelScene;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using EvtaRel;
 using Melvezo;
 using IxmeZa;
@@ -13,6 +12,7 @@ using ClientMV.Presentation;
 
 namespace ClientMV.Cutscene
 {
+	using static ClientMV.Data.DB;
 	public class BattlefieldDialogue : DialogueBase
 	{
 		[Injection]

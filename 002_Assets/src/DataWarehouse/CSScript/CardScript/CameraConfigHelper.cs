@@ -4,6 +4,8 @@ using UnityEngine.Rendering;
 /// <summary>카메라 설정을 런타임에 조정하는 헬퍼. 씬의 Camera에 붙여 사용.</summary>
 public partial class CameraConfigHelper : MonoBehaviour
 {
+	private Camera targetCamera;
+
 	void Awake()
 	{
 		targetCamera = gameObject.GetComponent<Camera>();

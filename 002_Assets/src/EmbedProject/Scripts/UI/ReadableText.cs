@@ -89,7 +89,7 @@ public class ReadableText : UIBehaviour, ILayoutSelfController
         }
 
         isHyphen = false;
-        switch (LocalizationDataRepository.TargetLanguage)
+        switch (ClientMV.Data.DB.LocalizationDataRepository.TargetLanguage)
         {
             case Language.Traditional_Chinese:
             case Language.Simplified_Chinese:

@@ -235,8 +235,8 @@ public class LeaderGetPresentationModule : Module
         
         string titleTranslationKey = titleText.transform.GetComponent<TextTranslator>().Key;
 
-        LeaderData leaderData = LeaderDataRepository.Find(targetLeaderName);
-        CardData leaderCardData = CardDataRepository.GetCardData(targetLeaderName);
+        LeaderData leaderData = DB.LeaderDataRepository.Find(targetLeaderName);
+        CardData leaderCardData = DB.CardDataRepository.GetCardData(targetLeaderName);
         nameText.SetTextTranslator(leaderCardData.currentAliasKey);
 
         	
@@ -245,16 +245,16 @@ public class LeaderGetPresentationModule : Module
         titleText.enabled = false;
         descText.enabled = false;
 
-        if (LocalizationDataRepository.Contains(leaderData.DescKey))
+        if (DB.LocalizationDataRepository.Contains(leaderData.DescKey))
         {
 	        //leader카드의 effectValue들의 복사 목록
-	        List<string> leaderTriggerValue = LeaderDataRepository.GetLeaderTriggerValue(targetLeaderName);
+	        List<string> leaderTriggerValue = DB.LeaderDataRepository.GetLeaderTriggerValue(targetLeaderName);
 	        
 	        //리더 발동조건 설명 텍스트 설정
 	        descText.SetTextTranslator(leaderData.DescKey, leaderTriggerValue.ToArray());
 
 	        //미구현 트리거를 가진 리더는 뒤에 (미구현) 이라고 표시
-	    	if (!TriggerDataRepository.IsImplemented(leaderName))
+	    	if (!DB.TriggerDataRepository.IsImplemented(leaderName))
 	    	{
 	    		descText.text += " (미구현)";
 	    	}
@@ -414,7 +414,7 @@ public class LeaderGetPresentationModule : Module
     //리더획득연출에 이펙트 추가
     void AddEffects()
     {
-    	var cardPresentationData = CardDataRepository.GetCardPresentationData(targetLeaderName);
+    	var cardPresentationData = DB.CardDataRepository.GetCardPresentationData(targetLeaderName);
     	if (cardPresentationData == null)
     	{
     		return;

@@ -4,10 +4,10 @@ using DG.Tweening;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.Cutscene
 {
+    using static ClientMV.Data.DB;
     /// <summary>
     /// 내레이션을 출력하는 객체입니다. 대화의 Narration 대사 Take에 사용됩니다.
     /// </summary>

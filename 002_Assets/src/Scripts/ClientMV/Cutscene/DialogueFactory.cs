@@ -1,4 +1,3 @@
-using ClientMV.Cutscene.Take;
 using EvtaRel;
 using Melvezo;
 using IxmeZa;
@@ -8,6 +7,8 @@ using System.Collections.Generic;
 
 namespace ClientMV.Cutscene
 {
+    using ClientMV.Cutscene.Take;
+
     public static class DialougeFactory
     {
         private const string DIALOGUE_RESOURCES_PATH = "Data/Scenario/Stage";

@@ -7,6 +7,8 @@ using UnityEngine.UI;
 
 namespace ClientMV.Worldmap
 {
+    using StageState = ClientMV.Data.StageState;
+
     public class StageMap : MonoBehaviour
     {
         [SceneObject("./ChapterNumberText")]

@@ -7,7 +7,7 @@ namespace IxmeZa
         /// <summary>
         /// DOVirtual.DelayedCall의 버그 수정 버전
         /// </summary>
-        public static Sequence DelayedCallFix(float delay, TweenCallback action, bool ignoreTimeScale = false)
+        public static Sequence DelayedCallFix(this float delay, TweenCallback action, bool ignoreTimeScale = false)
         {
             var s = DOTween.Sequence();
             s.AppendDelayedCallback(delay, action);

@@ -6,7 +6,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using ClientMV.UI;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Cutscene.Take;
 using Melvezo;
@@ -20,6 +19,7 @@ using SELRINOR.Network;
 
 namespace ClientMV.Cutscene
 {
+    using static ClientMV.Data.DB;
     public class CutsceneController : Module
     {
         [SceneObject("Front UI Layer/Cutscene Layer")]

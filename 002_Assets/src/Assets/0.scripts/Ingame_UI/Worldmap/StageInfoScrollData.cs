@@ -8,13 +8,14 @@ using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI.SpecialMission;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 
 using Language = ClientMV.Localization.Language;
 
 namespace ClientMV.Worldmap
 {
+    using static ClientMV.Data.DB;
+    using StageState = ClientMV.Data.StageState;
     public class StageInfoScrollData : IScrollItemData
     {
         public StageDataBase StageData;

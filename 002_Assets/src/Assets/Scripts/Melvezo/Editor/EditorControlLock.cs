@@ -8,6 +8,8 @@ namespace Melvezo
 	public partial class EditorControlLock : MonoBehaviour
 	{	
 		#region Setup
+		private static EditorControlLock instance;
+
 		private static EditorControlLock Instance
 		{
 			get

@@ -103,12 +103,12 @@ public class AllOutAttackLeaderPortraitWithDepthMap : MonoBehaviour
 
 	private void LoadData()
 	{
-		if (LeaderDataRepository.GetAllLeaderNames().Contains(leaderName) == false)
+		if (DB.LeaderDataRepository.GetAllLeaderNames().Contains(leaderName) == false)
 		{
 			Debug.LogWarning(leaderName + " is not leader");
 		}
 
-		var cardPresentationData = CardDataRepository.GetCardPresentationData(leaderName);
+		var cardPresentationData = DB.CardDataRepository.GetCardPresentationData(leaderName);
 		leaderPresentationData = cardPresentationData.LeaderPresentationData;
 	}
 

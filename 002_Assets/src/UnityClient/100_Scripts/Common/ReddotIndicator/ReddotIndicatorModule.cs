@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DailyMission;
 using ClientMV.Protocol;
 using ClientMV.UI;
@@ -18,6 +17,7 @@ using MainMenu = ClientMV.UI.MainMenu;
 
 namespace ClientMV.ReddotIndicator
 {
+    using static ClientMV.Data.DB;
     class ReddotIndicatorModule : Module
     {
         public readonly string ContentIndicatorKey = "Indicator_Content_";

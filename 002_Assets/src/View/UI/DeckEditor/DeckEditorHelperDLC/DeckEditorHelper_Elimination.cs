@@ -6,6 +6,7 @@ namespace ClientMV.DeckEditor
     using System.Collections.Generic;
     using UI;
     using static ClientMV.Data.DB;
+    using CardType = EvtaRel.Data.CardType;
 
     public class DeckEditorHelper_Elimination : DeckEditorHelper
     {

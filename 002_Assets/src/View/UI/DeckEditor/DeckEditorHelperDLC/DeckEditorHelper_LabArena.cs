@@ -1,8 +1,8 @@
+using ClientMV.Data;
 namespace ClientMV.DeckEditor
 {
     using EvtaRel.Data;
     using System.Collections.Generic;
-    using ClientMV.Data;
     using static ClientMV.Data.DB;
     using System.Linq;
 

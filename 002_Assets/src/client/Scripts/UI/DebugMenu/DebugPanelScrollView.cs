@@ -1,5 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Melvezo;
+using ClientMV.Localization;
 
 namespace ClientMV.DebugMenu
 {

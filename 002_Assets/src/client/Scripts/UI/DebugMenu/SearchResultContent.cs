@@ -2,6 +2,7 @@ using Melvezo;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using ClientMV.Localization;
 
 namespace ClientMV.DebugMenu
 {

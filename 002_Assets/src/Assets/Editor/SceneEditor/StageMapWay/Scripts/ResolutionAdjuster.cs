@@ -6,6 +6,18 @@ using UnityEngine;
 /// </summary>
 public partial class ResolutionAdjuster : MonoBehaviour
 {
+    /// <summary>
+    /// 덮어야 할 루트 영역: 최상위 캔버스의 RectTransform
+    /// </summary>
+    private RectTransform RootRect
+    {
+        get
+        {
+            var canvas = GetComponentInParent<Canvas>();
+            return canvas == null ? null : canvas.rootCanvas.transform as RectTransform;
+        }
+    }
+
     private void Start()
     {
         AdjustRectScale();

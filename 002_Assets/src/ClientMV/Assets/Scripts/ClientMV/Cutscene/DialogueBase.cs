@@ -23,6 +23,7 @@ using Quaternion = UnityEngine.Quaternion;
 using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
 using Leader = ClientMV.DuelScene.Leader;
+using Slot = ClientMV.DuelScene.Slot;
 using ClientMV.UI;
 
 namespace ClientMV.Cutscene

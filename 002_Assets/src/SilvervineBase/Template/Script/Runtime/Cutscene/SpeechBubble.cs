@@ -1,5 +1,4 @@
 using ClientMV.CommonTools;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI;
@@ -17,6 +16,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.Cutscene
 {
+    using static ClientMV.Data.DB;
     public class SpeechBubble : MonoBehaviour
     {
         #region 상수

@@ -1,3 +1,4 @@
+using ClientMV.Data;
 namespace ClientMV.CardGetScene
 {
     using System;
@@ -6,7 +7,6 @@ namespace ClientMV.CardGetScene
     using DG.Tweening.Core;
     using IxmeZa;
     using ClientMV.AssetBundle;
-    using ClientMV.Data;
     using static ClientMV.Data.DB;
     using static ClientMV.DuelScene.GyroscopeDetailCard;
     using ClientMV.Presentation;

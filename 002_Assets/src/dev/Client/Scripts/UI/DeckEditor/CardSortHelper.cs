@@ -1,10 +1,10 @@
+using ClientMV.Data;
 namespace ClientMV.DeckEditor
 {
     using EvtaRel;
     using EvtaRel.Data;
     using EvtaRel.Duel;
     using System.Collections.Generic;
-    using ClientMV.Data;
     using static ClientMV.Data.DB;
     using ClientMV.Protocol;
     using Melvezo;

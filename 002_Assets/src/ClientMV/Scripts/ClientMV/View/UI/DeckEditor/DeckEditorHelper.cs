@@ -1,10 +1,10 @@
+using ClientMV.Data;
 namespace ClientMV.DeckEditor
 {
     using Melvezo;
     using SELRINOR.Network;
     using Newtonsoft.Json;
     using static ClientMV.Data.DB;
-    using ClientMV.Data;
     using System.Collections.Generic;
     using System.Linq;
     using UnityEngine;

@@ -64,7 +64,7 @@ public class CardViewEtcLayout : CardViewLayout
 
     private void UpdateCharacterBox()
     {
-        var offsetData = CardDataRepository.FindCharacterBoxOffsetData(Data.name);
+        var offsetData = DB.CardDataRepository.FindCharacterBoxOffsetData(Data.name);
 
         if (!Data.tempImage.IsNullOrEmpty())
         {

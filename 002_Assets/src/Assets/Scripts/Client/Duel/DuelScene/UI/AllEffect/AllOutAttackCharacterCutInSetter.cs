@@ -2,6 +2,7 @@ using ClientMV.AssetBundle;
 using ClientMV.Data;
 using ClientMV.Presentation;
 using IxmeZa;
+using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -14,7 +14,7 @@ namespace IxmeZa
 
 		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
 		{
-			var raw = value.Get("Raw");
+			var raw = Reflection.Get(value, "Raw");
 			
 			writer.WriteStartObject();
 			writer.WritePropertyName("Raw");
@@ -36,7 +36,7 @@ namespace IxmeZa
 			var obj = serializer.Deserialize(reader, dict);
 
 			reader.Read();
-			new_obj.Set("Raw", obj);
+			Reflection.Set(new_obj, "Raw", obj);
 
 			return new_obj;
 		}
