@@ -7,6 +7,14 @@ namespace Melvezo
 	/// </summary>
 	public static class UnityPlatform
 	{
+		/// <summary>
+		/// 실행 중인 플랫폼의 종류.
+		/// </summary>
+		public static RuntimePlatform Kind
+		{
+			get { return Application.platform; }
+		}
+
 		public static bool IsEditor
 		{
 			get { return Application.isEditor; }

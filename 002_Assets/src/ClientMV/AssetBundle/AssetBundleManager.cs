@@ -30,6 +30,11 @@ namespace ClientMV.AssetBundle
 			get { return Module != null && Module.IsHQReady; }
 		}
 
+		public static bool IsDownloadCompleted
+		{
+			get { return Module != null && Module.IsDownloadCompleted; }
+		}
+
 		/// <summary>
 		/// 카드의 번들 이름("carddata/카드이름"). checkExists 이면 그 번들이 없을 때 null.
 		/// </summary>

@@ -174,6 +174,28 @@ namespace EvtaRel.Duel
 			return OrderedSlots().Where(slot => slot.IsEmpty()).ToList();
 		}
 
+		/// <summary>
+		/// 코스믹 큐브가 떨어진 슬롯들과 그 슬롯에 쌓인 큐브 조각 수.
+		/// </summary>
+		public Dictionary<SlotEnum, int> FindCosmicCubeSlot()
+		{
+			var cubeSlots = new Dictionary<SlotEnum, int>();
+			foreach (var slot in OrderedSlots())
+			{
+				slot.ForeachSlotCondition(condition =>
+				{
+					var cube = condition as CosmicCubeCondition;
+					if (cube == null)
+						return;
+
+					int count;
+					cubeSlots.TryGetValue(slot.SlotEnum, out count);
+					cubeSlots[slot.SlotEnum] = count + cube.ShardCount;
+				});
+			}
+			return cubeSlots;
+		}
+
 		public List<Slot> GetEmptySlotsWithOutFlag(SlotFlag flag)
 		{
 			return GetEmptySlots().Where(slot => slot.HasFlag(flag) == false).ToList();

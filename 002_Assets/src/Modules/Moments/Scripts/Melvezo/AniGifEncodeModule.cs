@@ -6,6 +6,7 @@ using Moments.Encoder;
 using Ionic.Zlib;
 
 using Debug = UnityEngine.Debug;
+using UnityRuntimePlatform = UnityEngine.RuntimePlatform;
 
 namespace Melvezo
 {

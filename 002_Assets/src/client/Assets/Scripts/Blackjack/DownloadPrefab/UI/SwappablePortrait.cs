@@ -206,6 +206,15 @@ namespace ClientMV.AssetBundle.DownloadPresentation
             }
         }
 
+        /// <summary>
+        /// 크로스페이드 지연과 진행 중인 페이드를 그 자리에서 멈춥니다 (연출을 끝낼 때).
+        /// </summary>
+        public void KillTween()
+        {
+            crossFadeDelayer.Pause();
+            Pause();
+        }
+
         protected virtual void ReposeCurrentImage()
         {
 
