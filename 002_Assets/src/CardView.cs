@@ -95,4 +95,13 @@ public abstract class CardView : MonoBehaviour
 	/// 보여주고 있는 카드의 이름과 레벨
 	/// </summary>
 	public abstract CardInfo GetCardInfo();
+
+	/// <summary>
+	/// 카드 그림 속 캐릭터 얼굴의 월드 위치 (말풍선이 가리킵니다). 얼굴 기준점(FacePivot)이 없는 뷰는 카드의 위치.
+	/// </summary>
+	public virtual Vector3 GetFaceWorldPosition()
+	{
+		var facePivot = transform.FindChildByName("FacePivot");
+		return facePivot != null ? facePivot.position : transform.position;
+	}
 }

@@ -24,5 +24,19 @@ namespace ClientMV.CommonTools
 
             target.texture = screenTexture;
         }
+
+        /// <summary>
+        /// 월드 위치의 화면 좌표. 카메라 뒤에 있는 점은 화면 가운데를 기준으로 뒤집혀 나오므로 다시 뒤집어 줍니다.
+        /// </summary>
+        public static Vector3 WorldToScreenPointAndResolveIfReversed(this Camera camera, Vector3 worldPosition)
+        {
+            var screenPoint = camera.WorldToScreenPoint(worldPosition);
+            if (screenPoint.z < 0)
+            {
+                screenPoint.x = Screen.width - screenPoint.x;
+                screenPoint.y = Screen.height - screenPoint.y;
+            }
+            return screenPoint;
+        }
     }
 }

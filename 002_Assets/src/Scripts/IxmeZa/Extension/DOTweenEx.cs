@@ -79,7 +79,7 @@ namespace IxmeZa
             }, 1, duration);
         }
 
-        public static Tweener ToFloat(float startValue, float endValue, float duration, 
+        public static Tweener ToFloat(this float startValue, float endValue, float duration, 
             Action<float> onUpdate)
         {
             float t = startValue;

@@ -2,6 +2,7 @@ using EvtaRel;
 using Melvezo;
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using ClientMV.Data;
 
 [JsonObject(MemberSerialization.Fields)]
 public class MissionTargetData
@@ -107,7 +108,7 @@ public class MissionTargetDataRepository
                 break;
             case ObjectiveType.ClearEvent:
                 {
-                    ClientMV.Data.EventQuestGroupData questData;
+                    ClientMV.EventQuestGroupData questData;
                     if (DB.EventQuestDataRepository.EventQuestGroupDatas.TryGetValue(target, out questData))
                     {
                         return DB.LocalizationDataRepository.TranslateText(questData.TitleKey);
