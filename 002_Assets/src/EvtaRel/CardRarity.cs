@@ -30,6 +30,11 @@ namespace EvtaRel
 		public static readonly CardRarity Epic = new CardRarity("Epic", 4);
 		public static readonly CardRarity Legendary = new CardRarity("Legendary", 5);
 
+		/// <summary>
+		/// 희귀도의 순서 값 (Common 1 ~ Legendary 5): 카드 정렬의 별 수 등에 씁니다.
+		/// </summary>
+		public static explicit operator int(CardRarity rarity) { return rarity.Order; }
+
 		private CardRarity(string name, int order) : base(name, order) { }
 
 		private CardRarity(string name) : base(name, 0) { }

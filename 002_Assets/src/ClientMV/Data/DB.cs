@@ -35,6 +35,7 @@ namespace ClientMV.Data
 			CreateBlitzTriggerDataRepository();
 			CreateCampaignStageDataManager();
 			CreateCardLevelEnhanceDataRepository();
+			CreateCardRarityDataRepository();
 			CreateCardLevelUpRepository();
 			CreateCardRenewalDataRepository();
 			CreateCensoredWordDataRepository();
@@ -89,6 +90,7 @@ namespace ClientMV.Data
 		static partial void CreateBlitzTriggerDataRepository();
 		static partial void CreateCampaignStageDataManager();
 		static partial void CreateCardLevelEnhanceDataRepository();
+		static partial void CreateCardRarityDataRepository();
 		static partial void CreateCardLevelUpRepository();
 		static partial void CreateCardRenewalDataRepository();
 		static partial void CreateCensoredWordDataRepository();

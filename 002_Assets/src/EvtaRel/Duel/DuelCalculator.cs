@@ -11,7 +11,7 @@ namespace EvtaRel.Duel
 	/// <summary>
 	/// 듀얼 규칙 계산. 액션과 트리거가 Duel 을 바꿀 Execution 목록을 여기서 만든다. Duel 자체는 바꾸지 않는다.
 	/// </summary>
-	public static class DuelCalculator
+	public static partial class DuelCalculator
 	{
 		#region 수치
 

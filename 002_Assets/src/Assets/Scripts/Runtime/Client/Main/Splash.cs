@@ -5,6 +5,9 @@ using Melvezo;
 
 public partial class SplashLoader : MonoBehaviour
 {
+    private GameObject startSceneCanvas;
+    private int frameNum;
+
     private void Awake()
     {
         startSceneCanvas = transform.root.FindChildByName("StartSceneCanvas").gameObject;
