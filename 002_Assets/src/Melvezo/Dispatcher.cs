@@ -59,6 +59,37 @@ namespace Melvezo
 			}
 		}
 
+		/// <summary>
+		/// obj 의 [Handler] 메서드 가운데 Local 이 local 과 같은 것만 등록합니다 (Local 핸들러는 노드 디스패처에, 나머지는 전역 디스패처에).
+		/// </summary>
+		public void RegisterMethods(object obj, object overrideFilter, bool local)
+		{
+			foreach (var pair in GetHandlerMethods(obj.GetType()))
+			{
+				if (pair.Value.Local != local)
+					continue;
+
+				var handler = new Handler();
+				handler.Target = obj;
+				handler.Method = pair.Key;
+				handler.Filter = overrideFilter ?? pair.Value.Filter;
+				handler.Priority = pair.Value.Priority;
+
+				var key = new KeyValuePair<DispatchKind, Type>(pair.Value.Kind, pair.Key.GetParameters()[0].ParameterType);
+				var list = handlers.GetOrNew(key);
+				int index = list.FindLastIndex(h => h.Priority <= handler.Priority);
+				list.Insert(index + 1, handler);
+			}
+		}
+
+		/// <summary>
+		/// RegisterMethods(obj, overrideFilter, local) 로 등록한 obj 의 핸들러를 이 디스패처에서 뺍니다.
+		/// </summary>
+		public void UnregisterMethods(object obj, object overrideFilter, bool local)
+		{
+			UnregisterMethods(obj, overrideFilter);
+		}
+
 		public void UnregisterMethods(object obj, object overrideFilter = null)
 		{
 			foreach (var list in handlers.Values)

@@ -25,6 +25,12 @@ namespace Melvezo
 			return child != null ? child.GetComponent<T>() : null;
 		}
 
+		public static Component FindChild(this GameObject gameObj, System.Type type, string path)
+		{
+			GameObject child = gameObj.FindChild(path);
+			return child != null ? child.GetComponent(type) : null;
+		}
+
 		public static void Destroy(this GameObject gameObj)
 		{
 			UnityEngine.Object.Destroy(gameObj);

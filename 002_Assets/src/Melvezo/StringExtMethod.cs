@@ -135,6 +135,14 @@ namespace Melvezo
 		}
 
 		/// <summary>
+		/// "2020-01-31T09:00:00Z" 같은 날짜 문자열을 DateTime 으로 (문화권과 무관하게).
+		/// </summary>
+		public static System.DateTime ToDateTime(this string s)
+		{
+			return System.DateTime.Parse(s, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind);
+		}
+
+		/// <summary>
 		/// 로그에 찍을 문자열: 따옴표로 감쌉니다 (null 은 "null").
 		/// </summary>
 		public static string DumpString(this string s)

@@ -63,5 +63,14 @@ namespace ClientMV.AssetBundle
 		{
 			return LoadAsset<T>(BundleNameOfHQCardData(cardName, false), HQCardAssetPrefix + assetName, showErrorLog);
 		}
+
+		/// <summary>
+		/// 카드 그림(character): 고화질 번들에 있으면 그것을, 없으면 기본 번들의 것을 읽습니다.
+		/// </summary>
+		public static UnityEngine.Sprite TryLoadHqCardImageAsset(string cardName)
+		{
+			var hqImage = IsHQReady ? LoadHQCardAsset<UnityEngine.Sprite>(cardName, "character", false) : null;
+			return hqImage != null ? hqImage : LoadDefaultResolutionCardAsset<UnityEngine.Sprite>(cardName, "character", false);
+		}
 	}
 }

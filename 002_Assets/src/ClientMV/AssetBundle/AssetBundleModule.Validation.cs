@@ -35,7 +35,7 @@ namespace ClientMV.AssetBundle
 		/// <summary>
 		/// 번들 안의 에셋 이름들. nameOnly 이면 경로와 확장자를 뺀 이름만. 번들이 없으면 빈 배열.
 		/// </summary>
-		public string[] GetAllAssetNames(string bundleName, bool nameOnly)
+		public string[] GetAllAssetNames(string bundleName, bool nameOnly = false)
 		{
 			if (bundleName == null || SettleAssetBundle(bundleName) == false)
 				return new string[0];
