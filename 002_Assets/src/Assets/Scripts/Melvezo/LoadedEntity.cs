@@ -6,7 +6,7 @@ namespace Melvezo
 	public partial class LoadedEntity : MonoBehaviour
 	{
 		#region Messages
-		public class Loaded : MessageBase {}
+		public class Loaded : MessageBase { public GameObject GameObject; }
 		#endregion
 
 
