@@ -134,7 +134,7 @@ public class CardViewHandLayout : CardViewLayout
 		SetTranslate(characterNameText, data.currentAliasKey, new string[0]);
 		descriptionText.SetActive(true);
 		descriptionText.enabled = false;
-		if (DB.LocalizationDataRepository.Contains(data.textKey))
+		if (ClientMV.Data.DB.LocalizationDataRepository.Contains(data.textKey))
 		{
 			List<string> list = ((viewType != CardViewType.BlitzHand) ? ClientMV.Data.TriggerDataRepository.GetTriggerValueByLevel(base.Data, level) : ClientMV.Data.BlitzTriggerDataRepository.GetBlitzTriggerValueByLevel(base.Data, level));
 			SetTranslate(descriptionText, data.textKey, list.ToArray());

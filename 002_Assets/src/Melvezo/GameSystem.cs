@@ -244,6 +244,7 @@ namespace Melvezo
 		public static void EndFrame()
 		{
 			EndFrameParts();
+			FlushLateDestroyed();
 		}
 
 		public static void OnDisplaying()

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
+using Melvezo;
 
 namespace ClientMV.Cutscene
 {
