@@ -7,10 +7,10 @@ namespace Melvezo
 	public partial class UnityAssistantBase : MonoBehaviour
 	{
 		#region Messages
-		public class UIMessageBase      : MessageBase {}
-		public class PointerMessageBase : UIMessageBase {}
-		public class DefaultMessageBase : UIMessageBase {}
-		public class AxisMessageBase    : UIMessageBase {}
+		public class UIMessageBase      : MessageBase { public GameObject GameObject; }
+		public class PointerMessageBase : UIMessageBase { public PointerEventData Data; }
+		public class DefaultMessageBase : UIMessageBase { public BaseEventData Data; }
+		public class AxisMessageBase    : UIMessageBase { public AxisEventData Data; }
 		#endregion
 
 

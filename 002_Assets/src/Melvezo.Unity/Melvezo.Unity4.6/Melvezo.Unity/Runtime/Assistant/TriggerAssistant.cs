@@ -7,8 +7,8 @@ namespace Melvezo
 	public class TriggerAssistant : UnityAssistantBase
 	{
 		// 메시지 워크플로우.
-		public class MessageBase3D : MessageBase { }
-		public class MessageBase2D : MessageBase { }
+		public class MessageBase3D : MessageBase { public GameObject GameObject; public Collider Collider; }
+		public class MessageBase2D : MessageBase { public GameObject GameObject; public Collider2D Collider; }
 		public class Enter : MessageBase3D { }
 		public class Exit : MessageBase3D { }
 		public class Stay : MessageBase3D { }
@@ -22,6 +22,8 @@ namespace Melvezo
 		static readonly Enter2D enter2dMsg = new Enter2D();
 		static readonly Exit2D exit2dMsg = new Exit2D();
 		static readonly Stay2D stay2dMsg = new Stay2D();
+
+		GameObject gameObj;
 
 		protected override void Awake()
 		{
