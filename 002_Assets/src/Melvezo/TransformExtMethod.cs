@@ -196,5 +196,16 @@ namespace Melvezo
 			Vector3 scale = rectTransform.lossyScale;
 			return new Vector2(size.x * scale.x, size.y * scale.y);
 		}
+
+		/// <summary>
+		/// 부모를 꽉 채우도록 늘립니다 (앵커 0~1, 여백 0).
+		/// </summary>
+		public static void Stretch(this RectTransform rectTransform)
+		{
+			rectTransform.anchorMin = Vector2.zero;
+			rectTransform.anchorMax = Vector2.one;
+			rectTransform.offsetMin = Vector2.zero;
+			rectTransform.offsetMax = Vector2.zero;
+		}
 	}
 }

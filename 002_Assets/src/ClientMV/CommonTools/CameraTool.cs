@@ -26,6 +26,40 @@ namespace ClientMV.CommonTools
         }
 
         /// <summary>
+        /// 카메라 하나가 비추는 화면을 이미지의 렌더 텍스쳐에 그립니다 (이미지에 렌더 텍스쳐가 없으면 그 크기로 만들어 붙입니다).
+        /// </summary>
+        public static void CaptureSceneScreen(RawImage target, Camera camera)
+        {
+            var renderTexture = target.texture as RenderTexture;
+            if (renderTexture == null)
+            {
+                var size = target.rectTransform.rect.size;
+                renderTexture = new RenderTexture(Mathf.Max(1, (int)size.x), Mathf.Max(1, (int)size.y), 24);
+                target.texture = renderTexture;
+            }
+
+            var prevTarget = camera.targetTexture;
+            camera.targetTexture = renderTexture;
+            camera.Render();
+            camera.targetTexture = prevTarget;
+        }
+
+        /// <summary>
+        /// 이미지의 렌더 텍스쳐를 한 색으로 지웁니다.
+        /// </summary>
+        public static void ClearRenderTexture(RawImage target, Color color)
+        {
+            var renderTexture = target.texture as RenderTexture;
+            if (renderTexture == null)
+                return;
+
+            var prevActive = RenderTexture.active;
+            RenderTexture.active = renderTexture;
+            GL.Clear(true, true, color);
+            RenderTexture.active = prevActive;
+        }
+
+        /// <summary>
         /// 월드 위치의 화면 좌표. 카메라 뒤에 있는 점은 화면 가운데를 기준으로 뒤집혀 나오므로 다시 뒤집어 줍니다.
         /// </summary>
         public static Vector3 WorldToScreenPointAndResolveIfReversed(this Camera camera, Vector3 worldPosition)

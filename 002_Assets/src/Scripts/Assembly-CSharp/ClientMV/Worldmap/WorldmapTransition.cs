@@ -218,7 +218,7 @@ namespace ClientMV.Worldmap
             nextRT.SetActive(true);
             nextRT.transform.SetAsLastSibling();
 
-            data.BeginTransit(prevRT: prevRT, nextRT: nextRT, onComplete: () => GameSystem.Dispatch(continueMessage));
+            data.BeginTransit(prevImage: prevRT, nextImage: nextRT, onUpdate: null, onComplete: () => GameSystem.Dispatch(continueMessage));
             yield return WaitFor.Message<ContinueMessage>();
 
             prevRT.SetActive(false);

@@ -71,7 +71,7 @@ namespace ClientMV.Cutscene
 
         public void OnTouchBegin(ComicsPage prevPage, ComicsPage nextPage)
         {
-            if (nextPage.TransitionType == Presentation.Transition.Type.None)
+            if (nextPage.TransitionType == Presentation.Transition.EffectType.None)
                 return;
 
             Presentation.Transition.EffectData effectData = Presentation.Transition.Single.GetData(nextPage.TransitionType);
@@ -88,7 +88,7 @@ namespace ClientMV.Cutscene
 
         public void OnTouchTracking(ComicsPage prevPage, ComicsPage nextPage, Action sendForceReleaseTouchSignal)
         {
-            if (nextPage.TransitionType == Presentation.Transition.Type.None)
+            if (nextPage.TransitionType == Presentation.Transition.EffectType.None)
                 return;
 
             Presentation.Transition.EffectData effectData = Presentation.Transition.Single.GetData(nextPage.TransitionType);
@@ -101,7 +101,7 @@ namespace ClientMV.Cutscene
 
         public void OnTouchReleased(ComicsPage prevPage, ComicsPage nextPage, Action<bool> sendAllowedToTransitToNextPageSignal)
         {
-            if (nextPage.TransitionType == Presentation.Transition.Type.None)
+            if (nextPage.TransitionType == Presentation.Transition.EffectType.None)
                 return;
 
             Presentation.Transition.EffectData effectData = Presentation.Transition.Single.GetData(nextPage.TransitionType);
@@ -132,7 +132,7 @@ namespace ClientMV.Cutscene
         {
             gameObject.SetActive(true);
 
-            if (nextPage.TransitionType == Presentation.Transition.Type.None)
+            if (nextPage.TransitionType == Presentation.Transition.EffectType.None)
             {
                 NoneTransit(prevPage, nextPage, onComplete);
             }
