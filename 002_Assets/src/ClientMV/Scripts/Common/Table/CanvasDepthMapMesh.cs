@@ -274,6 +274,28 @@ namespace ClientMV.Presentation
             mesh = generator.Generate(depthTexture);
         }
 
+        /// <summary>
+        /// 카드(리더 포함)의 번들에서 그림(character)과 깊이 맵(depthmap)을 읽어 메쉬를 만듭니다. 하나라도 없으면 만들지 않습니다.
+        /// </summary>
+        public void Generate(string cardName)
+        {
+            var sprite = ClientMV.AssetBundle.AssetBundleManager.LoadCardAsset<Sprite>(cardName, "character");
+            if (sprite == null)
+            {
+                Debug.LogError(cardName + " 텍스쳐 로드 실패");
+                return;
+            }
+
+            var texture = ClientMV.AssetBundle.AssetBundleManager.LoadDefaultResolutionCardAsset<Texture2D>(cardName, "depthmap");
+            if (texture == null)
+            {
+                Debug.LogError(cardName + "에 depthmap이 존재하지 않습니다.");
+                return;
+            }
+
+            Generate(sprite.texture, texture);
+        }
+
         public void Generate(Texture2D mainTexture, Texture2D depthTexture)
         {
             if (!isInitialized)

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Melvezo;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
+using EvtaRel;
 
 namespace ClientMV.DebugMenu
 {
