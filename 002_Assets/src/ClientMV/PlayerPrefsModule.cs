@@ -96,6 +96,24 @@ namespace ClientMV
 			return SaveStringIfChanged(key, value.ToString());
 		}
 
+		// 새 소식 표시(레드닷) 값은 다른 설정과 섞이지 않게 "Reddot_" 를 붙인 키에 둡니다.
+		private const string REDDOT_KEY_PREFIX = "Reddot_";
+
+		public bool GetBool_Reddot(string key, bool defaultValue = false)
+		{
+			return GetBool(REDDOT_KEY_PREFIX + key, defaultValue);
+		}
+
+		public bool SetBoolWithoutSave_Reddot(string key, bool value)
+		{
+			return SetBoolWithoutSave(REDDOT_KEY_PREFIX + key, value);
+		}
+
+		public bool SaveBoolIfChanged_Reddot(string key, bool value)
+		{
+			return SaveBoolIfChanged(REDDOT_KEY_PREFIX + key, value);
+		}
+
 		public bool DeleteKeyWithoutSave(string key)
 		{
 			return values.Remove(key);

@@ -25,5 +25,6 @@ namespace Melvezo
         protected static T Instantiate<T>(T original, UnityEngine.Transform parent) where T : UnityEngine.Object { return UnityEngine.Object.Instantiate(original, parent); }
         protected static void DontDestroyOnLoad(UnityEngine.Object target) { UnityEngine.Object.DontDestroyOnLoad(target); }
         protected static void Destroy(UnityEngine.Object target) { UnityEngine.Object.Destroy(target); }
+        protected static T FindModule<T>() where T : class { return GameSystem.FindModule<T>(); }
     }
 }
