@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using DG.Tweening;
@@ -14,6 +13,7 @@ using static ClientMV.Data.CampaignStageGroupData;
 
 namespace ClientMV.Worldmap
 {
+    using static ClientMV.Data.DB;
     class WorldmapMainModule : Module
     {
         public class FindStageObjectQuery : QueryBase

@@ -18,6 +18,6 @@ namespace Melvezo
 
 		protected NodeForwarder NodeForwarder = new NodeForwarder();
 		protected string MessageFilter;
-		protected object MessageReceiver;
+		public object MessageReceiver;
 	}
 }
