@@ -63,12 +63,18 @@ namespace ClientMV.AssetBundle
 			return bundleName;
 		}
 
+		/// <summary>
+		/// 앱이 쓸 에셋이 번들에 있는지 확인할지: 켜져 있으면(기본) 없는 번들이나 에셋을 오류로 알립니다.
+		/// 있을 수도 없을 수도 있는 에셋(다운로드 연출의 초상화 등)을 읽는 동안에는 꺼 둡니다.
+		/// </summary>
+		public static bool CheckAppAssetValid = true;
+
 		public static T LoadAsset<T>(string bundleName, string assetName, bool showErrorLog = true) where T : UnityEngine.Object
 		{
 			if (Module == null)
 				return null;
 
-			return Module.LoadAsset<T>(bundleName, assetName, showErrorLog);
+			return Module.LoadAsset<T>(bundleName, assetName, showErrorLog && CheckAppAssetValid);
 		}
 
 		public static T[] LoadAllAssets<T>(string bundleName, bool showErrorLog = true) where T : UnityEngine.Object

@@ -21,7 +21,7 @@ namespace ClientMV.AssetBundle
 				yield break;
 			}
 
-			var source = WaitFor.Return<T>(Module.LoadAssetAsync<T>(bundleName, assetName, showErrorLog));
+			var source = WaitFor.Return<T>(Module.LoadAssetAsync<T>(bundleName, assetName, showErrorLog && CheckAppAssetValid));
 			yield return ChoreReturn.Control(source);
 			yield return ChoreReturn.Return(source.Value);
 		}
