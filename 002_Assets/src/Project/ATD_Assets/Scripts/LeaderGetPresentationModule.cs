@@ -89,7 +89,7 @@ public class LeaderGetPresentationModule : Module
     {
         base.OnRegistered();
         
-        if (FeatureMatrix.Get("LeaderGet") == Define.OFF)
+        if (FeatureMatrix.Get("LeaderGet") == FeatureOption.Disable)
         {
         	DebugInit();
         }
