@@ -10,6 +10,7 @@ using Melvezo;
 using IxmeZa;
 
 using ClientMV.Presentation;
+using ClientMV;
 
 public class LeaderGetEndPresentation : MonoBehaviour
 {
