@@ -206,5 +206,16 @@ namespace Melvezo
 			scale.x = x;
 			tr.localScale = scale;
 		}
+
+		/// <summary>
+		/// 부모를 꽉 채우도록 늘립니다 (앵커 0~1, 여백 0).
+		/// </summary>
+		public static void Stretch(this RectTransform rectTransform)
+		{
+			rectTransform.anchorMin = Vector2.zero;
+			rectTransform.anchorMax = Vector2.one;
+			rectTransform.offsetMin = Vector2.zero;
+			rectTransform.offsetMax = Vector2.zero;
+		}
 	}
 }

@@ -36,6 +36,7 @@ namespace ClientMV.Data
 			CreateBlitzTriggerDataRepository();
 			CreateCampaignStageDataManager();
 			CreateCardLevelEnhanceDataRepository();
+			CreateCardRarityDataRepository();
 			CreateCardLevelUpRepository();
 			CreateCardRarityDataRepository();
 			CreateCardRenewalDataRepository();
@@ -97,6 +98,7 @@ namespace ClientMV.Data
 		static partial void CreateBlitzTriggerDataRepository();
 		static partial void CreateCampaignStageDataManager();
 		static partial void CreateCardLevelEnhanceDataRepository();
+		static partial void CreateCardRarityDataRepository();
 		static partial void CreateCardLevelUpRepository();
 		static partial void CreateCardRarityDataRepository();
 		static partial void CreateCardRenewalDataRepository();

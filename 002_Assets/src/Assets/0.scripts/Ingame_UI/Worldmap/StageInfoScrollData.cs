@@ -6,16 +6,16 @@ using UnityEngine.UI;
 using ClientMV.UI;
 using ClientMV.Localization;
 using ClientMV.Sound;
-using ClientMV.Story;
 using ClientMV.UI.SpecialMission;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 
 using Language = ClientMV.Localization.Language;
 
 namespace ClientMV.Worldmap
 {
+    using static ClientMV.Data.DB;
+    using StageState = ClientMV.Data.StageState;
     public class StageInfoScrollData : IScrollItemData
     {
         public StageDataBase StageData;

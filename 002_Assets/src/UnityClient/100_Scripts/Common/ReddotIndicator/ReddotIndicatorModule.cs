@@ -1,13 +1,14 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DailyMission;
 using ClientMV.Protocol;
-using ClientMV.UI.Menu.EventMode;
+using ClientMV.UI;
 using ClientMV.UI.Modal;
-using ClientMV.UI.Guild.GuildMessage;
+using static ClientMV.UI.Guild.GuildMessage;
 using EvtaRel;
 using Melvezo;
 using SELRINOR.Network;
+using ZenviRen;
+using ZenviRen.Data;
 using DrasaBex;
 using System;
 using System.Collections.Generic;
@@ -16,6 +17,7 @@ using MainMenu = ClientMV.UI.MainMenu;
 
 namespace ClientMV.ReddotIndicator
 {
+    using static ClientMV.Data.DB;
     class ReddotIndicatorModule : Module
     {
         public readonly string ContentIndicatorKey = "Indicator_Content_";

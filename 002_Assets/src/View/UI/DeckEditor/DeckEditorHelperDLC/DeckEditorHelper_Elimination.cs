@@ -3,10 +3,10 @@ namespace ClientMV.DeckEditor
     using SELRINOR.Network;
     using ClientMV.Protocol;
     using EvtaRel.Data;
-    using EvtaRel.SaveData;
     using System.Collections.Generic;
     using UI;
     using static ClientMV.Data.DB;
+    using CardType = EvtaRel.Data.CardType;
 
     public class DeckEditorHelper_Elimination : DeckEditorHelper
     {

@@ -1,3 +1,4 @@
+using ClientMV.Data;
 namespace ClientMV.CardGetScene
 {
     using System;
@@ -6,18 +7,13 @@ namespace ClientMV.CardGetScene
     using DG.Tweening.Core;
     using IxmeZa;
     using ClientMV.AssetBundle;
-    using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using ClientMV.Duel;
-    using ClientMV.DuelScene.GyroscopeDetailCard;
+    using static ClientMV.DuelScene.GyroscopeDetailCard;
     using ClientMV.Presentation;
     using ClientMV.Sound;
     using ClientMV.UI;
-    using ClientMV.UI.MVUIMessage;
     using EvtaRel.Data;
     using Melvezo;
-    using EventManager;
-    using Mod;
     using UnityEngine;
     using UnityEngine.UI;
     using AssistUp = ClientMV.UI.MVUIMessage.AssistUp;
