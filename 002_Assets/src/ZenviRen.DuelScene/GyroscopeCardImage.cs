@@ -1,5 +1,6 @@
 using ZenviRen.UI;
 using Melvezo;
+using ClientMV.UI;
 using UnityEngine;
 
 namespace ZenviRen.DuelScene {

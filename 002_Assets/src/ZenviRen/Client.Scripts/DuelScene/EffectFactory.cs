@@ -1,12 +1,12 @@
-using ZenviRen.AssetBundle;
-using ZenviRen.CommonTools;
-using ZenviRen.Presentation;
+using ClientMV.AssetBundle;
+using ClientMV.CommonTools;
+using ClientMV.Presentation;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
 
-namespace ZenviRen.DuelScene {
+namespace ClientMV.DuelScene {
     internal static class EffectFactory {
 
         static readonly TriggerEffect TRIGGER      = new TriggerEffect();

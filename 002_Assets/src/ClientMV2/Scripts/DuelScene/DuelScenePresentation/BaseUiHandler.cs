@@ -8,8 +8,6 @@ using DG.Tweening;
 using ClientMV.UI;
 using ClientMV.Data;
 using ClientMV.Presentation;
-using static ClientMV.UI.HandCardController;
-using DuelDescMessageOps = ClientMV.DuelScene.DuelDescMessageHandler.DescMsgOp;
 
 namespace ClientMV.DuelScene
 {

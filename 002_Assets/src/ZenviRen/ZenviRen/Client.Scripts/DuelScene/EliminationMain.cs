@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using ZenviRen.Presentation;
+using ClientMV.Presentation;
 using EvtaRel;
 using UnityEngine;
 
-namespace ZenviRen.DuelScene {
+namespace ClientMV.DuelScene {
     public class EliminationMain {
         // 현재 대결 모듈이 필요해 참조
         private DuelModule duelModule;

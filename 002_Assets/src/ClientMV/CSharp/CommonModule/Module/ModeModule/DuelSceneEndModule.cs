@@ -8,6 +8,7 @@ using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.DuelResult;
 using ClientMV.UI.Modal;
+using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;
 using DrasaBex;

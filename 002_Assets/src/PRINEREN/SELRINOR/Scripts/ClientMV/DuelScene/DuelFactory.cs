@@ -1134,7 +1134,7 @@ namespace ClientMV.DuelScene
             duelMainModule.StartDuel(duelParameter.MyPlayerNo, duelSceneParameter);
         }
 
-        public static void InitDuel(DuelParameter duelParameter, DuelSceneParameter duelSceneParameter, Hand userHand = null, Duel serverDuel = null)
+        public static void InitDuel(DuelParameter duelParameter, DuelSceneParameter duelSceneParameter, EvtaRel.Duel.Hand userHand = null, Duel serverDuel = null)
         {
             Debug.Log("P1 : " + duelParameter.AIModes[0].ToString() + ", P2 : " + duelParameter.AIModes[1].ToString());
 

@@ -11,7 +11,7 @@ using EvtaRel.Duel.Action;
 using DG.Tweening;
 using Melvezo;
 using IxmeZa;
-using Leader;
+using static ClientMV.DuelScene.Leader;
 using SELRINOR.UI;
 using System;
 using System.Collections;

@@ -29,9 +29,9 @@ namespace ClientMV.DuelScene
             return param;
         }
 
-        public static List<Hand> CreateHandList( EvtaRel.Duel.Duel duel)
+        public static List<EvtaRel.Duel.Hand> CreateHandList( EvtaRel.Duel.Duel duel)
         {
-            var results = new List<Hand>();
+            var results = new List<EvtaRel.Duel.Hand>();
 
             var deck = duel.GetPlayer( PlayerNo.Player1 ).GetDeck().Clone();
             var cardList = duel.GetPlayer( PlayerNo.Player1 ).GetHand().GetCardList();

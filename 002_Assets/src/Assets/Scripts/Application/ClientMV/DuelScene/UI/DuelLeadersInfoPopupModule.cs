@@ -29,7 +29,7 @@ namespace ClientMV.DuelScene
 			get { return true; }
 		}
 
-		public bool IsSystemPopup { get; set; }
+		public bool IsSytemPopup { get; set; }
 
 		#endregion
 
@@ -66,7 +66,7 @@ namespace ClientMV.DuelScene
 		}
 
 		[RequestHandler]
-		void OnHandler(ClosePopupRequest msg)
+		public void OnHandler(ClosePopupRequest msg)
 		{
 			if (msg.Popup != (IPopup)this || closePopupRequest != null || !contentRoot.activeSelf )
 			{
