@@ -48,6 +48,12 @@ namespace ClientMV.DuelScene
 
         public bool IsInputBlocked { get; private set; }
 
+        /// <summary>
+        /// 화면 앞쪽 UI 레이어 (캔버스): 화면 위 투사체, 손패 끌기 등이 여기에 놓인다.
+        /// </summary>
+        [SceneObject("Root/Front Layers")]
+        public Transform FrontLayersTransform;
+
         public override void OnRegistered()
         {
             Scheduler.Register();

@@ -3,6 +3,7 @@ using ClientMV.Cutscene;
 using ClientMV.Presentation;
 using Melvezo;
 using UnityEngine;
+using UnityEngine.Playables;
 using UnityEngine.UI;
 
 namespace ClientMV.DuelScene
@@ -110,6 +111,55 @@ namespace ClientMV.DuelScene
 
 		public void StopIdleAnimation()
 		{
+		}
+
+		PlayableDirector breakEffect;
+		bool isPlayingBreak;
+
+		/// <summary> 리더 카드 (EvtaRel.Card) 로 초기화한다: 그 카드 이름의 CardDesc 를 쓴다 </summary>
+		public void Initialize(EvtaRel.PlayerNo playerNo, EvtaRel.Card card, string leaderDesc, bool hideLeader)
+		{
+			var cardData = card.CardData;
+			Initialize(playerNo, new EvtaRel.CardDesc(cardData.name, -1, 0, playerNo, cardData.cost), leaderDesc, hideLeader);
+		}
+
+		/// <summary> 듀얼의 이 리더 플레이어의 지금 HP </summary>
+		public int CurrentHp
+		{
+			get { return GameSystem.FindModule<DuelModule>().Duel.GetPlayer(PlayerNo).HP; }
+		}
+
+		public void PlaySpawn()
+		{
+			IsAppear = true;
+			SetActive(true);
+		}
+
+		/// <summary> 리더 아래에 놓인 파괴 연출 (PlayableDirector) 을 찾아 둔다 </summary>
+		public void InitiailzeImageBreakEffect()
+		{
+			if (breakEffect == null)
+				breakEffect = GetComponentInChildren<PlayableDirector>(true);
+		}
+
+		public bool IsPlayingBreakEffect()
+		{
+			return isPlayingBreak;
+		}
+
+		public float GetBreakEffectDuration()
+		{
+			return breakEffect != null ? (float)breakEffect.duration : 0f;
+		}
+
+		public void PlayBreak()
+		{
+			isPlayingBreak = true;
+			if (breakEffect != null)
+			{
+				breakEffect.gameObject.SetActive(true);
+				breakEffect.Play();
+			}
 		}
 	}
 }

@@ -7,7 +7,6 @@ using IxmeZa;
 using ClientMV;
 using ClientMV.UI;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 
 using ClientMV.Presentation;
@@ -16,6 +15,7 @@ using System.Linq;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	public class UsedZone : MonoBehaviour
 	{
 		private class UsedZoneHolder

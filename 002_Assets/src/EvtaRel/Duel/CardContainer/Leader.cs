@@ -14,6 +14,9 @@ namespace EvtaRel.Duel
 
 		public bool IsStageLeader;
 
+		/// <summary> 리더스킬의 플래그와 그 횟수 </summary>
+		public Dictionary<LeaderFlag, int> LeaderFlags { get; private set; }
+
 		public Leader(string name, int defaultLeaderHp, bool isLeaderSkillUsable, string originalLeaderName = null)
 		{
 			Name = name;
@@ -21,6 +24,7 @@ namespace EvtaRel.Duel
 			IsLeaderSkillUsable = isLeaderSkillUsable;
 			OriginalLeaderName = originalLeaderName;
 			IsStageLeader = false;
+			LeaderFlags = new Dictionary<LeaderFlag, int>();
 		}
 
 		public string GetLeaderNameForLeaderSkill()

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ClientMV.Presentation;
 using EvtaRel;
+using Melvezo;
 using UnityEngine;
 
 namespace ClientMV.DuelScene {

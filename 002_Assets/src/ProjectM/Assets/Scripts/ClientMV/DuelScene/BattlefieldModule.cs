@@ -11,7 +11,6 @@ using UnityEngine.Rendering;
 using UnityEngine.UI;
 using DataTrigger = ClientMV.Data.Trigger;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.CommonTools;
 using ClientMV.AssetBundle;
 using IxmeZa;
@@ -19,6 +18,7 @@ using Melvezo;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	public class BattlefieldModule : Melvezo.Module
 	{
 		#region 필드(어딘가에서 받아와서 설정해야 하는 것들)
@@ -1403,7 +1403,7 @@ namespace ClientMV.DuelScene
 			var direction = (targetPosition - character.position).normalized;
 
 			Vector3 destination = Vector3.zero;
-			if (advanceMelee.DestinationType == DestiationType.ToScreen)
+			if (advanceMelee.DestinationType == DestiationType.ToTarget)
 			{
 				destination = targetPosition;
 			}

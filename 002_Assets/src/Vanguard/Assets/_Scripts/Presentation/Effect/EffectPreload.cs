@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Melvezo;
 using IxmeZa;
 using UnityEngine;
@@ -11,6 +10,7 @@ using Newtonsoft.Json;
 
 namespace ClientMV.Presentation
 {
+	using static ClientMV.Data.DB;
 	public static class EffectPreload
 	{
 		private static int asyncLoadingCount = 0;

@@ -8,7 +8,6 @@ using DG.Tweening;
 using UnityEngine.UI;
 using ClientMV.UI.StateSelector;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Cutscene;
 using ClientMV.CommonTools;
 using ClientMV.Sound;
@@ -17,6 +16,7 @@ using ClientMV.Localization;
 using IxmeZa;
 
 namespace ClientMV.DuelScene {
+	using static ClientMV.Data.DB;
 	public class Slot : MonoBehaviour {
 
 		/***********************************

@@ -1,7 +1,6 @@
 using System;
 using ClientMV.CommonTools;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.AssetBundle;
 using Melvezo;
@@ -12,6 +11,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class AllOutAttackLeaderFocusCut
     {
         public AllOutAttackLeaderFocusCut(Transform parent, string leaderName, bool isMyLeaders, float customScale)

@@ -1,11 +1,11 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using DG.Tweening;
 using IxmeZa;
 using UnityEngine;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class AllOutAttackLeaderFocusSequenceWithDepthMap
     {
         public AllOutAttackLeaderFocusSequenceWithDepthMap(Transform spawnLayer, bool isMyLeaders, AllOutAttackLeaderFocusWithDepthMapParameter parameter)

@@ -1,11 +1,11 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using Melvezo;
 using System.Collections.Generic;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     /// <summary>
     /// 트리거 공격 프리젠테이션에 대한 메시지입니다.
     /// </summary>

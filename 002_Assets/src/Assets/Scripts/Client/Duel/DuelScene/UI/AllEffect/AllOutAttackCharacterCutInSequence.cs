@@ -4,7 +4,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.CommonTools;
-using static ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
 using Melvezo;
@@ -12,6 +11,7 @@ using DG.Tweening;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class AllOutAttackCharacterCutInSequence
     {
         private AllOutAttackCharacterCutInParameter cutInParams;
