@@ -99,5 +99,15 @@ namespace DarkTonic.MasterAudio
         {
             groups.Remove(sType);
         }
+
+        // Stops every playing variation of a group.
+        public static void StopAllOfSound(string sType)
+        {
+            if (sType == null || !groups.TryGetValue(sType, out var variations)) return;
+            foreach (var variation in variations)
+            {
+                if (variation != null && variation.IsPlaying) variation.Stop();
+            }
+        }
     }
 }

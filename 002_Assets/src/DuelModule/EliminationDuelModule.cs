@@ -42,7 +42,7 @@ namespace ClientMV.DuelScene
 
         public override void StartDuel()
         {
-            DuelActionStartDuel start = new EliminationStartDuel(Duel.MyPlayerNo);
+            DuelActionBase start = new EliminationStartDuel(Duel.MyPlayerNo);
             AddDuelAction(start);
         }
     }

@@ -10,6 +10,12 @@ namespace Melvezo
 			return component != null ? component : gameObj.AddComponent<T>();
 		}
 
+		public static Component GetOrAddComponent(this GameObject gameObj, System.Type type)
+		{
+			Component component = gameObj.GetComponent(type);
+			return component != null ? component : gameObj.AddComponent(type);
+		}
+
 		/// <summary>
 		/// 자식을 경로("Child/Grandchild")로 찾습니다. 꺼진 자식도 찾습니다. 없으면 null.
 		/// </summary>

@@ -84,5 +84,19 @@ namespace Melvezo
 			}
 			return default(T);
 		}
+
+		/// <summary>
+		/// oldItem 자리에 newItem 을 넣습니다. 바꿨으면 true.
+		/// </summary>
+		public static bool Replace<T>(this List<T> list, T oldItem, T newItem)
+		{
+			int index = list.IndexOf(oldItem);
+			if (index < 0)
+			{
+				return false;
+			}
+			list[index] = newItem;
+			return true;
+		}
 	}
 }

@@ -56,7 +56,7 @@ namespace ClientMV.DuelScene
 
 		[SceneObject("./Figure")]
 		[HideInInspector]
-		public Transform FigureTransform;
+		public RectTransform FigureTransform;
 
 		[SceneObject("./Figure/Image")]
 		[HideInInspector]

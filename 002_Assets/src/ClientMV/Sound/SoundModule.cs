@@ -150,6 +150,28 @@ namespace ClientMV.Sound
             }
         }
 
+        static string currentAmbience;
+
+        /// <summary>
+        /// 배경의 환경음(앰비언스)을 바꿉니다: 울리던 환경음을 멈추고 새 사운드 그룹을 울립니다.
+        /// </summary>
+        public static void ChangeAmbience(string ambienceName)
+        {
+            if (currentAmbience == ambienceName)
+                return;
+
+            StopAllAmbience();
+            MasterAudio.PlaySound(ambienceName);
+            currentAmbience = ambienceName;
+        }
+
+        public static void StopAllAmbience()
+        {
+            if (currentAmbience != null)
+                MasterAudio.StopAllOfSound(currentAmbience);
+            currentAmbience = null;
+        }
+
         /// <summary>
         /// 월드 위치가 화면(메인 카메라)의 왼쪽, 가운데, 오른쪽 가운데 어느 삼분의 일에 있는지로 줄을 정합니다.
         /// </summary>

@@ -28,6 +28,9 @@ namespace EvtaRel.Duel
 		public const int MiddleLane = 1;
 		public const int RightLane = 2;
 
+		/// <summary> 번개전(Blitz)도 표준 전장의 줄 수를 쓴다: 첫 줄과 마지막 줄의 슬롯만 끈다 (Battlefield 뷰의 SetSlots) </summary>
+		public const int BlitzRow = Row;
+
 		public const int EliminationRow = 6;
 		public const int EliminationColumn = 4;
 		public const int EliminationMyFrontLane = 1;

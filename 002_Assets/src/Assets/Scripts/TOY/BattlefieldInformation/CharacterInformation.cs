@@ -36,7 +36,7 @@ namespace ClientMV.BattlefieldInformation
             Turn = character.Turn;
             IsToken = character.IsToken;
             
-            Flags = character.GetFlags();
+            Flags = new EnumDictionary<CharacterFlag, int>(character.GetFlags());
             Conditions = character.GetConditionList();
 
             IsTriggerUsable = character.IsTriggerUsable();

@@ -121,7 +121,7 @@ namespace ClientMV.DuelScene
         private IEnumerator PrepareBattleLineAttack()
         {
             var candidatesSlots = new HashSet<SlotEnum>();
-            var candidatesLines = new List<List<Slot>>();
+            var candidatesLines = new List<List<EvtaRel.Duel.Slot>>();
             var lines = duel.Battlefield.GetAllLines();
             foreach (var line in lines)
             {
@@ -132,7 +132,7 @@ namespace ClientMV.DuelScene
                 
                 var allyCount = 0;
                 var enemyCount = 0;
-                Slot enemySlot = null;
+                EvtaRel.Duel.Slot enemySlot = null;
                 foreach (var slot in line)
                 {
                     var character = slot.GetCharacter();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ClientMV.Data;
 using ClientMV.Presentation;
 using EvtaRel;
 using EvtaRel.Data;
@@ -53,8 +54,8 @@ namespace ClientMV.DuelScene
 				string log = BattleLogFactory.Recruit(card.Name, 0);
 				messages.Add(duration, new ShowBattleLog(log));
 				CardData masterData = DB.CardDataRepository.GetCardData(card.Name);
-				var hp = Character.CalculateBaseHp(duel.DuelType, card, masterData, duel.CardEnhanceTable.EnhanceTable);
-				var attack = Character.CalculateBaseAttack(duel.DuelType, card, masterData, duel.CardEnhanceTable.EnhanceTable);
+				var hp = EvtaRel.Duel.Character.CalculateBaseHp(duel.DuelType, card, masterData, duel.CardEnhanceTable.EnhanceTable);
+				var attack = EvtaRel.Duel.Character.CalculateBaseAttack(duel.DuelType, card, masterData, duel.CardEnhanceTable.EnhanceTable);
 				messages.Add(duration, new RecruitCharacterMessage()
 				{
 					SlotEnum = slotEnum,
@@ -176,11 +177,11 @@ namespace ClientMV.DuelScene
 
 			duration += 0.5f + recruitCount * 0.2f;
 			
-			messages.Add(duration, new RemoveCharacterFromCardWheelMessage()
+			messages.Add(duration, new RemoveCharacterFromCardPortalMessage()
 			{
 				Player = PlayerNo.Player1
 			});
-			messages.Add(duration, new RemoveCharacterFromCardWheelMessage()
+			messages.Add(duration, new RemoveCharacterFromCardPortalMessage()
 			{
 				Player = PlayerNo.Player2
 			});
@@ -191,7 +192,7 @@ namespace ClientMV.DuelScene
 	{
 		public RemoveCharacterFromCardWheelShot(PlayerNo playerNo, string cardName)
 		{
-			messages.Add(duration, new RemoveCharacterFromCardWheelMessage()
+			messages.Add(duration, new RemoveCharacterFromCardPortalMessage()
 			{
 				Player = playerNo,
 				CardName = cardName
@@ -209,7 +210,7 @@ namespace ClientMV.DuelScene
 				deck.Add(new CardInfo(card.Name, card.Level));
 			}
 
-			messages.Add(duration, new SetCardWheelMessage()
+			messages.Add(duration, new SetCardPortalMessage()
 			{
 				Player = playerNo,
 				Deck = deck

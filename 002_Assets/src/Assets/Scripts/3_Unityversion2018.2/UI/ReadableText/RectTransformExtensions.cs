@@ -15,4 +15,13 @@ public static class RectTransformEx
         nextSizeDelta.y = size.y - (parentSize.y * (anchorMax.y - anchorMin.y));
         rectTransform.sizeDelta = nextSizeDelta;
     }
+
+    // 화면 위 자리는 그대로 두고 피벗만 바꾼다
+    public static void SetPivot(this RectTransform rectTransform, Vector2 pivot)
+    {
+        var size = rectTransform.rect.size;
+        var deltaPivot = rectTransform.pivot - pivot;
+        rectTransform.pivot = pivot;
+        rectTransform.localPosition -= new Vector3(deltaPivot.x * size.x, deltaPivot.y * size.y);
+    }
 }

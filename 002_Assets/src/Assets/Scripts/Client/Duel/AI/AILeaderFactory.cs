@@ -27,7 +27,7 @@ namespace ClientMV.DuelScene
             return aiPracticeLeaders;
         }
 
-        public static Leader CreateAILeader(string myLeaderName, bool isTutorial, bool leaderSkillUsable)
+        public static EvtaRel.Duel.Leader CreateAILeader(string myLeaderName, bool isTutorial, bool leaderSkillUsable)
         {
             string aiLeaderName = !isTutorial ? GetAILeaderName(myLeaderName) : SHIELDHumanoid;
             // Monster는 0을 넘겨주면 Runtime Exception이 발생함. 따라서, 서버 세팅 파일 참조함.
@@ -56,7 +56,7 @@ namespace ClientMV.DuelScene
             return aiLeaderList[new Random().Next(0, aiLeaderList.Count)];
         }
 
-        public static bool IsSHIELDHumanoid(Leader leader)
+        public static bool IsSHIELDHumanoid(EvtaRel.Duel.Leader leader)
         {
             return leader.Name == SHIELDHumanoid;
         }

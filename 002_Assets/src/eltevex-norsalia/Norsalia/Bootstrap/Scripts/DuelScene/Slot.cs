@@ -266,34 +266,34 @@ namespace ClientMV.DuelScene {
 
 		private void InitializeIndex(int index, PlayerNo myPlayerNo, bool isSlotMode)
 		{
-			Column = index % Battlefield.Column;
+			Column = index % EvtaRel.Duel.Battlefield.Column;
 			if (myPlayerNo == PlayerNo.Player1)
-				Row = index / Battlefield.Column;
+				Row = index / EvtaRel.Duel.Battlefield.Column;
 			else
 			{
 				int RowValue;
 				if (isSlotMode == false)
-					RowValue = Battlefield.Row;
+					RowValue = EvtaRel.Duel.Battlefield.Row;
 				else
-					RowValue = Battlefield.BlitzRow;
+					RowValue = EvtaRel.Duel.Battlefield.BlitzRow;
 
-				Row = RowValue - 1 - (index / Battlefield.Column);
+				Row = RowValue - 1 - (index / EvtaRel.Duel.Battlefield.Column);
 			}
 
-			PresentationColumn = index % Battlefield.Column;
-			PresentationRow = index / Battlefield.Column;
+			PresentationColumn = index % EvtaRel.Duel.Battlefield.Column;
+			PresentationRow = index / EvtaRel.Duel.Battlefield.Column;
 
-			SlotEnum = (SlotEnum)(Row * Battlefield.Column + Column);
+			SlotEnum = (SlotEnum)(Row * EvtaRel.Duel.Battlefield.Column + Column);
 		}
 
 		private void InitializeEliminationIndex(int index)
 		{
 			YPosition = transform.localPosition.y;
-			Column = (int)Math.Floor((float)index / Battlefield.EliminationRow); 
-			Row = index % Battlefield.EliminationRow;
+			Column = (int)Math.Floor((float)index / EvtaRel.Duel.Battlefield.EliminationRow); 
+			Row = index % EvtaRel.Duel.Battlefield.EliminationRow;
 			PresentationColumn = Column;
 			PresentationRow = Row;
-			SlotEnum = (SlotEnum)((int)Column * Battlefield.EliminationRow + (int)Row);
+			SlotEnum = (SlotEnum)((int)Column * EvtaRel.Duel.Battlefield.EliminationRow + (int)Row);
 
 			IsVisible = true;
 		}
@@ -647,7 +647,7 @@ namespace ClientMV.DuelScene {
 		//---------------------------------------------------------------------
 		public void ShowRadar(bool isMine, int resource)
 		{
-			Presentation_Duel_BattlefieldRadar radar = PresentationDataRepository.Data.BattlefieldRadar;
+			BattlefieldRadarPresentationData radar = PresentationDataRepository.Data.BattlefieldRadar;
 			float showResourceDelay = radar.ShowResourceDelay;
 
 			PlayableDirectorHelper borderRadar = DirectorTool.PlayOnce(BORDER_RADAR_NAME + (isMine ? string.Empty : INVERT_NAME), back);

@@ -49,7 +49,7 @@ internal class WebLineController : MonoBehaviour
         transform.position = startPos;
         Head.localPosition = Vector3.zero;
         Tail.localPosition = Vector3.zero;
-        musicLane = startSlot != null ? (Sound.MusicLane)startSlot.Column : Sound.MusicLane.Column1;
+        musicLane = startSlot != null ? (Sound.MusicLane)startSlot.Column : Sound.MusicLane.Left;
 
         SetActiveEffects(false);
     }

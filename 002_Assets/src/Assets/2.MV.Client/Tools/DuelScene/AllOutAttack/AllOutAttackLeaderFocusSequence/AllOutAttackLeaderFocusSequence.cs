@@ -7,6 +7,7 @@ using ClientMV.Presentation;
 using EvtaRel.Duel;
 using DG.Tweening;
 using IxmeZa;
+using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -54,7 +54,7 @@ namespace ClientMV.DuelScene
             CardViewFxData cardViewFxData = cardViewData.Fx[fxIndex];
             if (cardViewFxData != null)
             {
-                SetFX(characterName, "fx" + (fxIndex + 1), cardViewFxData.BlendMode, cardViewFxData.Offset, cardViewFxData.Scale);
+                SetFX(characterName, "fx" + (fxIndex + 1), cardViewFxData.BlendMode, cardViewFxData.Offset, (Vector2)cardViewFxData.Scale);
             }
         }
 

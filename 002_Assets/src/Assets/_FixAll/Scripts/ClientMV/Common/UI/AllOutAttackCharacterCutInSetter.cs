@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.AssetBundle;
 using IxmeZa;
+using Melvezo;
 using ClientMV.UI;
 using ClientMV.Data;
 using EvtaRel.Data;
@@ -45,6 +46,12 @@ namespace ClientMV.DuelScene
             {
                 return baseRect;
             }
+        }
+
+        /// <summary> 깊이 맵(Depth Mesh) 컷인: FX 를 보이며 깊이 메시 이미지도 채운다 </summary>
+        public void SetCharacterCutIn(string characterName)
+        {
+            SetCharacterCutIn(characterName, true, true);
         }
 
         public void SetCharacterCutIn(string characterName, bool showFX, bool isDepthMesh)

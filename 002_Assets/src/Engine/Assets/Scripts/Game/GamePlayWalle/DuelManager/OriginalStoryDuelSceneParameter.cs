@@ -7,9 +7,8 @@ namespace ClientMV.DuelScene
     public class OriginalStoryDuelSceneParameter : DuelSceneParameter
     {
         [JsonConstructor]
-        public OriginalStoryDuelSceneParameter(string myName, string opponentName, int stageId) : base(myName, opponentName)
+        public OriginalStoryDuelSceneParameter(string myName, string opponentName, int stageId) : base(myName, opponentName, stageId)
         {
-            StageId = stageId;
         }
 
         public OriginalStoryStageData StageData => OriginalStoryDataManager.GetStageDataByID(StageId);
