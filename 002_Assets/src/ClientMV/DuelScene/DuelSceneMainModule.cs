@@ -51,8 +51,18 @@ namespace ClientMV.DuelScene
         /// <summary>
         /// 화면 앞쪽 UI 레이어 (캔버스): 화면 위 투사체, 손패 끌기 등이 여기에 놓인다.
         /// </summary>
-        [SceneObject("Root/Front Layers")]
-        public Transform FrontLayersTransform;
+        public Transform FrontLayersTransform
+        {
+            get { return GameObjectEx.Find<Transform>("Root/Front Layers"); }
+        }
+
+        /// <summary>
+        /// 내 리더 정보를 여는 버튼 (앞쪽 UI 레이어에 있다)
+        /// </summary>
+        public GameObject ShowMyLeaderInfoButton
+        {
+            get { return GameObjectEx.SearchByPath("Root/Front UI Layer/ShowMyLeaderInfoButton"); }
+        }
 
         public override void OnRegistered()
         {

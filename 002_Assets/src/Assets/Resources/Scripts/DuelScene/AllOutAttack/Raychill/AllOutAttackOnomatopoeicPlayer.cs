@@ -6,11 +6,11 @@ using UnityEngine;
 using UnityEngine.Video;
 using ClientMV.Presentation;
 using ClientMV.Data;
+using static ClientMV.Data.DB;
 using UnityEngine.UI;
 
 namespace ClientMV.DuelScene
 {
-    using static ClientMV.Data.DB;
     internal class AllOutAttackPlayOnomatopoeicMessage : MessageBase
     {
         public AllOutAttackOnomatopoeicType OnomatopoeicType;
@@ -29,7 +29,7 @@ namespace ClientMV.DuelScene
 
         public AllOutAttackOnomatopoeicData GetData()
         {
-           return AllOutAttackSequenceDataRepository.GetData(OnomatopoeicType);
+           return DB.AllOutAttackSequenceDataRepository.GetData(OnomatopoeicType);
         }
     }
 

@@ -160,6 +160,14 @@ namespace ClientMV.DuelScene
         }
 
         /// <summary>
+        /// 바뀐 Position/Rotation/Scale 필드를 말풍선에 반영합니다.
+        /// </summary>
+        public void Update()
+        {
+            SyncTransform();
+        }
+
+        /// <summary>
         /// 로컬 transform을 Position필드와 동기화합니다.
         /// </summary>
         private void SyncTransform()

@@ -4,6 +4,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.CommonTools;
+using static ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
 using Melvezo;
@@ -11,7 +12,6 @@ using DG.Tweening;
 
 namespace ClientMV.DuelScene
 {
-    using static ClientMV.Data.DB;
     public class AllOutAttackCharacterCutInSequence
     {
         private AllOutAttackCharacterCutInParameter cutInParams;
@@ -50,8 +50,8 @@ namespace ClientMV.DuelScene
 
         private string CharacterCutInPrefabPath()
         {
-            return isAttackerMyLeader ? AllOutAttackSequenceDataRepository.GetData(AllOutAttackSequencePrefabType.CharacterCutIn).AllyPrefabData.PrefabPath : 
-                AllOutAttackSequenceDataRepository.GetData(AllOutAttackSequencePrefabType.CharacterCutIn).EnemyPrefabData.PrefabPath;
+            return isAttackerMyLeader ? DB.AllOutAttackSequenceDataRepository.GetData(AllOutAttackSequencePrefabType.CharacterCutIn).AllyPrefabData.PrefabPath : 
+                DB.AllOutAttackSequenceDataRepository.GetData(AllOutAttackSequencePrefabType.CharacterCutIn).EnemyPrefabData.PrefabPath;
         }
 
         private void InitializeBackgroundImage()
