@@ -86,5 +86,7 @@ namespace UnityEngine
 		public void DisableKeyword(string keyword) => keywords.Remove(keyword);
 
 		public bool SetPass(int pass) => true;
+
+		public Texture GetTexture(int nameID) => GetTexture(Shader.NameOf(nameID));
 	}
 }

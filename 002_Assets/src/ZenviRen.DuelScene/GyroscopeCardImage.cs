@@ -3,7 +3,7 @@ using Melvezo;
 using ClientMV.UI;
 using UnityEngine;
 
-namespace ZenviRen.DuelScene {
+namespace ClientMV.DuelScene {
     internal class GyroRotatableDetailCardImage {
         MaskedImage maskedImage;
         DepthMeshCardDetailImage depthMeshImage;
