@@ -27,6 +27,7 @@ namespace ClientMV.DuelScene
 			UsingActionCard,
 			AllAttackLoop,
 			Death,
+			CardSwitch,
 		}
 
 		public class LeaderNormalSpeech : PresentationMessageBase

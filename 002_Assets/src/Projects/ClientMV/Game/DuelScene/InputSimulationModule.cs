@@ -181,7 +181,7 @@ namespace ClientMV.DuelScene
 				assistant.OnPointerDown(dragEventData);
 				assistant.OnBeginDrag(dragEventData);
 				
-				beginDrag.ToVector2(endDrag, duration, (Vector2 vec2) =>
+				DOTweenEx.ToVector2(beginDrag, endDrag, duration, (Vector2 vec2) =>
 				{
 					PointerEventData eventData = new PointerEventData(eventSystem);
 					eventData.position = vec2;

@@ -152,7 +152,7 @@ namespace ClientMV.DuelScene
 
         public void Preload(List<KeyValuePair<string, int>> myCards)
         {
-            this.isMemorySave = GraphicsConfigValueExtMethod.GetValueQualityOption(GraphicsConfig.GetConfigValue(GraphicsConfigModule.ConfigType.Quality)) == GraphicsConfigModule.QualityOption.PerformanceFirst;
+            this.isMemorySave = GraphicsConfigValueExtMethod.GetValueQualityOption(GraphicsConfig.GetConfigValue(GraphicsConfigModule.ConfigType.Quality)) == GraphicsConfigModule.QualityOption.LowQuality;
 
             Transform pref;
             if (isCampaign)
@@ -450,9 +450,9 @@ namespace ClientMV.DuelScene
             var elem = msg.GameObject.GetComponentInParent<HandCardElement>();
             var card = elem.CardDesc;
 
-            if (!mainModl.Duel.HasFlag(Duel.DuelFlag.DisableSlotRecommend))
+            if (!mainModl.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableSlotRecommend))
             {
-                mainModl.UpdateRecommendSlot(card.CardId);
+                GameSystem.FindModule<UserSlotInputModule>().UpdateRecommendSlot(card.CardId);
             }
         }
 
@@ -495,7 +495,7 @@ namespace ClientMV.DuelScene
                 }
             }
 
-            bool isShow = module.Duel.HasFlag(Duel.DuelFlag.DisableDetailCardPopup) == false;
+            bool isShow = module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableDetailCardPopup) == false;
             if (module.Duel.checkDetailPopupCardName.IsNullOrEmpty() == false)
             {
                 if (module.Duel.checkDetailPopupCardName != card.Name)
@@ -506,7 +506,7 @@ namespace ClientMV.DuelScene
 
             if (isShow)
             {
-                bool useReplaceMark = card.IsReplaced == false && module.Duel.HasFlag(Duel.DuelFlag.DisableCardReplace) == false;
+                bool useReplaceMark = card.IsReplaced == false && module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableCardReplace) == false;
                 detailCardModule.Open(card, isUsable, false, true, useReplaceMark, msg.GameObject.transform.TransformPoint(msg.GameObject.transform.position));
             }
 
@@ -531,7 +531,7 @@ namespace ClientMV.DuelScene
             open.CardName = detailCardModule.GetCardName();
             open.Dispatch();
             
-            SoundModule.PlayUISound(UISound.Click, this);
+            SoundModule.PlayUISound(UISound.Click);
         }
 
         [FSM(HandCardEventState.DetailDefault), Handler("DetailCard")]
@@ -789,7 +789,7 @@ namespace ClientMV.DuelScene
 
             var module = GameSystem.FindModule<DuelModule>();
 
-            if (module.Duel.HasFlag(Duel.DuelFlag.DisableCardMark))
+            if (module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableCardMark))
             {
                 moveStartHandCard.MarkDiscard = false;
             }
@@ -863,7 +863,7 @@ namespace ClientMV.DuelScene
                 speech.SpeechType = SpeechType.CardSwitch;
                 speech.Duration = 2.5f;
                 speech.BubbleType = SpeechBubbleType.Talk;
-                speech.SpeechTarget = SpeechTarget.My;
+                speech.SpeechTarget = SpeechTarget.MyLeader;
                 speech.LeaderName = battlefield.MyLeader.Name;
                 speech.Dispatch();
 
@@ -1221,7 +1221,7 @@ namespace ClientMV.DuelScene
                 {
                     CancelHoldingCard(true);
                 }
-                handCardEventFSM.SwitchTo(MyPlayerHandModule_Deprecated_181011Expire.HandCardEventState.HandCardDefault);
+                handCardEventFSM.SwitchTo(HandCardEventState.HandCardDefault);
             }
 
             if (onDrawingCardCount == 0)
@@ -1351,7 +1351,7 @@ namespace ClientMV.DuelScene
 
             var module = GameSystem.FindModule<DuelSceneMainModule>();
 
-            if (module.Duel.HasFlag(Duel.DuelFlag.UseHandCardEffect))
+            if (module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.UseHandCardEffect))
             {
                 cardView.SetVisibleCardInfo(false);
 
@@ -1473,7 +1473,7 @@ namespace ClientMV.DuelScene
             Holder.Add(localMoveYTweener);
 
             var module = GameSystem.FindModule<DuelModule>();
-            if (module.Duel.HasFlag(Duel.DuelFlag.DisableDiscardSound) == false)
+            if (module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableDiscardSound) == false)
             {
                 SoundModule.PlaySoundGroup("Bf_Card_Throw");
             }
@@ -1791,7 +1791,7 @@ namespace ClientMV.DuelScene
                 if (t > 0.3f && playedSound == false)
                 {
                     var module = GameSystem.FindModule<DuelModule>();
-                    if (module.Duel.HasFlag(Duel.DuelFlag.DisableDrawSound) == false)
+                    if (module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableDrawSound) == false)
                     {
                         SoundModule.PlaySoundGroup("Bf_Card_Draw_1");
                     }

@@ -1,6 +1,5 @@
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI;
@@ -15,6 +14,7 @@ using ClientMV.UI.StateSelector;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	class DuelLeadersInfoPopupModule : Module, IPopup
 	{
 		#region Properties
