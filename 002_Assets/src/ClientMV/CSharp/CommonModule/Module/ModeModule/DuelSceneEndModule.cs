@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.DuelResult;
@@ -19,6 +18,7 @@ using static ClientMV.UI.PVP.ResultView;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class DuelSceneEndModule : Module
     {
         [Injection]
