@@ -166,7 +166,7 @@ namespace ClientMV.DuelScene
 			addCharacterToSlotMachine(duel, PlayerNo.Player2);
 
 			// ドラフト＆スロットマシン表示演出
-			duration += DB.PresentationDataRepository.Data.SlotMachineData.RecruitWaitDuration;
+			duration += DB.PresentationDataRepository.Data.BlitzModeData.RecruitPortalWaitDuration;
 			
 			recruitCharacterFromWheel(duel, SlotEnum.Slot4, SlotEnum.Slot1);
 			recruitCharacterFromWheel(duel, SlotEnum.Slot5, SlotEnum.Slot2);
