@@ -33,6 +33,18 @@ namespace ClientMV.DuelScene
             }
         }
 
+        /// <summary>
+        /// 손패에서 집은 캐릭터 카드를 모집하면 전열이 완성되는 빈 슬롯들 (슬롯 -> 전열 공격 피해). UpdateRecommendSlot 이 채운다.
+        /// </summary>
+        public EnumDictionary<SlotEnum, int> RecommendSlots { get; private set; }
+
+        public void UpdateRecommendSlot(int cardId)
+        {
+            RecommendSlots = Duel == null || EvtaRel.Duel.DuelCalculator.IsCharacterCard(Duel, cardId) == false
+                ? new EnumDictionary<SlotEnum, int>()
+                : duelModule.GetRecommendRecruitMatchingSlots(MyPlayerNo, cardId);
+        }
+
         [Handler]
         void OnHandle(AddActionMessage msg)
         {

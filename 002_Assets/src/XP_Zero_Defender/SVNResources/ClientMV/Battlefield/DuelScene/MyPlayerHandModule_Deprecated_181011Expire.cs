@@ -452,7 +452,7 @@ namespace ClientMV.DuelScene
 
             if (!mainModl.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableSlotRecommend))
             {
-                GameSystem.FindModule<UserSlotInputModule>().UpdateRecommendSlot(card.CardId);
+                mainModl.UpdateRecommendSlot(card.CardId);
             }
         }
 
