@@ -51,12 +51,16 @@ namespace ClientMV.DuelScene
 
 		public void DisableCombatInfo()
 		{
-			// 戦闘予測（攻撃力・HP の変化）の表示を消す。表示のみで保持する状態はない
+			// 戦闘予測（攻撃力・HP の変化）の表示を消す
+			CombatInfo = null;
+			HasBattleLineAfterCombat = false;
+			BattleLineDamageBonus = 0;
 		}
 
 		public void PlayDisappearance(bool playPresentation)
 		{
 			IsSelected = false;
+			IsAppear = false;
 			gameObject.SetActive(false);
 		}
 
@@ -122,6 +126,7 @@ namespace ClientMV.DuelScene
 
 		public void PlayAppearance(CharacterAppear appearData, bool playSound)
 		{
+			IsAppear = true;
 			gameObject.SetActive(true);
 			if (Figure != null)
 			{
@@ -135,6 +140,7 @@ namespace ClientMV.DuelScene
 		public void PlayAppearanceBlitz(CharacterAppear appearData, bool playSound)
 		{
 			// 블리츠는 스윕 없이 바로 나타난다
+			IsAppear = true;
 			gameObject.SetActive(true);
 			if (Figure != null)
 			{
@@ -147,6 +153,28 @@ namespace ClientMV.DuelScene
 		public int GetHp()
 		{
 			return Hp;
+		}
+
+		public int GetAtk()
+		{
+			return Atk;
+		}
+
+		/// <summary> 나타나는 연출을 시작한 뒤부터 사라질 때까지 true </summary>
+		public bool IsAppear { get; private set; }
+
+		/// <summary> 이 캐릭터를 공격했을 때의 예측 (끌고 있는 동안). DisableCombatInfo 가 지운다 </summary>
+		public EvtaRel.Duel.CombatSimulationResult CombatInfo { get; private set; }
+
+		public bool HasBattleLineAfterCombat { get; private set; }
+
+		public int BattleLineDamageBonus { get; private set; }
+
+		public void SetCombatInfo(EvtaRel.Duel.CombatSimulationResult combatInfo, bool hasBattleLine, int damageBonus)
+		{
+			CombatInfo = combatInfo;
+			HasBattleLineAfterCombat = hasBattleLine;
+			BattleLineDamageBonus = damageBonus;
 		}
 
 		public void SetHP(int hp)

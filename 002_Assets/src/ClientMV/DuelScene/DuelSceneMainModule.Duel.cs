@@ -18,6 +18,18 @@ namespace ClientMV.DuelScene
 
         public DuelSceneParameter DuelSceneParameter { get; private set; }
 
+        /// <summary> 듀얼이 시작됐는지 (듀얼의 DuelStarted 플래그) </summary>
+        public bool DuelStarted
+        {
+            get { return Duel != null && Duel.HasFlag(EvtaRel.Duel.DuelFlag.DuelStarted); }
+        }
+
+        /// <summary> 듀얼이 끝났는지 </summary>
+        public bool IsFinished
+        {
+            get { return Duel != null && Duel.IsDuelEnd; }
+        }
+
         /// <summary>
         /// 듀얼 씬을 내 플레이어 번호와 씬 파라미터로 시작한다: 파라미터가 가진 씬 설정 메시지(리더, 브리핑, 미션...)를 보낸다.
         /// </summary>

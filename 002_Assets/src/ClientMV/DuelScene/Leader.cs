@@ -28,6 +28,7 @@ namespace ClientMV.DuelScene
 			AllAttackLoop,
 			Death,
 			CardSwitch,
+			InsufficientShards,
 		}
 
 		public class LeaderNormalSpeech : PresentationMessageBase

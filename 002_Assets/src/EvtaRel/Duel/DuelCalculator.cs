@@ -786,6 +786,20 @@ namespace EvtaRel.Duel
 		}
 
 		/// <summary>
+		/// playerNo 의 from 캐릭터가 to 의 상대 캐릭터를 공격하면 어떻게 되는지 (복제본에서 셉니다). 공격할 수 없으면 null.
+		/// </summary>
+		public static CombatSimulationResult CombatSimulation(this Duel duel, PlayerNo playerNo, SlotEnum from, SlotEnum to)
+		{
+			var attacker = duel.Battlefield.GetSlot(from).GetCharacter();
+			var defender = duel.Battlefield.GetSlot(to).GetCharacter();
+			if (attacker == null || defender == null || attacker.Controller != playerNo || defender.Controller == playerNo)
+			{
+				return null;
+			}
+			return new CombatSimulationResult(MoveCombatResult(duel, attacker.CardId, defender.CardId, DuelConstant.DefenderCounterRatio, true));
+		}
+
+		/// <summary>
 		/// playerNo 가 cardDesc 를 slotEnum 에 모집한 뒤의 전열 공격 피해 (그 캐릭터가 전열에 들지 않으면 0). duel 을 바꾸므로 복제본을 넘깁니다.
 		/// </summary>
 		public static int GetBattleLineAttackDamageAfterRecruit(Duel duel, PlayerNo playerNo, CardDesc cardDesc, SlotEnum slotEnum)

@@ -965,6 +965,41 @@ namespace ClientMV.DuelScene
             return elem == null ? null : elem.gameObject;
         }
 
+        /// <summary>
+        /// 손패 카드의 지금 상태 (사용 가능, 버릴 표시). 손패에 없으면 null.
+        /// </summary>
+        public HandCard GetCard(int cardID)
+        {
+            var elem = FindHandCardElementByCardID(cardID);
+            if (elem == null)
+                return null;
+
+            return new HandCard(elem.CardDesc) { IsAvailable = elem.IsAvailable, IsMarkedDiscard = elem.MarkDiscard };
+        }
+
+        public HandCardBehaviour GetHandCardBehaviour(int cardID)
+        {
+            var obj = GetCardObject(cardID);
+            return obj == null ? null : obj.GetComponent<HandCardBehaviour>();
+        }
+
+        /// <summary>
+        /// 카드를 손패 위(손패 영역 안)로 끌고 있는지
+        /// </summary>
+        public bool IsAboveHand(int cardID)
+        {
+            var elem = FindHandCardElementByCardID(cardID);
+            return elem != null && elem.IsAboveHand;
+        }
+
+        /// <summary>
+        /// 남의 듀얼을 관전(리플레이 관전) 중인지: 듀얼 모듈이 관전 모듈이다
+        /// </summary>
+        public bool IsObserveMode
+        {
+            get { return GameSystem.FindModule<DuelModule>() is ObserverDuelModule; }
+        }
+
         public bool IsHide()
         {
             return isHide;

@@ -7,6 +7,7 @@ using EvtaRel.Data;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using Melvezo;
+using static ClientMV.DuelScene.Leader;
 using IxmeZa;
 using System.Collections.Generic;
 using System.Linq;
@@ -195,7 +196,7 @@ namespace ClientMV.DuelScene
             if (this.Duel.HasFlag(DuelFlag.DisableSlotRecommend))
                 return;
 
-            if (!this.Duel.IsCharacterCard(cardId))
+            if (!DuelCalculator.IsCharacterCard(this.Duel, cardId))
                 return;
 
             var slotsRecommendMatching = this.DuelModule.GetRecommendRecruitMatchingSlots(MyPlayerNo, cardId);
@@ -667,7 +668,7 @@ namespace ClientMV.DuelScene
                         SpeechType = SpeechType.InsufficientShards,
                         Duration = 2.5f,
                         BubbleType = SpeechBubbleType.Talk,
-                        SpeechTarget = SpeechTarget.My,
+                        SpeechTarget = SpeechTarget.MyLeader,
                         LeaderName = this.Duel.GetLeader(this.Duel.MyPlayerNo).Name
                     }.Dispatch();
                 };
@@ -814,7 +815,7 @@ namespace ClientMV.DuelScene
         [FSM, Handler("Slot")]
         void Default(MVUIInputModule.MVUIDown msg)
         {
-            if (duelSceneMainModule.InputBlock)
+            if (duelSceneMainModule.IsInputBlocked)
                 return;
 
             this.HasNoInputAfterActionCard = false;
