@@ -22,6 +22,7 @@ namespace Melvezo
         // ------------------------------------------------------------------------
         // Unity Object Helpers (모듈은 MonoBehaviour 가 아니므로 UnityEngine.Object 의 것을 그대로 부릅니다)
         // ------------------------------------------------------------------------
+        protected static T Instantiate<T>(T original) where T : UnityEngine.Object { return UnityEngine.Object.Instantiate(original); }
         protected static T Instantiate<T>(T original, UnityEngine.Transform parent) where T : UnityEngine.Object { return UnityEngine.Object.Instantiate(original, parent); }
         protected static void DontDestroyOnLoad(UnityEngine.Object target) { UnityEngine.Object.DontDestroyOnLoad(target); }
     }

@@ -1,11 +1,11 @@
+using ClientMV.Localization;
+using ClientMV.Data;
 namespace ClientMV.DuelScene
 {
     using DG.Tweening;
     using Melvezo;
     using ClientMV.AssetBundle;
-    using ClientMV.Data;
     using static ClientMV.Data.DB;
-    using ClientMV.Localization;
     using ClientMV.Sound;
     using UnityEngine;
     using UnityEngine.UI;
