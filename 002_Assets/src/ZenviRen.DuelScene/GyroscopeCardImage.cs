@@ -1,8 +1,9 @@
 using ZenviRen.UI;
 using Melvezo;
+using ClientMV.UI;
 using UnityEngine;
 
-namespace ZenviRen.DuelScene {
+namespace ClientMV.DuelScene {
     internal class GyroRotatableDetailCardImage {
         MaskedImage maskedImage;
         DepthMeshCardDetailImage depthMeshImage;

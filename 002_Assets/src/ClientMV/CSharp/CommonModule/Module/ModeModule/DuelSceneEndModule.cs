@@ -3,11 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.DuelResult;
 using ClientMV.UI.Modal;
+using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;
 using DrasaBex;
@@ -18,6 +18,7 @@ using static ClientMV.UI.PVP.ResultView;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class DuelSceneEndModule : Module
     {
         [Injection]

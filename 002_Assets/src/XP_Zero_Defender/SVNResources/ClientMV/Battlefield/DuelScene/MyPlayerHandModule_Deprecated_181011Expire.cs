@@ -11,7 +11,7 @@ using EvtaRel.Duel.Action;
 using DG.Tweening;
 using Melvezo;
 using IxmeZa;
-using Leader;
+using static ClientMV.DuelScene.Leader;
 using SELRINOR.UI;
 using System;
 using System.Collections;
@@ -152,7 +152,7 @@ namespace ClientMV.DuelScene
 
         public void Preload(List<KeyValuePair<string, int>> myCards)
         {
-            this.isMemorySave = GraphicsConfigValueExtMethod.GetValueQualityOption(GraphicsConfig.GetConfigValue(GraphicsConfigModule.ConfigType.Quality)) == GraphicsConfigModule.QualityOption.PerformanceFirst;
+            this.isMemorySave = GraphicsConfigValueExtMethod.GetValueQualityOption(GraphicsConfig.GetConfigValue(GraphicsConfigModule.ConfigType.Quality)) == GraphicsConfigModule.QualityOption.LowQuality;
 
             Transform pref;
             if (isCampaign)
@@ -450,7 +450,7 @@ namespace ClientMV.DuelScene
             var elem = msg.GameObject.GetComponentInParent<HandCardElement>();
             var card = elem.CardDesc;
 
-            if (!mainModl.Duel.HasFlag(Duel.DuelFlag.DisableSlotRecommend))
+            if (!mainModl.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableSlotRecommend))
             {
                 mainModl.UpdateRecommendSlot(card.CardId);
             }
@@ -495,7 +495,7 @@ namespace ClientMV.DuelScene
                 }
             }
 
-            bool isShow = module.Duel.HasFlag(Duel.DuelFlag.DisableDetailCardPopup) == false;
+            bool isShow = module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableDetailCardPopup) == false;
             if (module.Duel.checkDetailPopupCardName.IsNullOrEmpty() == false)
             {
                 if (module.Duel.checkDetailPopupCardName != card.Name)
@@ -506,7 +506,7 @@ namespace ClientMV.DuelScene
 
             if (isShow)
             {
-                bool useReplaceMark = card.IsReplaced == false && module.Duel.HasFlag(Duel.DuelFlag.DisableCardReplace) == false;
+                bool useReplaceMark = card.IsReplaced == false && module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableCardReplace) == false;
                 detailCardModule.Open(card, isUsable, false, true, useReplaceMark, msg.GameObject.transform.TransformPoint(msg.GameObject.transform.position));
             }
 
@@ -531,7 +531,7 @@ namespace ClientMV.DuelScene
             open.CardName = detailCardModule.GetCardName();
             open.Dispatch();
             
-            SoundModule.PlayUISound(UISound.Click, this);
+            SoundModule.PlayUISound(UISound.Click);
         }
 
         [FSM(HandCardEventState.DetailDefault), Handler("DetailCard")]
@@ -789,7 +789,7 @@ namespace ClientMV.DuelScene
 
             var module = GameSystem.FindModule<DuelModule>();
 
-            if (module.Duel.HasFlag(Duel.DuelFlag.DisableCardMark))
+            if (module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableCardMark))
             {
                 moveStartHandCard.MarkDiscard = false;
             }
@@ -863,7 +863,7 @@ namespace ClientMV.DuelScene
                 speech.SpeechType = SpeechType.CardSwitch;
                 speech.Duration = 2.5f;
                 speech.BubbleType = SpeechBubbleType.Talk;
-                speech.SpeechTarget = SpeechTarget.My;
+                speech.SpeechTarget = SpeechTarget.MyLeader;
                 speech.LeaderName = battlefield.MyLeader.Name;
                 speech.Dispatch();
 
@@ -963,6 +963,41 @@ namespace ClientMV.DuelScene
         {
             var elem = FindHandCardElementByCardID(cardID);
             return elem == null ? null : elem.gameObject;
+        }
+
+        /// <summary>
+        /// 손패 카드의 지금 상태 (사용 가능, 버릴 표시). 손패에 없으면 null.
+        /// </summary>
+        public HandCard GetCard(int cardID)
+        {
+            var elem = FindHandCardElementByCardID(cardID);
+            if (elem == null)
+                return null;
+
+            return new HandCard(elem.CardDesc) { IsAvailable = elem.IsAvailable, IsMarkedDiscard = elem.MarkDiscard };
+        }
+
+        public HandCardBehaviour GetHandCardBehaviour(int cardID)
+        {
+            var obj = GetCardObject(cardID);
+            return obj == null ? null : obj.GetComponent<HandCardBehaviour>();
+        }
+
+        /// <summary>
+        /// 카드를 손패 위(손패 영역 안)로 끌고 있는지
+        /// </summary>
+        public bool IsAboveHand(int cardID)
+        {
+            var elem = FindHandCardElementByCardID(cardID);
+            return elem != null && elem.IsAboveHand;
+        }
+
+        /// <summary>
+        /// 남의 듀얼을 관전(리플레이 관전) 중인지: 듀얼 모듈이 관전 모듈이다
+        /// </summary>
+        public bool IsObserveMode
+        {
+            get { return GameSystem.FindModule<DuelModule>() is ObserverDuelModule; }
         }
 
         public bool IsHide()
@@ -1221,7 +1256,7 @@ namespace ClientMV.DuelScene
                 {
                     CancelHoldingCard(true);
                 }
-                handCardEventFSM.SwitchTo(MyPlayerHandModule_Deprecated_181011Expire.HandCardEventState.HandCardDefault);
+                handCardEventFSM.SwitchTo(HandCardEventState.HandCardDefault);
             }
 
             if (onDrawingCardCount == 0)
@@ -1351,7 +1386,7 @@ namespace ClientMV.DuelScene
 
             var module = GameSystem.FindModule<DuelSceneMainModule>();
 
-            if (module.Duel.HasFlag(Duel.DuelFlag.UseHandCardEffect))
+            if (module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.UseHandCardEffect))
             {
                 cardView.SetVisibleCardInfo(false);
 
@@ -1473,7 +1508,7 @@ namespace ClientMV.DuelScene
             Holder.Add(localMoveYTweener);
 
             var module = GameSystem.FindModule<DuelModule>();
-            if (module.Duel.HasFlag(Duel.DuelFlag.DisableDiscardSound) == false)
+            if (module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableDiscardSound) == false)
             {
                 SoundModule.PlaySoundGroup("Bf_Card_Throw");
             }
@@ -1791,7 +1826,7 @@ namespace ClientMV.DuelScene
                 if (t > 0.3f && playedSound == false)
                 {
                     var module = GameSystem.FindModule<DuelModule>();
-                    if (module.Duel.HasFlag(Duel.DuelFlag.DisableDrawSound) == false)
+                    if (module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableDrawSound) == false)
                     {
                         SoundModule.PlaySoundGroup("Bf_Card_Draw_1");
                     }

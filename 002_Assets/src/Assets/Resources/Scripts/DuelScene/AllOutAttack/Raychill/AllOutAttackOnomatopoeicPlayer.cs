@@ -29,7 +29,7 @@ namespace ClientMV.DuelScene
 
         public AllOutAttackOnomatopoeicData GetData()
         {
-           return AllOutAttackSequenceDataRepository.GetData(OnomatopoeicType);
+           return DB.AllOutAttackSequenceDataRepository.GetData(OnomatopoeicType);
         }
     }
 

@@ -19,9 +19,9 @@ namespace ClientMV.DuelScene
                 new[] { duel.GetPlayer( PlayerNo.Player1 ).MaxHp, duel.GetPlayer( PlayerNo.Player2 ).MaxHp },
                 new[] { duel.GetPlayer( PlayerNo.Player1 ).Level, duel.GetPlayer( PlayerNo.Player2 ).Level },
                 new[] { Deck.DeckToDeckInfo(duel.GetPlayer( PlayerNo.Player1 ).GetDeck() ), Deck.DeckToDeckInfo(duel.GetPlayer( PlayerNo.Player2 ).GetDeck()) },
-                new[] { AIMode.Normal, AIMode.Normal },
+                new[] { AIMode.Default, AIMode.Default },
                 new[] { new AIScore(), new AIScore() },
-                duel.AIPenalty,
+                duel.AIPanelty,
                 duel.InitialPlayerResource,
                 duel.InitialFieldResource,
                 duel.TurnTimeTable, 
@@ -29,9 +29,9 @@ namespace ClientMV.DuelScene
             return param;
         }
 
-        public static List<Hand> CreateHandList( EvtaRel.Duel.Duel duel)
+        public static List<EvtaRel.Duel.Hand> CreateHandList( EvtaRel.Duel.Duel duel)
         {
-            var results = new List<Hand>();
+            var results = new List<EvtaRel.Duel.Hand>();
 
             var deck = duel.GetPlayer( PlayerNo.Player1 ).GetDeck().Clone();
             var cardList = duel.GetPlayer( PlayerNo.Player1 ).GetHand().GetCardList();

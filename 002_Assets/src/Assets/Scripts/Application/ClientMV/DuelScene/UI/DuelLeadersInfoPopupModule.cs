@@ -1,6 +1,5 @@
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using ClientMV.UI;
@@ -15,6 +14,7 @@ using ClientMV.UI.StateSelector;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	class DuelLeadersInfoPopupModule : Module, IPopup
 	{
 		#region Properties
@@ -29,7 +29,7 @@ namespace ClientMV.DuelScene
 			get { return true; }
 		}
 
-		public bool IsSystemPopup { get; set; }
+		public bool IsSytemPopup { get; set; }
 
 		#endregion
 
@@ -66,7 +66,7 @@ namespace ClientMV.DuelScene
 		}
 
 		[RequestHandler]
-		void OnHandler(ClosePopupRequest msg)
+		public void OnHandler(ClosePopupRequest msg)
 		{
 			if (msg.Popup != (IPopup)this || closePopupRequest != null || !contentRoot.activeSelf )
 			{

@@ -1,15 +1,14 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Newtonsoft.Json;
 
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
     public class OriginalStoryDuelSceneParameter : DuelSceneParameter
     {
         [JsonConstructor]
-        public OriginalStoryDuelSceneParameter(string myName, string opponentName, int stageId) : base(myName, opponentName)
+        public OriginalStoryDuelSceneParameter(string myName, string opponentName, int stageId) : base(myName, opponentName, stageId)
         {
-            StageId = stageId;
         }
 
         public OriginalStoryStageData StageData => OriginalStoryDataManager.GetStageDataByID(StageId);

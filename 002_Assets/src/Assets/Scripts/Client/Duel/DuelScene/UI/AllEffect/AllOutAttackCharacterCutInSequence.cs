@@ -50,8 +50,8 @@ namespace ClientMV.DuelScene
 
         private string CharacterCutInPrefabPath()
         {
-            return isAttackerMyLeader ? AllOutAttackSequenceDataRepository.GetData(AllOutAttackSequencePrefabType.CharacterCutIn).AllyPrefabData.PrefabPath : 
-                AllOutAttackSequenceDataRepository.GetData(AllOutAttackSequencePrefabType.CharacterCutIn).EnemyPrefabData.PrefabPath;
+            return isAttackerMyLeader ? DB.AllOutAttackSequenceDataRepository.GetData(AllOutAttackSequencePrefabType.CharacterCutIn).AllyPrefabData.PrefabPath : 
+                DB.AllOutAttackSequenceDataRepository.GetData(AllOutAttackSequencePrefabType.CharacterCutIn).EnemyPrefabData.PrefabPath;
         }
 
         private void InitializeBackgroundImage()
