@@ -38,7 +38,6 @@ namespace ClientMV.Data
 			CreateCardLevelEnhanceDataRepository();
 			CreateCardRarityDataRepository();
 			CreateCardLevelUpRepository();
-			CreateCardRarityDataRepository();
 			CreateCardRenewalDataRepository();
 			CreateCensoredWordDataRepository();
 			CreateCollectionDataRepository();
@@ -100,7 +99,6 @@ namespace ClientMV.Data
 		static partial void CreateCardLevelEnhanceDataRepository();
 		static partial void CreateCardRarityDataRepository();
 		static partial void CreateCardLevelUpRepository();
-		static partial void CreateCardRarityDataRepository();
 		static partial void CreateCardRenewalDataRepository();
 		static partial void CreateCensoredWordDataRepository();
 		static partial void CreateCollectionDataRepository();
