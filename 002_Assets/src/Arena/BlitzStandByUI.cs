@@ -11,6 +11,8 @@ using UnityEngine;
 using ClientMV.DeckEditor;
 using EvtaRel;
 using ClientMV.UI.ArenaPreparation;
+using DeckType = ClientMV.DeckEditor.DeckType;
+using DeckInfo = EvtaRel.DeckInfo;
 
 namespace ClientMV.UI.Rank
 {

@@ -15,7 +15,7 @@ using ClientMV.UI.StateSelector;
 using ClientMV.Sound;
 using Sirenix.OdinInspector;
 using System.Linq;
-using SilvervineClient.Foundation;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.UI.Rank
 {

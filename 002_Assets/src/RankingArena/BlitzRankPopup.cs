@@ -12,7 +12,6 @@ using ClientMV.UI.Tab;
 using DrasaBex;
 using UnityEngine;
 using UnityEngine.UI;
-using SilvervineClient.Foundation;
 using EvtaRel;
 using ClientMV.Sound;
 using System;

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Presentation;
@@ -20,6 +19,7 @@ using ClientMV.CommonTools;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
     public class RandomBoxDetailPopup : BasePopup
     {
         [SceneObject("./")]

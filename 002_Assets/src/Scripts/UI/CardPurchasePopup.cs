@@ -5,7 +5,6 @@ using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
 using EvtaRel.EpochDateBorder;
@@ -14,6 +13,7 @@ using System.Linq;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class CardPurchasePopup : BasePopup
     {
         [SceneObject("./Background")] BackgroundTrigger bgTrigger;

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Shop
 {
-    using Data.DB;
+    using static ClientMV.Data.DB;
 
     public class PersonalChestScrollData : IScrollItemData
     {

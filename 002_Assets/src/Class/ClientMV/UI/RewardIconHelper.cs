@@ -1,13 +1,13 @@
 using System;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Data;
 using Melvezo;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public static class RewardIconHelper
     {
         public static string GetState(ProductData data)

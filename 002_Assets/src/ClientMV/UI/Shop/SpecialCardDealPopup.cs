@@ -7,6 +7,7 @@ namespace ClientMV.UI.Shop
 	using ClientMV.UI.Modal;
 	using ClientMV.UI.StateSelector;
 	using static ClientMV.Data.DB;
+	using ShopItemData = ClientMV.Data.ShopItemData;
 	using EvtaRel.Data;
 	using DG.Tweening;
 	using Melvezo;

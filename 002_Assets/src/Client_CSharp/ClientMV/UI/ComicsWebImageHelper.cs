@@ -38,7 +38,7 @@ namespace ClientMV.UI
             {
                 if (serverUrl.IsNullOrEmpty())
                 {
-                    serverUrl = UnityPath.WebCombine("http://comics-patch.example/CM/Comics/1/", LocalizationDataRepository.TargetLanguage.ToString());
+                    serverUrl = UnityPath.WebCombine("http://comics-patch.example/CM/Comics/1/", ClientMV.Data.DB.LocalizationDataRepository.TargetLanguage.ToString());
                 }
 
                 return serverUrl;

@@ -72,7 +72,7 @@ namespace ClientMV.UI.Shop
         }
 
         [Handler]
-        public void OnHandle(global::ShopMessage.BuyDeckItemCall msg)
+        public void OnHandle(ShopMessage.BuyDeckItemCall msg)
         {
             this.Open();
 

@@ -1,4 +1,3 @@
-using static ClientMV.Data.DB;
 using Melvezo;
 using System;
 using EvtaRel;
@@ -8,6 +7,7 @@ using ClientMV.Localization;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     // MyInfoPopup에서 사용하는 칭호 선택 팝업에 해당하는 아이템
     public class UserTitleSelectItem : MVUIPartBehaviour
     {

@@ -1,4 +1,3 @@
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using Melvezo;
@@ -9,6 +8,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI
 {
+	using static ClientMV.Data.DB;
 	public class MailBoxScrollItem : ScrollItem
 	{
 		[SceneObject("./TitleText")]

@@ -21,6 +21,7 @@ namespace ClientMV.UI {
   using static ClientMV.UI.Modal.CongratulationsPopup;
   using static ClientMV.UI.Modal.ModalModule;
   using static Melvezo.ToyModule;
+  using DuelType = EvtaRel.Duel.DuelType;
 
   public class DuelResultSceneModule : Module {
     private readonly ShowResultView pvpData;

@@ -1,5 +1,4 @@
 using System;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using DG.Tweening;
@@ -11,6 +10,7 @@ using UnityEngine.Video;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     /// <summary>
     /// Youtube 동영상을 재생해주는 UI를 표시하는 팝업
     /// </summary>

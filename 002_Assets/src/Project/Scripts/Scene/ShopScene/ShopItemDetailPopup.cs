@@ -1,4 +1,5 @@
 using static ClientMV.Data.DB;
+using ShopItemData = ClientMV.Data.ShopItemData;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
 using ClientMV.Protocol;

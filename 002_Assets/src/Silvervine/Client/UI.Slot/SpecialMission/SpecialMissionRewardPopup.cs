@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Sound;
@@ -12,6 +11,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.SpecialMission
 {
+	using static ClientMV.Data.DB;
 	public class SpecialMissionRewardPopup : BasePopup
 	{
 		public class Show : MessageBase

@@ -1,5 +1,4 @@
 using System;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using EvtaRel.Data;
@@ -11,6 +10,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class RewardSlot : MVUIPartBehaviour
     {
         [SceneObject("./")]

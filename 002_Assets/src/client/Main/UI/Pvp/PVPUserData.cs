@@ -1,8 +1,8 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.UI.PVP
 {
+	using static ClientMV.Data.DB;
 	// UI 프리팹에서 사용할 데이터 정의
 	public class PVPUserData : IScrollItemData
 	{

@@ -24,6 +24,7 @@ using Melvezo;
 using DG.Tweening;
 using IxmeZa;
 using static ClientMV.UI.Modal.ModalModule;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.UI
 {

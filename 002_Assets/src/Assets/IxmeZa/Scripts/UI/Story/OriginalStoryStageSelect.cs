@@ -1,11 +1,11 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace ClientMV.UI.OriginalStory {
+    using static ClientMV.Data.DB;
     class OriginalStoryStageSelect : MVUIPartBehaviour {
         //#region Scene Objects
         [SceneObject("./EpisodeTitle")]

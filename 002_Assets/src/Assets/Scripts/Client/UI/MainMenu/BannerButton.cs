@@ -1,5 +1,5 @@
 using Melvezo;
-using MVUIInputModule;
+using static MVUIInputModule;
 using UnityEngine;
 using UnityEngine.UI;
 

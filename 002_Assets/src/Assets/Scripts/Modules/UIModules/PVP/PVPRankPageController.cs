@@ -25,6 +25,7 @@ namespace ClientMV.UI.PVP
     using EvtaRel.Duel;
     using Melvezo;
     using DrasaBex;
+    using DeckInfo = EvtaRel.DeckInfo;
 
     internal class PVPRankPageController : Module
     {

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Melvezo;
 using IxmeZa;
 using UnityEngine;
@@ -9,6 +8,7 @@ using ClientMV.UI.StateSelector;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class RewardIcon : MVUIPartBehaviour
     {
         [SceneObject("./")]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using Melvezo;
@@ -11,6 +10,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
     public class ShopItem_SpecialOffers : BaseShopItem
     {
         public class ProductView

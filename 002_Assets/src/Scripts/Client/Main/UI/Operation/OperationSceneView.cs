@@ -12,7 +12,6 @@ using ClientMV.Localization;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using SELRINOR.Network;
-using SilvervineMVProtocol;
 using DrasaBex;
 using ClientMV.AssetBundle;
 

@@ -6,7 +6,6 @@ using Sirenix.OdinInspector;
 
 using IxmeZa;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
 using ClientMV.Localization;
@@ -16,6 +15,7 @@ using EvtaRel;
 
 namespace ClientMV.UI.Operation
 {
+    using static ClientMV.Data.DB;
     public class OperationStageIcon : MVUIPartBehaviour
     {
         [SceneObject("./Text_CharacterName")]

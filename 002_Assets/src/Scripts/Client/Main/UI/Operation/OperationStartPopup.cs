@@ -9,13 +9,13 @@ using Melvezo;
 using ClientMV.AssetBundle;
 using ClientMV.Localization;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using EvtaRel;
 using DG.Tweening;
 
 namespace ClientMV.UI.Operation
 {
+    using static ClientMV.Data.DB;
     internal class OperationStartPopup : MVUIPartBehaviour
     {           
         #region Object Link

@@ -5,7 +5,6 @@ using DG.Tweening;
 using ClientMV.DuelScene;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.Sound;
 using ClientMV.UI.Modal;
@@ -17,6 +16,7 @@ using EvtaRel.Data;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class DetailCardModule : Module, IPopup
     {
         /// <summary>

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using EvtaRel.Data;
 using Melvezo;
@@ -10,6 +9,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class DeckInfoPopup : BasePopup
     {
         public class Show : MessageBase

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;
@@ -14,6 +13,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class DeckSelectDetailItem : ScrollItem
     {
         public class SelectDeck : MessageBase

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Sound;
@@ -18,6 +17,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
     public class ShopItemUIData : UnityEvent
     {
         public readonly ShopItemData ShopItemData;

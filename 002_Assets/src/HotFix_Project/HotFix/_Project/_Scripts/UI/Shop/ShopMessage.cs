@@ -100,5 +100,17 @@ namespace ClientMV.UI.Shop
             public string CardName;
             [QueryReply] public CardViewImage CardViewImage;
         }
+
+        public class FindShopItemPathByName : QueryBase
+        {
+            public string Name;
+            [QueryReply] public string Path;
+            public GameObject Item;
+        }
+
+        public class SetRandomBoxPageMessage : MessageBase
+        {
+            public List<string> CardList;
+        }
     }
 }

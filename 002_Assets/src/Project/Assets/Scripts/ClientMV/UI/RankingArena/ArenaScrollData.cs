@@ -4,6 +4,7 @@ using EvtaRel.Data;
 using ClientMV.Protocol;
 using Melvezo;
 using SELRINOR.Network;
+using DeckType = ClientMV.DeckEditor.DeckType;
 
 namespace ClientMV.UI.RankingArena
 {

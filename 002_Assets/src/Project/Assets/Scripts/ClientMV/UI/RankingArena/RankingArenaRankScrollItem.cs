@@ -1,4 +1,3 @@
-using Client.NET;
 using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.Localization;

@@ -1,4 +1,3 @@
-using Client.NET;
 using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;

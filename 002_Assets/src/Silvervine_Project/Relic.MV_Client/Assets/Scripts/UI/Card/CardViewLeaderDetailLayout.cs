@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using Melvezo;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.AssetBundle;
 using ClientMV.Localization;
 
@@ -13,6 +12,7 @@ using EvtaRel.Data;
 
 namespace ClientMV.UI
 {
+	using static ClientMV.Data.DB;
 	/// <summary>
 	/// 대장카드 레이아웃
 	/// </summary>

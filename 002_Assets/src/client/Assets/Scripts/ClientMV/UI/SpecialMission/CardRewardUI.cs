@@ -63,7 +63,7 @@ namespace ClientMV.UI.SpecialMission
             {
                 if (i < msg.CollectionCardNameList.Count)
                 {
-                    CardData cardData = CardDataRepository.GetCardData(msg.CollectionCardNameList[i]);
+                    CardData cardData = DB.CardDataRepository.GetCardData(msg.CollectionCardNameList[i]);
                     this.cardViewList[i].SetActive(true);
                     this.cardViewList[i].Set(cardData);
                     this.cardViewList[i].IsGrayscale = !msg.HaveCardNameList.Exists(cardName => cardName == cardData.name);

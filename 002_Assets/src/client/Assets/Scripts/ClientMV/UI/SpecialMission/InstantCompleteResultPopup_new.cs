@@ -151,9 +151,9 @@ namespace ClientMV.UI.SpecialMission
         public void Initialize(int stageID, List<IEnumerable<MailRewardData>> rewardList)
         {
             this.stageID = stageID;
-            StageDifficulty difficulty = SpecialMissionDataManager.GetStageDifficultyByID(stageID);
-            int chapterNumber = SpecialMissionDataManager.GetChapterNumberByID(stageID);
-            int stageOrder = SpecialMissionDataManager.GetStageOrderByID(stageID);
+            StageDifficulty difficulty = DB.SpecialMissionDataManager.GetStageDifficultyByID(stageID);
+            int chapterNumber = DB.SpecialMissionDataManager.GetChapterNumberByID(stageID);
+            int stageOrder = DB.SpecialMissionDataManager.GetStageOrderByID(stageID);
             this.selector.Set(difficulty.ToString());
             this.stageText.SetStringFormatArgs(chapterNumber, stageOrder);
             this.stageText.ApplyTranslate();

@@ -1,6 +1,5 @@
 using ClientMV.UI.StateSelector;
 using Melvezo;
-using Event;
 using System;
 using System.Linq;
 using UnityEngine;

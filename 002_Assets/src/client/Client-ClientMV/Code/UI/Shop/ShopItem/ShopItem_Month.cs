@@ -1,11 +1,10 @@
 using ClientMV.UI.StateSelector;
 using Melvezo;
-using Event;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static ShopSceneModule;
+using static ClientMV.UI.Shop.ShopSceneModule;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using IxmeZa;

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 namespace ClientMV.UI.SpecialMission
 {
     using Data;
-    using Data.DB;
+    using static ClientMV.Data.DB;
     using Localization;
     using ReddotIndicator;
     using Sound;

@@ -6,8 +6,7 @@ using UnityEngine.UI;
 namespace ClientMV.UI.SpecialMission
 {
     using Data;
-    using Data.DB;
-    using Data.GameState;
+    using static ClientMV.Data.DB;
     using Localization;
     using Protocol;
 

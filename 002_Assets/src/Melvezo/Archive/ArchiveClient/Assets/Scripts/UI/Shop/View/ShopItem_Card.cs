@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using EvtaRel;
 using EvtaRel.Data;
@@ -11,6 +10,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
     public class ShopItem_Card : BaseShopItem
     {
         #region SceneObject
