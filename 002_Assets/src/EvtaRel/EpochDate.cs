@@ -42,6 +42,16 @@ namespace EvtaRel
 			return !x.Equals(y);
 		}
 
+		// 이 날짜가 시작되는 시각: 1970-01-01 부터 RawValue 일 뒤의 BorderTime. UseUTC 가 아니면 유저 시간대(timezoneOffset)의 그 시각입니다.
+		public DrasaBex.Timestamp ToTimestamp(TimezoneOffset timezoneOffset)
+		{
+			TBorder border = Activator.CreateInstance<TBorder>();
+			DateTime start = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) + TimeSpan.FromDays(RawValue) + border.BorderTime;
+			if (!border.UseUTC && timezoneOffset != null)
+				start -= timezoneOffset.Offset;
+			return DrasaBex.Timestamp.FromDateTime(start, DrasaBex.Timezone.UTC);
+		}
+
 		public override string ToString()
 		{
 			return RawValue.ToString();

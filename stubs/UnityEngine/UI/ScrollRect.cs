@@ -180,5 +180,8 @@ namespace UnityEngine.UI
 
 		// The rect the content scrolls in: the viewport, or the scroll rect itself when none is set.
 		public RectTransform viewRect => viewport != null ? viewport : (RectTransform)transform;
+
+		// How fast the inertial movement slows down (velocity left after one second).
+		public float decelerationRate { get; set; } = 0.135f;
 	}
 }

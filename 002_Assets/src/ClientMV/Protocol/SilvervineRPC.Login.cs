@@ -25,6 +25,11 @@ namespace ClientMV.Protocol
 			{
 				connection.SendAsync<Login_SetTutorialProgress.Arg, Login_SetTutorialProgress.Ret>("Login", "SetTutorialProgress", new Login_SetTutorialProgress.Arg(newProgress), callback, errorCallback);
 			}
+
+			public void ReadEventNewsAsync(Action<Login_ReadEventNews.Ret> callback, Action<LogicError> errorCallback)
+			{
+				connection.SendAsync<Login_ReadEventNews.Arg, Login_ReadEventNews.Ret>("Login", "ReadEventNews", new Login_ReadEventNews.Arg(), callback, errorCallback);
+			}
 		}
 	}
 }

@@ -34,7 +34,7 @@ namespace ClientMV.UI
             {
                 this.CardName = cardName;
                 this.Count = count;
-                this.Price = (itemData.ShopPrice ?? 0) * count;
+                this.Price = itemData.ShopPrice * count;
                 this.MoneyType = itemData.ShopPriceType;
                 this.SoldOut = availableCount == 0;
             }

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using Melvezo;
+using ClientMV.Localization;
 using IxmeZa;
 using UnityEngine;
 using UnityEngine.UI;

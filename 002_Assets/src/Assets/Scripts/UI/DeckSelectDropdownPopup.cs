@@ -8,6 +8,7 @@ using Melvezo;
 using IxmeZa;
 using UnityEngine;
 using UnityEngine.UI;
+using DeckType = ClientMV.DeckEditor.DeckType;
 
 namespace ClientMV.UI
 {

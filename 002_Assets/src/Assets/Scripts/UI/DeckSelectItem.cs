@@ -7,6 +7,7 @@ using EvtaRel;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
+using DeckType = ClientMV.DeckEditor.DeckType;
 
 namespace ClientMV.UI
 {

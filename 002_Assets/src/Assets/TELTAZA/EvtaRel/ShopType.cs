@@ -23,5 +23,6 @@ namespace EvtaRel
         public const string Package = "Package";
         public const string CardByGold = "CardByGold";
         public const string DevOnly = "DevOnly";
+        public const string Challenge = Trial;
 	}
 }

@@ -285,6 +285,12 @@ namespace ClientMV.UI
 			return false;
 		}
 
+		// 이름으로 고르는 SetStatus (Set 과 같습니다)
+		public bool SetStatus(string name)
+		{
+			return Set(name);
+		}
+
 		private void AddTweenListDic(string key, List<Tween> tweenList)
 		{
 			if (tweenListDic.ContainsKey(key) == false)

@@ -8,6 +8,7 @@ namespace ClientMV.UI.Shop
 {
     using ClientMV.Sound;
     using ClientMV.Localization;
+    using ShopItemData = ClientMV.Data.ShopItemData;
 
     public abstract class BaseShopItem : MVUIPartBehaviour
     {
@@ -142,7 +143,7 @@ namespace ClientMV.UI.Shop
         {
             if (data.Available)
             {
-                if (data.TimeBonus || data.ShopItemData.ToyProductId.IsNullOrEmpty() == true && (data.ShopItemData.ShopPrice == 0 && data.ShopItemData.ShopPrice.HasValue == true))
+                if (data.TimeBonus || data.ShopItemData.ToyProductId.IsNullOrEmpty() == true && (data.ShopItemData.ShopPrice == 0))
                 {
                     sellTypeSelector.Set("FreeProduct");
                 }

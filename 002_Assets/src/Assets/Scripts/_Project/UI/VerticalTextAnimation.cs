@@ -117,7 +117,7 @@ namespace ClientMV.UI
             {
                 if(item.From != item.Target || item.From == null)
                 {
-                    movingDigits = animData.FindIndex(item);
+                    movingDigits = animData.IndexOf(item);
                 }
             }
 
@@ -216,7 +216,7 @@ namespace ClientMV.UI
         {            
             UpdateUI(data);
 
-            int currentIndex = animData.FindIndex(data);
+            int currentIndex = animData.IndexOf(data);
 
             if (currentIndex == 0)
             {
@@ -272,7 +272,7 @@ namespace ClientMV.UI
 
             data.Pair.sizeDelta = new Vector2(width, (data.Previous.rectTransform.rect.height + data.Next.rectTransform.rect.height) + spacing);
 
-            int index = animData.FindIndex(data);
+            int index = animData.IndexOf(data);
             float fitWidth = 0;
             for (int i = index + 1; i < animData.Count; i++)
             {

@@ -11,6 +11,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.SpecialMission
 {
+	using StageState = ClientMV.Data.StageState;
 	class SpecialMissionStageIcon : MonoBehaviour
 	{
 		CanvasGroup current;

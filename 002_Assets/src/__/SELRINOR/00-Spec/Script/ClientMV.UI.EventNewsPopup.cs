@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.Sound;
 using ClientMV.UI;
@@ -14,6 +13,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class EventNewsPopup : BasePopup
     {
         [SceneObject("./Background")]

@@ -1,5 +1,4 @@
 using System;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Sound;
@@ -13,6 +12,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class EventNewsScrollItem : ScrollItem
     {
         [SceneObject("./")]
@@ -57,7 +57,7 @@ namespace ClientMV.UI
             FontManager.CheckDefaultFont(commentText).text = eventNewsData.Content;
 
             var startTime = eventNewsData.StartTime.ToDateTime(Timezone.UTC).ToLocalTime();
-            var endTime = eventNewsData.EndTime.ToDateTime(Timezone.UTC).ToLocalTime();
+            var endTime = (eventNewsData.EndTime ?? Timestamp.DistantFuture).ToDateTime(Timezone.UTC).ToLocalTime();
 
             var offsetHours = new DateTimeOffset(endTime).Offset.Hours;
             string localTimeZone = offsetHours < 0

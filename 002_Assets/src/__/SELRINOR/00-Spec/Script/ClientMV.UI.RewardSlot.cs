@@ -165,7 +165,7 @@ namespace ClientMV.UI
 
         public void Show()
         {
-            if (IsDestroyed())
+            if (this.IsDestroyed())
             {
                 return;
             }

@@ -108,8 +108,8 @@ namespace ClientMV.UI.OriginalStory
         /// 코믹스 정보를 최초에 한번만 받아서 뿌리기 위해 사용한다.
 		[Melvezo.Handler]
 		void OnInitStoryList(OriginalStoryMessage.InitStoryList msg) {
-            scrollRect.onIndexChanged.RemoveAllListeners();
-            scrollRect.onIndexChanged.AddListener(
+            scrollRect.OnIndexChanged.RemoveAllListeners();
+            scrollRect.OnIndexChanged.AddListener(
                 (int index) => {
                     SetData(msg.ComicsDataTable[index + 1]);
                     this.btnContents.interactable = data.IsAvailable;

@@ -62,8 +62,8 @@ namespace ClientMV.UI.OriginalStory {
 		void InitStageList(OriginalStoryMessage.InitStageList msg) {
             base.gameObject.SetActive(true);
 
-            scrollRect.onIndexChanged.RemoveAllListeners();
-            scrollRect.onIndexChanged.AddListener(
+            scrollRect.OnIndexChanged.RemoveAllListeners();
+            scrollRect.OnIndexChanged.AddListener(
                 (int index) => {
                     this.SetData(msg.ComicsData.Stages[index]);
 

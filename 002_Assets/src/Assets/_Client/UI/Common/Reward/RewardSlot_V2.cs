@@ -1,14 +1,14 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.UI;
 using ClientMV.UI.StateSelector;
-using CardModule = Common.Data.CardModule;
+using CardModule = ClientMV.CardModule;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class RewardSlot_V2 : MVUIPartBehaviour
     {
         [SceneObject("./")]

@@ -208,6 +208,13 @@ namespace ClientMV.UI
             return this.dataList;
         }
 
+        /// <summary> 보이던 항목을 풀로 돌리고 움직임을 멈춥니다 (새 데이터를 넣기 전에 부릅니다) </summary>
+        public void Init()
+        {
+            ClearItemList();
+            StopMovement();
+        }
+
         public void SetData<T>(List<T> dataList) where T : IScrollItemData
         {
             ClearItemList();

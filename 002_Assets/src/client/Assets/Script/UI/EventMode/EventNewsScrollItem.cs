@@ -4,5 +4,6 @@ namespace ClientMV.UI
     {
         public int? ClearCount { get; set; }
         public int? MaxCount { get; set; }
+        public ClientMV.Protocol.EventNewsItem EventNewsData { get { return EventNewsItem; } set { EventNewsItem = value; } }
     }
 }

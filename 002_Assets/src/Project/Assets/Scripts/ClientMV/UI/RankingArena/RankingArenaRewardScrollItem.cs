@@ -2,6 +2,7 @@ using static ClientMV.Data.DB;
 using ClientMV.UI.MVLayoutGroup;
 using ClientMV.UI.StateSelector;
 using Melvezo;
+using ClientMV.Localization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -11,6 +11,7 @@ using IxmeZa;
 namespace ClientMV.UI.Shop
 {
 	using static ClientMV.Data.DB;
+	using ShopItemData = ClientMV.Data.ShopItemData;
 	/// <summary>
 	/// 앞면 : 아이템이름(아이콘) - 상품 갯수
 	/// 뒷면 : 선택됨(구매중))

@@ -9,7 +9,7 @@ namespace ClientMV.UI.Shop
         {
             ToyModule toyModule = GameSystem.FindModule<ToyModule>();
 
-            if (toyModule != null && toyModule.Country == CountryCode.Japan)
+            if (toyModule != null && toyModule.Country == WELVIVIK.NPCountry.JP)
             {
                 return true;
             }
@@ -26,7 +26,7 @@ namespace ClientMV.UI.Shop
         {
             ToyModule toyModule = GameSystem.FindModule<ToyModule>();
 
-            if (toyModule != null && toyModule.Country == CountryCode.Korea)
+            if (toyModule != null && toyModule.Country == WELVIVIK.NPCountry.KR)
             {
                 return true;
             }

@@ -42,8 +42,8 @@ namespace ClientMV.UI.Shop
                 var cardInServer = cardModule.GetCard(cardName);
                 if (cardInServer != null)
                 {
-                    level = cardInServer.level;
-                    extra = cardInServer.extra;
+                    level = (ushort)cardInServer.level;
+                    extra = (ushort)cardInServer.extra;
                     requiredCount = CardLevelUpRepository.GetRequiredCount(cardData.rarity, level);
 
                     if (level == 1)
