@@ -2,7 +2,6 @@ using System;
 using Melvezo;
 using IxmeZa;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
@@ -16,6 +15,7 @@ using DeckInfo = EvtaRel.DeckInfo;
 
 namespace ClientMV.UI.Rank
 {
+	using static ClientMV.Data.DB;
 	public class RankStandByUI : MVUIPartBehaviour
 	{
 		[SceneObject("./Button_DeckSelect/Text")]

@@ -29,6 +29,14 @@ namespace Melvezo
 			return added;
 		}
 
+		/// <returns>새로 추가되었으면 true, 있던 값을 바꿨으면 false</returns>
+		public static bool AddOrUpdate<TKey, TValue>(this SortedDictionary<TKey, TValue> dict, TKey key, TValue value)
+		{
+			bool added = !dict.ContainsKey(key);
+			dict[key] = value;
+			return added;
+		}
+
 		public static bool Rename<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TKey newKey)
 		{
 			TValue value;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Melvezo;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.UI.StateSelector;
@@ -18,6 +17,7 @@ using System;
 
 namespace ClientMV.UI.RankingArena
 {
+	using static ClientMV.Data.DB;
 	public class BlitzRankPopup : BasePopup
 	{
 		public enum Tab

@@ -3,6 +3,7 @@ using ClientMV.UI;
 using ClientMV.UI.Modal;
 using ClientMV.UI.StateSelector;
 using Melvezo;
+using ClientMV.Localization;
 using IxmeZa;
 using UnityEngine;
 using UnityEngine.UI;

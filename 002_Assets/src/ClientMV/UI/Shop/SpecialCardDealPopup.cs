@@ -288,7 +288,7 @@ namespace ClientMV.UI.Shop
 			if (!string.IsNullOrEmpty(stringKey))
 			{
 				this.commentText.SetActive(true);
-				FontManager.CheckDefaultFont(this.commentText).text = LocalizationDataRepository.TranslateText(stringKey);
+				FontManager.CheckDefaultFont(this.commentText).text = ClientMV.Data.DB.LocalizationDataRepository.TranslateText(stringKey);
 			}
 			else
 			{
@@ -432,7 +432,7 @@ namespace ClientMV.UI.Shop
 				moneyIcon.SetActive(false);
 				moneyIcon2.SetActive(false);
 				moneyIconBG.SetActive(false);
-				if(Application.systemLanguage == SystemLanguage.Korean && LocalizationDataRepository.TargetLanguage != Language.Korean)
+				if(Application.systemLanguage == SystemLanguage.Korean && ClientMV.Data.DB.LocalizationDataRepository.TargetLanguage != Language.Korean)
 				{
 					FontManager.CheckDefaultFont(priceText).text = priceText.text.Replace("₩","KRW");
 				}
@@ -551,17 +551,17 @@ namespace ClientMV.UI.Shop
 
 						var timeSpan = (nextDay.Value - DateTime.UtcNow);
 
-						var refreshMsg = LocalizationDataRepository.TranslateText("Text/Shop/Refresh");
+						var refreshMsg = ClientMV.Data.DB.LocalizationDataRepository.TranslateText("Text/Shop/Refresh");
 
 						//가격이 0일경우 무료 갱신 텍스트를 출력한다.
 						if(refreshPrice == 0)
-							refreshMsg = LocalizationDataRepository.TranslateText("Text/Shop/Refresh/Free");
+							refreshMsg = ClientMV.Data.DB.LocalizationDataRepository.TranslateText("Text/Shop/Refresh/Free");
 
 
 						var openDialogueMessage = new ModalModule.OpenDialogueMessage();
 						openDialogueMessage.Description = string.Format(refreshMsg, timeSpan.Hours, timeSpan.Minutes, refreshPrice);
-						openDialogueMessage.ConfirmText = LocalizationDataRepository.TranslateText("Text/Button/Yes");
-						openDialogueMessage.CancelText = LocalizationDataRepository.TranslateText("Text/Button/No");
+						openDialogueMessage.ConfirmText = ClientMV.Data.DB.LocalizationDataRepository.TranslateText("Text/Button/Yes");
+						openDialogueMessage.CancelText = ClientMV.Data.DB.LocalizationDataRepository.TranslateText("Text/Button/No");
 						openDialogueMessage.OnConfirmAction = () =>
 						{
 							var message = new ShopMessage.SpecialCardDealReset();
@@ -586,12 +586,12 @@ namespace ClientMV.UI.Shop
 					//5회 남은 무료 갱신횟수
 					if (remainCount <= 0)
 					{
-						var message = LocalizationDataRepository.TranslateText("Text/ShopScene/SpecialCardDeal/Cost");
+						var message = ClientMV.Data.DB.LocalizationDataRepository.TranslateText("Text/ShopScene/SpecialCardDeal/Cost");
 						FontManager.CheckDefaultFont(reloadButtonText).text = string.Format(message, refreshPrice);
 					}
 					else
                     {
-						var message = LocalizationDataRepository.TranslateText("Text/Shop/CardSDealRefresh");
+						var message = ClientMV.Data.DB.LocalizationDataRepository.TranslateText("Text/Shop/CardSDealRefresh");
 						FontManager.CheckDefaultFont(reloadButtonText).text = string.Format(message, remainCount);
 					}
 

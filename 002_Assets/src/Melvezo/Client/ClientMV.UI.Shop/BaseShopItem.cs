@@ -197,7 +197,7 @@ namespace ClientMV.UI.Shop
             }
             else
             {
-                if (shopItemData.ShopPrice == 0 && shopItemData.ShopPrice.HasValue == true)
+                if (shopItemData.ShopPrice == 0)
                 {
                     isFree = true;
                 }

@@ -1,4 +1,3 @@
-using static ClientMV.Data.DB;
 using ShopItemData = ClientMV.Data.ShopItemData;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
@@ -19,6 +18,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
     public class ShopItemDetailPopup : BasePopup
     {
         [SceneObject("./")]

@@ -496,6 +496,12 @@ namespace ClientMV.UI
             moveChore = Chore.Execute(IMoveToItem(index, snapPos, duration, isForcedMove));
         }
 
+        /// <summary> ignoreSnap: 이미 그 항목에 맞춰져 있어도 다시 옮깁니다 </summary>
+        public void MoveToItem(int index, SnapPosition snapPos, bool ignoreSnap)
+        {
+            MoveToItem(index, snapPos, 0.5f, ignoreSnap);
+        }
+
         private IEnumerator IMoveToItem(int index, SnapPosition snapPos, float duration, bool isForcedMove)
         {
             yield return null;
@@ -564,6 +570,11 @@ namespace ClientMV.UI
                 UpdateItem(isForcedMove);
                 this.onIndexChanged.Invoke(TargetIndex);
             }
+        }
+
+        public void MoveToFront()
+        {
+            MoveToFront(0.5f);
         }
 
         public void MoveToFront(float duration)

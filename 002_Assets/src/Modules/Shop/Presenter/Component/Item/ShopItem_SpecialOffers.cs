@@ -144,7 +144,7 @@ namespace ClientMV.UI.Shop
                     var timezone = 
                         dataModule.User.Account.TryRead().timezoneOffset;
                 
-                    this.nextDay = (shopTable.startDate.ToTimestamp(timezone) + TimeSpan.FromDays(1)).ToDateTime();
+                    this.nextDay = (shopTable.startDate.ToTimestamp(timezone) + TimeSpan.FromDays(1)).ToDateTime(DrasaBex.Timezone.UTC);
                     break;
                 case SellingType.Once:
                     remainTimeText.SetActive(false);

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,6 +8,7 @@ using ClientMV.Sound;
 
 namespace ClientMV.UI.Rank
 {
+    using static ClientMV.Data.DB;
     public class ArenaTierUpRewardItem : ScrollItem
     {
         [SceneObject("./")]

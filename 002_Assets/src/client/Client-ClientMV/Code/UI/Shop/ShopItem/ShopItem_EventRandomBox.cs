@@ -8,11 +8,11 @@ using UnityEngine.UI;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using IxmeZa;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
     /// <summary>
     /// 앞면 : 이름(아이콘) 카드 카운트
     /// 뒷면 : 이름(아이콘) 상세 팝업

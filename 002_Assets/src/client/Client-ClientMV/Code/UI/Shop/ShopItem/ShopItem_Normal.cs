@@ -5,12 +5,12 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ClientMV.Localization;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using IxmeZa;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
     /// <summary>
     /// 앞면 : 아이템이름(아이콘) - 상품 갯수
     /// 뒷면 : 선택됨(구매중))

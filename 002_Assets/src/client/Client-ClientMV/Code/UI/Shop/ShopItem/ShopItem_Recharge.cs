@@ -5,12 +5,13 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ClientMV.Localization;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using IxmeZa;
 
 namespace ClientMV.UI.Shop
 {
+	using static ClientMV.Data.DB;
+	using ShopItemData = ClientMV.Data.ShopItemData;
 	/// <summary>
 	/// 앞면 : 아이템이름(아이콘) - 상품 갯수(보너스로 인한 갯수 변경)
 	/// 뒷면 : 선택됨(구매중))

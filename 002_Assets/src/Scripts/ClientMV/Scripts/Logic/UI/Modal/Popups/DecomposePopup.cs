@@ -1,6 +1,5 @@
 using System;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using IxmeZa;
@@ -9,6 +8,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class SelectDecomposePopup : BasePopup
     {
         [SceneObject("./Background")] private BackgroundTrigger bgTrigger = default;
