@@ -42,6 +42,16 @@ namespace EvtaRel
 			return !x.Equals(y);
 		}
 
+		// timestamp 가 속한 날짜. 날짜는 BorderTime 에 바뀌고, UseUTC 가 아니면 유저 시간대(timezoneOffset) 기준입니다.
+		public static EpochDate<TBorder> FromTimestamp(DrasaBex.Timestamp timestamp, TimezoneOffset timezoneOffset = null)
+		{
+			TBorder border = Activator.CreateInstance<TBorder>();
+			TimeSpan sinceEpoch = timestamp.ToDateTime(DrasaBex.Timezone.UTC) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) - border.BorderTime;
+			if (!border.UseUTC && timezoneOffset != null)
+				sinceEpoch += timezoneOffset.Offset;
+			return new EpochDate<TBorder>((int)Math.Floor(sinceEpoch.TotalDays));
+		}
+
 		// 이 날짜가 시작되는 시각: 1970-01-01 부터 RawValue 일 뒤의 BorderTime. UseUTC 가 아니면 유저 시간대(timezoneOffset)의 그 시각입니다.
 		public DrasaBex.Timestamp ToTimestamp(TimezoneOffset timezoneOffset)
 		{

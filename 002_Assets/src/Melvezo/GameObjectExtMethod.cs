@@ -4,6 +4,16 @@ namespace Melvezo
 {
 	public static class GameObjectExtMethod
 	{
+		/// <summary>
+		/// 같은 부모 아래에 복제하고 이름을 name 으로 바꿉니다.
+		/// </summary>
+		public static GameObject Clone(this GameObject gameObj, string name)
+		{
+			GameObject clone = Object.Instantiate(gameObj, gameObj.transform.parent, false);
+			clone.name = name;
+			return clone;
+		}
+
 		public static T GetOrAddComponent<T>(this GameObject gameObj) where T : Component
 		{
 			T component = gameObj.GetComponent<T>();

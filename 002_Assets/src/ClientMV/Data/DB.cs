@@ -49,6 +49,7 @@ namespace ClientMV.Data
 			CreateGuildDataRepository();
 			CreateInfinityModeDataRepository();
 			CreateInitialDeckDataRepository();
+			CreateKeyArtDataRepository();
 			CreateMissionObjectiveDataRepository();
 			CreateNameRegexDataRepository();
 			CreateOriginalStoryDataManager();
@@ -65,6 +66,7 @@ namespace ClientMV.Data
 			CreateTurnByCosmicFragmentDataRepository();
 			CreateTutorialDataRepository();
 			CreateTurnTime();
+			CreateYoutubeDataRepository();
 			IsInitialized = true;
 		}
 

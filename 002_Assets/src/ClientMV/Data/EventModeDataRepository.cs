@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using IxmeZa;
 
@@ -8,11 +9,45 @@ namespace ClientMV.Data
     {
         private const string STAGE_DATA_PATH = "Data/EventModeStageData";
 
+        private const string STAGE_GROUP_DATA_PATH = "Data/EventModeStageGroupData";
+
         private readonly Dictionary<int, EventModeStageData> stageDataTable;
+        private readonly Dictionary<string, EventModeStageGroupData> stageGroupDataTable;
 
         public EventModeDataRepository()
         {
             stageDataTable = BundleResources.LoadEncodedJson<Dictionary<int, EventModeStageData>>(STAGE_DATA_PATH, new StageDataConverter());
+
+            // 묶음마다 Id 를 채우고, 묶음에 든 스테이지에 묶음 Id 를 알려 줍니다
+            stageGroupDataTable = BundleResources.LoadEncodedJson<Dictionary<string, EventModeStageGroupData>>(STAGE_GROUP_DATA_PATH) ?? new Dictionary<string, EventModeStageGroupData>();
+            foreach (var pair in stageGroupDataTable)
+            {
+                pair.Value.Id = pair.Key;
+                foreach (int stageID in pair.Value.StageIdList)
+                {
+                    GetStageData(stageID)?.SetStageGroupId(pair.Key);
+                }
+            }
+        }
+
+        public EventModeStageGroupData GetStageGroupData(string stageGroupId)
+        {
+            EventModeStageGroupData stageGroupData;
+            if (stageGroupId != null && stageGroupDataTable.TryGetValue(stageGroupId, out stageGroupData))
+                return stageGroupData;
+            return null;
+        }
+
+        // utcNow 에 열려 있는 묶음들
+        public List<EventModeStageGroupData> GetVisibleStageGroupDataList(DateTime utcNow)
+        {
+            var list = new List<EventModeStageGroupData>();
+            foreach (var stageGroupData in stageGroupDataTable.Values)
+            {
+                if (stageGroupData.IsAvailable(utcNow))
+                    list.Add(stageGroupData);
+            }
+            return list;
         }
 
         public EventModeStageData GetStageData(int stageID)

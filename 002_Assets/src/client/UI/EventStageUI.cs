@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using DG.Tweening;
 using Melvezo;
@@ -12,6 +11,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class EventStageUI : MVUIPartBehaviour
     {
         [SceneObject("./Background")]

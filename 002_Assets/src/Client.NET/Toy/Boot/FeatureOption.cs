@@ -12,6 +12,7 @@ namespace Melvezo
         Hide,
         None,
         On = Enable,
+        Enabled = Enable,
     }
     #endregion
 }

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class KeyArtView : MonoBehaviour
     {
         private Image image;

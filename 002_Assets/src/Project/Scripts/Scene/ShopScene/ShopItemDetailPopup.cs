@@ -19,6 +19,7 @@ using UnityEngine.UI;
 namespace ClientMV.UI.Shop
 {
     using static ClientMV.Data.DB;
+    using CardType = EvtaRel.Data.CardType;
     public class ShopItemDetailPopup : BasePopup
     {
         [SceneObject("./")]
@@ -242,7 +243,7 @@ namespace ClientMV.UI.Shop
             {
                 money = moneyQuery.Money;
                 moneyValueText.CheckDefaultFont().text = ValueTextUpdater.GetLocaleValue(money);
-                if (shopItemData != null && shopItemData.ShopPrice.HasValue)
+                if (shopItemData != null)
                     UpdateButtonState(money >= shopItemData.ShopPrice);
 
                 moneyIconSelector.Set(cost);

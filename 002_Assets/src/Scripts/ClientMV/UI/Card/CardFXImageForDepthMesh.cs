@@ -133,7 +133,7 @@ namespace ClientMV.UI {
             
             if(fxData != null)
             {
-                SetFX(cardName, "fx" + fxNumber, fxData.BlendMode, fxData.Offset, fxData.Scale);
+                SetFX(cardName, "fx" + fxNumber, fxData.BlendMode, fxData.Offset, new Vector2(fxData.Scale.x, fxData.Scale.y));
             }
         }
 

@@ -3,12 +3,13 @@ using IxmeZa;
 using Melvezo;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using static ClientMV.Data.DB;
+using ClientMV.Data;
 using ClientMV.DuelScene;
 using DG.Tweening;
 using ClientMV.Sound;
 
 namespace ClientMV.UI.OriginalStory {
+    using static ClientMV.Data.DB;
     public class OriginalStoryModule : Module {
         public override void OnRegistered() {
             base.OnRegistered();

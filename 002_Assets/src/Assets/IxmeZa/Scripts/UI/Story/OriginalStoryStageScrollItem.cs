@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Melvezo;
 
 namespace ClientMV.UI.OriginalStory {
-    class OriginalStoryStageScrollItem : IxmeZa.ScrollItem {
+    class OriginalStoryStageScrollItem : ScrollItem {
 		//#region Scene Objects
         [SceneObject("./")]
         StatusSelector statusSelector;

@@ -9,7 +9,6 @@ using DG.Tweening;
 using ClientMV.UI;
 using ClientMV.UI.StateSelector;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using ClientMV.Localization;
 using ClientMV.ReddotIndicator;
@@ -17,6 +16,7 @@ using ClientMV.Presentation;
 
 namespace ClientMV.UI.SpecialMission
 {
+    using static ClientMV.Data.DB;
     public class SpecialMissionUI : MVUIPartBehaviour
     {
         [Injection] private StoryHistoryModule storyModule;

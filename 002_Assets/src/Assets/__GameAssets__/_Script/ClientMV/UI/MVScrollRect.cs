@@ -22,6 +22,12 @@ namespace ClientMV.UI
 
         public virtual void UpdateItem(MVScrollRect mvScrollRect)
         {
+            UpdateItem(mvScrollRect.GetScrollUpdateData());
+        }
+
+        /// <summary> 스크롤 위치가 바뀔 때마다 불립니다 (UpdateItem(MVScrollRect) 를 덮어쓰지 않은 항목) </summary>
+        public virtual void UpdateItem(MVScrollRect.ScrollUpdateData updateData)
+        {
 
         }
     }
@@ -59,6 +65,26 @@ namespace ClientMV.UI
         public int TargetIndex { get; private set; }
 
         ScrollRectIntEvent onIndexChanged = new ScrollRectIntEvent();
+
+        /// <summary> 항목이 스크롤 위치에 따라 모양을 바꿀 때 쓰는 값: 내용/보이는 영역, 슬롯 크기, 슬롯 간격 </summary>
+        public class ScrollUpdateData
+        {
+            public RectTransform Content;
+            public RectTransform View;
+            public Vector2 SlotSize;
+            public float Spacing;
+        }
+
+        public ScrollUpdateData GetScrollUpdateData()
+        {
+            return new ScrollUpdateData
+            {
+                Content = content,
+                View = viewRect,
+                SlotSize = slotSample != null ? ((RectTransform)slotSample.transform).rect.size : Vector2.zero,
+                Spacing = contentLayoutGroup != null ? contentLayoutGroup.spacing : 0f,
+            };
+        }
 
         public enum SnapPosition
         {

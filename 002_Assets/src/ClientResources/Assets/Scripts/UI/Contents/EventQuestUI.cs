@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.AssetBundle;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using ClientMV.Sound;
@@ -20,6 +19,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI
 {
+	using static ClientMV.Data.DB;
 	public class EventQuestUI : MVUIPartBehaviour
 	{
 		[SceneObject("./Background")]

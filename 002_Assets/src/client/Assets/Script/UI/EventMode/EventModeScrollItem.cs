@@ -276,7 +276,7 @@ namespace ClientMV.UI
         #region private
         private void SetDeco(EventScrollData eventScrollData)
         {
-            bool hasDecorationData = EventModeDataRepository.ContainsDecorationData(eventScrollData.EventNewsItem.LinkTarget);
+            bool hasDecorationData = DB.EventModeDataRepository.ContainsDecorationData(eventScrollData.EventNewsItem.LinkTarget);
 
             if (hasDecorationData == false)
             {
@@ -284,7 +284,7 @@ namespace ClientMV.UI
                 return;
             }
 
-            EventModeDecorationData decorationData = EventModeDataRepository.GetDecorationData(eventScrollData.EventNewsItem.LinkTarget);
+            EventModeDecorationData decorationData = DB.EventModeDataRepository.GetDecorationData(eventScrollData.EventNewsItem.LinkTarget);
             Texture2D decoImageTexture = eventScrollData.DecoIamgeTexture;
 
             if (decoImageTexture != null)
@@ -385,7 +385,7 @@ namespace ClientMV.UI
 
         private void SetDateText(TextTranslator text, IEnumerable<DayOfWeek> dayOfWeekSet, string highlightColor)
         {
-            CultureInfo culture = new CultureInfo(LanguageEx.ToLocaleCode(LocalizationDataRepository.TargetLanguage));
+            CultureInfo culture = new CultureInfo(LanguageEx.ToLocaleCode(DB.LocalizationDataRepository.TargetLanguage));
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("<Color={0}>", highlightColor);
             {
@@ -399,7 +399,7 @@ namespace ClientMV.UI
             }
             sb.Append("</Color>");
 
-            string format = LocalizationDataRepository.TranslateText("Text/EventMode/AvailableDayOfWeek");
+            string format = DB.LocalizationDataRepository.TranslateText("Text/EventMode/AvailableDayOfWeek");
             if (format.IsNullOrEmpty() == true)
             {
                 text.text = sb.ToString();

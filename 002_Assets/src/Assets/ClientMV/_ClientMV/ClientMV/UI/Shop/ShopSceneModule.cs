@@ -1,6 +1,5 @@
 using ClientMV.Data;
 using EvtaRel;
-using static ClientMV.Data.DB;
 using System.Collections;
 using System.Collections.Generic;
 using System;
@@ -16,9 +15,11 @@ using static ClientMV.Presentation.SceneTransition;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using ClientMV.Protocol;
+using ClientMV.CommonTools;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
     public class ShopSceneModule : Module
     {
         [SceneObject("Root/ShopCamera")]
@@ -130,7 +131,7 @@ namespace ClientMV.UI.Shop
                     new ShopUI.AddBannerGroup() { BannerPath = bannerPath }.Dispatch();
                 }
 
-                if ((FeatureValue)FeatureMatrix.Get("DevOnlyShop") == FeatureValue.Enable)
+                if (FeatureMatrix.Get("DevOnlyShop") == FeatureOption.Enable)
                 {
                     InitShopGroup(ShopType.DevOnly, false);
                 }
@@ -374,7 +375,7 @@ namespace ClientMV.UI.Shop
             var user = Melvezo.GameSystem.FindModule<ServerDataModule>();
             var offset = user.User.Account.TryRead().timezoneOffset;
             var now = DrasaBex.Timestamp.FromDateTime(DateTime.UtcNow, DrasaBex.Timezone.UTC);
-            if (startDate != EpochDate<EpochDateBorder.BorderShop>.FromTimestamp(now, offset))
+            if (startDate != EpochDate<EvtaRel.EpochDateBorder.BorderShop>.FromTimestamp(now, offset))
             {
                 new ModalModule.OpenDialogueMessage()
                 {

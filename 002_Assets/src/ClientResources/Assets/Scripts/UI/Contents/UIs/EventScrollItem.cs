@@ -6,7 +6,6 @@ using UnityEngine;
 using ClientMV.Data;
 using Melvezo;
 using System;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using UnityEngine.UI;
 using ClientMV.UI.Modal;
@@ -16,6 +15,8 @@ using DrasaBex;
 
 namespace ClientMV.UI
 {
+	using static ClientMV.Data.DB;
+	using StageState = ClientMV.Data.StageState;
 	public class EventStageScrollData : IScrollItemData
 	{
 		public EventModeStageData StageData;

@@ -8,6 +8,7 @@ using DeckType = ClientMV.DeckEditor.DeckType;
 
 namespace ClientMV.UI.RankingArena
 {
+	using static ClientMV.Data.DB;
 	public class ArenaScrollData : IScrollItemData
 	{
 		public readonly int Rank;

@@ -1,4 +1,3 @@
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.Localization;
 using static ClientMV.UI.Modal.ModalModule;
@@ -11,6 +10,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.RankingArena
 {
+	using static ClientMV.Data.DB;
 	public class RankingArenaRankScrollItem : ScrollItem
 	{
 		[SceneObject("./")] private Button button;

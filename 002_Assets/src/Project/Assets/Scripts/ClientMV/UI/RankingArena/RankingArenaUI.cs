@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using CompetitiveArenaData = ClientMV.Data.CompetitiveArenaData;
 
 namespace ClientMV.UI.RankingArena
 {

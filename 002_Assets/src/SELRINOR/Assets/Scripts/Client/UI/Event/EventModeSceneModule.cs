@@ -1,7 +1,6 @@
 using Melvezo;
 using static ClientMV.Presentation.SceneTransition;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +15,7 @@ using ClientMV.UI.Modal;
 
 namespace ClientMV.UI
 {
+	using static ClientMV.Data.DB;
 	public class EventModeSceneModule : Module
 	{
 		public class StartStage : MessageBase

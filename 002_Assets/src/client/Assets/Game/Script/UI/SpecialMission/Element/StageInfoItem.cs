@@ -88,9 +88,9 @@ namespace ClientMV.UI.SpecialMission
                     break;
             }
 
-            this.opponentLeader.Set(CardDataRepository.GetCardData(data.OpponentLeader), 1);
+            this.opponentLeader.Set(DB.CardDataRepository.GetCardData(data.OpponentLeader), 1);
 
-            this.stageNumberText.CheckDefaultFont().text = SpecialMissionDataManager.GetStageOrderByID(data.ID).ToString();
+            this.stageNumberText.CheckDefaultFont().text = DB.SpecialMissionDataManager.GetStageOrderByID(data.ID).ToString();
             {
                 int subQuestClearCount = this.storyModule.GetSubQuestClearCount(data.ID);
                 for (int i = 0; i < this.subQuestClearList.Count; i++)

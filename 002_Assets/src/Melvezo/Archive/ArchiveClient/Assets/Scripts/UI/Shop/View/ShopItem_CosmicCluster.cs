@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using static ClientMV.UI.Modal.ModalModule;
 using EvtaRel;
@@ -16,6 +15,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
     public class ShopItem_CosmicCluster : BaseShopItem
     {
         private readonly int ITEM_MAX_COUNT = 3;
