@@ -96,6 +96,11 @@ namespace ClientMV
 			return SaveStringIfChanged(key, value.ToString());
 		}
 
+		public bool SaveIntIfChanged(string key, int value)
+		{
+			return SaveStringIfChanged(key, value.ToString());
+		}
+
 		public bool DeleteKeyWithoutSave(string key)
 		{
 			return values.Remove(key);

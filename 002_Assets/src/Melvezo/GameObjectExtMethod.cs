@@ -14,6 +14,14 @@ namespace Melvezo
 			return clone;
 		}
 
+		/// <summary>
+		/// 자신부터 자식으로 내려가며 T 를 찾습니다. 꺼진 자식도 봅니다. 없으면 null.
+		/// </summary>
+		public static T FindDownward<T>(this GameObject gameObj) where T : Component
+		{
+			return gameObj.GetComponentInChildren<T>(true);
+		}
+
 		public static T GetOrAddComponent<T>(this GameObject gameObj) where T : Component
 		{
 			T component = gameObj.GetComponent<T>();

@@ -10,9 +10,11 @@ namespace ClientMV.Data
         private const string STAGE_DATA_PATH = "Data/EventModeStageData";
 
         private const string STAGE_GROUP_DATA_PATH = "Data/EventModeStageGroupData";
+        private const string DECORATION_DATA_PATH = "Data/EventModeDecorationData";
 
         private readonly Dictionary<int, EventModeStageData> stageDataTable;
         private readonly Dictionary<string, EventModeStageGroupData> stageGroupDataTable;
+        private readonly Dictionary<string, EventModeDecorationData> decorationDataTable = new Dictionary<string, EventModeDecorationData>();
 
         public EventModeDataRepository()
         {
@@ -27,6 +29,43 @@ namespace ClientMV.Data
                 {
                     GetStageData(stageID)?.SetStageGroupId(pair.Key);
                 }
+            }
+
+            // 이벤트 배너에 덧붙이는 장식 그림 (이벤트 Id 별)
+            var decorationRawDatas = BundleResources.LoadEncodedJson<List<EventModeDecorationData.RawData>>(DECORATION_DATA_PATH);
+            if (decorationRawDatas != null)
+            {
+                foreach (var rawData in decorationRawDatas)
+                {
+                    decorationDataTable[rawData.Id] = new EventModeDecorationData(rawData);
+                }
+            }
+        }
+
+        public bool ContainsDecorationData(string id)
+        {
+            return id != null && decorationDataTable.ContainsKey(id);
+        }
+
+        public EventModeDecorationData GetDecorationData(string id)
+        {
+            EventModeDecorationData decorationData;
+            if (id != null && decorationDataTable.TryGetValue(id, out decorationData))
+                return decorationData;
+            return null;
+        }
+
+        // 서버의 이벤트 스테이지 기록(EventStageRecord)으로 스테이지마다 깬 횟수와 상태를 다시 채웁니다
+        public void LoadProgress()
+        {
+            var serverData = Melvezo.GameSystem.FindModule<SELRINOR.Network.ServerDataModule>();
+            if (serverData == null || serverData.User == null || stageDataTable == null)
+                return;
+
+            foreach (var stageData in stageDataTable.Values)
+            {
+                var row = serverData.User.EventStageRecord.ReadByKey(stageData.ID.ToString());
+                stageData.ClearData = new StageClearData(row != null ? row.totalProgress : 0);
             }
         }
 

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
+using ClientMV.UI.Modal;
 using EvtaRel.EpochDateBorder;
 using ClientMV.Sound;
 using System.Linq;

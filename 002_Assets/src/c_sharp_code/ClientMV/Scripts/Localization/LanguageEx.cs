@@ -6,7 +6,7 @@ namespace ClientMV.Localization {
     public static class LanguageEx {
         public const Language Default = Language.English;
 
-        public static string ToLocaleCode(Language language) {
+        public static string ToLocaleCode(this Language language) {
             switch (language) {
                 case Language.English:
                     return "en-US";
