@@ -7,7 +7,7 @@ namespace ClientMV
 	/// <summary>
 	/// 유저의 레벨과 경험치. 서버 문서의 LevelAndExp 에서 읽습니다(로그인 전에는 0).
 	/// </summary>
-	public class UserLevelDataModule : Module
+	public partial class UserLevelDataModule : Module
 	{
 		public int Level
 		{

@@ -52,5 +52,15 @@ namespace ClientMV.Data {
         /// </summary>
         [JsonProperty]
         public int MaxExposureLevel { get; private set; }
+
+        /// <summary>
+        /// 해당 팁 문장이 출력되는 영역들 (Common 은 모든 대전). 데이터에 없으면 Common
+        /// </summary>
+        [JsonProperty]
+        public List<TipSentenceDomain> Domains { get; private set; }
+
+        public List<TipSentenceDomain> GetSentenceDomains() {
+            return Domains ?? new List<TipSentenceDomain> { TipSentenceDomain.Common };
+        }
     }
 }

@@ -171,15 +171,15 @@ namespace ClientMV.UI.Shop
             this.mostHighLevel = cardData.rarity <= this.mostHighLevel ? this.mostHighLevel : cardData.rarity;
             switch (cardData.rarity)
             {
-                case CardRarity.Common:
+                case CardRarity r when r == CardRarity.Common:
                     return Color.white;
-                case CardRarity.Uncommon:
+                case CardRarity r when r == CardRarity.Uncommon:
                     return Color.green;
-                case CardRarity.Rare:
+                case CardRarity r when r == CardRarity.Rare:
                     return Color.blue;
-                case CardRarity.Epic:
+                case CardRarity r when r == CardRarity.Epic:
                     return Color.magenta;
-                case CardRarity.Legendary:
+                case CardRarity r when r == CardRarity.Legendary:
                     return Color.yellow;
                 default:
                     return Color.black;
@@ -190,15 +190,15 @@ namespace ClientMV.UI.Shop
         {
             switch (rarity)
             {
-                case CardRarity.Common:
+                case CardRarity r when r == CardRarity.Common:
                     return Color.white;
-                case CardRarity.Uncommon:
+                case CardRarity r when r == CardRarity.Uncommon:
                     return Color.green;
-                case CardRarity.Rare:
+                case CardRarity r when r == CardRarity.Rare:
                     return Color.blue;
-                case CardRarity.Epic:
+                case CardRarity r when r == CardRarity.Epic:
                     return Color.magenta;
-                case CardRarity.Legendary:
+                case CardRarity r when r == CardRarity.Legendary:
                     return Color.yellow;
                 default:
                     return Color.black;
