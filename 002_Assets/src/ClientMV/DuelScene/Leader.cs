@@ -19,6 +19,8 @@ namespace ClientMV.DuelScene
 			Leader2,
 			MyLeader,
 			OpponentLeader,
+			Self = MyLeader,
+			Opponent = OpponentLeader,
 		}
 
 		public enum SpeechType
@@ -26,6 +28,11 @@ namespace ClientMV.DuelScene
 			UsingActionCard,
 			AllAttackLoop,
 			Death,
+			FirstShard,
+			ShardObtainA,
+			ShardObtainB,
+			ShardObtainC,
+			MaximumShards,
 		}
 
 		public class LeaderNormalSpeech : PresentationMessageBase

@@ -14,6 +14,7 @@ using IxmeZa;
 using ClientMV;
 using ClientMV.Localization;
 using EvtaRel.Data;
+using static ClientMV.DuelScene.Leader;
 
 namespace ClientMV.UI
 {
@@ -100,7 +101,7 @@ namespace ClientMV.UI
             this.playerName = playerName;
             
             var duelModule = GameSystem.FindModule<DuelModule>();
-            if (duelModule.Duel.DuelType == Duel.DuelType.Elimination)
+            if (duelModule.Duel.DuelType == EvtaRel.Duel.DuelType.Elimination)
             {
                 resource.SetActive(false);
             }
