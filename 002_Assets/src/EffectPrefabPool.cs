@@ -319,6 +319,11 @@ namespace ClientMV.Presentation
             return obj;
         }
 
+        public static void PreparePool(string prefabName)
+        {
+            PreparePool(prefabName, 1);
+        }
+
         public static void PreparePool(string prefabName, int count)
         {
             var pool = FindOrCreatePool(prefabName);

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using EvtaRel.Duel;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.Localization;
 using static ClientMV.Presentation.SceneTransition;
@@ -19,6 +18,7 @@ using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.UI.Rank
 {
+	using static ClientMV.Data.DB;
 	class RankResultUI : MVUIPartBehaviour
 	{
 		[SceneObject("./BackgroundImage")]

@@ -10,6 +10,12 @@ namespace Melvezo
 			return dict.TryGetValue(key, out value) ? value : default(TValue);
 		}
 
+		public static TValue GetOrDefault<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TValue defaultValue)
+		{
+			TValue value;
+			return dict != null && dict.TryGetValue(key, out value) ? value : defaultValue;
+		}
+
 		public static TValue GetOrNew<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key) where TValue : new()
 		{
 			TValue value;

@@ -51,6 +51,7 @@ namespace ClientMV.Data
 			CreateInitialDeckDataRepository();
 			CreateKeyArtDataRepository();
 			CreateMissionObjectiveDataRepository();
+			CreateMissionTargetDataRepository();
 			CreateNameRegexDataRepository();
 			CreateOriginalStoryDataManager();
 			CreatePVPBattleRuleLaboratoryDataRepository();

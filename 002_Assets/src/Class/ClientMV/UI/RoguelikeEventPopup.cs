@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Roguelike;
 using ClientMV.Sound;
@@ -15,6 +14,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class RoguelikeEventPopup : BasePopup
     {
 

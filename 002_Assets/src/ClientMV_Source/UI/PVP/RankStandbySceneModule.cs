@@ -4,7 +4,6 @@ using Melvezo;
 using static ClientMV.MVStateModule;
 using ClientMV.UI;
 using ClientMV.UI.Rank;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 using DrasaBex;
 using ClientMV.UI.Modal;
@@ -14,6 +13,7 @@ using ClientMV.UI.RankingArena;
 
 namespace ClientMV.UI.PVP
 {
+	using static ClientMV.Data.DB;
 	internal class RankStandbySceneModule : Module
 	{
 		[Injection]
@@ -43,14 +43,14 @@ namespace ClientMV.UI.PVP
 			}.Dispatch();
 
             // 2. 메인 UI 초기화
-            this.deckModule.InitCurrentDeck(DeckEditor.DeckType.Default);
+            this.deckModule.InitCurrentDeck(ClientMV.DeckEditor.DeckType.Default);
             var deckInfo = this.deckModule.CurrentDeckInfo;
 
             new ClientMV.UI.Rank.RankStandByUI.InitializeDeck()
             {
                 UseSelectButton = true,
-                IsValidDeck = DeckValidHelper.IsValid(deckInfo.Cards, DeckEditor.DeckType.Default),
-                DeckType = DeckEditor.DeckType.Default,
+                IsValidDeck = DeckValidHelper.IsValid(deckInfo.Cards, ClientMV.DeckEditor.DeckType.Default),
+                DeckType = ClientMV.DeckEditor.DeckType.Default,
                 DeckInfo = deckInfo
             }.Dispatch();
             

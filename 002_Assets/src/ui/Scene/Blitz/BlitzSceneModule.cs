@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
@@ -17,6 +16,9 @@ using UnityEngine;
 
 namespace ClientMV.UI.PVP
 {
+	using static ClientMV.Data.DB;
+	using DeckType = ClientMV.DeckEditor.DeckType;
+	using DuelType = EvtaRel.Duel.DuelType;
 	public class BlitzSceneModule : Module
 	{
 		[Injection]

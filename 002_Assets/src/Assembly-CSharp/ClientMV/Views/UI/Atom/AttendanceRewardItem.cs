@@ -6,11 +6,11 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using ClientMV.Data;
 using EvtaRel.Data;
-using static ClientMV.Data.DB;
 using IxmeZa;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class AttendanceRewardItem : MVUIPartBehaviour
     {
         [SceneObject("./")]

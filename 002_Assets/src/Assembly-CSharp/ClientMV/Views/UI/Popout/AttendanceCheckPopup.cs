@@ -1,7 +1,6 @@
 using Melvezo;
 using static Melvezo.ToyModule;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using IxmeZa;
 using System.Collections.Generic;
@@ -15,6 +14,7 @@ using UnityEngine.Events;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class AttendanceCheckPopup : BasePopup
     {
         [SceneObject("./Background")]

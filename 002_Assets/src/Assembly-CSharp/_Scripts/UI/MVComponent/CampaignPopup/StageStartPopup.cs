@@ -11,7 +11,6 @@ using ClientMV.AssetBundle;
 using ClientMV.Cutscene;
 using ClientMV.DeckEditor;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.Localization;
@@ -28,6 +27,9 @@ using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
+    using DeckType = ClientMV.DeckEditor.DeckType;
+    using Leader = EvtaRel.Duel.Leader;
     internal class StageStartPopup : BasePopup
     {
         // ---------------- DI ----------------

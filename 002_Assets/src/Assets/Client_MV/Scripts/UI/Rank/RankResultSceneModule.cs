@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.UI.DuelResult;
@@ -16,6 +15,8 @@ using UnityEngine;
 
 namespace ClientMV.UI.Rank
 {
+	using static ClientMV.Data.DB;
+	using DuelType = EvtaRel.Duel.DuelType;
 	public class RankResultSceneModule : Module
 	{
 		[Melvezo.Injection] private DuelRankingManagerModule pvpManager;

@@ -1,5 +1,4 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.CommonTools;
 using ClientMV.Presentation;
 using ClientMV.UI.Modal;
@@ -15,6 +14,7 @@ using IxmeZa;
 
 namespace ClientMV.UI
 {
+	using static ClientMV.Data.DB;
 	public class PlayRewardModule : Melvezo.Module
 	{
 		[SceneObject("MainUILayoutCanvas/UserProfile")]

@@ -436,7 +436,7 @@ namespace ClientMV.UI
 
 		public void UpdateExp(int? level = null, int? exp = null, bool immediatly = false)
 		{
-			if (IsDestroyed())
+			if (this.IsDestroyed())
 			{
 				return;
 			}
@@ -498,7 +498,7 @@ namespace ClientMV.UI
 
 		public void UpdateGold(int? gold = null, bool immediatly = false)
 		{
-			if (IsDestroyed())
+			if (this.IsDestroyed())
 			{
 				return;
 			}
@@ -528,7 +528,7 @@ namespace ClientMV.UI
 
 		public void UpdateGem(int? gem = null, bool immediately = false)
 		{
-			if (IsDestroyed())
+			if (this.IsDestroyed())
 			{
 				return;
 			}
@@ -558,7 +558,7 @@ namespace ClientMV.UI
 
 		public void UpdateActivityPoint(int? activityPoint = null, bool immediately = false)
 		{
-			if (IsDestroyed())
+			if (this.IsDestroyed())
 			{
 				return;
 			}

@@ -9,11 +9,11 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 
 namespace ClientMV.UI.Rank
 {
+	using static ClientMV.Data.DB;
 	public class RankResultLosePage : UIBehaviour
 	{
 		#region Field

@@ -5,7 +5,6 @@ using ClientMV.AssetBundle;
 using ClientMV.CommonTools;
 using ClientMV.Cutscene;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
@@ -24,6 +23,9 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
+    using CardType = EvtaRel.Data.CardType;
+    using CardRarityData = ClientMV.Data.CardRarityData;
     public abstract class RandomBoxPresentationBase
     {
         public class UpgradeStatus

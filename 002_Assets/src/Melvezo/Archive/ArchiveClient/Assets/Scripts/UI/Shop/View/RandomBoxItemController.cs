@@ -234,10 +234,10 @@ namespace ClientMV.UI.Shop
             string rarityPath;
             switch (CardData.rarity)
             {
-                case CardRarity.Common: rarityPath = "R01"; break;
-                case CardRarity.Uncommon: rarityPath = "R02"; break;
-                case CardRarity.Rare: rarityPath = "R03"; break;
-                case CardRarity.Epic: case CardRarity.Legendary: rarityPath = "R04"; break;
+                case CardRarity rCommon when rCommon == CardRarity.Common: rarityPath = "R01"; break;
+                case CardRarity rUncommon when rUncommon == CardRarity.Uncommon: rarityPath = "R02"; break;
+                case CardRarity rRare when rRare == CardRarity.Rare: rarityPath = "R03"; break;
+                case CardRarity rEpic when rEpic == CardRarity.Epic: case CardRarity rLegendary when rLegendary == CardRarity.Legendary: rarityPath = "R04"; break;
 
                 default:
                     throw new ArgumentOutOfRangeException(string.Empty, CardData.rarity, null);
@@ -328,19 +328,19 @@ namespace ClientMV.UI.Shop
 
             switch (rarity)
             {
-                case CardRarity.Common:
+                case CardRarity rCommon when rCommon == CardRarity.Common:
                     {
                         break;
                     }
-                case CardRarity.Uncommon:
+                case CardRarity rUncommon when rUncommon == CardRarity.Uncommon:
                     {
                         backAura = EffectTool.PlayLoop(backAuraPath, cardContainer);
                         backAura.transform.SetAsFirstSibling();
 
                         break;
                     }
-                case CardRarity.Rare:
-                case CardRarity.Epic:
+                case CardRarity rRare when rRare == CardRarity.Rare:
+                case CardRarity rEpic when rEpic == CardRarity.Epic:
                     {
                         var lensflarePath = rarity == CardRarity.Rare ? "Prefabs/Cutscene/RandomBox/Fx_RandomBox_BackLensflare_Blue" : "Prefabs/Cutscene/RandomBox/Fx_RandomBox_BackLensflare_Purple";
 
@@ -355,7 +355,7 @@ namespace ClientMV.UI.Shop
                         frontAura.transform.SetAsLastSibling();
                         break;
                     }
-                case CardRarity.Legendary:
+                case CardRarity rLegendary when rLegendary == CardRarity.Legendary:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();

@@ -8,12 +8,12 @@ using DG.Tweening;
 using Sirenix.OdinInspector;
 using SELRINOR.Network;
 using ClientMV.UI.Modal;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class MailRewardPopup : BasePopup
     {
         [SceneObject("./Background")]
