@@ -50,6 +50,7 @@ namespace ClientMV
             public AttendanceRewardType AttendanceRewardType;
             public string RewardNameKey;
             public int currentIndex;
+            public bool IsWeekly;
         }
         
         public class RequestCompReward : MessageBase

@@ -243,8 +243,8 @@ namespace ClientMV.UI
                 illustBG.sprite = spr;
 
                 CardViewData viewData = CardDataRepository.FindCardIllustViewData(opponentLeaderName);
-                illustBG_Resizeable.Offset = viewData.BackgroundOffset;
-                illustBG_Resizeable.Scale = viewData.BackgroundScale / resolution.ResolutionScale();
+                illustBG_Resizeable.Offset = viewData.BackgroundOffset.ToVector2();
+                illustBG_Resizeable.Scale = viewData.BackgroundScale.ToVector2() / resolution.ResolutionScale();
             }
             else
             {

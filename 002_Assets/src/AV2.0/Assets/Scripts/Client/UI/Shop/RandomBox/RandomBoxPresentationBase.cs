@@ -604,7 +604,7 @@ namespace ClientMV.UI.Shop
             Root.ExpIndicator.SetActive(false);
         }
 
-        protected void SetupUpgradeIndicators(CardData cardData, RandomBoxItemController controller, bool showGaugeAnimation, bool isCardEnter)
+        protected void SetupUpgradeIndicators(CardData cardData, RandomBoxItemController controller, bool showGaugeAnimation, bool isCardEnter = false)
         {
             CardModule cardModule = GameSystem.FindModule<CardModule>();
 
