@@ -2,7 +2,6 @@ using System;
 using Melvezo;
 using IxmeZa;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.UI.Modal;
 using ClientMV.Sound;
 using ClientMV.UI.StateSelector;
@@ -11,9 +10,12 @@ using UnityEngine;
 using ClientMV.DeckEditor;
 using EvtaRel;
 using ClientMV.UI.ArenaPreparation;
+using DeckType = ClientMV.DeckEditor.DeckType;
+using DeckInfo = EvtaRel.DeckInfo;
 
 namespace ClientMV.UI.Rank
 {
+	using static ClientMV.Data.DB;
 	public class RankStandByUI : MVUIPartBehaviour
 	{
 		[SceneObject("./Button_DeckSelect/Text")]

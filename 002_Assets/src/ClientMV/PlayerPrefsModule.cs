@@ -114,6 +114,11 @@ namespace ClientMV
 			return SaveBoolIfChanged(REDDOT_KEY_PREFIX + key, value);
 		}
 
+		public bool SaveIntIfChanged(string key, int value)
+		{
+			return SaveStringIfChanged(key, value.ToString());
+		}
+
 		public bool DeleteKeyWithoutSave(string key)
 		{
 			return values.Remove(key);

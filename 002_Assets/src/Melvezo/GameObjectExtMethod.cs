@@ -4,6 +4,24 @@ namespace Melvezo
 {
 	public static class GameObjectExtMethod
 	{
+		/// <summary>
+		/// 같은 부모 아래에 복제하고 이름을 name 으로 바꿉니다.
+		/// </summary>
+		public static GameObject Clone(this GameObject gameObj, string name)
+		{
+			GameObject clone = Object.Instantiate(gameObj, gameObj.transform.parent, false);
+			clone.name = name;
+			return clone;
+		}
+
+		/// <summary>
+		/// 자신부터 자식으로 내려가며 T 를 찾습니다. 꺼진 자식도 봅니다. 없으면 null.
+		/// </summary>
+		public static T FindDownward<T>(this GameObject gameObj) where T : Component
+		{
+			return gameObj.GetComponentInChildren<T>(true);
+		}
+
 		public static T GetOrAddComponent<T>(this GameObject gameObj) where T : Component
 		{
 			T component = gameObj.GetComponent<T>();

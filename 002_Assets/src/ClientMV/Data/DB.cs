@@ -51,6 +51,7 @@ namespace ClientMV.Data
 			CreateGuildDataRepository();
 			CreateInfinityModeDataRepository();
 			CreateInitialDeckDataRepository();
+			CreateKeyArtDataRepository();
 			CreateMissionObjectiveDataRepository();
 			CreateMissionTargetDataRepository();
 			CreateNameRegexDataRepository();
@@ -72,6 +73,7 @@ namespace ClientMV.Data
 			CreateTutorialDataRepository();
 			CreateTurnTime();
 			CreateQuickExitButtonOptionRepository();
+			CreateYoutubeDataRepository();
 			IsInitialized = true;
 		}
 

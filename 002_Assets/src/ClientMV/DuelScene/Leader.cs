@@ -20,6 +20,8 @@ namespace ClientMV.DuelScene
 			Leader2,
 			MyLeader,
 			OpponentLeader,
+			Self = MyLeader,
+			Opponent = OpponentLeader,
 		}
 
 		public enum SpeechType
@@ -29,6 +31,11 @@ namespace ClientMV.DuelScene
 			Death,
 			CardSwitch,
 			InsufficientShards,
+			FirstShard,
+			ShardObtainA,
+			ShardObtainB,
+			ShardObtainC,
+			MaximumShards,
 		}
 
 		public class LeaderNormalSpeech : PresentationMessageBase

@@ -5,15 +5,16 @@ using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
+using ClientMV.UI.Modal;
 using EvtaRel.EpochDateBorder;
 using ClientMV.Sound;
 using System.Linq;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
     public class CardPurchasePopup : BasePopup
     {
         [SceneObject("./Background")] BackgroundTrigger bgTrigger;
@@ -34,7 +35,7 @@ namespace ClientMV.UI
             {
                 this.CardName = cardName;
                 this.Count = count;
-                this.Price = (itemData.ShopPrice ?? 0) * count;
+                this.Price = itemData.ShopPrice * count;
                 this.MoneyType = itemData.ShopPriceType;
                 this.SoldOut = availableCount == 0;
             }

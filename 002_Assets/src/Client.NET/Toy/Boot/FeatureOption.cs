@@ -16,6 +16,7 @@ namespace Melvezo
         Invisible = Hide,
         Type1 = Enable,
         Type2 = Disable,
+        Enabled = Enable,
     }
     #endregion
 }

@@ -8,6 +8,7 @@ namespace ClientMV.UI.Shop
 {
     using ClientMV.Sound;
     using ClientMV.Localization;
+    using ShopItemData = ClientMV.Data.ShopItemData;
 
     public abstract class BaseShopItem : MVUIPartBehaviour
     {
@@ -142,7 +143,7 @@ namespace ClientMV.UI.Shop
         {
             if (data.Available)
             {
-                if (data.TimeBonus || data.ShopItemData.ToyProductId.IsNullOrEmpty() == true && (data.ShopItemData.ShopPrice == 0 && data.ShopItemData.ShopPrice.HasValue == true))
+                if (data.TimeBonus || data.ShopItemData.ToyProductId.IsNullOrEmpty() == true && (data.ShopItemData.ShopPrice == 0))
                 {
                     sellTypeSelector.Set("FreeProduct");
                 }
@@ -196,7 +197,7 @@ namespace ClientMV.UI.Shop
             }
             else
             {
-                if (shopItemData.ShopPrice == 0 && shopItemData.ShopPrice.HasValue == true)
+                if (shopItemData.ShopPrice == 0)
                 {
                     isFree = true;
                 }

@@ -1,4 +1,4 @@
-using static ClientMV.Data.DB;
+using ShopItemData = ClientMV.Data.ShopItemData;
 using ClientMV.DuelScene;
 using ClientMV.Localization;
 using ClientMV.Protocol;
@@ -18,6 +18,8 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
+    using CardType = EvtaRel.Data.CardType;
     public class ShopItemDetailPopup : BasePopup
     {
         [SceneObject("./")]
@@ -241,7 +243,7 @@ namespace ClientMV.UI.Shop
             {
                 money = moneyQuery.Money;
                 moneyValueText.CheckDefaultFont().text = ValueTextUpdater.GetLocaleValue(money);
-                if (shopItemData != null && shopItemData.ShopPrice.HasValue)
+                if (shopItemData != null)
                     UpdateButtonState(money >= shopItemData.ShopPrice);
 
                 moneyIconSelector.Set(cost);

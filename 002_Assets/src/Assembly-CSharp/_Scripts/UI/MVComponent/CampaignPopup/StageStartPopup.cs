@@ -11,7 +11,6 @@ using ClientMV.AssetBundle;
 using ClientMV.Cutscene;
 using ClientMV.DeckEditor;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.Localization;
@@ -24,9 +23,13 @@ using Melvezo;
 using DG.Tweening;
 using IxmeZa;
 using static ClientMV.UI.Modal.ModalModule;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.UI
 {
+    using static ClientMV.Data.DB;
+    using DeckType = ClientMV.DeckEditor.DeckType;
+    using Leader = EvtaRel.Duel.Leader;
     internal class StageStartPopup : BasePopup
     {
         // ---------------- DI ----------------
@@ -240,8 +243,8 @@ namespace ClientMV.UI
                 illustBG.sprite = spr;
 
                 CardViewData viewData = CardDataRepository.FindCardIllustViewData(opponentLeaderName);
-                illustBG_Resizeable.Offset = viewData.BackgroundOffset;
-                illustBG_Resizeable.Scale = viewData.BackgroundScale / resolution.ResolutionScale();
+                illustBG_Resizeable.Offset = viewData.BackgroundOffset.ToVector2();
+                illustBG_Resizeable.Scale = viewData.BackgroundScale.ToVector2() / resolution.ResolutionScale();
             }
             else
             {

@@ -1,11 +1,11 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Sound;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace ClientMV.UI.OriginalStory {
+    using static ClientMV.Data.DB;
     class OriginalStoryStageSelect : MVUIPartBehaviour {
         //#region Scene Objects
         [SceneObject("./EpisodeTitle")]
@@ -62,8 +62,8 @@ namespace ClientMV.UI.OriginalStory {
 		void InitStageList(OriginalStoryMessage.InitStageList msg) {
             base.gameObject.SetActive(true);
 
-            scrollRect.onIndexChanged.RemoveAllListeners();
-            scrollRect.onIndexChanged.AddListener(
+            scrollRect.OnIndexChanged.RemoveAllListeners();
+            scrollRect.OnIndexChanged.AddListener(
                 (int index) => {
                     this.SetData(msg.ComicsData.Stages[index]);
 

@@ -22,6 +22,12 @@ namespace ClientMV.UI
 
         public virtual void UpdateItem(MVScrollRect mvScrollRect)
         {
+            UpdateItem(mvScrollRect.GetScrollUpdateData());
+        }
+
+        /// <summary> 스크롤 위치가 바뀔 때마다 불립니다 (UpdateItem(MVScrollRect) 를 덮어쓰지 않은 항목) </summary>
+        public virtual void UpdateItem(MVScrollRect.ScrollUpdateData updateData)
+        {
 
         }
     }
@@ -59,6 +65,26 @@ namespace ClientMV.UI
         public int TargetIndex { get; private set; }
 
         ScrollRectIntEvent onIndexChanged = new ScrollRectIntEvent();
+
+        /// <summary> 항목이 스크롤 위치에 따라 모양을 바꿀 때 쓰는 값: 내용/보이는 영역, 슬롯 크기, 슬롯 간격 </summary>
+        public class ScrollUpdateData
+        {
+            public RectTransform Content;
+            public RectTransform View;
+            public Vector2 SlotSize;
+            public float Spacing;
+        }
+
+        public ScrollUpdateData GetScrollUpdateData()
+        {
+            return new ScrollUpdateData
+            {
+                Content = content,
+                View = viewRect,
+                SlotSize = slotSample != null ? ((RectTransform)slotSample.transform).rect.size : Vector2.zero,
+                Spacing = contentLayoutGroup != null ? contentLayoutGroup.spacing : 0f,
+            };
+        }
 
         public enum SnapPosition
         {
@@ -212,6 +238,13 @@ namespace ClientMV.UI
         public List<IScrollItemData> GetData()
         {
             return GetDataList();
+        }
+
+        /// <summary> 보이던 항목을 풀로 돌리고 움직임을 멈춥니다 (새 데이터를 넣기 전에 부릅니다) </summary>
+        public void Init()
+        {
+            ClearItemList();
+            StopMovement();
         }
 
         public void SetData<T>(List<T> dataList) where T : IScrollItemData
@@ -495,6 +528,12 @@ namespace ClientMV.UI
             moveChore = Chore.Execute(IMoveToItem(index, snapPos, duration, isForcedMove));
         }
 
+        /// <summary> ignoreSnap: 이미 그 항목에 맞춰져 있어도 다시 옮깁니다 </summary>
+        public void MoveToItem(int index, SnapPosition snapPos, bool ignoreSnap)
+        {
+            MoveToItem(index, snapPos, 0.5f, ignoreSnap);
+        }
+
         private IEnumerator IMoveToItem(int index, SnapPosition snapPos, float duration, bool isForcedMove)
         {
             yield return null;
@@ -563,6 +602,11 @@ namespace ClientMV.UI
                 UpdateItem(isForcedMove);
                 this.onIndexChanged.Invoke(TargetIndex);
             }
+        }
+
+        public void MoveToFront()
+        {
+            MoveToFront(0.5f);
         }
 
         public void MoveToFront(float duration)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Protocol;
 using Melvezo;
@@ -11,6 +10,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.Shop
 {
+    using static ClientMV.Data.DB;
     public class ShopItem_SpecialOffers : BaseShopItem
     {
         public class ProductView
@@ -144,7 +144,7 @@ namespace ClientMV.UI.Shop
                     var timezone = 
                         dataModule.User.Account.TryRead().timezoneOffset;
                 
-                    this.nextDay = (shopTable.startDate.ToTimestamp(timezone) + TimeSpan.FromDays(1)).ToDateTime();
+                    this.nextDay = (shopTable.startDate.ToTimestamp(timezone) + TimeSpan.FromDays(1)).ToDateTime(DrasaBex.Timezone.UTC);
                     break;
                 case SellingType.Once:
                     remainTimeText.SetActive(false);

@@ -4,9 +4,11 @@ using EvtaRel.Data;
 using ClientMV.Protocol;
 using Melvezo;
 using SELRINOR.Network;
+using DeckType = ClientMV.DeckEditor.DeckType;
 
 namespace ClientMV.UI.RankingArena
 {
+	using static ClientMV.Data.DB;
 	public class ArenaScrollData : IScrollItemData
 	{
 		public readonly int Rank;

@@ -1,5 +1,3 @@
-using Client.NET;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.Localization;
 using static ClientMV.UI.Modal.ModalModule;
@@ -12,6 +10,7 @@ using UnityEngine.UI;
 
 namespace ClientMV.UI.RankingArena
 {
+	using static ClientMV.Data.DB;
 	public class RankingArenaRankScrollItem : ScrollItem
 	{
 		[SceneObject("./")] private Button button;

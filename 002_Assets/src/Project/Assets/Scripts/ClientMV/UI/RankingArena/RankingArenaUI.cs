@@ -1,4 +1,3 @@
-using Client.NET;
 using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.UI.StateSelector;
@@ -14,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using CompetitiveArenaData = ClientMV.Data.CompetitiveArenaData;
 
 namespace ClientMV.UI.RankingArena
 {
