@@ -18,17 +18,6 @@ namespace EvtaRel
 			return new EpochDate<TBorder>(rawValue);
 		}
 
-		// 날짜는 TBorder.BorderTime 에 바뀝니다. 그 시각은 UseUTC 면 UTC, 아니면 유저의 시간대(timezoneOffset) 기준입니다.
-		public static EpochDate<TBorder> FromTimestamp(Timestamp timestamp, TimezoneOffset timezoneOffset)
-		{
-			TBorder border = Activator.CreateInstance<TBorder>();
-			long seconds = timestamp.RawValue - (long)border.BorderTime.TotalSeconds;
-			if (!border.UseUTC)
-				seconds += (long)timezoneOffset.Offset.TotalSeconds;
-			long secondsPerDay = (long)TimeSpan.FromDays(1).TotalSeconds;
-			return new EpochDate<TBorder>((int)Math.Floor((double)seconds / secondsPerDay));
-		}
-
 		public bool Equals(EpochDate<TBorder> other)
 		{
 			return RawValue == other.RawValue;
