@@ -12,7 +12,6 @@ using DG.Tweening;
 using IxmeZa;
 using UnityEngine;
 using UnityEngine.Rendering;
-using ZenviRen.DuelScene;
 using Debug = UnityEngine.Debug;
 
 namespace ClientMV.DuelScene
@@ -62,7 +61,7 @@ namespace ClientMV.DuelScene
                 {
                     character.PlayDamaged(
                         hitData: hitData,
-                        isRealTime: 0 // RealtimeModeは基本的に撃ったほうがプレイヤーが選択した側なので演出的に見づらい
+                        0 // isRealTime: RealtimeModeは基本的に撃ったほうがプレイヤーが選択した側なので演出的に見づらい
                     );
                 }
 

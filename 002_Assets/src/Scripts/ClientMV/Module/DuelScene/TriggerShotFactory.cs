@@ -420,7 +420,7 @@ namespace ClientMV.DuelScene
         [Shot]
         TriggerShotBase MoonDragonBeam(TriggerExecution execution)
         {
-            if (From.Column == Battlefield.Column - 1 || From.Column == 0)
+            if (From.Column == EvtaRel.Duel.Battlefield.Column - 1 || From.Column == 0)
                 Targets.Sort(From, SlotSortType.NearFromOriginRow);
             else
                 Targets.Sort(From, SlotSortType.Row);

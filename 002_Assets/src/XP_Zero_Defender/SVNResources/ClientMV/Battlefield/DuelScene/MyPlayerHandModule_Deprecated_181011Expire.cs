@@ -1955,5 +1955,17 @@ namespace ClientMV.DuelScene
             }
         }
         #endregion
+
+        /// <summary>
+        /// 손패에서 낸 카드를 놓은 위치. 아직 손패에 있으면 그 카드의 위치, 없으면 마지막으로 끌어 놓은 위치.
+        /// </summary>
+        public Vector2 GetReleasedPoint(int cardId)
+        {
+            var card = FindHandCardElementByCardID(cardId);
+            if (card != null)
+                return card.GetComponent<RectTransform>().anchoredPosition;
+
+            return lastPosition;
+        }
     }
 }

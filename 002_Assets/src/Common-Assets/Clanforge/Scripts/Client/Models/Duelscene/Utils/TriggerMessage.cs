@@ -310,6 +310,14 @@ namespace ClientMV.Presentation
 
             timeline.Add(startTime, message);
         }
+
+        /// <summary>
+        /// 대상 없이 커스텀 메시지 생성후 타이밍에 추가
+        /// </summary>
+        public static void CreateCustomMessage<T>(TimelineList<PresentationMessageBase> timeline, float startTime, TriggerPresentationData trigger, Slot from, Action<T> initAction = null) where T : TriggerPresentationMessageBase, new()
+        {
+            CreateCustomMessage(timeline, startTime, trigger, from, new List<Slot>(), initAction);
+        }
         /// <summary>
         /// 캐릭터가 캐릭터를 공격할 때 사용합니다
         /// </summary>
