@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using EvtaRel.Duel;
 using ClientMV.Data;
 using ClientMV.Protocol;
+using ClientMV.UI.Modal;
 using ClientMV.Localization;
 using static ClientMV.Presentation.SceneTransition;
 using ClientMV.UI.StateSelector;

@@ -162,6 +162,15 @@ namespace ClientMV
 			IsLoggedIn = false;
 		}
 
+		/// <summary> 프로필 이미지(덱의 리더 카드 이름)를 서버에 저장하고, 답의 유저 패치를 ServerDataModule 에 반영합니다 </summary>
+		public void SetProfileImage(string profileImage)
+		{
+			ServerDataModule serverData = GameSystem.FindModule<ServerDataModule>();
+			GameSystem.FindModule<RPCModule>().Login.SetProfileImageAsync(profileImage,
+				result => serverData.ApplyPatch(result.userPatch),
+				error => Debug.LogWarning("SetProfileImage failed: " + error.msg));
+		}
+
 		// StoryHistoryModule.GetMaxFinishedQuery(CampaignStage, Normal) 와 같이 캠페인 스테이지 행의 maxFinished 를 읽습니다. 없으면 0
 		private static int LastFinishedCampaignStage(UserDocument user)
 		{

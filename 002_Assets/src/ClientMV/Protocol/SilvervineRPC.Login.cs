@@ -30,6 +30,11 @@ namespace ClientMV.Protocol
 			{
 				connection.SendAsync<Login_ReadEventNews.Arg, Login_ReadEventNews.Ret>("Login", "ReadEventNews", new Login_ReadEventNews.Arg(), callback, errorCallback);
 			}
+
+			public void SetProfileImageAsync(string profileImage, Action<Login_SetProfileImage.Ret> callback, Action<LogicError> errorCallback)
+			{
+				connection.SendAsync<Login_SetProfileImage.Arg, Login_SetProfileImage.Ret>("Login", "SetProfileImage", new Login_SetProfileImage.Arg(profileImage), callback, errorCallback);
+			}
 		}
 	}
 }

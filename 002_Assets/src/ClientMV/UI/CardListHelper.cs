@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using ClientMV.Data;
+using EvtaRel.Data;
 
 namespace ClientMV.UI
 {
@@ -11,6 +14,12 @@ namespace ClientMV.UI
 		public static string GetSortText(SortType sortType)
 		{
 			return DB.LocalizationDataRepository.TranslateText("Text/DeckEditor/SortType/" + sortType);
+		}
+
+		/// <summary> 정렬 기준(과 그다음 기준들)으로 카드 목록을 정렬합니다 (CardSortHelper) </summary>
+		public static void SortCardList<T>(List<T> list, SortType sortType, Func<T, CardData> getCardData, bool useLevel)
+		{
+			ClientMV.DeckEditor.CardSortHelper.SortCardList(list, sortType, item => getCardData(item), useLevel);
 		}
 	}
 }

@@ -24,5 +24,6 @@ namespace EvtaRel.Duel
     ,Infinity 
     ,LabArena
     ,Elimination
+    ,RankingArena
   }
 }

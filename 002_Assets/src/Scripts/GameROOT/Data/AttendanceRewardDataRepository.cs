@@ -61,6 +61,25 @@ namespace ClientMV.Data
 
             return null;
         }
+
+        // 출석 팝업(월간/주간 탭)이 쓰는 그룹의 일별 보상 목록 (Index 순)
+        public static List<AttendanceRewardData> GetMonthlyDataList(string groupName)
+        {
+            return GetDataList("Data/MonthlyLoginRewardData", groupName);
+        }
+
+        public static List<AttendanceRewardData> GetWeeklyDataList(string groupName)
+        {
+            return GetDataList("Data/WeeklyLoginRewardData", groupName);
+        }
+
+        private static List<AttendanceRewardData> GetDataList(string rewardDataPath, string groupName)
+        {
+            var rewards = BundleResources.LoadEncodedJson<Dictionary<string, AttendanceRewardRawData>>(rewardDataPath);
+            return rewards.Values.Where(x => x.Group == groupName).OrderBy(x => x.Index)
+                .Select(x => new AttendanceRewardData(x.Id, x.Group, x.Index, null, x.ProductType.ToString(), x.ProductName, x.ProductCount, null, null, null, null, null))
+                .ToList();
+        }
     }
 
     public class AttendanceRewardGroupData

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
@@ -11,6 +10,7 @@ using SELRINOR.Network;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
     public class EventQuestSceneModule : Module
     {
         [Injection]
@@ -26,7 +26,7 @@ namespace ClientMV
         public override void OnRegistered()
         {
             var linkTarget = eventData.LinkTarget;
-            var groupData = EventQuestDataRepository.EventQuestGroupDatas[linkTarget];
+            var groupData = DB.EventQuestDataRepository.EventQuestGroupDatas[linkTarget];
 
             var groupQuestKey = new QuestKey(QuestType.QuestGroup, linkTarget, 0);
             var groupQuestRow = serverData.User.Quest.ReadByKey(groupQuestKey);
@@ -107,7 +107,7 @@ namespace ClientMV
             var dataList = new List<EventQuestScrollData>();
             var receiveList = new List<EventQuestScrollData>();
 
-            var questDatas = EventQuestDataRepository.EventQuestDatas;
+            var questDatas = DB.EventQuestDataRepository.EventQuestDatas;
             var linkedQuests = questDatas.Values.Where(x => x.Group == newsData.LinkTarget).ToList();
             foreach (var linkedQuest in linkedQuests)
             {

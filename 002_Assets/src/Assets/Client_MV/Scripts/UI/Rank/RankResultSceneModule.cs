@@ -17,6 +17,7 @@ namespace ClientMV.UI.Rank
 {
 	using static ClientMV.Data.DB;
 	using DuelType = EvtaRel.Duel.DuelType;
+	using CompetitiveArenaData = ClientMV.Data.CompetitiveArenaData;
 	public class RankResultSceneModule : Module
 	{
 		[Melvezo.Injection] private DuelRankingManagerModule pvpManager;

@@ -7,6 +7,7 @@ namespace ClientMV.DeckEditor
     using System.Collections.Generic;
     using static ClientMV.Data.DB;
     using ClientMV.Protocol;
+    using ClientMV.UI;
     using Melvezo;
 
     public class CardSortHelper

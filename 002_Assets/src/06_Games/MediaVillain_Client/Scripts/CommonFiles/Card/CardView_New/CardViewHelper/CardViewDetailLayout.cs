@@ -207,7 +207,7 @@ public class CardViewDetailLayout : CardViewLayout
         descriptionText.enabled = false;
         if (ClientMV.Data.DB.LocalizationDataRepository.Contains(data.textKey))
         {
-            var triggerValues = isInBlitz ? BlitzTriggerDataRepository.GetBlitzTriggerValueByLevel(Data, level) : ClientMV.Data.TriggerDataRepository.GetTriggerValueByLevel(Data, level);
+            var triggerValues = isInBlitz ? ClientMV.Data.BlitzTriggerDataRepository.GetBlitzTriggerValueByLevel(Data, level) : ClientMV.Data.TriggerDataRepository.GetTriggerValueByLevel(Data, level);
             SetTranslate(descriptionText, data.textKey, triggerValues.ToArray());
             if (ClientMV.Data.DB.TriggerDataRepository.IsImplemented(data.name) == false)
             {
@@ -407,7 +407,7 @@ public class CardViewDetailLayout : CardViewLayout
             return;
         }
         
-        var synergyData = SynergyDataRepository.GetSynergyTeamByCharacter(data.name);
+        var synergyData = DB.SynergyDataRepository.GetSynergyTeamByCharacter(data.name);
         if (synergyData == null)
         {
             return;

@@ -9,7 +9,6 @@ using EvtaRel;
 using EvtaRel.Data;
 using static Melvezo.ToyModule;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;
 using ClientMV.UI;
@@ -22,6 +21,7 @@ using FilterType = ClientMV.UI.FilterType;
 
 namespace ClientMV.DeckEditor
 {
+    using static ClientMV.Data.DB;
     public class DeckEditorSceneModule : Module
     {
         [Injection] private DeckModule deckModule;
@@ -674,7 +674,7 @@ namespace ClientMV.DeckEditor
                 string mailKey = "GRIND_REWARD";
 
                 MailModule mailModule = GameSystem.FindModule<MailModule>();
-                List<MailRewardData> dataList = mailModule.PopRewards(mailKey, defaultPopSize: 1);
+                List<MailRewardData> dataList = mailModule.PopRewards(mailKey, 1);
 
                 new ModalModule.OpenMailRewardCall()
                 {

@@ -277,5 +277,29 @@ namespace ClientMV.UI.DeckEditor
             message.Dispatch();
             SoundModule.PlayUISound(UISound.Click, deckSelectButton.gameObject);
         }
+
+        // 스테이지 덱 목록 중 currentIndex 덱을 보여준다 (StageDeckDetailPopup)
+        public void Initialize(List<DeckData> deckDataList, int currentIndex, bool isDeckEidtor)
+        {
+            this.isDeckEidtor = isDeckEidtor;
+            shareButton.SetActive(false);
+            deckSelectButton.SetActive(false);
+
+            DeckData deckData = deckDataList[currentIndex];
+            SetLeader(deckData.LeaderData.Name, true);
+            for (int i = 0; i < cardViewList.Count; i++)
+            {
+                CardData cardData = i < deckData.CardDataList.Count ? deckData.CardDataList[i] : null;
+                if (cardData == null)
+                {
+                    cardViewList[i].GetCardAnimation().GetFlipEmptySequence(true).Play();
+                }
+                else
+                {
+                    cardViewList[i].Set(cardData, deckData.CardLevelList[i]);
+                }
+            }
+            Open();
+        }
     }
 }
