@@ -170,5 +170,10 @@ namespace ClientMV.DuelScene
 				breakEffect.Play();
 			}
 		}
+
+		// 말풍선/컷신이 가리키는 리더 얼굴의 기준점 (CharacterBox.FacePivot 처럼 그림 아래에 둔다)
+		[SceneObject("./Figure/Image/FacePivot")]
+		[HideInInspector]
+		public Transform FacePivot;
 	}
 }

@@ -1092,5 +1092,8 @@ namespace EvtaRel.Duel {
 				infinityOptions);
 		}
 		#endregion
+
+		// 이벤트 팝업(InstructionEventPopup)의 선택지별 결과 액션 (1, 2, 3)
+		public Dictionary<int, List<IDuelAction>> EventResultActions;
 	}
 }

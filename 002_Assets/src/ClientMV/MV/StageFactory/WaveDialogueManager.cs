@@ -37,7 +37,7 @@ namespace ClientMV.StageFactory
 						isInit.Add(keyValuePair.Key);
 					}
 
-					recipe.Add(new Say 
+					recipe.Add(new ClientMV.Cutscene.Take.Say 
 					{ 
 						Speeches = new List<Speech> 
 						{ 
@@ -76,7 +76,7 @@ namespace ClientMV.StageFactory
 						isInit.Add(keyValuePair.Key);
 					}
 
-					recipe.Add(new Say
+					recipe.Add(new ClientMV.Cutscene.Take.Say
 					{
 						Speeches = new List<Speech>
 						{

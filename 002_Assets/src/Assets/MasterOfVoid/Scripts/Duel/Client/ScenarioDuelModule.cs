@@ -215,5 +215,25 @@ namespace ClientMV
                 }
             }
         }
+
+        // 이벤트 팝업에서 취소: 선택지별 결과 액션을 버린다.
+        public void ClearEventResultAction()
+        {
+            Duel.EventResultActions = null;
+        }
+
+        // 이벤트 팝업에서 고른 선택지(1~3)의 결과 액션을 듀얼에 더한다.
+        public void ExcutionEventResultAction(int index)
+        {
+            var actions = Duel.EventResultActions;
+            Duel.EventResultActions = null;
+            List<IDuelAction> list;
+            if (actions == null || !actions.TryGetValue(index, out list))
+                return;
+            foreach (var action in list)
+            {
+                AddDuelAction(action);
+            }
+        }
     }
 }
