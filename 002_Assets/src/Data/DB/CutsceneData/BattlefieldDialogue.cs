@@ -461,7 +461,7 @@ namespace ClientMV.Cutscene
 		public void ShowCenterCard(bool isOppenent, string cardName, int level = 1, bool showCardText = true)
 		{
 			var player = isOppenent ? duelScene.OpponentPlayerNo : duelScene.MyPlayerNo;
-			var descData = new CardDesc(cardName, -1, level, player);
+			var descData = new CardDesc(cardName, -1, level, player, CardDataRepository.GetCardData(cardName).cost);
 			if (isOppenent)
 			{				
 				new ShowCenterCardFromHandMessage().Set(cca => { cca.Player = player; cca.CardToShow = descData; }).Dispatch();
