@@ -1,0 +1,50 @@
+using Melvezo;
+
+namespace ClientMV.DuelScene
+{
+    /// <summary>
+    /// DuelSceneMainModule 의 전장 보이기/숨기기 (컷신 BattlefieldDialogue, PVE 시작, 인피니티 전환이 부른다):
+    /// 전장(BattlefieldModule)의 슬롯, 양쪽 리더, 덱/사용한 카드 자리를 켜고 끈다.
+    /// </summary>
+    public partial class DuelSceneMainModule
+    {
+        public BattlefieldModule Battlefield
+        {
+            get { return GameSystem.FindModule<BattlefieldModule>(); }
+        }
+
+        /// <summary>
+        /// 전장을 보인다. 캠페인 인트로(SetupCampaign)로 숨겨 둔 전장도 이것으로 나온다.
+        /// </summary>
+        public void ShowBattlefield(CampaignDuelSceneParameter parameter)
+        {
+            var battlefield = Battlefield;
+            battlefield.ShowSlots(false);
+            battlefield.ShowLeader(false, false);
+            battlefield.ShowLeader(true, false);
+            battlefield.ShowLibraryAndUsedZone();
+        }
+
+        /// <summary>
+        /// 전장을 숨긴다: direct 이면 바로, 아니면 천천히.
+        /// </summary>
+        public void HideBattlefield(bool direct = false)
+        {
+            var battlefield = Battlefield;
+            battlefield.HideSlots();
+            battlefield.HideLeader(false);
+            battlefield.HideLeader(true);
+            battlefield.HideLibraryAndUsedZone(direct);
+        }
+
+        public void ShowLibrary()
+        {
+            Battlefield.ShowLibraryAndUsedZone();
+        }
+
+        public void HideLibrary(bool direct)
+        {
+            Battlefield.HideLibraryAndUsedZone(direct);
+        }
+    }
+}
