@@ -3,7 +3,7 @@ using Melvezo;
 namespace ClientMV.DuelScene
 {
     /// <summary>
-    /// DuelSceneMainModule 의 전장 보이기/숨기기 (컷신 BattlefieldDialogue, PVE 시작, 인피니티 전환이 부른다):
+    /// DuelSceneMainModule 의 전장 보이기/숨기기 (손패, 카드 상세 창 포함) (컷신 BattlefieldDialogue, PVE 시작, 인피니티 전환이 부른다):
     /// 전장(BattlefieldModule)의 슬롯, 양쪽 리더, 덱/사용한 카드 자리를 켜고 끈다.
     /// </summary>
     public partial class DuelSceneMainModule
@@ -45,6 +45,24 @@ namespace ClientMV.DuelScene
         public void HideLibrary(bool direct)
         {
             Battlefield.HideLibraryAndUsedZone(direct);
+        }
+
+        /// <summary>
+        /// 내 손패를 숨긴다 (손패 모듈이 HideMyHand 를 받는다).
+        /// </summary>
+        public void HideMyHand()
+        {
+            new HideMyHand().Dispatch();
+        }
+
+        /// <summary>
+        /// 열려 있는 카드 상세 창을 닫는다.
+        /// </summary>
+        public void HideDetailCard()
+        {
+            var detailCard = GameSystem.FindModule<ClientMV.UI.DetailCardModule>();
+            if (detailCard.IsOpen())
+                detailCard.Close();
         }
     }
 }
