@@ -151,6 +151,7 @@ namespace ClientMV
 
 		public class ClearHistory : MessageBase
 		{
+			public bool IsForce;
 		}
 
 		[Injection] private MVSceneLoadModule sceneLoadModule;
@@ -306,6 +307,11 @@ namespace ClientMV
 		[Handler]
 		private void OnHandle(ClearHistory msg)
 		{
+			if (msg.IsForce)
+			{
+				histories.Clear();
+				return;
+			}
 			GetHistory(CurrentState).Clear();
 		}
 

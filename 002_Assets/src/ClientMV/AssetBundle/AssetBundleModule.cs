@@ -262,5 +262,52 @@ namespace ClientMV.AssetBundle
 
 			return bundles[bundleName].AssetBundle.LoadAllAssets<T>();
 		}
+
+		// 추가 번들(고화질 카드)을 다 받았을 때.
+		public class DownloadAdditionalComplete : MessageBase { }
+
+		// 추가로 받을 고화질 카드 번들이 있는지. 에셋 서버 대신, 번들 폴더에 있지만 아직 목록에 없는 고화질 번들을 봅니다.
+		public bool IsAdditionalDownloadAvailable()
+		{
+			return FindAdditionalBundles().Count > 0;
+		}
+
+		// 번들 폴더의 고화질 번들을 목록에 더합니다. 더할 것이 없으면 onFail.
+		public IEnumerator DownloadAdditional(Action onSuccess, Action onFail)
+		{
+			var additional = FindAdditionalBundles();
+			if (additional.Count == 0)
+			{
+				onFail?.Invoke();
+				yield break;
+			}
+
+			foreach (var pair in additional)
+			{
+				bundles[pair.Key] = new BundleEntry { Path = pair.Value };
+				new AssetBundleManager.BundleAvailableMessage { BundleName = pair.Key }.Dispatch();
+			}
+			new DownloadAdditionalComplete().Dispatch();
+			onSuccess?.Invoke();
+		}
+
+		Dictionary<string, string> FindAdditionalBundles()
+		{
+			var found = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			var root = BundleRootPath;
+			if (Directory.Exists(root) == false)
+				return found;
+
+			foreach (var folder in Directory.GetDirectories(root, "*", SearchOption.AllDirectories))
+			{
+				if (Directory.GetFiles(folder).Length == 0)
+					continue;
+
+				var bundleName = folder.Substring(root.Length).TrimStart(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar).Replace(System.IO.Path.DirectorySeparatorChar, '/');
+				if (bundleName.EndsWith(AssetBundleManager.HQCardBundleNameSuffix, StringComparison.OrdinalIgnoreCase) && bundles.ContainsKey(bundleName) == false)
+					found[bundleName] = folder;
+			}
+			return found;
+		}
 	}
 }
