@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 
 namespace Melvezo
@@ -30,6 +31,22 @@ namespace Melvezo
 		public static void ToggleActive(this Component component)
 		{
 			component.gameObject.SetActive(!component.gameObject.activeSelf);
+		}
+
+		/// <summary>
+		/// other 의 (T 에 선언된) 읽고 쓸 수 있는 속성과 필드 값을 component 에 복사합니다.
+		/// </summary>
+		public static T GetCopyOf<T>(this T component, T other) where T : Component
+		{
+			var flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly;
+			foreach (var property in typeof(T).GetProperties(flags))
+			{
+				if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+					property.SetValue(component, property.GetValue(other, null), null);
+			}
+			foreach (var field in typeof(T).GetFields(flags))
+				field.SetValue(component, field.GetValue(other));
+			return component;
 		}
 	}
 }

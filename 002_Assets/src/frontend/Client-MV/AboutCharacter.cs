@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV.AssetBundle;
 using EvtaRel.Data;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using Melvezo;
 using DG.Tweening;
@@ -24,6 +23,7 @@ using ClientMV.Protocol;
 
 namespace ClientMV.Cutscene
 {
+    using static ClientMV.Data.DB;
     public class AboutCharacter : global::ClientMV.UI.BasePopup
     {
         [SceneObject("./")]
@@ -384,7 +384,7 @@ namespace ClientMV.Cutscene
             downloadHqButton.SetActive(assetBundleModule.IsAdditionalDownloadAvailable());
 
             shareButton.SetActive(assetBundleModule.IsHQReady);
-            var shareButtonHelper = shareButton.GetOrAddComponent<ShareButtonHelper>();
+            var shareButtonHelper = shareButton.GetOrAddComponent<ZenviRen.UI.ShareButtonHelper>();
             shareButtonHelper.ImageFileForSharing = delegate (Action<string> onComplete)
             {
                 shareButtonHelper.CaptureFileForSharing(new GameObject[] { turnOffObj1, turnOffObj2, turnOffObj3, downloadHqButton.gameObject, shareButton.gameObject, downloadButton.gameObject }, new GameObject[] { turnOnObj1 }, onComplete);
@@ -693,7 +693,7 @@ namespace ClientMV.Cutscene
         private void SetSynergyIcon(CardData data)
         {
             synergyIconSelector.Set("_Empty");
-            if (data.cardType == CardType.EventCard)
+            if (data.cardType == EvtaRel.Data.CardType.EventCard)
                 return;
 
             var synergyTeam = SynergyDataRepository.GetSynergyTeamByCharacter(data.name);

@@ -10,10 +10,10 @@ using ClientMV.Localization;
 using ClientMV.Data;
 using ClientMV.UI.Modal;
 using ClientMV.ReddotIndicator;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.UI.InfinityMode
 {
+    using static ClientMV.Data.DB;
     public class InfinityModeRewardScrollData : IScrollItemData
     {
         public InfinityStageData StageData;
