@@ -250,8 +250,8 @@ namespace ClientMV.UI.DeckEditor
 
         void SetupUpgrade(CardElement cardElement)
         {
-            var cardExtraPoint = cardElement.Level != Level.Level ? cardElement.Extra : cardElement.Extra + 1;
-            var nextLevelCardCount = cardElement.Level != Level.Level ? cardElement.NextLevelUpCount : cardElement.NextLevelUpCount + 1;
+            var cardExtraPoint = cardElement.Level != 1 ? cardElement.Extra : cardElement.Extra + 1;
+            var nextLevelCardCount = cardElement.Level != 1 ? cardElement.NextLevelUpCount : cardElement.NextLevelUpCount + 1;
             var isMaxNextCardExtra = cardExtraPoint >= nextLevelCardCount;
 
             if (nextLevelCardCount > 1)
