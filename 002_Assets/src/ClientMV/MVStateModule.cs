@@ -345,5 +345,19 @@ namespace ClientMV
 				new StateSwitchComplete { State = state }.Dispatch();
 			});
 		}
+
+		/// <summary> 스페셜 미션 도입 만화(SceneName)를 만화 장면으로 보여 줍니다. 다 보면 NextAction </summary>
+		public class SwitchToSpecialMissionIntro : MessageBase
+		{
+			public string SceneName;
+			public Action NextAction;
+			public int StageID;
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToSpecialMissionIntro msg)
+		{
+			new SwitchToCampaignComics { SceneName = msg.SceneName, ComicsStageID = msg.StageID, NextAction = msg.NextAction }.Dispatch();
+		}
 	}
 }
