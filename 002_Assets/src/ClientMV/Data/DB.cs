@@ -56,6 +56,7 @@ namespace ClientMV.Data
 			CreateMissionTargetDataRepository();
 			CreateNameRegexDataRepository();
 			CreateOriginalStoryDataManager();
+			CreateOperationDataManager();
 			CreatePVPBattleRuleLaboratoryDataRepository();
 			CreatePVPMainRuleLaboratoryDataRepository();
 			CreateRandomBoxDataRepository();
@@ -135,5 +136,6 @@ namespace ClientMV.Data
 		static partial void CreateTutorialDataRepository();
 		static partial void CreateTurnTime();
 		static partial void CreateQuickExitButtonOptionRepository();
+		static partial void CreateOperationDataManager();
 	}
 }

@@ -230,5 +230,13 @@ namespace ClientMV.Sound
                 return MusicLane.Right;
             return MusicLane.Center;
         }
+
+        public static PlaySoundResult PlaySoundGroup(string groupName, float volumePercentage, float pitch, float delay)
+        {
+            var result = MasterAudio.PlaySound(groupName, volumePercentage, pitch, delay);
+            if (IsDebugging)
+                Debug.LogFormat("[Sound] {0} : {1}", groupName, result.SoundPlayed ? "played" : "not played");
+            return result;
+        }
     }
 }

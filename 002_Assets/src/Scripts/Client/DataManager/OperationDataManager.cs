@@ -1,3 +1,6 @@
+using StoryModule = ClientMV.StoryModule;
+using StoryHistoryModule = ClientMV.StoryHistoryModule;
+using ClientMV.Data;
 using ClientMV.Protocol;
 using EvtaRel;
 using EvtaRel.Duel;
@@ -11,6 +14,7 @@ using System.Collections.Generic;
 using DrasaBex;
 using UnityEngine;
 using System.Linq;
+using DuelType = EvtaRel.Duel.DuelType;
 
 public class OperationData : StageDataBase
 {

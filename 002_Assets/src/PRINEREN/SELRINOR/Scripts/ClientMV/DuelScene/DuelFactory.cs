@@ -2,7 +2,6 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.AI;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DeckEditor;
 using ClientMV.Protocol;
 using ClientMV.Cutscene;
@@ -19,6 +18,9 @@ using UnityEngine;
 using DuelType = EvtaRel.Duel.DuelType;
 namespace ClientMV.DuelScene
 {
+    using static ClientMV.Data.DB;
+    using Leader = EvtaRel.Duel.Leader;
+    using DeckType = ClientMV.DeckEditor.DeckType;
     public static class DuelFactory
     {
         static Action OnLose;

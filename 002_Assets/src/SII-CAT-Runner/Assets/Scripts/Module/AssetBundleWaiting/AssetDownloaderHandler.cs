@@ -57,6 +57,16 @@ namespace ClientMV
 
             currentActivity.Call("CallNativeDownloadAssetBundle", webPath, localPath, downloadFiles, message.TotalSize);
         }
+#else
+        // no native notification channel off Android
+        public void PrepareNotificationString()
+        {
+        }
+
+        public void AddAssetDownloadTask(AddAssetDownloadTask message)
+        {
+            StartCoroutine(DownloadForWindow(message));
+        }
 #endif
 
         IEnumerator DownloadForWindow(AddAssetDownloadTask message)

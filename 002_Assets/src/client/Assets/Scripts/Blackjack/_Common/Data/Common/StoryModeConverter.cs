@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using EvtaRel.Duel;
 using Melvezo;
@@ -9,6 +8,7 @@ using Duel = EvtaRel.Duel;
 
 namespace ClientMV
 {
+    using static ClientMV.Data.DB;
     public static class StoryModeConverter
     {
         public enum StageMode

@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	public class OperationDuelSceneParameter : DuelSceneParameter
 	{
 		[JsonConstructor]
