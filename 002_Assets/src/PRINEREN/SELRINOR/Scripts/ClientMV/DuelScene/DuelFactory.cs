@@ -19,7 +19,6 @@ using DuelType = EvtaRel.Duel.DuelType;
 namespace ClientMV.DuelScene
 {
     using static ClientMV.Data.DB;
-    using Leader = EvtaRel.Duel.Leader;
     using DeckType = ClientMV.DeckEditor.DeckType;
     public static class DuelFactory
     {
