@@ -5,7 +5,7 @@ namespace ClientMV.DuelScene
 {
     public static class AIModeExtMethod
     {
-        public static AIMode ConvertConfigModeString(string aiMode)
+        public static AIMode ConvertConfigModeString(this string aiMode)
         {
             if(aiMode.IsNullOrEmpty())
                 return AIMode.Default;

@@ -153,5 +153,10 @@ namespace ClientMV.UI.DeckEditor
 
             ClientMV.Sound.SoundModule.PlayUISound(ClientMV.Sound.UISound.Click, cardButton.gameObject);
         }
+
+        public void PlayCardScaleUp()
+        {
+            PlayCardScaleUp(0f);
+        }
     }
 }
