@@ -100,11 +100,11 @@ namespace ClientMV.DuelScene
             DB.CommonConstants.TryGetValue("InitialResourceDefault", out initialResouceDefault);        
 
             var leaderData1 = DB.LeaderDataRepository.Find(playerADeckInfo.LeaderCard);
-            Leader leader1 = DB.LeaderDataRepository.CreateLogicLeader(playerADeckInfo.LeaderCard, leaderData1.DefaultHp, leaderData1.LeaderSkillUsable, null);
+            EvtaRel.Duel.Leader leader1 = DB.LeaderDataRepository.CreateLogicLeader(playerADeckInfo.LeaderCard, leaderData1.DefaultHp, leaderData1.LeaderSkillUsable, null);
             var player1Hp = duelType.IsBlitzMode() ? DuelParameterFactory.GetBlitzPlayerHp(leaderHpDefault, roomInfo.playerA.userLevel) : DuelParameterFactory.GetPlayerHp(leaderHpDefault, roomInfo.playerA.userLevel, leader1.DefaultLeaderHp);
 
             var leaderData2 = DB.LeaderDataRepository.Find(playerBDeckInfo.LeaderCard);
-            Leader leader2 = DB.LeaderDataRepository.CreateLogicLeader(playerBDeckInfo.LeaderCard, leaderData2.DefaultHp, leaderData2.LeaderSkillUsable, null);
+            EvtaRel.Duel.Leader leader2 = DB.LeaderDataRepository.CreateLogicLeader(playerBDeckInfo.LeaderCard, leaderData2.DefaultHp, leaderData2.LeaderSkillUsable, null);
             var player2Hp = duelType.IsBlitzMode() ? DuelParameterFactory.GetBlitzPlayerHp(leaderHpDefault, roomInfo.playerB.userLevel) : DuelParameterFactory.GetPlayerHp(leaderHpDefault, roomInfo.playerB.userLevel, leader2.DefaultLeaderHp);
 
             AIMode AI1Mode = AIMode.Disable;
@@ -191,8 +191,8 @@ namespace ClientMV.DuelScene
 
         static void CreateScriptedDuel(DuelType duelType, StageDataBase stageData)
         {
-            Leader myLeader;
-            Leader opponentLeader;
+            EvtaRel.Duel.Leader myLeader;
+            EvtaRel.Duel.Leader opponentLeader;
             string myPlayerName;
             DeckInfo myDeck;
             DeckInfo opponentDeck;
@@ -374,7 +374,7 @@ namespace ClientMV.DuelScene
             }
 
             PlayerNo myPlayerNo;
-            Leader[] playersLeader;
+            EvtaRel.Duel.Leader[] playersLeader;
             int[] playerHP;
             int[] playerOrdinalNumber;
             DeckInfo[] playersDeck;
@@ -464,14 +464,14 @@ namespace ClientMV.DuelScene
             var myDeck = roomInfo.playerA.userId == userId ? roomInfo.playerA.deckInfo : roomInfo.playerB.deckInfo;
             var opponentDeck = roomInfo.playerA.userId == userId ? roomInfo.playerB.deckInfo : roomInfo.playerA.deckInfo;
 
-            Leader myLeader = duel.UserPlayer.Leader;
-            Leader opponentLeader = duel.OpponentPlayer.Leader;
+            EvtaRel.Duel.Leader myLeader = duel.UserPlayer.Leader;
+            EvtaRel.Duel.Leader opponentLeader = duel.OpponentPlayer.Leader;
             int myMaxHP = duel.UserPlayer.MaxHp;
             int myHP = duel.UserPlayer.HP;
             int opponentMaxHP = duel.OpponentPlayer.MaxHp;
             int opponentHP = duel.OpponentPlayer.HP;
 
-            Leader[] playersLeader;
+            EvtaRel.Duel.Leader[] playersLeader;
             int[] playerHP;
             int[] playerMaxHP;
             int[] playerOrdinalNumber;
@@ -932,7 +932,7 @@ namespace ClientMV.DuelScene
             var myLeader = DB.LeaderDataRepository.CreateLogicLeader(myDeck.LeaderCard, myLeaderData.DefaultHp, myLeaderData.LeaderSkillUsable);
             var player1Hp = DuelParameterFactory.GetPlayerHp(leaderHpDefault, userLevelModel.Level, myLeader.DefaultLeaderHp);
 
-            Leader opponentLeader = null;
+            EvtaRel.Duel.Leader opponentLeader = null;
             DeckInfo opponentDeck = null;
             int player2Hp;
             if (stageId == JoinBattleLineModule.TUTORIAL_AI_PRACTICE_ID)
