@@ -339,5 +339,10 @@ namespace ClientMV
 				new StateSwitchComplete { State = state }.Dispatch();
 			});
 		}
+
+		/// <summary> 서버 대전(PvP)을 시작합니다. SwitchToDuel 과 같이 처리됩니다 </summary>
+		public class SwitchToPvP : SwitchToDuel
+		{
+		}
 	}
 }
