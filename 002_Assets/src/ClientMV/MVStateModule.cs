@@ -359,5 +359,10 @@ namespace ClientMV
 		{
 			new SwitchToCampaignComics { SceneName = msg.SceneName, ComicsStageID = msg.StageID, NextAction = msg.NextAction }.Dispatch();
 		}
+
+		/// <summary> 서버 대전(PvP)을 시작합니다. SwitchToDuel 과 같이 처리됩니다 </summary>
+		public class SwitchToPvP : SwitchToDuel
+		{
+		}
 	}
 }
