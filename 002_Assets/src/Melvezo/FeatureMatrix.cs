@@ -75,5 +75,11 @@ namespace Melvezo
 					break;
 			}
 		}
+
+		// 다른 판의 이름: 기능 상태 (Open = Enable)
+		public static class Value
+		{
+			public const FeatureOption Open = FeatureOption.Enable;
+		}
 	}
 }

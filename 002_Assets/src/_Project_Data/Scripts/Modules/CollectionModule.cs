@@ -1,14 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
 using ZenviRen.Data;
-using ZenviRen.Data.DB;
-using ZenviRen.Protocol;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.Protocol;
 using UnityEngine;
 using Melvezo;
 using Enumerable = System.Linq.Enumerable;
 
 namespace ZenviRen
 {
+    using static ClientMV.Data.DB;
     public class CollectionModule : Module
     {
         [Injection]

@@ -421,5 +421,15 @@ namespace ClientMV
                 this.LevelExp = null;
             }
         }
+
+        // Guild_State 의 칸 (ClientMV.UI.Guild.GuildReddotState 와 같은 순서): 0 = 카드 지원, 1 = 가입 신청, 2 = 가입, 3 = 채팅, 4 = 카드 요청 충전
+        public enum GuildStateType
+        {
+            GuildDonateCard = 0,
+            GuildJoinRequest = 1,
+            GuildJoin = 2,
+            GuildChat = 3,
+            GuildDonateCard_Recharge = 4,
+        }
     }
 }

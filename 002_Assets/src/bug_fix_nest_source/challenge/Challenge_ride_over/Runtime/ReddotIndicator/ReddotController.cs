@@ -1,20 +1,17 @@
 using System;
 using System.Linq;
 using Melvezo;
-using Melvezo.Helper;
 using DrasaBex;
 using UnityEngine;
 using ZenviRen.Data;
-using ZenviRen.Data.DB;
-using ZenviRen.DebugManager;
-using ZenviRen.UI.MainMenu;
-using SELRINOR.Common.DB.JSON;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.ReddotIndicator;
 using SELRINOR.Network;
-using SELRINOR.Network.ServerData;
-using SELRINOR.Network.ServerData.DB;
 
 namespace ZenviRen.ReddotIndicator
 {
+    using static ClientMV.Data.DB;
     class ReddotController : Module
     {	
         [Injection] private PlayerPrefsModule playerPrefsModule;
