@@ -230,5 +230,13 @@ namespace ClientMV.Sound
                 return MusicLane.Right;
             return MusicLane.Center;
         }
+
+        /// <summary>
+        /// 플레이리스트를 처음부터 재생합니다. 페이드 시간(fadeTime)은 이 재생에만 쓰입니다 (Master Audio 대역은 페이드 없이 바꿉니다).
+        /// </summary>
+        public static void PlayPlaylistWithFadeOverride(Playlist playlist, float fadeTime)
+        {
+            PlayPlaylist(ConvertPlaylistEnum(playlist), true);
+        }
     }
 }

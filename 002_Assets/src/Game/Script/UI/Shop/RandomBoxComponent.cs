@@ -3,6 +3,7 @@ using ClientMV.Localization;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
+using ShareButtonHelper = ZenviRen.UI.ShareButtonHelper;
 
 namespace ClientMV.UI.Shop
 {
