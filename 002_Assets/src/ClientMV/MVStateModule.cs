@@ -36,6 +36,7 @@ namespace ClientMV
 			Guild,
 			Duel,
 			Matching,
+			EventQuest,
 		}
 
 		public class SwitchToState : MessageBase
@@ -338,6 +339,21 @@ namespace ClientMV
 				onSwitched?.Invoke();
 				new StateSwitchComplete { State = state }.Dispatch();
 			});
+		}
+
+		/// <summary> 이벤트 퀘스트 화면을 엽니다: 이벤트 퀘스트 상태(장면)로 바꾸고, 장면의 모듈이 EventQuestToShow 의 이벤트(소식의 LinkTarget 이 퀘스트 그룹)를 보여 줍니다 </summary>
+		public class SwitchToEventQuest : MessageBase
+		{
+			public ClientMV.Protocol.EventNewsItem Event;
+		}
+
+		public SwitchToEventQuest EventQuestToShow { get; private set; }
+
+		[Handler]
+		private void OnHandle(SwitchToEventQuest msg)
+		{
+			EventQuestToShow = msg;
+			Switch(State.EventQuest);
 		}
 	}
 }
