@@ -6,16 +6,18 @@ using Melvezo;
 using IxmeZa;
 using SELRINOR.Network;
 using ZenviRen.Data;
-using ZenviRen.Data.DB;
-using ZenviRen.DeckEditor;
-using ZenviRen.Data.DB;
-using ZenviRen.Protocol;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.Protocol;
 using ZenviRen.ReddotIndicator;
 using ZenviRen.UI;
-using ZenviRen.UI.DeckEditor;
-using ZenviRen.UI.Modal;
+using ClientMV.UI.DeckEditor;
+using SortType = ClientMV.UI.SortType;
+using ClientMV.ReddotIndicator;
+using ClientMV.UI.Modal;
 
 namespace ZenviRen {
+	using static ClientMV.Data.DB;
 	public class CardCollectionsModule : Module {
 		[Injection]
 		ServerDataModule serverData;
