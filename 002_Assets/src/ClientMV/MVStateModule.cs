@@ -9,7 +9,7 @@ namespace ClientMV
 	/// 화면 상태 모듈. 상태를 바꾸면 그 상태의 장면("상태이름" + "Scene")을 불러오고, 다 불러오면 StateSwitchComplete 를 보냅니다.
 	/// 상태 안에서 연 화면(팝업, 스크롤 위치)은 AddHistory 로 남겨 두었다가 그 상태로 돌아오면 다시 엽니다.
 	/// </summary>
-	public class MVStateModule : Module
+	public partial class MVStateModule : Module
 	{
 		public enum State
 		{
@@ -37,6 +37,11 @@ namespace ClientMV
 			Duel,
 			Matching,
 			EventQuest,
+			DuelResult,
+			RankResult,
+			SakaarArenaResult,
+			BlitzResult,
+			Roguelike,
 		}
 
 		public class SwitchToState : MessageBase

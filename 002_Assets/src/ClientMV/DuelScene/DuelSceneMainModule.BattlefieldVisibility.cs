@@ -64,5 +64,35 @@ namespace ClientMV.DuelScene
             if (detailCard.IsOpen())
                 detailCard.Close();
         }
+
+        /// <summary>
+        /// 상대 손패(OpponentPlayerHandModule 의 Root/OpponentPlayerHandLayer/OpponentPlayerHand)를 보이거나 숨긴다.
+        /// </summary>
+        public void ShowOpponentHand()
+        {
+            SetOpponentHandActive(true);
+        }
+
+        public void HideOpponentHand()
+        {
+            SetOpponentHandActive(false);
+        }
+
+        private static void SetOpponentHandActive(bool active)
+        {
+            var hand = GameObjectEx.SearchByPath("Root/OpponentPlayerHandLayer/OpponentPlayerHand");
+            if (hand != null)
+                hand.SetActive(active);
+        }
+
+        /// <summary>
+        /// 리더가 바뀐 뒤 리더 정보 버튼을 보인다 (장면에는 ShowMyLeaderInfoButton 하나뿐이다).
+        /// </summary>
+        public void ShowLeaderInfoButton(bool isOpponent)
+        {
+            var button = ShowMyLeaderInfoButton;
+            if (button != null)
+                button.SetActive(true);
+        }
     }
 }
