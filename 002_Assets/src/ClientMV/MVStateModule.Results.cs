@@ -2,6 +2,7 @@ using System;
 using ClientMV.Data;
 using ClientMV.DuelScene;
 using ClientMV.UI.DuelResult;
+using EvtaRel;
 using EvtaRel.Duel;
 using Melvezo;
 using static ClientMV.UI.PVP.ResultView;
