@@ -65,7 +65,7 @@ namespace ClientMV.UI.DeckEditor
 
 				if(filterData != null)
 				{
-					bool isAtkHpSelected = (filterData.CardType & (byte)CardType.Attack) > 0 || (filterData.CardType & (byte)CardType.Defence) > 0;
+					bool isAtkHpSelected = (filterData.CardType & (1 << (int)CardType.MeleeCharacterCard)) > 0 || (filterData.CardType & (1 << (int)CardType.RangeCharacterCard)) > 0;
 
 					if(isAtkHpSelected == false)
 					{
