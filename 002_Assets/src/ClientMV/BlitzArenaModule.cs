@@ -268,6 +268,11 @@ namespace ClientMV
                                                     result => Trace.Error("ReceiveRewardAsync is Failed: " + result.msg));
         }
 
+        public bool IsRunningSeason()
+        {
+            return IsRunningSeason(true);
+        }
+
         public bool IsRunningSeason(bool showMessage)
         {
             var isAvailable = IsAvailableTime() && lastSeason.phase == SeasonPhase.Running;

@@ -106,6 +106,20 @@ namespace ClientMV
 			return IsAvailableArena();
 		}
 
+		/// <summary> 다음 도전 대전을 시작합니다: 프로토콜에 상대 찾기 호출이 없어, 시즌이 진행 중이면 상대를 고르는 도전 준비 화면으로 갑니다 </summary>
+		public class StartDuelCall : MessageBase
+		{
+		}
+
+		[Handler]
+		void OnHandle(StartDuelCall msg)
+		{
+			if (IsAvailableArena())
+			{
+				new MVStateModule.SwitchToState(MVStateModule.State.ArenaPreparation).Dispatch();
+			}
+		}
+
 		/// <summary> 프로토콜에 시즌 읽기 호출이 없어, 모듈이 가진 시즌과 일정으로 바로 답합니다 </summary>
 		public void ReadSeasonInfo(Action<PVPSeason, ScheduleRow> success)
 		{

@@ -29,6 +29,10 @@ namespace ClientMV
 			public string MyLeaderName;
 			/// <summary> 결과 다음에 볼 만화 장면 (없으면 null) </summary>
 			public string SceneName;
+			public string OpponentName;
+			public int OpponentLevel;
+			public DeckInfo OpponentDeckInfo;
+			public DuelResultUI.BlitzChallengeResultData BlitzChallengeResultData;
 		}
 
 		/// <summary> 랭킹 대전의 결과 화면 </summary>
@@ -64,6 +68,12 @@ namespace ClientMV
 			public bool IsReset;
 		}
 
+		/// <summary> 원작 스토리 스테이지의 도입 만화를 보여 줍니다 </summary>
+		public class SwitchToOriginalComics : MessageBase
+		{
+			public OriginalStoryStageData StageData;
+		}
+
 		/// <summary> 마지막으로 보낸 결과. 결과 장면이 이것을 보여 줍니다 </summary>
 		public MessageBase ResultToShow { get; private set; }
 
@@ -88,6 +98,16 @@ namespace ClientMV
 		{
 			ResultToShow = msg;
 			Switch(State.SakaarArenaResult);
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToOriginalComics msg)
+		{
+			new SwitchToCampaignComics
+			{
+				SceneName = msg.StageData.Comics,
+				ComicsStageID = msg.StageData.ID
+			}.Dispatch();
 		}
 
 		[Handler]

@@ -80,6 +80,14 @@ namespace ClientMV
 		public class SwitchToSpecialMission : MessageBase
 		{
 			public int? StageId;
+			public bool isOpenPopup;
+		}
+
+		/// <summary> 작전(Trial) 화면으로 바꿉니다. isOpenPopup 이면 StageId 스테이지의 창을 엽니다 </summary>
+		public class SwitchToOperation : MessageBase
+		{
+			public int? StageId;
+			public bool isOpenPopup;
 		}
 
 		/// <summary> 만화 장면(SceneName)을 보여 줍니다. 다 보면 NextAction (없으면 월드맵) </summary>
@@ -240,6 +248,12 @@ namespace ClientMV
 		private void OnHandle(SwitchToSpecialMission msg)
 		{
 			Switch(State.SpecialMission);
+		}
+
+		[Handler]
+		private void OnHandle(SwitchToOperation msg)
+		{
+			Switch(State.Operation);
 		}
 
 		[Handler]

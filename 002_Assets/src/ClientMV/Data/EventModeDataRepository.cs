@@ -109,6 +109,19 @@ namespace ClientMV.Data
             return lastStageId;
         }
 
+        // 같은 스테이지 그룹에서 stageID 다음 스테이지 ID (마지막이면 0)
+        public int GetNextStageId(int stageID)
+        {
+            var current = GetStageData(stageID);
+            int nextStageId = 0;
+            foreach (var stageData in stageDataTable.Values)
+            {
+                if (stageData.StageGroupId == current.StageGroupId && stageData.ID > stageID && (nextStageId == 0 || stageData.ID < nextStageId))
+                    nextStageId = stageData.ID;
+            }
+            return nextStageId;
+        }
+
         public List<int> GetAllStageIdList()
         {
             return new List<int>(stageDataTable.Keys);

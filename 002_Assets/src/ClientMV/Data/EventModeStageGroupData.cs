@@ -22,5 +22,11 @@ namespace ClientMV.Data
                 return false;
             return AvailableDayOfWeekSet.Contains(utcNow.DayOfWeek);
         }
+
+        // 요일 이벤트: 모든 요일에 열리지는 않는 묶음
+        public bool IsDailyEvent()
+        {
+            return AvailableDayOfWeekSet.Count < 7;
+        }
     }
 }

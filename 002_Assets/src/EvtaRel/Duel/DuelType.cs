@@ -25,5 +25,8 @@ namespace EvtaRel.Duel
     ,LabArena
     ,Elimination
     ,RankingArena
+    ,BlitzArena
+    ,SakaarArena
+    ,BlitzChallenge
   }
 }

@@ -76,7 +76,7 @@ namespace ClientMV.UI {
     }
 
     public override void OnRegistered() {
-      if (isWin && GetDuelType() == DuelType.CampaignStage && stageData.ID == CampaignStageDataManager.GetLastStageID()) {
+      if (isWin && GetDuelType() == DuelType.CampaignStage && stageData.ID == DB.CampaignStageDataManager.GetLastStageID()) {
         if (dsParam is CampaignDuelSceneParameter && ((CampaignDuelSceneParameter)dsParam).NeverClearedBefore) {
           new OpenYoutubePlayerPopup() {
             Name = "credits",
@@ -311,7 +311,7 @@ namespace ClientMV.UI {
           break;
         case DuelType.OriginalStory:
           var eventModeStageData = (EventModeStageData)stageData;
-          var eventModeStageGroupData = EventModeDataRepository.GetStageGroupData(eventModeStageData.StageGroupId);
+          var eventModeStageGroupData = DB.EventModeDataRepository.GetStageGroupData(eventModeStageData.StageGroupId);
           new MVStateModule.SwitchToEventMode() {
             StageGroupId = eventModeStageData.StageGroupId,
             IsDailyEvent = eventModeStageGroupData.IsDailyEvent(),
@@ -364,8 +364,8 @@ namespace ClientMV.UI {
           DuelFactory.CreateDuel(JoinBattleLineModule.TUTORIAL_AI_PRACTICE_ID);
           break;
         case DuelType.SpecialMission:
-          var difficulty = SpecialMissionDataManager.GetStageDifficultyByID(stageData.ID);
-          var isOpenPopup = stageData.ID != SpecialMissionDataManager.GetLastStageID(difficulty);
+          var difficulty = DB.SpecialMissionDataManager.GetStageDifficultyByID(stageData.ID);
+          var isOpenPopup = stageData.ID != DB.SpecialMissionDataManager.GetLastStageID(difficulty);
           new MVStateModule.SwitchToSpecialMission() {
             StageId = stageData.ID + 1,
             isOpenPopup = isOpenPopup,
@@ -383,10 +383,10 @@ namespace ClientMV.UI {
           break;
         case DuelType.OriginalStory:
           var eventModeStageData = (EventModeStageData)stageData;
-          var eventModeStageGroupData = EventModeDataRepository.GetStageGroupData(eventModeStageData.StageGroupId);
+          var eventModeStageGroupData = DB.EventModeDataRepository.GetStageGroupData(eventModeStageData.StageGroupId);
           int? nextStageID = null;
-          if (eventModeStageData.ID != EventModeDataRepository.GetLastStageId(eventModeStageData.StageGroupId)) {
-            nextStageID = EventModeDataRepository.GetNextStageId(stageData.ID);
+          if (eventModeStageData.ID != DB.EventModeDataRepository.GetLastStageId(eventModeStageData.StageGroupId)) {
+            nextStageID = DB.EventModeDataRepository.GetNextStageId(stageData.ID);
           }
           new MVStateModule.SwitchToEventMode() {
             StageGroupId = eventModeStageData.StageGroupId,
@@ -444,7 +444,7 @@ namespace ClientMV.UI {
           break;
         case DuelType.OriginalStory:
           var eventModeStageData = (EventModeStageData)stageData;
-          var eventModeStageGroupData = EventModeDataRepository.GetStageGroupData(eventModeStageData.StageGroupId);
+          var eventModeStageGroupData = DB.EventModeDataRepository.GetStageGroupData(eventModeStageData.StageGroupId);
           new MVStateModule.SwitchToEventMode() {
             StageGroupId = eventModeStageData.StageGroupId,
             OpenPopupStageId = stageData.ID,
@@ -543,7 +543,7 @@ namespace ClientMV.UI {
           break;
         case DuelType.OriginalStory: {
             var eventModeStageData = (EventModeStageData)stageData;
-            var eventModeStageGroupData = EventModeDataRepository.GetStageGroupData(eventModeStageData.StageGroupId);
+            var eventModeStageGroupData = DB.EventModeDataRepository.GetStageGroupData(eventModeStageData.StageGroupId);
             bool isDailyEvent = eventModeStageGroupData.IsDailyEvent();
             new UIHistoryModule.PushHistory() {
               Name = isDailyEvent ? "DailyStage" : "EventMode",
@@ -652,7 +652,7 @@ namespace ClientMV.UI {
         }
       }
 
-      if (isWin && GetDuelType() == DuelType.CampaignStage && CampaignStageDataManager.ContainsStageData(stageData.ID)) {
+      if (isWin && GetDuelType() == DuelType.CampaignStage && DB.CampaignStageDataManager.ContainsStageData(stageData.ID)) {
         new OpenRatingMessage().Dispatch();
       }
     }

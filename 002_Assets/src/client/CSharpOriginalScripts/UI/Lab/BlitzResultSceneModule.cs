@@ -19,6 +19,8 @@ using ClientMV.DuelScene;
 namespace ClientMV.UI.Lab
 {
     using static ClientMV.Data.DB;
+    using DuelType = EvtaRel.Duel.DuelType;
+    using BlitzArenaData = ClientMV.Data.BlitzArenaData;
     class BlitzResultSceneModule : Module
     {
         [Injection] private BlitzDuelRankingManagerModule pvpManager;
