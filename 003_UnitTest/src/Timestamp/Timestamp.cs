@@ -52,6 +52,11 @@ namespace DrasaBex
             return new Timestamp((Int64)dateTime.Subtract(ZeroUTC).TotalSeconds - timezone.TotalSeconds);
         }
 
+        public DateTime ToDateTime()
+        {
+            return ToDateTime(DefaultTimezone);
+        }
+
         public DateTime ToDateTime(Timezone timezone)
         {
             return ZeroUTC.AddSeconds(this.RawValue + timezone.TotalSeconds);

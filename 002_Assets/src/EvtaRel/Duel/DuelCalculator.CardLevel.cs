@@ -28,6 +28,22 @@ namespace EvtaRel.Duel
 			return AddStatRatio(hp + GetLevelEnhance(rarity, level, enhanceTable), aIPenaltyAddStatRatio);
 		}
 
+		/// <summary>
+		/// 리더 스킬 보정을 받는 레벨의 공격력. 리더 스킬의 종류는 None(보정 없음)뿐이다.
+		/// </summary>
+		public static int GetCharacterAttackByLevel(int attack, Dictionary<CardRarity, List<int>> enhanceTable, int level, CardRarity rarity, LeaderSkillType leaderSkillType)
+		{
+			return GetCharacterAttackByLevel(attack, enhanceTable, level, rarity);
+		}
+
+		/// <summary>
+		/// 리더 스킬 보정을 받는 레벨의 체력. 리더 스킬의 종류는 None(보정 없음)뿐이다.
+		/// </summary>
+		public static int GetCharacterHpByLevel(int hp, Dictionary<CardRarity, List<int>> enhanceTable, int level, CardRarity rarity, LeaderSkillType leaderSkillType)
+		{
+			return GetCharacterHpByLevel(hp, enhanceTable, level, rarity);
+		}
+
 		private static int GetLevelEnhance(CardRarity rarity, int level, Dictionary<CardRarity, List<int>> enhanceTable)
 		{
 			List<int> table;

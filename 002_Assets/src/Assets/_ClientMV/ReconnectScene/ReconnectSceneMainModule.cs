@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Melvezo;
-using static ClientMV.Data.DB;
 using ClientMV.Presentation;
 using ClientMV.UI.Modal;
 using static ClientMV.MVStateModule;
@@ -17,6 +16,7 @@ using DrasaBex;
 
 namespace ClientMV
 {
+	using static ClientMV.Data.DB;
 	internal class ReconnectSceneMainModule : Module
 	{
 		bool abort;

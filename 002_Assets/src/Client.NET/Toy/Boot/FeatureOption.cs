@@ -12,6 +12,7 @@ namespace Melvezo
         Hide,
         None,
         On = Enable,
+        Off = Disable,
         // the debug feature's names in the tutorial module: Type1 shows the debug menu over the tutorial, Type2 shows it inert, Invisible hides it
         Invisible = Hide,
         Type1 = Enable,

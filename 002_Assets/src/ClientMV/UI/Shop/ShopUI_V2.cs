@@ -127,7 +127,7 @@ namespace ClientMV.UI.Shop
 
 			scrollRect.content.ClearChildren();
 
-			new ShopSceneModule.InitGroup().Dispatch(null);
+			new ShopSceneModule.InitShopScene().Dispatch(null);
 		}
 
 		[Handler]

@@ -10,6 +10,7 @@ using ClientMV.Localization;
 
 namespace ClientMV.UI.DeckEditor
 {
+	using static ClientMV.Data.DB;
 	public class BinderCardSlot : DeckEditorCardSlot
 	{
 		override public SlotType Type { get { return SlotType.Binder; } }

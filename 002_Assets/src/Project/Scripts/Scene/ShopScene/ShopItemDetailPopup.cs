@@ -20,6 +20,7 @@ namespace ClientMV.UI.Shop
 {
     using static ClientMV.Data.DB;
     using CardType = EvtaRel.Data.CardType;
+    using FeatureState = Melvezo.FeatureOption;
     public class ShopItemDetailPopup : BasePopup
     {
         [SceneObject("./")]

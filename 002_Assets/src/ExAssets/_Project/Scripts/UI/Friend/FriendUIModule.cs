@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using ClientMV.DuelScene;
 using ClientMV.Protocol;
 using ClientMV.ReddotIndicator;
@@ -19,6 +18,7 @@ using Random = UnityEngine.Random;
 
 namespace ClientMV.UI.Friend
 {
+    using static ClientMV.Data.DB;
     public class FriendUIModule : Module
     {
         public class RequestFriendList : MessageBase { public FriendListType FriendListType; }
@@ -256,7 +256,7 @@ namespace ClientMV.UI.Friend
                         }
                     }
 
-                    if (Melvezo.FeatureMatrix.Get("ScenarioAiPractice") == "Off")
+                    if (Melvezo.FeatureMatrix.Get("ScenarioAiPractice") == FeatureOption.Off)
                     {
                         bool overTierFour = false;
                         if (playerPrefsModule != null && playerPrefsModule.PlayerPrefsReady() &&

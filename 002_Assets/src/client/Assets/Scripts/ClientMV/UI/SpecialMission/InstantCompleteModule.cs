@@ -9,6 +9,7 @@ namespace ClientMV.UI.SpecialMission
     using System;
     using EvtaRel;
     using EvtaRel.Duel;
+    using DuelType = EvtaRel.Duel.DuelType;
     using ClientMV.Data;
     using static ClientMV.Data.DB;
     using ClientMV.DuelScene;
@@ -32,9 +33,9 @@ namespace ClientMV.UI.SpecialMission
         private void Handler(InstantCompleteModule.UseInstantTicket msg)
         {
             int stageID = msg.StageID;
-            storyModule.UseInstantTicket(DuelType.SpecialMission, SpecialMissionDataManager.GetStageDifficultyByID(stageID), stageID, msg.Count, () =>
+            storyModule.UseInstantTicket(DuelType.SpecialMission, DB.SpecialMissionDataManager.GetStageDifficultyByID(stageID), stageID, msg.Count, () =>
             {
-                SpecialMissionData missionData = SpecialMissionDataManager.MissionDataTable[stageID];
+                SpecialMissionData missionData = DB.SpecialMissionDataManager.MissionDataTable[stageID];
                 DuelSceneEndModule.DuelEndMessage msg_ = new DuelSceneEndModule.DuelEndMessage()
                 {
                     DuelType = DuelType.SpecialMission,

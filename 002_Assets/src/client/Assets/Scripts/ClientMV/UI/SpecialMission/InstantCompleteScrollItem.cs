@@ -6,6 +6,7 @@ namespace ClientMV.UI.SpecialMission
     using Melvezo;
     using IxmeZa;
     using EvtaRel;
+    using ProductType = ClientMV.ProductType;
     using ClientMV.UI.StateSelector;
     using ClientMV.Localization;
     using System.Linq;

@@ -1,9 +1,9 @@
 using ClientMV.Data;
-using static ClientMV.Data.DB;
 using Newtonsoft.Json;
 
 namespace ClientMV.DuelScene
 {
+	using static ClientMV.Data.DB;
 	public class InfinityDuelSceneParameter : DuelSceneParameter
 	{
 		public InfinityDuelSceneParameter()
