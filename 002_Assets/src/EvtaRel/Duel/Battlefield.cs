@@ -219,9 +219,9 @@ namespace EvtaRel.Duel
 		/// <summary>
 		/// 코스믹 큐브가 떨어진 슬롯들과 그 슬롯에 쌓인 큐브 조각 수.
 		/// </summary>
-		public Dictionary<SlotEnum, int> FindCosmicCubeSlot()
+		public EnumDictionary<SlotEnum, int> FindCosmicCubeSlot()
 		{
-			var cubeSlots = new Dictionary<SlotEnum, int>();
+			var cubeSlots = new EnumDictionary<SlotEnum, int>();
 			foreach (var slot in OrderedSlots())
 			{
 				slot.ForeachSlotCondition(condition =>
