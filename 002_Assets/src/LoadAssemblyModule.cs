@@ -74,9 +74,9 @@ namespace ZenviRen {
 				}.Dispatch();
 				if(CardCollectionsModule.HasNotReceivedReward() == false)
 				{
-					ZenviRen.ReddotIndicator.ReddotIndicatorModule.UpdateIndicatorMessage reddotMsg =
-								new ZenviRen.ReddotIndicator.ReddotIndicatorModule.UpdateIndicatorMessage();
-					reddotMsg.Type = ZenviRen.Data.IndicatorData.NewCardBook;
+					ReddotMessage.UpdateIndicatorMessage reddotMsg =
+								new ReddotMessage.UpdateIndicatorMessage();
+					reddotMsg.Type = ClientMV.Data.IndicatorData.NewCardBook;
 					reddotMsg.IsIndicate = false;
 					reddotMsg.Dispatch();
 				}
@@ -104,7 +104,7 @@ namespace ZenviRen {
 				collectionScrollData.CardDataList = new List<EvtaRel.Data.CardData>();
 
 				foreach (string cardName in item.CardNameList)
-					collectionScrollData.CardDataList.Add(ZenviRen.Data.DB.CardDataRepository.GetCardData(cardName));
+					collectionScrollData.CardDataList.Add(ClientMV.Data.DB.CardDataRepository.GetCardData(cardName));
 				dataList.Add(collectionScrollData);
 			}
 			this.scrollDataDic.Add(CollectionsPopup.CollectionType.Team, dataList.FindAll(x=>x.Type == CollectionType.TeamCard));
@@ -157,8 +157,8 @@ namespace ZenviRen {
 			foreach (var sortType in sortOrder) {
 				switch (sortType) {
 					case SortType.Name:
-						string aName = ZenviRen.Data.DB.LocalizationDataRepository.TranslateText(a.currentAliasKey);
-						string bName = ZenviRen.Data.DB.LocalizationDataRepository.TranslateText(b.currentAliasKey);;
+						string aName = ClientMV.Data.DB.LocalizationDataRepository.TranslateText(a.currentAliasKey);
+						string bName = ClientMV.Data.DB.LocalizationDataRepository.TranslateText(b.currentAliasKey);;
 						result = aName.CompareTo(bName);
 						break;
 					case SortType.Rarity:
@@ -198,7 +198,7 @@ namespace ZenviRen {
 		}
 		public static bool IsCharacterInCollection(string cardName) {
 			var collectionDictionary = CollectionDataRepository.CollectionDictionary;
-			foreach (Assets.Scripts.Data.CollectionData data in collectionDictionary.Values) {
+			foreach (ClientMV.Data.CollectionData data in collectionDictionary.Values) {
 				if (data.CardNameList.Contains(cardName))
 					return true;
 			}

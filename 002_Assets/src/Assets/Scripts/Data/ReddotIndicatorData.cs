@@ -30,7 +30,7 @@ namespace ClientMV.Data
         /// <summary>덱 에디터의 레드닷 표시 조건</summary>
         public bool HasDeckEditorIndicator()
         {
-            return CardStatus.Count > 0 || HasEnhancableCard() || CardCollectionsModule.HasNotReceivedReward();
+            return CardStatus.Count > 0 || HasEnhancableCard() || ZenviRen.CardCollectionsModule.HasNotReceivedReward();
         }
 
         /// <summary>강화 가능 카드 보유 여부</summary>

@@ -171,12 +171,14 @@ namespace ZenviRen.Data
             CardStatus = new HashSet<string>();
             CardEnhanceStatus = new HashSet<string>();
             LeaderStatus = new List<string>();
+            CardBookStatus = new HashSet<string>();
         }
         
         public EnumDictionary<IndicatorData, bool> ContentStatus { get; set; }
         public HashSet<string> CardStatus { get; set; }
         public HashSet<string> CardEnhanceStatus { get; set; }
         public List<string> LeaderStatus { get; set; }
+        public HashSet<string> CardBookStatus { get; set; }
 
         public bool HasDeckEditorIndicator() => CardStatus.Count > 0 || LeaderStatus.Count > 0;
     }

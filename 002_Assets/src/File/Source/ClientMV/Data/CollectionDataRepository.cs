@@ -16,8 +16,10 @@ namespace ClientMV.Data
     {
         public Dictionary<string, CollectionData> CollectionDictionary { get; private set; }
         public Dictionary<string, MinionCollectionData> MinionCollectionDictionary { get; private set; }
+        public HashSet<string> FindedCardSet { get; private set; }
 
         readonly string dataPath = "Data/CollectionData";
+        readonly string findCardFormat = "FindCard_{0}";
 
         public CollectionDataRepository()
         {
@@ -30,6 +32,10 @@ namespace ClientMV.Data
             InitializeSpecialCollection(sheet);
             InitializeSpecialStarCollection(sheet);
             InitializeMinionCollection(sheet);
+
+            FindedCardSet = new HashSet<string>(CollectionDictionary.Values
+                .SelectMany(x => x.CardNameList)
+                .Where(x => UnityEngine.PlayerPrefs.GetInt(string.Format(findCardFormat, x), 0) != 0));
         }
 
         void InitializeTeamCollection(JsonSheet<string, Dictionary<string, string>> data)

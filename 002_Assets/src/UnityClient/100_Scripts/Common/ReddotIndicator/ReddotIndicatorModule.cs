@@ -267,6 +267,7 @@ namespace ClientMV.ReddotIndicator
                     {
                         playerPrefsModule.SetBoolWithoutSave_Reddot(cardNewKey, true);
                         IndicatorData.CardStatus.Add(cardName);
+                        IndicatorData.CardBookStatus.Add(cardName);
 
                         isSave = true;
                     }
@@ -625,6 +626,16 @@ namespace ClientMV.ReddotIndicator
         public bool GetCardIndicatorStatus(string cardName)
         {
             return IndicatorData.CardStatus.Contains(cardName);
+        }
+
+        public bool GetCardBookIndicatorStatus(string cardName)
+        {
+            return IndicatorData.CardBookStatus.Contains(cardName);
+        }
+
+        public void ClearCardBookIndicatorStatus()
+        {
+            IndicatorData.CardBookStatus.Clear();
         }
 
         public bool GetCardEnhanceIndicatorStatus(string cardName, int nextLevelUpGold)

@@ -147,6 +147,11 @@ namespace ClientMV
             return result;
         }
 
+        public List<UI.MailRewardData> PopRewardMail(string mailKey)
+        {
+            return PopRewards(mailKey);
+        }
+
         public List<UI.MailRewardData> PopItemPurchased(string itemName)
         {
             var result = new List<UI.MailRewardData>();
