@@ -238,14 +238,14 @@ namespace ClientMV.UI.DeckEditor
 
             if (toggleButton1.isOn == true)
             {
-                var hasNotReceivedReward = CardCollectionsModule.HasNotReceivedReward(ClientMV.Protocol.CollectionType.SeasonCard);
+                var hasNotReceivedReward = ZenviRen.CardCollectionsModule.HasNotReceivedReward(ClientMV.Protocol.CollectionType.SeasonCard);
                 string status = hasNotReceivedReward ? ReddotIndicatorModule.NEW_MARK_ON : ReddotIndicatorModule.NEW_MARK_OFF;
                 toggleButton2.GetComponent<StatusSelector>().SetStatus(status);
                 toggleButton1.GetComponent<StatusSelector>().SetStatus(ReddotIndicatorModule.NEW_MARK_OFF);
             }
             else
             {
-                var hasNotReceivedReward = CardCollectionsModule.HasNotReceivedReward(ClientMV.Protocol.CollectionType.TeamCard);
+                var hasNotReceivedReward = ZenviRen.CardCollectionsModule.HasNotReceivedReward(ClientMV.Protocol.CollectionType.TeamCard);
                 string status = hasNotReceivedReward ? ReddotIndicatorModule.NEW_MARK_ON : ReddotIndicatorModule.NEW_MARK_OFF;
                 toggleButton1.GetComponent<StatusSelector>().SetStatus(status);
                 toggleButton2.GetComponent<StatusSelector>().SetStatus(ReddotIndicatorModule.NEW_MARK_OFF);
