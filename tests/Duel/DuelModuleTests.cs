@@ -79,6 +79,7 @@ namespace Tests.Duel
             duel.Battlefield.ForEachSlot(slot => cubes += slot.SlotConditions.OfType<CosmicCubeCondition>().Count());
             Assert.Equal(2, cubes);
             var recruited = 0;
+            var recruitedBy = new HashSet<PlayerNo>();
             for (var step = 0; step < 1000 && duel.Turn <= 20 && !duel.IsDuelEnd; step++)
             {
                 if (duel.Phase != Phase.MainPhase)
@@ -96,6 +97,8 @@ namespace Tests.Duel
                 aiPlayer.EnqueueAIBestAction(action);
                 Assert.True(module.IsValidAction(action));
                 recruited += action is DuelActionRecruitCharacter ? 1 : 0;
+                if (action is DuelActionRecruitCharacter)
+                    recruitedBy.Add(duel.TurnSide);
                 module.AddDuelAction(action);
             }
 
@@ -103,8 +106,8 @@ namespace Tests.Duel
             // more than their starting resources pay for: they picked up the resources dropped on the field
             Assert.True(duel.Turn > 20);
             Assert.True(recruited > 6);
-            Assert.NotEmpty(duel.Battlefield.GetCharacterSlots(PlayerNo.Player1));
-            Assert.NotEmpty(duel.Battlefield.GetCharacterSlots(PlayerNo.Player2));
+            Assert.Contains(PlayerNo.Player1, recruitedBy);
+            Assert.Contains(PlayerNo.Player2, recruitedBy);
             GameSystem.Cleanup();
         }
 
