@@ -6,8 +6,7 @@ namespace Melvezo
 	{
 		public static TValue GetOrDefault<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key)
 		{
-			TValue value;
-			return dict.TryGetValue(key, out value) ? value : default(TValue);
+			return dict.GetOrDefault(key, default(TValue));
 		}
 
 		public static TValue GetOrDefault<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TValue defaultValue)
@@ -28,14 +27,7 @@ namespace Melvezo
 		}
 
 		/// <returns>새로 추가되었으면 true, 있던 값을 바꿨으면 false</returns>
-		public static bool AddOrUpdate<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TValue value)
-		{
-			bool added = !dict.ContainsKey(key);
-			dict[key] = value;
-			return added;
-		}
-
-		public static bool AddOrUpdate<TKey, TValue>(this SortedDictionary<TKey, TValue> dict, TKey key, TValue value)
+		public static bool AddOrUpdate<TKey, TValue>(this IDictionary<TKey, TValue> dict, TKey key, TValue value)
 		{
 			bool added = !dict.ContainsKey(key);
 			dict[key] = value;

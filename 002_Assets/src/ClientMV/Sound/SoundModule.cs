@@ -33,10 +33,7 @@ namespace ClientMV.Sound
 
         public static PlaySoundResult PlaySoundGroup(string groupName, float volumePercentage = 1f, float delay = 0f)
         {
-            var result = MasterAudio.PlaySound(groupName, volumePercentage, null, delay);
-            if (IsDebugging)
-                Debug.LogFormat("[Sound] {0} : {1}", groupName, result.SoundPlayed ? "played" : "not played");
-            return result;
+            return PlaySoundGroup(groupName, volumePercentage, null, delay);
         }
 
         public static void PlayUISound(UISound sound, Object source = null)
@@ -231,7 +228,7 @@ namespace ClientMV.Sound
             return MusicLane.Center;
         }
 
-        public static PlaySoundResult PlaySoundGroup(string groupName, float volumePercentage, float pitch, float delay)
+        public static PlaySoundResult PlaySoundGroup(string groupName, float volumePercentage, float? pitch, float delay)
         {
             var result = MasterAudio.PlaySound(groupName, volumePercentage, pitch, delay);
             if (IsDebugging)
