@@ -291,6 +291,19 @@ namespace ClientMV.AssetBundle
 			onSuccess?.Invoke();
 		}
 
+		// 목록의 고화질 번들을 모두 내립니다(테스트 메뉴). 번들 폴더의 파일은 남으므로 DownloadAdditional 로 다시 받을 수 있습니다.
+		public void RemoveAllAdditional_DebugOnly()
+		{
+			foreach (var bundleName in new List<string>(bundles.Keys))
+			{
+				if (bundleName.EndsWith(AssetBundleManager.HQCardBundleNameSuffix, StringComparison.OrdinalIgnoreCase) == false)
+					continue;
+
+				UnsettleAssetBundle(bundleName);
+				bundles.Remove(bundleName);
+			}
+		}
+
 		Dictionary<string, string> FindAdditionalBundles()
 		{
 			var found = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);

@@ -21,5 +21,29 @@ namespace ClientMV.UI
 		{
 			ClientMV.DeckEditor.CardSortHelper.SortCardList(list, sortType, item => getCardData(item), useLevel);
 		}
+
+		/// <summary>
+		/// 필터(FilterData)에 맞는 카드만 남깁니다. 각 항목은 필터 창의 토글 비트(1 << 값)이고, 카드 데이터가 가진 이름, 비용, 등급, 카드 종류로 거릅니다
+		/// (레벨은 유저 카드의 것이라 카드 데이터에 없습니다).
+		/// </summary>
+		public static void FilterCardList<T>(ref List<T> list, FilterData filterData, Func<T, CardData> getCardData)
+		{
+			list = list.FindAll(item =>
+			{
+				var cardData = getCardData(item);
+				if (string.IsNullOrEmpty(filterData.CardName) == false
+					&& cardData.name.IndexOf(filterData.CardName, StringComparison.OrdinalIgnoreCase) < 0
+					&& (cardData.currentAlias ?? string.Empty).IndexOf(filterData.CardName, StringComparison.OrdinalIgnoreCase) < 0)
+					return false;
+				return HasBit(filterData.Cost, cardData.cost)
+					&& HasBit(filterData.Rarity, (int)cardData.rarity)
+					&& HasBit(filterData.CardType, (int)cardData.cardType);
+			});
+		}
+
+		static bool HasBit(int filter, int value)
+		{
+			return value < 0 || value > 30 || (filter & (1 << value)) != 0;
+		}
 	}
 }

@@ -15,5 +15,8 @@ namespace EvtaRel.Duel.AI
     ,DirectAttack
     ,Infinity
     ,Infinity_NoRecruit
+    ,ServerPlayer
+    ,ArenaPlayer
+    ,CardPickGraphAlgoEasyBoss
   }
 }

@@ -28,6 +28,7 @@ public class OperationData : StageDataBase
 
 public class OperationDataManager
 {
+    public Dictionary<string, int> CommonConstants => ClientMV.Data.DB.CommonConstants; // the game's common constants, as the trial screens read them here
     public readonly Dictionary<int, OperationData> OperationDataTable;
     private readonly string operationDataPath = "Data/OperationData";
     public EpochDate<BorderTrial> ResetDate { get; private set; } // 서버의 마지막 공략 리셋 날짜

@@ -142,6 +142,13 @@ namespace ClientMV.UI.DeckEditor
 		}
 
 		[Handler]
+		private bool OnQuery(DeckEditorMessage.GetFilterData query)
+		{
+			query.FilterData = filterData;
+			return true;
+		}
+
+		[Handler]
 		private void Handler(CardFilterPopup.ApplyFilter msg)
 		{
 			SetFilterData(msg.FilterData);

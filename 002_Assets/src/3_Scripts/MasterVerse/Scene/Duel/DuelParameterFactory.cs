@@ -88,6 +88,25 @@ namespace ClientMV.DuelScene
                                           FeatureOption.On
                                     );
         }
+
+        /// <summary>
+        /// バトル開始時のパラメーター生成 (the form that the other version's callers use: teamBalance is the AI's penalty stat, no field resource)
+        /// </summary>
+        public static DuelParameter Create(DuelType          type,
+                                           PlayerNo          myPlayerNo,
+                                           EvtaRel.Duel.Leader[] leaders,
+                                           int[]             hps,
+                                           int[]             maxHps,
+                                           int[]             levels,
+                                           DeckInfo[]        deckInfos,
+                                           AIMode[]          aiModes,
+                                           AIScore[]         aiScores,
+                                           int               teamBalance,
+                                           int[]             initialResources
+        )
+        {
+            return Create( type, myPlayerNo, leaders, hps, maxHps, levels, deckInfos, aiModes, aiScores, teamBalance, initialResources, 0 );
+        }
     }
 
 }

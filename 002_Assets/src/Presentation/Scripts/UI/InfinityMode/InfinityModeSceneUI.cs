@@ -7,13 +7,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using Melvezo;
 using ClientMV.UI.Common;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using ClientMV.Sound;
 using DeckInfo = EvtaRel.DeckInfo;
 
 namespace ClientMV.UI.InfinityMode
 {
+    using static ClientMV.Data.DB;
     public class InfinityModeSceneUI : MVUIPartBehaviour
     {
         public class StartDuel : MessageBase

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using static ClientMV.Data.DB;
 using ClientMV.Localization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,6 +9,7 @@ using IxmeZa;
 
 namespace ClientMV.UI.InfinityMode
 {
+    using static ClientMV.Data.DB;
     public class InfinityModeTotalRewardPopup : BasePopup
     {
         [SceneObject("./Background")]

@@ -1292,5 +1292,33 @@ namespace ClientMV.DuelScene
                     break;
             }
         }
+
+        // The forms that the other version's callers use.
+        public static MVStateModule.SwitchToDuel CreateInfinityDuel(PVPRoomInfo roomInfo, string serializedDuel, StageDataBase stageData)
+        {
+            // the caller starts the next stage in the running duel scene itself
+            return CreateInfinityDuel(roomInfo, serializedDuel, stageData, true);
+        }
+
+        public static DuelParameter CreateDuelParameter(DuelParameter.DuelType type, PlayerNo myPlayerNo, EvtaRel.Duel.Leader[] leaders, int[] hps, DeckInfo[] deckInfos, AIMode[] aiModes, AIScore[] aiScores, int aiPenaltyStat, int[] initialPlayerResources, int initialFieldResource)
+        {
+            // no levels given: level 1 on both sides, as the debug duels pass
+            return DuelParameterFactory.Create((DuelType)type, myPlayerNo, leaders, hps, hps, new[] { 1, 1 }, deckInfos, aiModes, aiScores, aiPenaltyStat, initialPlayerResources, initialFieldResource);
+        }
+
+        public static Duel DeserializePvpDuel(string serializedDuel, ICardFactory cardFactory, TriggerTable triggerTable, CardLevelEnhanceTable enhanceTable)
+        {
+            return ResumeDuel.DeserializeServerDuel(serializedDuel, cardFactory, triggerTable, DB.SynergyDataRepository, enhanceTable, new TurnByCosmicFragmentTable(CosmicFragmentDropRatioDataRepository.Table));
+        }
+
+        public static DuelFinishRecord CreateDuelFinishRecord(Duel duel)
+        {
+            return duel.CreateFinishRecord();
+        }
+
+        public static void ResumePVPDuel(string serializedDuel, PVPRoomInfo roomInfo, long userId)
+        {
+            ResumeDuel.ResumeServerDuel(serializedDuel, roomInfo, userId);
+        }
     }
 }

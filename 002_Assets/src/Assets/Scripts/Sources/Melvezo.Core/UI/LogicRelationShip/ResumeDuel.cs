@@ -249,7 +249,7 @@ namespace ClientMV
 			return Duel.Deserialize(json, cardFactory, triggerTable, synergyTable, enhanceTable, turnByCosmicFragmentTable);
 		}
 
-		static void ResumeServerDuel(string serializedDuel, PVPRoomInfo roomInfo, long id)
+		internal static void ResumeServerDuel(string serializedDuel, PVPRoomInfo roomInfo, long id)
 		{
 			Duel duel = DeserializeServerDuel(serializedDuel, 
 											DB.CardDataRepository, 

@@ -52,5 +52,11 @@ namespace ClientMV.UI.DeckEditor
 
             public string LeaderName;
         }
+
+        // 덱 편집 바인더의 지금 필터 (BinderContainer 가 답한다)
+        public class GetFilterData : QueryBase
+        {
+            [QueryReply] public FilterData FilterData;
+        }
     }
 }
