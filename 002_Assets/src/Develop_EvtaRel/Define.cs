@@ -15,6 +15,11 @@ namespace EvtaRel
             CardName = cardName;
             Level = level;
         }
+
+        public CardInfo(string cardName)
+            : this(cardName, 1)
+        {
+        }
     }
 
     public class DeckInfo

@@ -8,6 +8,7 @@ using ClientMV.UI;
 using UnityEngine.EventSystems;
 using ClientMV.UI.ArenaPreparation;
 using ClientMV.Sound;
+using DeckInfo = EvtaRel.DeckInfo;
 
 namespace ClientMV.Roguelike
 {

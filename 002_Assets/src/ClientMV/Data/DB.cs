@@ -75,6 +75,7 @@ namespace ClientMV.Data
 			CreateTurnTime();
 			CreateQuickExitButtonOptionRepository();
 			CreateYoutubeDataRepository();
+			CreateRoguelikeDataRepository();
 			IsInitialized = true;
 		}
 

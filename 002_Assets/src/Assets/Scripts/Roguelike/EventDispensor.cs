@@ -6,6 +6,7 @@ using ClientMV.Data;
 
 namespace ClientMV.Roguelike
 {
+    using static ClientMV.Data.DB;
     public class EventPage
     {
         private int selectedCutIndex;

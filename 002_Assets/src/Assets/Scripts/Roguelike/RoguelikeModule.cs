@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using Melvezo;
 using IxmeZa;
 using EvtaRel;
-using static ClientMV.Data.DB;
 using ClientMV.Data;
 
 namespace ClientMV.Roguelike
 {
+    using static ClientMV.Data.DB;
     public class RoguelikeModule : Module
     {
         public const int DEFAULT_HP = 3000;
@@ -235,6 +235,89 @@ namespace ClientMV.Roguelike
         public string[] GetRevisableCardNames()
         {
             return cardDispensor.Dispense(UserStatus.DeckInfo.Cards);
+        }
+
+
+        public class SelectDeck : MessageBase
+        {
+            public DeckInfo DeckInfo;
+        }
+
+        public class AddCard : MessageBase
+        {
+            public CardInfo CardInfo;
+        }
+
+        public class TradeCard : MessageBase
+        {
+            public CardInfo BeforeCardInfo;
+            public CardInfo AfterCardInfo;
+        }
+
+        public class HealLeaderHp : MessageBase
+        {
+            public int Heal;
+        }
+
+        public class DamageLeaderHp : MessageBase
+        {
+            public int Damage;
+        }
+
+        [Handler]
+        private void OnHandle(SelectDeck msg)
+        {
+            UserStatus.SetDeckInfo(msg.DeckInfo);
+        }
+
+        [Handler]
+        private void OnHandle(AddCard msg)
+        {
+            UserStatus.DeckInfo.Cards.Add(msg.CardInfo);
+        }
+
+        [Handler]
+        private void OnHandle(TradeCard msg)
+        {
+            UserStatus.ReplaceCard(msg.BeforeCardInfo, msg.AfterCardInfo);
+        }
+
+        [Handler]
+        private void OnHandle(HealLeaderHp msg)
+        {
+            UserStatus.ProcessPowers(new AddHp(msg.Heal));
+        }
+
+        [Handler]
+        private void OnHandle(DamageLeaderHp msg)
+        {
+            UserStatus.SetHp(UserStatus.Hp - msg.Damage);
+        }
+
+        // 지도로 돌아올 때마다 다음 쪽을 폅니다. 대전에서 졌으면(IsReset) 처음 덱과 체력으로 다시 시작합니다
+        [Handler]
+        private void OnHandle(MVStateModule.SwitchToRoguelike msg)
+        {
+            if (msg.IsReset)
+            {
+                DeckInfo deckInfo;
+                InitializeDeck(out deckInfo);
+                PowerUpBase defaultPowerUp;
+                InitializePowerUp(out powerUpDispensor, out defaultPowerUp);
+                eventChaper = new EventChapter(false, powerUpDispensor);
+                UserStatus = new RoguelikeUserStatus(DEFAULT_HP, deckInfo, defaultPowerUp);
+            }
+
+            SetupNextEventPage();
+        }
+
+        [Handler]
+        private void OnHandle(ReviseDeckPopup.OpenMessage msg)
+        {
+            var prefab = IxmeZa.BundleResources.Load<ReviseDeckPopup>("Prefabs/UI/ReviseDeckPopup");
+            var popup = UnityEngine.Object.Instantiate(prefab, GameSystem.FindModule<ClientMV.UI.Modal.ModalModule>().UserCustomLayer.transform);
+            popup.Initialize(this, msg.IsDuelReward);
+            popup.Open();
         }
     }
 }

@@ -6,10 +6,10 @@ using Melvezo;
 using EvtaRel.Data;
 using ClientMV.Localization;
 using ClientMV.UI.Modal;
-using static ClientMV.Data.DB;
 
 namespace ClientMV.Roguelike
 {
+    using static ClientMV.Data.DB;
     public class RoguelikeSceneMain : MonoBehaviour
     {
         [Injection]
@@ -25,6 +25,27 @@ namespace ClientMV.Roguelike
 
 
         private Dictionary<string, Transform> cutButtonTemplates = new Dictionary<string, Transform>();
+
+
+        // 처음 덱을 고른 뒤: 지금 쪽의 대전을 시작합니다
+        public class StartDuel : MessageBase
+        {
+        }
+
+        [Handler]
+        private void OnHandle(StartDuel msg)
+        {
+            var page = module.GetCurrentEventPage();
+            foreach (var cut in page)
+            {
+                if (cut is DuelEventCut)
+                {
+                    page.SelectEventNode(cut);
+                    cut.Process(module);
+                    return;
+                }
+            }
+        }
 
 
         private void Awake()

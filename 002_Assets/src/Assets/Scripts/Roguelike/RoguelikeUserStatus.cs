@@ -23,6 +23,11 @@ namespace ClientMV.Roguelike
         private List<PowerUpBase> powerUpList;
 
 
+        public void SetDeckInfo(DeckInfo deckInfo)
+        {
+            DeckInfo = deckInfo;
+        }
+
         public void SetHp(int hp_)
         {
             Hp = UnityEngine.Mathf.Min(hp_, MaxHp);

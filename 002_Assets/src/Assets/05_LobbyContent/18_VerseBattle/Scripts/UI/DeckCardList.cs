@@ -120,5 +120,10 @@ namespace ClientMV.UI.ArenaPreparation
 			ActiveTweenPool.Instance.Add( this.GetHashCode(), seq );
 		}
 		#endregion
+
+		public void Initial( List<CardInfo> cardInfos )
+		{
+			Handler( new InitDeckCardList { CardInfos = cardInfos } );
+		}
 	}
 }
