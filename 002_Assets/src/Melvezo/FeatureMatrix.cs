@@ -81,5 +81,11 @@ namespace Melvezo
 		{
 			public const FeatureOption Open = FeatureOption.Enable;
 		}
+
+		// 다른 판의 이름: 기능별 속성 (nameof(FeatureMatrix.Debug) 로 기능 이름을 씁니다)
+		public static FeatureOption Debug
+		{
+			get { return Get(nameof(Debug)); }
+		}
 	}
 }

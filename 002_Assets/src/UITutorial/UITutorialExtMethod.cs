@@ -2,7 +2,7 @@ using EvtaRel;
 using EvtaRel.Duel;
 using System;
 
-namespace ZenviRen
+namespace ClientMV
 {
 	public static class ProgressExtMethod
     {

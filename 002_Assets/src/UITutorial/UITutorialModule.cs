@@ -1,5 +1,5 @@
-using ZenviRen.Data.DB;
-using ZenviRen.Protocol;
+using static ClientMV.Data.DB;
+using ClientMV.Protocol;
 using Melvezo;
 using SELRINOR.Network;
 using DrasaBex;
@@ -7,15 +7,15 @@ using System;
 using System.Collections.Generic;
 using EvtaRel.Duel;
 using System.Linq;
-using ZenviRen.CardGetScene;
+using ClientMV.CardGetScene;
 using System.Collections;
 using EvtaRel;
 using ZenviRen.Presentation;
 using ClientMV.Presentation;
-using ZenviRen.UI.Modal;
+using ClientMV.UI.Modal;
 using Sirenix.Utilities;
 
-namespace ZenviRen
+namespace ClientMV
 {
 	public class UITutorialModule : Module
 	{
@@ -427,7 +427,7 @@ namespace ZenviRen
         }
 
         [Handler]
-        private void OnSwitch( LanvaRel.SwitchToWorldmap msg )
+        private void OnSwitch( MVStateModule.SwitchToWorldmap msg )
         {
             if ( msg.AutoStartStageID.HasValue )
                 IsAutoStarting = true;
@@ -512,7 +512,7 @@ namespace ZenviRen
 
             // 레거시 유료 유저 대상은 튜로티얼 스킵 처리
             int lastStageId = 0;
-            var query = new StoryModule.GetMaxFinishedQuery(DuelParameter.DuelType.CampaignStage, Data.StageDifficulty.Normal);
+            var query = new StoryHistoryModule.GetMaxFinishedQuery(EvtaRel.Duel.DuelType.CampaignStage, Data.StageDifficulty.Normal);
 
             if( query.Query() )
             {
@@ -625,7 +625,7 @@ namespace ZenviRen
                     var moneyQuery = new MoneyModule.GetMoneyQuery( MoneyType.Gem.RawValue );
                     if( moneyQuery.Query() )
                     {
-                        int? bundleId = ShopItemDataRepository.Get( "G1_VIP" ).BundlePrice;
+                        int? bundleId = ShopItemDataRepository.Get( "G1_VIP" ).ShopPrice;
                         if( bundleId != null && moneyQuery.Money < bundleId )
                         {
                             shouldClearTutorial = true;

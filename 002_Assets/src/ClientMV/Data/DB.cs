@@ -72,6 +72,7 @@ namespace ClientMV.Data
 			CreateTurnByCosmicFragmentDataRepository();
 			CreateServerContantsRepository();
 			CreateTutorialDataRepository();
+			CreateUITutorialDataRepository();
 			CreateTurnTime();
 			CreateQuickExitButtonOptionRepository();
 			CreateYoutubeDataRepository();
@@ -134,6 +135,7 @@ namespace ClientMV.Data
 		static partial void CreateTurnByCosmicFragmentDataRepository();
 		static partial void CreateServerContantsRepository();
 		static partial void CreateTutorialDataRepository();
+		static partial void CreateUITutorialDataRepository();
 		static partial void CreateTurnTime();
 		static partial void CreateQuickExitButtonOptionRepository();
 		static partial void CreateOperationDataManager();

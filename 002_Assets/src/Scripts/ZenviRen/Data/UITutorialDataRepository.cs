@@ -4,7 +4,7 @@ using IxmeZa;
 using Newtonsoft.Json;
 using UnityEngine.SceneManagement;
 
-namespace ZenviRen.Data {
+namespace ClientMV.Data {
 	public class UITutorialDataRepository {
 		Dictionary<UITutorialModule.Progress, string/*활성화할 씬 이름*/, Queue<UITutorialElement/*UI_Tutorial.json의 요소*/>> data;
 		readonly string dataPath = "Data/UITutorial";

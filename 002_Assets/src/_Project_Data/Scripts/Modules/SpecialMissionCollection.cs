@@ -1,13 +1,13 @@
-using ZenviRen.Data;
-using ZenviRen.Data.DB;
-using ZenviRen.Protocol;
-using ZenviRen.UI.SpecialMission;
+using ClientMV.Data;
+using ClientMV.Protocol;
+using ClientMV.UI.SpecialMission;
 using Melvezo;
 using SELRINOR.Network;
 using System.Linq;
 
-namespace ZenviRen
+namespace ClientMV
 {
+    using static ClientMV.Data.DB;
     class SpecialMissionCollection : Module
     {
         [Injection]
@@ -134,7 +134,7 @@ namespace ZenviRen
         private void ShowReceiveRewardResult()
         {
             var rewardMailDataList = PopRewardMailDataFromMailModule("COLLECTION_REWARD");
-            new ZenviRen.UI.Modal.ModalModule.OpenMailRewardCall { RewardKey = "COLLECTION_REWARD", RewardDataList = rewardMailDataList }.Dispatch();
+            new ClientMV.UI.Modal.ModalModule.OpenMailRewardCall { RewardKey = "COLLECTION_REWARD", RewardDataList = rewardMailDataList }.Dispatch();
         }
 
         private System.Collections.Generic.List<UI.MailRewardData> PopRewardMailDataFromMailModule(string key)

@@ -3,7 +3,10 @@ using ClientMV.Cutscene;
 using ClientMV.Data;
 using ClientMV.UI.DeckEditor;
 using static ClientMV.UI.DeckEditor.DeckEditorMessage;
-using static ClientMV.Worldmap.WorldmapMainModule;
+using static ClientMV.UI.DeckEditor.BinderContainer;
+using static ClientMV.UI.DeckEditor.DeckContainer;
+using static ClientMV.UI.Shop.ShopMessage;
+using ClientMV.Worldmap;
 using Melvezo;
 using UnityEngine;
 

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ZenviRen.Data.DB;
+using static ClientMV.Data.DB;
 using Melvezo;
-using ZenviRen.AssetBundle;
+using ClientMV.AssetBundle;
 
 public class CharacterFaceController : MonoBehaviour 
 {

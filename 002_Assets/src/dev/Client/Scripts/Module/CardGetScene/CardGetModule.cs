@@ -85,6 +85,16 @@ namespace ClientMV.CardGetScene
             cardGetRoot = null;
         }
 
+        // 카드 획득 연출의 루트(캐릭터/액션)를 준비합니다. 장면이 바뀌어 루트가 사라졌을 때만 다시 만듭니다.
+        public void Initialize()
+        {
+            if (characterRoot == null || actionRoot == null)
+            {
+                OnRegistered();
+            }
+            IsInitialized = true;
+        }
+
         public override void OnUnregistering()
         {
             if (!registeredBeforeRegiser)
