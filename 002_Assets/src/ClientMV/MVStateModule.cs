@@ -120,6 +120,13 @@ namespace ClientMV
 		public class SwitchToContentsDeckEditor : MessageBase
 		{
 			public global::ClientMV.DeckEditor.DeckType DeckType;
+			// 다른 판의 모양: 덱 종류를 설명(덱 종류, 대전 종류)으로 넘깁니다
+			public global::ClientMV.DeckEditor.ContentsDeckEditorModule.Description DeckEditorDescription
+			{
+				get => new global::ClientMV.DeckEditor.ContentsDeckEditorModule.Description { DeckType = DeckType, DuelType = DuelType };
+				set { DeckType = value.DeckType; DuelType = value.DuelType; }
+			}
+			public EvtaRel.Duel.DuelType DuelType;
 		}
 
 		/// <summary> 대전 상대 찾기 화면으로 바꿉니다. 장면은 MatchingDuelType 의 대기열에 들어갑니다 </summary>

@@ -59,9 +59,10 @@ namespace ClientMV
 		}
 
 		/// <summary> 스테이지 대전(무한 모드, 이벤트 스테이지 포함)의 보상. 스테이지 번호로 받은 영수증을 모두 꺼냅니다 </summary>
-		public DuelRewardResult GenerateStageReward(DuelSceneEndModule.DuelEndMessage msg, StageDataBase stageData)
+		public StageRewardResult GenerateStageReward(DuelSceneEndModule.DuelEndMessage msg, StageDataBase stageData)
 		{
-			var result = new DuelRewardResult();
+			var result = new StageRewardResult();
+			result.StageData = stageData;
 			if (msg.DuelType == DuelType.Infinity)
 			{
 				result.Rewards.AddRange(this.mailModule.PopInfinityRewards());
@@ -76,6 +77,12 @@ namespace ClientMV
 			}
 			result.DropRewards.AddRange(this.mailModule.PopDuelDropRewards());
 			return result;
+		}
+
+		/// <summary> 스테이지 대전(스페셜 미션 즉시 완료 포함)의 보상 </summary>
+		public class StageRewardResult : DuelRewardResult
+		{
+			public StageDataBase StageData;
 		}
 
 		private DuelRewardResult GenerateDuelRewards(string mailKey)

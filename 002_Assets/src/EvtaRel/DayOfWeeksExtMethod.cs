@@ -17,5 +17,13 @@ namespace EvtaRel
 			if (saturday == true) days |= DayOfWeeks.Saturday;
 			return days;
 		}
+
+		/// <summary>
+		/// 요일 조합에 그 요일이 들어 있는지 (DayOfWeeks 는 일요일부터 한 비트씩)
+		/// </summary>
+		public static bool Contains(this DayOfWeeks days, System.DayOfWeek dayOfWeek)
+		{
+			return (days & (DayOfWeeks)(1 << (int)dayOfWeek)) != 0;
+		}
 	}
 }

@@ -63,6 +63,12 @@ namespace EvtaRel
 			return DrasaBex.Timestamp.FromDateTime(start, DrasaBex.Timezone.UTC);
 		}
 
+		// 이 날짜의 요일 (1970-01-01 은 목요일)
+		public DayOfWeek DayOfWeek
+		{
+			get { return (DayOfWeek)(((RawValue + (int)DayOfWeek.Thursday) % 7 + 7) % 7); }
+		}
+
 		public override string ToString()
 		{
 			return RawValue.ToString();

@@ -8,7 +8,7 @@ namespace EvtaRel
 	{
 		public readonly ChatItem RawItem;
 
-		private GuildChatItem(ChatItem item)
+		protected GuildChatItem(ChatItem item)
 		{
 			RawItem = item;
 		}
@@ -20,7 +20,26 @@ namespace EvtaRel
 
 		public static GuildChatItem Cast(ChatItem item)
 		{
-			return item == null ? null : new GuildChatItem(item);
+			if (item == null)
+			{
+				return null;
+			}
+
+			switch (item.Type)
+			{
+				case "system":
+					return new ChatItemSystem(item);
+				case "notification":
+					return new ChatItemNotification(item);
+				case "message":
+					return new ChatItemMessage(item);
+				case "card_request":
+					return new ChatItemCardRequest(item);
+				case "level_up":
+					return new ChatItemLevelUp(item);
+				default:
+					return new GuildChatItem(item);
+			}
 		}
 	}
 }

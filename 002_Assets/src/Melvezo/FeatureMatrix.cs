@@ -81,5 +81,19 @@ namespace Melvezo
 		{
 			public const FeatureOption Open = FeatureOption.Enable;
 		}
+
+		// 다른 판의 모양: 기능마다 이름이 같은 enum 으로 상태를 읽습니다 (Get<FeatureMatrix.TestingModule>() == TestingModule.Enable)
+		public enum TestingModule
+		{
+			Enable = (int)FeatureOption.Enable,
+			Disable = (int)FeatureOption.Disable,
+			Hide = (int)FeatureOption.Hide,
+			None = (int)FeatureOption.None,
+		}
+
+		public static T Get<T>() where T : struct, System.Enum
+		{
+			return (T)System.Enum.ToObject(typeof(T), (int)Get(typeof(T).Name));
+		}
 	}
 }

@@ -217,5 +217,11 @@ namespace Melvezo
 			rectTransform.offsetMin = Vector2.zero;
 			rectTransform.offsetMax = Vector2.zero;
 		}
+
+		/// <summary> RectTransform 의 anchoredPosition 중 y 만 바꿉니다 </summary>
+		public static void SetPositionY(this RectTransform rectTransform, float y)
+		{
+			rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, y);
+		}
 	}
 }

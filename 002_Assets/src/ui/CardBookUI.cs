@@ -1,5 +1,6 @@
 using System;
 using Melvezo;
+using ZenviRen;
 using ClientMV.Protocol;
 using ClientMV.Sound;
 using ClientMV.UI.Tab;

@@ -22,6 +22,22 @@ namespace ClientMV.Data
         public string BasicRewardType1; // ProductType 이름 (Money, Card, ...)
         public string BasicRewardName1;
         public int BasicRewardCount1;
+        public string BasicRewardType2; // 두 번째 기본 보상 (스토리 스테이지 보상)
+        public string BasicRewardName2;
+        public int BasicRewardCount2;
+
+        public string RewardName1 => BasicRewardName1;
+        public string RewardName2 => BasicRewardName2;
+
+        public bool IsRewardCard1()
+        {
+            return BasicRewardType1 == ProductType.Card.ToString() && string.IsNullOrEmpty(BasicRewardName1) == false;
+        }
+
+        public bool IsRewardCard2()
+        {
+            return BasicRewardType2 == ProductType.Card.ToString() && string.IsNullOrEmpty(BasicRewardName2) == false;
+        }
 
         public string GetTitleKey()
         {
@@ -51,6 +67,8 @@ namespace ClientMV.Data
                 products.Add(new ProductData(ProductType.Exp, "Exp", RewardExp));
             if (string.IsNullOrEmpty(BasicRewardType1) == false && BasicRewardCount1 > 0)
                 products.Add(new ProductData((ProductType)Enum.Parse(typeof(ProductType), BasicRewardType1), BasicRewardName1, BasicRewardCount1));
+            if (string.IsNullOrEmpty(BasicRewardType2) == false && BasicRewardCount2 > 0)
+                products.Add(new ProductData((ProductType)Enum.Parse(typeof(ProductType), BasicRewardType2), BasicRewardName2, BasicRewardCount2));
             return products;
         }
     }

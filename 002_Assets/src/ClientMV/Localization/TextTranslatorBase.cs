@@ -271,4 +271,19 @@ public static class TextTranslatorEx
         text.fontSize = fontSize;
         text.lineSpacing = lineSpacing;
     }
+
+    // 다른 판의 모양: 글꼴에 더해 글꼴 모양(setFontStyle 일 때)과 글자 크기(null 이면 그대로)도 정합니다
+    public static void SetTextData(this UnityEngine.UI.Text text, ClientMV.Localization.Language language, ClientMV.Localization.FontEnum fontEnum, bool setFontStyle, FontStyle fontStyle, int? fontSize)
+    {
+        text.SetTextData(language, fontEnum);
+        var translator = text.GetComponent<ClientMV.Localization.TextTranslator>();
+        if (translator == null || !translator.ContainTextData(language))
+            return;
+        var data = translator.GetTextData(language);
+        if (setFontStyle)
+            data.fontStyle = fontStyle;
+        if (fontSize.HasValue)
+            data.fontSize = fontSize.Value;
+        translator.SetTextData(language, data);
+    }
 }

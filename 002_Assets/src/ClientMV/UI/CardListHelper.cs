@@ -21,5 +21,57 @@ namespace ClientMV.UI
 		{
 			ClientMV.DeckEditor.CardSortHelper.SortCardList(list, sortType, item => getCardData(item), useLevel);
 		}
+
+		/// <summary>
+		/// 필터(FilterData)에 맞지 않는 카드를 목록에서 뺍니다. 각 값은 필터 창의 토글 하나가 한 비트입니다:
+		/// 비용, 등급, 카드 종류, 능력 태그(AbilityTag 순서), 시즌(덱 에디터의 시즌 목록 순서). 이름은 실제 이름에 들어 있는 글자로 찾습니다.
+		/// </summary>
+		public static void FilterCardList<T>(ref List<T> list, FilterData filterData, Func<T, CardData> getCardData)
+		{
+			if (filterData == null || !filterData.UseFilter)
+			{
+				return;
+			}
+
+			List<string> seasonList = null;
+			var seasonListQuery = new ClientMV.DeckEditor.DeckEditorSceneModule.GetSeasonList();
+			if (seasonListQuery.Query())
+			{
+				seasonList = seasonListQuery.SeasonList;
+			}
+
+			var abilityTags = (AbilityTag[])Enum.GetValues(typeof(AbilityTag));
+			list = list.FindAll(item =>
+			{
+				CardData cardData = getCardData(item);
+				if (!string.IsNullOrEmpty(filterData.CardName))
+				{
+					string realName = DB.LocalizationDataRepository.TranslateText(cardData.realNameKey) ?? cardData.realName ?? cardData.name;
+					if (realName.IndexOf(filterData.CardName, StringComparison.OrdinalIgnoreCase) < 0)
+						return false;
+				}
+				if (!HasBit(filterData.Cost, cardData.cost))
+					return false;
+				if (!HasBit(filterData.Rarity, (int)cardData.rarity))
+					return false;
+				if (!HasBit(filterData.CardType, (int)cardData.cardType))
+					return false;
+				if (!HasBit(filterData.Ability, Array.IndexOf(abilityTags, cardData.AbilityTag ?? AbilityTag.None)))
+					return false;
+				if (seasonList != null && !HasBit(filterData.Season, seasonList.IndexOf(cardData.season)))
+					return false;
+				return true;
+			});
+		}
+
+		// filter 의 index 번째 비트(필터 창의 토글 하나)가 켜져 있는지
+		private static bool HasBit(int filter, int index)
+		{
+			if (filter == int.MaxValue)
+			{
+				return true;
+			}
+			return index >= 0 && index < 31 && (filter & (1 << index)) != 0;
+		}
 	}
 }

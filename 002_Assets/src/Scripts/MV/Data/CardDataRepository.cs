@@ -500,5 +500,11 @@ namespace ClientMV.Data
 			CardData cardData = GetCardData(cardName);
 			return GetBaseCardData(cardData);
 		}
+
+		// 사카아르 아레나는 실험실 테스트 아레나 카드(cardTestArena)로 덱을 짭니다
+		public List<CardData> GetAllSakaarArenaCards()
+		{
+			return cardDataTable.Values.Where((cardData) => cardData.cardTestArena).ToList();
+		}
 	}
 }

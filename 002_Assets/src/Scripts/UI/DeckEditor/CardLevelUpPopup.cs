@@ -97,7 +97,7 @@ namespace ClientMV.UI.DeckEditor
 
 
             // 보유 입자        
-            CardRarityData cardRarityData = CardRarityDataRepository.Data[card.CardData.rarity];
+            CardRarityData cardRarityData = DB.CardRarityDataRepository.Data[card.CardData.rarity];
             var particleMoneyQuery = new MoneyModule.GetMoneyQuery(cardRarityData.ParticleName);
             if (!particleMoneyQuery.Query())
             {

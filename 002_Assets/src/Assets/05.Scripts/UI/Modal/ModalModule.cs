@@ -166,6 +166,9 @@ namespace ClientMV.UI.Modal
 			public bool SetupUpgrade;
 			public bool IsRelativeCardPopup;
 			public Vector3 StartPosition;
+			// 다른 판의 모양: 카드 데이터와 레벨로 CardInfo 를 채웁니다
+			public CardData CardData { get => CardDataRepository.GetCardData(CardInfo.CardName); set => CardInfo.CardName = value?.name; }
+			public int Level { get => CardInfo.Level; set => CardInfo.Level = value; }
 		}
 
 		public class OpenCardLevelUpPopup : MessageBase

@@ -31,5 +31,9 @@ namespace ClientMV.Data
         public State MoveTo;
 
         public string MoveToTarget;
+
+        public System.DateTime? EndDate; // 기간 한정 미션의 종료 시각 (없으면 상시)
+
+        public string rewardName => RewardName;
     }
 }

@@ -312,5 +312,18 @@ namespace ClientMV
 
             return startTime < now && now < endTime;
         }
+
+        public bool IsRunningSeason()
+        {
+            return IsRunningSeason(true);
+        }
+
+        /// <summary> includeClosingTime: 마감 중(Finishing)인 시즌도 진행 중으로 칩니다 </summary>
+        public bool IsRunningSeason(bool includeClosingTime, bool showMessage = false)
+        {
+            if (includeClosingTime && lastSeason != null && lastSeason.phase == SeasonPhase.Finishing)
+                return true;
+            return IsRunningSeason(showMessage);
+        }
     }
 }

@@ -244,5 +244,10 @@ namespace ClientMV.Data
 
             return LeaderFactory.CreateLeader(name, leaderAdditionalHp, isLeaderSkillUsable, originalLeaderName, parameters);
         }
+
+        public List<LeaderData> GetPlayerUsableAllLeader()
+        {
+            return data.Values.Where((valueData) => valueData.Playable).ToList();
+        }
     }
 }

@@ -51,16 +51,16 @@ namespace ClientMV.UI.SpecialMission
 		[Handler]
 		private void OnHandle(GenerateRewardCall msg)
 		{
-			SpecialMissionData specialMissionData = SpecialMissionDataManager.MissionDataTable[msg.StageID];
+			SpecialMissionData specialMissionData = DB.SpecialMissionDataManager.MissionDataTable[msg.StageID];
 			DuelSceneEndModule.DuelEndMessage winMessageFake = new DuelSceneEndModule.DuelEndMessage
 			{
-				DuelType = EvtaRel.Duel.DuelParameter.DuelType.SpecialMission,
+				DuelType = EvtaRel.Duel.DuelType.SpecialMission,
 				IsWin = true
 			};
 			rewardResult = rewardModule.GenerateStageReward(winMessageFake, specialMissionData);
-			StageDifficulty stageDifficultyByID = SpecialMissionDataManager.GetStageDifficultyByID(specialMissionData.ID);
-			string text = (stageDifficultyByID != StageDifficulty.Hard) ? string.Empty : LocalizationDataRepository.TranslateText($"Text/Difficulty/{stageDifficultyByID}");
-			string @string = LocalizationDataRepository.TranslateText("Text/DuelScene/InstructionFactoryBase/WaveMessageFormat");
+			StageDifficulty stageDifficultyByID = DB.SpecialMissionDataManager.GetStageDifficultyByID(specialMissionData.ID);
+			string text = (stageDifficultyByID != StageDifficulty.Hard) ? string.Empty : DB.LocalizationDataRepository.TranslateText($"Text/Difficulty/{stageDifficultyByID}");
+			string @string = DB.LocalizationDataRepository.TranslateText("Text/DuelScene/InstructionFactoryBase/WaveMessageFormat");
 			string text2 = string.Format(@string, msg.StageNumText);
 			FontManager.CheckDefaultFont(titleText).text = text2 + " " + text;
 			Open();
@@ -108,7 +108,7 @@ namespace ClientMV.UI.SpecialMission
 		private void OnConfirmButtonClick()
 		{
 			SpecialMissionData specialMissionData = rewardResult.StageData as SpecialMissionData;
-			int chapterNumberByID = SpecialMissionDataManager.GetChapterNumberByID(specialMissionData.ID);
+			int chapterNumberByID = DB.SpecialMissionDataManager.GetChapterNumberByID(specialMissionData.ID);
 			new ModalModule.OpenMissionStartMessage
 			{
 				TitleKey = specialMissionData.TitleKey,

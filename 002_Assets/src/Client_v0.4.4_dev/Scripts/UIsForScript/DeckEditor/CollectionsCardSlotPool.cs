@@ -50,5 +50,58 @@ namespace ClientMV.UI.DeckEditor
                 slot.transform.localPosition = Vector3.zero;
             }
         }
+
+        // 다른 판의 모양: 카드 슬롯(CardView)과 빈 슬롯을 Transform 으로 따로 빌려주고 돌려받습니다
+        [SceneObject("./CardSample")]
+        private Transform cardSample;
+
+        [SceneObject("./EmptySlotSample")]
+        private Transform emptySlotSample;
+
+        private Queue<Transform> cardPool = new Queue<Transform>();
+        private Queue<Transform> emptySlotPool = new Queue<Transform>();
+
+        public Transform SpawnCard()
+        {
+            return Spawn(cardPool, cardSample);
+        }
+
+        public Transform SpawnEmptySlot()
+        {
+            return Spawn(emptySlotPool, emptySlotSample);
+        }
+
+        public void DespawnCard(Transform slot)
+        {
+            Despawn(cardPool, slot);
+        }
+
+        public void DespawnEmptySlot(Transform slot)
+        {
+            Despawn(emptySlotPool, slot);
+        }
+
+        public void Despawn(List<Transform> slotList)
+        {
+            foreach (var slot in slotList)
+            {
+                Despawn(slot.GetComponent<CardView>() != null ? cardPool : emptySlotPool, slot);
+            }
+        }
+
+        private Transform Spawn(Queue<Transform> pool, Transform sample)
+        {
+            var slot = pool.Count > 0 ? pool.Dequeue() : Instantiate(sample, slots);
+            slot.gameObject.SetActive(true);
+            return slot;
+        }
+
+        private void Despawn(Queue<Transform> pool, Transform slot)
+        {
+            pool.Enqueue(slot);
+            slot.gameObject.SetActive(false);
+            slot.SetParent(slots);
+            slot.localPosition = Vector3.zero;
+        }
     }
 }

@@ -12,6 +12,8 @@ namespace ClientMV.DeckEditor
     Laboratory_Arena,
     Blitz,
     Elimination,
+    Sakaar,
+    Laboratory_Roulette,
   };
 
   public interface IDeckEditorHelper

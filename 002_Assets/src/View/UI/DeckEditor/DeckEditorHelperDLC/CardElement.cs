@@ -47,5 +47,9 @@ namespace ClientMV.DeckEditor
             HasIndicator = hasIndicator;
             IsInDeck = false;
         }
+
+        public CardElement(CardRow serverCard, int index, bool isNewCard) : this(serverCard, index, isNewCard, false)
+        {
+        }
     }
 }

@@ -205,5 +205,10 @@ namespace ClientMV.UI
 
             SoundModule.PlaySoundGroup("UI_Card_Reward_Click_Impact");
         }
+
+        public void SetCardData(CardData cardData, int count)
+        {
+            SetCardData(cardData, 1, count);
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using ClientMV.Data;
 using ClientMV.DeckEditor;
 using ClientMV.Protocol;
+using CollectionData = ClientMV.Data.CollectionData;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;

@@ -427,5 +427,10 @@ namespace ClientMV
 
 			return result;
 		}
+
+		public bool IsRunningSeason()
+		{
+			return IsRunningSeason(true);
+		}
 	}
 }

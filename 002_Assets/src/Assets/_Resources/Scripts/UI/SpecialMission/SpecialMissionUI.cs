@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using Melvezo;
+using ZenviRen;
 using DG.Tweening;
 using ClientMV.UI;
 using ClientMV.UI.StateSelector;

@@ -261,6 +261,19 @@ namespace ClientMV.UI
             this.MoveToItem(startIndex, duration);
         }
 
+        /// <summary> SetData(dataList, CenterFactor, startIndex): 시작 항목을 보이는 영역 가운데(0.5, 0.5)에 둡니다 </summary>
+        public Vector2 CenterFactor => new Vector2(0.5f, 0.5f);
+
+        /// <summary> factor: 시작 항목을 둘 보이는 영역 안의 위치 (0 = 앞, 0.5 = 가운데, 1 = 뒤) </summary>
+        public void SetData<T>(List<T> dataList, Vector2 factor, int startIndex) where T : IScrollItemData
+        {
+            ClearItemList();
+            UpdateData(dataList);
+            float value = horizontal ? factor.x : factor.y;
+            SnapPosition snapPos = value < 0.5f ? SnapPosition.Front : (value > 0.5f ? SnapPosition.Back : SnapPosition.Center);
+            this.MoveToItem(startIndex, snapPos, 0f);
+        }
+
         private void ClearItemList()
         {
             while (itemList.Count > 0)

@@ -343,7 +343,7 @@ namespace ClientMV.UI
 		public class OnClosePopup : MessageBase { }
 		public class ExitPlayReward : MessageBase { }
 
-		void CleanUpReward()
+		public void CleanUpReward()
 		{
 			Product.transform.ClearChildren();
 

@@ -8,6 +8,7 @@ using ClientMV.UI.Modal;
 using ClientMV.UI.RankingArena;
 using EvtaRel.Duel;
 using Melvezo;
+using DuelType = EvtaRel.Duel.DuelType;
 using UnityEngine;
 
 namespace ClientMV.DeckEditor
@@ -42,7 +43,7 @@ namespace ClientMV.DeckEditor
 			case DeckType.Blitz:
 				new ContentsDeckEditorUI.InitializeBlitz
 				{
-					OpenRankBlitz = BlitzPVPTierDataRepository.Last().IsCompetitiveArena
+					OpenRankBlitz = DB.BlitzPVPTierDataRepository.Last().IsCompetitiveArena
 				}.Dispatch();
 				break;
 			case DeckType.Elimination:
@@ -84,14 +85,14 @@ namespace ClientMV.DeckEditor
 				{
 					if (getMaxFinishedQuery.LastID < 700002)
 					{
-						BlitzModeStageData stageData = BlitzModeDataRepository.GetStageData(700002);
+						BlitzModeStageData stageData = DB.BlitzModeDataRepository.GetStageData(700002);
 						DuelFactory.CreateDuel(stageData);
 						break;
 					}
 				}
 				else
 				{
-					BlitzModeStageData stageData2 = BlitzModeDataRepository.GetStageData(700001);
+					BlitzModeStageData stageData2 = DB.BlitzModeDataRepository.GetStageData(700001);
 					DuelFactory.CreateDuel(stageData2);
 					break;
 				}
@@ -205,6 +206,13 @@ namespace ClientMV.DeckEditor
 					Top100RankList = new System.Collections.Generic.List<ArenaScrollData>()
 				}.Dispatch();
 			}
+		}
+
+		/// <summary> 개별 덱 에디터를 열 때 넘기는 내용: 고칠 덱의 종류와 그 덱으로 하는 대전의 종류 </summary>
+		public class Description
+		{
+			public DeckType DeckType;
+			public DuelType DuelType;
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using static ClientMV.Data.DB;
 using DG.Tweening;
 using Melvezo;
+using ZenviRen;
 using IxmeZa;
 using SELRINOR.Network;
 using Sirenix.OdinInspector;

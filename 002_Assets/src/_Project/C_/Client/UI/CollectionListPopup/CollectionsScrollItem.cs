@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using Melvezo;
+using ZenviRen;
 using DG.Tweening;
 using SELRINOR.Network;
 using EvtaRel.Data;

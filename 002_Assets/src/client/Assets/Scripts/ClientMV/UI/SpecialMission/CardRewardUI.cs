@@ -4,6 +4,7 @@ namespace ClientMV.UI.SpecialMission
 	using UnityEngine;
 	using UnityEngine.UI;
 	using Melvezo;
+	using ZenviRen;
 	using EvtaRel.Data;
 	using ClientMV;
 	using ClientMV.Data;

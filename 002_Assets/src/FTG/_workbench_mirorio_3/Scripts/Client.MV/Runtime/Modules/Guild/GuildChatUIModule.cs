@@ -1,6 +1,7 @@
 namespace ClientMV.UI.Guild
 {
     using EvtaRel;
+    using EpochDateBorder = EvtaRel.EpochDateBorder;
     using EvtaRel.Data;
     using Melvezo;
     using SELRINOR.Network;

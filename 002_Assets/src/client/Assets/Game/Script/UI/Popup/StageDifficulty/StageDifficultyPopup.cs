@@ -1,5 +1,6 @@
 using System;
 using Melvezo;
+using ZenviRen;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Melvezo;
+using ZenviRen;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -69,12 +70,12 @@ namespace ClientMV.UI.SpecialMission
                     RewardDataRepository.GetRewardData(msg.Key + "_Repeat");
 
                 this.starCollectionGaugeList[i].SetData(
-                    key: msg.Key,
-                    chapterIndex: msg.ChapterIndex,
-                    currentRatio: ratio,
-                    reward: reward,
+                    key_: msg.Key,
+                    chapterIndex_: msg.ChapterIndex,
+                    gaugeValue: ratio,
+                    rewardData: reward,
                     rewardState: rewardState,
-                    image: msg.RewardImage
+                    rewardImage: msg.RewardImage
                 );
             }
 
@@ -103,12 +104,12 @@ namespace ClientMV.UI.SpecialMission
                 ClientMV.Data.RewardData reward =
                     RewardDataRepository.GetRewardData(msg.Key + "_Complete");
                 this.starCollectionGaugeList[lastIndex].SetData(
-                    key: msg.Key,
-                    chapterIndex: msg.ChapterIndex,
-                    currentRatio: ratio,
-                    reward: reward,
+                    key_: msg.Key,
+                    chapterIndex_: msg.ChapterIndex,
+                    gaugeValue: ratio,
+                    rewardData: reward,
                     rewardState: rewardState,
-                    image: msg.RewardImage
+                    rewardImage: msg.RewardImage
                 );
             }
         }
