@@ -23,27 +23,55 @@ namespace ClientMV.UI
 		}
 
 		/// <summary>
-		/// 필터(FilterData)에 맞는 카드만 남깁니다. 각 항목은 필터 창의 토글 비트(1 << 값)이고, 카드 데이터가 가진 이름, 비용, 등급, 카드 종류로 거릅니다
-		/// (레벨은 유저 카드의 것이라 카드 데이터에 없습니다).
+		/// 필터(FilterData)에 맞지 않는 카드를 목록에서 뺍니다. 각 값은 필터 창의 토글 하나가 한 비트입니다:
+		/// 비용, 등급, 카드 종류, 능력 태그(AbilityTag 순서), 시즌(덱 에디터의 시즌 목록 순서). 이름은 실제 이름에 들어 있는 글자로 찾습니다.
 		/// </summary>
 		public static void FilterCardList<T>(ref List<T> list, FilterData filterData, Func<T, CardData> getCardData)
 		{
+			if (filterData == null || !filterData.UseFilter)
+			{
+				return;
+			}
+
+			List<string> seasonList = null;
+			var seasonListQuery = new ClientMV.DeckEditor.DeckEditorSceneModule.GetSeasonList();
+			if (seasonListQuery.Query())
+			{
+				seasonList = seasonListQuery.SeasonList;
+			}
+
+			var abilityTags = (AbilityTag[])Enum.GetValues(typeof(AbilityTag));
 			list = list.FindAll(item =>
 			{
-				var cardData = getCardData(item);
-				if (string.IsNullOrEmpty(filterData.CardName) == false
-					&& cardData.name.IndexOf(filterData.CardName, StringComparison.OrdinalIgnoreCase) < 0
-					&& (cardData.currentAlias ?? string.Empty).IndexOf(filterData.CardName, StringComparison.OrdinalIgnoreCase) < 0)
+				CardData cardData = getCardData(item);
+				if (!string.IsNullOrEmpty(filterData.CardName))
+				{
+					string realName = DB.LocalizationDataRepository.TranslateText(cardData.realNameKey) ?? cardData.realName ?? cardData.name;
+					if (realName.IndexOf(filterData.CardName, StringComparison.OrdinalIgnoreCase) < 0)
+						return false;
+				}
+				if (!HasBit(filterData.Cost, cardData.cost))
 					return false;
-				return HasBit(filterData.Cost, cardData.cost)
-					&& HasBit(filterData.Rarity, (int)cardData.rarity)
-					&& HasBit(filterData.CardType, (int)cardData.cardType);
+				if (!HasBit(filterData.Rarity, (int)cardData.rarity))
+					return false;
+				if (!HasBit(filterData.CardType, (int)cardData.cardType))
+					return false;
+				if (!HasBit(filterData.Ability, Array.IndexOf(abilityTags, cardData.AbilityTag ?? AbilityTag.None)))
+					return false;
+				if (seasonList != null && !HasBit(filterData.Season, seasonList.IndexOf(cardData.season)))
+					return false;
+				return true;
 			});
 		}
 
-		static bool HasBit(int filter, int value)
+		// filter 의 index 번째 비트(필터 창의 토글 하나)가 켜져 있는지
+		private static bool HasBit(int filter, int index)
 		{
-			return value < 0 || value > 30 || (filter & (1 << value)) != 0;
+			if (filter == int.MaxValue)
+			{
+				return true;
+			}
+			return index >= 0 && index < 31 && (filter & (1 << index)) != 0;
 		}
 	}
 }
