@@ -1306,6 +1306,16 @@ namespace ClientMV.DuelScene
             return DuelParameterFactory.Create((DuelType)type, myPlayerNo, leaders, hps, hps, new[] { 1, 1 }, deckInfos, aiModes, aiScores, aiPenaltyStat, initialPlayerResources, initialFieldResource);
         }
 
+        public static void CreateDuel(OriginalStoryStageData osData)
+        {
+            Action success = () =>
+            {
+                CreateScriptedDuel(DuelType.OriginalStory, osData);
+            };
+
+            CreateStoryDuel(DuelType.OriginalStory, StageDifficulty.Normal, osData.ID, success);
+        }
+
         public static Duel DeserializePvpDuel(string serializedDuel, ICardFactory cardFactory, TriggerTable triggerTable, CardLevelEnhanceTable enhanceTable)
         {
             return ResumeDuel.DeserializeServerDuel(serializedDuel, cardFactory, triggerTable, DB.SynergyDataRepository, enhanceTable, new TurnByCosmicFragmentTable(CosmicFragmentDropRatioDataRepository.Table));
