@@ -73,5 +73,15 @@ namespace ClientMV.PVPEntranceScene
 
             return VoiceHelper.PlayVoice(LeaderName, VoiceHelper.VoiceType.MatchingScene, 0, 0f);
         }
+
+        // 상대 리더를 모르는 호출 (EntranceModule): 기본 입장 대사
+        public float PlayLeaderEnterSpeech()
+        {
+            var playerLeaderOrigin = LeaderDataRepository.GetOriginalLeaderName(LeaderName);
+            if (!LeaderSpeechDataRepository.LeaderSpeechData.ContainsKey(playerLeaderOrigin))
+                return -1f;
+
+            return VoiceHelper.PlayVoice(LeaderName, VoiceHelper.VoiceType.MatchingScene, 0, 0f);
+        }
     }
 }

@@ -98,5 +98,15 @@ namespace ClientMV.PVPEntranceScene {
             translator.SetStringFormatArgs(data.DisplayName, score);
             translator.ApplyTranslate();
         }
+
+        // 다른 버전의 이름: 아레나 (도전) 티어
+        public void InitializeArena(string tier, int score) {
+            InitializeChallenge(tier, score);
+        }
+
+        // 다른 버전의 이름: 랭킹 PVP 티어
+        public void InitializeRank(string tier, int score) {
+            InitializeDuelRankPVP(tier, score);
+        }
     }
 }

@@ -7,6 +7,7 @@ using ClientMV.UI;
 
 namespace ClientMV.OperationScene
 {
+	using static ClientMV.Data.DB;
 	public class OperationSceneController : Module
 	{
 		private static Action initStageAction;

@@ -18,7 +18,7 @@ using DuelType = EvtaRel.Duel.DuelType;
 
 public class OperationData : StageDataBase
 {
-    private OperationData()
+    protected OperationData()
     {
         ClearData = new StageClearData(0);
     }

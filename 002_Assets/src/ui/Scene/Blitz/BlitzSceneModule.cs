@@ -18,6 +18,7 @@ namespace ClientMV.UI.PVP
 {
 	using static ClientMV.Data.DB;
 	using DeckType = ClientMV.DeckEditor.DeckType;
+	using BlitzArenaData = ClientMV.Data.BlitzArenaData;
 	using DuelType = EvtaRel.Duel.DuelType;
 	public class BlitzSceneModule : Module
 	{

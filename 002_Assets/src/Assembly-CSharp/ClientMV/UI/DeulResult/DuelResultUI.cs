@@ -208,7 +208,7 @@ namespace ClientMV.UI.DeulResult
       else if (msg.InfinityResultData != null)
       {
         var data = msg.InfinityResultData;
-        this.infinityRewardUI.Initialize(msg.StageDataBase.ID, data.Rank, data.Turn, data.RankNewRecord, data.WaveNewRecord, data.TurnNewRecord, data.TotalRewardList);
+        this.infinityRewardUI.Initialize(msg.StageDataBase.ID, data.Rank, data.Wave, data.Turn, data.RankNewRecord, data.WaveNewRecord, data.TurnNewRecord, data.TotalRewardList);
 
         InitializeBackground(msg.StageDataBase);
         InitializeTitle(msg.IsWin, msg.DuelType, msg.StageDataBase);

@@ -14,7 +14,6 @@ using ClientMV.Sound;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
-using IScrollItemData = ClientMV.UI.Scroll.IScrollItemData;
 
 namespace ClientMV.UI.ArenaPreparation
 {

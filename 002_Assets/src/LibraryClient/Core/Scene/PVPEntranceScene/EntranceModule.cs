@@ -12,6 +12,7 @@ using ClientMV.Data;
 using EvtaRel.Duel.AI;
 using ClientMV.Presentation;
 using UnityEngine.Playables;
+using Leader = EvtaRel.Duel.Leader;
 
 namespace ClientMV.PVPEntranceScene
 {
@@ -71,7 +72,7 @@ namespace ClientMV.PVPEntranceScene
                         PlayerNo.Player1,
                         new Leader[] { leader, empLeader },
                         new int[] { defaults, defaults },
-                        new DeckInfo[] { DB.InitialDeckDataRepository.Get(InitialDeckDataRepository.SampleDeckName1), DB.InitialDeckDataRepository.Get(InitialDeckDataRepository.SampleDeckName2) },
+                        new DeckInfo[] { (DeckInfo)DB.InitialDeckDataRepository.Get(InitialDeckDataRepository.SampleDeckName1), (DeckInfo)DB.InitialDeckDataRepository.Get(InitialDeckDataRepository.SampleDeckName2) },
                         new AIMode[] { AIMode.Disable, AIMode.Default },
                         new AIScore[] { DB.AIDataRepository.GetAIScore(AIMode.Disable), DB.AIDataRepository.GetAIScore(AIMode.Default) },
                         0,
@@ -172,12 +173,12 @@ namespace ClientMV.PVPEntranceScene
             duelSceneParameter = msg.DuelSceneParameter ?? new DuelSceneParameter();
             duelParameter = msg.DuelParameter ?? GetDefaultDuelParameter();
             
-            if (duelParameter.Type == DuelParameter.DuelType.Challenge)
+            if (duelParameter.Type == DuelType.Challenge)
             {
                 myTier.InitializeArena(msg.MyTierInfo.Tier, msg.MyTierInfo.Score);
                 opponentTier.InitializeArena(msg.OpponentTierInfo.Tier, msg.OpponentTierInfo.Score);
             }
-            else if (duelParameter.Type == DuelParameter.DuelType.RankingPVP || duelParameter.Type == DuelParameter.DuelType.RankingPVE)
+            else if (duelParameter.Type == DuelType.RankingPVP || duelParameter.Type == DuelType.RankingPVE)
             {
                 myTier.InitializeRank(msg.MyTierInfo.Tier, msg.MyTierInfo.Score);
                 opponentTier.InitializeRank(msg.OpponentTierInfo.Tier, msg.OpponentTierInfo.Score);

@@ -10,6 +10,7 @@ using SELRINOR.Network;
 using Newtonsoft.Json;
 using ClientMV.Protocol;
 using EpochDateBorder = EvtaRel.EpochDateBorder;
+using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV.Data
 {

@@ -110,8 +110,8 @@ namespace ClientMV.UI.Rank
             {
                 from = record.tier;
             }
-            PVPTierData preTier = PVPTierDataRepository.Find(@from);
-            PVPTierData nowTier = PVPTierDataRepository.Find(season.tier);
+            PVPTierData preTier = DB.PVPTierDataRepository.Find(@from);
+            PVPTierData nowTier = DB.PVPTierDataRepository.Find(season.tier);
 
             int preScore = (record == null) ? 0 : record.tierScore;
             int nowScore = season.tierScore;

@@ -22,6 +22,7 @@ using DG.Tweening.Plugins.Options;
 
 namespace ClientMV.UI.Operation
 {
+	using static ClientMV.Data.DB;
 	internal class OperationSceneView : MVUIPartBehaviour
 	{
 		[SceneObject("OperationGroup")]

@@ -26,6 +26,7 @@ namespace ClientMV.Data
         [JsonProperty] public string WinRewardName;
         [JsonProperty] public string LoseRewardName;
         [JsonProperty] public string PromoteRewardName;
+        [JsonProperty] public int ScoreMax;
     }
 
     public abstract class PVPTierDataRepository
@@ -127,6 +128,11 @@ namespace ClientMV.Data
         public List<string> GetAllKeys()
         {
             return data.Keys.ToList();
+        }
+
+        public bool IsLastTier(PVPTierData tier)
+        {
+            return tier != null && Last().Index == tier.Index;
         }
     }
 }

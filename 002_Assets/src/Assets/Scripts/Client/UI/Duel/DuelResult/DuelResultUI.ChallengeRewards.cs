@@ -32,6 +32,29 @@ namespace ClientMV.UI.DuelResult
             gameObject.SetActive(false);
         }
 
+        // 다른 버전 (ClientMV.UI.DeulResult.DuelResultUI) 의 결과 데이터
+        public void Init(DeulResult.DuelResultUI.ChallengeResultData data)
+        {
+            Init(new DuelResultUI.ChallengeResultData
+            {
+                Rank = data.Rank,
+                RankRatio = data.RankRatio,
+                Tier = data.Tier,
+                TierIcon = data.TierIcon,
+                TierIndex = data.TierIndex,
+                PreTierIndex = data.PreTierIndex,
+                Exp = data.Exp,
+                ExpMax = data.ExpMax,
+                Score = data.Score,
+                ScoreVariation = data.ScoreVariation,
+                Win = data.Win,
+                TodaysWin = data.TodaysWin,
+                Lose = data.Lose,
+                Concede = data.Concede,
+                WinningRate = data.WinningRate,
+            });
+        }
+
         public void Init(DuelResultUI.ChallengeResultData data)
         {
             gameObject.SetActive(true);

@@ -132,7 +132,7 @@ namespace ClientMV
 		public void OpponentConcedPVP(Action sucessCallback)
 		{
 			var rpcModule = Melvezo.GameSystem.FindModule<SELRINOR.Network.RPCModule>();
-			var record = new Protocol.DuelFinishRecord(true, 0, 0, 0, 0, 0);
+			var record = EvtaRel.DuelFinishRecord.CreateDummy(true, null);
 			rpcModule.InstantPVP.FinishDuelAsync(record,
 				result =>
 				{

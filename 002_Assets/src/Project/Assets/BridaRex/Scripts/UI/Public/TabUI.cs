@@ -80,6 +80,12 @@ namespace ClientMV.UI.Tab
             MuteCount -= 1;
         }
 
+        // 다른 버전의 호출 (animated): 이 탭에는 전환 애니메이션이 없으므로 같은 선택
+        public void SetIndex(int index, bool animated, bool useEvent = false)
+        {
+            SetIndex(index, useEvent);
+        }
+
         public Toggle GetToggleByIndex(int index)
         {
             return this.toggles[index];

@@ -18,7 +18,8 @@ namespace ClientMV
             Operation = 300000,
             EventMode = 400000,
             InfinityMode = 600000,
-            BlitzMode = 700000
+            BlitzMode = 700000,
+            BlitzTrial = 800000
         }
 
         public static int GetStageModeIndex(StageMode mode, int stageNumber)
