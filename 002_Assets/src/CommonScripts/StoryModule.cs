@@ -218,6 +218,33 @@ namespace ClientMV
             );
         }
 
+        public BlitzTrialRow GetBlitzTrialInfo()
+        {
+            return serverData.User.BlitzTrial.TryRead();
+        }
+
+        /// <summary>
+        /// 블리츠 공략의 상대를 새로 받습니다 (ResetOperation 의 블리츠판)
+        /// </summary>
+        public void ResetBlitzTrial(System.Action success = null, System.Action fail = null)
+        {
+            success = success ?? (() => { });
+            fail = fail ?? (() => { });
+
+            var rpc = GameSystem.FindModule<SELRINOR.Network.RPCModule>();
+            rpc.Stage.ResetBlitzTrialAsync(
+                (result) =>
+                {
+                    success();
+                },
+                (result) =>
+                {
+                    fail();
+                    Melvezo.Trace.Error("Story.ResetBlitzTrialAsync is Failed:" + result.msg);
+                }
+            );
+        }
+
         Dictionary<int, List<bool>> lastSubQuest = new Dictionary<int, List<bool>>();
 
         public void PushSubQuest(int stageID, List<bool> subquest)

@@ -72,6 +72,11 @@ namespace ClientMV.Protocol
 			{
 				connection.SendAsync<Stage_UseInstantTicket.Arg, Stage_UseInstantTicket.Ret>("Stage", "UseInstantTicket", new Stage_UseInstantTicket.Arg(stageType, stageId, count), callback, errorCallback);
 			}
+
+			public void ResetBlitzTrialAsync(Action<Stage_ResetBlitzTrial.Ret> callback, Action<LogicError> errorCallback)
+			{
+				connection.SendAsync<Stage_ResetBlitzTrial.Arg, Stage_ResetBlitzTrial.Ret>("Stage", "ResetBlitzTrial", new Stage_ResetBlitzTrial.Arg(), callback, errorCallback);
+			}
 		}
 	}
 }

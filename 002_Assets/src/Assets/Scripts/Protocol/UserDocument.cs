@@ -250,6 +250,11 @@ namespace ClientMV.Protocol
 		/// </summary>
 		public readonly	ClientDocumentPluralTableWithKeyAccessor<EliminationSeasonRecordRow, string>	EliminationSeasonRecord;
 
+		/// <summary>
+		/// 블리츠 공략 (TableRowBase)
+		/// </summary>
+		public readonly	ClientDocumentSingularTableAccessor<BlitzTrialRow>	BlitzTrial;
+
 		public UserDocument(long docId, IDatabaseReplicationClientCallback callback) : base(docId, callback, new DatabaseMetadata())
 		{
 			Account							= new ClientDocumentSingularTableAccessor<AccountRow>(				callback);
@@ -301,6 +306,7 @@ namespace ClientMV.Protocol
 			DuelDropReward					= new ClientDocumentPluralTableWithKeyAccessor<DuelDropRewardRow, string>(							callback);
 			Elimination						= new ClientDocumentSingularTableAccessor<EliminationRow>(			callback);
 			EliminationSeasonRecord			= new ClientDocumentPluralTableWithKeyAccessor<EliminationSeasonRecordRow, string>( callback);
+			BlitzTrial						= new ClientDocumentSingularTableAccessor<BlitzTrialRow>(			callback);
 
 			RegisterTable(2100000001, Account);
 			RegisterTable(2100000008, LoginTime);
@@ -351,6 +357,7 @@ namespace ClientMV.Protocol
 			RegisterTable(2100000182, DuelDropReward);
 			RegisterTable(2100000185, Elimination);
 			RegisterTable(2100000184, EliminationSeasonRecord);
+			RegisterTable(2100000186, BlitzTrial);
 		}
 	}
 }

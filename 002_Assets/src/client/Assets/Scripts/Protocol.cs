@@ -67,6 +67,7 @@ internal class DatabaseMetadata : IDatabaseMetadata
             TypeId<ClientMV.Protocol.DuelDropRewardRow>.Value = 2100000182;
             TypeId<ClientMV.Protocol.EliminationRow>.Value = 2100000185;
             TypeId<ClientMV.Protocol.EliminationSeasonRecordRow>.Value = 2100000184;
+            TypeId<ClientMV.Protocol.BlitzTrialRow>.Value = 2100000186;
             TypeId<ClientMV.Protocol.GuildAccountRow>.Value = 2100000108;
             TypeId<ClientMV.Protocol.GuildLevelAndExpRow>.Value = 2100000161;
             TypeId<ClientMV.Protocol.GuildMemberRow>.Value = 2100000109;
@@ -138,6 +139,7 @@ internal class DatabaseMetadata : IDatabaseMetadata
         if (type == typeof(ClientMV.Protocol.DuelDropRewardRow))        return 2100000182;
         if (type == typeof(ClientMV.Protocol.EliminationRow))        return 2100000185;
         if (type == typeof(ClientMV.Protocol.EliminationSeasonRecordRow))        return 2100000184;
+        if (type == typeof(ClientMV.Protocol.BlitzTrialRow))        return 2100000186;
         if (type == typeof(ClientMV.Protocol.GuildAccountRow))        return 2100000108;
         if (type == typeof(ClientMV.Protocol.GuildLevelAndExpRow))        return 2100000161;
         if (type == typeof(ClientMV.Protocol.GuildMemberRow))        return 2100000109;
@@ -203,6 +205,7 @@ internal class DatabaseMetadata : IDatabaseMetadata
             case 2100000182: return typeof(ClientMV.Protocol.DuelDropRewardRow);
             case 2100000185: return typeof(ClientMV.Protocol.EliminationRow);
             case 2100000184: return typeof(ClientMV.Protocol.EliminationSeasonRecordRow);
+            case 2100000186: return typeof(ClientMV.Protocol.BlitzTrialRow);
             case 2100000108: return typeof(ClientMV.Protocol.GuildAccountRow);
             case 2100000161: return typeof(ClientMV.Protocol.GuildLevelAndExpRow);
             case 2100000109: return typeof(ClientMV.Protocol.GuildMemberRow);
@@ -268,6 +271,7 @@ internal class DatabaseMetadata : IDatabaseMetadata
             case 2100000182: return new DuelDropRewardRow();
             case 2100000185: return new EliminationRow();
             case 2100000184: return new EliminationSeasonRecordRow();
+            case 2100000186: return new BlitzTrialRow();
             case 2100000108: return new GuildAccountRow();
             case 2100000161: return new GuildLevelAndExpRow();
             case 2100000109: return new GuildMemberRow();
