@@ -48,6 +48,13 @@ namespace ClientMV
             return JsonConvert.DeserializeObject<EvtaRel.DeckInfo>(jText);
         }
 
+        // 다른 버전의 호출 (DuelParameter.DuelType): 같은 이름, 같은 순서의 값
+        public static void SaveCurrentDuel(EvtaRel.DeckInfo deckInfo, EvtaRel.Duel.DuelParameter.DuelType duelType) => SaveCurrentDuel(deckInfo, (EvtaRel.Duel.DuelType)(int)duelType);
+
+        public static bool CheckLoadDataValid(EvtaRel.Duel.DuelParameter.DuelType duelType) => CheckLoadDataValid((EvtaRel.Duel.DuelType)(int)duelType);
+
+        public static EvtaRel.DeckInfo LoadDeck(EvtaRel.Duel.DuelParameter.DuelType duelType) => LoadDeck((EvtaRel.Duel.DuelType)(int)duelType);
+
         private static string LoadText(string key) => PlayerPrefs.GetString(key, string.Empty);
 
         private static void SaveText(string key, string text) => PlayerPrefs.SetString(key, text);

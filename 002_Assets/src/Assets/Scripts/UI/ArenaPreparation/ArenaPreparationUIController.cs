@@ -14,6 +14,7 @@ using ClientMV.Sound;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
+using ArenaModule = ClientMV.ChallengeModule;
 
 namespace ClientMV.UI.ArenaPreparation
 {

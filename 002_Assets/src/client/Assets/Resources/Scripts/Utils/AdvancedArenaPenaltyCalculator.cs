@@ -3,6 +3,7 @@ using static ClientMV.Data.DB;
 using EvtaRel;
 using EvtaRel.Data;
 using System.Collections.Generic;
+using ArenaModule = ClientMV.ChallengeModule;
 
 namespace ClientMV
 {

@@ -27,6 +27,7 @@ namespace ClientMV.UI.ArenaPreparation
         public class SelectDeckCall : MessageBase
         {
             public int Index;
+            public bool PlayLeaderVoice;
         }
 
         [SceneObject("./DeckToggle_Mode/Text")] Text modeToggleText;
@@ -105,6 +106,7 @@ namespace ClientMV.UI.ArenaPreparation
                     currentDeckIndex = newIndex;
                     var msg = new SelectDeckCall();
                     msg.Index = currentDeckIndex;
+                    msg.PlayLeaderVoice = !muteSound;
                     msg.Dispatch();
 
                     if (muteSound == false)
@@ -122,6 +124,7 @@ namespace ClientMV.UI.ArenaPreparation
                 currentDeckIndex = MODE_DECK_INDEX;
                 var msg = new SelectDeckCall();
                 msg.Index = currentDeckIndex;
+                msg.PlayLeaderVoice = !muteSound;
                 msg.Dispatch();
 
                 if (muteSound == false)
@@ -137,6 +140,7 @@ namespace ClientMV.UI.ArenaPreparation
                 currentDeckIndex = RECENT_DECK_INDEX;
                 var msg = new SelectDeckCall();
                 msg.Index = currentDeckIndex;
+                msg.PlayLeaderVoice = !muteSound;
                 msg.Dispatch();
 
                 if (muteSound == false)
