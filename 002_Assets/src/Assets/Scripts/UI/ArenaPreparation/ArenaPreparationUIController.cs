@@ -14,7 +14,7 @@ using ClientMV.Sound;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
-using IScrollItemData = ClientMV.UI.Scroll.IScrollItemData;
+using ArenaModule = ClientMV.ChallengeModule;
 
 namespace ClientMV.UI.ArenaPreparation
 {
