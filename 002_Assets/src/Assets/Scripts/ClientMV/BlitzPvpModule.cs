@@ -83,5 +83,18 @@ namespace ClientMV
             showResultMsg.IsWin = isWin;
             showResultMsg.Dispatch();
         }
+
+        // 재대결하러 왔는데 듀얼이 이미 끝나 있을 때 (StartDuel, FinishDuel 뒤): 끝난 듀얼의 결과 장면을 보인다. 보상 상자는 그 장면에 있다.
+        private void ShowRewardBox()
+        {
+            ShowDuelResultSceneWhenTimeOutLose showResultMsg = new ShowDuelResultSceneWhenTimeOutLose();
+            showResultMsg.IsWin = (Duel.Winner == Duel.MyPlayerNo);
+            showResultMsg.Dispatch();
+        }
+
+        // 코스믹 조각은 FinishDuel 의 보상과 함께 결과 장면에 온다: 듀얼 장면에서 따로 보일 것이 없다.
+        private void ShowCosmicFragmentBox()
+        {
+        }
     }
 }
