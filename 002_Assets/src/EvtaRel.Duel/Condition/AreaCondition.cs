@@ -24,6 +24,9 @@ namespace EvtaRel.Duel {
 
         #region 主な処理
 
+        public AreaCondition(int sourceId, int conditionId, List<SlotEnum> area) : this(sourceId, conditionId, area, null) {
+        }
+
         [JsonConstructor]
         public AreaCondition(int sourceId, int conditionId, List<SlotEnum> area, int? duration) {
             SourceId = sourceId;
@@ -59,6 +62,13 @@ namespace EvtaRel.Duel {
         /// <param name="targetId"></param>
         /// <returns></returns>
         public virtual List<IExecution> ProcessCharacterLeave(Duel duel, int targetId) {
+            return new List<IExecution>();
+        }
+
+        /// <summary>
+        /// キャラクターが登場した後に実行する処理
+        /// </summary>
+        public virtual List<IExecution> ProcessAfterCharacterEnter(Duel duel, int targetId) {
             return new List<IExecution>();
         }
 

@@ -33,5 +33,17 @@ namespace EvtaRel.Data
     ,OnSlotChanged
     ,OnSlotResourceDestroyed
     ,AfterSlotResourceDestroyed
+    ,BlitzEnterTheBattlefield
+    ,BlitzEventCard
+    ,LeaderSkillOnMyTurnStart
+    ,LeaderSkillOnOpponentTurnStart
+    ,LeaderSkillRecruitCharacter
+    ,LeaderSkillAfterUseCard
+    ,LeaderSkillBeforeUseActionCard
+    ,LeaderSkillAfterKnockout
+    ,LeaderSkillAfterBattleLineAttack
+    ,LeaderSkillAfterMove
+    ,StageLeaderSkillOnMyTurnStart
+    ,StageLeaderSkillOnOpponentTurnStart
   }
 }

@@ -67,6 +67,11 @@ namespace EvtaRel.Duel
 		[JsonProperty]
 		public List<AreaCondition> AreaConditions { get; private set; }
 
+		public void SetBattlefieldType(BattlefieldType fieldType)
+		{
+			FieldType = fieldType;
+		}
+
 		[JsonIgnore]
 		public int BattlefieldSize { get { return slots.Count; } }
 
@@ -305,6 +310,11 @@ namespace EvtaRel.Duel
 		public List<Slot> GetNearSlots(Slot centerSlot)
 		{
 			return OrderedSlots().Where(slot => centerSlot.SlotEnum.IsCrossNeighbor(slot.SlotEnum)).ToList();
+		}
+
+		public bool IsNeighborSlot(Slot a, Slot b)
+		{
+			return a.SlotEnum.IsNeighbor(b.SlotEnum);
 		}
 
 		#endregion

@@ -8,5 +8,6 @@ namespace EvtaRel.Duel
     Standard
     ,Blitz
     ,Elimination
+    ,SlotMachine
   }
 }

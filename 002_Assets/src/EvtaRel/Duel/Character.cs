@@ -76,6 +76,8 @@ namespace EvtaRel.Duel
 			EngageResult = other.EngageResult;
 			AttackedResult = other.AttackedResult;
 			KnockoutedPlayerNo = other.KnockoutedPlayerNo;
+			KoReason = other.KoReason;
+			Shields = new Dictionary<int, bool>(other.Shields);
 		}
 
 		[JsonProperty]
@@ -357,6 +359,19 @@ namespace EvtaRel.Duel
 				return 0;
 			}
 			return table.Take(Math.Max(0, level - 1)).Sum();
+		}
+
+		// 기절한 까닭 (SetCharacterKnockoutReason 이 설정)
+		[JsonProperty]
+		public CharacterKnockoutReason KoReason { get; set; }
+
+		// 방어막 id 별로 지금 막을 수 있는지 (SetCharacterShield 가 설정)
+		[JsonProperty]
+		public Dictionary<int, bool> Shields { get; private set; } = new Dictionary<int, bool>();
+
+		public void SetShield(int shieldId, bool isAvailable)
+		{
+			Shields[shieldId] = isAvailable;
 		}
 	}
 }

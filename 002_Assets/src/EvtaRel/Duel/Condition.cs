@@ -40,6 +40,11 @@ namespace EvtaRel.Duel {
         public int? ProcessTurn { get; set; }
 
         /// <summary>
+        /// 이 상태가 마지막으로 영향을 준 대상들 (연출용)
+        /// </summary>
+        public List<TargetInfo> ConditionTargetList { get; set; }
+
+        /// <summary>
         /// 지속 턴이 다 되었는지
         /// </summary>
         public bool IsExpired {

@@ -326,9 +326,9 @@ namespace EvtaRel.Duel
 		}
 
 		/// <summary>
-		/// 캐릭터가 damage 를 받는다. 상태(방어막 등)가 데미지를 바꿀 수 있다. HP 가 0 이하가 되면 트리거 처리에서 퇴장한다.
+		/// 캐릭터가 damage 를 받는다. 상태(방어막 등)가 데미지를 바꿀 수 있다. HP 가 0 이하가 되면 트리거 처리에서 퇴장한다. sourceId 가 null 이면 공격자 없는 데미지(스크립트).
 		/// </summary>
-		public static List<IExecution> CreateDamageExecutions(Duel duel, int sourceId, int targetCardId, int damage, bool hasShot, AttackedType attackedType, bool hasFloatingMessage = false)
+		public static List<IExecution> CreateDamageExecutions(Duel duel, int? sourceId, int targetCardId, int damage, bool hasShot, AttackedType attackedType, bool hasFloatingMessage = false)
 		{
 			var executions = new List<IExecution>();
 			var target = duel.Battlefield.FindCharacter(targetCardId);
@@ -336,7 +336,7 @@ namespace EvtaRel.Duel
 			{
 				return executions;
 			}
-			int? attackerId = duel.Battlefield.FindCharacter(sourceId) != null || Duel.IsLeaderId(sourceId) || duel.FindCardDesc(sourceId) != null ? (int?)sourceId : null;
+			int? attackerId = sourceId.HasValue && (duel.Battlefield.FindCharacter(sourceId.Value) != null || Duel.IsLeaderId(sourceId.Value) || duel.FindCardDesc(sourceId.Value) != null) ? sourceId : null;
 			foreach (var condition in target.GetConditionList().ToList())
 			{
 				executions.AddRange(condition.ProcessAttacked(duel, targetCardId, attackerId, attackedType, ref damage));
@@ -502,6 +502,14 @@ namespace EvtaRel.Duel
 		/// </summary>
 		public static CombatPerSlotLeaderResult AttackLeaderResult(Duel duel, int attackerId, int damagePercent)
 		{
+			return AttackLeaderResult(duel, attackerId, damagePercent, true);
+		}
+
+		/// <summary>
+		/// withRecord 가 false 면 리더 피해 기록(CombatRecord)은 호출한 쪽이 남긴다.
+		/// </summary>
+		public static CombatPerSlotLeaderResult AttackLeaderResult(Duel duel, int attackerId, int damagePercent, bool withRecord)
+		{
 			var attacker = duel.Battlefield.FindCharacter(attackerId);
 			var attackerSlot = duel.Battlefield.FindSlot(attackerId);
 			var defenderNo = attacker.Controller.GetOppositePlayerNo();
@@ -515,8 +523,11 @@ namespace EvtaRel.Duel
 			var remain = Math.Max(0, defender.HP - damage);
 			var slotExecutions = new List<IExecution> {
 				new SetLeaderHp(defenderNo, remain, damage, true, false),
-				new CombatRecord(defenderNo, new List<string> { "LeaderDamaged" }, damage),
 			};
+			if (withRecord)
+			{
+				slotExecutions.Add(new CombatRecord(defenderNo, new List<string> { AttackedReason.LeaderDamaged.ToString() }, damage));
+			}
 			var attackerResult = new CombatCharacterResult(attackerId, attacker.Name, attackerSlot.SlotEnum, damage, attacker.GetHp());
 			return new CombatPerSlotLeaderResult(attacker.Controller, defenderNo, attackerResult, new CombatLeaderResult(damage, remain), slotExecutions);
 		}
@@ -750,6 +761,51 @@ namespace EvtaRel.Duel
 		/// <summary>
 		/// playerNo 의 캐릭터로 가득 찬 줄들에 든 슬롯 (겹치지 않게)
 		/// </summary>
+		/// <summary>
+		/// playerNo 의 캐릭터로 가득 찬 줄(가로/세로/대각선)마다 그 캐릭터들이 상대 리더를 공격한다 (전열 공격, 한 턴에 한 번: BattleLineAttackOccurred).
+		/// </summary>
+		public static List<IExecution> CreateBattleLineAttackExecutions(Duel duel, PlayerNo playerNo)
+		{
+			var executions = new List<IExecution> { new SetPlayerFlag(playerNo, PlayerFlag.BattleLineAttackOccurred) };
+			var horizontal = DuelCalculator.GetBattleLines(duel, playerNo, true, false, false).Count > 0;
+			var vertical = DuelCalculator.GetBattleLines(duel, playerNo, false, true, false).Count > 0;
+			var diagonal = DuelCalculator.GetBattleLines(duel, playerNo, false, false, true).Count > 0;
+			var attackers = DuelCalculator.GetBattleLines(duel, playerNo, true, true, true)
+				.SelectMany(line => line)
+				.Select(slot => slot.GetCharacter())
+				.GroupBy(character => character.CardId)
+				.Select(group => group.First())
+				.ToList();
+			if (attackers.Count == 0)
+			{
+				return executions;
+			}
+
+			var player = duel.GetPlayer(playerNo);
+			var simulated = duel.Clone() as Duel;
+			var opponent = simulated.GetPlayer(playerNo.GetOppositePlayerNo());
+			var isAttackPlayerFullHp = player.HP >= player.MaxHp;
+			var results = new List<CombatPerSlotLeaderResult>();
+			var slotExecutions = new List<IExecution>();
+			foreach (var attacker in attackers)
+			{
+				var result = DuelCalculator.AttackLeaderResult(simulated, attacker.CardId, 100);
+				foreach (var execution in result.SlotExecutions)
+				{
+					execution.Execute(simulated);
+				}
+				results.Add(result);
+				slotExecutions.AddRange(result.SlotExecutions);
+				if (opponent.HP <= 0)
+				{
+					break;
+				}
+			}
+			executions.Add(new AllOutAttack(playerNo, results, attackers.Select(character => character.Name).ToList(), opponent.HP <= 0, isAttackPlayerFullHp, true, horizontal, vertical, diagonal));
+			executions.AddRange(slotExecutions);
+			return executions;
+		}
+
 		public static List<Slot> GetMatchedSlots(Duel duel, PlayerNo playerNo, bool horizontal, bool vertical, bool diagonal)
 		{
 			return GetBattleLines(duel, playerNo, horizontal, vertical, diagonal).SelectMany(line => line).Distinct().ToList();

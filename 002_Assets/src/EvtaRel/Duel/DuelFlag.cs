@@ -71,5 +71,7 @@ namespace EvtaRel.Duel
     ,DisableDrawSound
     ,DisableDropResource
     ,AlreadyDropResource
+    ,ShowSmallUIToLeft
+    ,ShowSmallUIToRight
   }
 }

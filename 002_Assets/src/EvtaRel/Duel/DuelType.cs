@@ -28,5 +28,6 @@ namespace EvtaRel.Duel
     ,BlitzArena
     ,SakaarArena
     ,BlitzChallenge
+    ,BlitzTrial
   }
 }

@@ -37,6 +37,11 @@ namespace EvtaRel.Duel
       return duelType == DuelType.Infinity;
     }
 
+    public static bool IsSakaarArena(this DuelType duelType)
+    {
+      return duelType == DuelType.SakaarArena;
+    }
+
     // 스테이지 데이터(시나리오)로 진행되는 듀얼인지: 캠페인, 스페셜 미션, 작전, 오리지널 스토리, 무한 모드, 블리츠 PVE
     public static bool IsScripted(this DuelType duelType)
     {

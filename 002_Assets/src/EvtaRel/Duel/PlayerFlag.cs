@@ -45,5 +45,6 @@ namespace EvtaRel.Duel
 
     ,SlotReady
     ,ImmutableHp
+    ,ActionCardUsed
   }
 }

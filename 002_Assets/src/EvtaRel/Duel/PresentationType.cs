@@ -8,5 +8,6 @@ namespace EvtaRel.Duel
   {
     BlitzModeStart
     ,StartSlotMachine
+    ,SlotMachineStart = StartSlotMachine
   }
 }

@@ -171,47 +171,49 @@ namespace EvtaRel.Duel
 			{
 				return executions;
 			}
-			executions.Add(new SetPlayerFlag(playerNo, PlayerFlag.BattleLineAttackOccurred));
 			if (player.HasFlag(PlayerFlag.DisableBattleLineAttack))
 			{
+				executions.Add(new SetPlayerFlag(playerNo, PlayerFlag.BattleLineAttackOccurred));
 				return executions;
 			}
+			return DuelCalculator.CreateBattleLineAttackExecutions(duel, playerNo);
+		}
 
-			var horizontal = DuelCalculator.GetBattleLines(duel, playerNo, true, false, false).Count > 0;
-			var vertical = DuelCalculator.GetBattleLines(duel, playerNo, false, true, false).Count > 0;
-			var diagonal = DuelCalculator.GetBattleLines(duel, playerNo, false, false, true).Count > 0;
-			var attackers = DuelCalculator.GetBattleLines(duel, playerNo, true, true, true)
-				.SelectMany(line => line)
-				.Select(slot => slot.GetCharacter())
-				.GroupBy(character => character.CardId)
-				.Select(group => group.First())
-				.ToList();
-			if (attackers.Count == 0)
+		/// <summary>
+		/// 플레이어마다 전장의 캐릭터 수로 시너지 수를 다시 센다. 달라진 시너지만 AddPlayerSynergy 로 맞춘다 (없으면 빈 목록).
+		/// </summary>
+		public static List<IExecution> ProcessSynergyChange(Duel duel)
+		{
+			var executions = new List<IExecution>();
+			if (duel.SynergyTable == null || duel.SynergyTable.SynergyDataTable == null)
 			{
 				return executions;
 			}
-
-			var simulated = duel.Clone() as Duel;
-			var opponent = simulated.GetPlayer(playerNo.GetOppositePlayerNo());
-			var isAttackPlayerFullHp = player.HP >= player.MaxHp;
-			var results = new List<CombatPerSlotLeaderResult>();
-			var slotExecutions = new List<IExecution>();
-			foreach (var attacker in attackers)
+			foreach (var playerNo in Duel.GetPlayerNoList())
 			{
-				var result = DuelCalculator.AttackLeaderResult(simulated, attacker.CardId, 100);
-				foreach (var execution in result.SlotExecutions)
+				var player = duel.GetPlayer(playerNo);
+				var counts = new Dictionary<string, int>();
+				duel.Battlefield.ForEachCharacter(playerNo, (slot, character) =>
 				{
-					execution.Execute(simulated);
-				}
-				results.Add(result);
-				slotExecutions.AddRange(result.SlotExecutions);
-				if (opponent.HP <= 0)
+					var synergy = duel.SynergyTable.GetSynergyTeamByCharacter(character.Name);
+					if (synergy != null)
+					{
+						int count;
+						counts.TryGetValue(synergy.Name, out count);
+						counts[synergy.Name] = count + 1;
+					}
+				});
+				foreach (var synergyData in duel.SynergyTable.SynergyDataTable.Values)
 				{
-					break;
+					int count;
+					counts.TryGetValue(synergyData.Name, out count);
+					var diff = count - player.GetSynergyCount(synergyData.Name);
+					if (diff != 0)
+					{
+						executions.Add(new AddPlayerSynergy(playerNo, synergyData.Name, diff));
+					}
 				}
 			}
-			executions.Add(new AllOutAttack(playerNo, results, attackers.Select(character => character.Name).ToList(), opponent.HP <= 0, isAttackPlayerFullHp, true, horizontal, vertical, diagonal));
-			executions.AddRange(slotExecutions);
 			return executions;
 		}
 

@@ -13,6 +13,10 @@ namespace EvtaRel.Duel.Execution {
         [JsonProperty]
         private readonly bool value;
 
+        public SetSlotFlag(SlotEnum slotEnum, SlotFlag flag) : this(slotEnum, flag, true) {
+        }
+
+        [JsonConstructor]
         public SetSlotFlag(SlotEnum slotEnum, SlotFlag flag, bool value) {
             this.flag = flag;
             this.slotEnum = slotEnum;

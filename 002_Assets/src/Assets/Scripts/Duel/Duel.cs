@@ -187,6 +187,21 @@ namespace EvtaRel.Duel {
 				null, null, null) {
 		}
 
+		public Duel(DuelParameter duelParameter, ICardFactory cardFactory, TriggerTable triggerTable, EvtaRel.Data.SynergyTable synergyTable, CardLevelEnhanceTable cardEnhanceTable, TurnByCosmicFragmentTable turnByCosmicFragmentTable, EvtaRel.Data.BattleConfigData battleConfig)
+			: this(duelParameter, cardFactory, triggerTable, synergyTable, cardEnhanceTable, turnByCosmicFragmentTable, battleConfig, null) {
+		}
+
+		/// <summary>
+		/// 자원 턴, 드롭 보상, 점수 카운터가 없던 판의 저장 형식: 자원 턴은 턴을 따른다.
+		/// </summary>
+		public Duel(int turn, int campaignStartTurn, PlayerNo turnSide, Phase phase, bool isDuelEnd, PlayerNo winner, DuelType duelType, int stageID, Battlefield battlefield, PlayerNo myPlayerNo, Queue<UsedEventCardInfo> usedEventCardInfos, Queue<UsedTriggerEventCardInfo> usedTriggerEventCardInfos, UsedEventCardInfo lastUsedEventCardInfo, Player[] players, List<DuelFlag> flags,
+			int conditionId, Wave wave, List<string> notToDrawCardsList, List<AIPlayer> aiPlayers, int campaignStep, Dictionary<string, string> dialogues, int[] initialPlayerResource, int initialFieldResource,
+			DateTime duelTimerStartTime, TimeSpan duelTime, DateTime mainPhaseEndTime, int aiPanelty, bool isDebugUsable, int duelVersion, List<int> turnTimeTable, EvtaRel.Data.BattleConfigData battleConfig)
+			: this(turn, turn, campaignStartTurn, turnSide, phase, isDuelEnd, winner, duelType, stageID, battlefield, myPlayerNo, usedEventCardInfos, usedTriggerEventCardInfos, lastUsedEventCardInfo, players, flags,
+				conditionId, wave, notToDrawCardsList, aiPlayers, campaignStep, dialogues, initialPlayerResource, initialFieldResource,
+				duelTimerStartTime, duelTime, mainPhaseEndTime, aiPanelty, isDebugUsable, duelVersion, turnTimeTable, battleConfig, new DropRewardCount(0, 0, 0, 0, 0), 0, new ScoreCounterHolder()) {
+		}
+
 		public Duel(Duel inputDuel) {
 			Player player1 = inputDuel.GetPlayer(PlayerNo.Player1);
 			Player player2 = inputDuel.GetPlayer(PlayerNo.Player2);

@@ -37,7 +37,7 @@ namespace ClientMV
                 case "comics":
                     return OriginalStoryDataManager.GetStageDataByID(stageID).Number;
                 case "operation":
-                    return OperationDataManager.GetOperationDataByID(stageID).Number;
+                    return Data.DB.OperationDataManager.GetOperationDataByID(stageID).Number;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(type), type, null);
             }

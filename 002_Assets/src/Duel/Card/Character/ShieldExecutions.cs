@@ -13,6 +13,9 @@ namespace EvtaRel.Duel {
             this.ShieldId = shieldId;
             this.IsShieldAvaliable = isShieldAvaliable;
         }
+
+        [JsonIgnore]
+        public bool ResultValue { get { return IsShieldAvaliable; } }
     }
 
     public class SlotShieldResult : ShieldResult {

@@ -41,6 +41,11 @@ namespace EvtaRel.Duel
 		{
 			return IsStageLeader && CheckLeaderSkillUsable(targetName);
 		}
+
+		public void SetFlag(LeaderFlag leaderFlag, int count)
+		{
+			LeaderFlags[leaderFlag] = count;
+		}
 	}
 
 	public class HelaLeader : Leader

@@ -84,6 +84,7 @@ namespace EvtaRel.Duel
 			IgnoreDamage = false;
 			IgnoreConsumeResource = false;
 			Level = level;
+			BattleConfig = battleConfig;
 		}
 
 		public Player(Player inputPlayer)
@@ -128,6 +129,8 @@ namespace EvtaRel.Duel
 
 			AbleToGetReward = inputPlayer.AbleToGetReward;
 			LastUsedAction = inputPlayer.LastUsedAction?.Clone() as LastUsedAction;
+			ActingPower = inputPlayer.ActingPower;
+			BattleConfig = inputPlayer.BattleConfig == null ? null : new Dictionary<string, bool>(inputPlayer.BattleConfig);
 		}
 
 		public int HP { get; private set; }
@@ -764,5 +767,11 @@ namespace EvtaRel.Duel
 		{
 			return (decimal)HP / MaxHp * 100;
 		}
+
+		// 사카아르 아레나: 이번 턴에 남은 행동력 (SetActingPower 가 설정)
+		public int ActingPower { get; set; }
+
+		// 이 플레이어에게만 적용되는 전투 설정 (SetPlayerBattleConfig 가 설정)
+		public Dictionary<string, bool> BattleConfig { get; set; }
 	}
 }

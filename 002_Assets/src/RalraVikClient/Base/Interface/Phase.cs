@@ -25,6 +25,11 @@ namespace EvtaRel
         EliminationPreCombatTriggerPhase = 13,
         EliminationCombatPhase = 14,
         EliminationPostCombatTriggerPhase = 15,
-        EliminationCleanUpPhase = 16
+        EliminationCleanUpPhase = 16,
+
+        SlotBeginPhase = 17,
+        SlotSpinningPhase = 18,
+        SlotActionCardPhase = 19,
+        SlotMainPhase = 20
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using EvtaRel.Data;
 using JsonConstructor = Newtonsoft.Json.JsonConstructorAttribute;
 using JsonProperty = Newtonsoft.Json.JsonPropertyAttribute;
 

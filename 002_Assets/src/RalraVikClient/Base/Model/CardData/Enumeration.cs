@@ -18,6 +18,8 @@ namespace EvtaRel.Data
         RangeCharacterCard,
         EventCard,
         LeaderCard,
+        CharacterCard,
+        AbilityCard,
     }
     
     public enum CardViewType

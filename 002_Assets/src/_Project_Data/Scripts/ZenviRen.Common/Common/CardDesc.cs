@@ -111,7 +111,11 @@ namespace EvtaRel
         {
             return new CardDesc(Name, CardId, Level, Owner, Controller,
                 IsToken, IsReplaced, RecruitCount, KnockoutCount, IsCardAvailable,
-                IsTriggerUsable, IsVisible, CardCost, HandCardUIExecutions);
+                IsTriggerUsable, IsVisible, CardCost, HandCardUIExecutions) { AblityCount = AblityCount };
         }
+
+        // 카드 능력이 남은 횟수 (SetCardDescAblityCount 가 설정)
+        [JsonProperty]
+        public int AblityCount { get; set; }
     }
 }

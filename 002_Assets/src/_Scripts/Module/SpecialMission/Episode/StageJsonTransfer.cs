@@ -20,9 +20,9 @@ namespace ClientMV
     {
         public void ConvertStageMission()
         {
-            foreach (var key in CampaignStageDataManager.stageDataTable.Keys)
+            foreach (var key in DB.CampaignStageDataManager.stageDataTable.Keys)
             {
-                var data = CampaignStageDataManager.stageDataTable[key];
+                var data = DB.CampaignStageDataManager.stageDataTable[key];
                 var campaignID = data.ID;
                 var playerNo = PlayerNo.Player1;
                 if (!data.MeFirst)

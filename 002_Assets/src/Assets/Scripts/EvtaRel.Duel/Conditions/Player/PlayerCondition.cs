@@ -33,6 +33,11 @@ namespace EvtaRel.Duel
             return new List<IExecution>();
         }
 
+        public virtual List<IExecution> ProcessAfterMove(Duel duel, Player player)
+        {
+            return new List<IExecution>();
+        }
+
 
         public abstract object Clone();
     }

@@ -42,5 +42,14 @@ namespace EvtaRel.Data
 
 		[JsonProperty]
 		public bool DropCubeEverySlot { get; set; }
+
+		[JsonProperty]
+		public bool UseActingPower { get; set; }
+
+		[JsonProperty]
+		public bool AbleToGetResourceUseActingPower { get; set; }
+
+		[JsonProperty]
+		public EvtaRel.Duel.SlotMachineDuel.RuleType SlotMachineRuleType { get; set; }
 	}
 }

@@ -30,6 +30,12 @@ namespace EvtaRel.Duel.Execution
         [JsonProperty]
         public readonly bool Diagonal;
 
+        public AllOutAttack(PlayerNo playerNo, List<CombatPerSlotLeaderResult> combatPerSlotResults, List<string> characterNameList, bool leaderDead, bool isAttackPlayerFullHp)
+            : this(playerNo, combatPerSlotResults, characterNameList, leaderDead, isAttackPlayerFullHp, true, false, false, false)
+        {
+        }
+
+        [JsonConstructor]
         public AllOutAttack(PlayerNo playerNo, List<CombatPerSlotLeaderResult> combatPerSlotResults, List<string> characterNameList, bool leaderDead, bool isAttackPlayerFullHp, bool playPresentation,
             bool horizontal, bool vertical, bool diagonal)
         {

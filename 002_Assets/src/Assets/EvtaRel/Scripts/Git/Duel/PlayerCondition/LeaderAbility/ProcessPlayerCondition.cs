@@ -7,6 +7,8 @@ namespace EvtaRel.Duel
         public bool NeedToProcess => AbilityCount > 0;
         [JsonProperty]
         public int AbilityCount { get; set; }
+        [JsonProperty]
+        public bool ConditionProcessed { get; set; }
 
         protected ProcessPlayerCondition(int sourceId, int conditionId, int abilityCount) : base(sourceId, conditionId)
         {
