@@ -533,6 +533,14 @@ namespace EvtaRel.Duel {
 					return new EndEliminationPostCombatTriggerPhase(turnSide);
 				case Phase.EliminationCleanUpPhase:
 					return new EndEliminationCleanUpPhase(turnSide);
+
+				/* SlotMachine */
+				case Phase.SlotBeginPhase:
+					return new EndSlotBeginPhase(turnSide);
+				case Phase.SlotActionCardPhase:
+					return new DuelActionEndSlotActionCardPhase(turnSide);
+				case Phase.SlotMainPhase:
+					return new EndSlotMachineMainPhase(turnSide);
 			}
 
 			return null;
