@@ -424,6 +424,7 @@ namespace EvtaRel.Duel
 			{
 				executions.AddRange(condition.ProcessRemoveCondition(duel, character.CardId));
 			}
+			duel.Battlefield.ForeachAreaCondition(areaCondition => executions.AddRange(areaCondition.ProcessCharacterLeave(duel, character.CardId)));
 			duel.Battlefield.ForeachAreaCondition(areaCondition => {
 				if (areaCondition.SourceId == character.CardId)
 				{
