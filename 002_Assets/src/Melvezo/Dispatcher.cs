@@ -303,6 +303,19 @@ namespace Melvezo
 			Unregister(typeof(T), handler, filter, new HandlerDesc(HandlerPriority.Default, ChoreScheme.Default, kind));
 		}
 
+		/// <summary>
+		/// 메시지 타입을 가리지 않고 MessageCore 로 받는 핸들러 (채널, 링크가 프로토콜의 타입마다 등록합니다).
+		/// </summary>
+		public void Register(Type type, Action<MessageCore> handler, object filter, HandlerPriority priority = HandlerPriority.Default, ChoreScheme scheme = ChoreScheme.Default, DispatchKind kind = DispatchKind.Dispatch)
+		{
+			Register(type, (Delegate)handler, filter, new HandlerDesc(priority, scheme, kind));
+		}
+
+		public void Unregister(Type type, Action<MessageCore> handler, object filter, HandlerPriority priority = HandlerPriority.Default, ChoreScheme scheme = ChoreScheme.Default, DispatchKind kind = DispatchKind.Dispatch)
+		{
+			Unregister(type, (Delegate)handler, filter, new HandlerDesc(priority, scheme, kind));
+		}
+
 		private void RemoveHandler(Handler handler)
 		{
 			handler.Removed = true;

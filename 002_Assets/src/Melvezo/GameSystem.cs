@@ -50,6 +50,7 @@ namespace Melvezo
 			Logger = new Logger();
 			Logger.Initialize();
 			InitializeParts();
+			InitializeCord();
 
 			IsInitialized = true;
 		}
@@ -61,6 +62,7 @@ namespace Melvezo
 				return;
 			}
 
+			CleanupCord();
 			CleanupParts();
 			CleanupChoreParts();
 			ModuleManager.Cleanup(false);
@@ -213,6 +215,7 @@ namespace Melvezo
 		public static void Update()
 		{
 			DelayedMessageQueue.DispatchAll(Dispatcher);
+			UpdateCord();
 			UpdateParts();
 			ModuleManager.Update();
 		}

@@ -6,11 +6,6 @@ namespace Melvezo
 	public abstract class MessageBase : MessageCore
 	{
 		/// <summary>
-		/// 마지막으로 Dispatch 할 때 쓴 filter.
-		/// </summary>
-		public object Filter;
-
-		/// <summary>
 		/// GameSystem 으로 디스패치합니다. 받은 핸들러가 있으면 true.
 		/// </summary>
 		public bool Dispatch(object filter = null)

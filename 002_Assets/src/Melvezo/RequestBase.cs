@@ -6,9 +6,6 @@ namespace Melvezo
 	/// </summary>
 	public abstract class RequestBase : MessageBase
 	{
-		// 답을 받을 [ReplyHandler] 의 filter.
-		public object Filter;
-
 		// 답을 받을 객체. Request() 때 정해집니다.
 		public object ReplyAs { get; internal set; }
 
@@ -22,6 +19,17 @@ namespace Melvezo
 		public bool Reply()
 		{
 			return GameSystem.Dispatcher.Reply(this);
+		}
+
+		// 채널 안에서 요청을 구분하는 번호 (ChannelTracker).
+		public int FlagRequestId;
+
+		// 답을 받기 전에 채널이 닫혀 돌려보낸 요청이면 true.
+		public bool IsChannelClosed { get; private set; }
+
+		public void SetChannelClosed()
+		{
+			IsChannelClosed = true;
 		}
 	}
 }

@@ -11,6 +11,38 @@ namespace Melvezo
 	/// </summary>
 	public class Watcher
 	{
+		// 변수 목록을 요청합니다. 답은 VariablesListed.
+		[Serializable]
+		public class ListCall : MessageBase
+		{
+		}
+
+		[Serializable]
+		public class VariablesListed : MessageBase
+		{
+			public List<string> Names = new List<string>();
+			public List<string> Values = new List<string>();
+		}
+
+		[Serializable]
+		public class VariableEdited : MessageBase
+		{
+			public string Name;
+			public string Value;
+		}
+
+		[Serializable]
+		public class ExecuteCommandLine : MessageBase
+		{
+			public string CommandLine;
+		}
+
+		[Serializable]
+		public class Reporting : MessageBase
+		{
+			public string Text;
+		}
+
 		private readonly Dictionary<string, FieldInfo> variables = new Dictionary<string, FieldInfo>();
 
 		public void RegisterDevVariableGroups()

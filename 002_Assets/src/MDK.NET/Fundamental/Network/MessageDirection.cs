@@ -10,6 +10,8 @@ namespace Melvezo
         ToClient    = 1 << 0,
         ToServer    = 1 << 1,
         Both        = ToClient | ToServer,
+        S2C         = ToClient,
+        C2S         = ToServer,
     }
 
     [Flags]

@@ -132,7 +132,7 @@ namespace Melvezo
     	        }
             }
 
-            GameSystem.Dispatcher.Register(typeof(ChannelMaster.Unregistered), ClosedMessageHandler, Channel.Name, HandlerPriority.Default, ChoreScheme.MultipleManaged);
+            GameSystem.Dispatcher.Register(typeof(ChannelMaster.Unregistered), (Action<ChannelMaster.Unregistered>)ClosedMessageHandler, Channel.Name, HandlerPriority.Default, ChoreScheme.MultipleManaged);
 
             Channel.Received += Channel_Received;
 
@@ -142,7 +142,7 @@ namespace Melvezo
         {
             Channel.Received -= Channel_Received;
 
-            GameSystem.Dispatcher.Unregister(typeof(ChannelMaster.Unregistered), ClosedMessageHandler, Channel.Name, HandlerPriority.Default, ChoreScheme.MultipleManaged );
+            GameSystem.Dispatcher.Unregister(typeof(ChannelMaster.Unregistered), (Action<ChannelMaster.Unregistered>)ClosedMessageHandler, Channel.Name, HandlerPriority.Default, ChoreScheme.MultipleManaged );
 
             foreach (var kv in Protocol.IdToEntry)
             {

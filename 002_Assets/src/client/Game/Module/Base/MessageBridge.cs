@@ -480,6 +480,11 @@ namespace Melvezo
             }
         }
 
+        public void WaitQueueEvent()
+        {
+            WaitQueueEvent(System.Threading.Timeout.Infinite);
+        }
+
         public void WaitQueueEvent(int millisecondsTimeout)
         {
             if (null == messageQueued)
