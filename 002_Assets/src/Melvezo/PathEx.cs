@@ -49,7 +49,7 @@ namespace Melvezo
 		/// <summary>
 		/// root 아래 아직 없는 파일 경로 "root/prefix0001ext" (번호는 1부터 빈 것).
 		/// </summary>
-		public static string AssureUniqueFilePath(string root, string prefix, string extension)
+		public static string AssureUniqueFilePath(this string root, string prefix, string extension)
 		{
 			for (int i = 1; ; ++i)
 			{
