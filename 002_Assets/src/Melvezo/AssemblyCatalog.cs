@@ -36,6 +36,7 @@ namespace Melvezo
 			{
 				return;
 			}
+			Assembly = assembly;
 
 			Type[] types;
 			try
@@ -88,6 +89,52 @@ namespace Melvezo
 			implementedTypes.Clear();
 			attributedTypes.Clear();
 			parsed.Clear();
+			Assembly = null;
+		}
+
+		/// <summary>
+		/// 이 카탈로그에서 찾지 못한 타입을 이어서 찾을 카탈로그.
+		/// </summary>
+		public AssemblyCatalog Forward;
+
+		/// <summary>
+		/// 마지막으로 훑은 어셈블리.
+		/// </summary>
+		public Assembly Assembly { get; private set; }
+
+		/// <summary>
+		/// 등록된 기반 타입별로, 구현한 타입들 (전체 이름 → 타입).
+		/// </summary>
+		public Dictionary<Type, Dictionary<string, Type>> ImplementedTypes
+		{
+			get
+			{
+				var result = new Dictionary<Type, Dictionary<string, Type>>();
+				foreach (var pair in implementedTypes)
+				{
+					var byName = new Dictionary<string, Type>();
+					foreach (Type type in pair.Value)
+					{
+						byName[type.FullName] = type;
+					}
+					result.Add(pair.Key, byName);
+				}
+				return result;
+			}
+		}
+
+		/// <summary>
+		/// T 를 구현한 타입 가운데 전체 이름이 fullName 인 것을 만듭니다. 없으면 Forward 에서, 거기도 없으면 null.
+		/// </summary>
+		public T Create<T>(string fullName) where T : class
+		{
+			List<Type> types = implementedTypes.GetOrDefault(typeof(T));
+			Type found = (types != null) ? types.Find(t => t.FullName == fullName) : null;
+			if (found == null)
+			{
+				return (Forward != null) ? Forward.Create<T>(fullName) : null;
+			}
+			return Activator.CreateInstance(found) as T;
 		}
 	}
 }

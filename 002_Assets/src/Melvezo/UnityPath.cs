@@ -86,5 +86,13 @@ namespace Melvezo
 			string extension = Path.GetExtension(path);
 			return string.IsNullOrEmpty(extension) ? path : path.Substring(0, path.Length - extension.Length);
 		}
+
+		/// <summary>
+		/// Assets 폴더 기준 경로의 전체 경로.
+		/// </summary>
+		public static string AssetToFullPath(string assetPath)
+		{
+			return Combine(UnityEngine.Application.dataPath, assetPath);
+		}
 	}
 }
