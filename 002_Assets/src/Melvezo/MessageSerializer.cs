@@ -94,6 +94,19 @@ namespace Melvezo
 			else if (type == typeof(long)) writer.Write((long)value);
 			else if (type == typeof(float)) writer.Write((float)value);
 			else if (type == typeof(double)) writer.Write((double)value);
+			else if (type.IsArray)
+			{
+				var array = (Array)value;
+				writer.Write(array != null ? array.Length : -1);
+				for (int i = 0; array != null && i < array.Length; ++i)
+				{
+					Write(writer, type.GetElementType(), array.GetValue(i));
+				}
+			}
+			else if (type == typeof(object))
+			{
+				WriteFilter(writer, value);
+			}
 			else
 			{
 				throw new NotSupportedException("MessageSerializer: No routine for " + type);
@@ -122,7 +135,62 @@ namespace Melvezo
 			if (type == typeof(long)) return reader.ReadInt64();
 			if (type == typeof(float)) return reader.ReadSingle();
 			if (type == typeof(double)) return reader.ReadDouble();
+			if (type.IsArray)
+			{
+				int length = reader.ReadInt32();
+				if (length < 0)
+				{
+					return null;
+				}
+				var array = Array.CreateInstance(type.GetElementType(), length);
+				for (int i = 0; i < length; ++i)
+				{
+					array.SetValue(Read(reader, type.GetElementType()), i);
+				}
+				return array;
+			}
+			if (type == typeof(object)) return ReadFilter(reader);
 			throw new NotSupportedException("MessageSerializer: No routine for " + type);
+		}
+
+		// object 필드는 메시지의 filter: 채널 너머에서도 뜻이 같은 string, int, TokenFilter 만 보내고 나머지는 null 로 보냅니다.
+		private const byte FILTER_NULL = 0;
+		private const byte FILTER_STRING = 1;
+		private const byte FILTER_INT = 2;
+		private const byte FILTER_TOKEN = 3;
+
+		private void WriteFilter(BinaryWriter writer, object filter)
+		{
+			if (filter is string)
+			{
+				writer.Write(FILTER_STRING);
+				writer.Write((string)filter);
+			}
+			else if (filter is int)
+			{
+				writer.Write(FILTER_INT);
+				writer.Write((int)filter);
+			}
+			else if (filter is TokenFilter)
+			{
+				writer.Write(FILTER_TOKEN);
+				writer.Write(((TokenFilter)filter).Value);
+			}
+			else
+			{
+				writer.Write(FILTER_NULL);
+			}
+		}
+
+		private object ReadFilter(BinaryReader reader)
+		{
+			switch (reader.ReadByte())
+			{
+				case FILTER_STRING: return reader.ReadString();
+				case FILTER_INT: return reader.ReadInt32();
+				case FILTER_TOKEN: return new TokenFilter(reader.ReadInt32());
+				default: return null;
+			}
 		}
 	}
 }

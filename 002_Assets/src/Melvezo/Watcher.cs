@@ -20,8 +20,8 @@ namespace Melvezo
 		[Serializable]
 		public class VariablesListed : MessageBase
 		{
-			public List<string> Names = new List<string>();
-			public List<string> Values = new List<string>();
+			public string[] Names;
+			public string[] Values;
 		}
 
 		[Serializable]
