@@ -45,7 +45,16 @@ namespace UnityEngine
 
 		public int pixelHeight => (int)((targetTexture != null ? targetTexture.height : Screen.height) * rect.height);
 
-		public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
+		// Width over height of the view; set, it holds the set value until ResetAspect.
+		public float aspect
+		{
+			get => aspectSet ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f);
+			set => aspectSet = value;
+		}
+
+		private float? aspectSet;
+
+		public void ResetAspect() => aspectSet = null;
 
 		public void Render()
 		{

@@ -79,6 +79,24 @@ namespace ClientMV.CommonTools
             return PlayInternal(EffectPrefabPool.Spawn(timelinePrefabName, spawnTarget), autoDestroy, initAction, onComplete, delay);
         }
 
+        // spawnTarget 아래에 만들고, 위치/회전을 주면 그 월드 위치/회전에 둔다
+        public static PlayableDirectorHelper PlayOnceDelayed(
+            string timelinePrefabName,
+            Transform spawnTarget,
+            float delay,
+            Vector3? spawnPosition,
+            Quaternion? spawnRotation,
+            bool autoDestroy = true)
+        {
+            return PlayOnceDelayed(timelinePrefabName, spawnTarget, delay, go =>
+            {
+                if (spawnPosition.HasValue)
+                    go.transform.position = spawnPosition.Value;
+                if (spawnRotation.HasValue)
+                    go.transform.rotation = spawnRotation.Value;
+            }, null, autoDestroy);
+        }
+
         public static PlayableDirectorHelper PlayOnce(
             string timelinePrefabName,
             Transform parent = null,

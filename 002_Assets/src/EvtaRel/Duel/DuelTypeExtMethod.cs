@@ -76,5 +76,11 @@ namespace EvtaRel.Duel
     {
       return duelType.IsPvp() || duelType == DuelType.ServerPVE || duelType == DuelType.BlitzServerPVE;
     }
+
+    // 일반 턴 표시를 끄는 듀얼인지: 블리츠 모드는 자기 턴 표시(BlitzTurnMarker)를 쓴다
+    public static bool IsTurnMarkerOff(this DuelType duelType)
+    {
+      return duelType.IsBlitzMode();
+    }
   }
 }

@@ -280,7 +280,10 @@ namespace ClientMV
             StartAIPracticeTutorial,
             ShopComplete,
             WaitMailReward,
-            End
+            End,
+
+            StartHordeEvent,
+            StartBlitzEvent
         }
 
        

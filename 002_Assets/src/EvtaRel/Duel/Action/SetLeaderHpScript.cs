@@ -16,6 +16,12 @@ namespace EvtaRel.Duel.Action
             this.damage = damage;
         }
 
+        // 피해 숫자 없이 hp 로 맞춘다 (디버그 메뉴)
+        public SetLeaderHpScript(PlayerNo playerNo, int hp)
+            : this(playerNo, hp, 0)
+        {
+        }
+
         public override bool Validate(Duel duel)
         {
             return duel.IsDebugUsable;

@@ -98,6 +98,9 @@ namespace ClientMV
             public string Target;
         }
 
+        public class StartHordeEventCall : MessageBase {}
+        public class StartBlitzEventCall : MessageBase {}
+
         public class AskPrerequisiteTutorialCompleted : QueryBase
         {
             public string Key;
@@ -389,6 +392,20 @@ namespace ClientMV
         private void OnHandle(WaitShopLoadSpecialCall call)
         {
             Chore.Execute(WaitShopLoad, call.ShopType);
+        }
+
+        [Handler]
+        private void OnHandle(StartHordeEventCall call)
+        {
+            ProgressStep();
+            new MVStateModule.SwitchToState(MVStateModule.State.Infinity).Dispatch();
+        }
+
+        [Handler]
+        private void OnHandle(StartBlitzEventCall call)
+        {
+            ProgressStep();
+            new MVStateModule.SwitchToState(MVStateModule.State.Blitz).Dispatch();
         }
 
         [Handler]

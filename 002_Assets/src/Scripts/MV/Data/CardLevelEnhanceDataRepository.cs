@@ -10,6 +10,12 @@ namespace ClientMV.Data
 		// Public Properties
 		public Dictionary<CardRarity, List<int>> EnhanceTable { get; private set; }
 
+		// 블리츠 듀얼의 강화표: 블리츠도 같은 표를 쓴다 (BlitzPveModule 처럼)
+		public Dictionary<CardRarity, List<int>> BlitzEnhanceTable
+		{
+			get { return EnhanceTable; }
+		}
+
 		// Constructors
 		public CardLevelEnhanceDataRepository()
 		{

@@ -71,7 +71,7 @@ namespace ClientMV.Data
         [JsonProperty]
         public bool UseGlobalTransitionType { get; private set; }
         [JsonProperty, JsonConverter(typeof(StringEnumConverter))]
-        public EffectType GlobalTransitionType { get; private set; }
+        public ClientMV.Presentation.Transition.EffectType GlobalTransitionType { get; private set; }
 
         // Page Curl 관련
         [JsonProperty, JsonConverter(typeof(StringEnumConverter))]

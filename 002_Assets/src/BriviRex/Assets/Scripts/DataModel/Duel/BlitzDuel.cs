@@ -42,6 +42,21 @@ namespace EvtaRel.Duel
             this.Battlefield = new Battlefield(BattlefieldType.Blitz);
         }
 
+        // 무한 모드처럼 앞서 진행한 턴 수(infinityTotalTurn)를 이어 받는다
+        public BlitzDuel(
+            DuelParameter duelParameter,
+            ICardFactory cardFactory,
+            TriggerTable triggerTable,
+            SynergyTable synergyTable,
+            CardLevelEnhanceTable cardEnhanceTable,
+            TurnByCosmicFragmentTable turnByCosmicFragmentTable,
+            BattleConfigData battleConfig,
+            DropRewardCount dropRewardCount,
+            int infinityTotalTurn
+            ) : this(duelParameter, cardFactory, triggerTable, synergyTable, cardEnhanceTable, turnByCosmicFragmentTable, battleConfig, dropRewardCount) {
+            InfinityTotalTurn = infinityTotalTurn;
+        }
+
         [JsonConstructor]
         public BlitzDuel(
             int turn,

@@ -165,6 +165,24 @@ namespace ClientMV.CommonTools
             return PlayInternal(action, autoDestroy, initAction, onComplete, lane, muteSound, true, delay);
         }
 
+        // spawnTarget 아래에 만들고, 위치/회전을 주면 그 월드 위치/회전에 둔다
+        public static GameObject PlayOnceDelayed(
+            string effectPrefabName,
+            float delay,
+            Transform spawnTarget,
+            Vector3? spawnPosition,
+            Quaternion? spawnRotation,
+            bool autoDestroy = true)
+        {
+            return PlayOnceDelayed(effectPrefabName, delay, spawnTarget, autoDestroy, go =>
+            {
+                if (spawnPosition.HasValue)
+                    go.transform.position = spawnPosition.Value;
+                if (spawnRotation.HasValue)
+                    go.transform.rotation = spawnRotation.Value;
+            });
+        }
+
         public static GameObject PlayOnce(
             string effectPrefabName,
             Transform parent = null,

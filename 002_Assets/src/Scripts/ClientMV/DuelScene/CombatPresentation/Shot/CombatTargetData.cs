@@ -59,6 +59,20 @@ namespace ClientMV.DuelScene
             this.slot = slot;
         }
 
+        /// <summary>
+        /// スロットにまだ来ていないキャラ（移動して来るキャラ）を対象にする
+        /// </summary>
+        public CombatTargetData(Slot slot, Character character, CombatCharacterResult result)
+            : this(slot, result)
+        {
+            if (result == null && character != null)
+            {
+                CardID = character.Card.CardId;
+                Name = character.Card.Name;
+                Hp = character.GetHp();
+            }
+        }
+
         public CombatTargetData(Leader leader, CombatLeaderResult result = null)
         {
             CardID = -1;

@@ -1179,6 +1179,12 @@ namespace ClientMV.DuelScene
             UpdateDisable(GetHandCardElement(handIndex));
         }
 
+        // 손패 전부
+        public void UpdateDisable()
+        {
+            UpdateDisableAll();
+        }
+
         #endregion
 
 

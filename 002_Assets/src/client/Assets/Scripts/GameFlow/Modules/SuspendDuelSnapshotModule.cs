@@ -8,6 +8,7 @@ using ClientMV.DuelScene;
 using ClientMV.Data;
 using static ClientMV.Data.DB;
 using ClientMV.UI;
+using DuelType = ClientMV.Protocol.DuelType;
 
 namespace ClientMV
 {

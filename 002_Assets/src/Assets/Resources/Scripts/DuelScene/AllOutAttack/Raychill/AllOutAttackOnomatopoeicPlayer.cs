@@ -63,6 +63,12 @@ namespace ClientMV.DuelScene
             message.Dispatch(null);
         }
 
+        // labelDepth 는 정렬 순서(sortingOrder), delay 는 시작 지연. scale 을 주지 않으면 원래 크기
+        public static void PlayOnomatopoeic(Transform target, AllOutAttackOnomatopoeicType type, int labelDepth, float delay = 0, Vector3 position = default(Vector3), Vector3? scale = null)
+        {
+            PlayOnomatopoeic(target, type, labelDepth, delay, position, scale ?? Vector3.one);
+        }
+
         /// <summary>
         /// 의성어 생성
         /// </summary>
