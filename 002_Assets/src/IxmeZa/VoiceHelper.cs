@@ -142,6 +142,25 @@ namespace IxmeZa
 			return $"{leaderName}_{Category(type)}_{index}";
 		}
 
+		/// <summary>
+		/// 리더의 모든 대사(종류마다 대사 수만큼)의 사운드 그룹 이름들. 대사 데이터가 없으면 빈 목록.
+		/// </summary>
+		public static List<string> GetVoiceGroupNames(string leaderName)
+		{
+			var names = new List<string>();
+			var data = FindSpeechData(leaderName);
+			foreach (VoiceType type in Enum.GetValues(typeof(VoiceType)))
+			{
+				if (Category(type) != type)
+					continue;
+
+				var scripts = Scripts(data, type);
+				for (int i = 0; scripts != null && i < scripts.Length; ++i)
+					names.Add(GroupName(leaderName, type, i));
+			}
+			return names;
+		}
+
 		static int RandomIndex(string[] scripts)
 		{
 			return scripts.IsNullOrEmpty() ? -1 : UnityEngine.Random.Range(0, scripts.Length);

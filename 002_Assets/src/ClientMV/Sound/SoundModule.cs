@@ -237,6 +237,30 @@ namespace ClientMV.Sound
         }
 
         /// <summary>
+        /// 에셋 번들(bundleName) 안의 사운드 그룹들을 keyword 아래에 올립니다.
+        /// </summary>
+        public void LoadByBundleName(string keyword, string bundleName)
+        {
+            var assetBundleModule = GameSystem.FindModule<ClientMV.AssetBundle.AssetBundleModule>();
+            if (assetBundleModule == null)
+                return;
+
+            LoadSoundGroups(keyword, assetBundleModule.GetAllAssetNames(bundleName, true));
+        }
+
+        /// <summary>
+        /// 리더들의 대사 사운드 그룹을 미리 올립니다.
+        /// </summary>
+        public void PreloadVoices(List<string> leaderNames)
+        {
+            var groupNames = new List<string>();
+            foreach (var leaderName in leaderNames)
+                groupNames.AddRange(IxmeZa.VoiceHelper.GetVoiceGroupNames(leaderName));
+
+            LoadSoundGroups("Voice", groupNames.ToArray());
+        }
+
+        /// <summary>
         /// 플레이리스트를 처음부터 재생합니다. 페이드 시간(fadeTime)은 이 재생에만 쓰입니다 (Master Audio 대역은 페이드 없이 바꿉니다).
         /// </summary>
         public static void PlayPlaylistWithFadeOverride(Playlist playlist, float fadeTime)

@@ -480,6 +480,11 @@ namespace EvtaRel.Duel {
 			return CreateEndPhaseAction(TurnSide, Phase, byTimeout);
 		}
 
+		// 패스 버튼(시간 초과가 아님)
+		public IDuelAction CreateEndPhaseAction() {
+			return CreateEndPhaseAction(false);
+		}
+
 		public static IDuelAction CreateEndPhaseAction(PlayerNo turnSide, Phase phase, bool byTimeout) {
 			switch (phase) {
 				case Phase.TurnBeginPhase:

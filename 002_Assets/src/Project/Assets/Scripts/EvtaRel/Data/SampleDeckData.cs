@@ -44,7 +44,7 @@ namespace EvtaRel.Data
 
 		public IEnumerable<string> Cards { get; private set; }
 
-		public static explicit operator DeckInfo(SampleDeckData deck)
+		public static implicit operator DeckInfo(SampleDeckData deck)
 		{
 			List<CardInfo> cardInfo = new List<CardInfo>();
 

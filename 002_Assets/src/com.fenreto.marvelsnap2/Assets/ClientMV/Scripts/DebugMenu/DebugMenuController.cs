@@ -23,6 +23,9 @@ using ClientMV.Presentation;
 using ClientMV.UI.Modal;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.Execution;
+using Slot = ClientMV.DuelScene.Slot;
+using Character = ClientMV.DuelScene.Character;
+using Leader = EvtaRel.Duel.Leader;
 
 
 namespace ClientMV.DebugMenu
