@@ -1185,6 +1185,27 @@ namespace ClientMV.DuelScene
             UpdateDisableAll();
         }
 
+        // 손패 카드마다 내 전장 캐릭터와 시너지가 있는지 알린다
+        public void UpdateSynergy()
+        {
+            var duel = GameSystem.FindModule<DuelModule>().Duel;
+            foreach (var elem in handCardElements)
+            {
+                bool hasSynergy = false;
+                duel.Battlefield.ForEachCharacter(duel.MyPlayerNo, (slot, character) =>
+                {
+                    hasSynergy |= EvtaRel.Duel.Synergy.HasSynergy(duel, duel.MyPlayerNo, elem.GetCardID(), character.CardId);
+                });
+
+                new ClientMV.DuelScene.UpdateSynergy
+                {
+                    CardId = elem.GetCardID(),
+                    HasSynergy = hasSynergy,
+                    IsMyTurnAndPhase = IsMyTurnAndPhase,
+                }.Dispatch();
+            }
+        }
+
         #endregion
 
 
