@@ -70,6 +70,8 @@ namespace ClientMV.DuelScene
     UseInitiationOnomatopoeic,
     UseAttackCount,
     UseAttackCountOnomatopoeic,
-    UseSmashOnomatopoeic
+    UseSmashOnomatopoeic,
+    // 다른 판이 리더 팝업(어시스트 콜아웃)을 부르는 이름
+    UseAssistCallOut = UseLeaderPopup
   }
 }
