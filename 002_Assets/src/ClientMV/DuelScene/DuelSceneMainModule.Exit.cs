@@ -19,6 +19,8 @@ namespace ClientMV.DuelScene
                 return;
             }
 
+            // 포기하면 진다 (포기 액션은 듀얼 모듈이 나중에 처리한다)
+            bool isWin = IsFinished && Duel.Winner == MyPlayerNo;
             if (giveUp && !IsFinished)
             {
                 duelModule.AddDuelAction(new DuelActionGiveUpDuel(MyPlayerNo));
@@ -32,7 +34,7 @@ namespace ClientMV.DuelScene
                 MyPlayerNo = MyPlayerNo,
                 OpponentPlayerNo = OpponentPlayerNo,
                 DuelSceneParameter = DuelSceneParameter,
-                IsWin = Duel.Winner == MyPlayerNo,
+                IsWin = isWin,
                 DuelTime = Duel.DuelTime,
             }.Dispatch();
         }
