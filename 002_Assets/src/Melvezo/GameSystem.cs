@@ -140,7 +140,8 @@ namespace Melvezo
 
 		public static T FindModule<T>() where T : class
 		{
-			return ModuleManager.Find<T>();
+			// Initialize 전(데이터만 먼저 읽을 때)에는 등록된 모듈이 없습니다.
+			return ModuleManager == null ? null : ModuleManager.Find<T>();
 		}
 
 		#endregion
