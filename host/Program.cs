@@ -47,6 +47,10 @@ namespace Host
 			EngineLoop.ExecutionOrder[typeof(InitialExecution)] = InitialExecution.SCRIPT_EXE_ORDER;
 			EngineLoop.ExecutionOrder[typeof(LastExecution)] = LastExecution.SCRIPT_EXE_ORDER;
 
+			// The one object of the start scene that StartSceneModule needs to register: the loading text it writes to.
+			var infoPanel = new GameObject("InfoPanel");
+			new GameObject("InfoText", typeof(UnityEngine.UI.Text)).transform.SetParent(infoPanel.transform);
+
 			var execution = new GameObject("InitialExecution");
 			execution.SetActive(false);
 			execution.AddComponent<LastExecution>();

@@ -1,5 +1,6 @@
-// Stands in for the Unity engine: UnityEngine.Resources. The game's Resources folders are not part of this build, so every
-// load finds nothing and returns null, as Unity does for a path that holds no asset.
+// Stands in for the Unity engine: UnityEngine.Resources. The game's Resources folders are not part of this build: a prefab
+// (GameObject) load gets a blank placeholder named after the path's last part, as the asset-bundle stand-in gives; every
+// other load finds nothing and returns null, as Unity does for a path that holds no asset.
 using System;
 
 namespace UnityEngine
@@ -8,9 +9,9 @@ namespace UnityEngine
 	{
 		public static Object Load(string path) => null;
 
-		public static Object Load(string path, Type systemTypeInstance) => null;
+		public static Object Load(string path, Type systemTypeInstance) => systemTypeInstance == typeof(GameObject) ? new GameObject(path.Substring(path.LastIndexOf('/') + 1)) : null;
 
-		public static T Load<T>(string path) where T : Object => null;
+		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest(Load<T>(path));
 

@@ -5,33 +5,22 @@ using Melvezo;
 using SELRINOR.Network;
 using Tests.Framework;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Boot
 {
-	// Left out of the build by tests/Tests.csproj until StartSceneModule builds (it waits on MVSceneLoadModule, ModalModule,
-	// MVStateModule, TutorialModule, JoinBattleLineModule, ...).
 	[Collection("Engine")]
 	public class StartSceneTest
 	{
-		// The first scene's objects that StartSceneModule.OnRegistered finds, then the InitialExecution object as the host makes it.
-		private static void BootWithStartSceneObjects()
+		private static void AddDebugInfoObjects(Scene scene, LoadSceneMode mode)
 		{
-			EngineLoop.Start(Host.Program.ProductName, Host.Program.FirstScene);
-			EngineLoop.ExecutionOrder[typeof(InitialExecution)] = InitialExecution.SCRIPT_EXE_ORDER;
-			EngineLoop.ExecutionOrder[typeof(LastExecution)] = LastExecution.SCRIPT_EXE_ORDER;
-			var infoPanel = new GameObject("InfoPanel");
-			var infoText = new GameObject("InfoText");
-			infoText.transform.SetParent(infoPanel.transform);
-			infoText.AddComponent<Text>();
-
-			var execution = new GameObject("InitialExecution");
-			execution.SetActive(false);
-			execution.AddComponent<LastExecution>();
-			execution.AddComponent<InitialExecution>();
-			execution.SetActive(true);
+			if (scene.name != "DebugInfo")
+				return;
+			var canvas = new GameObject("DebugInfoCanvas", typeof(Canvas));
+			foreach (var name in new[] { "ConstText", "FPSText", "IPText", "BuildTimeText" })
+				new GameObject(name, typeof(UnityEngine.UI.Text)).transform.SetParent(canvas.transform);
 		}
 
 		// Boot reaches StartSceneModule (the bootstrap registers it last); its loading steps load the sound and debug
@@ -47,7 +36,9 @@ namespace Tests.Boot
 				using (var http = new LocalHttpServer(serverList))
 				{
 					GameSystem.Cleanup();
-					BootWithStartSceneObjects();
+					// Scenes are not written: the DebugInfo scene gets the objects that DebugInfoCanvasController looks up.
+					Host.Program.Boot(null);
+					SceneManager.sceneLoaded += AddDebugInfoObjects;
 					Assert.NotNull(GameSystem.FindModule<StartSceneModule>());
 					GameSystem.Config.Set("ServerListAddress", http.Url);
 					GameSystem.Config.Set("UseWaitingLine", "false");
@@ -62,6 +53,7 @@ namespace Tests.Boot
 					Assert.NotNull(GameSystem.FindModule<DebugInfoCanvasController>());
 					Assert.NotNull(GameSystem.FindModule<NoticeBoardModule>());
 					Assert.Equal(DrasaBex.Connection.State.Connected, GameSystem.FindModule<RPCModule>().State);
+					SceneManager.sceneLoaded -= AddDebugInfoObjects;
 					EngineLoop.Quit();
 				}
 			}

@@ -39,6 +39,12 @@ namespace Tests.Screens
 			GameSystem.Cleanup();
 			Host.Program.Boot(null);
 			Assert.NotNull(GameSystem.FindModule<MVSceneLoadModule>());
+			// The start scene loads its sub-scenes (SoundScene, DebugInfo) through the same module first.
+			for (int i = 0; i < 10; i++)
+			{
+				EngineLoop.Step();
+			}
+			Assert.Equal("DebugInfo", SceneManager.GetActiveScene().name);
 			GameSystem.RegisterModule(new MVStateModule());
 			// Load messages are dispatched with the scene name as filter.
 			var receiver = new Receiver();
@@ -49,7 +55,7 @@ namespace Tests.Screens
 
 			new MVStateModule.SwitchToState(MVStateModule.State.MainMenu).Dispatch();
 			Assert.Equal(new[] { "started MainMenuScene" }, receiver.Got);
-			Assert.Equal("StartScene", SceneManager.GetActiveScene().name);
+			Assert.Equal("DebugInfo", SceneManager.GetActiveScene().name);
 
 			for (int i = 0; i < 5; i++)
 			{

@@ -14,7 +14,7 @@ namespace Tests.StartScene
 		{
 			SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
 			EngineLoop.Step();
-			return SceneManager.GetSceneByName(sceneName);
+			return SceneManager.GetSceneAt(SceneManager.sceneCount - 1);
 		}
 
 		// StartSceneModule.LoadSubScenes: SoundScene is loaded beside the start scene and SoundSceneController keeps its
@@ -24,8 +24,13 @@ namespace Tests.StartScene
 		{
 			GameSystem.Cleanup();
 			Host.Program.Boot(null);
-			EngineLoop.Step();
+			// The start's own sub-scene loads come first.
+			for (int i = 0; i < 10; i++)
+			{
+				EngineLoop.Step();
+			}
 			Scene startScene = SceneManager.GetActiveScene();
+			new GameObject("StartSceneCanvas");
 
 			Scene soundScene = LoadAdditive("SoundScene");
 			SceneManager.SetActiveScene(soundScene);

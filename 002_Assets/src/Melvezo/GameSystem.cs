@@ -66,6 +66,7 @@ namespace Melvezo
 			CleanupParts();
 			CleanupChoreParts();
 			ModuleManager.Cleanup(false);
+			sceneObjects.Clear();
 			DelayedMessageQueue.Clear();
 			TypeCatalog.Cleanup();
 			Dispatcher.Cleanup();
@@ -90,19 +91,36 @@ namespace Melvezo
 			RegisterModule(module, (int)priority);
 		}
 
+		// 모듈마다 [SceneObject] 를 채운 도우미 (해제할 때 비웁니다)
+		private static readonly Dictionary<IModule, IxmeZa.InjectionHelper> sceneObjects = new Dictionary<IModule, IxmeZa.InjectionHelper>();
+
 		/// <summary>
-		/// 타입으로 찾을 수 있게 등록하고, [Injection] 을 채우고, [Handler] 를 등록한 뒤 OnRegistered() 를 부릅니다.
+		/// 타입으로 찾을 수 있게 등록하고, [Injection] 과 [SceneObject] 를 채우고, [Handler] 를 등록한 뒤 OnRegistered() 를 부릅니다.
 		/// </summary>
 		public static void RegisterModule(IModule module, int priority)
 		{
 			TypeCatalog.Register(module);
 			TypeCatalog.Inject(module);
+			var injection = new IxmeZa.InjectionHelper();
+			injection.Fill(module);
+			sceneObjects[module] = injection;
 			Dispatcher.RegisterMethods(module);
 			if (!ModuleManager.Add(module, priority))
 			{
 				Dispatcher.UnregisterMethods(module);
+				ClearSceneObjects(module);
 				TypeCatalog.Uninject(module);
 				TypeCatalog.Unregister(module);
+			}
+		}
+
+		private static void ClearSceneObjects(IModule module)
+		{
+			IxmeZa.InjectionHelper injection;
+			if (sceneObjects.TryGetValue(module, out injection))
+			{
+				sceneObjects.Remove(module);
+				injection.Clear(module);
 			}
 		}
 
@@ -114,6 +132,7 @@ namespace Melvezo
 			}
 
 			Dispatcher.UnregisterMethods(module);
+			ClearSceneObjects(module);
 			TypeCatalog.Uninject(module);
 			TypeCatalog.Unregister(module);
 			return true;

@@ -14,6 +14,8 @@ public class ClientMVBootstrap : Bootstrap
 	/// </summary>
 	public static readonly string[] StartModules =
 	{
+		"ClientMV.PlayerPrefsModule",
+		"Melvezo.FpsModule",
 		"ClientMV.MVSceneLoadModule",
 		"Melvezo.HttpModule",
 		"ClientMV.UI.Modal.ModalModule",
