@@ -19,8 +19,11 @@ namespace Tests.Boot
 			if (scene.name != "DebugInfo")
 				return;
 			var canvas = new GameObject("DebugInfoCanvas", typeof(Canvas));
-			foreach (var name in new[] { "ConstText", "FPSText", "IPText", "BuildTimeText" })
+			foreach (var name in new[] { "ConstText", "FPSText", "IPText", "BuildTimeText", "LogText" })
 				new GameObject(name, typeof(UnityEngine.UI.Text)).transform.SetParent(canvas.transform);
+			var logScrollView = new GameObject("LogScrollView");
+			logScrollView.transform.SetParent(canvas.transform);
+			new GameObject("Content").transform.SetParent(logScrollView.transform);
 		}
 
 		// Boot reaches StartSceneModule (the bootstrap registers it last); its loading steps load the sound and debug

@@ -102,7 +102,7 @@ namespace Melvezo
 			TypeCatalog.Register(module);
 			TypeCatalog.Inject(module);
 			var injection = new IxmeZa.InjectionHelper();
-			injection.Fill(module);
+			injection.Fill((object)module);
 			sceneObjects[module] = injection;
 			Dispatcher.RegisterMethods(module);
 			if (!ModuleManager.Add(module, priority))
@@ -120,7 +120,7 @@ namespace Melvezo
 			if (sceneObjects.TryGetValue(module, out injection))
 			{
 				sceneObjects.Remove(module);
-				injection.Clear(module);
+				injection.Clear((object)module);
 			}
 		}
 
@@ -198,7 +198,8 @@ namespace Melvezo
 
 		public static bool Dispatch(MessageBase msg, object filter = null)
 		{
-			return Dispatcher.Dispatch(null, msg, filter);
+			// Initialize 전에는 받을 곳이 없습니다.
+			return Dispatcher == null ? false : Dispatcher.Dispatch(null, msg, filter);
 		}
 
 		/// <summary>
