@@ -112,6 +112,9 @@ namespace GameServer
                 case "Deck.DeleteDeck":
                     User.DeleteDeck(arg.Value<int>("deckIndex"));
                     break;
+                case "Shop.Buy":
+                    User.BuyShopItem(arg.Value<string>("shopItemName"));
+                    break;
                 case "Anonymous.IsAvailableVersion":
                     // the stand-in takes every client from version 1.0 on
                     ret["isAvailable"] = arg["version"].Value<int>("major") >= 1;

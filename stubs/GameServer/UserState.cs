@@ -19,9 +19,11 @@ namespace GameServer
         public const int MailTypeId = 2100000117;
         public const int ReceiptTypeId = 2100000160;
         public const int CardBoxTypeId = 2100000175;
+        public const int ShopItemTypeId = 2100000149;
 
         public readonly ServerDocument Document;
         private readonly Dictionary<string, Dictionary<string, int>> cardBoxContents = new Dictionary<string, Dictionary<string, int>>();
+        private readonly Dictionary<string, KeyValuePair<string, int>> shopItemPrices = new Dictionary<string, KeyValuePair<string, int>>();
 
         public UserState(long userId, string userName, int level)
         {
@@ -219,6 +221,41 @@ namespace GameServer
                     throw new GameLogicException("NOT_OWNED_CARD " + card);
                 }
             }
+        }
+
+        // A shop item sold for in-game money (moneyType, price), giving its parcel (rows as a mail's parcel keeps them).
+        // ShopItemRow's fields: shopName, parcelInput, availableCount, nextAvailableTime.
+        public void AddShopItem(string itemName, string shopName, string moneyType, int price, List<string[]> parcel, int availableCount)
+        {
+            shopItemPrices[itemName] = new KeyValuePair<string, int>(moneyType, price);
+            string parcelInput = new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+            Document.Add(ShopItemTypeId, itemName, shopName, parcelInput, availableCount, 0L);
+        }
+
+        // Shop.Buy: the item must be left and the user must have its price (free money first, then cash); the price is
+        // taken and the item's parcel comes as a SHOP_ITEM_PURCHASED mail, delivered at once and kept as a receipt
+        // (what 002's MailModule.PopItemPurchased reads). ReceiptRow's fields: templateMsg, parcelOutput, creationTime, expireTime.
+        public void BuyShopItem(string itemName)
+        {
+            ServerDocument.Row item = Document.Find(ShopItemTypeId, itemName);
+            if (item == null || (int)item.Fields[2] <= 0)
+            {
+                throw new GameLogicException("NOT_AVAILABLE_SHOP_ITEM " + itemName);
+            }
+            KeyValuePair<string, int> price = shopItemPrices[itemName];
+            ServerDocument.Row money = Document.Find(MoneyTypeId, price.Key);
+            int free = money == null ? 0 : (int)money.Fields[0];
+            int cash = money == null ? 0 : (int)money.Fields[1];
+            if (free + cash < price.Value)
+            {
+                throw new GameLogicException("NOT_ENOUGH_MONEY " + price.Key);
+            }
+            SetMoney(price.Key, Math.Max(free - price.Value, 0), cash - Math.Max(price.Value - free, 0));
+            Document.Update(item, item.Fields[0], item.Fields[1], (int)item.Fields[2] - 1, item.Fields[3]);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            string templateMsg = new JObject { ["TemplateKey"] = "SHOP_ITEM_PURCHASED", ["TemplateArgs"] = new JObject { ["itemName"] = itemName } }.ToString(Formatting.None);
+            DeliverMail(Document.Add(MailTypeId, null, templateMsg, null, null, now, item.Fields[1], null, null).RowId);
+            Document.Add(ReceiptTypeId, null, templateMsg, item.Fields[1], now, now + 30 * 24 * 3600);
         }
     }
 }
