@@ -20,6 +20,7 @@ namespace GameServer
         public const int ReceiptTypeId = 2100000160;
         public const int CardBoxTypeId = 2100000175;
         public const int ShopItemTypeId = 2100000149;
+        public const int DeckStructureTypeId = 2100000114;
 
         public readonly ServerDocument Document;
         private readonly Dictionary<string, Dictionary<string, int>> cardBoxContents = new Dictionary<string, Dictionary<string, int>>();
@@ -31,6 +32,7 @@ namespace GameServer
             Document = new ServerDocument(userId);
             Document.Add(AccountTypeId, "", userId, "account" + userId, userName, null, false, null, level, "", now, "", null, null, 1, null, null);
             Document.Add(LevelAndExpTypeId, "", level, 0, null);
+            Document.Add(DeckStructureTypeId, "", "[]", 0L);
         }
 
         public void SetMoney(string moneyType, int free, int cash)
@@ -178,6 +180,7 @@ namespace GameServer
         {
             CheckCards(cards);
             Document.Add(DeckTypeId, null, deckName, leaderCard, JsonConvert.SerializeObject(cards));
+            WriteDeckStructure();
         }
 
         public void ModifyDeck(int deckIndex, string leaderCard, List<string> cards)
@@ -200,6 +203,7 @@ namespace GameServer
         public void DeleteDeck(int deckIndex)
         {
             Document.Delete(Deck(deckIndex));
+            WriteDeckStructure();
         }
 
         private ServerDocument.Row Deck(int deckIndex)
@@ -216,7 +220,7 @@ namespace GameServer
         {
             foreach (string card in cards)
             {
-                if (Document.Find(CardTypeId, card) == null)
+                if (!string.IsNullOrEmpty(card) && Document.Find(CardTypeId, card) == null) // an empty slot comes as null
                 {
                     throw new GameLogicException("NOT_OWNED_CARD " + card);
                 }
@@ -256,6 +260,14 @@ namespace GameServer
             string templateMsg = new JObject { ["TemplateKey"] = "SHOP_ITEM_PURCHASED", ["TemplateArgs"] = new JObject { ["itemName"] = itemName } }.ToString(Formatting.None);
             DeliverMail(Document.Add(MailTypeId, null, templateMsg, null, null, now, item.Fields[1], null, null).RowId);
             Document.Add(ReceiptTypeId, null, templateMsg, item.Fields[1], now, now + 30 * 24 * 3600);
+        }
+
+        // DeckStructureRow (deckIds: the decks' row ids as a JSON list, in deck index order; defaultDeckId), which
+        // 002's DeckModule reads the user's decks through: kept in step with the deck table.
+        private void WriteDeckStructure()
+        {
+            List<long> deckIds = Document.Table(DeckTypeId).ConvertAll(r => r.RowId);
+            Document.Update(Document.Find(DeckStructureTypeId, ""), JsonConvert.SerializeObject(deckIds), deckIds.Count > 0 ? deckIds[0] : 0L);
         }
     }
 }
