@@ -19,9 +19,12 @@ namespace GameServer
         public const int MailTypeId = 2100000117;
         public const int ReceiptTypeId = 2100000160;
         public const int CardBoxTypeId = 2100000175;
+        public const int ShopItemTypeId = 2100000149;
+        public const int DeckStructureTypeId = 2100000114;
 
         public readonly ServerDocument Document;
         private readonly Dictionary<string, Dictionary<string, int>> cardBoxContents = new Dictionary<string, Dictionary<string, int>>();
+        private readonly Dictionary<string, KeyValuePair<string, int>> shopItemPrices = new Dictionary<string, KeyValuePair<string, int>>();
 
         public UserState(long userId, string userName, int level)
         {
@@ -29,6 +32,7 @@ namespace GameServer
             Document = new ServerDocument(userId);
             Document.Add(AccountTypeId, "", userId, "account" + userId, userName, null, false, null, level, "", now, "", null, null, 1, null, null);
             Document.Add(LevelAndExpTypeId, "", level, 0, null);
+            Document.Add(DeckStructureTypeId, "", "[]", 0L);
         }
 
         public void SetMoney(string moneyType, int free, int cash)
@@ -176,6 +180,7 @@ namespace GameServer
         {
             CheckCards(cards);
             Document.Add(DeckTypeId, null, deckName, leaderCard, JsonConvert.SerializeObject(cards));
+            WriteDeckStructure();
         }
 
         public void ModifyDeck(int deckIndex, string leaderCard, List<string> cards)
@@ -198,6 +203,7 @@ namespace GameServer
         public void DeleteDeck(int deckIndex)
         {
             Document.Delete(Deck(deckIndex));
+            WriteDeckStructure();
         }
 
         private ServerDocument.Row Deck(int deckIndex)
@@ -214,11 +220,54 @@ namespace GameServer
         {
             foreach (string card in cards)
             {
-                if (Document.Find(CardTypeId, card) == null)
+                if (!string.IsNullOrEmpty(card) && Document.Find(CardTypeId, card) == null) // an empty slot comes as null
                 {
                     throw new GameLogicException("NOT_OWNED_CARD " + card);
                 }
             }
+        }
+
+        // A shop item sold for in-game money (moneyType, price), giving its parcel (rows as a mail's parcel keeps them).
+        // ShopItemRow's fields: shopName, parcelInput, availableCount, nextAvailableTime.
+        public void AddShopItem(string itemName, string shopName, string moneyType, int price, List<string[]> parcel, int availableCount)
+        {
+            shopItemPrices[itemName] = new KeyValuePair<string, int>(moneyType, price);
+            string parcelInput = new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+            Document.Add(ShopItemTypeId, itemName, shopName, parcelInput, availableCount, 0L);
+        }
+
+        // Shop.Buy: the item must be left and the user must have its price (free money first, then cash); the price is
+        // taken and the item's parcel comes as a SHOP_ITEM_PURCHASED mail, delivered at once and kept as a receipt
+        // (what 002's MailModule.PopItemPurchased reads). ReceiptRow's fields: templateMsg, parcelOutput, creationTime, expireTime.
+        public void BuyShopItem(string itemName)
+        {
+            ServerDocument.Row item = Document.Find(ShopItemTypeId, itemName);
+            if (item == null || (int)item.Fields[2] <= 0)
+            {
+                throw new GameLogicException("NOT_AVAILABLE_SHOP_ITEM " + itemName);
+            }
+            KeyValuePair<string, int> price = shopItemPrices[itemName];
+            ServerDocument.Row money = Document.Find(MoneyTypeId, price.Key);
+            int free = money == null ? 0 : (int)money.Fields[0];
+            int cash = money == null ? 0 : (int)money.Fields[1];
+            if (free + cash < price.Value)
+            {
+                throw new GameLogicException("NOT_ENOUGH_MONEY " + price.Key);
+            }
+            SetMoney(price.Key, Math.Max(free - price.Value, 0), cash - Math.Max(price.Value - free, 0));
+            Document.Update(item, item.Fields[0], item.Fields[1], (int)item.Fields[2] - 1, item.Fields[3]);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            string templateMsg = new JObject { ["TemplateKey"] = "SHOP_ITEM_PURCHASED", ["TemplateArgs"] = new JObject { ["itemName"] = itemName } }.ToString(Formatting.None);
+            DeliverMail(Document.Add(MailTypeId, null, templateMsg, null, null, now, item.Fields[1], null, null).RowId);
+            Document.Add(ReceiptTypeId, null, templateMsg, item.Fields[1], now, now + 30 * 24 * 3600);
+        }
+
+        // DeckStructureRow (deckIds: the decks' row ids as a JSON list, in deck index order; defaultDeckId), which
+        // 002's DeckModule reads the user's decks through: kept in step with the deck table.
+        private void WriteDeckStructure()
+        {
+            List<long> deckIds = Document.Table(DeckTypeId).ConvertAll(r => r.RowId);
+            Document.Update(Document.Find(DeckStructureTypeId, ""), JsonConvert.SerializeObject(deckIds), deckIds.Count > 0 ? deckIds[0] : 0L);
         }
     }
 }
