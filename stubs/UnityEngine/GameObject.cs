@@ -115,7 +115,7 @@ namespace UnityEngine
 			}
 
 			// [RequireComponent(typeof(X), ...)]: the required components are added first.
-			foreach (CustomAttributeData require in componentType.CustomAttributes.Where(a => a.AttributeType == typeof(RequireComponent)))
+			foreach (CustomAttributeData require in SelfAndBaseTypes(componentType).SelectMany(type => type.CustomAttributes).Where(a => a.AttributeType == typeof(RequireComponent)))
 			{
 				foreach (CustomAttributeTypedArgument argument in require.ConstructorArguments)
 				{
@@ -133,6 +133,13 @@ namespace UnityEngine
 				behaviour.Activate();
 			}
 			return component;
+		}
+
+		// RequireComponent holds for subclasses too (a UI Image needs the RectTransform its Graphic base requires).
+		private static System.Collections.Generic.IEnumerable<Type> SelfAndBaseTypes(Type type)
+		{
+			for (; type != null; type = type.BaseType)
+				yield return type;
 		}
 
 		// A Transform subclass (RectTransform) takes the place of the Transform, keeping its parent and children.

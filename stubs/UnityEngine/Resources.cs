@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		public static Object Load(string path) => null;
 
-		public static Object Load(string path, Type systemTypeInstance) => systemTypeInstance == typeof(GameObject) ? new GameObject(path.Substring(path.LastIndexOf('/') + 1)) : null;
+		public static Object Load(string path, Type systemTypeInstance) => Folder.TryGetValue(path, out var asset) && systemTypeInstance.IsInstanceOfType(asset) ? asset : systemTypeInstance == typeof(GameObject) ? new GameObject(path.Substring(path.LastIndexOf('/') + 1)) : null;
 
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
@@ -22,5 +22,8 @@ namespace UnityEngine
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() => new ResourceRequest(null);
+
+		// The Resources folder's assets that the one driving the engine (host, tests) put there by path; a load finds them first.
+		public static readonly System.Collections.Generic.Dictionary<string, Object> Folder = new System.Collections.Generic.Dictionary<string, Object>();
 	}
 }
