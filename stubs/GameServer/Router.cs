@@ -116,6 +116,22 @@ namespace GameServer
                     // the stand-in takes every client from version 1.0 on
                     ret["isAvailable"] = arg["version"].Value<int>("major") >= 1;
                     break;
+                case "Friend.InviteFriend":
+                    User.InviteFriend(arg.Value<string>("targetUserName"));
+                    break;
+                case "Friend.AcceptFriend":
+                    User.AcceptFriend(arg.Value<string>("invitingUserName"));
+                    break;
+                case "Guild.RequestJoin":
+                    User.RequestJoinGuild(arg.Value<string>("account"));
+                    break;
+                case "Guild.AcceptJoin":
+                    ret["response"] = User.AcceptJoinGuild(arg.Value<string>("targetUserName"));
+                    ret["userCaches"] = new JObject(); // the stand-in keeps no user caches
+                    break;
+                case "DailyMission.Complete":
+                    User.CompleteDailyMissions(arg["missionNames"].ToObject<List<string>>());
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -220,5 +220,166 @@ namespace GameServer
                 }
             }
         }
+
+        public const int FriendRequestTypeId = 2100000105;
+        public const int FriendTypeId = 2100000106;
+        public const int DailyMissionTypeId = 2100000129;
+
+        public readonly World World;
+        private readonly Dictionary<string, List<string[]>> dailyMissionRewards = new Dictionary<string, List<string[]>>();
+
+        // A user of the world (found there by name by other users' calls).
+        public UserState(long userId, string userName, int level, World world) : this(userId, userName, level)
+        {
+            World = world;
+            world.Users[userName] = this;
+        }
+
+        public long UserId
+        {
+            get { return (long)Document.Find(AccountTypeId, "").Fields[0]; }
+        }
+
+        private UserState OtherUser(string userName)
+        {
+            UserState other;
+            if (World == null || !World.Users.TryGetValue(userName, out other) || other == this)
+            {
+                throw new GameLogicException("NO_USER " + userName);
+            }
+            return other;
+        }
+
+        // Friend.InviteFriend: the other user gets the request ("invited"), this user keeps it as sent ("inviting");
+        // FriendRequestRow/FriendRow: key the other user's id, fields status, time. Not to a friend, not twice.
+        public void InviteFriend(string userName)
+        {
+            UserState other = OtherUser(userName);
+            string key = other.UserId.ToString();
+            if (Document.Find(FriendTypeId, key) != null || Document.Find(FriendRequestTypeId, key) != null)
+            {
+                throw new GameLogicException("ALREADY_FRIEND_OR_INVITED " + userName);
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Document.Add(FriendRequestTypeId, key, "inviting", now);
+            other.Document.Add(FriendRequestTypeId, UserId.ToString(), "invited", now);
+        }
+
+        // Friend.AcceptFriend: a received request becomes a friend on both sides.
+        public void AcceptFriend(string userName)
+        {
+            UserState other = OtherUser(userName);
+            ServerDocument.Row request = Document.Find(FriendRequestTypeId, other.UserId.ToString());
+            if (request == null || (string)request.Fields[0] != "invited")
+            {
+                throw new GameLogicException("NO_FRIEND_REQUEST " + userName);
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Document.Delete(request);
+            other.Document.Delete(other.Document.Find(FriendRequestTypeId, UserId.ToString()));
+            Document.Add(FriendTypeId, other.UserId.ToString(), "friend", now);
+            other.Document.Add(FriendTypeId, UserId.ToString(), "friend", now);
+        }
+
+        // AccountRow's guildAccount (field 3) and isInGuild (field 4).
+        public void SetGuild(string guildAccount, bool isInGuild)
+        {
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            var fields = (object[])account.Fields.Clone();
+            fields[3] = guildAccount;
+            fields[4] = isInGuild;
+            Document.Update(account, fields);
+        }
+
+        // Guild.RequestJoin: the guild keeps the request; the user's account names the guild, not yet in it.
+        public void RequestJoinGuild(string guildAccount)
+        {
+            World.Guild guild;
+            if (World == null || !World.Guilds.TryGetValue(guildAccount, out guild))
+            {
+                throw new GameLogicException("NO_GUILD " + guildAccount);
+            }
+            if ((bool)Document.Find(AccountTypeId, "").Fields[4] || guild.Requests.Contains(this))
+            {
+                throw new GameLogicException("ALREADY_IN_GUILD_OR_REQUESTED");
+            }
+            guild.Requests.Add(this);
+            SetGuild(guildAccount, false);
+        }
+
+        // Guild.AcceptJoin: by the guild's leader; the requesting user becomes a member. Returns the guild (GuildResponse).
+        public JObject AcceptJoinGuild(string userName)
+        {
+            UserState other = OtherUser(userName);
+            World.Guild guild = LedGuild();
+            if (!guild.Requests.Remove(other))
+            {
+                throw new GameLogicException("NO_JOIN_REQUEST " + userName);
+            }
+            guild.Members.Add(other);
+            ++guild.MemberVersion;
+            other.SetGuild(guild.Account, true);
+            return GuildResponse(guild);
+        }
+
+        private World.Guild LedGuild()
+        {
+            foreach (World.Guild guild in World == null ? new List<World.Guild>() : new List<World.Guild>(World.Guilds.Values))
+            {
+                if (guild.Leader == this)
+                {
+                    return guild;
+                }
+            }
+            throw new GameLogicException("NOT_GUILD_LEADER");
+        }
+
+        // GuildResponse: info (GuildAccountRow), users (GuildMemberRow), requests (GuildJoinRequestRow), userCount
+        private static JObject GuildResponse(World.Guild guild)
+        {
+            var users = new JArray();
+            foreach (UserState member in guild.Members)
+            {
+                users.Add(new JObject { ["userId"] = member.UserId });
+            }
+            var requests = new JArray();
+            foreach (UserState request in guild.Requests)
+            {
+                requests.Add(new JObject { ["userId"] = request.UserId });
+            }
+            var info = new JObject { ["account"] = guild.Account, ["name"] = guild.Name, ["masterUserId"] = guild.Leader.UserId, ["guildMemberVersion"] = guild.MemberVersion };
+            return new JObject { ["info"] = info, ["users"] = users, ["requests"] = requests, ["userCount"] = guild.Members.Count };
+        }
+
+        // A daily mission of today: DailyMissionRow's key missionName, fields date, progress, limit, rewardedTime,
+        // lastProgressAt; its reward as the parcel keeps it (["money", moneyType, amount]), given on DailyMission.Complete.
+        public void AddDailyMission(string missionName, int progress, int limit, List<string[]> reward)
+        {
+            dailyMissionRewards[missionName] = reward;
+            Document.Add(DailyMissionTypeId, missionName, (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400), progress, limit, null, null);
+        }
+
+        // DailyMission.Complete: each mission must be reached (progress up to its limit) and not yet rewarded; it is
+        // marked rewarded, its money goes to the user and a DAILYMISSION_REWARD receipt tells the client what was given.
+        public void CompleteDailyMissions(List<string> missionNames)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            foreach (string missionName in missionNames)
+            {
+                ServerDocument.Row mission = Document.Find(DailyMissionTypeId, missionName);
+                if (mission == null || (int)mission.Fields[1] < (int)mission.Fields[2] || mission.Fields[3] != null)
+                {
+                    throw new GameLogicException("MISSION_NOT_COMPLETABLE " + missionName);
+                }
+                Document.Update(mission, mission.Fields[0], mission.Fields[1], mission.Fields[2], now, mission.Fields[4]);
+                foreach (string[] item in dailyMissionRewards[missionName])
+                {
+                    ServerDocument.Row money = Document.Find(MoneyTypeId, item[1]);
+                    SetMoney(item[1], (money == null ? 0 : (int)money.Fields[0]) + int.Parse(item[2]), money == null ? 0 : (int)money.Fields[1]);
+                }
+                string parcelOutput = new JObject { ["Data"] = JArray.FromObject(dailyMissionRewards[missionName]) }.ToString(Formatting.None);
+                Document.Add(ReceiptTypeId, null, "{\"TemplateKey\":\"DAILYMISSION_REWARD\",\"TemplateArgs\":{}}", parcelOutput, now, now + 86400);
+            }
+        }
     }
 }

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.DailyMission;
+using ClientMV.UI.Modal;
+using GameServer;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+
+namespace Tests.Screens
+{
+	[Collection("Engine")]
+	public class MissionTest
+	{
+		private class RewardListener : Module
+		{
+			public ModalModule.OpenMailRewardCall Opened;
+
+			[Handler]
+			private void OnOpen(ModalModule.OpenMailRewardCall call)
+			{
+				Opened = call;
+			}
+		}
+
+		// DailyMissionMainModule.ShowRewardsAll: the server marks the mission rewarded and gives its reward; the
+		// DAILYMISSION_REWARD receipt is popped and shown.
+		[Fact]
+		public void ClaimingADailyMissionRewardBringsItIntoTheUserDocument()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddDailyMission("Mission_A", 3, 3, new List<string[]> { new[] { "money", "Gold", "50" } });
+			var data = new ServerDataModule();
+			var rewards = new RewardListener();
+			using (var net = new Connected(user, data, new MailModule(), new DailyMissionMainModule(), rewards))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.FindModule<DailyMissionMainModule>().ShowRewardsAll(new List<string> { "Mission_A" });
+				net.PumpUntil(() => rewards.Opened != null);
+
+				Assert.Equal(50, data.User.Money.ReadByKey(EvtaRel.MoneyType.Gold).free);
+				Assert.NotNull(data.User.DailyMission.ReadByKey("Mission_A").rewardedTime);
+				var gold = Assert.Single(rewards.Opened.RewardDataList);
+				Assert.Equal(50, gold.Count);
+			}
+		}
+	}
+}
