@@ -17,16 +17,23 @@ namespace Tests.Screens
 		private class RewardListener : Module
 		{
 			public ModalModule.OpenMailRewardCall Opened;
+			public DailyMissionPopup.Show Refreshed;
 
 			[Handler]
 			private void OnOpen(ModalModule.OpenMailRewardCall call)
 			{
 				Opened = call;
 			}
+
+			[Handler]
+			private void OnShow(DailyMissionPopup.Show show)
+			{
+				Refreshed = show;
+			}
 		}
 
 		// DailyMissionMainModule.ShowRewardsAll: the server marks the mission rewarded and gives its reward; the
-		// DAILYMISSION_REWARD receipt is popped and shown.
+		// DAILYMISSION_REWARD receipt is popped and shown, and the popup refreshed.
 		[Fact]
 		public void ClaimingADailyMissionRewardBringsItIntoTheUserDocument()
 		{
@@ -38,12 +45,13 @@ namespace Tests.Screens
 			{
 				net.PumpUntil(() => data.User != null);
 				GameSystem.FindModule<DailyMissionMainModule>().ShowRewardsAll(new List<string> { "Mission_A" });
-				net.PumpUntil(() => rewards.Opened != null);
+				net.PumpUntil(() => rewards.Refreshed != null);
 
 				Assert.Equal(50, data.User.Money.ReadByKey(EvtaRel.MoneyType.Gold).free);
 				Assert.NotNull(data.User.DailyMission.ReadByKey("Mission_A").rewardedTime);
 				var gold = Assert.Single(rewards.Opened.RewardDataList);
 				Assert.Equal(50, gold.Count);
+				Assert.True(rewards.Refreshed.IsRefresh);
 			}
 		}
 	}

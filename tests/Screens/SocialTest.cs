@@ -35,6 +35,8 @@ namespace Tests.Screens
 			{
 				net.PumpUntil(() => data.User != null);
 				Assert.Equal(1, Assert.Single(friend.PullFriendRequestList()).userId);
+				var redDot = new HasFriendRequestQuery();
+				Assert.True(redDot.Query() && redDot.HasFriendRequest);
 				bool accepted = false;
 				friend.AcceptFriendRequest("alice", ok => accepted = ok, Assert.Fail);
 				net.PumpUntil(() => accepted);
