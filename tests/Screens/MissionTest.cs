@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV;
 using ClientMV.DailyMission;
 using ClientMV.UI.Modal;
 using GameServer;
+using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
@@ -32,6 +34,12 @@ namespace Tests.Screens
 			}
 		}
 
+		// the game reads Data/DailyMissionData once logged in (LoginModule's LoginSuccessMessage)
+		public MissionTest()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+		}
+
 		// DailyMissionMainModule.ShowRewardsAll: the server marks the mission rewarded and gives its reward; the
 		// DAILYMISSION_REWARD receipt is popped and shown, and the popup refreshed.
 		[Fact]
@@ -44,7 +52,9 @@ namespace Tests.Screens
 			using (var net = new Connected(user, data, new MailModule(), new DailyMissionMainModule(), rewards))
 			{
 				net.PumpUntil(() => data.User != null);
-				GameSystem.FindModule<DailyMissionMainModule>().ShowRewardsAll(new List<string> { "Mission_A" });
+				new LoginModule.LoginSuccessMessage().Dispatch();
+				var missions = GameSystem.FindModule<DailyMissionMainModule>();
+				missions.ShowRewardsAll(missions.GetCompletedMissions().Select(m => m.Data.Name).ToList());
 				net.PumpUntil(() => rewards.Refreshed != null);
 
 				Assert.Equal(50, data.User.Money.ReadByKey(EvtaRel.MoneyType.Gold).free);
@@ -52,6 +62,26 @@ namespace Tests.Screens
 				var gold = Assert.Single(rewards.Opened.RewardDataList);
 				Assert.Equal(50, gold.Count);
 				Assert.True(rewards.Refreshed.IsRefresh);
+				Assert.Empty(missions.GetCompletedMissions());
+			}
+		}
+
+		// what "get all" claims: the missions whose objective is reached, from their MinLevel on (Mission_B: 10)
+		[Fact]
+		public void OnlyReachedMissionsOfTheUsersLevelAreCompleted()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddDailyMission("Mission_A", 3, 3, new List<string[]>());
+			user.AddDailyMission("Mission_B", 1, 1, new List<string[]>());
+			user.AddDailyMission("Mission_C", 2, 5, new List<string[]>());
+			var data = new ServerDataModule();
+			var missions = new DailyMissionMainModule();
+			using (var net = new Connected(user, data, missions))
+			{
+				net.PumpUntil(() => data.User != null);
+				new LoginModule.LoginSuccessMessage().Dispatch();
+
+				Assert.Equal("Mission_A", Assert.Single(missions.GetCompletedMissions()).Data.Name);
 			}
 		}
 	}
