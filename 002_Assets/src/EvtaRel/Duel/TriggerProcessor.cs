@@ -247,7 +247,15 @@ namespace EvtaRel.Duel
 						targets = selected;
 					}
 				}
-				executions.AddRange(ProcessTriggerAction(duel, trigger, targets, playerNo, cardDesc.Name, cardId));
+				// the presentation (TriggerShotFactory) reads the trigger's source, type, targets and the source's slot from a TriggerExecution
+				var lastPosition = new Dictionary<int, SlotEnum>();
+				var sourceSlot = duel.Battlefield.FindSlot(cardId);
+				if (sourceSlot != null)
+				{
+					lastPosition[cardId] = sourceSlot.SlotEnum;
+				}
+				executions.Add(new TriggerExecution(cardId, cardDesc.Name, triggerType, trigger.Action, targets, lastPosition,
+					ProcessTriggerAction(duel, trigger, targets, playerNo, cardDesc.Name, cardId), playerNo));
 			}
 			return executions;
 		}
