@@ -20,7 +20,7 @@ using Leader = EvtaRel.Duel.Leader;
 namespace Tests.DuelScene
 {
 	[Collection("Engine")]
-	public class DuelPresentationTest
+	public class DuelPresentationTest : IDisposable
 	{
 		class Receiver
 		{
@@ -120,7 +120,6 @@ namespace Tests.DuelScene
 			Assert.Equal(card, recruit.CardToRecruit.CardId);
 			var hp = Assert.Single(receiver.Got.OfType<SetCharacterHpMessage>());
 			Assert.Equal(module.FindCharacter(card).GetHp(), hp.Hp);
-			GameSystem.Cleanup();
 		}
 
 		// An event card's trigger (ThorJaneFoster: 1 damage to the opponent leader) goes through TriggerShotFactory: with no
@@ -138,7 +137,14 @@ namespace Tests.DuelScene
 			var hp = Assert.Single(receiver.Got.OfType<SetLeaderHpMessage>());
 			Assert.Equal(PlayerNo.Player2, hp.Player);
 			Assert.Equal(19, hp.Hp);
+		}
+
+		// the game's data again for the tests after these
+		public void Dispose()
+		{
 			GameSystem.Cleanup();
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
 		}
 	}
 }
