@@ -135,6 +135,12 @@ namespace GameServer
                 case "DailyMission.Complete":
                     User.CompleteDailyMissions(arg["missionNames"].ToObject<List<string>>());
                     break;
+                case "Login.ReceiveAttendanceReward":
+                    User.ReceiveAttendanceReward(arg.Value<string>("type"), arg.Value<string>("sheet"), arg.Value<int>("index"));
+                    break;
+                case "Card.GrindReworked":
+                    User.GrindReworkedCard(arg.Value<string>("cardName"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -430,5 +430,91 @@ namespace GameServer
                 Document.Add(ReceiptTypeId, null, "{\"TemplateKey\":\"DAILYMISSION_REWARD\",\"TemplateArgs\":{}}", parcelOutput, now, now + 86400);
             }
         }
+
+        public const int CardReworkTypeId = 2100000118;
+        public const int AttendanceRewardTypeId = 2100000132;
+
+        private readonly Dictionary<string, List<string[]>> attendanceRewards = new Dictionary<string, List<string[]>>();
+        private readonly Dictionary<string, List<string[]>> grindRewards = new Dictionary<string, List<string[]>>();
+        private readonly Dictionary<string, int> grindGold = new Dictionary<string, int>();
+
+        // The attendance day: local time, the day turning at 6 o'clock (002's EpochDateBorder.BorderAttendance), days since 1970.
+        public static int AttendanceToday()
+        {
+            return (int)((DateTime.Now - TimeSpan.FromHours(6)).Date - new DateTime(1970, 1, 1)).TotalDays;
+        }
+
+        // An attendance reward of type (AttendanceRewardType: "Weekly", "Monthly"): AttendanceRewardRow's fields sheet, date
+        // (the day last received), index (the column last received), completeRewardReceived, expireAt; the reward of the
+        // next column as the parcel keeps it (["money", moneyType, amount]).
+        public void AddAttendanceReward(string type, string sheet, int date, int index, List<string[]> nextReward)
+        {
+            attendanceRewards[type] = nextReward;
+            Document.Add(AttendanceRewardTypeId, type, sheet, date, index, false, null);
+        }
+
+        // Login.ReceiveAttendanceReward: once a day, the next column of the user's sheet; its money goes to the user.
+        public void ReceiveAttendanceReward(string type, string sheet, int index)
+        {
+            ServerDocument.Row row = Document.Find(AttendanceRewardTypeId, type);
+            int today = AttendanceToday();
+            if (row == null || (string)row.Fields[0] != sheet || (int)row.Fields[1] == today || (int)row.Fields[2] + 1 != index)
+            {
+                throw new GameLogicException("NOT_RECEIVABLE_ATTENDANCE_REWARD " + type);
+            }
+            Document.Update(row, sheet, today, index, row.Fields[3], row.Fields[4]);
+            GiveMoney(attendanceRewards[type]);
+        }
+
+        // A card changed by the renewal, to be ground: CardReworkRow's fields count (the copies to grind), endTime; what
+        // grinding gives: the card rarity's particles (as the parcel keeps them) and the gold of its level-ups.
+        public void AddCardRework(string cardName, int count, long endTime, List<string[]> particles, int gold)
+        {
+            grindRewards[cardName] = particles;
+            grindGold[cardName] = gold;
+            Document.Add(CardReworkTypeId, cardName, count, endTime);
+        }
+
+        // Card.GrindReworked: before its end time, the rework's copies of the card (which the user must still have: the
+        // card row's level 1 copy and its extra) are taken, the card row with them; the particles and gold come in and a
+        // GRIND_REWARD receipt tells the client the particles given (ReceiptRow as Shop.Buy writes it; the client adds the gold).
+        public void GrindReworkedCard(string cardName)
+        {
+            ServerDocument.Row rework = Document.Find(CardReworkTypeId, cardName);
+            ServerDocument.Row card = Document.Find(CardTypeId, cardName);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (rework == null || (int)rework.Fields[0] <= 0 || (long)rework.Fields[1] < now)
+            {
+                throw new GameLogicException("NOT_REWORKED_CARD " + cardName);
+            }
+            int count = (int)rework.Fields[0];
+            int owned = card == null ? 0 : 1 + (int)card.Fields[1];
+            if (owned < count)
+            {
+                throw new GameLogicException("NOT_ENOUGH_CARD " + cardName);
+            }
+            if (owned == count)
+            {
+                Document.Delete(card);
+            }
+            else
+            {
+                Document.Update(card, card.Fields[0], owned - count - 1, card.Fields[2], now);
+            }
+            Document.Update(rework, 0, rework.Fields[1]);
+            GiveMoney(grindRewards[cardName]);
+            GiveMoney(new List<string[]> { new[] { "money", "Gold", grindGold[cardName].ToString() } });
+            string parcelOutput = new JObject { ["Data"] = JArray.FromObject(grindRewards[cardName]) }.ToString(Formatting.None);
+            Document.Add(ReceiptTypeId, null, "{\"TemplateKey\":\"GRIND_REWARD\",\"TemplateArgs\":{}}", parcelOutput, now, now + 86400);
+        }
+
+        private void GiveMoney(List<string[]> parcel)
+        {
+            foreach (string[] item in parcel)
+            {
+                ServerDocument.Row money = Document.Find(MoneyTypeId, item[1]);
+                SetMoney(item[1], (money == null ? 0 : (int)money.Fields[0]) + int.Parse(item[2]), money == null ? 0 : (int)money.Fields[1]);
+            }
+        }
     }
 }

@@ -83,6 +83,21 @@ namespace ClientMV
 			}
 		}
 
+		/// <summary> 출석 팝업의 보상 받기: 오늘 받지 않은 보상이면 서버에 받기를 요청하고, 받은 뒤 출석 줄을 다시 읽습니다 </summary>
+		[Handler]
+		private void OnHandle(AttendanceCheckMessage.RequestReward msg)
+		{
+			AttendanceRewardType type = msg.IsWeekly ? AttendanceRewardType.Weekly : AttendanceRewardType.Monthly;
+			if (IsRewardReceived(type))
+			{
+				return;
+			}
+
+			GameSystem.FindModule<RPCModule>().Login.ReceiveAttendanceRewardAsync(type, msg.RewardNameKey, msg.currentIndex,
+				ret => InitAttendanceData(),
+				error => Trace.Error("ReceiveAttendanceRewardAsync is Failed:" + error.msg));
+		}
+
 		// 출석 줄이 없는 보상(기간이 아님)은 받을 것이 없으므로 받은 것으로 봅니다
 		private bool IsRewardReceived(AttendanceRewardType type)
 		{

@@ -35,6 +35,11 @@ namespace ClientMV.Protocol
 			{
 				connection.SendAsync<Login_SetProfileImage.Arg, Login_SetProfileImage.Ret>("Login", "SetProfileImage", new Login_SetProfileImage.Arg(profileImage), callback, errorCallback);
 			}
+
+			public void ReceiveAttendanceRewardAsync(EvtaRel.AttendanceRewardType type, string sheet, int index, Action<Login_ReceiveAttendanceReward.Ret> callback, Action<LogicError> errorCallback)
+			{
+				connection.SendAsync<Login_ReceiveAttendanceReward.Arg, Login_ReceiveAttendanceReward.Ret>("Login", "ReceiveAttendanceReward", new Login_ReceiveAttendanceReward.Arg(type, sheet, index), callback, errorCallback);
+			}
 		}
 	}
 }
