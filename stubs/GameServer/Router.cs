@@ -135,6 +135,9 @@ namespace GameServer
                 case "DailyMission.Complete":
                     User.CompleteDailyMissions(arg["missionNames"].ToObject<List<string>>());
                     break;
+                case "Stage.Start":
+                    User.StartStage(arg.Value<string>("stageType"), arg.Value<string>("stageId"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -430,5 +430,37 @@ namespace GameServer
                 Document.Add(ReceiptTypeId, null, "{\"TemplateKey\":\"DAILYMISSION_REWARD\",\"TemplateArgs\":{}}", parcelOutput, now, now + 86400);
             }
         }
+
+        public const int StageTypeId = 2100000104;
+        private readonly Dictionary<string, List<string>> stageIds = new Dictionary<string, List<string>>();
+
+        // The stages of a kind (StageRow's key: "story" the campaign's), in order, as the client's data lists them.
+        public void AddStages(string stageType, List<string> ids)
+        {
+            stageIds[stageType] = ids;
+        }
+
+        // Stage.Start: the stage must be one of its kind and open: the first, or the one after a finished one (maxFinished).
+        // It becomes the kind's StageRow nowPlaying (its start time the play's stageUid); fields nowPlaying, lastPlayed, maxFinished, stageUid, lastUpdateTime, lifetimeMaxFinished.
+        public void StartStage(string stageType, string stageId)
+        {
+            List<string> ids;
+            int index = stageIds.TryGetValue(stageType, out ids) ? ids.IndexOf(stageId) : -1;
+            ServerDocument.Row stage = Document.Find(StageTypeId, stageType);
+            string maxFinished = stage == null ? null : (string)stage.Fields[2];
+            if (index < 0 || (index > 0 && (maxFinished == null || ids.IndexOf(maxFinished) < index - 1)))
+            {
+                throw new GameLogicException("STAGE_NOT_OPEN " + stageType + " " + stageId);
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (stage == null)
+            {
+                Document.Add(StageTypeId, stageType, stageId, null, null, now, now, null);
+            }
+            else
+            {
+                Document.Update(stage, stageId, stage.Fields[1], maxFinished, now, now, stage.Fields[5]);
+            }
+        }
     }
 }
