@@ -138,6 +138,11 @@ namespace GameServer
                 case "Stage.Start":
                     User.StartStage(arg.Value<string>("stageType"), arg.Value<string>("stageId"));
                     break;
+                case "Infinity.Start":
+                    JObject started = User.StartInfinity(arg.Value<string>("stageId"), arg.Value<int>("deckIndex"));
+                    ret["roomInfo"] = started["roomInfo"];
+                    ret["serializedDuel"] = started["serializedDuel"];
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

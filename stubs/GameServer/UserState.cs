@@ -462,5 +462,36 @@ namespace GameServer
                 Document.Update(stage, stageId, stage.Fields[1], maxFinished, now, now, stage.Fields[5]);
             }
         }
+
+        private readonly Dictionary<string, KeyValuePair<JObject, string>> infinityStages = new Dictionary<string, KeyValuePair<JObject, string>>();
+
+        // An infinity-mode stage: its opponent (PVPUserInfo: userId, userName, userLevel, deckInfo) and the duel the
+        // server's rules set up for it (the game's Duel.Serialize JSON).
+        public void AddInfinityStage(string stageId, JObject opponent, string serializedDuel)
+        {
+            infinityStages[stageId] = new KeyValuePair<JObject, string>(opponent, serializedDuel);
+        }
+
+        // Infinity.Start: the stage must be known and deckIndex one of the user's decks; the room (PVPRoomInfo) pairs
+        // the user (player A, with that deck: DeckInfo's DeckName, LeaderCard, Cards) with the stage's opponent.
+        public JObject StartInfinity(string stageId, int deckIndex)
+        {
+            KeyValuePair<JObject, string> stage;
+            if (!infinityStages.TryGetValue(stageId, out stage))
+            {
+                throw new GameLogicException("NO_INFINITY_STAGE " + stageId);
+            }
+            ServerDocument.Row deck = Deck(deckIndex);
+            var cards = new JArray();
+            foreach (string card in JsonConvert.DeserializeObject<List<string>>((string)deck.Fields[2]).FindAll(c => c != null)) // an empty slot is null
+            {
+                cards.Add(new JObject { ["CardName"] = card, ["Level"] = (int)Document.Find(CardTypeId, card).Fields[0] });
+            }
+            var deckInfo = new JObject { ["DeckName"] = (string)deck.Fields[0], ["LeaderCard"] = (string)deck.Fields[1], ["Cards"] = cards };
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            var me = new JObject { ["userId"] = UserId, ["userName"] = (string)account.Fields[2], ["userLevel"] = (int)Document.Find(LevelAndExpTypeId, "").Fields[0], ["deckInfo"] = deckInfo };
+            var room = new JObject { ["duelType"] = "Infinity", ["playerA"] = me, ["playerB"] = stage.Key, ["randomSeed"] = 0, ["endSN"] = 0 };
+            return new JObject { ["roomInfo"] = room, ["serializedDuel"] = stage.Value };
+        }
     }
 }
