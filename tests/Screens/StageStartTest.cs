@@ -67,7 +67,7 @@ namespace Tests.Screens
 		[Fact]
 		public void AStageNotYetOpenIsRefusedAndNoDuelStarts()
 		{
-			Assert.Null(Start(3, out CampaignStageData stage));
+			Assert.Null(Start(3, out _));
 		}
 	}
 }
