@@ -516,5 +516,68 @@ namespace GameServer
                 SetMoney(item[1], (money == null ? 0 : (int)money.Fields[0]) + int.Parse(item[2]), money == null ? 0 : (int)money.Fields[1]);
             }
         }
+
+        public const int StageTypeId = 2100000104;
+        private readonly Dictionary<string, List<string>> stageIds = new Dictionary<string, List<string>>();
+
+        // The stages of a kind (StageRow's key: "story" the campaign's), in order, as the client's data lists them.
+        public void AddStages(string stageType, List<string> ids)
+        {
+            stageIds[stageType] = ids;
+        }
+
+        // Stage.Start: the stage must be one of its kind and open: the first, or the one after a finished one (maxFinished).
+        // It becomes the kind's StageRow nowPlaying (its start time the play's stageUid); fields nowPlaying, lastPlayed, maxFinished, stageUid, lastUpdateTime, lifetimeMaxFinished.
+        public void StartStage(string stageType, string stageId)
+        {
+            List<string> ids;
+            int index = stageIds.TryGetValue(stageType, out ids) ? ids.IndexOf(stageId) : -1;
+            ServerDocument.Row stage = Document.Find(StageTypeId, stageType);
+            string maxFinished = stage == null ? null : (string)stage.Fields[2];
+            if (index < 0 || (index > 0 && (maxFinished == null || ids.IndexOf(maxFinished) < index - 1)))
+            {
+                throw new GameLogicException("STAGE_NOT_OPEN " + stageType + " " + stageId);
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (stage == null)
+            {
+                Document.Add(StageTypeId, stageType, stageId, null, null, now, now, null);
+            }
+            else
+            {
+                Document.Update(stage, stageId, stage.Fields[1], maxFinished, now, now, stage.Fields[5]);
+            }
+        }
+
+        private readonly Dictionary<string, KeyValuePair<JObject, string>> infinityStages = new Dictionary<string, KeyValuePair<JObject, string>>();
+
+        // An infinity-mode stage: its opponent (PVPUserInfo: userId, userName, userLevel, deckInfo) and the duel the
+        // server's rules set up for it (the game's Duel.Serialize JSON).
+        public void AddInfinityStage(string stageId, JObject opponent, string serializedDuel)
+        {
+            infinityStages[stageId] = new KeyValuePair<JObject, string>(opponent, serializedDuel);
+        }
+
+        // Infinity.Start: the stage must be known and deckIndex one of the user's decks; the room (PVPRoomInfo) pairs
+        // the user (player A, with that deck: DeckInfo's DeckName, LeaderCard, Cards) with the stage's opponent.
+        public JObject StartInfinity(string stageId, int deckIndex)
+        {
+            KeyValuePair<JObject, string> stage;
+            if (!infinityStages.TryGetValue(stageId, out stage))
+            {
+                throw new GameLogicException("NO_INFINITY_STAGE " + stageId);
+            }
+            ServerDocument.Row deck = Deck(deckIndex);
+            var cards = new JArray();
+            foreach (string card in JsonConvert.DeserializeObject<List<string>>((string)deck.Fields[2]).FindAll(c => c != null)) // an empty slot is null
+            {
+                cards.Add(new JObject { ["CardName"] = card, ["Level"] = (int)Document.Find(CardTypeId, card).Fields[0] });
+            }
+            var deckInfo = new JObject { ["DeckName"] = (string)deck.Fields[0], ["LeaderCard"] = (string)deck.Fields[1], ["Cards"] = cards };
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            var me = new JObject { ["userId"] = UserId, ["userName"] = (string)account.Fields[2], ["userLevel"] = (int)Document.Find(LevelAndExpTypeId, "").Fields[0], ["deckInfo"] = deckInfo };
+            var room = new JObject { ["duelType"] = "Infinity", ["playerA"] = me, ["playerB"] = stage.Key, ["randomSeed"] = 0, ["endSN"] = 0 };
+            return new JObject { ["roomInfo"] = room, ["serializedDuel"] = stage.Value };
+        }
     }
 }
