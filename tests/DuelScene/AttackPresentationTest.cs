@@ -76,12 +76,12 @@ namespace Tests.DuelScene
 			}
 		}
 
-		static DuelModule StartDuel(Receiver receiver)
+		static DuelModule StartDuel(Receiver receiver, string cardCombat = null)
 		{
 			GameSystem.Cleanup();
 			Host.Program.Boot(null);
 			Scheduler.Clear();
-			BundleResources.LocalPath = PresentationData();
+			BundleResources.LocalPath = PresentationData(cardCombat);
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
 			GameSystem.Config.SetBool("UseBattleConfig", true);
@@ -113,8 +113,9 @@ namespace Tests.DuelScene
 		}
 
 		// The game's data with the presentation data the asset bundles bring (not shipped), as DuelPresentationTest writes
-		// it, the default combat presentations with their hit.
-		static string PresentationData()
+		// it: the default combat presentations with their hit, a ranged one ("WebShot"), and, when given, the card's
+		// presentation naming its character combat presentation.
+		static string PresentationData(string cardCombat)
 		{
 			var root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AttackPresentationData");
 			var data = Path.Combine(root, "Data");
@@ -123,10 +124,16 @@ namespace Tests.DuelScene
 				File.Copy(file, Path.Combine(data, Path.GetFileName(file)), true);
 			File.WriteAllText(Path.Combine(data, "DefaultCardPresentationData.json"),
 				"{\"Name\":\"Default\",\"Common\":{\"Appear\":{\"Duration\":0.5},\"Hit\":{}}}");
-			File.WriteAllText(Path.Combine(data, "CombatPresentationData.json"), "[\"DefaultCharacter\",\"DefaultLeader\"]");
-			foreach (var name in new[] { "DefaultCharacter", "DefaultLeader" })
+			File.WriteAllText(Path.Combine(data, "CombatPresentationData.json"), "[\"DefaultCharacter\",\"DefaultLeader\",\"WebShot\"]");
+			foreach (var name in new[] { "DefaultCharacter", "DefaultLeader", "WebShot" })
 				File.WriteAllText(Path.Combine(data, "Presentation", "Combat", name + ".json"),
-					"{\"FunctionName\":\"Default\",\"Duration\":0.5,\"HitData\":{\"Duration\":0.3},\"Timing\":{},\"Easing\":{},\"Prefab\":{},\"Discription\":{}}");
+					"{\"FunctionName\":\"" + (name == "WebShot" ? "RangeDefault" : "Default") + "\",\"Duration\":0.5,\"HitData\":{\"Duration\":0.3},\"ProjectileData\":{\"ProjectileType\":\"Default\"},\"Timing\":{},\"Easing\":{},\"Prefab\":{},\"Discription\":{}}");
+			var card = Path.Combine(data, "Presentation", "Card", "SpiderManPeterParker.json");
+			Directory.CreateDirectory(Path.GetDirectoryName(card));
+			File.Delete(card);
+			if (cardCombat != null)
+				File.WriteAllText(card, "{\"Name\":\"SpiderManPeterParker\",\"Common\":{\"Appear\":{\"Duration\":0.5},\"Hit\":{}},"
+					+ "\"CombatData\":{\"CombatCharacterPresName\":\"" + cardCombat + "\"}}");
 			return root;
 		}
 
@@ -158,6 +165,36 @@ namespace Tests.DuelScene
 		{
 			var receiver = new Receiver();
 			var module = StartDuel(receiver);
+			var (attacker, defender) = MyCharacterNextToAnEnemy(module, receiver);
+
+			Play(new DuelActionMoveCharacter(PlayerNo.Player1, SlotEnum.Slot5, SlotEnum.Slot4));
+			Assert.Empty(receiver.Got.OfType<CharacterMeleeAttackMessage>());
+			Frames(300);
+			var attack = Assert.Single(receiver.Got.OfType<CharacterMeleeAttackMessage>());
+			Assert.Equal((attacker, (int)SlotEnum.Slot4), (attack.CardID, attack.TargetSlotEnum));
+			Assert.Contains(receiver.Got.OfType<HitCharacterMessage>(), hit => hit.SlotEnum == SlotEnum.Slot4);
+			Assert.Contains(receiver.Got.OfType<SetCharacterHpMessage>(), hp => hp.CardID == defender && hp.Hp == module.FindCharacter(defender).GetHp());
+		}
+
+		// The attacker's card presentation names its combat presentation, whose function picks the shot: a ranged one
+		// (RangeDefault) fires at the defender instead of the melee advance.
+		[Fact]
+		public void TheAttackersCombatPresentationChoosesTheShot()
+		{
+			var receiver = new Receiver();
+			var module = StartDuel(receiver, "WebShot");
+			var (attacker, _) = MyCharacterNextToAnEnemy(module, receiver);
+
+			Play(new DuelActionMoveCharacter(PlayerNo.Player1, SlotEnum.Slot5, SlotEnum.Slot4));
+			Frames(300);
+			Assert.Equal(attacker, Assert.Single(receiver.Got.OfType<CharacterRangeAttackMessage>()).CardID);
+			Assert.Empty(receiver.Got.OfType<CharacterMeleeAttackMessage>());
+			Assert.Contains(receiver.Got.OfType<HitCharacterMessage>(), hit => hit.SlotEnum == SlotEnum.Slot4);
+		}
+
+		// My character on Slot5 and the opponent's on Slot4, my main phase again, the shots so far played.
+		static (int, int) MyCharacterNextToAnEnemy(DuelModule module, Receiver receiver)
+		{
 			var duel = module.Duel;
 			ToMainPhase(module, PlayerNo.Player1);
 			var attacker = duel.GetPlayer(PlayerNo.Player1).GetHand().GetCardList().First().CardId;
@@ -167,14 +204,7 @@ namespace Tests.DuelScene
 			Play(new DuelActionRecruitCharacter(PlayerNo.Player2, defender, SlotEnum.Slot4));
 			ToMainPhase(module, PlayerNo.Player1);
 			receiver.Got.Clear();
-
-			Play(new DuelActionMoveCharacter(PlayerNo.Player1, SlotEnum.Slot5, SlotEnum.Slot4));
-			Assert.Empty(receiver.Got.OfType<CharacterMeleeAttackMessage>());
-			Frames(300);
-			var attack = Assert.Single(receiver.Got.OfType<CharacterMeleeAttackMessage>());
-			Assert.Equal((attacker, (int)SlotEnum.Slot4), (attack.CardID, attack.TargetSlotEnum));
-			Assert.Contains(receiver.Got.OfType<HitCharacterMessage>(), hit => hit.SlotEnum == SlotEnum.Slot4);
-			Assert.Contains(receiver.Got.OfType<SetCharacterHpMessage>(), hp => hp.CardID == defender && hp.Hp == module.FindCharacter(defender).GetHp());
+			return (attacker, defender);
 		}
 
 		public void Dispose()
