@@ -72,7 +72,7 @@ namespace Tests.DuelScene
 				for (var i = 0; i < EvtaRel.Duel.Battlefield.Column; i++)
 					Child(targets, "Target" + i, typeof(RectTransform));
 				var library = Child(Child(slotLayer, side + "Cardstack", typeof(RectTransform)), "Library").AddComponent<ClientMV.DuelScene.Library>();
-				SetField(library, "cardBackImage", new GameObject("CardBack", typeof(Image)).GetComponent<Image>());
+				SetField(library, "cardBackImage", Child(root, side + "CardBack", typeof(Image)).GetComponent<Image>());
 			}
 		}
 
@@ -106,6 +106,8 @@ namespace Tests.DuelScene
 			GameSystem.RegisterModule(new PresentationInterpreter());
 			GameSystem.RegisterObject(receiver);
 			module.CreateDuel(parameter);
+			// the scene starts the battlefield with the leaders' cards (the duel's PlayerMale01/PlayerFemale01 are no cards: a
+			// leader card the data holds stands for both)
 			battlefield.Initialize(PlayerNo.Player1, PlayerNo.Player2, DB.CardDataRepository.CreateCard("LokiLaufeyson"), DB.CardDataRepository.CreateCard("LokiLaufeyson"));
 			main.StartDuel(PlayerNo.Player1, null);
 			module.StartDuel();
