@@ -63,11 +63,32 @@ namespace GameServer
             {
                 throw new GameLogicException("NOT_OWNED_CARD " + cardName);
             }
+            int[] cost;
+            int extra = (int)card.Fields[1];
+            if (levelUpCosts.TryGetValue(cardName + ":" + card.Fields[0], out cost))
+            {
+                ServerDocument.Row gold = Document.Find(MoneyTypeId, "Gold");
+                if (extra < cost[0] || gold == null || (int)gold.Fields[0] < cost[1])
+                {
+                    throw new GameLogicException("NOT_ENOUGH_CARD_OR_GOLD " + cardName);
+                }
+                extra -= cost[0];
+                SetMoney("Gold", (int)gold.Fields[0] - cost[1], (int)gold.Fields[1]);
+            }
             int level = (int)card.Fields[0] + 1;
-            Document.Update(card, level, card.Fields[1], card.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            Document.Update(card, level, extra, card.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             ServerDocument.Row levelAndExp = Document.Find(LevelAndExpTypeId, "");
             Document.Update(levelAndExp, levelAndExp.Fields[0], (int)levelAndExp.Fields[1] + level, levelAndExp.Fields[2]);
             return level;
+        }
+
+        private readonly Dictionary<string, int[]> levelUpCosts = new Dictionary<string, int[]>();
+
+        // What leveling the card up from level costs, as the game's level-up table gives it: extra copies and gold
+        // (free gold), taken by Card.LevelUp; copies short are not paid in particles here (refused).
+        public void SetCardLevelUpCost(string cardName, int level, int extraCount, int gold)
+        {
+            levelUpCosts[cardName + ":" + level] = new[] { extraCount, gold };
         }
 
         // Card.AddSeen: cards the user has seen; those already seen or owned are skipped.
@@ -91,10 +112,15 @@ namespace GameServer
             Document.Add(MailTypeId, null, null, message, null, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), parcelInput, title, null);
         }
 
-        // Mail.DeliverParcel: the mail's parcel goes to the user (cards and money only) and the mail is removed.
+        // Mail.DeliverParcel: the mail's parcel goes to the user (cards and money only) and the mail keeps it as its
+        // parcelOutput (what 002's mail box shows as received, before it removes the mail by Mail.Remove).
         public void DeliverMail(long rowId)
         {
             ServerDocument.Row mail = Row(MailTypeId, rowId);
+            if (mail.Fields[2] != null)
+            {
+                throw new GameLogicException("ALREADY_DELIVERED " + rowId);
+            }
             List<string[]> parcel = mail.Fields[4] == null ? new List<string[]>() : JObject.Parse((string)mail.Fields[4])["Data"].ToObject<List<string[]>>();
             foreach (string[] item in parcel)
             {
@@ -121,7 +147,9 @@ namespace GameServer
                     Document.Update(row, row.Fields[0], (int)row.Fields[1] + count, row.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
                 }
             }
-            Document.Delete(mail);
+            var delivered = (object[])mail.Fields.Clone();
+            delivered[2] = mail.Fields[4];
+            Document.Update(mail, delivered);
         }
 
         // Mail.Remove, Receipt.Remove
