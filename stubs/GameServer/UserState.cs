@@ -54,8 +54,9 @@ namespace GameServer
             Document.Add(CardTypeId, cardName, level, 0, now, now);
         }
 
-        // Card.LevelUp: the card must be the user's; its level goes up by one and the user gets the new level as exp
-        // (the stand-in's own rule: the game's level-up costs are not kept here). Returns the exp given.
+        // Card.LevelUp: the card must be the user's and, where its cost is set (SetCardLevelUpCost), have the extra copies
+        // and gold, which are taken; its level goes up by one and the user gets the new level as exp (the stand-in's own
+        // rule). Returns the exp given.
         public int LevelUpCard(string cardName)
         {
             ServerDocument.Row card = Document.Find(CardTypeId, cardName);
