@@ -149,6 +149,9 @@ namespace GameServer
                     ret["roomInfo"] = started["roomInfo"];
                     ret["serializedDuel"] = started["serializedDuel"];
                     break;
+                case "EventStage.Start":
+                    User.StartEventStage(arg.Value<string>("stageId"), arg.Value<bool>("useEntranceTicket"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

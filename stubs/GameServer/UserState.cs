@@ -579,5 +579,43 @@ namespace GameServer
             var room = new JObject { ["duelType"] = "Infinity", ["playerA"] = me, ["playerB"] = stage.Key, ["randomSeed"] = 0, ["endSN"] = 0 };
             return new JObject { ["roomInfo"] = room, ["serializedDuel"] = stage.Value };
         }
+
+        public const int EventStageRecordTypeId = 2100000156;
+        public const int PlayingEventStageTypeId = 2100000157;
+
+        // An event-mode stage the server holds: its EventStageRecordRow (fields today, todayProgress, todayLimit, stageUid,
+        // totalProgress), today's clears so far and the day's limit (the stage data's MaxClearCount).
+        public void AddEventStage(string stageId, int todayLimit, int todayProgress)
+        {
+            Document.Add(EventStageRecordTypeId, stageId, AttendanceToday(), todayProgress, todayLimit, null, todayProgress);
+        }
+
+        // EventStage.Start: a known stage; without an entrance ticket only while today's clears (the day turning at 06:00
+        // as BorderEventStage) are under the limit. It becomes PlayingEventStage's nowPlaying (usingTicket), its start time
+        // the record's stageUid. The stand-in keeps no entrance tickets to take.
+        public void StartEventStage(string stageId, bool useEntranceTicket)
+        {
+            ServerDocument.Row record = Document.Find(EventStageRecordTypeId, stageId);
+            if (record == null)
+            {
+                throw new GameLogicException("NO_EVENT_STAGE " + stageId);
+            }
+            int today = AttendanceToday();
+            int todayProgress = (int)record.Fields[0] == today ? (int)record.Fields[1] : 0;
+            if (!useEntranceTicket && todayProgress >= (int)record.Fields[2])
+            {
+                throw new GameLogicException("CLEAR_COUNT_EXCEEDED " + stageId);
+            }
+            Document.Update(record, today, todayProgress, record.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds(), record.Fields[4]);
+            ServerDocument.Row playing = Document.Find(PlayingEventStageTypeId, "");
+            if (playing == null)
+            {
+                Document.Add(PlayingEventStageTypeId, "", stageId, useEntranceTicket);
+            }
+            else
+            {
+                Document.Update(playing, stageId, useEntranceTicket);
+            }
+        }
     }
 }
