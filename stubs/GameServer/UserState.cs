@@ -3,6 +3,7 @@
 // CardRow, DeckRow, SeenCardRow, MailRow, ReceiptRow, CardBoxRow), table type ids as 002's DatabaseMetadata gives them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -254,12 +255,13 @@ namespace GameServer
             {
                 throw new GameLogicException("NOT_ENOUGH_MONEY " + price.Key);
             }
+            string parcel = OpenCardBoxes((string)item.Fields[1]);
             SetMoney(price.Key, Math.Max(free - price.Value, 0), cash - Math.Max(price.Value - free, 0));
             Document.Update(item, item.Fields[0], item.Fields[1], (int)item.Fields[2] - 1, item.Fields[3]);
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             string templateMsg = new JObject { ["TemplateKey"] = "SHOP_ITEM_PURCHASED", ["TemplateArgs"] = new JObject { ["itemName"] = itemName } }.ToString(Formatting.None);
-            DeliverMail(Document.Add(MailTypeId, null, templateMsg, null, null, now, item.Fields[1], null, null).RowId);
-            Document.Add(ReceiptTypeId, null, templateMsg, item.Fields[1], now, now + 30 * 24 * 3600);
+            DeliverMail(Document.Add(MailTypeId, null, templateMsg, null, null, now, parcel, null, null).RowId);
+            Document.Add(ReceiptTypeId, null, templateMsg, parcel, now, now + 30 * 24 * 3600);
         }
 
         // DeckStructureRow (deckIds: the decks' row ids as a JSON list, in deck index order; defaultDeckId), which
@@ -616,6 +618,39 @@ namespace GameServer
             {
                 Document.Update(playing, stageId, useEntranceTicket);
             }
+        }
+
+        private readonly Random cardBoxRandom = new Random();
+
+        // A parcel's ["cardBox", cardBoxKey, count] rows opened: each pick takes the box's countPerPick cards out of its
+        // remainCards, at random by the copies left, and they become ["card", name, "1"] rows; a box without enough left is refused.
+        private string OpenCardBoxes(string parcelInput)
+        {
+            var parcel = new List<string[]>();
+            foreach (string[] row in JObject.Parse(parcelInput)["Data"].ToObject<List<string[]>>())
+            {
+                if (row[0] != "cardBox")
+                {
+                    parcel.Add(row);
+                    continue;
+                }
+                ServerDocument.Row box = CardBox(row[1]);
+                var remain = JsonConvert.DeserializeObject<Dictionary<string, int>>((string)box.Fields[0]);
+                int picks = int.Parse(row[2]) * (int)box.Fields[1];
+                if (remain.Values.Sum() < picks)
+                {
+                    throw new GameLogicException("CARD_BOX_EMPTY " + row[1]);
+                }
+                for (int i = 0; i < picks; i++)
+                {
+                    int at = cardBoxRandom.Next(remain.Values.Sum());
+                    string card = remain.Keys.First(name => (at -= remain[name]) < 0);
+                    remain[card]--;
+                    parcel.Add(new[] { "card", card, "1" });
+                }
+                Document.Update(box, JsonConvert.SerializeObject(remain), box.Fields[1], box.Fields[2]);
+            }
+            return new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
         }
     }
 }
