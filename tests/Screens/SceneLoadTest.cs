@@ -45,7 +45,6 @@ namespace Tests.Screens
 				EngineLoop.Step();
 			}
 			Assert.Equal("DebugInfo", SceneManager.GetActiveScene().name);
-			GameSystem.RegisterModule(new MVStateModule());
 			// Load messages are dispatched with the scene name as filter.
 			var receiver = new Receiver();
 			GameSystem.RegisterObject(receiver, "MainMenuScene");

@@ -168,11 +168,12 @@ namespace Melvezo
 		#region Object
 
 		/// <summary>
-		/// 모듈이 아닌 객체: [Injection] 을 채우고 [Handler] 를 등록합니다.
+		/// 모듈이 아닌 객체: [Injection] 과 [SceneObject] 를 채우고 [Handler] 를 등록합니다.
 		/// </summary>
 		public static void RegisterObject(object obj, object overrideFilter = null)
 		{
 			TypeCatalog.Inject(obj);
+			new IxmeZa.InjectionHelper().Fill(obj);
 			Dispatcher.RegisterMethods(obj, overrideFilter);
 		}
 

@@ -101,6 +101,7 @@ namespace ClientMV.AssetBundle
 		public override void OnRegistered()
 		{
 			ReadBundleFolder();
+			InitRelatedModulesAfterSettleAppBundles();
 		}
 
 		/// <summary>
@@ -111,10 +112,13 @@ namespace ClientMV.AssetBundle
 		{
 			Debug.LogFormat("에셋 서버 {0} 대신 {1}의 번들을 씁니다.", assetHost, BundleRootPath);
 			ReadBundleFolder();
+			// 부른 쪽이 StartPlayMessage 를 기다리기 시작하도록 한 프레임 뒤에 진행합니다 (Chore.Execute 는 곧바로 첫 단계를 실행합니다)
+			yield return WaitFor.Update();
 
 			new DownloadableAssetBundleSizeMessage { DownloadTotalSize = 0 }.Dispatch();
 			new LoadingProgress { CurrentLoadingCount = bundles.Count, TotalLoadingCount = bundles.Count }.Dispatch();
 			new LoadingCompleteMessage().Dispatch();
+			InitRelatedModulesAfterSettleOtherBundles();
 			initializeDone = true;
 
 			while (true)

@@ -24,6 +24,8 @@ public class ClientMVBootstrap : Bootstrap
 		"ClientMV.LoginModule",
 		"ClientMV.AssetBundle.AssetBundleModule",
 		"SELRINOR.Network.ServerDataModule",
+		"ClientMV.MVStateModule",
+		"ClientMV.StoryHistoryModule",
 		"ClientMV.StartSceneModule",
 	};
 
