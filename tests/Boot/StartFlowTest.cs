@@ -55,17 +55,12 @@ namespace Tests.Boot
 			}
 		}
 
-		// Past the game-server connection StartSceneModule logs in (LoginModule.LoginRequest, the user document resynced),
-		// prepares the asset bundles (the data tables), loads the MainUI sub-scene and, for a user whose campaign is past
-		// the tutorial's stages (StoryHistoryModule), with no duel to resume, switches to the main menu.
-		[Fact]
-		public void StartEndsInTheMainMenuForAUserPastTheTutorial()
+		// Boots the program against the game-server stand-in holding the user, steps frames until the start switches state;
+		// gives the tutorial module the start registered, if any.
+		private static MVStateModule.State Start(UserState user, out JoinBattleLineModule tutorial)
 		{
 			using (var server = new Server(0))
 			{
-				var user = new UserState(7, "tester", 3);
-				long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-				user.Document.Add(UserState.StageTypeId, "story", null, "100002", "100002", now, now, "100002");
 				new Router(server, user);
 				string serverList = "{\"Android\":[{\"GameServer\":\"" + server.Endpoint + "\",\"Open\":true,\"ServerName\":\"Local\"}],\"Ios\":[]}";
 				using (var http = new LocalHttpServer(serverList))
@@ -85,11 +80,34 @@ namespace Tests.Boot
 
 					SceneManager.sceneLoaded -= AddSceneObjects;
 					Assert.True(LoginModule.IsLoggedIn);
-					Assert.Null(GameSystem.FindModule<JoinBattleLineModule>());
-					Assert.Equal(MVStateModule.State.MainMenu, state.CurrentState);
+					tutorial = GameSystem.FindModule<JoinBattleLineModule>();
 					EngineLoop.Quit();
+					return state.CurrentState;
 				}
 			}
+		}
+
+		// Past the game-server connection StartSceneModule logs in (LoginModule.LoginRequest, the user document resynced),
+		// prepares the asset bundles (the data tables), loads the MainUI sub-scene and, for a user whose campaign is past
+		// the tutorial's stages (StoryHistoryModule), with no duel to resume, switches to the main menu.
+		[Fact]
+		public void StartEndsInTheMainMenuForAUserPastTheTutorial()
+		{
+			var user = new UserState(7, "tester", 3);
+			long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			user.Document.Add(UserState.StageTypeId, "story", null, "100002", "100002", now, now, "100002");
+			Assert.Equal(MVStateModule.State.MainMenu, Start(user, out JoinBattleLineModule tutorial));
+			Assert.Null(tutorial);
+		}
+
+		// A new user (no campaign stage finished) starts the tutorial: JoinBattleLineModule is registered, marks the
+		// campaign's stages from its progress (CampaignStageDataManager.LoadProgress) and switches to the world map
+		// to start the first tutorial stage.
+		[Fact]
+		public void StartTakesANewUserToTheTutorialsWorldMap()
+		{
+			Assert.Equal(MVStateModule.State.Worldmap, Start(new UserState(7, "tester", 3), out JoinBattleLineModule tutorial));
+			Assert.NotNull(tutorial);
 		}
 	}
 }

@@ -57,9 +57,9 @@ namespace Tests.Screens
 		[Fact]
 		public void TheFirstCampaignStageStartsItsDuelWhenTheServerAnswers()
 		{
-			var msg = Start(1, out CampaignStageData stage);
+			var msg = Start(100000, out CampaignStageData stage);
 			Assert.NotNull(msg);
-			Assert.Equal(1, msg.DuelParameter.stageID);
+			Assert.Equal(100000, msg.DuelParameter.stageID);
 			Assert.Equal(stage.OpponentDeck.Cards.Select(c => c.CardName),
 				msg.DuelParameter.GetDeckInfo(msg.DuelParameter.MyPlayerNo.GetOppositePlayerNo()).Cards.Select(c => c.CardName));
 		}
@@ -67,7 +67,7 @@ namespace Tests.Screens
 		[Fact]
 		public void AStageNotYetOpenIsRefusedAndNoDuelStarts()
 		{
-			Assert.Null(Start(3, out _));
+			Assert.Null(Start(100002, out _));
 		}
 	}
 }
