@@ -452,13 +452,8 @@ namespace GameServer
                     throw new GameLogicException("MISSION_NOT_COMPLETABLE " + missionName);
                 }
                 Document.Update(mission, mission.Fields[0], mission.Fields[1], mission.Fields[2], now, mission.Fields[4]);
-                foreach (string[] item in dailyMissionRewards[missionName])
-                {
-                    ServerDocument.Row money = Document.Find(MoneyTypeId, item[1]);
-                    SetMoney(item[1], (money == null ? 0 : (int)money.Fields[0]) + int.Parse(item[2]), money == null ? 0 : (int)money.Fields[1]);
-                }
-                string parcelOutput = new JObject { ["Data"] = JArray.FromObject(dailyMissionRewards[missionName]) }.ToString(Formatting.None);
-                Document.Add(ReceiptTypeId, null, "{\"TemplateKey\":\"DAILYMISSION_REWARD\",\"TemplateArgs\":{}}", parcelOutput, now, now + 86400);
+                GiveMoney(dailyMissionRewards[missionName]);
+                AddRewardReceipt("DAILYMISSION_REWARD", dailyMissionRewards[missionName], now);
             }
         }
 
@@ -535,8 +530,7 @@ namespace GameServer
             Document.Update(rework, 0, rework.Fields[1]);
             GiveMoney(grindRewards[cardName]);
             GiveMoney(new List<string[]> { new[] { "money", "Gold", grindGold[cardName].ToString() } });
-            string parcelOutput = new JObject { ["Data"] = JArray.FromObject(grindRewards[cardName]) }.ToString(Formatting.None);
-            Document.Add(ReceiptTypeId, null, "{\"TemplateKey\":\"GRIND_REWARD\",\"TemplateArgs\":{}}", parcelOutput, now, now + 86400);
+            AddRewardReceipt("GRIND_REWARD", grindRewards[cardName], now);
         }
 
         private void GiveMoney(List<string[]> parcel)
@@ -546,6 +540,13 @@ namespace GameServer
                 ServerDocument.Row money = Document.Find(MoneyTypeId, item[1]);
                 SetMoney(item[1], (money == null ? 0 : (int)money.Fields[0]) + int.Parse(item[2]), money == null ? 0 : (int)money.Fields[1]);
             }
+        }
+
+        // A reward receipt (ReceiptRow: templateMsg, parcelOutput, createTime, expireTime) that the client's MailModule pops.
+        private void AddRewardReceipt(string templateKey, List<string[]> parcel, long now)
+        {
+            string parcelOutput = new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+            Document.Add(ReceiptTypeId, null, "{\"TemplateKey\":\"" + templateKey + "\",\"TemplateArgs\":{}}", parcelOutput, now, now + 86400);
         }
 
         public const int StageTypeId = 2100000104;
