@@ -24,7 +24,7 @@ namespace Tests.Boot
 
 		// Scenes are not written: SoundScene gets the SceneTransition objects, DebugInfo what DebugInfoCanvasController looks up, MainUI the UITutorial object
 		// (TutorialBehaviour and its children) that TutorialModule looks up.
-		private static void AddSceneObjects(Scene scene, LoadSceneMode mode)
+		internal static void AddSceneObjects(Scene scene, LoadSceneMode mode)
 		{
 			if (scene.name == "SoundScene")
 			{

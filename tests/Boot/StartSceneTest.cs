@@ -14,18 +14,6 @@ namespace Tests.Boot
 	[Collection("Engine")]
 	public class StartSceneTest
 	{
-		private static void AddDebugInfoObjects(Scene scene, LoadSceneMode mode)
-		{
-			if (scene.name != "DebugInfo")
-				return;
-			var canvas = new GameObject("DebugInfoCanvas", typeof(Canvas));
-			foreach (var name in new[] { "ConstText", "FPSText", "IPText", "BuildTimeText", "LogText" })
-				new GameObject(name, typeof(UnityEngine.UI.Text)).transform.SetParent(canvas.transform);
-			var logScrollView = new GameObject("LogScrollView");
-			logScrollView.transform.SetParent(canvas.transform);
-			new GameObject("Content").transform.SetParent(logScrollView.transform);
-		}
-
 		// Boot reaches StartSceneModule (the bootstrap registers it last); its loading steps load the sound and debug
 		// sub-scenes, read the server list at ServerListAddress, register NoticeBoardModule and connect RPCModule to the
 		// one listed game server.
@@ -39,9 +27,9 @@ namespace Tests.Boot
 				using (var http = new LocalHttpServer(serverList))
 				{
 					GameSystem.Cleanup();
-					// Scenes are not written: the DebugInfo scene gets the objects that DebugInfoCanvasController looks up.
+					// Scenes are not written: the sub-scenes get the objects their controllers look up.
 					Host.Program.Boot(null);
-					SceneManager.sceneLoaded += AddDebugInfoObjects;
+					SceneManager.sceneLoaded += StartFlowTest.AddSceneObjects;
 					Assert.NotNull(GameSystem.FindModule<StartSceneModule>());
 					GameSystem.Config.Set("ServerListAddress", http.Url);
 					GameSystem.Config.Set("UseWaitingLine", "false");
@@ -56,7 +44,7 @@ namespace Tests.Boot
 					Assert.NotNull(GameSystem.FindModule<DebugInfoCanvasController>());
 					Assert.NotNull(GameSystem.FindModule<NoticeBoardModule>());
 					Assert.Equal(DrasaBex.Connection.State.Connected, GameSystem.FindModule<RPCModule>().State);
-					SceneManager.sceneLoaded -= AddDebugInfoObjects;
+					SceneManager.sceneLoaded -= StartFlowTest.AddSceneObjects;
 					EngineLoop.Quit();
 				}
 			}

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using EvtaRel;
+using EvtaRel.Duel;
+using EvtaRel.Duel.AI;
+using IxmeZa;
+using Melvezo;
+using UnityEngine.StandIn;
+using Leader = EvtaRel.Duel.Leader;
+
+namespace Tests.DuelScene
+{
+	// A duel presented as the duel scene does it (DuelPresentationTest, AttackPresentationTest): the game's PvE duel module
+	// (DuelFactory) with the scene's main module, battlefield, shot factories and interpreter, on the game's data.
+	static class PresentationDuel
+	{
+		// The game's data with the presentation data the asset bundles bring (not shipped), as small files: the default
+		// card presentation, the default combat presentations with their hit, a ranged one ("WebShot"), and, when given,
+		// the card's presentation naming its character combat presentation.
+		static string Data(string cardName, string cardCombat)
+		{
+			var root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PresentationDuelData");
+			var data = Path.Combine(root, "Data");
+			Directory.CreateDirectory(Path.Combine(data, "Presentation", "Combat"));
+			foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data")))
+				File.Copy(file, Path.Combine(data, Path.GetFileName(file)), true);
+			File.WriteAllText(Path.Combine(data, "DefaultCardPresentationData.json"),
+				"{\"Name\":\"Default\",\"Common\":{\"Appear\":{\"Duration\":0.5},\"Hit\":{}}}");
+			File.WriteAllText(Path.Combine(data, "CombatPresentationData.json"), "[\"DefaultCharacter\",\"DefaultLeader\",\"WebShot\"]");
+			foreach (var name in new[] { "DefaultCharacter", "DefaultLeader", "WebShot" })
+				File.WriteAllText(Path.Combine(data, "Presentation", "Combat", name + ".json"),
+					"{\"FunctionName\":\"" + (name == "WebShot" ? "RangeDefault" : "Default") + "\",\"Duration\":0.5,\"HitData\":{\"Duration\":0.3},\"ProjectileData\":{\"ProjectileType\":\"Default\"},\"Timing\":{},\"Easing\":{},\"Prefab\":{},\"Discription\":{}}");
+			var card = Path.Combine(data, "Presentation", "Card", cardName + ".json");
+			Directory.CreateDirectory(Path.GetDirectoryName(card));
+			File.Delete(card);
+			if (cardCombat != null)
+				File.WriteAllText(card, "{\"Name\":\"" + cardName + "\",\"Common\":{\"Appear\":{\"Duration\":0.5},\"Hit\":{}},"
+					+ "\"CombatData\":{\"CombatCharacterPresName\":\"" + cardCombat + "\"}}");
+			return root;
+		}
+
+		// Both decks hold 12 of the card. With a battlefield scene (built by the caller), the battlefield is started with the
+		// leaders' cards as the scene does (the duel's PlayerMale01/PlayerFemale01 are no cards: a leader card stands for both).
+		public static DuelModule Start(string cardName, object receiver, string cardCombat = null, Action buildBattlefieldScene = null)
+		{
+			GameSystem.Cleanup();
+			Host.Program.Boot(null);
+			Scheduler.Clear();
+			BundleResources.LocalPath = Data(cardName, cardCombat);
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			GameSystem.Config.SetBool("UseBattleConfig", true);
+			var deck = Enumerable.Repeat(new CardInfo(cardName, 1), 12).ToList();
+			var parameter = new DuelParameter(DuelType.PVE, PlayerNo.Player1,
+				new[] { new Leader("PlayerMale01", 20, false), new Leader("PlayerFemale01", 20, false) },
+				new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
+				new[] { new DeckInfo("Mine", "PlayerMale01", deck), new DeckInfo("AI", "PlayerFemale01", deck.ToList()) },
+				new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
+				0, new[] { 3, 3 }, 0, new List<int> { 60 }, false);
+			// the build config's server kind (Resources/BuildConfig is not shipped)
+			GameSystem.Config.Set("FeatureMatrix", "Release");
+			var module = DuelFactory.CreateDuelModules(DuelType.PVE).OfType<DuelModule>().Single();
+			GameSystem.RegisterModule(module);
+			var main = new DuelSceneMainModule();
+			GameSystem.RegisterModule(main);
+			buildBattlefieldScene?.Invoke();
+			var battlefield = new BattlefieldModule();
+			GameSystem.RegisterModule(battlefield);
+			GameSystem.RegisterModule(new CombatShotFactory());
+			GameSystem.RegisterModule(new PresentationShotFactory());
+			GameSystem.RegisterModule(new TriggerShotFactory());
+			GameSystem.RegisterModule(new PresentationInterpreter());
+			GameSystem.RegisterObject(receiver);
+			module.CreateDuel(parameter);
+			if (buildBattlefieldScene != null)
+				battlefield.Initialize(PlayerNo.Player1, PlayerNo.Player2, DB.CardDataRepository.CreateCard("LokiLaufeyson"), DB.CardDataRepository.CreateCard("LokiLaufeyson"));
+			main.StartDuel(PlayerNo.Player1, null);
+			module.StartDuel();
+			return module;
+		}
+
+		// Ends phases as the player's input does until it is the given player's main phase, then plays what was queued.
+		public static void ToMainPhase(DuelModule module, PlayerNo player)
+		{
+			var duel = module.Duel;
+			for (var i = 0; i < 20 && !(duel.Phase == Phase.MainPhase && duel.TurnSide == player); i++)
+				new DuelSceneMainModule.AddActionMessage { Action = duel.CreateEndPhaseAction() }.Dispatch();
+			Frames(300);
+		}
+
+		public static void Frames(int count)
+		{
+			for (var i = 0; i < count; i++)
+				EngineLoop.Step();
+		}
+
+		// the game's data again for the tests after these
+		public static void Restore()
+		{
+			GameSystem.Cleanup();
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+		}
+	}
+}
