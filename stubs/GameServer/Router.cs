@@ -25,6 +25,10 @@ namespace GameServer
             User = user;
             server.Handler = Handle;
             server.LoggedIn = OnLoggedIn;
+            if (user.World != null)
+            {
+                user.World.Routers.Add(this); // to get its guild's chat notifications
+            }
         }
 
         // Pushes an inbox message to every session that logged in: type as 002's InboxType number, msg its JSON text.
@@ -151,6 +155,27 @@ namespace GameServer
                     break;
                 case "EventStage.Start":
                     User.StartEventStage(arg.Value<string>("stageId"), arg.Value<bool>("useEntranceTicket"));
+                    break;
+                case "GuildChat.SendChatMessage":
+                    ret["items"] = User.SendChatMessage(arg.Value<long>("lastIndex"), arg.Value<string>("message"));
+                    break;
+                case "GuildChat.ReadRecentChatItems":
+                    ret["items"] = User.ReadChatItems(arg.Value<long?>("afterIndex"), null);
+                    break;
+                case "GuildChat.ReadChatItems":
+                    ret["items"] = User.ReadChatItems(null, arg.Value<long>("beforeIndex"));
+                    break;
+                case "GuildChat.ReadChatItem":
+                    ret["item"] = User.ReadChatItem(arg.Value<long>("chatIndex"));
+                    break;
+                case "GuildChat.RequestCard":
+                    ret["items"] = User.RequestCard(arg.Value<long>("lastIndex"), arg.Value<string>("cardName"));
+                    break;
+                case "GuildChat.DonateCard":
+                    ret["items"] = User.DonateCard(arg.Value<long>("lastIndex"), arg.Value<long>("chatIndex"), arg.Value<long>("targetUserId"));
+                    break;
+                case "GuildChat.SyncCard":
+                    User.SyncCard();
                     break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);

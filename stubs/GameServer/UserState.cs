@@ -399,6 +399,7 @@ namespace GameServer
             guild.Members.Add(other);
             ++guild.MemberVersion;
             other.SetGuild(guild.Account, true);
+            World.AddChatItem(guild, "notification", new JObject { ["SubType"] = "Join", ["FromUserName"] = userName }, null); // the guild chat shows the join
             return GuildResponse(guild);
         }
 
@@ -681,6 +682,127 @@ namespace GameServer
                 Document.Update(box, JsonConvert.SerializeObject(remain), box.Fields[1], box.Fields[2]);
             }
             return new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+        }
+
+        public const int CardRequestTypeId = 2100000123;
+        private const int ChatPageSize = 30;
+        private const int CardRequestHours = 6; // the client's GuildCardRequestResetTime when no server constant gives it
+
+        // The guild the user is a member of: guild chat calls of anyone else are refused.
+        private World.Guild MemberGuild()
+        {
+            foreach (World.Guild guild in World == null ? new List<World.Guild>() : new List<World.Guild>(World.Guilds.Values))
+            {
+                if (guild.Members.Contains(this))
+                {
+                    return guild;
+                }
+            }
+            throw new GameLogicException("NOT_IN_GUILD");
+        }
+
+        // GuildChat.ReadRecentChatItems (the items after afterIndex; null: all) and ReadChatItems (the items before
+        // beforeIndex): the latest ChatPageSize of them, in order.
+        public JArray ReadChatItems(long? afterIndex, long? beforeIndex)
+        {
+            List<JObject> items = World.Chat(MemberGuild()).FindAll(i => (afterIndex == null || i.Value<long>("Index") > afterIndex) && (beforeIndex == null || i.Value<long>("Index") < beforeIndex));
+            return new JArray(items.Skip(Math.Max(0, items.Count - ChatPageSize)).Select(i => i.DeepClone()));
+        }
+
+        // GuildChat.ReadChatItem
+        public JObject ReadChatItem(long chatIndex)
+        {
+            JObject item = World.Chat(MemberGuild()).Find(i => i.Value<long>("Index") == chatIndex);
+            if (item == null)
+            {
+                throw new GameLogicException("NO_CHAT_ITEM " + chatIndex);
+            }
+            return (JObject)item.DeepClone();
+        }
+
+        // GuildChat.SendChatMessage: a "message" item (UserId, UserName, Message, Time); answers the items after lastIndex.
+        public JArray SendChatMessage(long lastIndex, string message)
+        {
+            var item = new JObject { ["UserId"] = UserId, ["UserName"] = (string)Document.Find(AccountTypeId, "").Fields[2], ["Message"] = message, ["Time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+            World.AddChatItem(MemberGuild(), "message", item, this);
+            return ReadChatItems(lastIndex, null);
+        }
+
+        // GuildChat.RequestCard: a card the user owns and that may be requested, once per CardRequestHours: the user's
+        // CardRequestRow (cardName, count, max, expire, history: the donors' user ids as a JSON list) and a "card_request"
+        // item (Valid, UserId, UserName, CardName, Count, MaxCount, Expire); answers the items after lastIndex.
+        public JArray RequestCard(long lastIndex, string cardName)
+        {
+            World.Guild guild = MemberGuild();
+            int size;
+            if (Document.Find(CardTypeId, cardName) == null || !World.CardRequestSizes.TryGetValue(cardName, out size))
+            {
+                throw new GameLogicException("NOT_REQUESTABLE_CARD " + cardName);
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            long expire = now + CardRequestHours * 3600;
+            ServerDocument.Row request = Document.Find(CardRequestTypeId, "");
+            if (request != null && (long)request.Fields[3] > now)
+            {
+                throw new GameLogicException("CARD_REQUEST_NOT_EXPIRED");
+            }
+            if (request == null)
+            {
+                Document.Add(CardRequestTypeId, "", cardName, 0, size, expire, "[]");
+            }
+            else
+            {
+                Document.Update(request, cardName, 0, size, expire, "[]");
+            }
+            var item = new JObject { ["Valid"] = true, ["UserId"] = UserId, ["UserName"] = (string)Document.Find(AccountTypeId, "").Fields[2], ["CardName"] = cardName, ["Count"] = 0, ["MaxCount"] = size, ["Expire"] = expire };
+            World.AddChatItem(guild, "card_request", item, this);
+            return ReadChatItems(lastIndex, null);
+        }
+
+        // GuildChat.DonateCard: to another member's open request (its chat item), one spare copy (extra) of the card goes
+        // from the donor to the requester; the request counts it (no longer Valid when full) and the members are told of
+        // the changed item. Answers the items after lastIndex (no reward parcel: the stand-in gives none).
+        public JArray DonateCard(long lastIndex, long chatIndex, long targetUserId)
+        {
+            World.Guild guild = MemberGuild();
+            JObject item = World.Chat(guild).Find(i => i.Value<long>("Index") == chatIndex);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (item == null || item.Value<string>("Type") != "card_request" || !item.Value<bool>("Valid") || item.Value<long>("UserId") != targetUserId || targetUserId == UserId || item.Value<long>("Expire") <= now)
+            {
+                throw new GameLogicException("INVALID_CARD_REQUEST " + chatIndex);
+            }
+            string cardName = item.Value<string>("CardName");
+            ServerDocument.Row card = Document.Find(CardTypeId, cardName);
+            if (card == null || (int)card.Fields[1] <= 0)
+            {
+                throw new GameLogicException("NOT_ENOUGH_CARD " + cardName);
+            }
+            Document.Update(card, card.Fields[0], (int)card.Fields[1] - 1, card.Fields[2], now);
+            UserState requester = guild.Members.Find(m => m.UserId == targetUserId);
+            ServerDocument.Row theirs = requester.Document.Find(CardTypeId, cardName);
+            if (theirs == null)
+            {
+                requester.Document.Add(CardTypeId, cardName, 1, 0, now, now);
+            }
+            else
+            {
+                requester.Document.Update(theirs, theirs.Fields[0], (int)theirs.Fields[1] + 1, theirs.Fields[2], now);
+            }
+            int count = item.Value<int>("Count") + 1;
+            item["Count"] = count;
+            item["Valid"] = count < item.Value<int>("MaxCount");
+            ServerDocument.Row request = requester.Document.Find(CardRequestTypeId, "");
+            var history = JArray.Parse((string)request.Fields[4]);
+            history.Add(UserId);
+            requester.Document.Update(request, request.Fields[0], count, request.Fields[2], request.Fields[3], history.ToString(Formatting.None));
+            World.NotifyChat(guild, chatIndex, true, this);
+            return ReadChatItems(lastIndex, null);
+        }
+
+        // GuildChat.SyncCard: members only; donations are in the requester's document already and go in the answer's patch.
+        public void SyncCard()
+        {
+            MemberGuild();
         }
     }
 }

@@ -1,6 +1,8 @@
 // Stands in for the game server: the users and guilds it keeps beside the one that logs in, so that one user's call
 // (a friend request, a guild join request) reaches another user's document. Users by name, guilds by account.
 using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -26,6 +28,48 @@ namespace GameServer
             guild.Members.Add(leader);
             Guilds[account] = guild;
             leader.SetGuild(account, true);
+        }
+
+        // Guild chat (GuildChat.*): each guild's chat items by guild account, in order (ChatItem JSON: Index, Type and the
+        // type's fields as 002's ChatItem* classes read them); how many copies a request of a card may get, by card name
+        // (what the guild level data's CardRequestList gives for its rarity; a card not set can't be requested); the
+        // routers of this world's users (each adds itself), which get the chat notifications of their user's guild.
+        public readonly Dictionary<string, List<JObject>> Chats = new Dictionary<string, List<JObject>>();
+        public readonly Dictionary<string, int> CardRequestSizes = new Dictionary<string, int>();
+        public readonly List<Router> Routers = new List<Router>();
+
+        public List<JObject> Chat(Guild guild)
+        {
+            List<JObject> chat;
+            if (!Chats.TryGetValue(guild.Account, out chat))
+            {
+                chat = Chats[guild.Account] = new List<JObject>();
+            }
+            return chat;
+        }
+
+        // A new chat item of the guild, its Index the next one (from 1); the members told as NotifyChat says.
+        public void AddChatItem(Guild guild, string type, JObject item, UserState from)
+        {
+            List<JObject> chat = Chat(guild);
+            item["Index"] = chat.Count + 1;
+            item["Type"] = type;
+            chat.Add(item);
+            NotifyChat(guild, chat.Count, false, from);
+        }
+
+        // Pushes InboxType.Chat (5), [ChatNotification] (ChatIndex; Update: an item changed, not a new one), to the routers
+        // of the guild's members but from (whose call made it and who gets the items in its answer).
+        public void NotifyChat(Guild guild, long chatIndex, bool update, UserState from)
+        {
+            string msg = new JArray { new JObject { ["ChatIndex"] = chatIndex, ["Update"] = update } }.ToString(Formatting.None);
+            foreach (Router router in Routers.ToArray())
+            {
+                if (router.User != from && guild.Members.Contains(router.User))
+                {
+                    router.PushInbox(5, msg);
+                }
+            }
         }
     }
 }

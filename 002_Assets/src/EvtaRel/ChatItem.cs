@@ -16,6 +16,9 @@ namespace EvtaRel
 		[JsonExtensionData]
 		public IDictionary<string, JToken> Content = new Dictionary<string, JToken>();
 
+		// 시각(Timestamp)은 RawValue 하나(초)로 옵니다
+		private static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new CustomStructFieldConverter<DrasaBex.Timestamp, long>() } });
+
 		public T Get<T>(string key)
 		{
 			JToken token;
@@ -23,7 +26,7 @@ namespace EvtaRel
 			{
 				return default(T);
 			}
-			return token.ToObject<T>();
+			return token.ToObject<T>(Serializer);
 		}
 	}
 }
