@@ -152,6 +152,16 @@ namespace GameServer
                 case "EventStage.Start":
                     User.StartEventStage(arg.Value<string>("stageId"), arg.Value<bool>("useEntranceTicket"));
                     break;
+                case "Quest.CompleteQuest":
+                    User.CompleteQuest(arg.Value<string>("questName"));
+                    break;
+                case "Quest.CompleteQuestEvent":
+                    User.CompleteQuestEvent(arg.Value<string>("linkTarget"));
+                    break;
+                case "Collection.ReceiveCardReward":
+                case "Collection.ReceiveStarReward": // the chapter's stars are the star collection's progress the stand-in keeps
+                    User.ReceiveCollectionReward(arg.Value<string>("rewardKey"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -682,5 +682,125 @@ namespace GameServer
             }
             return new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
         }
+
+        public const int QuestTypeId = 2100000155;
+        public const int ProgressRewardTypeId = 2100000147;
+        private readonly Dictionary<string, List<string[]>> questRewards = new Dictionary<string, List<string[]>>();
+        private readonly Dictionary<string, List<string>> eventQuestGroups = new Dictionary<string, List<string>>();
+
+        // An event quest of a group (the client's EventQuestData Group, the event news' LinkTarget): its objective's QuestRow
+        // (key "Mission.<quest>.0"; fields progress, limit, rewarded, lastProgressAt) and its reward as the parcel keeps it
+        // (["money", moneyType, amount]); the group's own reward is set with AddEventQuestGroup.
+        public void AddEventQuest(string group, string questName, int progress, int limit, List<string[]> reward)
+        {
+            questRewards["Quest." + questName] = reward;
+            if (!eventQuestGroups.ContainsKey(group))
+            {
+                eventQuestGroups[group] = new List<string>();
+            }
+            eventQuestGroups[group].Add(questName);
+            Document.Add(QuestTypeId, "Mission." + questName + ".0", progress, limit, false, null);
+        }
+
+        public void AddEventQuestGroup(string group, List<string[]> reward)
+        {
+            questRewards["QuestGroup." + group] = reward;
+        }
+
+        // Quest.CompleteQuest: a known quest whose objectives are all reached (progress up to limit); its "Quest.<quest>.0"
+        // row is marked rewarded and the reward given (RewardQuest).
+        public void CompleteQuest(string questName)
+        {
+            if (!questRewards.ContainsKey("Quest." + questName))
+            {
+                throw new GameLogicException("INVALID_QUEST");
+            }
+            foreach (ServerDocument.Row objective in Document.Table(QuestTypeId).FindAll(r => r.Key.StartsWith("Mission." + questName + ".")))
+            {
+                if ((int)objective.Fields[0] < (int)objective.Fields[1])
+                {
+                    throw new GameLogicException("QUEST_NOT_COMPLETED " + questName);
+                }
+            }
+            RewardQuest("Quest." + questName);
+        }
+
+        // Quest.CompleteQuestEvent: a known group all of whose quests are rewarded; its "QuestGroup.<group>.0" row likewise.
+        public void CompleteQuestEvent(string group)
+        {
+            List<string> quests;
+            if (!eventQuestGroups.TryGetValue(group, out quests) || !questRewards.ContainsKey("QuestGroup." + group))
+            {
+                throw new GameLogicException("INVALID_QUEST_EVENT");
+            }
+            foreach (string quest in quests)
+            {
+                ServerDocument.Row row = Document.Find(QuestTypeId, "Quest." + quest + ".0");
+                if (row == null || !(bool)row.Fields[2])
+                {
+                    throw new GameLogicException("QUEST_NOT_COMPLETED " + quest);
+                }
+            }
+            RewardQuest("QuestGroup." + group);
+        }
+
+        // Once only: the row (progress = limit = 1) marked rewarded, the money given and an EVENT_QUEST_REWARD receipt written.
+        private void RewardQuest(string key)
+        {
+            ServerDocument.Row row = Document.Find(QuestTypeId, key + ".0");
+            if (row != null && (bool)row.Fields[2])
+            {
+                throw new GameLogicException("ALREADY_REWARDED " + key);
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (row == null)
+            {
+                Document.Add(QuestTypeId, key + ".0", 1, 1, true, now);
+            }
+            else
+            {
+                Document.Update(row, row.Fields[0], row.Fields[1], true, now);
+            }
+            GiveMoney(questRewards[key]);
+            AddRewardReceipt("EVENT_QUEST_REWARD", questRewards[key], now);
+        }
+
+        private readonly Dictionary<string, List<string>> collectionCards = new Dictionary<string, List<string>>();
+        private readonly Dictionary<string, int[]> collectionSteps = new Dictionary<string, int[]>();
+        private readonly Dictionary<string, List<string[]>[]> collectionRewards = new Dictionary<string, List<string[]>[]>();
+
+        // A collection (the client's CollectionData: its cards; RepeatRewardCount and MaxCount as period and max) and its
+        // ProgressRewardRow (key the collection's name; fields progress, lastReward). A star collection has no cards: its
+        // progress (the chapter's stars) is the one given here. Rewards as the parcel keeps them: each period's, and max's.
+        public void AddCollection(string name, List<string> cardNames, int progress, int period, int max, List<string[]> periodicReward, List<string[]> maxReward)
+        {
+            collectionCards[name] = cardNames;
+            collectionSteps[name] = new[] { period, max };
+            collectionRewards[name] = new[] { periodicReward, maxReward };
+            Document.Add(ProgressRewardTypeId, name, progress, 0);
+        }
+
+        // Collection.ReceiveCardReward / ReceiveStarReward: the next step after lastReward (every period, then max, as the
+        // client's CardCollectionsModule.CalcNextReward) must be reached by the progress (a card collection's: the cards of
+        // it the user owns); it becomes lastReward, its money is given with a COLLECTION_REWARD receipt. Past max: refused.
+        public void ReceiveCollectionReward(string name)
+        {
+            ServerDocument.Row row = Document.Find(ProgressRewardTypeId, name);
+            if (row == null)
+            {
+                throw new GameLogicException("INVALID_COLLECTION " + name);
+            }
+            int[] steps = collectionSteps[name];
+            int progress = collectionCards[name].Count == 0 ? (int)row.Fields[0] : collectionCards[name].Count(c => Document.Find(CardTypeId, c) != null);
+            int next = Math.Min(((int)row.Fields[1] / steps[0] + 1) * steps[0], steps[1]);
+            if ((int)row.Fields[1] >= steps[1] || next > progress)
+            {
+                throw new GameLogicException("NOT_ACQUIRABLE_COLLECTION_REWARD " + name);
+            }
+            Document.Update(row, progress, next);
+            List<string[]> reward = collectionRewards[name][next == steps[1] ? 1 : 0];
+            GiveMoney(reward);
+            AddRewardReceipt("COLLECTION_REWARD", reward, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
     }
 }

@@ -7,24 +7,24 @@ using UnityEngine;
 namespace ClientMV {
     [JsonObject(MemberSerialization.OptIn)]
     public class EventQuestGroupRawData {
-        public readonly string Name;
-        public readonly string TitleKey;
-        public readonly string Title;
-        public readonly string DescKey;
-        public readonly string Desc;
-        public readonly string CoverImagePath;
-        public readonly int? Hidden;
-        public readonly System.DateTime StartDate;
-        public readonly System.DateTime EndDate;
-        public readonly ProductType? ProductType1;
-        public readonly string ProductName1;
-        public readonly int? ProductCount1;
-        public readonly ProductType? ProductType2;
-        public readonly string ProductName2;
-        public readonly int? ProductCount2;
-        public readonly int RewardExp;
-        public readonly int RewardGold;
-        public readonly int RewardGem;
+        [JsonProperty] public readonly string Name;
+        [JsonProperty] public readonly string TitleKey;
+        [JsonProperty] public readonly string Title;
+        [JsonProperty] public readonly string DescKey;
+        [JsonProperty] public readonly string Desc;
+        [JsonProperty] public readonly string CoverImagePath;
+        [JsonProperty] public readonly int? Hidden;
+        [JsonProperty] public readonly System.DateTime StartDate;
+        [JsonProperty] public readonly System.DateTime EndDate;
+        [JsonProperty] public readonly ProductType? ProductType1;
+        [JsonProperty] public readonly string ProductName1;
+        [JsonProperty] public readonly int? ProductCount1;
+        [JsonProperty] public readonly ProductType? ProductType2;
+        [JsonProperty] public readonly string ProductName2;
+        [JsonProperty] public readonly int? ProductCount2;
+        [JsonProperty] public readonly int RewardExp;
+        [JsonProperty] public readonly int RewardGold;
+        [JsonProperty] public readonly int RewardGem;
     }
 
     public class EventQuestGroupData {
@@ -59,35 +59,35 @@ namespace ClientMV {
 
     [JsonObject(MemberSerialization.OptIn)]
     public class EventQuestRawData {
-        public readonly string Name;
-        public readonly string Group;
-        public readonly string TitleKey;
-        public readonly string DescKey;
-        public readonly ObjectiveType ObjectiveType1;
-        public readonly string ObjectiveTarget1;
-        public readonly string ObjectiveCondition1;
-        public readonly int ObjectiveCount1;
-        public readonly ObjectiveType? ObjectiveType2;
-        public readonly string ObjectiveTarget2;
-        public readonly string ObjectiveCondition2;
-        public readonly int? ObjectiveCount2;
-        public readonly ObjectiveType? ObjectiveType3;
-        public readonly string ObjectiveTarget3;
-        public readonly string ObjectiveCondition3;
-        public readonly int? ObjectiveCount3;
-        public readonly ObjectiveType? ObjectiveType4;
-        public readonly string ObjectiveTarget4;
-        public readonly string ObjectiveCondition4;
-        public readonly int? ObjectiveCount4;
-        public readonly ProductType? ProductType1;
-        public readonly string ProductName1;
-        public readonly int? ProductCount1;
-        public readonly ProductType? ProductType2;
-        public readonly string ProductName2;
-        public readonly int? ProductCount2;
-        public readonly int RewardExp;
-        public readonly int RewardGold;
-        public readonly int RewardGem;
+        [JsonProperty] public readonly string Name;
+        [JsonProperty] public readonly string Group;
+        [JsonProperty] public readonly string TitleKey;
+        [JsonProperty] public readonly string DescKey;
+        [JsonProperty] public readonly ObjectiveType ObjectiveType1;
+        [JsonProperty] public readonly string ObjectiveTarget1;
+        [JsonProperty] public readonly string ObjectiveCondition1;
+        [JsonProperty] public readonly int ObjectiveCount1;
+        [JsonProperty] public readonly ObjectiveType? ObjectiveType2;
+        [JsonProperty] public readonly string ObjectiveTarget2;
+        [JsonProperty] public readonly string ObjectiveCondition2;
+        [JsonProperty] public readonly int? ObjectiveCount2;
+        [JsonProperty] public readonly ObjectiveType? ObjectiveType3;
+        [JsonProperty] public readonly string ObjectiveTarget3;
+        [JsonProperty] public readonly string ObjectiveCondition3;
+        [JsonProperty] public readonly int? ObjectiveCount3;
+        [JsonProperty] public readonly ObjectiveType? ObjectiveType4;
+        [JsonProperty] public readonly string ObjectiveTarget4;
+        [JsonProperty] public readonly string ObjectiveCondition4;
+        [JsonProperty] public readonly int? ObjectiveCount4;
+        [JsonProperty] public readonly ProductType? ProductType1;
+        [JsonProperty] public readonly string ProductName1;
+        [JsonProperty] public readonly int? ProductCount1;
+        [JsonProperty] public readonly ProductType? ProductType2;
+        [JsonProperty] public readonly string ProductName2;
+        [JsonProperty] public readonly int? ProductCount2;
+        [JsonProperty] public readonly int RewardExp;
+        [JsonProperty] public readonly int RewardGold;
+        [JsonProperty] public readonly int RewardGem;
     }
 
     public class EventQuestData {
