@@ -20,7 +20,8 @@ namespace Tests.Screens
 	// The event screen (EventModeSceneModule) shows an event's quests (Data/EventQuestData, group = the news' LinkTarget);
 	// a quest's reward button (EventQuestScrollItem.ReceiveReward) asks the server's Quest.CompleteQuest: the quest is
 	// marked rewarded, its EVENT_QUEST_REWARD receipt is popped and shown and the quest list updated. A quest whose
-	// objective is not reached is refused.
+	// objective is not reached is refused. The event's own reward button (the request EventQuestUI.ReceiveReward) asks
+	// Quest.CompleteQuestEvent, given once every quest of the group is rewarded.
 	[Collection("Engine")]
 	public class EventQuestTest
 	{
@@ -42,13 +43,14 @@ namespace Tests.Screens
 			}
 		}
 
-		private static Listener Complete(int progress, out ServerDataModule data)
+		private static Listener Complete(int progress, bool thenTheEvent, out ServerDataModule data)
 		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
 			var user = new UserState(7, "tester", 5);
 			user.AddEventQuest("EventGroup_Opening", "EventQuest_Win3", progress, 3, new List<string[]> { new[] { "money", "Gold", "300" } });
+			user.AddEventQuestGroup("EventGroup_Opening", new List<string[]> { new[] { "money", "Gem", "10" } });
 			data = new ServerDataModule();
 			var listener = new Listener();
 			using (var net = new Connected(user, data, new MailModule(), new EventNewsModule(), listener))
@@ -62,6 +64,12 @@ namespace Tests.Screens
 				var news = new EventNewsItem("Opening", "", "EventGroup_Opening", Timestamp.FromRawValue(0), null, "", 0, DayOfWeeks.All);
 				new EventQuestScrollItem.ReceiveReward { EventNewsItem = news, QuestName = "EventQuest_Win3" }.Dispatch();
 				net.PumpUntil(() => listener.Updated != null || refused != null);
+				if (thenTheEvent)
+				{
+					var request = new EventQuestUI.ReceiveReward { EventNewsData = news };
+					request.Request(listener);
+					net.PumpUntil(() => request.Success);
+				}
 				UnityEngine.Application.logMessageReceived -= onLog;
 				return listener;
 			}
@@ -70,7 +78,7 @@ namespace Tests.Screens
 		[Fact]
 		public void AFinishedQuestGivesItsRewardAndIsMarkedReceived()
 		{
-			Listener shown = Complete(3, out ServerDataModule data);
+			Listener shown = Complete(3, false, out ServerDataModule data);
 			Assert.Equal(300, data.User.Money.ReadByKey(MoneyType.Gold).free);
 			Assert.Equal(300, Assert.Single(shown.Opened.RewardDataList).Count);
 			Assert.True(Assert.Single(shown.Updated.ScrollDataList).IsReceive);
@@ -79,9 +87,18 @@ namespace Tests.Screens
 		[Fact]
 		public void AnUnfinishedQuestIsRefused()
 		{
-			Listener shown = Complete(2, out ServerDataModule data);
+			Listener shown = Complete(2, false, out ServerDataModule data);
 			Assert.Null(shown.Updated);
 			Assert.Null(data.User.Quest.ReadByKey(new QuestKey(QuestType.Quest, "EventQuest_Win3")));
+		}
+
+		[Fact]
+		public void TheEventsRewardComesOnceItsQuestIsRewarded()
+		{
+			Listener shown = Complete(3, true, out ServerDataModule data);
+			Assert.Equal(10, data.User.Money.ReadByKey(MoneyType.Gem).free);
+			Assert.Equal(10, Assert.Single(shown.Opened.RewardDataList).Count);
+			Assert.True(data.User.Quest.ReadByKey(new QuestKey(QuestType.QuestGroup, "EventGroup_Opening")).rewarded);
 		}
 	}
 }
