@@ -17,8 +17,8 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// The event screen (EventModeSceneModule) shows an event's quests (Data/EventQuestData, group = the news' LinkTarget);
-	// a quest's reward button (EventQuestScrollItem.ReceiveReward) asks the server's Quest.CompleteQuest: the quest is
+	// The event screen (EventModeSceneModule, registered by name by the EventModeScene's ModuleSetup) shows an event's
+	// quests (Data/EventQuestData, group = the news' LinkTarget); a quest's reward button (EventQuestScrollItem.ReceiveReward) asks the server's Quest.CompleteQuest: the quest is
 	// marked rewarded, its EVENT_QUEST_REWARD receipt is popped and shown and the quest list updated. A quest whose
 	// objective is not reached is refused. The event's own reward button (the request EventQuestUI.ReceiveReward) asks
 	// Quest.CompleteQuestEvent, given once every quest of the group is rewarded.
@@ -53,11 +53,11 @@ namespace Tests.Screens
 			user.AddEventQuestGroup("EventGroup_Opening", new List<string[]> { new[] { "money", "Gem", "10" } });
 			data = new ServerDataModule();
 			var listener = new Listener();
-			using (var net = new Connected(user, data, new MailModule(), new EventNewsModule(), listener))
+			using (var net = new Connected(user, data, new MVStateModule(), new MailModule(), new EventNewsModule(), listener))
 			{
 				var server = data;
 				net.PumpUntil(() => server.User != null);
-				GameSystem.RegisterModule(new EventModeSceneModule(false));
+				GameSystem.DynamicRegisterModule("EventModeSceneModule");
 				string refused = null;
 				UnityEngine.Application.LogCallback onLog = (text, trace, type) => refused = text.StartsWith("CompleteQuestAsync is Failed") ? text : refused;
 				UnityEngine.Application.logMessageReceived += onLog;

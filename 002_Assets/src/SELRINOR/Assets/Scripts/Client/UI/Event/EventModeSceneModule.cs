@@ -57,6 +57,11 @@ namespace ClientMV.UI
 			this.isDailyEvent = isDailyEvent;
 		}
 
+		// 씬(EventModeScene, EventModeDailyScene)의 ModuleSetup 이 이름으로 등록할 때: 그 씬을 연 상태(SwitchToEventMode 의 IsDailyEvent)를 따릅니다
+		public EventModeSceneModule() : this(GameSystem.FindModule<MVStateModule>().CurrentState == MVStateModule.State.EventModeDaily)
+		{
+		}
+
 		public override void OnRegistered()
 		{
 			base.OnRegistered();
