@@ -152,6 +152,40 @@ namespace GameServer
                 case "EventStage.Start":
                     User.StartEventStage(arg.Value<string>("stageId"), arg.Value<bool>("useEntranceTicket"));
                     break;
+                case "RankingArena.ReadSeasonInfo":
+                    ret.Merge(User.ReadRankingSeasonInfo());
+                    break;
+                case "RankingArena.ReadRanking":
+                    ret.Merge(User.ReadRanking());
+                    break;
+                case "RankingArena.ReadTopRanking":
+                    ret.Merge(User.ReadTopRanking(arg.Value<int>("from")));
+                    break;
+                case "RankingArena.ReadSeasonRecord":
+                    ret.Merge(User.ReadSeasonRecord());
+                    break;
+                case "RankingArena.ReadRewardInfo":
+                    ret.Merge(User.ReadRankingRewardInfo());
+                    break;
+                case "RankingArena.ReceiveReward":
+                    User.ReceiveRankingReward();
+                    break;
+                case "RankingArena.Wait":
+                case "RankingPVP.Wait":
+                    User.WaitRankingMatch(arg.Value<int>("deckIndex"), method == "RankingArena.Wait");
+                    break;
+                case "RankingArena.Cancel":
+                case "RankingPVP.Cancel":
+                    User.CancelRankingMatch();
+                    break;
+                case "RankingArena.Confirm":
+                case "RankingPVP.Confirm":
+                    User.ConfirmRankingMatch();
+                    break;
+                case "RankingArena.IsInQueue":
+                case "RankingPVP.IsInQueue":
+                    ret["inQueue"] = User.IsInRankingQueue;
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

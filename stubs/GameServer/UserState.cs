@@ -682,5 +682,181 @@ namespace GameServer
             }
             return new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
         }
+
+        public const int SeasonRecordTypeId = 2100000116;
+        private readonly HashSet<string> seasonRewardsReceived = new HashSet<string>();
+        private bool inRankingQueue;
+
+        // A ranking record, SeasonRecordRow: key rankingName ("rankingPVP" the running season's, "rankingPVP:<n>" an ended
+        // season's), fields score_deprecated, count, win, lose, concede, recentMatchUserIds, lastWin, tier, tierScore,
+        // promoteRewardTier, rewarded.
+        public void AddSeasonRecord(string rankingName, string tier, int tierScore, int win, int lose)
+        {
+            Document.Add(SeasonRecordTypeId, rankingName, 0, win + lose, win, lose, 0, "[]", false, tier, tierScore, null, null);
+        }
+
+        public ServerDocument.Row SeasonRecord(string rankingName)
+        {
+            return Document.Find(SeasonRecordTypeId, rankingName);
+        }
+
+        // RankingArena.ReadSeasonInfo: the world's season (PVPSeason) and its schedule (ScheduleRow); none while none is set.
+        public JObject ReadRankingSeasonInfo()
+        {
+            if (World == null || World.RankingSeasonKey == null)
+            {
+                return new JObject { ["lastSeason"] = null, ["schedule"] = null };
+            }
+            var season = new JObject { ["seasonKey"] = World.RankingSeasonKey, ["phase"] = World.RankingSeasonPhase, ["scheduleId"] = 1, ["startTime"] = World.RankingSeasonStart, ["endTime"] = World.RankingSeasonEnd };
+            var schedule = new JObject { ["scheduleId"] = 1, ["startTime"] = World.RankingSeasonStart, ["endTime"] = World.RankingSeasonEnd };
+            return new JObject { ["lastSeason"] = season, ["schedule"] = schedule };
+        }
+
+        // RankingArena.ReadRanking: the running season's ranking of the world's users (PVPRanker) by their tierScore: the
+        // top 100, this user's and the five above and below it, this user's friends; a user cache for each one named.
+        public JObject ReadRanking()
+        {
+            List<UserState> ranking = RunningRanking();
+            int mine = ranking.IndexOf(this);
+            var caches = new JObject();
+            var friends = ranking.Where(u => Document.Find(FriendTypeId, u.UserId.ToString()) != null).ToList();
+            var nearby = mine < 0 ? new List<UserState>() : ranking.Skip(Math.Max(mine - 5, 0)).Take(11).ToList();
+            return new JObject
+            {
+                ["myInfo"] = mine < 0 ? null : Ranker(ranking, mine, caches),
+                ["totalCount"] = ranking.Count,
+                ["topRankers"] = Rankers(ranking, ranking.Take(100), caches),
+                ["nearbyRankers"] = Rankers(ranking, nearby, caches),
+                ["friends"] = Rankers(ranking, friends, caches),
+                ["userCaches"] = caches
+            };
+        }
+
+        // RankingArena.ReadTopRanking: the next 100 of the ranking after rank from.
+        public JObject ReadTopRanking(int from)
+        {
+            List<UserState> ranking = RunningRanking();
+            var caches = new JObject();
+            return new JObject { ["result"] = Rankers(ranking, ranking.Skip(from).Take(100), caches), ["userCaches"] = caches };
+        }
+
+        // RankingArena.ReadSeasonRecord: this user's record of the running season.
+        public JObject ReadSeasonRecord()
+        {
+            RunningRanking();
+            ServerDocument.Row record = SeasonRecord("rankingPVP");
+            if (record == null)
+            {
+                throw new GameLogicException("NO_SEASON_RECORD");
+            }
+            return new JObject { ["record"] = SeasonRecordJson(record) };
+        }
+
+        // RankingArena.ReadRewardInfo: the last ended season's record of this user, its rank there, and whether its reward
+        // is still to receive.
+        public JObject ReadRankingRewardInfo()
+        {
+            ServerDocument.Row record = LastSeasonRecord();
+            if (record == null)
+            {
+                return new JObject { ["available"] = false, ["rank"] = null, ["record"] = null };
+            }
+            return new JObject
+            {
+                ["available"] = !seasonRewardsReceived.Contains(record.Key),
+                ["rank"] = World == null ? 1 : World.Ranking(record.Key).IndexOf(this) + 1, // a user of no world is first
+                ["record"] = SeasonRecordJson(record)
+            };
+        }
+
+        // RankingArena.ReceiveReward: once per ended season, the reward of the tier reached (money) goes to the user.
+        public void ReceiveRankingReward()
+        {
+            ServerDocument.Row record = LastSeasonRecord();
+            if (record == null || !seasonRewardsReceived.Add(record.Key))
+            {
+                throw new GameLogicException("NO_SEASON_REWARD");
+            }
+            List<string[]> reward;
+            GiveMoney(World != null && World.RankingSeasonRewards.TryGetValue((string)record.Fields[7], out reward) ? reward : new List<string[]>());
+        }
+
+        // RankingArena.Wait (inSeason: in the running season only), RankingPVP.Wait: into the match queue with one of the
+        // user's decks. No other player is matched here: Confirm is refused, Cancel takes the user out again.
+        public void WaitRankingMatch(int deckIndex, bool inSeason)
+        {
+            if (inSeason)
+            {
+                RunningRanking();
+            }
+            Deck(deckIndex);
+            if (inRankingQueue)
+            {
+                throw new GameLogicException("ALREADY_IN_QUEUE");
+            }
+            inRankingQueue = true;
+        }
+
+        public void CancelRankingMatch()
+        {
+            if (!inRankingQueue)
+            {
+                throw new GameLogicException("NOT_IN_QUEUE");
+            }
+            inRankingQueue = false;
+        }
+
+        public void ConfirmRankingMatch()
+        {
+            throw new GameLogicException(inRankingQueue ? "NOT_MATCHED" : "NOT_IN_QUEUE");
+        }
+
+        public bool IsInRankingQueue
+        {
+            get { return inRankingQueue; }
+        }
+
+        private List<UserState> RunningRanking()
+        {
+            if (World == null || !World.IsInRankingSeason())
+            {
+                throw new GameLogicException("NOT_IN_SEASON");
+            }
+            return World.Ranking("rankingPVP");
+        }
+
+        private ServerDocument.Row LastSeasonRecord()
+        {
+            return Document.Table(SeasonRecordTypeId).LastOrDefault(r => r.Key.StartsWith("rankingPVP:") && (World == null || r.Key != World.RankingSeasonKey));
+        }
+
+        private static JArray Rankers(List<UserState> ranking, IEnumerable<UserState> users, JObject caches)
+        {
+            return new JArray(users.Select(u => Ranker(ranking, ranking.IndexOf(u), caches)));
+        }
+
+        // PVPRanker of the ranking's index-th user, whose UserCacheItem goes into caches.
+        private static JObject Ranker(List<UserState> ranking, int index, JObject caches)
+        {
+            UserState user = ranking[index];
+            ServerDocument.Row account = user.Document.Find(AccountTypeId, "");
+            ServerDocument.Row record = user.SeasonRecord("rankingPVP");
+            int level = (int)user.Document.Find(LevelAndExpTypeId, "").Fields[0];
+            caches[user.UserId.ToString()] = new JObject { ["userId"] = user.UserId, ["accountId"] = new JValue(account.Fields[1]), ["userName"] = new JValue(account.Fields[2]), ["level"] = level, ["guildAccount"] = new JValue(account.Fields[3]), ["isInGuild"] = new JValue(account.Fields[4]) };
+            return new JObject
+            {
+                ["rank"] = index + 1, ["userId"] = user.UserId, ["userName"] = new JValue(account.Fields[2]), ["deck"] = null,
+                ["tier"] = new JValue(record.Fields[7]), ["score"] = new JValue(record.Fields[8]), ["win"] = new JValue(record.Fields[2]), ["lose"] = new JValue(record.Fields[3])
+            };
+        }
+
+        private static JObject SeasonRecordJson(ServerDocument.Row record)
+        {
+            return new JObject
+            {
+                ["rankingName"] = record.Key, ["count"] = new JValue(record.Fields[1]), ["win"] = new JValue(record.Fields[2]), ["lose"] = new JValue(record.Fields[3]),
+                ["concede"] = new JValue(record.Fields[4]), ["lastWin"] = new JValue(record.Fields[6]), ["tier"] = new JValue(record.Fields[7]), ["tierScore"] = new JValue(record.Fields[8])
+            };
+        }
     }
 }

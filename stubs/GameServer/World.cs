@@ -1,6 +1,8 @@
 // Stands in for the game server: the users and guilds it keeps beside the one that logs in, so that one user's call
 // (a friend request, a guild join request) reaches another user's document. Users by name, guilds by account.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -26,6 +28,35 @@ namespace GameServer
             guild.Members.Add(leader);
             Guilds[account] = guild;
             leader.SetGuild(account, true);
+        }
+
+        // The ranking arena (RankingArena.*): the season (PVPSeason: seasonKey "rankingPVP:<n>", phase as SeasonPhase's
+        // name, start and end in unix seconds; none until set) and each tier's season reward, as a parcel keeps it.
+        public string RankingSeasonKey;
+        public string RankingSeasonPhase;
+        public long RankingSeasonStart;
+        public long RankingSeasonEnd;
+        public readonly Dictionary<string, List<string[]>> RankingSeasonRewards = new Dictionary<string, List<string[]>>();
+
+        public void SetRankingSeason(int season, string phase, long start, long end)
+        {
+            RankingSeasonKey = "rankingPVP:" + season;
+            RankingSeasonPhase = phase;
+            RankingSeasonStart = start;
+            RankingSeasonEnd = end;
+        }
+
+        public bool IsInRankingSeason()
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            return RankingSeasonKey != null && RankingSeasonPhase == "Running" && RankingSeasonStart <= now && now < RankingSeasonEnd;
+        }
+
+        // The users holding a record of the ranking (SeasonRecordRow's key), the best tierScore first.
+        public List<UserState> Ranking(string rankingName)
+        {
+            return Users.Values.Where(u => u.SeasonRecord(rankingName) != null)
+                .OrderByDescending(u => (int)u.SeasonRecord(rankingName).Fields[8]).ThenBy(u => u.UserId).ToList();
         }
     }
 }
