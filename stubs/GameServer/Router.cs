@@ -186,6 +186,9 @@ namespace GameServer
                 case "RankingPVP.IsInQueue":
                     ret["inQueue"] = User.IsInRankingQueue;
                     break;
+                case "RankingPVP.StartAI":
+                    ret.Merge(User.StartRankingAI(arg.Value<int>("deckIndex")));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -816,6 +816,25 @@ namespace GameServer
             get { return inRankingQueue; }
         }
 
+        // The server's AI match (RankingPVP.StartAI: the rank duel of a player of the first tier): its AI opponent
+        // (PVPUserInfo) and the duel the server's rules set up, kept as an infinity stage is (AddInfinityStage).
+        public void AddRankingAIMatch(JObject opponent, string serializedDuel)
+        {
+            AddInfinityStage("RankingPVE", opponent, serializedDuel);
+        }
+
+        // RankingPVP.StartAI: the room (duelType RankingAI) pairs the user, with the deck of deckIndex, with the AI.
+        public JObject StartRankingAI(int deckIndex)
+        {
+            if (!infinityStages.ContainsKey("RankingPVE"))
+            {
+                throw new GameLogicException("NO_AI_MATCH");
+            }
+            JObject started = StartInfinity("RankingPVE", deckIndex);
+            started["roomInfo"]["duelType"] = "RankingAI";
+            return started;
+        }
+
         private List<UserState> RunningRanking()
         {
             if (World == null || !World.IsInRankingSeason())

@@ -6,12 +6,20 @@ using ClientMV.Data;
 using ClientMV.Protocol;
 using ClientMV.UI.Rank;
 using ClientMV.UI.RankingArena;
+using EvtaRel;
+using EvtaRel.Data;
+using EvtaRel.Duel;
+using EvtaRel.Duel.AI;
 using GameServer;
 using IxmeZa;
 using Melvezo;
+using Newtonsoft.Json.Linq;
 using SELRINOR.Network;
 using Tests.Network;
 using Xunit;
+using Assert = Xunit.Assert;
+using DuelType = EvtaRel.Duel.DuelType;
+using Leader = EvtaRel.Duel.Leader;
 
 namespace Tests.Screens
 {
@@ -24,6 +32,7 @@ namespace Tests.Screens
 		{
 			public RankingArenaInfoUI.Show Shown;
 			public MVStateModule.SwitchToState Switched;
+			public MVStateModule.SwitchToPvP Started;
 
 			[Handler]
 			private void On(RankingArenaInfoUI.Show msg)
@@ -35,6 +44,12 @@ namespace Tests.Screens
 			private void On(MVStateModule.SwitchToState msg)
 			{
 				Switched = msg;
+			}
+
+			[Handler]
+			private void On(MVStateModule.SwitchToPvP msg)
+			{
+				Started = msg;
 			}
 		}
 
@@ -140,6 +155,38 @@ namespace Tests.Screens
 				Assert.Equal(MVStateModule.State.RankStandby, listener.Switched.State);
 				Assert.False(user.IsInRankingQueue);
 			}
+		}
+
+		// The rank screen's start (RankStandbySceneModule.StartRankDuel -> DuelRankingManagerModule.Initiate): a player with
+		// no record is of the first tier, whose rank duel is the server's AI match (RankingPVP.StartAI), started as a PvP duel.
+		[Fact]
+		public void AFirstTierPlayersRankDuelIsTheServersAIMatch()
+		{
+			var opponentDeck = new DeckInfo("Loki", "LokiLaufeyson", Enumerable.Repeat(new CardInfo("LokiLaufeyson", 2), 10).ToList());
+			var myDeck = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 10).ToList());
+			var parameter = new DuelParameter(DuelType.RankingPVE, PlayerNo.Player1,
+				new[] { new Leader("PlayerMale01", 1000, false), new Leader("LokiLaufeyson", 1000, false) },
+				new[] { 1000, 1000 }, new[] { 1000, 1000 }, new[] { 3, 1 }, new[] { myDeck, opponentDeck },
+				new[] { AIMode.Disable, AIMode.AIPractice }, new[] { new AIScore(), new AIScore() },
+				0, new[] { 1, 1 }, 0, new List<int> { 60 }, false);
+			var duel = new EvtaRel.Duel.Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository,
+				new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table), new BattleConfigData(), null);
+			var user = new UserState(1, "alice", 3);
+			user.AddCard("SpiderManPeterParker", 1);
+			user.AddDeck("Deck 1", "PlayerMale01", myDeck.Cards.Select(c => c.CardName).ToList());
+			user.AddRankingAIMatch(new JObject { ["userId"] = 0, ["userName"] = "AI", ["userLevel"] = 1, ["deckInfo"] = JObject.FromObject(opponentDeck) }, duel.Serialize());
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			var manager = new DuelRankingManagerModule();
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), manager, listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				manager.Initiate(() => Assert.Fail("StartAI failed"));
+				net.PumpUntil(() => listener.Started != null);
+			}
+
+			Assert.Equal(DuelType.RankingPVE, listener.Started.Duel.DuelType);
+			Assert.Equal(opponentDeck.Cards, listener.Started.DuelParameter.GetDeckInfo(PlayerNo.Player2).Cards);
 		}
 	}
 }
