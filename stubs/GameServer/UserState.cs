@@ -743,7 +743,7 @@ namespace GameServer
         // RankingArena.ReadSeasonRecord: this user's record of the running season.
         public JObject ReadSeasonRecord()
         {
-            RunningRanking();
+            RunningRanking(); // NOT_IN_SEASON outside the running season
             ServerDocument.Row record = SeasonRecord("rankingPVP");
             if (record == null)
             {
@@ -787,7 +787,7 @@ namespace GameServer
         {
             if (inSeason)
             {
-                RunningRanking();
+                RunningRanking(); // NOT_IN_SEASON outside the running season
             }
             Deck(deckIndex);
             if (inRankingQueue)
@@ -835,6 +835,7 @@ namespace GameServer
             return started;
         }
 
+        // The running season's ranking ("rankingPVP" records); NOT_IN_SEASON outside it.
         private List<UserState> RunningRanking()
         {
             if (World == null || !World.IsInRankingSeason())

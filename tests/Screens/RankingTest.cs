@@ -4,6 +4,8 @@ using System.Linq;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.Protocol;
+using ClientMV.UI;
+using ClientMV.UI.Modal;
 using ClientMV.UI.Rank;
 using ClientMV.UI.RankingArena;
 using EvtaRel;
@@ -33,6 +35,7 @@ namespace Tests.Screens
 			public RankingArenaInfoUI.Show Shown;
 			public MVStateModule.SwitchToState Switched;
 			public MVStateModule.SwitchToPvP Started;
+			public ModalModule.OpenRankingArenaRewardsPopup Rewarded;
 
 			[Handler]
 			private void On(RankingArenaInfoUI.Show msg)
@@ -50,6 +53,12 @@ namespace Tests.Screens
 			private void On(MVStateModule.SwitchToPvP msg)
 			{
 				Started = msg;
+			}
+
+			[Handler]
+			private void On(ModalModule.OpenRankingArenaRewardsPopup msg)
+			{
+				Rewarded = msg;
 			}
 		}
 
@@ -99,8 +108,8 @@ namespace Tests.Screens
 			Assert.True(top[2].IsMyRank);
 		}
 
-		// The home menu's season reward (MainMenuModule.ReceiveRankingArenaReward): the ended season's reward comes once;
-		// a second claim is refused and gives nothing.
+		// The home menu's season reward button (MainMenuModule.ReceiveRankingArenaReward): the ended season's reward comes
+		// once, with the popup of that season's record; a second claim is refused and gives nothing.
 		[Fact]
 		public void ASeasonRewardIsGivenOnceAndTheSecondClaimIsRefused()
 		{
@@ -108,20 +117,23 @@ namespace Tests.Screens
 			world.RankingSeasonRewards["Hero"] = new List<string[]> { new[] { "money", "Gold", "500" } };
 			var alice = new UserState(1, "alice", 5, world);
 			alice.AddSeasonRecord("rankingPVP:0", "Hero", 1500, 10, 2);
+			alice.AddCard("SpiderManPeterParker", 1);
+			alice.AddDeck("Deck 1", "PlayerMale01", new List<string> { "SpiderManPeterParker" });
 			new UserState(2, "bob", 5, world).AddSeasonRecord("rankingPVP:0", "Hero", 1800, 12, 1);
 
 			var data = new ServerDataModule();
 			var arena = new RankingArenaModule();
-			using (var net = new Connected(alice, data, arena))
+			var listener = new Listener();
+			using (var net = new Connected(alice, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), arena, new MainMenuModule(), listener))
 			{
 				net.PumpUntil(() => data.User != null);
-				RankingArena_ReadRewardInfo.Ret info = null;
-				arena.ReadRewardInfo(i => arena.ReceiveReward(() => info = i));
-				net.PumpUntil(() => info != null);
-				Assert.True(info.available);
-				Assert.Equal(2, info.rank);
+				new MainMenuModule.ReceiveRankingArenaReward().Dispatch();
+				net.PumpUntil(() => listener.Rewarded != null);
+				RankingArenaRewardsPopup.PopupData popup = listener.Rewarded.PopupData;
+				Assert.Equal(new object[] { 1, "Hero", 2, 1500 }, new object[] { popup.Season, popup.Tier, popup.Rank, popup.Score });
 				Assert.Equal(500, data.User.Money.ReadByKey(EvtaRel.MoneyType.Gold).free);
 
+				listener.Rewarded = null;
 				bool again = false;
 				RankingArena_ReadRewardInfo.Ret after = null;
 				arena.ReceiveReward(() => again = true);
