@@ -133,7 +133,6 @@ namespace Tests.Screens
 				Assert.Equal(new object[] { 1, "Hero", 2, 1500 }, new object[] { popup.Season, popup.Tier, popup.Rank, popup.Score });
 				Assert.Equal(500, data.User.Money.ReadByKey(EvtaRel.MoneyType.Gold).free);
 
-				listener.Rewarded = null;
 				bool again = false;
 				RankingArena_ReadRewardInfo.Ret after = null;
 				arena.ReceiveReward(() => again = true);
