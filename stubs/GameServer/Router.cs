@@ -152,6 +152,31 @@ namespace GameServer
                 case "EventStage.Start":
                     User.StartEventStage(arg.Value<string>("stageId"), arg.Value<bool>("useEntranceTicket"));
                     break;
+                case "Elimination.ReadSeasonInfo":
+                    ret["lastSeason"] = User.EliminationSeason();
+                    ret["schedule"] = null; // the stand-in's seasons have no schedule rows
+                    break;
+                case "Elimination.ReadSeasonRecord":
+                    ret["record"] = UserState.EliminationRecordJson(User.EliminationRecord());
+                    break;
+                case "Elimination.ReadRanking":
+                    ret.Merge(User.EliminationRanking(arg.Value<string>("seasonKey")));
+                    break;
+                case "Elimination.ReadRewardInfo":
+                    ret.Merge(User.EliminationRewardInfo());
+                    break;
+                case "Elimination.ReceiveReward":
+                    User.ReceiveEliminationReward();
+                    break;
+                case "Elimination.WriteDeck":
+                    User.WriteEliminationDeck(arg.Value<string>("deckName"), arg.Value<string>("leaderCard"), arg["cards"].ToObject<List<string>>());
+                    break;
+                case "Elimination.Start":
+                    ret["opponent"] = User.StartElimination();
+                    break;
+                case "Elimination.Finish":
+                    User.FinishElimination(arg.Value<int>("result"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -682,5 +682,187 @@ namespace GameServer
             }
             return new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
         }
+
+        public const int SpecificDeckTypeId = 2100000176;
+        public const int EliminationTypeId = 2100000185;
+        public const int EliminationSeasonRecordTypeId = 2100000184;
+        public const int LeaderTypeId = 2100000115;
+
+        // A leader the user has (LeaderRow: its key only), which the client's AI picks its leaders among.
+        public void AddLeader(string leaderName)
+        {
+            Document.Add(LeaderTypeId, leaderName);
+        }
+
+        // An elimination tier as the game's EliminationTierData gives it: its score range and what a win or a loss moves.
+        public class EliminationTier
+        {
+            public string Name;
+            public int ScoreMinRange;
+            public int ScoreMaxRange;
+            public int WinScore;
+            public int LoseScore;
+        }
+
+        private string eliminationSeasonKey;
+        private long eliminationEndTime;
+        private List<EliminationTier> eliminationTiers;
+        private JObject eliminationOpponent;
+
+        // The elimination season running until endTime (unix seconds), its tiers in order (lowest first), and the opponent
+        // (EliminationUserInfo: userId, userName, userLevel, deck as DeckInfo) that Elimination.Start matches the user with.
+        public void StartEliminationSeason(string seasonKey, long endTime, List<EliminationTier> tiers, JObject opponent)
+        {
+            eliminationSeasonKey = seasonKey;
+            eliminationEndTime = endTime;
+            eliminationTiers = tiers;
+            eliminationOpponent = opponent;
+        }
+
+        // The user's record of a season (EliminationSeasonRecordRow, key rankingName; fields count, win, lose, concede,
+        // recentMatchUserIds, tier, tierScore, rewarded, finalRank, lastDate, promoteRewardTier).
+        public void AddEliminationRecord(string seasonKey, string tier, int tierScore, int? finalRank)
+        {
+            Document.Add(EliminationSeasonRecordTypeId, seasonKey, 0, 0, 0, 0, "[]", tier, tierScore, false, finalRank, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), null);
+        }
+
+        // Elimination.ReadSeasonInfo: the season as PVPSeason (Running until its end time, then Finishing).
+        public JObject EliminationSeason()
+        {
+            string phase = eliminationSeasonKey == null ? null : DateTimeOffset.UtcNow.ToUnixTimeSeconds() < eliminationEndTime ? "Running" : "Finishing";
+            return phase == null ? null : new JObject { ["seasonKey"] = eliminationSeasonKey, ["phase"] = phase, ["scheduleId"] = null, ["startTime"] = null, ["endTime"] = eliminationEndTime };
+        }
+
+        // Elimination.ReadSeasonRecord (and the calls of a running season): the season's record, begun in the lowest tier.
+        public ServerDocument.Row EliminationRecord()
+        {
+            if (eliminationSeasonKey == null || DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= eliminationEndTime)
+            {
+                throw new GameLogicException("NOT_IN_SEASON");
+            }
+            ServerDocument.Row record = Document.Find(EliminationSeasonRecordTypeId, eliminationSeasonKey);
+            if (record == null)
+            {
+                AddEliminationRecord(eliminationSeasonKey, eliminationTiers[0].Name, eliminationTiers[0].ScoreMinRange, null);
+                record = Document.Find(EliminationSeasonRecordTypeId, eliminationSeasonKey);
+            }
+            return record;
+        }
+
+        // Elimination.WriteDeck: the elimination deck (SpecificDeckRow "Elimination": deckName, leaderCard, cards), of the user's cards.
+        public void WriteEliminationDeck(string deckName, string leaderCard, List<string> cards)
+        {
+            CheckCards(cards);
+            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, "Elimination");
+            if (deck == null)
+            {
+                Document.Add(SpecificDeckTypeId, "Elimination", deckName, leaderCard, JsonConvert.SerializeObject(cards));
+            }
+            else
+            {
+                Document.Update(deck, deckName, leaderCard, JsonConvert.SerializeObject(cards));
+            }
+        }
+
+        // Elimination.Start: in a running season, with a written elimination deck; the opponent becomes the user's
+        // EliminationRow (rankingName, opponentUserId, opponentUserName) until the duel is finished.
+        public JObject StartElimination()
+        {
+            EliminationRecord();
+            if (Document.Find(SpecificDeckTypeId, "Elimination") == null)
+            {
+                throw new GameLogicException("NO_ELIMINATION_DECK");
+            }
+            ServerDocument.Row playing = Document.Find(EliminationTypeId, "");
+            object[] fields = { eliminationSeasonKey, eliminationOpponent.Value<long>("userId"), eliminationOpponent.Value<string>("userName") };
+            if (playing == null)
+            {
+                Document.Add(EliminationTypeId, "", fields);
+            }
+            else
+            {
+                Document.Update(playing, fields);
+            }
+            return eliminationOpponent;
+        }
+
+        // Elimination.Finish (result: PVPResult 0 win, 1 lose, 2 concede): the started duel is counted in the season's
+        // record and its score moves by the tier's WinScore or LoseScore (not below 0); the score's range gives the tier
+        // (a tier passed upward is kept as promoteRewardTier). The duel is over: its EliminationRow goes.
+        public void FinishElimination(int result)
+        {
+            ServerDocument.Row record = EliminationRecord();
+            ServerDocument.Row playing = Document.Find(EliminationTypeId, "");
+            if (playing == null || (string)playing.Fields[0] != eliminationSeasonKey)
+            {
+                throw new GameLogicException("NOT_IN_ELIMINATION_DUEL");
+            }
+            object[] f = (object[])record.Fields.Clone();
+            int tierIndex = eliminationTiers.FindIndex(t => t.Name == (string)f[5]);
+            int score = Math.Max(0, (int)f[6] + (result == 0 ? eliminationTiers[tierIndex].WinScore : eliminationTiers[tierIndex].LoseScore));
+            int newIndex = eliminationTiers.FindLastIndex(t => t.ScoreMinRange <= score);
+            f[0] = (int)f[0] + 1;
+            f[1 + result] = (int)f[1 + result] + 1;
+            var recent = JsonConvert.DeserializeObject<List<long>>((string)f[4]);
+            recent.Add((long)playing.Fields[1]);
+            f[4] = JsonConvert.SerializeObject(recent);
+            f[5] = eliminationTiers[newIndex].Name;
+            f[6] = score;
+            f[9] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            f[10] = newIndex > tierIndex ? eliminationTiers[newIndex].Name : f[10];
+            Document.Update(record, f);
+            Document.Delete(playing);
+        }
+
+        // Elimination.ReadRanking: the stand-in ranks the world's users with a record of the season by tier score
+        // (EliminationUserInfo), itself among them; friends are not ranked apart.
+        public JObject EliminationRanking(string seasonKey)
+        {
+            var users = World == null ? new List<UserState> { this } : World.Users.Values.ToList();
+            var ranked = users.Select(u => new { User = u, Record = u.Document.Find(EliminationSeasonRecordTypeId, seasonKey) })
+                .Where(r => r.Record != null).OrderByDescending(r => (int)r.Record.Fields[6]).ToList();
+            var rankers = new JArray();
+            var caches = new JObject();
+            JObject me = null;
+            foreach (var r in ranked)
+            {
+                ServerDocument.Row account = r.User.Document.Find(AccountTypeId, "");
+                var info = new JObject { ["userId"] = r.User.UserId, ["userName"] = (string)account.Fields[2], ["userLevel"] = (int)r.User.Document.Find(LevelAndExpTypeId, "").Fields[0],
+                    ["deck"] = null, ["score"] = (int)r.Record.Fields[6], ["rank"] = rankers.Count + 1, ["win"] = (int)r.Record.Fields[1], ["tier"] = (string)r.Record.Fields[5] };
+                rankers.Add(info);
+                caches[r.User.UserId.ToString()] = new JObject { ["userId"] = r.User.UserId, ["accountId"] = (string)account.Fields[1], ["userName"] = (string)account.Fields[2], ["level"] = info["userLevel"], ["isInGuild"] = false };
+                me = r.User == this ? info : me;
+            }
+            return new JObject { ["myInfo"] = me, ["totalCount"] = rankers.Count, ["topRankers"] = rankers, ["nearbyRankers"] = rankers, ["friends"] = new JArray(), ["userCaches"] = caches };
+        }
+
+        // Elimination.ReadRewardInfo: the record of the last season before the running one (available while not rewarded), with its final rank.
+        public JObject EliminationRewardInfo()
+        {
+            ServerDocument.Row last = Document.Table(EliminationSeasonRecordTypeId).LastOrDefault(r => r.Key != eliminationSeasonKey || DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= eliminationEndTime);
+            return new JObject { ["available"] = last != null && !(bool)last.Fields[7], ["rank"] = last == null ? null : (int?)last.Fields[8], ["record"] = last == null ? null : EliminationRecordJson(last) };
+        }
+
+        // Elimination.ReceiveReward: once, for the season that ReadRewardInfo offers; the record is marked rewarded (the
+        // stand-in keeps no reward items to give for SeasonRewardName).
+        public void ReceiveEliminationReward()
+        {
+            ServerDocument.Row last = Document.Table(EliminationSeasonRecordTypeId).LastOrDefault(r => r.Key != eliminationSeasonKey || DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= eliminationEndTime);
+            if (last == null || (bool)last.Fields[7])
+            {
+                throw new GameLogicException("NO_ELIMINATION_REWARD");
+            }
+            object[] f = (object[])last.Fields.Clone();
+            f[7] = true;
+            Document.Update(last, f);
+        }
+
+        // An EliminationSeasonRecordRow as a reply carries it (its fields by name).
+        public static JObject EliminationRecordJson(ServerDocument.Row record)
+        {
+            object[] f = record.Fields;
+            return new JObject { ["rankingName"] = record.Key, ["count"] = (int)f[0], ["win"] = (int)f[1], ["lose"] = (int)f[2], ["concede"] = (int)f[3], ["recentMatchUserIds"] = JArray.Parse((string)f[4]),
+                ["tier"] = (string)f[5], ["tierScore"] = (int)f[6], ["rewarded"] = (bool)f[7], ["finalRank"] = (int?)f[8], ["lastDate"] = (long)f[9], ["promoteRewardTier"] = (string)f[10] };
+        }
     }
 }

@@ -3,16 +3,16 @@ using Newtonsoft.Json;
 namespace ClientMV.Data {
     [JsonObject(MemberSerialization.OptIn)]
     public class EliminationTierData : UI.IScrollItemData {
-        public readonly string Name;
-        public readonly string Category;
-        public readonly int Index;
-        public readonly string DisplayName;
-        public readonly string Icon;
-        public readonly int ScoreMinRange;
-        public readonly int ScoreMaxRange;
-        public readonly int WinScore;
-        public readonly int LoseScore;
-        public readonly int ResetScore;
-        public readonly string SeasonRewardName;
+        [JsonProperty] public readonly string Name;
+        [JsonProperty] public readonly string Category;
+        [JsonProperty] public readonly int Index;
+        [JsonProperty] public readonly string DisplayName;
+        [JsonProperty] public readonly string Icon;
+        [JsonProperty] public readonly int ScoreMinRange;
+        [JsonProperty] public readonly int ScoreMaxRange;
+        [JsonProperty] public readonly int WinScore;
+        [JsonProperty] public readonly int LoseScore;
+        [JsonProperty] public readonly int ResetScore;
+        [JsonProperty] public readonly string SeasonRewardName;
     }
 }

@@ -40,6 +40,7 @@ namespace ClientMV.DuelScene
 
 		private void StartEliminationDuel()
 		{
+			new EliminationModule.StartDuelCall().Dispatch();
 		}
 	}
 }

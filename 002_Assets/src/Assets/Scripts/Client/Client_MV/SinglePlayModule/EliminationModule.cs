@@ -285,7 +285,7 @@ namespace ClientMV
 		public void ReadRanking(string seasonKey, Action<Elimination_ReadRanking.Ret> success, Action fail = null)
 		{
 			var rpc = GameSystem.FindModule<RPCModule>();
-			rpc.Elimination.ReadRankingAsync(seasonKey, (result) =>
+			rpc.Elimination.ReadRankingAsync(seasonKey ?? LastSeason.seasonKey, (result) =>
 			{
 				MyTier = result.myInfo == null ? null : result.myInfo.tier;
 				MyRank = result.myInfo == null ? 0 : result.myInfo.rank;
@@ -308,7 +308,7 @@ namespace ClientMV
 		public void ReadRanking(string seasonKey, Action<int?, List<EliminationUserInfo>, List<EliminationUserInfo>, List<EliminationUserInfo>> success, Action fail = null)
 		{
 			var rpc = GameSystem.FindModule<RPCModule>();
-			rpc.Elimination.ReadRankingAsync(seasonKey, (result) =>
+			rpc.Elimination.ReadRankingAsync(seasonKey ?? LastSeason.seasonKey, (result) =>
 			{
 				MyTier = result.myInfo == null ? null : result.myInfo.tier;
 				MyRank = result.myInfo == null ? 0 : result.myInfo.rank;

@@ -1,0 +1,139 @@
+using System;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Protocol;
+using ClientMV.UI.Modal;
+using ClientMV.UI.Rank;
+using EvtaRel;
+using EvtaRel.Duel;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using Newtonsoft.Json.Linq;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+using Assert = Xunit.Assert;
+using DeckType = ClientMV.DeckEditor.DeckType;
+
+namespace Tests.Screens
+{
+	// Elimination: the laboratory screen reads the season (EliminationModule.InitEliminationState), the deck editor writes
+	// the elimination deck (DeckModule.SubmitDeckList -> Elimination.WriteDeck), and the screen's start
+	// (EliminationSceneModule, RankStandByUI.StartDuel -> EliminationModule.StartDuelCall -> Elimination.Start) makes the
+	// duel against the server's opponent (DuelFactory.CreateEliminationDuel); EliminationDuelModule.Finish reports it.
+	[Collection("Engine")]
+	public class EliminationTest
+	{
+		private const string Season = "Elimination:3";
+
+		private class Listener : Module
+		{
+			public MVStateModule.SwitchToDuel Duel;
+			public ModalModule.OpenDialogueMessage Dialogue;
+
+			[Handler]
+			private void On(MVStateModule.SwitchToDuel msg)
+			{
+				Duel = msg;
+			}
+
+			[Handler]
+			private void On(ModalModule.OpenDialogueMessage msg)
+			{
+				Dialogue = msg;
+			}
+		}
+
+		private static readonly DeckInfo OpponentDeck = new DeckInfo("Loki", "LokiLaufeyson", Enumerable.Repeat(new CardInfo("LokiLaufeyson", 1), 10).ToList());
+		// a deck the deck rules take (12 cards, three of them zero-cost characters), the user's default deck as well
+		private static readonly string[] MyCards = Enumerable.Repeat("Dummy", 3).Concat(Enumerable.Repeat("SpiderManPeterParker", 9)).ToArray();
+
+		private static void Start(bool writeDeck, Action<Connected, ServerDataModule, Listener> then)
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			var user = new UserState(7, "tester", 5);
+			user.AddCard("SpiderManPeterParker", 1);
+			user.AddCard("Dummy", 1);
+			user.AddLeader("HelaHelaOdinsdottir"); // the opponent's AI leader is one of the user's (AILeaderFactory)
+			user.AddDeck("Deck 1", "PlayerMale01", MyCards.ToList());
+			var tiers = DB.EliminationTierDataRepository.GetAllTierData().Select(t => new UserState.EliminationTier
+				{ Name = t.Name, ScoreMinRange = t.ScoreMinRange, ScoreMaxRange = t.ScoreMaxRange, WinScore = t.WinScore, LoseScore = t.LoseScore }).ToList();
+			var opponent = new JObject { ["userId"] = 99, ["userName"] = "Loki", ["userLevel"] = 5, ["deck"] = JObject.FromObject(OpponentDeck), ["score"] = 0, ["rank"] = 0, ["win"] = 0, ["tier"] = "Elimination_Bronze" };
+			user.StartEliminationSeason(Season, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400, tiers, opponent);
+			user.AddEliminationRecord(Season, "Elimination_Bronze", 980, null);
+			var data = new ServerDataModule();
+			var elimination = new EliminationModule();
+			var listener = new Listener();
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), elimination, listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				bool read = false;
+				elimination.InitEliminationState((season, reward) => read = true);
+				net.PumpUntil(() => read);
+				if (writeDeck)
+				{
+					bool written = false;
+					GameSystem.FindModule<DeckModule>().SubmitDeckList(DeckType.Elimination, MyCards.ToList(), LeaderName.FromRawValue("PlayerMale01"), () => written = true, () => Assert.Fail("WriteDeck refused"));
+					net.PumpUntil(() => written);
+				}
+				GameSystem.RegisterModule(new EliminationSceneModule());
+				new RankStandByUI.StartDuel().Dispatch();
+				net.PumpUntil(() => listener.Duel != null || listener.Dialogue != null);
+				then(net, data, listener);
+			}
+		}
+
+		[Fact]
+		public void AWrittenEliminationDeckStartsADuelAgainstTheServersOpponent()
+		{
+			Start(true, (net, data, listener) =>
+			{
+				Assert.NotNull(listener.Duel);
+				DuelParameter parameter = listener.Duel.DuelParameter;
+				Assert.Equal(EvtaRel.Duel.DuelType.Elimination, parameter.Type);
+				Assert.Equal(MyCards, parameter.GetDeckInfo(PlayerNo.Player1).Cards.Select(c => c.CardName));
+				Assert.Equal(OpponentDeck.Cards, parameter.GetDeckInfo(PlayerNo.Player2).Cards);
+				Assert.Equal("Loki", data.User.Elimination.TryRead().opponentUserName);
+			});
+		}
+
+		// a win moves the score by the tier's WinScore (Bronze: +30); past the tier's ScoreMaxRange (999) the record is Silver
+		[Fact]
+		public void AFinishedWinIsCountedAndPassingTheTiersRangePromotes()
+		{
+			Start(true, (net, data, listener) =>
+			{
+				GameSystem.Config.SetBool("UseBattleConfig", true); // the build config's setting, which the duel module reads
+				var duel = new EliminationDuelModule();
+				duel.CreateDuel(listener.Duel.DuelParameter);
+				duel.Duel.EndDuel(PlayerNo.Player1, DateTime.UtcNow, false); // the rules end it with the user's win
+				bool finished = false;
+				duel.Finish(PVPResult.Win, () => finished = true, () => Assert.Fail("Finish refused"));
+				net.PumpUntil(() => finished);
+
+				EliminationSeasonRecordRow record = data.User.EliminationSeasonRecord.ReadByKey(Season);
+				Assert.Equal(1, record.win);
+				Assert.Equal(1010, record.tierScore);
+				Assert.Equal("Elimination_Silver", record.tier);
+				Assert.Equal("Elimination_Silver", record.promoteRewardTier);
+				Assert.Null(data.User.Elimination.TryRead());
+			});
+		}
+
+		// without an elimination deck the server refuses the start: no duel, the screen's season-over dialogue
+		[Fact]
+		public void WithoutAWrittenDeckTheStartIsRefused()
+		{
+			Start(false, (net, data, listener) =>
+			{
+				Assert.Null(listener.Duel);
+				Assert.NotNull(listener.Dialogue);
+			});
+		}
+	}
+}
