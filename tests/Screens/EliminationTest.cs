@@ -51,7 +51,7 @@ namespace Tests.Screens
 		// a deck the deck rules take (12 cards, three of them zero-cost characters), the user's default deck as well
 		private static readonly string[] MyCards = Enumerable.Repeat("Dummy", 3).Concat(Enumerable.Repeat("SpiderManPeterParker", 9)).ToArray();
 
-		private static void Start(bool writeDeck, Action<Connected, ServerDataModule, Listener> then)
+		private static UserState User()
 		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
@@ -66,6 +66,12 @@ namespace Tests.Screens
 			var opponent = new JObject { ["userId"] = 99, ["userName"] = "Loki", ["userLevel"] = 5, ["deck"] = JObject.FromObject(OpponentDeck), ["score"] = 0, ["rank"] = 0, ["win"] = 0, ["tier"] = "Elimination_Bronze" };
 			user.StartEliminationSeason(Season, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400, tiers, opponent);
 			user.AddEliminationRecord(Season, "Elimination_Bronze", 980, null);
+			return user;
+		}
+
+		// logged in, the laboratory screen's read of the season and of the last season's reward done
+		private static void Run(UserState user, Action<Connected, ServerDataModule, EliminationModule, Listener, EliminationModule.SeasonEndReward> then)
+		{
 			var data = new ServerDataModule();
 			var elimination = new EliminationModule();
 			var listener = new Listener();
@@ -73,8 +79,17 @@ namespace Tests.Screens
 			{
 				net.PumpUntil(() => data.User != null);
 				bool read = false;
-				elimination.InitEliminationState((season, reward) => read = true);
+				EliminationModule.SeasonEndReward reward = null;
+				elimination.InitEliminationState((season, seasonReward) => { read = true; reward = seasonReward; });
 				net.PumpUntil(() => read);
+				then(net, data, elimination, listener, reward);
+			}
+		}
+
+		private static void Start(bool writeDeck, Action<Connected, ServerDataModule, Listener> then)
+		{
+			Run(User(), (net, data, elimination, listener, reward) =>
+			{
 				if (writeDeck)
 				{
 					bool written = false;
@@ -85,7 +100,7 @@ namespace Tests.Screens
 				new RankStandByUI.StartDuel().Dispatch();
 				net.PumpUntil(() => listener.Duel != null || listener.Dialogue != null);
 				then(net, data, listener);
-			}
+			});
 		}
 
 		[Fact]
@@ -122,6 +137,14 @@ namespace Tests.Screens
 				Assert.Equal("Elimination_Silver", record.tier);
 				Assert.Equal("Elimination_Silver", record.promoteRewardTier);
 				Assert.Null(data.User.Elimination.TryRead());
+
+				// what the result screen reads next (DuelSceneEndModule): the ranking of the running season
+				var elimination = GameSystem.FindModule<EliminationModule>();
+				bool ranked = false;
+				elimination.ReadRanking(null, (rank, top, near, friends) => ranked = true);
+				net.PumpUntil(() => ranked);
+				Assert.Equal("Elimination_Silver", elimination.MyTier);
+				Assert.Equal(1010, elimination.MyScore);
 			});
 		}
 
@@ -133,6 +156,31 @@ namespace Tests.Screens
 			{
 				Assert.Null(listener.Duel);
 				Assert.NotNull(listener.Dialogue);
+			});
+		}
+
+		// the last season's reward (LaboratorySceneModule.ReceiveEliminationReward): received once; a second claim is refused
+		[Fact]
+		public void TheLastSeasonsRewardIsReceivedOnce()
+		{
+			var user = User();
+			user.AddEliminationRecord("Elimination:2", "Elimination_Silver", 1200, 4);
+			Run(user, (net, data, elimination, listener, reward) =>
+			{
+				Assert.True(reward.Available);
+				Assert.Equal(3, reward.SeasonNumber);
+				Assert.Equal(4, reward.Rank);
+				bool received = false;
+				elimination.ReceiveReward(() => received = true);
+				net.PumpUntil(() => received);
+				Assert.True(data.User.EliminationSeasonRecord.ReadByKey("Elimination:2").rewarded);
+
+				string refused = null;
+				UnityEngine.Application.LogCallback onLog = (text, trace, type) => refused = text.StartsWith("Elimination ReceiveRewardAsync is Failed") ? text : refused;
+				UnityEngine.Application.logMessageReceived += onLog;
+				elimination.ReceiveReward(() => Assert.Fail("received twice"));
+				net.PumpUntil(() => refused != null);
+				UnityEngine.Application.logMessageReceived -= onLog;
 			});
 		}
 	}
