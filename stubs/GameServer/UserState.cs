@@ -694,26 +694,27 @@ namespace GameServer
             Document.Add(LeaderTypeId, leaderName);
         }
 
-        // An elimination tier as the game's EliminationTierData gives it: its score range and what a win or a loss moves.
+        // An elimination tier as the game's EliminationTierData gives it: its lowest score (a tier runs up to the next one's) and what a win or a loss moves.
         public class EliminationTier
         {
             public string Name;
             public int ScoreMinRange;
-            public int ScoreMaxRange;
             public int WinScore;
             public int LoseScore;
         }
 
         private string eliminationSeasonKey;
+        private long eliminationStartTime;
         private long eliminationEndTime;
         private List<EliminationTier> eliminationTiers;
         private JObject eliminationOpponent;
 
-        // The elimination season running until endTime (unix seconds), its tiers in order (lowest first), and the opponent
+        // The elimination season running from now until endTime (unix seconds), its tiers in order (lowest first), and the opponent
         // (EliminationUserInfo: userId, userName, userLevel, deck as DeckInfo) that Elimination.Start matches the user with.
         public void StartEliminationSeason(string seasonKey, long endTime, List<EliminationTier> tiers, JObject opponent)
         {
             eliminationSeasonKey = seasonKey;
+            eliminationStartTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             eliminationEndTime = endTime;
             eliminationTiers = tiers;
             eliminationOpponent = opponent;
@@ -730,7 +731,7 @@ namespace GameServer
         public JObject EliminationSeason()
         {
             string phase = eliminationSeasonKey == null ? null : DateTimeOffset.UtcNow.ToUnixTimeSeconds() < eliminationEndTime ? "Running" : "Finishing";
-            return phase == null ? null : new JObject { ["seasonKey"] = eliminationSeasonKey, ["phase"] = phase, ["scheduleId"] = null, ["startTime"] = null, ["endTime"] = eliminationEndTime };
+            return phase == null ? null : new JObject { ["seasonKey"] = eliminationSeasonKey, ["phase"] = phase, ["scheduleId"] = null, ["startTime"] = eliminationStartTime, ["endTime"] = eliminationEndTime };
         }
 
         // Elimination.ReadSeasonRecord (and the calls of a running season): the season's record, begun in the lowest tier.

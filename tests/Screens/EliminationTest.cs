@@ -62,7 +62,7 @@ namespace Tests.Screens
 			user.AddLeader("HelaHelaOdinsdottir"); // the opponent's AI leader is one of the user's (AILeaderFactory)
 			user.AddDeck("Deck 1", "PlayerMale01", MyCards.ToList());
 			var tiers = DB.EliminationTierDataRepository.GetAllTierData().Select(t => new UserState.EliminationTier
-				{ Name = t.Name, ScoreMinRange = t.ScoreMinRange, ScoreMaxRange = t.ScoreMaxRange, WinScore = t.WinScore, LoseScore = t.LoseScore }).ToList();
+				{ Name = t.Name, ScoreMinRange = t.ScoreMinRange, WinScore = t.WinScore, LoseScore = t.LoseScore }).ToList();
 			var opponent = new JObject { ["userId"] = 99, ["userName"] = "Loki", ["userLevel"] = 5, ["deck"] = JObject.FromObject(OpponentDeck), ["score"] = 0, ["rank"] = 0, ["win"] = 0, ["tier"] = "Elimination_Bronze" };
 			user.StartEliminationSeason(Season, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400, tiers, opponent);
 			user.AddEliminationRecord(Season, "Elimination_Bronze", 980, null);
