@@ -37,45 +37,6 @@ namespace Tests.DuelScene
 			}
 		}
 
-		static GameObject Child(GameObject parent, string name, params Type[] components)
-		{
-			var go = new GameObject(name, components);
-			go.transform.SetParent(parent.transform);
-			return go;
-		}
-
-		static void SetField(object target, string name, object value)
-		{
-			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-		}
-
-		// The battlefield scene's objects that BattlefieldModule and its views look up, with the values the scene sets.
-		static void BuildBattlefield()
-		{
-			var root = new GameObject("Battlefield");
-			SetField(root.AddComponent<ClientMV.DuelScene.Battlefield>(), "standardParameter", new ClientMV.DuelScene.Battlefield.StandardParameter());
-			var slotLayer = Child(root, "SlotLayer");
-			Child(root, "CharacterLayer");
-			Child(root, "CardPortalLayer");
-			Child(root, "MyLeader").AddComponent<ClientMV.DuelScene.Leader>();
-			Child(root, "OpponentLeader").AddComponent<ClientMV.DuelScene.Leader>();
-			var slots = Child(slotLayer, "Slots", typeof(RectTransform));
-			for (var i = 0; i < EvtaRel.Duel.Battlefield.Size; i++)
-			{
-				var slot = Child(slots, "Slot" + i, typeof(ClientMV.DuelScene.Slot), typeof(StateSelector_V3));
-				Child(slot, "ArrowGroup", typeof(StateSelector_V3));
-				Child(slot, "Border_Character", typeof(StateSelector_V3));
-			}
-			foreach (var side in new[] { "My", "Opponent" })
-			{
-				var targets = Child(slotLayer, side + "LeaderTargets", typeof(RectTransform));
-				for (var i = 0; i < EvtaRel.Duel.Battlefield.Column; i++)
-					Child(targets, "Target" + i, typeof(RectTransform));
-				var library = Child(Child(slotLayer, side + "Cardstack", typeof(RectTransform)), "Library").AddComponent<ClientMV.DuelScene.Library>();
-				SetField(library, "cardBackImage", Child(root, side + "CardBack", typeof(Image)).GetComponent<Image>());
-			}
-		}
-
 		static void Play(IDuelAction action)
 		{
 			new DuelSceneMainModule.AddActionMessage { Action = action }.Dispatch();
@@ -88,7 +49,7 @@ namespace Tests.DuelScene
 		public void MovingOntoAnEnemyPlaysTheCombatShotOnTheFrameLoop()
 		{
 			var receiver = new Receiver();
-			var module = PresentationDuel.Start("SpiderManPeterParker", receiver, null, BuildBattlefield);
+			var module = PresentationDuel.Start("SpiderManPeterParker", receiver, null, PresentationDuel.BuildBattlefield);
 			var (attacker, defender) = MyCharacterNextToAnEnemy(module, receiver);
 
 			Play(new DuelActionMoveCharacter(PlayerNo.Player1, SlotEnum.Slot5, SlotEnum.Slot4));
@@ -106,7 +67,7 @@ namespace Tests.DuelScene
 		public void TheAttackersCombatPresentationChoosesTheShot()
 		{
 			var receiver = new Receiver();
-			var module = PresentationDuel.Start("SpiderManPeterParker", receiver, "WebShot", BuildBattlefield);
+			var module = PresentationDuel.Start("SpiderManPeterParker", receiver, "WebShot", PresentationDuel.BuildBattlefield);
 			var (attacker, _) = MyCharacterNextToAnEnemy(module, receiver);
 
 			Play(new DuelActionMoveCharacter(PlayerNo.Player1, SlotEnum.Slot5, SlotEnum.Slot4));

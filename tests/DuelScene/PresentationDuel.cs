@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.DuelScene;
@@ -11,7 +12,10 @@ using EvtaRel.Duel;
 using EvtaRel.Duel.AI;
 using IxmeZa;
 using Melvezo;
+using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
+using ClientMV.UI.StateSelector;
 using Leader = EvtaRel.Duel.Leader;
 
 namespace Tests.DuelScene
@@ -106,6 +110,45 @@ namespace Tests.DuelScene
 			GameSystem.Cleanup();
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
+		}
+
+		static GameObject Child(GameObject parent, string name, params Type[] components)
+		{
+			var go = new GameObject(name, components);
+			go.transform.SetParent(parent.transform);
+			return go;
+		}
+
+		static void SetField(object target, string name, object value)
+		{
+			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+		}
+
+		// The battlefield scene's objects that BattlefieldModule and its views look up, with the values the scene sets.
+		public static void BuildBattlefield()
+		{
+			var root = new GameObject("Battlefield");
+			SetField(root.AddComponent<ClientMV.DuelScene.Battlefield>(), "standardParameter", new ClientMV.DuelScene.Battlefield.StandardParameter());
+			var slotLayer = Child(root, "SlotLayer");
+			Child(root, "CharacterLayer");
+			Child(root, "CardPortalLayer");
+			Child(root, "MyLeader").AddComponent<ClientMV.DuelScene.Leader>();
+			Child(root, "OpponentLeader").AddComponent<ClientMV.DuelScene.Leader>();
+			var slots = Child(slotLayer, "Slots", typeof(RectTransform));
+			for (var i = 0; i < EvtaRel.Duel.Battlefield.Size; i++)
+			{
+				var slot = Child(slots, "Slot" + i, typeof(ClientMV.DuelScene.Slot), typeof(StateSelector_V3));
+				Child(slot, "ArrowGroup", typeof(StateSelector_V3));
+				Child(slot, "Border_Character", typeof(StateSelector_V3));
+			}
+			foreach (var side in new[] { "My", "Opponent" })
+			{
+				var targets = Child(slotLayer, side + "LeaderTargets", typeof(RectTransform));
+				for (var i = 0; i < EvtaRel.Duel.Battlefield.Column; i++)
+					Child(targets, "Target" + i, typeof(RectTransform));
+				var library = Child(Child(slotLayer, side + "Cardstack", typeof(RectTransform)), "Library").AddComponent<ClientMV.DuelScene.Library>();
+				SetField(library, "cardBackImage", Child(root, side + "CardBack", typeof(Image)).GetComponent<Image>());
+			}
 		}
 	}
 }
