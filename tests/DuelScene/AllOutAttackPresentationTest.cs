@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ClientMV;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using EvtaRel;
@@ -36,16 +37,7 @@ namespace Tests.DuelScene
 			var receiver = new Receiver();
 			var module = PresentationDuel.Start("AsgardianWarrior", receiver, null, PresentationDuel.BuildBattlefield);
 			GameSystem.RegisterModule(new AllOutAttackOptionModule());
-			var duel = module.Duel;
-			var attackers = new List<int>();
-			foreach (var slot in new[] { SlotEnum.Slot1, SlotEnum.Slot2, SlotEnum.Slot3 })
-			{
-				PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
-				receiver.Got.Clear();
-				attackers.Add(duel.GetPlayer(PlayerNo.Player1).GetHand().GetCardList().First().CardId);
-				new DuelSceneMainModule.AddActionMessage { Action = new DuelActionRecruitCharacter(PlayerNo.Player1, attackers.Last(), slot) }.Dispatch();
-				PresentationDuel.Frames(300);
-			}
+			var attackers = FillALine(module, receiver);
 
 			var attack = receiver.Got.SkipWhile(msg => !(msg is AllOutAttackInitializeMessage)).TakeWhile(msg => !(msg is AllOutAttackEndMessage)).ToList();
 			Assert.NotEmpty(attack);
@@ -54,7 +46,46 @@ namespace Tests.DuelScene
 			Assert.Equal(attackers, attack.OfType<CharacterMeleeAttackMessage>().Select(msg => msg.CardID));
 			Assert.Equal(3, attack.OfType<BattlelineAttackHitMessage>().Count());
 			Assert.Equal(new[] { 19, 18, 17 }, attack.OfType<SetLeaderHpMessage>().Where(hp => hp.Player == PlayerNo.Player2).Select(hp => hp.Hp));
-			Assert.Equal(17, duel.GetPlayer(PlayerNo.Player2).HP);
+			Assert.Equal(17, module.Duel.GetPlayer(PlayerNo.Player2).HP);
+		}
+
+		// The line attacks again each of my turns; the attack that takes the opponent leader's last HP is the finishing one:
+		// its last hit plays the finish sequence (perfect: my leader's HP is full) instead of the smash, and the duel ends.
+		[Fact]
+		public void TheAttackThatDefeatsTheOpponentLeaderPlaysTheFinish()
+		{
+			var receiver = new Receiver();
+			var module = PresentationDuel.Start("AsgardianWarrior", receiver, null, PresentationDuel.BuildBattlefield);
+			GameSystem.RegisterModule(new AllOutAttackOptionModule());
+			FillALine(module, receiver);
+			var opponent = module.Duel.GetPlayer(PlayerNo.Player2);
+			for (var turn = 0; turn < 10 && opponent.HP > 3; turn++)
+			{
+				PresentationDuel.ToMainPhase(module, PlayerNo.Player2);
+				PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
+			}
+			receiver.Got.Clear();
+
+			PresentationDuel.ToMainPhase(module, PlayerNo.Player2);
+			Assert.True(Assert.Single(receiver.Got.OfType<AllOutAttackPlayFinishSequenceMessage>()).IsPerfect);
+			Assert.Empty(receiver.Got.OfType<AllOutAttackPlaySmashSequenceMessage>());
+			Assert.True(module.Duel.IsDuelEnd);
+			Assert.Equal(PlayerNo.Player1, module.Duel.Winner);
+		}
+
+		// My characters recruited on Slot1-3 (one a turn); the scene's messages since the last recruit.
+		static List<int> FillALine(DuelModule module, Receiver receiver)
+		{
+			var attackers = new List<int>();
+			foreach (var slot in new[] { SlotEnum.Slot1, SlotEnum.Slot2, SlotEnum.Slot3 })
+			{
+				PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
+				receiver.Got.Clear();
+				attackers.Add(module.Duel.GetPlayer(PlayerNo.Player1).GetHand().GetCardList().First().CardId);
+				new DuelSceneMainModule.AddActionMessage { Action = new DuelActionRecruitCharacter(PlayerNo.Player1, attackers.Last(), slot) }.Dispatch();
+				PresentationDuel.Frames(300);
+			}
+			return attackers;
 		}
 
 		public void Dispose()
