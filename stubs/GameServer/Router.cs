@@ -152,6 +152,17 @@ namespace GameServer
                 case "EventStage.Start":
                     User.StartEventStage(arg.Value<string>("stageId"), arg.Value<bool>("useEntranceTicket"));
                     break;
+                case "Anonymous.NewUser":
+                    User.NewUser(arg.Value<string>("accountId"), arg.Value<string>("name"), arg.Value<string>("profileImage"));
+                    var resyncList = new JArray();
+                    foreach (DocumentTableResync table in User.Document.Resync())
+                    {
+                        resyncList.Add(ToBase64(table));
+                    }
+                    ret["resyncList"] = resyncList;
+                    ret["userId"] = User.UserId;
+                    ret["userName"] = arg.Value<string>("name");
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

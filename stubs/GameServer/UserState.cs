@@ -682,5 +682,34 @@ namespace GameServer
             }
             return new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
         }
+
+        // A session's user with no account yet (its login gets NO_SUCH_USER): an empty document that Anonymous.NewUser fills.
+        public UserState(long userId, World world)
+        {
+            Document = new ServerDocument(userId);
+            World = world;
+        }
+
+        // Anonymous.NewUser: the account (the client's account id, name, profile image), level 1 and the deck structure,
+        // when the user has none; a name another user of the world holds is refused. The user is then found by that name.
+        public void NewUser(string accountId, string userName, string profileImage)
+        {
+            if (Document.Find(AccountTypeId, "") != null)
+            {
+                throw new GameLogicException("ALREADY_HAS_ACCOUNT");
+            }
+            if (World != null && World.Users.ContainsKey(userName))
+            {
+                throw new GameLogicException("DUPLICATE_NAME");
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Document.Add(AccountTypeId, "", Document.DocId, accountId, userName, null, false, null, 1, profileImage, now, "", null, null, 1, null, null);
+            Document.Add(LevelAndExpTypeId, "", 1, 0, null);
+            Document.Add(DeckStructureTypeId, "", "[]", 0L);
+            if (World != null)
+            {
+                World.Users[userName] = this;
+            }
+        }
     }
 }

@@ -68,5 +68,8 @@ namespace UnityEngine
 			Directory.CreateDirectory(path);
 			return path;
 		}
+
+		// the store that installed the program: none here
+		public static string installerName => string.Empty;
 	}
 }

@@ -12,5 +12,7 @@ namespace UnityEngine
 		public static int systemMemorySize => 4096;
 		public static Rendering.GraphicsDeviceType graphicsDeviceType => Rendering.GraphicsDeviceType.Null;
 		public static string deviceUniqueIdentifier => deviceId;
+		public static string operatingSystem => Environment.OSVersion.ToString();
+		public static string deviceModel => "StandIn";
 	}
 }

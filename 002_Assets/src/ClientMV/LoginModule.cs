@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using ClientMV.Localization;
 using ClientMV.Protocol;
 using EvtaRel;
 using Melvezo;
@@ -47,6 +48,18 @@ namespace ClientMV
 		/// <summary> 받은 입장권을 게임 서버에 냅니다. 대기열을 거치지 않아 입장권이 없으면 낼 것 없이 성공입니다 </summary>
 		public class SubmitEntryTicketRequest : SuccessRequestBase
 		{
+		}
+
+		/// <summary>
+		/// 새 유저 생성(등록 화면의 닉네임과 프로필 이미지). 로그인이 NO_SUCH_USER 로 실패한 세션에서 부릅니다.
+		/// 실패하면 ErrorText 가 서버의 에러입니다 (DUPLICATE_NAME: 이미 쓰는 이름)
+		/// </summary>
+		public class NewUserRequest : SuccessRequestBase
+		{
+			public string UserName;
+			public string ProfileImage;
+			[Reply] public long? UserID;
+			[Reply] public string ErrorText;
 		}
 
 		/// <summary> 대기열 서버 주소와 입장 확인 간격(초). StartSceneModule 이 서버 목록에서 정합니다 </summary>
@@ -155,6 +168,47 @@ namespace ClientMV
 			}
 			entryTicket = null;
 			yield return Exit.ReplyResult(req, submitted.Value);
+		}
+
+		[RequestHandler]
+		private IEnumerator OnNewUserRequest(NewUserRequest req)
+		{
+			// 토이로 로그인했으면 그 계정(npsn, 토큰), 아니면 이 기기의 로컬 계정으로 만듭니다
+			ToyModule toy = GameSystem.FindModule<ToyModule>();
+			bool isToy = toy != null && toy.IsLogined;
+			LoginType type = isToy ? LoginType.Toy : LoginType.Local;
+			string accountId = isToy ? toy.Npsn : SystemInfo.deviceUniqueIdentifier;
+			string token = isToy ? toy.NpToken : string.Empty;
+			string welvivik = isToy ? toy.WelvivikCode : string.Empty;
+			string country = isToy ? toy.CountryCode : string.Empty;
+			string adid = isToy ? toy.ADID : null;
+			string locale = ClientMV.Data.DB.LocalizationDataRepository.TargetLanguage.ToLocaleCode();
+			var timezoneOffset = new TimezoneOffset(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now));
+
+			bool? created = null;
+			ServerDataModule serverData = GameSystem.FindModule<ServerDataModule>();
+			GameSystem.FindModule<RPCModule>().Anonymous.NewUserAsync(type, accountId, token, req.UserName, req.ProfileImage, welvivik, locale,
+				Application.version, country, Application.platform.ToString(), SystemInfo.operatingSystem, Application.installerName, SystemInfo.deviceModel, timezoneOffset, adid,
+				result =>
+				{
+					// 로그인 때처럼 새 유저 도큐먼트를 ServerDataModule 에 반영합니다
+					serverData.ResyncDocumentTable(result.resyncList);
+					req.UserID = result.userId;
+					req.UserName = result.userName;
+					created = result.userId != null;
+				},
+				error =>
+				{
+					req.ErrorText = error.msg;
+					created = false;
+				});
+
+			while (created == null)
+			{
+				yield return WaitFor.Update();
+			}
+			IsLoggedIn = created.Value;
+			yield return Exit.ReplyResult(req, created.Value);
 		}
 
 		public void Logout()

@@ -24,7 +24,7 @@ namespace ClientMV.Connect
 		private readonly bool enableLog;
 		private readonly ErrorNotifier errorNotifier;
 		private readonly InboxMessageCallback inbox;
-		private readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new DocumentPatchConverter() } });
+		private readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new DocumentPatchConverter(), new DocumentTableResyncConverter() } });
 
 		private int lastRequestId;
 		private readonly Dictionary<int, Action<JToken, JToken>> waitingReplies = new Dictionary<int, Action<JToken, JToken>>();

@@ -77,6 +77,7 @@ namespace ClientMV.Data
 			CreateQuickExitButtonOptionRepository();
 			CreateYoutubeDataRepository();
 			CreateRoguelikeDataRepository();
+			CreateNameCandidates();
 			IsInitialized = true;
 		}
 
@@ -140,5 +141,6 @@ namespace ClientMV.Data
 		static partial void CreateTurnTime();
 		static partial void CreateQuickExitButtonOptionRepository();
 		static partial void CreateOperationDataManager();
+		static partial void CreateNameCandidates();
 	}
 }

@@ -29,6 +29,11 @@ namespace ClientMV.Protocol
 			{
 				connection.SendAsync<Anonymous_SubmitEntryTicket.Arg, Anonymous_SubmitEntryTicket.Ret>("Anonymous", "SubmitEntryTicket", new Anonymous_SubmitEntryTicket.Arg(accountId, entryTicket), callback, errorCallback);
 			}
+
+			public void NewUserAsync(LoginType type, string accountId, string token, string name, string profileImage, string welvivik, string locale, string version, string country, string osType, string osVersion, string market, string deviceInfo, EvtaRel.TimezoneOffset timezoneOffset, string adid, Action<Anonymous_NewUser.Ret> callback, Action<LogicError> errorCallback)
+			{
+				connection.SendAsync<Anonymous_NewUser.Arg, Anonymous_NewUser.Ret>("Anonymous", "NewUser", new Anonymous_NewUser.Arg(type, accountId, token, name, profileImage, welvivik, locale, version, country, osType, osVersion, market, deviceInfo, timezoneOffset, adid), callback, errorCallback);
+			}
 		}
 	}
 }

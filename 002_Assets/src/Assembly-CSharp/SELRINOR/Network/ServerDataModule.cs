@@ -31,7 +31,7 @@ namespace SELRINOR.Network
 		{
 			get
 			{
-				return User == null ? 0L : User.Account.TryRead().userId;
+				return User == null || User.Account.TryRead() == null ? 0L : User.Account.TryRead().userId; // a new user has no account yet
 			}
 		}
 
@@ -39,7 +39,7 @@ namespace SELRINOR.Network
 		{
 			get
 			{
-				return User == null ? string.Empty : User.Account.TryRead().userName;
+				return User == null || User.Account.TryRead() == null ? string.Empty : User.Account.TryRead().userName; // a new user has no account yet
 			}
 		}
 
