@@ -154,12 +154,12 @@ namespace GameServer
                     break;
                 case "Anonymous.NewUser":
                     User.NewUser(arg.Value<string>("accountId"), arg.Value<string>("name"), arg.Value<string>("profileImage"));
-                    var resyncList = new JArray();
+                    var newUserTables = new JArray();
                     foreach (DocumentTableResync table in User.Document.Resync())
                     {
-                        resyncList.Add(ToBase64(table));
+                        newUserTables.Add(ToBase64(table));
                     }
-                    ret["resyncList"] = resyncList;
+                    ret["resyncList"] = newUserTables;
                     ret["userId"] = User.UserId;
                     ret["userName"] = arg.Value<string>("name");
                     break;
