@@ -249,6 +249,17 @@ namespace GameServer
                 case "Elimination.Finish":
                     User.FinishElimination(arg.Value<int>("result"));
                     break;
+                case "Anonymous.NewUser":
+                    User.NewUser(arg.Value<string>("accountId"), arg.Value<string>("name"), arg.Value<string>("profileImage"));
+                    var newUserTables = new JArray();
+                    foreach (DocumentTableResync table in User.Document.Resync())
+                    {
+                        newUserTables.Add(ToBase64(table));
+                    }
+                    ret["resyncList"] = newUserTables;
+                    ret["userId"] = User.UserId;
+                    ret["userName"] = arg.Value<string>("name");
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }
