@@ -152,6 +152,12 @@ namespace GameServer
                 case "EventStage.Start":
                     User.StartEventStage(arg.Value<string>("stageId"), arg.Value<bool>("useEntranceTicket"));
                     break;
+                case "Stage.Finish":
+                    User.FinishStage(arg.Value<string>("stageType"), arg.Value<string>("stageId"), arg["finishRecord"].Value<bool>("IsWin"), arg["stars"].ToObject<List<bool>>());
+                    break;
+                case "Stage.Cancel":
+                    User.CancelStage(arg.Value<string>("stageType"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

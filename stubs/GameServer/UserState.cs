@@ -682,5 +682,92 @@ namespace GameServer
             }
             return new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
         }
+
+        public const int StageHistoryTypeId = 2100000136;
+        private readonly Dictionary<string, List<string[]>[]> stageRewards = new Dictionary<string, List<string[]>[]>();
+
+        // A stage's rewards as its data row names them (FirstWinReward, RepeatWinReward), rows as the parcel keeps them
+        // (["money", moneyType, amount], ["card", name, count]).
+        public void SetStageRewards(string stageId, List<string[]> firstWin, List<string[]> repeatWin)
+        {
+            stageRewards[stageId] = new[] { firstWin, repeatWin };
+        }
+
+        // Stage.Finish: the stage must be the kind's nowPlaying (a Stage.Start not yet finished or cancelled). It stops
+        // playing and becomes lastPlayed; won (the finish record's IsWin), it becomes maxFinished (and lifetimeMaxFinished)
+        // if past them, its StageHistoryRow (key stageId; star1-3) keeps the stars reached, and its reward (the first-win
+        // one while it was never finished, else the repeat one) is given with a STAGE_REWARD receipt naming the stage
+        // (what 002's MailModule.PopStageRewards reads).
+        public void FinishStage(string stageType, string stageId, bool won, List<bool> stars)
+        {
+            ServerDocument.Row stage = Document.Find(StageTypeId, stageType);
+            if (stage == null || (string)stage.Fields[0] != stageId)
+            {
+                throw new GameLogicException("STAGE_NOT_PLAYING " + stageType + " " + stageId);
+            }
+            List<string> ids = stageIds[stageType];
+            string maxFinished = (string)stage.Fields[2];
+            string lifetimeMaxFinished = (string)stage.Fields[5];
+            bool firstWin = maxFinished == null || ids.IndexOf(maxFinished) < ids.IndexOf(stageId);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (won && firstWin)
+            {
+                maxFinished = stageId;
+            }
+            if (won && (lifetimeMaxFinished == null || ids.IndexOf(lifetimeMaxFinished) < ids.IndexOf(stageId)))
+            {
+                lifetimeMaxFinished = stageId;
+            }
+            Document.Update(stage, null, stageId, maxFinished, stage.Fields[3], now, lifetimeMaxFinished);
+            if (!won)
+            {
+                return;
+            }
+            ServerDocument.Row history = Document.Find(StageHistoryTypeId, stageId);
+            if (history == null)
+            {
+                Document.Add(StageHistoryTypeId, stageId, stars[0], stars[1], stars[2]);
+            }
+            else
+            {
+                Document.Update(history, (bool)history.Fields[0] || stars[0], (bool)history.Fields[1] || stars[1], (bool)history.Fields[2] || stars[2]);
+            }
+            List<string[]>[] rewards;
+            if (!stageRewards.TryGetValue(stageId, out rewards))
+            {
+                return;
+            }
+            List<string[]> reward = firstWin ? rewards[0] : rewards[1];
+            foreach (string[] item in reward)
+            {
+                if (item[0] == "money")
+                {
+                    GiveMoney(new List<string[]> { item });
+                    continue;
+                }
+                ServerDocument.Row card = Document.Find(CardTypeId, item[1]);
+                if (card == null)
+                {
+                    Document.Add(CardTypeId, item[1], 1, int.Parse(item[2]) - 1, now, now);
+                }
+                else
+                {
+                    Document.Update(card, card.Fields[0], (int)card.Fields[1] + int.Parse(item[2]), card.Fields[2], now);
+                }
+            }
+            string templateMsg = new JObject { ["TemplateKey"] = "STAGE_REWARD", ["TemplateArgs"] = new JObject { ["stageId"] = stageId } }.ToString(Formatting.None);
+            Document.Add(ReceiptTypeId, null, templateMsg, new JObject { ["Data"] = JArray.FromObject(reward) }.ToString(Formatting.None), now, now + 86400);
+        }
+
+        // Stage.Cancel (a drawn duel): the kind's stage playing stops and becomes lastPlayed; nothing is finished.
+        public void CancelStage(string stageType)
+        {
+            ServerDocument.Row stage = Document.Find(StageTypeId, stageType);
+            if (stage == null || stage.Fields[0] == null)
+            {
+                throw new GameLogicException("STAGE_NOT_PLAYING " + stageType);
+            }
+            Document.Update(stage, null, stage.Fields[0], stage.Fields[2], stage.Fields[3], DateTimeOffset.UtcNow.ToUnixTimeSeconds(), stage.Fields[5]);
+        }
     }
 }
