@@ -158,6 +158,12 @@ namespace GameServer
                 case "Stage.Cancel":
                     User.CancelStage(arg.Value<string>("stageType"));
                     break;
+                case "EventStage.Finish":
+                    User.FinishEventStage(arg.Value<string>("stageId"), arg["finishRecord"].Value<bool>("IsWin"));
+                    break;
+                case "EventStage.Cancel":
+                    User.CancelEventStage();
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

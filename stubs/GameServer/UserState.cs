@@ -686,8 +686,8 @@ namespace GameServer
         public const int StageHistoryTypeId = 2100000136;
         private readonly Dictionary<string, List<string[]>[]> stageRewards = new Dictionary<string, List<string[]>[]>();
 
-        // A stage's rewards as its data row names them (FirstWinReward, RepeatWinReward), rows as the parcel keeps them
-        // (["money", moneyType, amount], ["card", name, count]).
+        // A stage's rewards (campaign or event stage) as its data row names them (FirstWinReward, RepeatWinReward), rows as
+        // the parcel keeps them (["money", moneyType, amount], ["card", name, count]).
         public void SetStageRewards(string stageId, List<string[]> firstWin, List<string[]> repeatWin)
         {
             stageRewards[stageId] = new[] { firstWin, repeatWin };
@@ -732,6 +732,13 @@ namespace GameServer
             {
                 Document.Update(history, (bool)history.Fields[0] || stars[0], (bool)history.Fields[1] || stars[1], (bool)history.Fields[2] || stars[2]);
             }
+            GiveStageReward(stageId, firstWin, "stageId", now);
+        }
+
+        // The stage's reward (SetStageRewards; the first-win one or the repeat one) to the user, with a STAGE_REWARD receipt
+        // naming the stage under argKey (what 002's MailModule.PopStageRewards/PopEventStageRewards read).
+        private void GiveStageReward(string stageId, bool firstWin, string argKey, long now)
+        {
             List<string[]>[] rewards;
             if (!stageRewards.TryGetValue(stageId, out rewards))
             {
@@ -755,7 +762,7 @@ namespace GameServer
                     Document.Update(card, card.Fields[0], (int)card.Fields[1] + int.Parse(item[2]), card.Fields[2], now);
                 }
             }
-            string templateMsg = new JObject { ["TemplateKey"] = "STAGE_REWARD", ["TemplateArgs"] = new JObject { ["stageId"] = stageId } }.ToString(Formatting.None);
+            string templateMsg = new JObject { ["TemplateKey"] = "STAGE_REWARD", ["TemplateArgs"] = new JObject { [argKey] = stageId } }.ToString(Formatting.None);
             Document.Add(ReceiptTypeId, null, templateMsg, new JObject { ["Data"] = JArray.FromObject(reward) }.ToString(Formatting.None), now, now + 86400);
         }
 
@@ -768,6 +775,39 @@ namespace GameServer
                 throw new GameLogicException("STAGE_NOT_PLAYING " + stageType);
             }
             Document.Update(stage, null, stage.Fields[0], stage.Fields[2], stage.Fields[3], DateTimeOffset.UtcNow.ToUnixTimeSeconds(), stage.Fields[5]);
+        }
+
+        // EventStage.Finish: the stage must be PlayingEventStage's nowPlaying (an EventStage.Start not yet finished or
+        // cancelled), which stops; won (the finish record's IsWin), the stage's record counts one more clear today and in
+        // total, and its reward (the first-win one while it was never cleared) is given as Stage.Finish gives it, the
+        // receipt naming it as eventStageId. The stars are not kept (no table of the user document holds them).
+        public void FinishEventStage(string stageId, bool won)
+        {
+            ServerDocument.Row playing = Document.Find(PlayingEventStageTypeId, "");
+            if (playing == null || (string)playing.Fields[0] != stageId)
+            {
+                throw new GameLogicException("EVENT_STAGE_NOT_PLAYING " + stageId);
+            }
+            Document.Update(playing, null, false);
+            if (!won)
+            {
+                return;
+            }
+            ServerDocument.Row record = Document.Find(EventStageRecordTypeId, stageId);
+            int totalProgress = (int)record.Fields[4];
+            Document.Update(record, record.Fields[0], (int)record.Fields[1] + 1, record.Fields[2], record.Fields[3], totalProgress + 1);
+            GiveStageReward(stageId, totalProgress == 0, "eventStageId", DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
+
+        // EventStage.Cancel (a drawn duel): the event stage playing stops; nothing is cleared.
+        public void CancelEventStage()
+        {
+            ServerDocument.Row playing = Document.Find(PlayingEventStageTypeId, "");
+            if (playing == null || playing.Fields[0] == null)
+            {
+                throw new GameLogicException("EVENT_STAGE_NOT_PLAYING");
+            }
+            Document.Update(playing, null, false);
         }
     }
 }
