@@ -61,10 +61,10 @@ namespace Tests.Screens
 			return gold;
 		}
 
-		// Starts the stage's duel (start, as its screen does), the opponent gives up and the end presentation's result is sent;
-		// then the duel module's Finish is called again finishes - 1 times. Returns whether the duel ended won, each later
+		// Starts the stage's duel (start, as its screen does), the opponent (or, conceding, the player) gives up and the end
+		// presentation's result is sent; then the duel module's Finish is called again finishes - 1 times. Returns whether the duel ended won, each later
 		// finish's result, and what check reads of the user afterwards.
-		private static List<bool?> Play(UserState user, DuelType type, Action start, int finishes, Func<bool> check, out ServerDataModule data, params IModule[] modules)
+		private static List<bool?> Play(UserState user, DuelType type, Action start, int finishes, bool concede, Func<bool> check, out ServerDataModule data, params IModule[] modules)
 		{
 			var server = new ServerDataModule();
 			data = server;
@@ -84,9 +84,9 @@ namespace Tests.Screens
 				var main = new DuelSceneMainModule();
 				GameSystem.RegisterModule(main);
 				main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
-				module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
+				module.AddDuelAction(new DuelActionGiveUpDuel(concede ? module.Duel.MyPlayerNo : module.Duel.MyPlayerNo.GetOppositePlayerNo()));
 				// the duel's end presentation (ShowDuelResultShot) sends the result; reported, the duel ends for the result scene
-				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
+				new ShowDuelResultMessage { Result = concede ? PVPResult.Concede : PVPResult.Win }.Dispatch();
 				net.PumpUntil(() => listener.End != null);
 				results.Add(listener.End.IsWin);
 				for (int i = 1; i < finishes; i++)
@@ -101,7 +101,7 @@ namespace Tests.Screens
 			return results;
 		}
 
-		private static List<bool?> PlayCampaign(int finishes, out ServerDataModule data, out int gold)
+		private static List<bool?> PlayCampaign(int finishes, bool concede, out ServerDataModule data, out int gold)
 		{
 			LoadData();
 			var stage = DB.CampaignStageDataManager.GetStageDataByID(100000);
@@ -109,21 +109,29 @@ namespace Tests.Screens
 			user.AddStages("story", DB.CampaignStageDataManager.stageDataTable.Keys.OrderBy(id => id).Select(id => id.ToString()).ToList());
 			gold = FirstWinGold(user, stage);
 			var maxFinished = new StoryHistoryModule.GetMaxFinishedQuery(DuelType.CampaignStage);
-			return Play(user, DuelType.CampaignStage, () => DuelFactory.CreateDuel(stage), finishes,
+			return Play(user, DuelType.CampaignStage, () => DuelFactory.CreateDuel(stage), finishes, concede,
 				() => maxFinished.Query() && maxFinished.LastID == 100000, out data, new StoryModule(), new StoryHistoryModule());
 		}
 
 		[Fact]
 		public void AWonStageIsRecordedAsFinishedAndGivesItsReward()
 		{
-			Assert.Equal(new bool?[] { true, true }, PlayCampaign(1, out ServerDataModule data, out int gold));
+			Assert.Equal(new bool?[] { true, true }, PlayCampaign(1, false, out ServerDataModule data, out int gold));
 			Assert.Equal(gold, data.User.Money.ReadByKey(MoneyType.Gold).free);
 		}
 
 		[Fact]
 		public void AFinishWithoutAStartPlayingTheStageReachesTheFailedCallback()
 		{
-			Assert.Equal(new bool?[] { true, false, true }, PlayCampaign(2, out _, out _));
+			Assert.Equal(new bool?[] { true, false, true }, PlayCampaign(2, false, out _, out _));
+		}
+
+		// Conceded, the duel module cancels the stage (Stage.Cancel): the duel ends lost and the stage stays unfinished, no longer playing.
+		[Fact]
+		public void AConcededStageIsCancelledAndNotFinished()
+		{
+			Assert.Equal(new bool?[] { false, false }, PlayCampaign(1, true, out ServerDataModule data, out _));
+			Assert.Null(data.User.Stage.ReadByKey(EnumImpl<StageType>.FromRawValue("story")).nowPlaying);
 		}
 
 		// An event stage's duel module (EventModeDuelModule) reports through EventModeModule.Finish (EventStage.Finish): the
@@ -136,7 +144,7 @@ namespace Tests.Screens
 			var user = new UserState(7, "tester", 3);
 			user.AddEventStage("400001", stage.MaxClearCount, 0);
 			int gold = FirstWinGold(user, stage);
-			Assert.Equal(new bool?[] { true, true }, Play(user, DuelType.OriginalStory, () => DuelFactory.CreateDuel(stage, false), 1,
+			Assert.Equal(new bool?[] { true, true }, Play(user, DuelType.OriginalStory, () => DuelFactory.CreateDuel(stage, false), 1, false,
 				() => new EventModeModule.IsCleaerQuery { StageId = 400001 }.Query(), out ServerDataModule data, new EventModeModule()));
 			Assert.Equal(gold, data.User.Money.ReadByKey(MoneyType.Gold).free);
 		}
