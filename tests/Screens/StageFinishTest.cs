@@ -20,18 +20,19 @@ using DuelType = EvtaRel.Duel.DuelType;
 
 namespace Tests.Screens
 {
-	// A campaign stage's duel ends: on the end presentation's ShowDuelResultMessage the duel scene (DuelSceneMainModule) has
-	// the stage's duel module (DuelFactory.CreateDuelModules: StoryDuelModule) report it by Finish(result), then sends the
-	// DuelEndMessage that leads to the result scene. StoryModule.Finish asks the server's Stage.Finish with the duel's finish record; won, the stage
-	// becomes the user's max finished one (StoryHistoryModule) and its first-win reward comes in. A finish without a
-	// start playing that stage (here the same stage finished again) is refused and reaches the failed callback.
+	// A stage's duel ends: on the end presentation's ShowDuelResultMessage the duel scene (DuelSceneMainModule) has the
+	// stage's duel module (DuelFactory.CreateDuelModules) report the result by Finish, then sends the DuelEndMessage on
+	// which DuelSceneEndModule switches to the result scene with the stage's rewards (the receipts RewardModule pops).
+	// A campaign stage (StoryDuelModule -> StoryModule.Finish -> Stage.Finish): won, it becomes the user's max finished
+	// stage (StoryHistoryModule) and its first-win reward comes in; conceded, it is cancelled (Stage.Cancel); a finish
+	// without a start playing that stage (here the same stage finished again) is refused and reaches the failed callback.
 	[Collection("Engine")]
 	public class StageFinishTest
 	{
 		private class SwitchListener : Module
 		{
 			public MVStateModule.SwitchToDuel Got;
-			public DuelSceneEndModule.DuelEndMessage End;
+			public MVStateModule.SwitchToDuelResult Result;
 
 			[Handler]
 			private void On(MVStateModule.SwitchToDuel msg)
@@ -40,9 +41,9 @@ namespace Tests.Screens
 			}
 
 			[Handler]
-			private void On(DuelSceneEndModule.DuelEndMessage msg)
+			private void On(MVStateModule.SwitchToDuelResult msg)
 			{
-				End = msg;
+				Result = msg;
 			}
 		}
 
@@ -62,15 +63,15 @@ namespace Tests.Screens
 		}
 
 		// Starts the stage's duel (start, as its screen does), the opponent (or, conceding, the player) gives up and the end
-		// presentation's result is sent; then the duel module's Finish is called again finishes - 1 times. Returns whether the duel ended won, each later
-		// finish's result, and what check reads of the user afterwards.
-		private static List<bool?> Play(UserState user, DuelType type, Action start, int finishes, bool concede, Func<bool> check, out ServerDataModule data, params IModule[] modules)
+		// presentation's result is sent; then the duel module's Finish is called again finishes - 1 times. Returns whether the
+		// result scene shows a win, each later finish's result and the checks of the user afterwards; rewards: the result's.
+		private static List<bool?> Play(UserState user, DuelType type, Action start, int finishes, bool concede, Func<ServerDataModule, bool>[] checks, out List<string> rewards, params IModule[] modules)
 		{
 			var server = new ServerDataModule();
-			data = server;
 			var listener = new SwitchListener();
 			var results = new List<bool?>();
-			using (var net = new Connected(user, new IModule[] { server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), listener }.Concat(modules).ToArray()))
+			var common = new IModule[] { server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener };
+			using (var net = new Connected(user, common.Concat(modules).ToArray()))
 			{
 				net.PumpUntil(() => server.User != null);
 				start();
@@ -85,10 +86,9 @@ namespace Tests.Screens
 				GameSystem.RegisterModule(main);
 				main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
 				module.AddDuelAction(new DuelActionGiveUpDuel(concede ? module.Duel.MyPlayerNo : module.Duel.MyPlayerNo.GetOppositePlayerNo()));
-				// the duel's end presentation (ShowDuelResultShot) sends the result; reported, the duel ends for the result scene
 				new ShowDuelResultMessage { Result = concede ? PVPResult.Concede : PVPResult.Win }.Dispatch();
-				net.PumpUntil(() => listener.End != null);
-				results.Add(listener.End.IsWin);
+				net.PumpUntil(() => listener.Result != null);
+				results.Add(listener.Result.IsWin);
 				for (int i = 1; i < finishes; i++)
 				{
 					bool? done = null;
@@ -96,46 +96,51 @@ namespace Tests.Screens
 					net.PumpUntil(() => done != null);
 					results.Add(done);
 				}
-				results.Add(check());
+				results.AddRange(checks.Select(check => (bool?)check(server)));
 			}
+			rewards = listener.Result.RewardResult.Rewards.SelectMany(r => r).Select(r => r.ProductName + " " + r.Count).ToList();
 			return results;
 		}
 
-		private static List<bool?> PlayCampaign(int finishes, bool concede, out ServerDataModule data, out int gold)
+		// checks: the stage is the max finished one, the gold came in, the stage is no longer playing
+		private static List<bool?> PlayCampaign(int finishes, bool concede, out List<string> rewards, out int gold)
 		{
 			LoadData();
 			var stage = DB.CampaignStageDataManager.GetStageDataByID(100000);
 			var user = new UserState(7, "tester", 3);
 			user.AddStages("story", DB.CampaignStageDataManager.stageDataTable.Keys.OrderBy(id => id).Select(id => id.ToString()).ToList());
-			gold = FirstWinGold(user, stage);
+			int given = gold = FirstWinGold(user, stage);
 			var maxFinished = new StoryHistoryModule.GetMaxFinishedQuery(DuelType.CampaignStage);
-			return Play(user, DuelType.CampaignStage, () => DuelFactory.CreateDuel(stage), finishes, concede,
-				() => maxFinished.Query() && maxFinished.LastID == 100000, out data, new StoryModule(), new StoryHistoryModule());
+			return Play(user, DuelType.CampaignStage, () => DuelFactory.CreateDuel(stage), finishes, concede, new Func<ServerDataModule, bool>[]
+			{
+				data => maxFinished.Query() && maxFinished.LastID == 100000,
+				data => data.User.Money.ReadByKey(MoneyType.Gold)?.free == given,
+				data => data.User.Stage.ReadByKey(EnumImpl<StageType>.FromRawValue("story")).nowPlaying == null,
+			}, out rewards, new StoryModule(), new StoryHistoryModule());
 		}
 
 		[Fact]
 		public void AWonStageIsRecordedAsFinishedAndGivesItsReward()
 		{
-			Assert.Equal(new bool?[] { true, true }, PlayCampaign(1, false, out ServerDataModule data, out int gold));
-			Assert.Equal(gold, data.User.Money.ReadByKey(MoneyType.Gold).free);
+			Assert.Equal(new bool?[] { true, true, true, true }, PlayCampaign(1, false, out List<string> rewards, out int gold));
+			Assert.Equal(new[] { "Gold " + gold }, rewards);
 		}
 
 		[Fact]
 		public void AFinishWithoutAStartPlayingTheStageReachesTheFailedCallback()
 		{
-			Assert.Equal(new bool?[] { true, false, true }, PlayCampaign(2, false, out _, out _));
+			Assert.Equal(new bool?[] { true, false, true, true, true }, PlayCampaign(2, false, out _, out _));
 		}
 
-		// Conceded, the duel module cancels the stage (Stage.Cancel): the duel ends lost and the stage stays unfinished, no longer playing.
 		[Fact]
 		public void AConcededStageIsCancelledAndNotFinished()
 		{
-			Assert.Equal(new bool?[] { false, false }, PlayCampaign(1, true, out ServerDataModule data, out _));
-			Assert.Null(data.User.Stage.ReadByKey(EnumImpl<StageType>.FromRawValue("story")).nowPlaying);
+			Assert.Equal(new bool?[] { false, false, false, true }, PlayCampaign(1, true, out List<string> rewards, out _));
+			Assert.Empty(rewards);
 		}
 
 		// An event stage's duel module (EventModeDuelModule) reports through EventModeModule.Finish (EventStage.Finish): the
-		// stage counts a clear (EventModeModule.IsCleaerQuery) and gives its reward.
+		// stage counts a clear (EventModeModule.IsCleaerQuery) and gives its reward (the receipt under eventStageId).
 		[Fact]
 		public void AWonEventStageCountsAClearAndGivesItsReward()
 		{
@@ -145,8 +150,9 @@ namespace Tests.Screens
 			user.AddEventStage("400001", stage.MaxClearCount, 0);
 			int gold = FirstWinGold(user, stage);
 			Assert.Equal(new bool?[] { true, true }, Play(user, DuelType.OriginalStory, () => DuelFactory.CreateDuel(stage, false), 1, false,
-				() => new EventModeModule.IsCleaerQuery { StageId = 400001 }.Query(), out ServerDataModule data, new EventModeModule()));
-			Assert.Equal(gold, data.User.Money.ReadByKey(MoneyType.Gold).free);
+				new Func<ServerDataModule, bool>[] { data => new EventModeModule.IsCleaerQuery { StageId = 400001 }.Query() },
+				out List<string> rewards, new EventModeModule()));
+			Assert.Equal(new[] { "Gold " + gold }, rewards);
 		}
 	}
 }
