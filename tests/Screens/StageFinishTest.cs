@@ -54,12 +54,13 @@ namespace Tests.Screens
 			DB.PostAssetBundleInit();
 		}
 
-		// The stage's first-win gold, as the server gives it
-		private static int FirstWinGold(UserState user, StageDataBase stage)
+		// The stage's first-win reward row's gold and card, as the server gives them; returns them as the result shows them
+		private static string[] FirstWinReward(UserState user, StageDataBase stage)
 		{
-			int gold = DB.RewardDataRepository.GetRewardData(stage.FirstWinReward).RewardGold;
-			user.SetStageRewards(stage.ID.ToString(), new List<string[]> { new[] { "money", "Gold", gold.ToString() } }, new List<string[]>());
-			return gold;
+			var reward = DB.RewardDataRepository.GetRewardData(stage.FirstWinReward);
+			user.SetStageRewards(stage.ID.ToString(), new List<string[]> { new[] { "money", "Gold", reward.RewardGold.ToString() },
+				new[] { "card", reward.BasicRewardName1, reward.BasicRewardCount1.ToString() } }, new List<string[]>());
+			return new[] { "Gold " + reward.RewardGold, reward.BasicRewardName1 + " " + reward.BasicRewardCount1 };
 		}
 
 		// Starts the stage's duel (start, as its screen does), the opponent (or, conceding, the player) gives up and the end
@@ -102,19 +103,20 @@ namespace Tests.Screens
 			return results;
 		}
 
-		// checks: the stage is the max finished one, the gold came in, the stage is no longer playing
-		private static List<bool?> PlayCampaign(int finishes, bool concede, out List<string> rewards, out int gold)
+		// checks: the stage is the max finished one, the reward's gold and card came in, the stage is no longer playing
+		private static List<bool?> PlayCampaign(int finishes, bool concede, out List<string> rewards, out string[] reward)
 		{
 			LoadData();
 			var stage = DB.CampaignStageDataManager.GetStageDataByID(100000);
 			var user = new UserState(7, "tester", 3);
 			user.AddStages("story", DB.CampaignStageDataManager.stageDataTable.Keys.OrderBy(id => id).Select(id => id.ToString()).ToList());
-			int given = gold = FirstWinGold(user, stage);
+			string[] given = reward = FirstWinReward(user, stage);
 			var maxFinished = new StoryHistoryModule.GetMaxFinishedQuery(DuelType.CampaignStage);
 			return Play(user, DuelType.CampaignStage, () => DuelFactory.CreateDuel(stage), finishes, concede, new Func<ServerDataModule, bool>[]
 			{
 				data => maxFinished.Query() && maxFinished.LastID == 100000,
-				data => data.User.Money.ReadByKey(MoneyType.Gold)?.free == given,
+				data => "Gold " + data.User.Money.ReadByKey(MoneyType.Gold)?.free == given[0]
+					&& data.User.Card.ReadByKey(CardName.FromRawValue(given[1].Split(' ')[0])) != null,
 				data => data.User.Stage.ReadByKey(EnumImpl<StageType>.FromRawValue("story")).nowPlaying == null,
 			}, out rewards, new StoryModule(), new StoryHistoryModule());
 		}
@@ -122,8 +124,8 @@ namespace Tests.Screens
 		[Fact]
 		public void AWonStageIsRecordedAsFinishedAndGivesItsReward()
 		{
-			Assert.Equal(new bool?[] { true, true, true, true }, PlayCampaign(1, false, out List<string> rewards, out int gold));
-			Assert.Equal(new[] { "Gold " + gold }, rewards);
+			Assert.Equal(new bool?[] { true, true, true, true }, PlayCampaign(1, false, out List<string> rewards, out string[] reward));
+			Assert.Equal(reward, rewards);
 		}
 
 		[Fact]
@@ -148,11 +150,11 @@ namespace Tests.Screens
 			var stage = DB.EventModeDataRepository.GetStageData(400001);
 			var user = new UserState(7, "tester", 3);
 			user.AddEventStage("400001", stage.MaxClearCount, 0);
-			int gold = FirstWinGold(user, stage);
+			string[] reward = FirstWinReward(user, stage);
 			Assert.Equal(new bool?[] { true, true }, Play(user, DuelType.OriginalStory, () => DuelFactory.CreateDuel(stage, false), 1, false,
 				new Func<ServerDataModule, bool>[] { data => new EventModeModule.IsCleaerQuery { StageId = 400001 }.Query() },
 				out List<string> rewards, new EventModeModule()));
-			Assert.Equal(new[] { "Gold " + gold }, rewards);
+			Assert.Equal(reward, rewards);
 		}
 	}
 }
