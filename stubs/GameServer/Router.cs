@@ -260,6 +260,18 @@ namespace GameServer
                     ret["userId"] = User.UserId;
                     ret["userName"] = arg.Value<string>("name");
                     break;
+                case "Stage.Finish":
+                    User.FinishStage(arg.Value<string>("stageType"), arg.Value<string>("stageId"), arg["finishRecord"].Value<bool>("IsWin"), arg["stars"].ToObject<List<bool>>());
+                    break;
+                case "Stage.Cancel":
+                    User.CancelStage(arg.Value<string>("stageType"));
+                    break;
+                case "EventStage.Finish":
+                    User.FinishEventStage(arg.Value<string>("stageId"), arg["finishRecord"].Value<bool>("IsWin"));
+                    break;
+                case "EventStage.Cancel":
+                    User.CancelEventStage();
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1332,5 +1332,132 @@ namespace GameServer
                 World.Users[userName] = this;
             }
         }
+
+        public const int StageHistoryTypeId = 2100000136;
+        private readonly Dictionary<string, List<string[]>[]> stageRewards = new Dictionary<string, List<string[]>[]>();
+
+        // A stage's rewards (campaign or event stage) as its data row names them (FirstWinReward, RepeatWinReward), rows as
+        // the parcel keeps them (["money", moneyType, amount], ["card", name, count]).
+        public void SetStageRewards(string stageId, List<string[]> firstWin, List<string[]> repeatWin)
+        {
+            stageRewards[stageId] = new[] { firstWin, repeatWin };
+        }
+
+        // Stage.Finish: the stage must be the kind's nowPlaying (a Stage.Start not yet finished or cancelled). It stops
+        // playing and becomes lastPlayed; won (the finish record's IsWin), it becomes maxFinished (and lifetimeMaxFinished)
+        // if past them, its StageHistoryRow (key stageId; star1-3) keeps the stars reached, and its reward (the first-win
+        // one while it was never finished, else the repeat one) is given with a STAGE_REWARD receipt naming the stage
+        // (what 002's MailModule.PopStageRewards reads).
+        public void FinishStage(string stageType, string stageId, bool won, List<bool> stars)
+        {
+            ServerDocument.Row stage = Document.Find(StageTypeId, stageType);
+            if (stage == null || (string)stage.Fields[0] != stageId)
+            {
+                throw new GameLogicException("STAGE_NOT_PLAYING " + stageType + " " + stageId);
+            }
+            List<string> ids = stageIds[stageType];
+            string maxFinished = (string)stage.Fields[2];
+            string lifetimeMaxFinished = (string)stage.Fields[5];
+            bool firstWin = maxFinished == null || ids.IndexOf(maxFinished) < ids.IndexOf(stageId);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (won && firstWin)
+            {
+                maxFinished = stageId;
+            }
+            if (won && (lifetimeMaxFinished == null || ids.IndexOf(lifetimeMaxFinished) < ids.IndexOf(stageId)))
+            {
+                lifetimeMaxFinished = stageId;
+            }
+            Document.Update(stage, null, stageId, maxFinished, stage.Fields[3], now, lifetimeMaxFinished);
+            if (!won)
+            {
+                return;
+            }
+            ServerDocument.Row history = Document.Find(StageHistoryTypeId, stageId);
+            if (history == null)
+            {
+                Document.Add(StageHistoryTypeId, stageId, stars[0], stars[1], stars[2]);
+            }
+            else
+            {
+                Document.Update(history, (bool)history.Fields[0] || stars[0], (bool)history.Fields[1] || stars[1], (bool)history.Fields[2] || stars[2]);
+            }
+            GiveStageReward(stageId, firstWin, "stageId", now);
+        }
+
+        // The stage's reward (SetStageRewards; the first-win one or the repeat one) to the user, with a STAGE_REWARD receipt
+        // naming the stage under argKey (what 002's MailModule.PopStageRewards/PopEventStageRewards read).
+        private void GiveStageReward(string stageId, bool firstWin, string argKey, long now)
+        {
+            List<string[]>[] rewards;
+            if (!stageRewards.TryGetValue(stageId, out rewards))
+            {
+                return;
+            }
+            List<string[]> reward = firstWin ? rewards[0] : rewards[1];
+            foreach (string[] item in reward)
+            {
+                if (item[0] == "money")
+                {
+                    GiveMoney(new List<string[]> { item });
+                    continue;
+                }
+                ServerDocument.Row card = Document.Find(CardTypeId, item[1]);
+                if (card == null)
+                {
+                    Document.Add(CardTypeId, item[1], 1, int.Parse(item[2]) - 1, now, now);
+                }
+                else
+                {
+                    Document.Update(card, card.Fields[0], (int)card.Fields[1] + int.Parse(item[2]), card.Fields[2], now);
+                }
+            }
+            string templateMsg = new JObject { ["TemplateKey"] = "STAGE_REWARD", ["TemplateArgs"] = new JObject { [argKey] = stageId } }.ToString(Formatting.None);
+            Document.Add(ReceiptTypeId, null, templateMsg, new JObject { ["Data"] = JArray.FromObject(reward) }.ToString(Formatting.None), now, now + 86400);
+        }
+
+        // Stage.Cancel (a drawn duel): the kind's stage playing stops and becomes lastPlayed; nothing is finished.
+        public void CancelStage(string stageType)
+        {
+            ServerDocument.Row stage = Document.Find(StageTypeId, stageType);
+            if (stage == null || stage.Fields[0] == null)
+            {
+                throw new GameLogicException("STAGE_NOT_PLAYING " + stageType);
+            }
+            Document.Update(stage, null, stage.Fields[0], stage.Fields[2], stage.Fields[3], DateTimeOffset.UtcNow.ToUnixTimeSeconds(), stage.Fields[5]);
+        }
+
+        // EventStage.Finish: the stage must be PlayingEventStage's nowPlaying (an EventStage.Start not yet finished or
+        // cancelled), which stops; won (the finish record's IsWin), the stage's record counts one more clear today and in
+        // total, and its reward (the first-win one while it was never cleared) is given as Stage.Finish gives it, the
+        // receipt naming it as eventStageId. The stars are not kept (no table of the user document holds them).
+        public void FinishEventStage(string stageId, bool won)
+        {
+            ServerDocument.Row playing = Document.Find(PlayingEventStageTypeId, "");
+            if (playing == null || (string)playing.Fields[0] != stageId)
+            {
+                throw new GameLogicException("EVENT_STAGE_NOT_PLAYING " + stageId);
+            }
+            Document.Update(playing, null, false);
+            if (!won)
+            {
+                return;
+            }
+            ServerDocument.Row record = Document.Find(EventStageRecordTypeId, stageId);
+            int totalProgress = (int)record.Fields[4];
+            Document.Update(record, record.Fields[0], (int)record.Fields[1] + 1, record.Fields[2], record.Fields[3], totalProgress + 1);
+            GiveStageReward(stageId, totalProgress == 0, "eventStageId", DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
+
+        // EventStage.Cancel (a drawn duel): the event stage playing stops; nothing is cleared.
+        public void CancelEventStage()
+        {
+            ServerDocument.Row playing = Document.Find(PlayingEventStageTypeId, "");
+            if (playing == null || playing.Fields[0] == null)
+            {
+                throw new GameLogicException("EVENT_STAGE_NOT_PLAYING");
+            }
+            Document.Update(playing, null, false);
+        }
     }
 }
