@@ -249,6 +249,24 @@ namespace GameServer
                 case "Elimination.Finish":
                     User.FinishElimination(arg.Value<int>("result"));
                     break;
+                case "Testing.AddMoney":
+                    User.AddMoney(arg.Value<string>("moneyType"), arg.Value<int>("amount"));
+                    break;
+                case "Testing.ConsumeMoney":
+                    User.ConsumeMoney(arg.Value<string>("moneyType"), arg.Value<int>("amount"));
+                    break;
+                case "TestingCard.AddMany":
+                    User.AddCards(arg["cardNames"].ToObject<List<string>>(), arg.Value<int>("count"));
+                    break;
+                case "Testing.SetStoryProgress":
+                    User.SetStoryProgress(arg.Value<string>("stageType"), arg.Value<string>("stageId"));
+                    break;
+                case "Testing.AddExp":
+                    User.AddExp(arg.Value<int>("amount"));
+                    break;
+                case "Testing.EnforceSetLevelAndExp":
+                    User.SetLevelAndExp(arg.Value<int>("level"), arg.Value<int>("exp"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1303,5 +1303,96 @@ namespace GameServer
             return new JObject { ["rankingName"] = record.Key, ["count"] = (int)f[0], ["win"] = (int)f[1], ["lose"] = (int)f[2], ["concede"] = (int)f[3], ["recentMatchUserIds"] = JArray.Parse((string)f[4]),
                 ["tier"] = (string)f[5], ["tierScore"] = (int)f[6], ["rewarded"] = (bool)f[7], ["finalRank"] = (int?)f[8], ["lastDate"] = (long)f[9], ["promoteRewardTier"] = (string)f[10] };
         }
+
+        private readonly Dictionary<int, int> requiredExps = new Dictionary<int, int>();
+
+        // The exp a level needs to reach the next, as the game's level table (Data/UserLevelExpData) gives it.
+        public void SetRequiredExp(int level, int requiredExp)
+        {
+            requiredExps[level] = requiredExp;
+        }
+
+        // Testing.AddMoney: the amount comes in as free money.
+        public void AddMoney(string moneyType, int amount)
+        {
+            GiveMoney(new List<string[]> { new[] { "money", moneyType, amount.ToString() } });
+        }
+
+        // Testing.ConsumeMoney: the amount is taken, free money first, then cash; more than the user has is refused.
+        public void ConsumeMoney(string moneyType, int amount)
+        {
+            ServerDocument.Row money = Document.Find(MoneyTypeId, moneyType);
+            int free = money == null ? 0 : (int)money.Fields[0];
+            int cash = money == null ? 0 : (int)money.Fields[1];
+            if (free + cash < amount)
+            {
+                throw new GameLogicException("NOT_ENOUGH_MONEY " + moneyType);
+            }
+            int fromFree = Math.Min(free, amount);
+            SetMoney(moneyType, free - fromFree, cash - (amount - fromFree));
+        }
+
+        // TestingCard.AddMany: count copies of each card; a card not owned comes in at level 1, its other copies as extra.
+        public void AddCards(List<string> cardNames, int count)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            foreach (string cardName in cardNames)
+            {
+                ServerDocument.Row card = Document.Find(CardTypeId, cardName);
+                if (card == null)
+                {
+                    Document.Add(CardTypeId, cardName, 1, count - 1, now, now);
+                }
+                else
+                {
+                    Document.Update(card, card.Fields[0], (int)card.Fields[1] + count, card.Fields[2], now);
+                }
+            }
+        }
+
+        // Testing.SetStoryProgress: the kind's StageRow gets stageId as its last finished stage (maxFinished); its
+        // lifetimeMaxFinished keeps the highest stage ever finished.
+        public void SetStoryProgress(string stageType, string stageId)
+        {
+            ServerDocument.Row stage = Document.Find(StageTypeId, stageType);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            int id, lifetime;
+            if (stage == null)
+            {
+                Document.Add(StageTypeId, stageType, null, null, stageId, null, now, stageId);
+            }
+            else
+            {
+                bool higher = !int.TryParse((string)stage.Fields[5], out lifetime) || (int.TryParse(stageId, out id) && id > lifetime);
+                Document.Update(stage, stage.Fields[0], stage.Fields[1], stageId, stage.Fields[3], now, higher ? stageId : stage.Fields[5]);
+            }
+        }
+
+        // Testing.EnforceSetLevelAndExp: the user's level and exp (LevelAndExpRow, with the level's required exp; the account's level).
+        public void SetLevelAndExp(int level, int exp)
+        {
+            int required;
+            Document.Update(Document.Find(LevelAndExpTypeId, ""), level, exp, requiredExps.TryGetValue(level, out required) ? required : (int?)null);
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            object[] fields = (object[])account.Fields.Clone();
+            fields[6] = level;
+            Document.Update(account, fields);
+        }
+
+        // Testing.AddExp: the exp comes in; each time it reaches the level's required exp (SetRequiredExp) that exp is
+        // spent and the level goes up.
+        public void AddExp(int amount)
+        {
+            ServerDocument.Row row = Document.Find(LevelAndExpTypeId, "");
+            int level = (int)row.Fields[0];
+            int exp = (int)row.Fields[1] + amount;
+            int required;
+            while (requiredExps.TryGetValue(level, out required) && exp >= required)
+            {
+                exp -= required;
+                level++;
+            }
+            SetLevelAndExp(level, exp);
+        }
     }
 }

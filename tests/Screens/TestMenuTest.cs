@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using ClientMV;
+using ClientMV.UI.Modal;
+using EvtaRel;
+using EvtaRel.Duel;
+using GameServer;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+
+namespace Tests.Screens
+{
+	// The test menu (TestMenuPopup, opened by ModalModule.OpenTestMenu): its money, card, stage and level buttons call
+	// TestingModule (registered by name, as the scene's ModuleSetup does), which asks the server's Testing calls; the
+	// answer's patch changes the user document.
+	[Collection("Engine")]
+	public class TestMenuTest
+	{
+		private class Listener : Module
+		{
+			public ModalModule.OpenLevelUpPopupCall LevelUp;
+
+			[Handler]
+			private void OnLevelUp(ModalModule.OpenLevelUpPopupCall call)
+			{
+				LevelUp = call;
+			}
+		}
+
+		private static void Run(UserState user, Action<Connected, ServerDataModule, TestingModule> act)
+		{
+			var data = new ServerDataModule();
+			using (var net = new Connected(user, data, new UserLevelDataModule(), new Listener()))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				GameSystem.DynamicRegisterModule("StoryHistoryModule");
+				act(net, data, GameSystem.FindModule<TestingModule>());
+			}
+		}
+
+		private static UserState User()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.SetMoney("Gold", 100, 50);
+			return user;
+		}
+
+		// "+10000 Gold"
+		[Fact]
+		public void AddMoneyGivesFreeMoney()
+		{
+			Run(User(), (net, data, testing) =>
+			{
+				testing.AddMoney(MoneyType.Gold.ToString(), 10000);
+				net.PumpUntil(() => testing.Gold == 10150);
+				Assert.Equal(10100, data.User.Money.ReadByKey(MoneyType.Gold).free);
+			});
+		}
+
+		// "Money Amount" set below what the user has: the difference is consumed, free money first
+		[Fact]
+		public void ConsumeMoneyTakesFreeMoneyThenCash()
+		{
+			Run(User(), (net, data, testing) =>
+			{
+				testing.ConsumeMoney("Gold", 120);
+				net.PumpUntil(() => testing.Gold == 30);
+				Assert.Equal(0, data.User.Money.ReadByKey(MoneyType.Gold).free);
+			});
+		}
+
+		[Fact]
+		public void ConsumingMoreThanTheUserHasIsRefused()
+		{
+			Run(User(), (net, data, testing) =>
+			{
+				string refused = null;
+				UnityEngine.Application.LogCallback onLog = (text, trace, type) => refused = text.StartsWith("ConsumeMoneyAsync is Failed") ? text : refused;
+				UnityEngine.Application.logMessageReceived += onLog;
+				testing.ConsumeMoney("Gold", 151);
+				net.PumpUntil(() => refused != null);
+				UnityEngine.Application.logMessageReceived -= onLog;
+				Assert.Equal(150, testing.Gold);
+			});
+		}
+
+		// "Add Cards (By Rarity)" with amount 2: an owned card gets extra copies, a new one comes in at level 1
+		[Fact]
+		public void AddedCardsComeIntoTheCollection()
+		{
+			var user = User();
+			user.AddCard("Card_A", 3);
+			Run(user, (net, data, testing) =>
+			{
+				bool added = false;
+				testing.AddSortedCards(new List<string> { "Card_A", "Card_B" }, 2, () => added = true);
+				net.PumpUntil(() => added);
+				Assert.Equal(2, data.User.Card.ReadByKey(CardName.FromRawValue("Card_A")).extra);
+				Assert.Equal(3, data.User.Card.ReadByKey(CardName.FromRawValue("Card_A")).level);
+				Assert.Equal(1, data.User.Card.ReadByKey(CardName.FromRawValue("Card_B")).extra);
+			});
+		}
+
+		// "Campaign Stages" Clear: the campaign's last finished stage, as the story screens read it
+		[Fact]
+		public void ClearingCampaignStagesSetsTheLastFinishedStage()
+		{
+			Run(User(), (net, data, testing) =>
+			{
+				var finished = new StoryHistoryModule.GetMaxFinishedQuery(DuelType.CampaignStage);
+				testing.SetStoryProgress("story", 100002);
+				net.PumpUntil(() => finished.Query());
+				Assert.Equal(100002, finished.LastID);
+			});
+		}
+
+		// "+100 exp" past the level's required exp: the level goes up and the level-up popup shows the new level
+		[Fact]
+		public void AddedExpLevelsUpAndShowsTheLevelUpPopup()
+		{
+			var user = User();
+			user.SetRequiredExp(5, 60);
+			user.SetRequiredExp(6, 80);
+			Run(user, (net, data, testing) =>
+			{
+				var listener = GameSystem.FindModule<Listener>();
+				testing.AddUserExp(100);
+				net.PumpUntil(() => listener.LevelUp != null);
+				Assert.Equal(6, listener.LevelUp.Level);
+				Assert.Equal(40, GameSystem.FindModule<UserLevelDataModule>().Exp);
+			});
+		}
+
+		// "Set Level" below the current level
+		[Fact]
+		public void SetLevelSetsTheLevelWithNoExp()
+		{
+			Run(User(), (net, data, testing) =>
+			{
+				testing.SetUserLevel(3);
+				net.PumpUntil(() => data.User.LevelAndExp.TryRead().level == 3);
+				Assert.Equal(3, data.User.Account.TryRead().level);
+			});
+		}
+	}
+}
