@@ -5,6 +5,7 @@ using ClientMV.UI.Modal;
 using EvtaRel;
 using EvtaRel.Duel;
 using GameServer;
+using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
@@ -131,6 +132,21 @@ namespace Tests.Screens
 				net.PumpUntil(() => listener.LevelUp != null);
 				Assert.Equal(6, listener.LevelUp.Level);
 				Assert.Equal(40, GameSystem.FindModule<UserLevelDataModule>().Exp);
+			});
+		}
+
+		// "Add exp just before level up": the gap to the level's required exp in the level table (Data/UserLevelExpData: 100 at level 5), less one
+		[Fact]
+		public void ExpJustBeforeLevelUpStopsOneShortOfTheNextLevel()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			var user = User();
+			user.SetRequiredExp(5, 100);
+			Run(user, (net, data, testing) =>
+			{
+				testing.AddUserExpJustBeforeLevelUp();
+				net.PumpUntil(() => data.User.LevelAndExp.TryRead().exp == 99);
+				Assert.Equal(5, data.User.LevelAndExp.TryRead().level);
 			});
 		}
 
