@@ -249,6 +249,47 @@ namespace GameServer
                 case "Elimination.Finish":
                     User.FinishElimination(arg.Value<int>("result"));
                     break;
+                case "Guild.Create":
+                    ret.Merge(User.CreateGuild(arg.Value<string>("name"), arg.Value<string>("emblemName"), arg.Value<string>("location"), arg.Value<bool>("isPublic"), arg.Value<int>("minLimitLevel"), arg.Value<int>("maxLimitLevel")));
+                    break;
+                case "Guild.Search":
+                    ret.Merge(User.SearchGuilds(arg.Value<string>("keyword")));
+                    break;
+                case "Guild.SearchRecommended":
+                    ret.Merge(User.SearchRecommendedGuilds());
+                    break;
+                case "Guild.Sync":
+                    ret.Merge(User.SyncGuild(arg.Value<long>("memberVersion")));
+                    break;
+                case "Guild.SyncAccount":
+                    break; // the account's guild is kept in the user document itself: its patch is the answer
+                case "Guild.GetMemberStatusList":
+                    ret.Merge(User.GuildMemberStatusList());
+                    break;
+                case "Guild.CancelRequestJoin":
+                    User.CancelGuildJoinRequest();
+                    break;
+                case "Guild.RejectJoin":
+                    ret.Merge(User.RejectGuildJoin(arg.Value<string>("targetUserName")));
+                    break;
+                case "Guild.Kick":
+                    ret.Merge(User.KickGuildMember(arg.Value<string>("targetUserName")));
+                    break;
+                case "Guild.SetRank":
+                    ret.Merge(User.SetGuildRank(arg.Value<string>("targetUserName"), arg.Value<string>("newRank")));
+                    break;
+                case "Guild.SetNewLeader":
+                    ret.Merge(User.SetNewGuildLeader(arg.Value<string>("newLeaderName")));
+                    break;
+                case "Guild.Quit":
+                    User.QuitGuild();
+                    break;
+                case "Guild.Disband":
+                    User.DisbandGuild();
+                    break;
+                case "Guild.SetOption":
+                    ret.Merge(User.SetGuildOption(arg.Value<string>("emblemName"), arg.Value<string>("location"), arg.Value<bool>("isPublic"), arg.Value<int>("minLimitLevel"), arg.Value<int>("maxLimitLevel"), arg.Value<string>("notice")));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

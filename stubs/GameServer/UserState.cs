@@ -415,20 +415,21 @@ namespace GameServer
             throw new GameLogicException("NOT_GUILD_LEADER");
         }
 
-        // GuildResponse: info (GuildAccountRow), users (GuildMemberRow), requests (GuildJoinRequestRow), userCount
+        // GuildResponse: info (GuildAccountRow), users (GuildMemberRow: userId, rank), requests (GuildJoinRequestRow), userCount
         private static JObject GuildResponse(World.Guild guild)
         {
             var users = new JArray();
             foreach (UserState member in guild.Members)
             {
-                users.Add(new JObject { ["userId"] = member.UserId });
+                users.Add(new JObject { ["userId"] = member.UserId, ["rank"] = guild.Rank(member) });
             }
             var requests = new JArray();
             foreach (UserState request in guild.Requests)
             {
                 requests.Add(new JObject { ["userId"] = request.UserId });
             }
-            var info = new JObject { ["account"] = guild.Account, ["name"] = guild.Name, ["masterUserId"] = guild.Leader.UserId, ["guildMemberVersion"] = guild.MemberVersion };
+            var info = new JObject { ["account"] = guild.Account, ["name"] = guild.Name, ["masterUserId"] = guild.Leader.UserId, ["guildMemberVersion"] = guild.MemberVersion,
+                ["emblem"] = guild.Emblem, ["region"] = guild.Region, ["open"] = guild.Open, ["minLevel"] = guild.MinLevel, ["maxLevel"] = guild.MaxLevel, ["notice"] = guild.Notice };
             return new JObject { ["info"] = info, ["users"] = users, ["requests"] = requests, ["userCount"] = guild.Members.Count };
         }
 
@@ -1302,6 +1303,237 @@ namespace GameServer
             object[] f = record.Fields;
             return new JObject { ["rankingName"] = record.Key, ["count"] = (int)f[0], ["win"] = (int)f[1], ["lose"] = (int)f[2], ["concede"] = (int)f[3], ["recentMatchUserIds"] = JArray.Parse((string)f[4]),
                 ["tier"] = (string)f[5], ["tierScore"] = (int)f[6], ["rewarded"] = (bool)f[7], ["finalRank"] = (int?)f[8], ["lastDate"] = (long)f[9], ["promoteRewardTier"] = (string)f[10] };
+        }
+
+        // The guild screens (Guild.*). GuildCreationLevel and GuildCreationCost (gold) are the client's when no server
+        // constant gives them. Ranks in GuildRank's order; what a rank may do is what the screens offer it: CoLeader and
+        // Leader kick and set ranks below their own (the Leader any), Elder and up answer join requests, the Leader hands
+        // leadership (becoming CoLeader) and disbands, the others quit.
+        private const int GuildCreationLevel = 15;
+        private const int GuildCreationCost = 5000;
+        private static readonly string[] GuildRanks = { "Member", "Elder", "CoLeader", "Leader" };
+
+        // Guild.Create: by a user in no guild, of GuildCreationLevel, who pays GuildCreationCost gold (free first, then
+        // cash), under a name no guild has; the user's pending join request is dropped. The user leads the new guild.
+        public JObject CreateGuild(string name, string emblem, string location, bool isPublic, int minLevel, int maxLevel)
+        {
+            if ((bool)Document.Find(AccountTypeId, "").Fields[4] || (int)Document.Find(LevelAndExpTypeId, "").Fields[0] < GuildCreationLevel)
+            {
+                throw new GameLogicException("PERMISSION_DENIED");
+            }
+            if (World.Guilds.Values.Any(g => string.Equals(g.Name, name, StringComparison.OrdinalIgnoreCase)))
+            {
+                throw new GameLogicException("DUPLICATE_NAME " + name);
+            }
+            ServerDocument.Row gold = Document.Find(MoneyTypeId, "Gold");
+            int free = gold == null ? 0 : (int)gold.Fields[0];
+            int cash = gold == null ? 0 : (int)gold.Fields[1];
+            if (free + cash < GuildCreationCost)
+            {
+                throw new GameLogicException("NOT_ENOUGH_MONEY Gold");
+            }
+            SetMoney("Gold", Math.Max(free - GuildCreationCost, 0), cash - Math.Max(GuildCreationCost - free, 0));
+            foreach (World.Guild requested in World.Guilds.Values)
+            {
+                requested.Requests.Remove(this);
+            }
+            string account = "guild_" + UserId + "_" + ++World.GuildsCreated;
+            World.AddGuild(account, name, this);
+            World.Guild guild = World.Guilds[account];
+            SetGuildOption(guild, emblem, location, isPublic, minLevel, maxLevel, null);
+            return GuildReply(guild, 0);
+        }
+
+        // Guild.Search: the guilds whose name holds the keyword, with their members' caches.
+        public JObject SearchGuilds(string keyword)
+        {
+            var found = World.Guilds.Values.Where(g => g.Name.IndexOf(keyword, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+            return new JObject { ["response"] = new JArray(found.Select(GuildResponse)), ["userCaches"] = GuildCaches(found.SelectMany(g => g.Members)) };
+        }
+
+        // Guild.SearchRecommended: the open guilds, but the user's own, whose level limits take the user's level.
+        public JObject SearchRecommendedGuilds()
+        {
+            int level = (int)Document.Find(LevelAndExpTypeId, "").Fields[0];
+            var found = World.Guilds.Values.Where(g => g.Open && !g.Members.Contains(this) && (g.MinLevel ?? 0) <= level && level <= (g.MaxLevel ?? int.MaxValue));
+            return new JObject { ["response"] = new JArray(found.Select(GuildResponse)) };
+        }
+
+        // Guild.Sync: the user's guild; its members (and their caches) only when memberVersion is not the guild's.
+        public JObject SyncGuild(long memberVersion)
+        {
+            return GuildReply(MemberGuild(), memberVersion);
+        }
+
+        // Guild.GetMemberStatusList: the stand-in serves one logged-in user at a time, the caller: the one online.
+        public JObject GuildMemberStatusList()
+        {
+            return new JObject { ["membersStatus"] = new JArray(MemberGuild().Members.Select(m => new JObject { ["userId"] = m.UserId, ["isOnline"] = m == this, ["lastLogoutTime"] = null })) };
+        }
+
+        // Guild.CancelRequestJoin: the user's pending request is dropped; the account names no guild.
+        public void CancelGuildJoinRequest()
+        {
+            World.Guild guild = World.Guilds.Values.FirstOrDefault(g => g.Requests.Remove(this));
+            if (guild == null)
+            {
+                throw new GameLogicException("NO_SUCH_JOIN_REQUEST");
+            }
+            SetGuild(null, false);
+        }
+
+        // Guild.RejectJoin
+        public JObject RejectGuildJoin(string userName)
+        {
+            UserState other = OtherUser(userName);
+            World.Guild guild = RankedGuild("Elder");
+            if (!guild.Requests.Remove(other))
+            {
+                throw new GameLogicException("NO_SUCH_JOIN_REQUEST");
+            }
+            other.SetGuild(null, false);
+            return new JObject { ["response"] = GuildResponse(guild) };
+        }
+
+        // Guild.Kick: the member leaves the guild and the member's account names none.
+        public JObject KickGuildMember(string userName)
+        {
+            World.Guild guild = RankedGuild("CoLeader");
+            UserState other = GuildMemberBelow(guild, userName);
+            LeaveGuild(guild, other);
+            return GuildReply(guild, 0);
+        }
+
+        // Guild.SetRank: to a rank below the caller's (the Leader's: below Leader).
+        public JObject SetGuildRank(string userName, string newRank)
+        {
+            World.Guild guild = RankedGuild("CoLeader");
+            UserState other = GuildMemberBelow(guild, userName);
+            int rank = Array.IndexOf(GuildRanks, newRank);
+            if (rank < 0 || rank >= Math.Min(GuildRankOf(guild, this), Array.IndexOf(GuildRanks, "Leader")))
+            {
+                throw new GameLogicException("PERMISSION_DENIED");
+            }
+            guild.Ranks[other] = newRank;
+            ++guild.MemberVersion;
+            return new JObject { ["response"] = GuildResponse(guild) };
+        }
+
+        // Guild.SetNewLeader
+        public JObject SetNewGuildLeader(string userName)
+        {
+            World.Guild guild = RankedGuild("Leader");
+            UserState other = GuildMemberBelow(guild, userName);
+            guild.Leader = other;
+            guild.Ranks.Remove(other);
+            guild.Ranks[this] = "CoLeader";
+            ++guild.MemberVersion;
+            return new JObject { ["response"] = GuildResponse(guild) };
+        }
+
+        // Guild.Quit: a member but the Leader (who disbands).
+        public void QuitGuild()
+        {
+            World.Guild guild = MemberGuild();
+            if (guild.Leader == this)
+            {
+                throw new GameLogicException("PERMISSION_DENIED");
+            }
+            LeaveGuild(guild, this);
+        }
+
+        // Guild.Disband: the guild is gone; its members' and requesters' accounts name none.
+        public void DisbandGuild()
+        {
+            World.Guild guild = RankedGuild("Leader");
+            foreach (UserState user in guild.Members.Concat(guild.Requests))
+            {
+                user.SetGuild(null, false);
+            }
+            World.Guilds.Remove(guild.Account);
+        }
+
+        // Guild.SetOption
+        public JObject SetGuildOption(string emblem, string location, bool isPublic, int minLevel, int maxLevel, string notice)
+        {
+            World.Guild guild = RankedGuild("Elder");
+            SetGuildOption(guild, emblem, location, isPublic, minLevel, maxLevel, notice);
+            return new JObject { ["response"] = GuildResponse(guild) };
+        }
+
+        private static void SetGuildOption(World.Guild guild, string emblem, string location, bool isPublic, int minLevel, int maxLevel, string notice)
+        {
+            guild.Emblem = emblem;
+            guild.Region = location;
+            guild.Open = isPublic;
+            guild.MinLevel = minLevel;
+            guild.MaxLevel = maxLevel;
+            guild.Notice = notice;
+        }
+
+        private static int GuildRankOf(World.Guild guild, UserState member)
+        {
+            return Array.IndexOf(GuildRanks, guild.Rank(member));
+        }
+
+        // The user's guild, where the user is of rank least or above.
+        private World.Guild RankedGuild(string least)
+        {
+            World.Guild guild = MemberGuild();
+            if (GuildRankOf(guild, this) < Array.IndexOf(GuildRanks, least))
+            {
+                throw new GameLogicException("PERMISSION_DENIED");
+            }
+            return guild;
+        }
+
+        // Another member of the guild, of a rank below the user's unless the user is the Leader.
+        private UserState GuildMemberBelow(World.Guild guild, string userName)
+        {
+            UserState other = OtherUser(userName);
+            if (!guild.Members.Contains(other))
+            {
+                throw new GameLogicException("NOT_GUILD_MEMBER " + userName);
+            }
+            if (guild.Leader != this && GuildRankOf(guild, other) >= GuildRankOf(guild, this))
+            {
+                throw new GameLogicException("PERMISSION_DENIED");
+            }
+            return other;
+        }
+
+        private static void LeaveGuild(World.Guild guild, UserState member)
+        {
+            guild.Members.Remove(member);
+            guild.Ranks.Remove(member);
+            ++guild.MemberVersion;
+            member.SetGuild(null, false);
+        }
+
+        // A reply's response (GuildResponse) and userCaches: members (and their caches) left out where the caller's
+        // memberVersion is the guild's, the requesters' caches always.
+        private static JObject GuildReply(World.Guild guild, long memberVersion)
+        {
+            JObject response = GuildResponse(guild);
+            bool members = memberVersion != guild.MemberVersion;
+            if (!members)
+            {
+                response["users"] = null;
+            }
+            return new JObject { ["response"] = response, ["userCaches"] = GuildCaches(members ? guild.Members.Concat(guild.Requests) : guild.Requests) };
+        }
+
+        // UserCacheItems by user id.
+        private static JObject GuildCaches(IEnumerable<UserState> users)
+        {
+            var caches = new JObject();
+            foreach (UserState user in users)
+            {
+                object[] account = user.Document.Find(AccountTypeId, "").Fields;
+                caches[user.UserId.ToString()] = new JObject { ["userId"] = user.UserId, ["accountId"] = new JValue(account[1]), ["userName"] = new JValue(account[2]),
+                    ["level"] = new JValue(user.Document.Find(LevelAndExpTypeId, "").Fields[0]), ["guildAccount"] = new JValue(account[3]), ["isInGuild"] = new JValue(account[4]) };
+            }
+            return caches;
         }
     }
 }

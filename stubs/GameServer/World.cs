@@ -18,6 +18,18 @@ namespace GameServer
             public readonly List<UserState> Members = new List<UserState>();
             public readonly List<UserState> Requests = new List<UserState>();
             public long MemberVersion = 1;
+            // Guild.Create/SetOption's options (GuildAccountRow's emblem, region, open, minLevel, maxLevel, notice) and the
+            // members' ranks but Member (GuildRank's names); the leader's rank is Leader.
+            public string Emblem = "", Region = "", Notice;
+            public bool Open = true;
+            public int? MinLevel, MaxLevel;
+            public readonly Dictionary<UserState, string> Ranks = new Dictionary<UserState, string>();
+
+            public string Rank(UserState member)
+            {
+                string rank;
+                return member == Leader ? "Leader" : Ranks.TryGetValue(member, out rank) ? rank : "Member";
+            }
         }
 
         public readonly Dictionary<string, UserState> Users = new Dictionary<string, UserState>();
@@ -102,5 +114,8 @@ namespace GameServer
             return Users.Values.Where(u => u.SeasonRecord(rankingName) != null)
                 .OrderByDescending(u => (int)u.SeasonRecord(rankingName).Fields[8]).ThenBy(u => u.UserId).ToList();
         }
+
+        // How many guilds Guild.Create made: the next one's account is "guild_<user id>_<count>".
+        public int GuildsCreated;
     }
 }
