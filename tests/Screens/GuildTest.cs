@@ -1,74 +1,108 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using ClientMV;
-using ClientMV.Protocol;
+using ClientMV.Data;
 using ClientMV.UI.Guild;
+using ClientMV.UI.Modal;
 using EvtaRel;
 using GameServer;
+using IxmeZa;
+using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
 using Xunit;
+using Assert = Xunit.Assert;
+using GuildMessage = ClientMV.UI.Guild.GuildMessage;
 
 namespace Tests.Screens
 {
-	// The guild screen (GuildSceneModule) through GuildModule: creating a guild (the create popup's GuildMessage.CreateGuild),
-	// the guild search, the member grade popup's kick (GuildMessage.KickMember) and the etc popup's leave (GuildMessage.LeaveGuild).
-	// Users of one world on the game-server stand-in, each logging in in turn.
+	// The guild scene registers GuildSceneModule by name; on opening it reads the account's guild (Guild.SyncAccount, Sync,
+	// GetMemberStatusList) and tells the screen (JoiningGuild). Its handlers: the create popup's CreateGuild, the search's
+	// RequestSearchedGuildList, the member grade popup's KickMember, the etc popup's LeaveGuild. Users of one world on the
+	// game-server stand-in, each logging in in turn.
 	[Collection("Engine")]
 	public class GuildTest
 	{
-		private readonly World world = new World();
-
-		private static void LoggedIn(UserState user, Action<Connected, GuildModule, ServerDataModule> job)
+		private class Listener : Module
 		{
-			var data = new ServerDataModule();
-			var guild = new GuildModule();
-			using (var net = new Connected(user, data, guild))
-			{
-				net.PumpUntil(() => data.User != null);
-				job(net, guild, data);
-			}
+			public bool? Joining;
+			public GuildMessage.CreateGuild Created;
+			public GuildMessage.RequestSearchedGuildList Searched;
+			public GuildGradePopup.Update Grades;
+			public ModalModule.OpenDialogueMessage Dialogue;
+			public string Error;
+
+			[Handler]
+			private void On(GuildMessage.JoiningGuild msg) { Joining = msg.IsJoin; }
+
+			[ReplyHandler]
+			private void On(GuildMessage.CreateGuild msg) { Created = msg; }
+
+			[ReplyHandler]
+			private void On(GuildMessage.RequestSearchedGuildList msg) { Searched = msg; }
+
+			[Handler]
+			private void On(GuildGradePopup.Update msg) { Grades = msg; }
+
+			[Handler]
+			private void On(ModalModule.OpenDialogueMessage msg) { Dialogue = msg; }
+
+			[Handler]
+			private void On(ModalModule.ShowErrorPopupMessage msg) { Error = msg.FailReason; }
 		}
 
-		private static string Create(Connected net, GuildModule guild, ServerDataModule data, string name)
+		private readonly World world = new World();
+
+		public GuildTest()
 		{
-			var option = new GuildOptionData { EmblemName = "Emblem01", Location = "ALL", OpenType = OpenType.Public, MaxLimitLevel = 50 };
-			string failed = null;
-			bool created = false;
-			guild.Create(data.UserId.ToString(), name, option, caches => created = true, reason => failed = reason);
-			net.PumpUntil(() => created || failed != null);
-			return failed;
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+		}
+
+		private static void OnGuildScene(UserState user, Action<Connected, Listener, ServerDataModule> job)
+		{
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(user, data, new GuildModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("MoneyModule");
+				GameSystem.DynamicRegisterModule("GuildSceneModule");
+				net.PumpUntil(() => listener.Joining != null);
+				job(net, listener, data);
+			}
 		}
 
 		private UserState Creator(long id, string name)
 		{
-			var user = new UserState(id, name, 15, world);
+			var user = new UserState(id, name, 15, world); // GuildCreationLevel
 			user.SetMoney("Gold", 6000, 0);
 			return user;
+		}
+
+		private static void Create(Connected net, Listener listener, string name)
+		{
+			var option = new GuildOptionData { EmblemName = "Emblem01", Location = "ALL", OpenType = OpenType.Public, MaxLimitLevel = 50 };
+			new GuildMessage.CreateGuild { GuildName = name, CreateData = option }.Request(listener);
+			net.PumpUntil(() => listener.Created != null);
 		}
 
 		[Fact]
 		public void ACreatedGuildIsLedByItsCreatorAndFoundBySearch()
 		{
-			LoggedIn(Creator(1, "alice"), (net, guild, data) =>
+			OnGuildScene(Creator(1, "alice"), (net, listener, data) =>
 			{
-				Assert.Null(Create(net, guild, data, "Knights"));
-				Assert.True(guild.IsInGuild);
-				Assert.Equal(guild.Info.account, guild.CurrentGuildAccount);
-				Assert.Equal(1, guild.Info.masterUserId);
-				Assert.Equal(GuildRank.Leader, Assert.Single(guild.Users).rank);
+				Create(net, listener, "Knights");
+				Assert.True(listener.Created.IsSuccess && listener.Joining.Value);
+				GuildMemberScrollData me = Assert.Single(GameSystem.FindModule<GuildSceneModule>().MyGuildData.MemberList);
+				Assert.Equal(new object[] { "alice", Grade.Leader, true }, new object[] { me.CharacterName, me.Grade, me.IsOnline });
 				Assert.Equal(1000, data.User.Money.ReadByKey(MoneyType.Gold).free); // GuildCreationCost 5000
 
-				List<MemberStatus> status = null;
-				guild.GetMemberStatusListAsync(ret => status = ret, Assert.Fail);
-				net.PumpUntil(() => status != null);
-				Assert.True(Assert.Single(status).isOnline);
-
-				List<GuildResponse> found = null;
-				guild.Search("knig", (ret, caches) => found = ret.ToList(), Assert.Fail);
-				net.PumpUntil(() => found != null);
-				Assert.Equal("Knights", Assert.Single(found).info.name);
+				new GuildMessage.RequestSearchedGuildList { GuildName = "knig" }.Request(listener);
+				net.PumpUntil(() => listener.Searched != null);
+				GuildDetailData found = Assert.Single(listener.Searched.SearchedDataList);
+				Assert.Equal(new[] { "Knights", "alice" }, new[] { found.BasicData.GuildName, found.GuildMasterName });
 			});
 		}
 
@@ -76,10 +110,11 @@ namespace Tests.Screens
 		public void AGuildNameTakenIsRefused()
 		{
 			world.AddGuild("guild_1", "Knights", new UserState(1, "alice", 15, world));
-			LoggedIn(Creator(2, "bob"), (net, guild, data) =>
+			OnGuildScene(Creator(2, "bob"), (net, listener, data) =>
 			{
-				Assert.StartsWith("DUPLICATE_NAME", Create(net, guild, data, "KNIGHTS"));
-				Assert.False(guild.IsInGuild);
+				Create(net, listener, "KNIGHTS");
+				Assert.False(listener.Created.IsSuccess);
+				Assert.StartsWith("DUPLICATE_NAME", listener.Error);
 				Assert.Equal(6000, data.User.Money.ReadByKey(MoneyType.Gold).free);
 			});
 		}
@@ -89,57 +124,57 @@ namespace Tests.Screens
 		{
 			var alice = new UserState(1, "alice", 15, world);
 			world.AddGuild("guild_1", "Knights", alice);
-			var members = new[] { alice, new UserState(2, "bob", 15, world), new UserState(3, "carol", 15, world) };
-			foreach (UserState member in members.Skip(1))
+			var users = new[] { alice, new UserState(2, "bob", 15, world), new UserState(3, "carol", 15, world) };
+			foreach (string name in new[] { "bob", "carol" })
 			{
-				member.RequestJoinGuild("guild_1");
-				alice.AcceptJoinGuild((string)member.Document.Find(UserState.AccountTypeId, "").Fields[2]);
+				world.Users[name].RequestJoinGuild("guild_1");
+				alice.AcceptJoinGuild(name);
 			}
-			return members;
+			return users;
+		}
+
+		private static void Kick(Connected net, Listener listener, string name)
+		{
+			new GuildMessage.KickMember { MemberName = name }.Dispatch();
+			net.PumpUntil(() => listener.Grades != null || listener.Error != null);
 		}
 
 		[Fact]
 		public void TheLeaderKicksAMemberAndAMemberMayNot()
 		{
 			UserState[] users = Members();
-			LoggedIn(users[1], (net, guild, data) =>
+			OnGuildScene(users[1], (net, listener, data) =>
 			{
-				string refused = null;
-				guild.Kick("carol", caches => Assert.Fail("kicked"), reason => refused = reason);
-				net.PumpUntil(() => refused != null);
-				Assert.Equal("PERMISSION_DENIED", refused);
+				Kick(net, listener, "carol");
+				Assert.Equal("PERMISSION_DENIED", listener.Error);
 			});
-			LoggedIn(users[0], (net, guild, data) =>
+			OnGuildScene(users[0], (net, listener, data) =>
 			{
-				bool kicked = false;
-				guild.Kick("bob", caches => kicked = true, Assert.Fail);
-				net.PumpUntil(() => kicked);
-				Assert.Equal(new long[] { 1, 3 }, guild.Users.Select(u => u.userId));
+				Kick(net, listener, "bob");
+				Assert.Equal(new[] { "alice", "carol" }, listener.Grades.DetailData.MemberList.Select(m => m.CharacterName));
 			});
-			LoggedIn(users[1], (net, guild, data) =>
+			OnGuildScene(users[1], (net, listener, data) =>
 			{
-				Assert.False(guild.IsInGuild);
-				Assert.Null(guild.CurrentGuildAccount);
+				Assert.False(listener.Joining.Value);
+				Assert.Null(data.User.Account.TryRead().guildAccount);
 			});
 		}
 
 		[Fact]
-		public void AMemberQuitsTheGuild()
+		public void AMemberLeavesTheGuild()
 		{
 			UserState[] users = Members();
-			LoggedIn(users[2], (net, guild, data) =>
+			OnGuildScene(users[2], (net, listener, data) =>
 			{
-				bool quit = false;
-				guild.Quit(() => quit = true, Assert.Fail);
-				net.PumpUntil(() => quit);
-				Assert.False(guild.IsInGuild);
+				new GuildMessage.LeaveGuild().Dispatch();
+				new ModalModule.DestroyModalInstanceMessage().Dispatch(); // the confirm popup closing
+				net.PumpUntil(() => listener.Dialogue != null);
+				Assert.False(data.User.Account.TryRead().isInGuild);
 			});
-			LoggedIn(users[0], (net, guild, data) =>
+			OnGuildScene(users[0], (net, listener, data) =>
 			{
-				bool synced = false;
-				guild.Sync(caches => synced = true, Assert.Fail);
-				net.PumpUntil(() => synced);
-				Assert.Equal(new long[] { 1, 2 }, guild.Users.Select(u => u.userId));
+				var members = GameSystem.FindModule<GuildSceneModule>().MyGuildData.MemberList;
+				Assert.Equal(new[] { "alice", "bob" }, members.Select(m => m.CharacterName));
 			});
 		}
 	}
