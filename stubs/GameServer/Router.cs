@@ -133,8 +133,8 @@ namespace GameServer
                     User.RequestJoinGuild(arg.Value<string>("account"));
                     break;
                 case "Guild.AcceptJoin":
-                    ret["response"] = User.AcceptJoinGuild(arg.Value<string>("targetUserName"));
-                    ret["userCaches"] = new JObject(); // the stand-in keeps no user caches
+                    User.AcceptJoinGuild(arg.Value<string>("targetUserName"));
+                    ret.Merge(User.SyncGuild(0)); // the guild with its members' and requesters' caches, which the guild screen lists
                     break;
                 case "DailyMission.Complete":
                     User.CompleteDailyMissions(arg["missionNames"].ToObject<List<string>>());

@@ -177,5 +177,66 @@ namespace Tests.Screens
 				Assert.Equal(new[] { "alice", "bob" }, members.Select(m => m.CharacterName));
 			});
 		}
+
+		// the member grade popup's buttons: ChangeMemberGrade with the grade chosen (Leader: SetNewLeader, else SetRank)
+		private static GuildModule ChangeGrade(UserState leader, string name, Grade grade)
+		{
+			GuildModule guild = null;
+			OnGuildScene(leader, (net, listener, data) =>
+			{
+				new GuildMessage.ChangeMemberGrade { MemberData = new GuildMemberScrollData { CharacterName = name, Grade = grade } }.Dispatch();
+				net.PumpUntil(() => listener.Grades != null || listener.Error != null);
+				Assert.Null(listener.Error);
+				guild = GameSystem.FindModule<GuildModule>();
+			});
+			return guild;
+		}
+
+		[Fact]
+		public void TheLeaderSetsAMembersRank()
+		{
+			GuildModule guild = ChangeGrade(Members()[0], "carol", Grade.Elder);
+			Assert.Equal(new[] { "Leader", "Member", "Elder" }, guild.Users.Select(u => u.rank.RawValue));
+		}
+
+		[Fact]
+		public void TheLeaderHandsLeadershipAndBecomesCoLeader()
+		{
+			GuildModule guild = ChangeGrade(Members()[0], "bob", Grade.Leader);
+			Assert.Equal(2, guild.Info.masterUserId);
+			Assert.Equal(new[] { "CoLeader", "Leader", "Member" }, guild.Users.Select(u => u.rank.RawValue));
+		}
+
+		[Fact]
+		public void TheLeaderDisbandsTheGuild()
+		{
+			UserState[] users = Members();
+			OnGuildScene(users[0], (net, listener, data) =>
+			{
+				new GuildMessage.DisbandGuild().Dispatch();
+				new ModalModule.DestroyModalInstanceMessage().Dispatch();
+				net.PumpUntil(() => listener.Dialogue != null);
+				Assert.False(data.User.Account.TryRead().isInGuild);
+			});
+			OnGuildScene(users[1], (net, listener, data) => Assert.False(listener.Joining.Value));
+		}
+
+		// the join request popup's accept: the screen lists the new member and the requests left
+		[Fact]
+		public void AnAcceptedRequestIsListedAsAMember()
+		{
+			var alice = new UserState(1, "alice", 15, world);
+			world.AddGuild("guild_1", "Knights", alice);
+			new UserState(2, "bob", 15, world).RequestJoinGuild("guild_1");
+			new UserState(3, "carol", 15, world).RequestJoinGuild("guild_1");
+			OnGuildScene(alice, (net, listener, data) =>
+			{
+				new GuildMessage.AcceptJoin { UserName = "bob" }.Dispatch();
+				var scene = GameSystem.FindModule<GuildSceneModule>();
+				net.PumpUntil(() => scene.MyGuildData.MemberList.Count == 2 || listener.Error != null);
+				Assert.Null(listener.Error);
+				Assert.Equal(new[] { "carol" }, scene.JoinRequestDataList.Select(r => r.CharacterName));
+			});
+		}
 	}
 }
