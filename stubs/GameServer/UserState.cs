@@ -387,32 +387,20 @@ namespace GameServer
             SetGuild(guildAccount, false);
         }
 
-        // Guild.AcceptJoin: by the guild's leader; the requesting user becomes a member. Returns the guild (GuildResponse).
+        // Guild.AcceptJoin: by an Elder or up of the guild; the requesting user becomes a member. Returns the guild (GuildResponse).
         public JObject AcceptJoinGuild(string userName)
         {
             UserState other = OtherUser(userName);
-            World.Guild guild = LedGuild();
+            World.Guild guild = RankedGuild("Elder");
             if (!guild.Requests.Remove(other))
             {
-                throw new GameLogicException("NO_JOIN_REQUEST " + userName);
+                throw new GameLogicException("NO_SUCH_JOIN_REQUEST");
             }
             guild.Members.Add(other);
             ++guild.MemberVersion;
             other.SetGuild(guild.Account, true);
             World.AddChatItem(guild, "notification", new JObject { ["SubType"] = "Join", ["FromUserName"] = userName }, null); // the guild chat shows the join
             return GuildResponse(guild);
-        }
-
-        private World.Guild LedGuild()
-        {
-            foreach (World.Guild guild in World == null ? new List<World.Guild>() : new List<World.Guild>(World.Guilds.Values))
-            {
-                if (guild.Leader == this)
-                {
-                    return guild;
-                }
-            }
-            throw new GameLogicException("NOT_GUILD_LEADER");
         }
 
         // GuildResponse: info (GuildAccountRow), users (GuildMemberRow: userId, rank), requests (GuildJoinRequestRow), userCount
@@ -1305,10 +1293,11 @@ namespace GameServer
                 ["tier"] = (string)f[5], ["tierScore"] = (int)f[6], ["rewarded"] = (bool)f[7], ["finalRank"] = (int?)f[8], ["lastDate"] = (long)f[9], ["promoteRewardTier"] = (string)f[10] };
         }
 
-        // The guild screens (Guild.*). GuildCreationLevel and GuildCreationCost (gold) are the client's when no server
-        // constant gives them. Ranks in GuildRank's order; what a rank may do is what the screens offer it: CoLeader and
-        // Leader kick and set ranks below their own (the Leader any), Elder and up answer join requests, the Leader hands
-        // leadership (becoming CoLeader) and disbands, the others quit.
+        // The guild screens (Guild.*); errors are the keys the guild screen's error popup shows (Text/Guild/Popup/Error/<key>).
+        // GuildCreationLevel and GuildCreationCost (gold) are the client's when no server constant gives them. Ranks in
+        // GuildRank's order; what a rank may do is what the screens offer it: CoLeader and Leader kick and set ranks below
+        // their own (the Leader any), Elder and up answer join requests, the Leader hands leadership (becoming CoLeader)
+        // and disbands, the others quit.
         private const int GuildCreationLevel = 15;
         private const int GuildCreationCost = 5000;
         private static readonly string[] GuildRanks = { "Member", "Elder", "CoLeader", "Leader" };
@@ -1323,14 +1312,14 @@ namespace GameServer
             }
             if (World.Guilds.Values.Any(g => string.Equals(g.Name, name, StringComparison.OrdinalIgnoreCase)))
             {
-                throw new GameLogicException("DUPLICATE_NAME " + name);
+                throw new GameLogicException("DUPLICATE_NAME");
             }
             ServerDocument.Row gold = Document.Find(MoneyTypeId, "Gold");
             int free = gold == null ? 0 : (int)gold.Fields[0];
             int cash = gold == null ? 0 : (int)gold.Fields[1];
             if (free + cash < GuildCreationCost)
             {
-                throw new GameLogicException("NOT_ENOUGH_MONEY Gold");
+                throw new GameLogicException("NOT_ENOUGH_MONEY");
             }
             SetMoney("Gold", Math.Max(free - GuildCreationCost, 0), cash - Math.Max(GuildCreationCost - free, 0));
             foreach (World.Guild requested in World.Guilds.Values)
@@ -1340,7 +1329,7 @@ namespace GameServer
             string account = "guild_" + UserId + "_" + ++World.GuildsCreated;
             World.AddGuild(account, name, this);
             World.Guild guild = World.Guilds[account];
-            SetGuildOption(guild, emblem, location, isPublic, minLevel, maxLevel, null);
+            SetGuildOption(guild, emblem, location, isPublic, minLevel, maxLevel, "");
             return GuildReply(guild, 0);
         }
 
@@ -1493,7 +1482,7 @@ namespace GameServer
             UserState other = OtherUser(userName);
             if (!guild.Members.Contains(other))
             {
-                throw new GameLogicException("NOT_GUILD_MEMBER " + userName);
+                throw new GameLogicException("NOT_GUILD_MEMBER");
             }
             if (guild.Leader != this && GuildRankOf(guild, other) >= GuildRankOf(guild, this))
             {

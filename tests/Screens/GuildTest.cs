@@ -114,7 +114,7 @@ namespace Tests.Screens
 			{
 				Create(net, listener, "KNIGHTS");
 				Assert.False(listener.Created.IsSuccess);
-				Assert.StartsWith("DUPLICATE_NAME", listener.Error);
+				Assert.Equal("DUPLICATE_NAME", listener.Error);
 				Assert.Equal(6000, data.User.Money.ReadByKey(MoneyType.Gold).free);
 			});
 		}
