@@ -133,8 +133,8 @@ namespace GameServer
                     User.RequestJoinGuild(arg.Value<string>("account"));
                     break;
                 case "Guild.AcceptJoin":
-                    ret["response"] = User.AcceptJoinGuild(arg.Value<string>("targetUserName"));
-                    ret["userCaches"] = new JObject(); // the stand-in keeps no user caches
+                    User.AcceptJoinGuild(arg.Value<string>("targetUserName"));
+                    ret.Merge(User.SyncGuild(0)); // the guild with its members' and requesters' caches, which the guild screen lists
                     break;
                 case "DailyMission.Complete":
                     User.CompleteDailyMissions(arg["missionNames"].ToObject<List<string>>());
@@ -289,6 +289,47 @@ namespace GameServer
                     break;
                 case "Testing.EnforceSetLevelAndExp":
                     User.SetLevelAndExp(arg.Value<int>("level"), arg.Value<int>("exp"));
+                    break;
+                case "Guild.Create":
+                    ret.Merge(User.CreateGuild(arg.Value<string>("name"), arg.Value<string>("emblemName"), arg.Value<string>("location"), arg.Value<bool>("isPublic"), arg.Value<int>("minLimitLevel"), arg.Value<int>("maxLimitLevel")));
+                    break;
+                case "Guild.Search":
+                    ret.Merge(User.SearchGuilds(arg.Value<string>("keyword")));
+                    break;
+                case "Guild.SearchRecommended":
+                    ret.Merge(User.SearchRecommendedGuilds());
+                    break;
+                case "Guild.Sync":
+                    ret.Merge(User.SyncGuild(arg.Value<long>("memberVersion")));
+                    break;
+                case "Guild.SyncAccount":
+                    break; // the account's guild is kept in the user document itself: its patch is the answer
+                case "Guild.GetMemberStatusList":
+                    ret.Merge(User.GuildMemberStatusList());
+                    break;
+                case "Guild.CancelRequestJoin":
+                    User.CancelGuildJoinRequest();
+                    break;
+                case "Guild.RejectJoin":
+                    ret.Merge(User.RejectGuildJoin(arg.Value<string>("targetUserName")));
+                    break;
+                case "Guild.Kick":
+                    ret.Merge(User.KickGuildMember(arg.Value<string>("targetUserName")));
+                    break;
+                case "Guild.SetRank":
+                    ret.Merge(User.SetGuildRank(arg.Value<string>("targetUserName"), arg.Value<string>("newRank")));
+                    break;
+                case "Guild.SetNewLeader":
+                    ret.Merge(User.SetNewGuildLeader(arg.Value<string>("newLeaderName")));
+                    break;
+                case "Guild.Quit":
+                    User.QuitGuild();
+                    break;
+                case "Guild.Disband":
+                    User.DisbandGuild();
+                    break;
+                case "Guild.SetOption":
+                    ret.Merge(User.SetGuildOption(arg.Value<string>("emblemName"), arg.Value<string>("location"), arg.Value<bool>("isPublic"), arg.Value<int>("minLimitLevel"), arg.Value<int>("maxLimitLevel"), arg.Value<string>("notice")));
                     break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
