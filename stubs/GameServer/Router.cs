@@ -272,6 +272,20 @@ namespace GameServer
                 case "EventStage.Cancel":
                     User.CancelEventStage();
                     break;
+                case "Shop.Enter":
+                    break; // the stand-in keeps no record of shop visits
+                case "Shop.ReadAll":
+                    ret["specialOfferProductIds"] = JArray.FromObject(User.ReadAllShops());
+                    break;
+                case "Shop.Refresh":
+                    User.RefreshShop(arg.Value<string>("shopName"));
+                    break;
+                case "Shop.CheckBuyable":
+                    ret["isBuyable"] = User.CheckBuyable(arg.Value<string>("shopItemName"));
+                    break;
+                case "Shop.BuyCardByGold":
+                    ret["shopItemName"] = User.BuyCardByGold(arg.Value<string>("cardName"), arg.Value<int>("amount"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

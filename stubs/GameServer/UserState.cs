@@ -1459,5 +1459,168 @@ namespace GameServer
             }
             Document.Update(playing, null, false);
         }
+
+        public const int ShopTypeId = 2100000112;
+
+        private class ShopRefresh
+        {
+            public int Size;
+            public string MoneyType;
+            public List<int> Prices;
+            public int MaxCount;
+        }
+
+        private readonly Dictionary<string, ShopRefresh> shopRefreshes = new Dictionary<string, ShopRefresh>();
+        private readonly Dictionary<string, int> shopItemCounts = new Dictionary<string, int>();
+        private readonly Dictionary<string, DateTime[]> shopItemPeriods = new Dictionary<string, DateTime[]>();
+        private readonly Dictionary<string, string> cardRarities = new Dictionary<string, string>();
+        private readonly Random shopRandom = new Random();
+
+        // The shop day: 002's EpochDateBorder.BorderShop, the day turning at 06:00 in the account's time zone (the
+        // stand-in's accounts have none: UTC), days since 1970.
+        public static int ShopToday()
+        {
+            return (int)Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1) - TimeSpan.FromHours(6)).TotalDays);
+        }
+
+        // A shop selling `size` of its items (those added before with AddShopItem under its name), as of shop day
+        // startDate. ShopRow's fields: shopId, startDate, catalog (the items' names, JSON list), -, refreshCount, userLevel,
+        // itemsInData. refreshPrice/refreshMaxCount/refreshMoneyType as 002's ShopData columns ("0/50/100": the price of
+        // each refresh of the day, the last one's from refreshMaxCount on); a shop without a refresh price is not refreshable.
+        public void AddShop(string shopName, int size, int startDate, string refreshMoneyType, string refreshPrice, int refreshMaxCount)
+        {
+            List<ServerDocument.Row> pool = Document.Table(ShopItemTypeId).FindAll(r => (string)r.Fields[0] == shopName);
+            pool.ForEach(r => shopItemCounts[r.Key] = (int)r.Fields[2]);
+            shopRefreshes[shopName] = new ShopRefresh { Size = size, MoneyType = refreshMoneyType, Prices = refreshPrice == null ? null : refreshPrice.Split('/').Select(int.Parse).ToList(), MaxCount = refreshMaxCount };
+            string catalog = JsonConvert.SerializeObject(pool.Take(size).Select(r => r.Key).ToList());
+            Document.Add(ShopTypeId, shopName, 1L, startDate, catalog, null, 0, null, "[]");
+        }
+
+        // The sale period of an item (002's ShopItemData StartDate/EndDate).
+        public void SetShopItemPeriod(string itemName, DateTime start, DateTime end)
+        {
+            shopItemPeriods[itemName] = new[] { start, end };
+        }
+
+        // A card's rarity (CardRarity's name, as 002's Data/CardData gives it): what its copies cost by gold.
+        public void SetCardRarity(string cardName, string rarity)
+        {
+            cardRarities[cardName] = rarity;
+        }
+
+        // Shop.ReadAll: a shop of an earlier shop day gets the day's items (re-rolled, no refreshes yet); answers the
+        // special offer shop's items still to buy.
+        public List<string> ReadAllShops()
+        {
+            int today = ShopToday();
+            foreach (ServerDocument.Row shop in Document.Table(ShopTypeId))
+            {
+                if ((int)shop.Fields[1] != today)
+                {
+                    Reroll(shop, today, 0);
+                }
+            }
+            ServerDocument.Row offers = Document.Find(ShopTypeId, "SpecialOffer"); // 002's ShopType.SpecialOffer
+            List<string> catalogItems = offers == null ? new List<string>() : JsonConvert.DeserializeObject<List<string>>((string)offers.Fields[2]);
+            return catalogItems.FindAll(name => (int)Document.Find(ShopItemTypeId, name).Fields[2] > 0);
+        }
+
+        // Shop.Refresh: the price of the day's next refresh is taken (as 002's ShopItemGroup shows it) and the shop re-rolled.
+        public void RefreshShop(string shopName)
+        {
+            ServerDocument.Row shop = Document.Find(ShopTypeId, shopName);
+            ShopRefresh refresh;
+            if (shop == null || !shopRefreshes.TryGetValue(shopName, out refresh) || refresh.Prices == null)
+            {
+                throw new GameLogicException("NOT_REFRESHABLE_SHOP " + shopName);
+            }
+            int refreshCount = (int)shop.Fields[4];
+            Pay(refresh.MoneyType, refresh.Prices[Math.Min(refreshCount, refresh.MaxCount - 1)]);
+            Reroll(shop, (int)shop.Fields[1], refreshCount + 1);
+        }
+
+        // The shop's new catalog: its size of items drawn at random from those of its pool not on sale now (then from
+        // the rest when too few); each drawn item is for sale again as many times as it was added with.
+        private void Reroll(ServerDocument.Row shop, int startDate, int refreshCount)
+        {
+            var current = JsonConvert.DeserializeObject<List<string>>((string)shop.Fields[2]);
+            List<string> pool = Document.Table(ShopItemTypeId).FindAll(r => (string)r.Fields[0] == shop.Key).ConvertAll(r => r.Key);
+            List<string> drawn = pool.Except(current).OrderBy(x => shopRandom.Next()).Concat(current.OrderBy(x => shopRandom.Next()))
+                .Take(shopRefreshes[shop.Key].Size).ToList();
+            foreach (string name in drawn)
+            {
+                ServerDocument.Row item = Document.Find(ShopItemTypeId, name);
+                Document.Update(item, item.Fields[0], item.Fields[1], shopItemCounts[name], item.Fields[3]);
+            }
+            Document.Update(shop, (long)shop.Fields[0] + 1, startDate, JsonConvert.SerializeObject(drawn), null, refreshCount, null, "[]");
+        }
+
+        // Shop.CheckBuyable: the item must be on sale (its period), left and affordable; else refused with the reason.
+        public bool CheckBuyable(string itemName)
+        {
+            ServerDocument.Row item = Document.Find(ShopItemTypeId, itemName);
+            if (item == null)
+            {
+                throw new GameLogicException("NO_SHOP_ITEM " + itemName);
+            }
+            DateTime[] period;
+            if (shopItemPeriods.TryGetValue(itemName, out period) && (DateTime.UtcNow < period[0] || period[1] <= DateTime.UtcNow))
+            {
+                throw new GameLogicException("NOT_ON_SALE " + itemName);
+            }
+            if ((int)item.Fields[2] <= 0)
+            {
+                throw new GameLogicException("NOT_AVAILABLE_SHOP_ITEM " + itemName);
+            }
+            KeyValuePair<string, int> price = shopItemPrices[itemName];
+            if (Money(price.Key) < price.Value)
+            {
+                throw new GameLogicException("NOT_ENOUGH_MONEY " + price.Key);
+            }
+            return true;
+        }
+
+        // Shop.BuyCardByGold: the card's rarity's item (CardByGold<rarity>, as 002's card purchase popup reads it) must
+        // be left; amount copies for amount times its price; one purchase of the item is used. The copies come as
+        // Shop.Buy gives a parcel (a SHOP_ITEM_PURCHASED mail, delivered, and its receipt). Returns the item's name.
+        public string BuyCardByGold(string cardName, int amount)
+        {
+            string rarity;
+            ServerDocument.Row item = cardRarities.TryGetValue(cardName, out rarity) ? Document.Find(ShopItemTypeId, "CardByGold" + rarity) : null;
+            if (item == null || amount <= 0 || (int)item.Fields[2] <= 0)
+            {
+                throw new GameLogicException("NOT_AVAILABLE_SHOP_ITEM CardByGold " + cardName);
+            }
+            KeyValuePair<string, int> price = shopItemPrices[item.Key];
+            Pay(price.Key, price.Value * amount);
+            Document.Update(item, item.Fields[0], item.Fields[1], (int)item.Fields[2] - 1, item.Fields[3]);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            string parcel = new JObject { ["Data"] = new JArray { new JArray("card", cardName, amount.ToString()) } }.ToString(Formatting.None);
+            string templateMsg = new JObject { ["TemplateKey"] = "SHOP_ITEM_PURCHASED", ["TemplateArgs"] = new JObject { ["itemName"] = item.Key } }.ToString(Formatting.None);
+            DeliverMail(Document.Add(MailTypeId, null, templateMsg, null, null, now, parcel, null, null).RowId);
+            Document.Add(ReceiptTypeId, null, templateMsg, parcel, now, now + 30 * 24 * 3600);
+            return item.Key;
+        }
+
+        private int Money(string moneyType)
+        {
+            ServerDocument.Row money = Document.Find(MoneyTypeId, moneyType);
+            return money == null ? 0 : (int)money.Fields[0] + (int)money.Fields[1];
+        }
+
+        // Takes a price: free money first, then cash; too little is refused.
+        private void Pay(string moneyType, int price)
+        {
+            if (Money(moneyType) < price)
+            {
+                throw new GameLogicException("NOT_ENOUGH_MONEY " + moneyType);
+            }
+            ServerDocument.Row money = Document.Find(MoneyTypeId, moneyType);
+            if (money != null)
+            {
+                int free = (int)money.Fields[0];
+                SetMoney(moneyType, Math.Max(free - price, 0), (int)money.Fields[1] - Math.Max(price - free, 0));
+            }
+        }
     }
 }
