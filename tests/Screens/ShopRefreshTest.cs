@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using ClientMV;
+using ClientMV.Data;
 using DrasaBex;
 using EvtaRel;
 using EvtaRel.EpochDateBorder;
 using GameServer;
+using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
@@ -20,6 +22,13 @@ namespace Tests.Screens
 	public class ShopRefreshTest
 	{
 		private static readonly List<string[]> Parcel = new List<string[]> { new[] { "money", "Gold", "100" } };
+
+		public ShopRefreshTest()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+		}
 
 		private static void Run(UserState user, Action<Connected, ShopModule, ServerDataModule> job)
 		{
@@ -52,22 +61,25 @@ namespace Tests.Screens
 			});
 		}
 
-		// ShopData's "0/50/100": the day's first refresh is free, the second costs 50; each draws other items.
+		// The refresh price as the refresh button reads it (ShopData: by the day's refreshes done): two refreshes cost
+		// the first two prices; each draws the items not on sale.
 		[Fact]
 		public void RefreshingTakesThePriceOfTheDaysRefreshAndRerollsTheShop()
 		{
+			ShopData refresh = DB.ShopDataRepository.Find(ShopType.SpecialOps);
+			int[] prices = Array.ConvertAll(refresh.RefreshPrice.Split('/'), int.Parse);
 			var user = new UserState(7, "tester", 3);
-			user.SetMoney("Gold", 60, 0);
+			user.SetMoney(refresh.RefreshMoneyType, prices[0] + prices[1], 0);
 			user.AddShopItem("Ops_A", ShopType.SpecialOps, "Gold", 10, Parcel, 1);
 			user.AddShopItem("Ops_B", ShopType.SpecialOps, "Gold", 10, Parcel, 1);
-			user.AddShop(ShopType.SpecialOps, 1, UserState.ShopToday(), "Gold", "0/50/100", 3);
+			user.AddShop(ShopType.SpecialOps, 1, UserState.ShopToday(), refresh.RefreshMoneyType, refresh.RefreshPrice, refresh.RefreshMaxCount);
 			Run(user, (net, shop, data) =>
 			{
 				int refreshed = 0;
 				shop.Refresh(ShopType.SpecialOps, () => refreshed++);
 				shop.Refresh(ShopType.SpecialOps, () => refreshed++);
 				net.PumpUntil(() => refreshed == 2);
-				Assert.Equal(10, data.User.Money.ReadByKey(MoneyType.Gold).free);
+				Assert.Equal(0, data.User.Money.ReadByKey(MoneyType.FromRawValue(refresh.RefreshMoneyType)).free);
 				Assert.Equal(2, shop.GetShop(ShopType.SpecialOps).refreshCount);
 				Assert.Equal("[\"Ops_A\"]", shop.GetShop(ShopType.SpecialOps).catalog);
 			});
