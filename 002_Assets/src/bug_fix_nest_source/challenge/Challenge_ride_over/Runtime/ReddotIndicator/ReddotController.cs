@@ -18,6 +18,19 @@ namespace ZenviRen.ReddotIndicator
         [Injection] private ReddotIndicatorModule reddotModule;
         
         #region MessageHandle
+        // 로그인이 끝나 유저 데이터를 쓸 수 있을 때 시작하고, 재접속(ReconnectSceneMainModule)이 로그인 전에 되돌립니다
+        [Handler]
+        void OnHandle(LoginModule.LoginSuccessMessage msg)
+        {
+            reddotModule.InitModule();
+        }
+
+        [Handler]
+        void OnHandle(ReddotMessage.ResetIndicatorMessage msg)
+        {
+            reddotModule.Reset();
+        }
+
         [Handler]
         void OnHandle(ReddotMessage.UpdateIndicatorMessage msg)
         {
