@@ -29,27 +29,82 @@ namespace Tests.Screens
 			DB.PostAssetBundleInit();
 		}
 
+		// the modules the MainUI scene brings with the reddot modules, registered, then the login finished
+		private static Connected Login(UserState user, ReddotIndicatorModule reddot, params IModule[] screens)
+		{
+			var data = new ServerDataModule();
+			var modules = new List<IModule> { data, new PlayerPrefsModule(), new ShopModule(), new DailyMissionMainModule(), new MailModule(),
+				new CardModule(), new CollectionModule(), new EventNewsModule(), reddot, new ReddotController(), new MailBoxUIController() };
+			modules.AddRange(screens);
+			var net = new Connected(user, modules.ToArray());
+			net.PumpUntil(() => data.User != null);
+			new LoginModule.LoginSuccessMessage().Dispatch();
+			return net;
+		}
+
+		private static void ReceiveTheMail()
+		{
+			var box = new MailBoxUIMessage.GetMailDataList();
+			Assert.True(box.Query());
+			new MailBoxUIMessage.RequestMailReward { MailUIData = Assert.Single(box.MailDataList) }.Dispatch();
+		}
+
 		[Fact]
 		public void ANewMailTurnsTheMailIndicatorOnAndReceivingItTurnsItOff()
 		{
 			var user = new UserState(7, "tester", 3);
-			var data = new ServerDataModule();
 			var reddot = new ReddotIndicatorModule();
-			using (var net = new Connected(user, data, new PlayerPrefsModule(), new ShopModule(), new DailyMissionMainModule(), new MailModule(),
-				new CardModule(), new CollectionModule(), new EventNewsModule(), reddot, new ReddotController(), new MailBoxUIController()))
+			using (var net = Login(user, reddot))
 			{
-				net.PumpUntil(() => data.User != null);
-				new LoginModule.LoginSuccessMessage().Dispatch();
 				user.AddMail("Gift", "For you", new List<string[]> { new[] { "money", "Gold", "300" } });
 				bool synced = false;
 				GameSystem.FindModule<MailModule>().Sync(() => synced = true);
 				net.PumpUntil(() => synced);
 				Assert.True(reddot.GetContentStatus(IndicatorData.Mail));
 
-				var box = new MailBoxUIMessage.GetMailDataList();
-				Assert.True(box.Query());
-				new MailBoxUIMessage.RequestMailReward { MailUIData = Assert.Single(box.MailDataList) }.Dispatch();
+				ReceiveTheMail();
 				net.PumpUntil(() => !reddot.GetContentStatus(IndicatorData.Mail));
+			}
+		}
+
+		// a card got after login is new (card indicator) until the deck editor shows it (RemoveCardIndicatorMessage)
+		[Fact]
+		public void ANewCardIsMarkedUntilTheDeckEditorShowsIt()
+		{
+			var user = new UserState(7, "tester", 3);
+			user.AddMail("Gift", "A card", new List<string[]> { new[] { "card", "SpiderManPeterParker", "1" } });
+			var reddot = new ReddotIndicatorModule();
+			using (var net = Login(user, reddot))
+			{
+				ReceiveTheMail();
+				net.PumpUntil(() => reddot.GetCardIndicatorStatus("SpiderManPeterParker"));
+
+				// what the deck editor's card popup does for a card shown as new
+				GameSystem.FindModule<CardModule>().RemoveNewCards.Add("SpiderManPeterParker");
+				new ReddotMessage.RemoveCardIndicatorMessage().Dispatch();
+				Assert.False(reddot.GetCardIndicatorStatus("SpiderManPeterParker"));
+			}
+		}
+
+		// a card that reaches a card book collection's step turns the card book indicator on; the collections popup's
+		// module (CardCollectionsModule, which reads the indicators when registered) receives the step's reward and turns it off
+		[Fact]
+		public void ACardBookCollectionIsMarkedUntilItsRewardIsReceived()
+		{
+			var user = new UserState(7, "tester", 3);
+			user.AddMail("Gift", "A card", new List<string[]> { new[] { "card", "SpiderManPeterParker", "1" } });
+			user.AddCollection("Avengers", new List<string> { "SpiderManPeterParker", "BlackPantherTChalla" }, 0, 1, 2,
+				new List<string[]> { new[] { "money", "Gold", "100" } }, new List<string[]> { new[] { "money", "Gold", "500" } });
+			var reddot = new ReddotIndicatorModule();
+			using (var net = Login(user, reddot))
+			{
+				ReceiveTheMail();
+				net.PumpUntil(() => reddot.GetContentStatus(IndicatorData.NewCardBook));
+
+				Assert.True(GameSystem.DynamicRegisterModule("CardCollectionsModule"));
+				new ClientMV.UI.DeckEditor.CollectionRewardItem.RequestReward { Name = "Avengers" }.Dispatch();
+				net.PumpUntil(() => !reddot.GetContentStatus(IndicatorData.NewCardBook));
+				Assert.Equal(100, GameSystem.FindModule<ServerDataModule>().User.Money.ReadByKey(EvtaRel.MoneyType.Gold).free);
 			}
 		}
 	}

@@ -96,22 +96,20 @@ namespace ClientMV
 			return SaveStringIfChanged(key, value.ToString());
 		}
 
-		// 새 소식 표시(레드닷) 값은 다른 설정과 섞이지 않게 "Reddot_" 를 붙인 키에 둡니다.
-		private const string REDDOT_KEY_PREFIX = "Reddot_";
-
+		// 새 소식 표시(레드닷) 값. 키는 ReddotIndicatorModule 이 "Indicator_..." 로 만들어 주고, 지울 때(DeleteKeyWithoutSave)와 있는지 볼 때(HasKey)도 같은 키를 씁니다.
 		public bool GetBool_Reddot(string key, bool defaultValue = false)
 		{
-			return GetBool(REDDOT_KEY_PREFIX + key, defaultValue);
+			return GetBool(key, defaultValue);
 		}
 
 		public bool SetBoolWithoutSave_Reddot(string key, bool value)
 		{
-			return SetBoolWithoutSave(REDDOT_KEY_PREFIX + key, value);
+			return SetBoolWithoutSave(key, value);
 		}
 
 		public bool SaveBoolIfChanged_Reddot(string key, bool value)
 		{
-			return SaveBoolIfChanged(REDDOT_KEY_PREFIX + key, value);
+			return SaveBoolIfChanged(key, value);
 		}
 
 		public bool SaveIntIfChanged(string key, int value)

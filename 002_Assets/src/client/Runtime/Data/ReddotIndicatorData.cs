@@ -168,6 +168,9 @@ namespace ZenviRen.Data
         public ReddotIndicatorData()
         {
             ContentStatus = new EnumDictionary<IndicatorData, bool>();
+            // 모든 표시가 꺼진 채로 시작합니다 (GetContentStatus, 하단 메뉴 갱신이 어느 표시든 읽습니다)
+            foreach (IndicatorData data in System.Enum.GetValues(typeof(IndicatorData)))
+                ContentStatus[data] = false;
             CardStatus = new HashSet<string>();
             CardEnhanceStatus = new HashSet<string>();
             LeaderStatus = new List<string>();

@@ -64,6 +64,12 @@ namespace ClientMV.UI.MainMenu
             SetPanelState(msg.State);
         }
 
+        [Handler]
+        private void Handler(ReddotMessage.SetBottomMenuIndictorCall msg)
+        {
+            SetButtonIndicator(msg.Type, msg.Value);
+        }
+
         public void ShowMainMenu(State state, bool isFast = false)
         {
             if (JoinBattleLineModule.IsTutorial)
