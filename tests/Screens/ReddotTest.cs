@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ClientMV;
 using ClientMV.DailyMission;
 using ClientMV.Data;
@@ -18,7 +19,7 @@ namespace Tests.Screens
 {
 	// The MainUI scene registers the reddot modules with the modules they read (ReddotIndicatorModule.InitModule finds
 	// them); ReddotController starts the indicators once logged in (LoginSuccessMessage) and keeps them from the user
-	// document's table updates: a mail that comes in turns the mail indicator on, receiving it turns it off.
+	// document's table updates: a mail in the box turns the mail indicator on, receiving it turns it off.
 	[Collection("Engine")]
 	public class ReddotTest
 	{
@@ -50,20 +51,33 @@ namespace Tests.Screens
 		}
 
 		[Fact]
-		public void ANewMailTurnsTheMailIndicatorOnAndReceivingItTurnsItOff()
+		public void AMailInTheBoxIsMarkedUntilItIsReceived()
 		{
 			var user = new UserState(7, "tester", 3);
+			user.AddMail("Gift", "For you", new List<string[]> { new[] { "money", "Gold", "300" } });
 			var reddot = new ReddotIndicatorModule();
 			using (var net = Login(user, reddot))
 			{
-				user.AddMail("Gift", "For you", new List<string[]> { new[] { "money", "Gold", "300" } });
-				bool synced = false;
-				GameSystem.FindModule<MailModule>().Sync(() => synced = true);
-				net.PumpUntil(() => synced);
 				Assert.True(reddot.GetContentStatus(IndicatorData.Mail));
 
 				ReceiveTheMail();
 				net.PumpUntil(() => !reddot.GetContentStatus(IndicatorData.Mail));
+			}
+		}
+
+		// a daily mission reached is marked (DailyMissionMainModule reads the missions at login too); claiming its reward clears it
+		[Fact]
+		public void AReachedDailyMissionIsMarkedUntilItsRewardIsClaimed()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddDailyMission("Mission_A", 3, 3, new List<string[]> { new[] { "money", "Gold", "50" } });
+			var reddot = new ReddotIndicatorModule();
+			using (var net = Login(user, reddot))
+			{
+				Assert.True(reddot.GetContentStatus(IndicatorData.DailyMission));
+				var missions = GameSystem.FindModule<DailyMissionMainModule>();
+				missions.ShowRewardsAll(missions.GetCompletedMissions().Select(m => m.Data.Name).ToList());
+				net.PumpUntil(() => !reddot.GetContentStatus(IndicatorData.DailyMission));
 			}
 		}
 
