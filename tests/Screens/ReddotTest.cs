@@ -31,13 +31,11 @@ namespace Tests.Screens
 		}
 
 		// the modules the MainUI scene brings with the reddot modules, registered, then the login finished
-		private static Connected Login(UserState user, ReddotIndicatorModule reddot, params IModule[] screens)
+		private static Connected Login(UserState user, ReddotIndicatorModule reddot)
 		{
 			var data = new ServerDataModule();
-			var modules = new List<IModule> { data, new PlayerPrefsModule(), new ShopModule(), new DailyMissionMainModule(), new MailModule(),
-				new CardModule(), new CollectionModule(), new EventNewsModule(), reddot, new ReddotController(), new MailBoxUIController() };
-			modules.AddRange(screens);
-			var net = new Connected(user, modules.ToArray());
+			var net = new Connected(user, data, new PlayerPrefsModule(), new ShopModule(), new DailyMissionMainModule(), new MailModule(),
+				new CardModule(), new CollectionModule(), new EventNewsModule(), reddot, new ReddotController(), new MailBoxUIController());
 			net.PumpUntil(() => data.User != null);
 			new LoginModule.LoginSuccessMessage().Dispatch();
 			return net;
