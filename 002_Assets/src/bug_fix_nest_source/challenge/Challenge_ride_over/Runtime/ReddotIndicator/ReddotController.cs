@@ -18,6 +18,26 @@ namespace ZenviRen.ReddotIndicator
         [Injection] private ReddotIndicatorModule reddotModule;
         
         #region MessageHandle
+        // 로그인이 끝나 유저 데이터를 쓸 수 있을 때 시작하고, 재접속(ReconnectSceneMainModule)이 로그인 전에 되돌립니다
+        [Handler]
+        void OnHandle(LoginModule.LoginSuccessMessage msg)
+        {
+            reddotModule.InitModule();
+
+            // 로그인 때 받은 유저 데이터로 표시를 처음 채웁니다. 그 뒤로는 아래 테이블 갱신 핸들러가 고칩니다
+            reddotModule.UpdateMailIndicatorStatus();
+            reddotModule.UpdateDailyMissionIndicator();
+            reddotModule.UpdateCardIndicatorStatus();
+            reddotModule.LoadLeaderIndicatorStatus();
+            reddotModule.UpdateCollectionIndicatorStatus();
+        }
+
+        [Handler]
+        void OnHandle(ReddotMessage.ResetIndicatorMessage msg)
+        {
+            reddotModule.Reset();
+        }
+
         [Handler]
         void OnHandle(ReddotMessage.UpdateIndicatorMessage msg)
         {
