@@ -249,6 +249,15 @@ namespace GameServer
                 case "Elimination.Finish":
                     User.FinishElimination(arg.Value<int>("result"));
                     break;
+                case "BlitzArena.WriteDeck":
+                    User.WriteBlitzDeck(arg.Value<string>("deckName"), arg.Value<string>("leaderCard"), arg["cards"].ToObject<List<string>>());
+                    break;
+                case "BlitzArena.ReadSeasonInfo":
+                    ret.Merge(User.ReadBlitzSeasonInfo());
+                    break;
+                case "BlitzPVP.StartAI":
+                    ret.Merge(User.StartBlitzAI());
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1303,5 +1303,59 @@ namespace GameServer
             return new JObject { ["rankingName"] = record.Key, ["count"] = (int)f[0], ["win"] = (int)f[1], ["lose"] = (int)f[2], ["concede"] = (int)f[3], ["recentMatchUserIds"] = JArray.Parse((string)f[4]),
                 ["tier"] = (string)f[5], ["tierScore"] = (int)f[6], ["rewarded"] = (bool)f[7], ["finalRank"] = (int?)f[8], ["lastDate"] = (long)f[9], ["promoteRewardTier"] = (string)f[10] };
         }
+    
+
+        // The blitz arena (BlitzArena.*, BlitzPVP.*): its season runs on the world's ranking season clock, its records are
+        // "blitzPVP" (the running season's) and "blitzPVP:<n>" (an ended season's) SeasonRecordRows.
+        // BlitzArena.ReadSeasonInfo: the world's season under the blitz key.
+        public JObject ReadBlitzSeasonInfo()
+        {
+            JObject info = ReadRankingSeasonInfo();
+            if (info["lastSeason"].Type == JTokenType.Object)
+            {
+                info["lastSeason"]["seasonKey"] = "blitzPVP:" + World.RankingSeasonKey.Split(':')[1];
+            }
+            return info;
+        }
+
+        // BlitzArena.WriteDeck: the blitz deck (SpecificDeckRow "Blitz": deckName, leaderCard, cards), of the user's cards.
+        public void WriteBlitzDeck(string deckName, string leaderCard, List<string> cards)
+        {
+            CheckCards(cards);
+            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, "Blitz");
+            if (deck == null)
+            {
+                Document.Add(SpecificDeckTypeId, "Blitz", deckName, leaderCard, JsonConvert.SerializeObject(cards));
+            }
+            else
+            {
+                Document.Update(deck, deckName, leaderCard, JsonConvert.SerializeObject(cards));
+            }
+        }
+
+        // The server's blitz AI match (BlitzPVP.StartAI: the blitz duel of a player of the first blitz tier): its AI
+        // opponent (PVPUserInfo) and the duel the server's rules set up, kept as an infinity stage is.
+        public void AddBlitzAIMatch(JObject opponent, string serializedDuel)
+        {
+            AddInfinityStage("BlitzServerPVE", opponent, serializedDuel);
+        }
+
+        // BlitzPVP.StartAI: the room (duelType BlitzAI) pairs the user, with the written blitz deck (its cards at the
+        // user's card levels), with the AI.
+        public JObject StartBlitzAI()
+        {
+            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, "Blitz");
+            KeyValuePair<JObject, string> match;
+            if (deck == null || !infinityStages.TryGetValue("BlitzServerPVE", out match))
+            {
+                throw new GameLogicException(deck == null ? "NO_BLITZ_DECK" : "NO_AI_MATCH");
+            }
+            var cards = new JArray(JsonConvert.DeserializeObject<List<string>>((string)deck.Fields[2]).Where(c => c != null)
+                .Select(c => new JObject { ["CardName"] = c, ["Level"] = (int)Document.Find(CardTypeId, c).Fields[0] }));
+            var deckInfo = new JObject { ["DeckName"] = (string)deck.Fields[0], ["LeaderCard"] = (string)deck.Fields[1], ["Cards"] = cards };
+            var me = new JObject { ["userId"] = UserId, ["userName"] = (string)Document.Find(AccountTypeId, "").Fields[2], ["userLevel"] = (int)Document.Find(LevelAndExpTypeId, "").Fields[0], ["deckInfo"] = deckInfo };
+            var room = new JObject { ["duelType"] = "BlitzAI", ["playerA"] = me, ["playerB"] = match.Key, ["randomSeed"] = 0, ["endSN"] = 0 };
+            return new JObject { ["roomInfo"] = room, ["serializedDuel"] = match.Value };
+        }
     }
 }

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.UI.Rank;
+using EvtaRel;
+using EvtaRel.Data;
+using EvtaRel.Duel;
+using EvtaRel.Duel.AI;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using Newtonsoft.Json.Linq;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+using Assert = Xunit.Assert;
+using DeckType = ClientMV.DeckEditor.DeckType;
+using DuelType = EvtaRel.Duel.DuelType;
+using Leader = EvtaRel.Duel.Leader;
+
+namespace Tests.Screens
+{
+	// The blitz screen (BlitzSceneModule, registered by name as the blitz scene's ModuleSetup does) with its arena
+	// (BlitzArenaModule) and rank manager (BlitzDuelRankingManagerModule) on the game-server stand-in.
+	[Collection("Engine")]
+	public class BlitzTest
+	{
+		private class Listener : Module
+		{
+			public MVStateModule.SwitchToPvP Started;
+
+			[Handler]
+			private void On(MVStateModule.SwitchToPvP msg)
+			{
+				Started = msg;
+			}
+		}
+
+		// the data tables the game builds at its start (AssetBundleModule)
+		public BlitzTest()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+		}
+
+		// The blitz deck editor's save (DeckModule.SubmitDeckList, BlitzArena.WriteDeck), then the blitz screen's start
+		// (RankStandByUI.StartDuel -> BlitzDuelRankingManagerModule.Initiate): past the blitz tutorial and with no blitz
+		// record, the player is of the first tier, whose blitz duel is the server's AI match (BlitzPVP.StartAI) with the
+		// blitz deck written.
+		[Fact]
+		public void TheWrittenBlitzDeckPlaysTheServersAIMatch()
+		{
+			var opponentDeck = new DeckInfo("Loki", "LokiLaufeyson", Enumerable.Repeat(new CardInfo("LokiLaufeyson", 2), 10).ToList());
+			var anyDeck = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 10).ToList());
+			var parameter = new DuelParameter(DuelType.BlitzServerPVE, PlayerNo.Player1,
+				new[] { new Leader("PlayerMale01", 1000, false), new Leader("LokiLaufeyson", 1000, false) },
+				new[] { 1000, 1000 }, new[] { 1000, 1000 }, new[] { 3, 1 }, new[] { anyDeck, opponentDeck },
+				new[] { AIMode.Disable, AIMode.AIPractice }, new[] { new AIScore(), new AIScore() },
+				0, new[] { 1, 1 }, 0, new List<int> { 60 }, false);
+			var duel = new BlitzDuel(parameter, DB.CardDataRepository, DB.BlitzTriggerDataRepository, DB.SynergyDataRepository,
+				new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table), new BattleConfigData(), null);
+			var user = new UserState(1, "alice", 3);
+			user.AddCard("SpiderManPeterParker", 4);
+			user.AddCard("ThorJaneFoster", 2);
+			user.AddDeck("Deck 1", "PlayerMale01", anyDeck.Cards.Select(c => c.CardName).ToList());
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			user.Document.Add(UserState.StageTypeId, "blitz", null, "700002", "700002", now, now, "700002");
+			user.AddBlitzAIMatch(new JObject { ["userId"] = 0, ["userName"] = "AI", ["userLevel"] = 1, ["deckInfo"] = JObject.FromObject(opponentDeck) }, duel.Serialize());
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new StoryHistoryModule(),
+				new BlitzArenaModule(), new BlitzDuelRankingManagerModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				bool written = false;
+				DeckModule.GetInstance().SubmitDeckList(DeckType.Blitz, new List<string> { "ThorJaneFoster", "SpiderManPeterParker", null },
+					LeaderName.FromRawValue("PlayerFemale01"), () => written = true);
+				net.PumpUntil(() => written);
+				// no default deck of these cards is valid (none costs 0): the screen puts back the last valid one the client kept
+				var prefs = GameSystem.FindModule<PlayerPrefsModule>();
+				prefs.SetStringWithoutSave(DeckModule.VALID_DECK_CARDLIST_KEY, "[\"SpiderManPeterParker\"]");
+				prefs.SetStringWithoutSave(DeckModule.VALID_DECK_LEADER_KEY, "PlayerMale01");
+				Assert.True(GameSystem.DynamicRegisterModule("BlitzSceneModule"));
+				new RankStandByUI.StartDuel().Dispatch();
+				net.PumpUntil(() => listener.Started != null);
+			}
+
+			Assert.Equal(DuelType.BlitzServerPVE, listener.Started.Duel.DuelType);
+			DeckInfo mine = listener.Started.DuelParameter.GetDeckInfo(PlayerNo.Player1);
+			Assert.Equal("PlayerFemale01", mine.LeaderCard);
+			Assert.Equal(new[] { "ThorJaneFoster:2", "SpiderManPeterParker:4" }, mine.Cards.Select(c => c.CardName + ":" + c.Level));
+		}
+	}
+}
