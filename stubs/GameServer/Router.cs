@@ -258,6 +258,21 @@ namespace GameServer
                 case "BlitzPVP.StartAI":
                     ret.Merge(User.StartBlitzAI());
                     break;
+                case "BlitzArena.ReadRanking":
+                    ret.Merge(User.ReadRanking("blitzPVP"));
+                    break;
+                case "BlitzArena.ReadTopRanking":
+                    ret.Merge(User.ReadTopRanking(arg.Value<int>("from"), "blitzPVP"));
+                    break;
+                case "BlitzArena.ReadSeasonRecord":
+                    ret.Merge(User.ReadSeasonRecord("blitzPVP"));
+                    break;
+                case "BlitzArena.ReadRewardInfo":
+                    ret.Merge(User.ReadRankingRewardInfo("blitzPVP"));
+                    break;
+                case "BlitzArena.ReceiveReward":
+                    User.ReceiveRankingReward("blitzPVP");
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

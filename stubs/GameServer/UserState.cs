@@ -956,37 +956,38 @@ namespace GameServer
 
         // RankingArena.ReadRanking: the running season's ranking of the world's users (PVPRanker) by their tierScore: the
         // top 100, this user's and the five above and below it, this user's friends; a user cache for each one named.
-        public JObject ReadRanking()
+        // arena: the records' key ("rankingPVP", the blitz arena's "blitzPVP"), here and in the calls below.
+        public JObject ReadRanking(string arena = "rankingPVP")
         {
-            List<UserState> ranking = RunningRanking();
+            List<UserState> ranking = RunningRanking(arena);
             int mine = ranking.IndexOf(this);
             var caches = new JObject();
             var friends = ranking.Where(u => Document.Find(FriendTypeId, u.UserId.ToString()) != null).ToList();
             var nearby = mine < 0 ? new List<UserState>() : ranking.Skip(Math.Max(mine - 5, 0)).Take(11).ToList();
             return new JObject
             {
-                ["myInfo"] = mine < 0 ? null : Ranker(ranking, mine, caches),
+                ["myInfo"] = mine < 0 ? null : Ranker(ranking, mine, caches, arena),
                 ["totalCount"] = ranking.Count,
-                ["topRankers"] = Rankers(ranking, ranking.Take(100), caches),
-                ["nearbyRankers"] = Rankers(ranking, nearby, caches),
-                ["friends"] = Rankers(ranking, friends, caches),
+                ["topRankers"] = Rankers(ranking, ranking.Take(100), caches, arena),
+                ["nearbyRankers"] = Rankers(ranking, nearby, caches, arena),
+                ["friends"] = Rankers(ranking, friends, caches, arena),
                 ["userCaches"] = caches
             };
         }
 
         // RankingArena.ReadTopRanking: the next 100 of the ranking after rank from.
-        public JObject ReadTopRanking(int from)
+        public JObject ReadTopRanking(int from, string arena = "rankingPVP")
         {
-            List<UserState> ranking = RunningRanking();
+            List<UserState> ranking = RunningRanking(arena);
             var caches = new JObject();
-            return new JObject { ["result"] = Rankers(ranking, ranking.Skip(from).Take(100), caches), ["userCaches"] = caches };
+            return new JObject { ["result"] = Rankers(ranking, ranking.Skip(from).Take(100), caches, arena), ["userCaches"] = caches };
         }
 
         // RankingArena.ReadSeasonRecord: this user's record of the running season.
-        public JObject ReadSeasonRecord()
+        public JObject ReadSeasonRecord(string arena = "rankingPVP")
         {
-            RunningRanking(); // NOT_IN_SEASON outside the running season
-            ServerDocument.Row record = SeasonRecord("rankingPVP");
+            RunningRanking(arena); // NOT_IN_SEASON outside the running season
+            ServerDocument.Row record = SeasonRecord(arena);
             if (record == null)
             {
                 throw new GameLogicException("NO_SEASON_RECORD");
@@ -996,9 +997,9 @@ namespace GameServer
 
         // RankingArena.ReadRewardInfo: the last ended season's record of this user, its rank there, and whether its reward
         // is still to receive.
-        public JObject ReadRankingRewardInfo()
+        public JObject ReadRankingRewardInfo(string arena = "rankingPVP")
         {
-            ServerDocument.Row record = LastSeasonRecord();
+            ServerDocument.Row record = LastSeasonRecord(arena);
             if (record == null)
             {
                 return new JObject { ["available"] = false, ["rank"] = null, ["record"] = null };
@@ -1012,9 +1013,9 @@ namespace GameServer
         }
 
         // RankingArena.ReceiveReward: once per ended season, the reward of the tier reached (money) goes to the user.
-        public void ReceiveRankingReward()
+        public void ReceiveRankingReward(string arena = "rankingPVP")
         {
-            ServerDocument.Row record = LastSeasonRecord();
+            ServerDocument.Row record = LastSeasonRecord(arena);
             if (record == null || !seasonRewardsReceived.Add(record.Key))
             {
                 throw new GameLogicException("NO_SEASON_REWARD");
@@ -1078,31 +1079,32 @@ namespace GameServer
         }
 
         // The running season's ranking ("rankingPVP" records); NOT_IN_SEASON outside it.
-        private List<UserState> RunningRanking()
+        private List<UserState> RunningRanking(string arena = "rankingPVP")
         {
             if (World == null || !World.IsInRankingSeason())
             {
                 throw new GameLogicException("NOT_IN_SEASON");
             }
-            return World.Ranking("rankingPVP");
+            return World.Ranking(arena);
         }
 
-        private ServerDocument.Row LastSeasonRecord()
+        // the last ended season's record (its key "<arena>:<n>", not the running season's)
+        private ServerDocument.Row LastSeasonRecord(string arena = "rankingPVP")
         {
-            return Document.Table(SeasonRecordTypeId).LastOrDefault(r => r.Key.StartsWith("rankingPVP:") && (World == null || r.Key != World.RankingSeasonKey));
+            return Document.Table(SeasonRecordTypeId).LastOrDefault(r => r.Key.StartsWith(arena + ":") && (World == null || r.Key != World.RankingSeasonKey?.Replace("rankingPVP", arena)));
         }
 
-        private static JArray Rankers(List<UserState> ranking, IEnumerable<UserState> users, JObject caches)
+        private static JArray Rankers(List<UserState> ranking, IEnumerable<UserState> users, JObject caches, string arena)
         {
-            return new JArray(users.Select(u => Ranker(ranking, ranking.IndexOf(u), caches)));
+            return new JArray(users.Select(u => Ranker(ranking, ranking.IndexOf(u), caches, arena)));
         }
 
         // PVPRanker of the ranking's index-th user, whose UserCacheItem goes into caches.
-        private static JObject Ranker(List<UserState> ranking, int index, JObject caches)
+        private static JObject Ranker(List<UserState> ranking, int index, JObject caches, string arena)
         {
             UserState user = ranking[index];
             ServerDocument.Row account = user.Document.Find(AccountTypeId, "");
-            ServerDocument.Row record = user.SeasonRecord("rankingPVP");
+            ServerDocument.Row record = user.SeasonRecord(arena);
             int level = (int)user.Document.Find(LevelAndExpTypeId, "").Fields[0];
             caches[user.UserId.ToString()] = new JObject { ["userId"] = user.UserId, ["accountId"] = new JValue(account.Fields[1]), ["userName"] = new JValue(account.Fields[2]), ["level"] = level, ["guildAccount"] = new JValue(account.Fields[3]), ["isInGuild"] = new JValue(account.Fields[4]) };
             return new JObject
@@ -1313,7 +1315,7 @@ namespace GameServer
             JObject info = ReadRankingSeasonInfo();
             if (info["lastSeason"].Type == JTokenType.Object)
             {
-                info["lastSeason"]["seasonKey"] = "blitzPVP:" + World.RankingSeasonKey.Split(':')[1];
+                info["lastSeason"]["seasonKey"] = World.RankingSeasonKey.Replace("rankingPVP", "blitzPVP");
             }
             return info;
         }

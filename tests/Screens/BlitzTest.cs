@@ -4,6 +4,7 @@ using System.Linq;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.UI.Rank;
+using ClientMV.UI.RankingArena;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;
@@ -30,11 +31,18 @@ namespace Tests.Screens
 		private class Listener : Module
 		{
 			public MVStateModule.SwitchToPvP Started;
+			public RankingArenaUI.Initialize Ranked;
 
 			[Handler]
 			private void On(MVStateModule.SwitchToPvP msg)
 			{
 				Started = msg;
+			}
+
+			[Handler]
+			private void On(RankingArenaUI.Initialize msg)
+			{
+				Ranked = msg;
 			}
 		}
 
@@ -79,11 +87,7 @@ namespace Tests.Screens
 				DeckModule.GetInstance().SubmitDeckList(DeckType.Blitz, new List<string> { "ThorJaneFoster", "SpiderManPeterParker", null },
 					LeaderName.FromRawValue("PlayerFemale01"), () => written = true);
 				net.PumpUntil(() => written);
-				// no default deck of these cards is valid (none costs 0): the screen puts back the last valid one the client kept
-				var prefs = GameSystem.FindModule<PlayerPrefsModule>();
-				prefs.SetStringWithoutSave(DeckModule.VALID_DECK_CARDLIST_KEY, "[\"SpiderManPeterParker\"]");
-				prefs.SetStringWithoutSave(DeckModule.VALID_DECK_LEADER_KEY, "PlayerMale01");
-				Assert.True(GameSystem.DynamicRegisterModule("BlitzSceneModule"));
+				OpenBlitzScreen();
 				new RankStandByUI.StartDuel().Dispatch();
 				net.PumpUntil(() => listener.Started != null);
 			}
@@ -92,6 +96,50 @@ namespace Tests.Screens
 			DeckInfo mine = listener.Started.DuelParameter.GetDeckInfo(PlayerNo.Player1);
 			Assert.Equal("PlayerFemale01", mine.LeaderCard);
 			Assert.Equal(new[] { "ThorJaneFoster:2", "SpiderManPeterParker:4" }, mine.Cards.Select(c => c.CardName + ":" + c.Level));
+		}
+	
+
+		// The blitz scene's ModuleSetup registers BlitzSceneModule by name. No default deck of the shipped cards is valid
+		// (none is a character of cost 0): the screen puts back the last valid one the client kept in its settings.
+		private static void OpenBlitzScreen()
+		{
+			var prefs = GameSystem.FindModule<PlayerPrefsModule>();
+			prefs.SetStringWithoutSave(DeckModule.VALID_DECK_CARDLIST_KEY, "[\"SpiderManPeterParker\"]");
+			prefs.SetStringWithoutSave(DeckModule.VALID_DECK_LEADER_KEY, "PlayerMale01");
+			Assert.True(GameSystem.DynamicRegisterModule("BlitzSceneModule"));
+		}
+
+		// A player of a competitive blitz tier: the home menu has read the blitz season (BlitzArenaModule.InitBlitzArenaState),
+		// and the blitz screen shows the season's ranking of the blitz records, the player's rank, score and arena tier.
+		[Fact]
+		public void TheCompetitiveBlitzScreenRanksThePlayersBlitzRecord()
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			var world = new World();
+			world.SetRankingSeason(1, "Running", now - 3600, now + 3600);
+			var alice = new UserState(1, "alice", 5, world);
+			alice.AddCard("SpiderManPeterParker", 1);
+			alice.AddDeck("Deck 1", "PlayerMale01", new List<string> { "SpiderManPeterParker" });
+			alice.AddSeasonRecord("blitzPVP", "BlitzArena_Bronze", 300, 3, 1);
+			alice.AddSeasonRecord("rankingPVP", "Hero", 1500, 9, 1); // the ranking arena's record ranks apart
+			new UserState(2, "bob", 5, world).AddSeasonRecord("blitzPVP", "BlitzArena_Silver", 1200, 20, 4);
+			new UserState(3, "carol", 5, world).AddSeasonRecord("blitzPVP", "BlitzArena_Bronze", 700, 9, 2);
+			var data = new ServerDataModule();
+			var arena = new BlitzArenaModule();
+			var listener = new Listener();
+			using (var net = new Connected(alice, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), arena, new BlitzDuelRankingManagerModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				bool read = false;
+				arena.InitBlitzArenaState((season, reward) => read = season.Valid);
+				net.PumpUntil(() => read);
+				OpenBlitzScreen();
+				net.PumpUntil(() => listener.Ranked != null);
+			}
+
+			RankingArenaUI.Initialize ranked = listener.Ranked;
+			Assert.Equal(new[] { "bob", "carol", "alice" }, ranked.Top100RankList.Select(r => r.UserName));
+			Assert.Equal(new object[] { 3, 300, "BlitzArena_Bronze" }, new object[] { ranked.MyRank, ranked.MyScore, ranked.MyTierData.Name });
 		}
 	}
 }

@@ -10,7 +10,7 @@ using Random = System.Random;
 
 namespace ClientMV.Data
 {
-    [JsonObject(MemberSerialization.OptIn)]
+    [JsonObject(MemberSerialization.Fields)]
     public class BlitzArenaData : CompetitiveArenaData
     {
     }
