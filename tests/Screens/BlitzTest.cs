@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV;
 using ClientMV.Data;
+using ClientMV.Protocol;
+using ClientMV.UI;
+using ClientMV.UI.Modal;
 using ClientMV.UI.Rank;
 using ClientMV.UI.RankingArena;
 using EvtaRel;
@@ -32,6 +35,13 @@ namespace Tests.Screens
 		{
 			public MVStateModule.SwitchToPvP Started;
 			public RankingArenaUI.Initialize Ranked;
+			public ModalModule.OpenRankingBlitzRewardsPopup Rewarded;
+
+			[Handler]
+			private void On(ModalModule.OpenRankingBlitzRewardsPopup msg)
+			{
+				Rewarded = msg;
+			}
 
 			[Handler]
 			private void On(MVStateModule.SwitchToPvP msg)
@@ -140,6 +150,43 @@ namespace Tests.Screens
 			RankingArenaUI.Initialize ranked = listener.Ranked;
 			Assert.Equal(new[] { "bob", "carol", "alice" }, ranked.Top100RankList.Select(r => r.UserName));
 			Assert.Equal(new object[] { 3, 300, "BlitzArena_Bronze" }, new object[] { ranked.MyRank, ranked.MyScore, ranked.MyTierData.Name });
+		}
+	
+
+		// The home menu's blitz season reward button (MainMenuModule.ReceiveRankingBlitzReward): the ended blitz season's
+		// reward comes once, with the popup of that season's blitz record; a second claim is refused and gives nothing.
+		[Fact]
+		public void ABlitzSeasonRewardIsGivenOnce()
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			var world = new World();
+			world.SetRankingSeason(2, "Running", now - 3600, now + 3600);
+			world.RankingSeasonRewards["BlitzArena_Silver"] = new List<string[]> { new[] { "money", "Gold", "300" } };
+			var alice = new UserState(1, "alice", 5, world);
+			alice.AddCard("SpiderManPeterParker", 1);
+			alice.AddDeck("Deck 1", "PlayerMale01", new List<string> { "SpiderManPeterParker" });
+			alice.AddSeasonRecord("blitzPVP:1", "BlitzArena_Silver", 1100, 12, 3);
+			alice.AddSeasonRecord("blitzPVP:2", "BlitzArena_Bronze", 50, 1, 0); // the running season's
+			var data = new ServerDataModule();
+			var arena = new BlitzArenaModule();
+			var listener = new Listener();
+			using (var net = new Connected(alice, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), arena, new MainMenuModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				new MainMenuModule.ReceiveRankingBlitzReward().Dispatch();
+				net.PumpUntil(() => listener.Rewarded != null);
+				RankingArenaRewardsPopup.PopupData popup = listener.Rewarded.PopupData;
+				Assert.Equal(new object[] { 2, "BlitzArena_Silver", 1, 1100 }, new object[] { popup.Season, popup.Tier, popup.Rank, popup.Score });
+				Assert.Equal(300, data.User.Money.ReadByKey(MoneyType.Gold).free);
+
+				bool again = false;
+				BlitzArena_ReadRewardInfo.Ret after = null;
+				arena.ReceiveReward(() => again = true);
+				arena.ReadRewardInfo(i => after = i);
+				net.PumpUntil(() => after != null);
+				Assert.False(again || after.available);
+				Assert.Equal(300, data.User.Money.ReadByKey(MoneyType.Gold).free);
+			}
 		}
 	}
 }
