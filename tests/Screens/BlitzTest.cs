@@ -33,14 +33,14 @@ namespace Tests.Screens
 	{
 		private class Listener : Module
 		{
-			public MVStateModule.SwitchToPvP Started;
+			public MVStateModule.SwitchToDuel Started;
 			public RankingArenaUI.Initialize Ranked;
 			public ModalModule.OpenRankingBlitzRewardsPopup Rewarded;
 
 			[Handler]
-			private void On(ModalModule.OpenRankingBlitzRewardsPopup msg)
+			private void On(MVStateModule.SwitchToDuel msg)
 			{
-				Rewarded = msg;
+				Started = msg;
 			}
 
 			[Handler]
@@ -53,6 +53,12 @@ namespace Tests.Screens
 			private void On(RankingArenaUI.Initialize msg)
 			{
 				Ranked = msg;
+			}
+
+			[Handler]
+			private void On(ModalModule.OpenRankingBlitzRewardsPopup msg)
+			{
+				Rewarded = msg;
 			}
 		}
 
@@ -187,6 +193,33 @@ namespace Tests.Screens
 				Assert.False(again || after.available);
 				Assert.Equal(300, data.User.Money.ReadByKey(MoneyType.Gold).free);
 			}
+		}
+	
+
+		// The blitz screen's start for a player in the blitz tutorial (stage 700001 cleared, 700002 not): the next
+		// tutorial stage is played (Stage.Start, the scripted blitz duel) instead of the rank match.
+		[Fact]
+		public void APlayerInTheBlitzTutorialPlaysItsNextStage()
+		{
+			var user = new UserState(1, "alice", 3);
+			user.AddCard("SpiderManPeterParker", 1);
+			user.AddDeck("Deck 1", "PlayerMale01", new List<string> { "SpiderManPeterParker" });
+			user.AddStages("blitz", new List<string> { "700001", "700002" });
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			user.Document.Add(UserState.StageTypeId, "blitz", null, "700001", "700001", now, now, "700001");
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new StoryModule(),
+				new StoryHistoryModule(), new BlitzArenaModule(), new BlitzDuelRankingManagerModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				OpenBlitzScreen();
+				new RankStandByUI.StartDuel().Dispatch();
+				net.PumpUntil(() => listener.Started != null);
+			}
+
+			Assert.Equal(new object[] { DuelType.BlitzPVE, 700002 }, new object[] { listener.Started.DuelParameter.Type, listener.Started.DuelParameter.stageID });
+			Assert.Equal("700002", user.Document.Find(UserState.StageTypeId, "blitz").Fields[0]);
 		}
 	}
 }
