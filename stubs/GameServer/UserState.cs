@@ -1078,7 +1078,7 @@ namespace GameServer
             return started;
         }
 
-        // The running season's ranking ("rankingPVP" records); NOT_IN_SEASON outside it.
+        // The running season's ranking (the arena's records); NOT_IN_SEASON outside it.
         private List<UserState> RunningRanking(string arena = "rankingPVP")
         {
             if (World == null || !World.IsInRankingSeason())
@@ -1305,7 +1305,6 @@ namespace GameServer
             return new JObject { ["rankingName"] = record.Key, ["count"] = (int)f[0], ["win"] = (int)f[1], ["lose"] = (int)f[2], ["concede"] = (int)f[3], ["recentMatchUserIds"] = JArray.Parse((string)f[4]),
                 ["tier"] = (string)f[5], ["tierScore"] = (int)f[6], ["rewarded"] = (bool)f[7], ["finalRank"] = (int?)f[8], ["lastDate"] = (long)f[9], ["promoteRewardTier"] = (string)f[10] };
         }
-    
 
         // The blitz arena (BlitzArena.*, BlitzPVP.*): its season runs on the world's ranking season clock, its records are
         // "blitzPVP" (the running season's) and "blitzPVP:<n>" (an ended season's) SeasonRecordRows.
