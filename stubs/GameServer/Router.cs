@@ -345,6 +345,30 @@ namespace GameServer
                 case "Shop.BuyCardByGold":
                     ret["shopItemName"] = User.BuyCardByGold(arg.Value<string>("cardName"), arg.Value<int>("amount"));
                     break;
+                case "BlitzArena.WriteDeck":
+                    User.WriteBlitzDeck(arg.Value<string>("deckName"), arg.Value<string>("leaderCard"), arg["cards"].ToObject<List<string>>());
+                    break;
+                case "BlitzArena.ReadSeasonInfo":
+                    ret.Merge(User.ReadBlitzSeasonInfo());
+                    break;
+                case "BlitzPVP.StartAI":
+                    ret.Merge(User.StartBlitzAI());
+                    break;
+                case "BlitzArena.ReadRanking":
+                    ret.Merge(User.ReadRanking("blitzPVP"));
+                    break;
+                case "BlitzArena.ReadTopRanking":
+                    ret.Merge(User.ReadTopRanking(arg.Value<int>("from"), "blitzPVP"));
+                    break;
+                case "BlitzArena.ReadSeasonRecord":
+                    ret.Merge(User.ReadSeasonRecord("blitzPVP"));
+                    break;
+                case "BlitzArena.ReadRewardInfo":
+                    ret.Merge(User.ReadRankingRewardInfo("blitzPVP"));
+                    break;
+                case "BlitzArena.ReceiveReward":
+                    User.ReceiveRankingReward("blitzPVP");
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

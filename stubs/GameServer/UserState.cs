@@ -945,37 +945,38 @@ namespace GameServer
 
         // RankingArena.ReadRanking: the running season's ranking of the world's users (PVPRanker) by their tierScore: the
         // top 100, this user's and the five above and below it, this user's friends; a user cache for each one named.
-        public JObject ReadRanking()
+        // arena: the records' key ("rankingPVP", the blitz arena's "blitzPVP"), here and in the calls below.
+        public JObject ReadRanking(string arena = "rankingPVP")
         {
-            List<UserState> ranking = RunningRanking();
+            List<UserState> ranking = RunningRanking(arena);
             int mine = ranking.IndexOf(this);
             var caches = new JObject();
             var friends = ranking.Where(u => Document.Find(FriendTypeId, u.UserId.ToString()) != null).ToList();
             var nearby = mine < 0 ? new List<UserState>() : ranking.Skip(Math.Max(mine - 5, 0)).Take(11).ToList();
             return new JObject
             {
-                ["myInfo"] = mine < 0 ? null : Ranker(ranking, mine, caches),
+                ["myInfo"] = mine < 0 ? null : Ranker(ranking, mine, caches, arena),
                 ["totalCount"] = ranking.Count,
-                ["topRankers"] = Rankers(ranking, ranking.Take(100), caches),
-                ["nearbyRankers"] = Rankers(ranking, nearby, caches),
-                ["friends"] = Rankers(ranking, friends, caches),
+                ["topRankers"] = Rankers(ranking, ranking.Take(100), caches, arena),
+                ["nearbyRankers"] = Rankers(ranking, nearby, caches, arena),
+                ["friends"] = Rankers(ranking, friends, caches, arena),
                 ["userCaches"] = caches
             };
         }
 
         // RankingArena.ReadTopRanking: the next 100 of the ranking after rank from.
-        public JObject ReadTopRanking(int from)
+        public JObject ReadTopRanking(int from, string arena = "rankingPVP")
         {
-            List<UserState> ranking = RunningRanking();
+            List<UserState> ranking = RunningRanking(arena);
             var caches = new JObject();
-            return new JObject { ["result"] = Rankers(ranking, ranking.Skip(from).Take(100), caches), ["userCaches"] = caches };
+            return new JObject { ["result"] = Rankers(ranking, ranking.Skip(from).Take(100), caches, arena), ["userCaches"] = caches };
         }
 
         // RankingArena.ReadSeasonRecord: this user's record of the running season.
-        public JObject ReadSeasonRecord()
+        public JObject ReadSeasonRecord(string arena = "rankingPVP")
         {
-            RunningRanking(); // NOT_IN_SEASON outside the running season
-            ServerDocument.Row record = SeasonRecord("rankingPVP");
+            RunningRanking(arena); // NOT_IN_SEASON outside the running season
+            ServerDocument.Row record = SeasonRecord(arena);
             if (record == null)
             {
                 throw new GameLogicException("NO_SEASON_RECORD");
@@ -985,9 +986,9 @@ namespace GameServer
 
         // RankingArena.ReadRewardInfo: the last ended season's record of this user, its rank there, and whether its reward
         // is still to receive.
-        public JObject ReadRankingRewardInfo()
+        public JObject ReadRankingRewardInfo(string arena = "rankingPVP")
         {
-            ServerDocument.Row record = LastSeasonRecord();
+            ServerDocument.Row record = LastSeasonRecord(arena);
             if (record == null)
             {
                 return new JObject { ["available"] = false, ["rank"] = null, ["record"] = null };
@@ -1001,9 +1002,9 @@ namespace GameServer
         }
 
         // RankingArena.ReceiveReward: once per ended season, the reward of the tier reached (money) goes to the user.
-        public void ReceiveRankingReward()
+        public void ReceiveRankingReward(string arena = "rankingPVP")
         {
-            ServerDocument.Row record = LastSeasonRecord();
+            ServerDocument.Row record = LastSeasonRecord(arena);
             if (record == null || !seasonRewardsReceived.Add(record.Key))
             {
                 throw new GameLogicException("NO_SEASON_REWARD");
@@ -1066,32 +1067,33 @@ namespace GameServer
             return started;
         }
 
-        // The running season's ranking ("rankingPVP" records); NOT_IN_SEASON outside it.
-        private List<UserState> RunningRanking()
+        // The running season's ranking (the arena's records); NOT_IN_SEASON outside it.
+        private List<UserState> RunningRanking(string arena = "rankingPVP")
         {
             if (World == null || !World.IsInRankingSeason())
             {
                 throw new GameLogicException("NOT_IN_SEASON");
             }
-            return World.Ranking("rankingPVP");
+            return World.Ranking(arena);
         }
 
-        private ServerDocument.Row LastSeasonRecord()
+        // the last ended season's record (its key "<arena>:<n>", not the running season's)
+        private ServerDocument.Row LastSeasonRecord(string arena = "rankingPVP")
         {
-            return Document.Table(SeasonRecordTypeId).LastOrDefault(r => r.Key.StartsWith("rankingPVP:") && (World == null || r.Key != World.RankingSeasonKey));
+            return Document.Table(SeasonRecordTypeId).LastOrDefault(r => r.Key.StartsWith(arena + ":") && (World == null || r.Key != World.RankingSeasonKey?.Replace("rankingPVP", arena)));
         }
 
-        private static JArray Rankers(List<UserState> ranking, IEnumerable<UserState> users, JObject caches)
+        private static JArray Rankers(List<UserState> ranking, IEnumerable<UserState> users, JObject caches, string arena)
         {
-            return new JArray(users.Select(u => Ranker(ranking, ranking.IndexOf(u), caches)));
+            return new JArray(users.Select(u => Ranker(ranking, ranking.IndexOf(u), caches, arena)));
         }
 
         // PVPRanker of the ranking's index-th user, whose UserCacheItem goes into caches.
-        private static JObject Ranker(List<UserState> ranking, int index, JObject caches)
+        private static JObject Ranker(List<UserState> ranking, int index, JObject caches, string arena)
         {
             UserState user = ranking[index];
             ServerDocument.Row account = user.Document.Find(AccountTypeId, "");
-            ServerDocument.Row record = user.SeasonRecord("rankingPVP");
+            ServerDocument.Row record = user.SeasonRecord(arena);
             int level = (int)user.Document.Find(LevelAndExpTypeId, "").Fields[0];
             caches[user.UserId.ToString()] = new JObject { ["userId"] = user.UserId, ["accountId"] = new JValue(account.Fields[1]), ["userName"] = new JValue(account.Fields[2]), ["level"] = level, ["guildAccount"] = new JValue(account.Fields[3]), ["isInGuild"] = new JValue(account.Fields[4]) };
             return new JObject
@@ -1933,6 +1935,59 @@ namespace GameServer
                 int free = (int)money.Fields[0];
                 SetMoney(moneyType, Math.Max(free - price, 0), (int)money.Fields[1] - Math.Max(price - free, 0));
             }
+        }
+
+        // The blitz arena (BlitzArena.*, BlitzPVP.*): its season runs on the world's ranking season clock, its records are
+        // "blitzPVP" (the running season's) and "blitzPVP:<n>" (an ended season's) SeasonRecordRows.
+        // BlitzArena.ReadSeasonInfo: the world's season under the blitz key.
+        public JObject ReadBlitzSeasonInfo()
+        {
+            JObject info = ReadRankingSeasonInfo();
+            if (info["lastSeason"].Type == JTokenType.Object)
+            {
+                info["lastSeason"]["seasonKey"] = World.RankingSeasonKey.Replace("rankingPVP", "blitzPVP");
+            }
+            return info;
+        }
+
+        // BlitzArena.WriteDeck: the blitz deck (SpecificDeckRow "Blitz": deckName, leaderCard, cards), of the user's cards.
+        public void WriteBlitzDeck(string deckName, string leaderCard, List<string> cards)
+        {
+            CheckCards(cards);
+            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, "Blitz");
+            if (deck == null)
+            {
+                Document.Add(SpecificDeckTypeId, "Blitz", deckName, leaderCard, JsonConvert.SerializeObject(cards));
+            }
+            else
+            {
+                Document.Update(deck, deckName, leaderCard, JsonConvert.SerializeObject(cards));
+            }
+        }
+
+        // The server's blitz AI match (BlitzPVP.StartAI: the blitz duel of a player of the first blitz tier): its AI
+        // opponent (PVPUserInfo) and the duel the server's rules set up, kept as an infinity stage is.
+        public void AddBlitzAIMatch(JObject opponent, string serializedDuel)
+        {
+            AddInfinityStage("BlitzServerPVE", opponent, serializedDuel);
+        }
+
+        // BlitzPVP.StartAI: the room (duelType BlitzAI) pairs the user, with the written blitz deck (its cards at the
+        // user's card levels), with the AI.
+        public JObject StartBlitzAI()
+        {
+            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, "Blitz");
+            KeyValuePair<JObject, string> match;
+            if (deck == null || !infinityStages.TryGetValue("BlitzServerPVE", out match))
+            {
+                throw new GameLogicException(deck == null ? "NO_BLITZ_DECK" : "NO_AI_MATCH");
+            }
+            var cards = new JArray(JsonConvert.DeserializeObject<List<string>>((string)deck.Fields[2]).Where(c => c != null)
+                .Select(c => new JObject { ["CardName"] = c, ["Level"] = (int)Document.Find(CardTypeId, c).Fields[0] }));
+            var deckInfo = new JObject { ["DeckName"] = (string)deck.Fields[0], ["LeaderCard"] = (string)deck.Fields[1], ["Cards"] = cards };
+            var me = new JObject { ["userId"] = UserId, ["userName"] = (string)Document.Find(AccountTypeId, "").Fields[2], ["userLevel"] = (int)Document.Find(LevelAndExpTypeId, "").Fields[0], ["deckInfo"] = deckInfo };
+            var room = new JObject { ["duelType"] = "BlitzAI", ["playerA"] = me, ["playerB"] = match.Key, ["randomSeed"] = 0, ["endSN"] = 0 };
+            return new JObject { ["roomInfo"] = room, ["serializedDuel"] = match.Value };
         }
     }
 }
