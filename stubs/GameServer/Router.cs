@@ -272,6 +272,27 @@ namespace GameServer
                 case "EventStage.Cancel":
                     User.CancelEventStage();
                     break;
+                case "Stage.StartAIPractice":
+                    User.StartAIPractice(arg.Value<int>("deckIndex"));
+                    break;
+                case "Stage.FinishAIPractice":
+                    User.FinishAIPractice(arg.Value<int>("result"));
+                    break;
+                case "LabArena.WriteDeck":
+                    User.WriteLabDeck(arg.Value<string>("deckName"), arg.Value<string>("leaderCard"), arg["cards"].ToObject<List<string>>());
+                    break;
+                case "LabArena.Wait":
+                    User.WaitLabMatch();
+                    break;
+                case "LabArena.Cancel":
+                    User.CancelRankingMatch();
+                    break;
+                case "LabArena.Confirm":
+                    User.ConfirmRankingMatch();
+                    break;
+                case "LabArena.IsInQueue":
+                    ret["inQueue"] = User.IsInRankingQueue;
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1459,5 +1459,83 @@ namespace GameServer
             }
             Document.Update(playing, null, false);
         }
+
+        private bool aiPracticePlaying;
+        private readonly List<string[]>[] aiPracticeRewards = { new List<string[]>(), new List<string[]>() };
+
+        // What an AI practice gives when won and when lost, as the parcel keeps them (["money", moneyType, amount]).
+        public void SetAIPracticeRewards(List<string[]> win, List<string[]> lose)
+        {
+            aiPracticeRewards[0] = win;
+            aiPracticeRewards[1] = lose;
+        }
+
+        // Stage.StartAIPractice: with one of the user's decks; the practice plays until Stage.FinishAIPractice.
+        public void StartAIPractice(int deckIndex)
+        {
+            Deck(deckIndex);
+            aiPracticePlaying = true;
+        }
+
+        // Stage.FinishAIPractice (result: PVPResult 0 win, 1 lose, 2 concede): refused without a practice started; it
+        // stops. Won, its win reward is given with a STAGE_WIN_REWARD receipt, lost (not conceded) its lose reward with a
+        // STAGE_LOSE_REWARD one (the receipts 002's RewardModule.GenerateServerPveRewards pops).
+        public void FinishAIPractice(int result)
+        {
+            if (!aiPracticePlaying)
+            {
+                throw new GameLogicException("AI_PRACTICE_NOT_PLAYING");
+            }
+            aiPracticePlaying = false;
+            if (result < 2 && aiPracticeRewards[result].Count > 0)
+            {
+                GiveMoney(aiPracticeRewards[result]);
+                AddRewardReceipt(result == 0 ? "STAGE_WIN_REWARD" : "STAGE_LOSE_REWARD", aiPracticeRewards[result], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            }
+        }
+
+        private readonly HashSet<string> labCards = new HashSet<string>();
+
+        // The laboratory's cards: those the game's card data marks cardTestArena, which a lab deck is made of.
+        public void SetLabCards(IEnumerable<string> cardNames)
+        {
+            labCards.UnionWith(cardNames);
+        }
+
+        // LabArena.WriteDeck: the lab deck (SpecificDeckRow "Lab") of the laboratory's cards only (the user need not own
+        // them), at most 12 (an empty slot comes as null).
+        public void WriteLabDeck(string deckName, string leaderCard, List<string> cards)
+        {
+            List<string> used = cards.Where(card => !string.IsNullOrEmpty(card)).ToList();
+            string other = used.FirstOrDefault(card => !labCards.Contains(card));
+            if (other != null || used.Count > 12)
+            {
+                throw new GameLogicException(other != null ? "NOT_LAB_CARD " + other : "TOO_MANY_CARDS");
+            }
+            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, "Lab");
+            if (deck == null)
+            {
+                Document.Add(SpecificDeckTypeId, "Lab", deckName, leaderCard, JsonConvert.SerializeObject(cards));
+            }
+            else
+            {
+                Document.Update(deck, deckName, leaderCard, JsonConvert.SerializeObject(cards));
+            }
+        }
+
+        // LabArena.Wait: into the match queue (the ranking arena's: Confirm refused, Cancel takes the user out) with the
+        // written lab deck.
+        public void WaitLabMatch()
+        {
+            if (Document.Find(SpecificDeckTypeId, "Lab") == null)
+            {
+                throw new GameLogicException("NO_LAB_DECK");
+            }
+            if (inRankingQueue)
+            {
+                throw new GameLogicException("ALREADY_IN_QUEUE");
+            }
+            inRankingQueue = true;
+        }
     }
 }
