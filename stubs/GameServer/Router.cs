@@ -293,6 +293,15 @@ namespace GameServer
                 case "LabArena.IsInQueue":
                     ret["inQueue"] = User.IsInRankingQueue;
                     break;
+                case "LabArena.ReadSeasonInfo":
+                    ret.Merge(User.ReadLabSeasonInfo());
+                    break;
+                case "LabArena.ReadRewardInfo":
+                    ret.Merge(User.ReadLabRewardInfo());
+                    break;
+                case "LabArena.ReceiveReward":
+                    User.ReceiveLabReward();
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1537,5 +1537,66 @@ namespace GameServer
             }
             inRankingQueue = true;
         }
+
+        private string labSeasonKey;
+        private long labSeasonStart;
+        private long labSeasonEnd;
+        public readonly Dictionary<string, List<string[]>> LabSeasonRewards = new Dictionary<string, List<string[]>>();
+
+        // The laboratory arena's season running from now until endTime (unix seconds), key "labArena:<n>"; the user's
+        // record of an ended one is a SeasonRecordRow of its key (AddSeasonRecord). LabSeasonRewards: each tier's season
+        // reward (the lab data's tier names), as the parcel keeps it.
+        public void StartLabSeason(string seasonKey, long endTime)
+        {
+            labSeasonKey = seasonKey;
+            labSeasonStart = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            labSeasonEnd = endTime;
+        }
+
+        // LabArena.ReadSeasonInfo: the season (PVPSeason: Running until its end time, then Finishing) and its schedule.
+        public JObject ReadLabSeasonInfo()
+        {
+            if (labSeasonKey == null)
+            {
+                return new JObject { ["lastSeason"] = null, ["schedule"] = null };
+            }
+            string phase = DateTimeOffset.UtcNow.ToUnixTimeSeconds() < labSeasonEnd ? "Running" : "Finishing";
+            var season = new JObject { ["seasonKey"] = labSeasonKey, ["phase"] = phase, ["scheduleId"] = 1, ["startTime"] = labSeasonStart, ["endTime"] = labSeasonEnd };
+            return new JObject { ["lastSeason"] = season, ["schedule"] = new JObject { ["scheduleId"] = 1, ["startTime"] = labSeasonStart, ["endTime"] = labSeasonEnd } };
+        }
+
+        private ServerDocument.Row LastLabSeasonRecord()
+        {
+            return Document.Table(SeasonRecordTypeId).LastOrDefault(r => r.Key.StartsWith("labArena:") && r.Key != labSeasonKey);
+        }
+
+        // LabArena.ReadRewardInfo: the user's record of the last ended lab season, its rank there (among the world's users,
+        // first without a world) and whether its reward is still to receive.
+        public JObject ReadLabRewardInfo()
+        {
+            ServerDocument.Row record = LastLabSeasonRecord();
+            if (record == null)
+            {
+                return new JObject { ["available"] = false, ["rank"] = null, ["record"] = null };
+            }
+            return new JObject
+            {
+                ["available"] = !seasonRewardsReceived.Contains(record.Key),
+                ["rank"] = World == null ? 1 : World.Ranking(record.Key).IndexOf(this) + 1,
+                ["record"] = SeasonRecordJson(record)
+            };
+        }
+
+        // LabArena.ReceiveReward: once per ended lab season, the reward of the tier reached (money) goes to the user.
+        public void ReceiveLabReward()
+        {
+            ServerDocument.Row record = LastLabSeasonRecord();
+            if (record == null || !seasonRewardsReceived.Add(record.Key))
+            {
+                throw new GameLogicException("NO_SEASON_REWARD");
+            }
+            List<string[]> reward;
+            GiveMoney(LabSeasonRewards.TryGetValue((string)record.Fields[7], out reward) ? reward : new List<string[]>());
+        }
     }
 }

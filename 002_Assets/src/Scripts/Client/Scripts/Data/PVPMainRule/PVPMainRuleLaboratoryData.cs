@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 
 namespace ClientMV.Data
 {
-    [JsonObject(MemberSerialization.OptIn)]
+    [JsonObject(MemberSerialization.Fields)]
     public class PVPMainRuleLaboratoryData : CompetitiveArenaData
     {  
         public PVPMainRuleLaboratoryData()
