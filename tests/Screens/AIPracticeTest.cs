@@ -53,9 +53,9 @@ namespace Tests.Screens
 			}
 		}
 
-		// Plays an AI practice to a win: returns the result scene's win, its rewards, the user's gold and whether a
-		// second finish of the same practice went through.
-		private static object[] PlayAndWin()
+		// Plays an AI practice to a win (or a loss): returns the result scene's win, its rewards, the user's gold and
+		// whether a second finish of the same practice went through.
+		private static object[] Play(bool win)
 		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
@@ -72,6 +72,7 @@ namespace Tests.Screens
 				net.PumpUntil(() => data.User != null);
 				new FriendUIModule.AiDuelRequest { stageId = JoinBattleLineModule.TUTORIAL_AI_PRACTICE_ID }.Dispatch();
 				net.PumpUntil(() => listener.Duel != null);
+				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
 				GameSystem.Config.Set("FeatureMatrix", "Release");
 				GameSystem.Config.SetBool("UseBattleConfig", true);
 				var module = DuelFactory.CreateDuelModules(listener.Duel.DuelParameter.Type).OfType<DuelModule>().Single();
@@ -80,8 +81,8 @@ namespace Tests.Screens
 				var main = new DuelSceneMainModule();
 				GameSystem.RegisterModule(main);
 				main.StartDuel(module.Duel.MyPlayerNo, listener.Duel.DuelSceneParameter);
-				module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
-				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
+				module.AddDuelAction(new DuelActionGiveUpDuel(win ? module.Duel.MyPlayerNo.GetOppositePlayerNo() : module.Duel.MyPlayerNo));
+				new ShowDuelResultMessage { Result = win ? PVPResult.Win : PVPResult.Lose }.Dispatch();
 				net.PumpUntil(() => listener.Result != null);
 				bool? again = null;
 				module.Finish(PVPResult.Win, () => again = true, () => again = false);
@@ -95,7 +96,14 @@ namespace Tests.Screens
 		[Fact]
 		public void AWonAIPracticeGivesItsWinRewardOnce()
 		{
-			Assert.Equal(new object[] { true, "Gold 50", 50, false }, PlayAndWin());
+			Assert.Equal(new object[] { true, "Gold 50", 50, false }, Play(true));
+		}
+
+		// A lost practice gives its lose reward (the STAGE_LOSE_REWARD receipt the result also pops).
+		[Fact]
+		public void ALostAIPracticeGivesItsLoseReward()
+		{
+			Assert.Equal(new object[] { false, "Gold 10", 10, false }, Play(false));
 		}
 	}
 }
