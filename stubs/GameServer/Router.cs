@@ -369,6 +369,36 @@ namespace GameServer
                 case "BlitzArena.ReceiveReward":
                     User.ReceiveRankingReward("blitzPVP");
                     break;
+                case "Stage.StartAIPractice":
+                    User.StartAIPractice(arg.Value<int>("deckIndex"));
+                    break;
+                case "Stage.FinishAIPractice":
+                    User.FinishAIPractice(arg.Value<int>("result"));
+                    break;
+                case "LabArena.WriteDeck":
+                    User.WriteLabDeck(arg.Value<string>("deckName"), arg.Value<string>("leaderCard"), arg["cards"].ToObject<List<string>>());
+                    break;
+                case "LabArena.Wait":
+                    User.WaitLabMatch();
+                    break;
+                case "LabArena.Cancel":
+                    User.CancelRankingMatch();
+                    break;
+                case "LabArena.Confirm":
+                    User.ConfirmRankingMatch();
+                    break;
+                case "LabArena.IsInQueue":
+                    ret["inQueue"] = User.IsInRankingQueue;
+                    break;
+                case "LabArena.ReadSeasonInfo":
+                    ret.Merge(User.ReadLabSeasonInfo());
+                    break;
+                case "LabArena.ReadRewardInfo":
+                    ret.Merge(User.ReadLabRewardInfo());
+                    break;
+                case "LabArena.ReceiveReward":
+                    User.ReceiveLabReward();
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }
