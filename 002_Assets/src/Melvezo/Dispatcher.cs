@@ -160,7 +160,13 @@ namespace Melvezo
 						continue;
 					}
 
-					handled |= Invoke(handler, msg);
+					bool result = Invoke(handler, msg);
+					// bool 을 돌려주는 핸들러가 true 면 메시지를 처리한 것이니 뒤의 핸들러에는 보내지 않습니다
+					if (result && (handler.Method ?? handler.Callback.Method).ReturnType == typeof(bool))
+					{
+						return true;
+					}
+					handled |= result;
 				}
 			}
 			return handled;

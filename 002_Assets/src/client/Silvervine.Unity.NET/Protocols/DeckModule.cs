@@ -381,7 +381,8 @@ namespace ClientMV
         #region WrapperApiForDeckList
         private List<long> GetDeckIDs()
         {
-            if (serverData.User != null)
+            // 계정을 만들기 전(튜토리얼 첫 스테이지)의 유저에게는 덱 구조가 없습니다
+            if (serverData.User != null && serverData.User.DeckStructure.TryRead() != null)
             {
                 var deckStructureRow = serverData.User.DeckStructure.TryRead();
                 var deckIDs = JsonConvert.DeserializeObject<List<long>>(deckStructureRow.deckIds);

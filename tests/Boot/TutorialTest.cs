@@ -1,0 +1,164 @@
+using System;
+using System.Collections;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using ClientMV.Protocol;
+using ClientMV.UI.StateSelector;
+using EvtaRel;
+using EvtaRel.Duel;
+using EvtaRel.Duel.Action;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+using ZenviRen;
+using Assert = Xunit.Assert;
+using DuelType = EvtaRel.Duel.DuelType;
+
+namespace Tests.Boot
+{
+	// Issue 12, the tutorial: JoinBattleLineModule leads a new user through the tutorial stages 100000-100002 (comics,
+	// registration, world map auto-starts); StoryModule reports only the last stage to the server (TutorialClear records
+	// 100001 by a start and finish of its own); once 100002 is finished LoginModule's login reports IsTutorialEnd and the
+	// start goes to the main menu (TryUpdateTutorialProgressFromUserData false).
+	[Collection("Engine")]
+	public class TutorialTest
+	{
+		// The states the tutorial switches to (MVStateModule, which would load the scenes, is not registered); cutscenes
+		// play to their end.
+		private class Listener : Module
+		{
+			public MVStateModule.SwitchToCampaignComics Comics;
+			public MVStateModule.SwitchToDuel Duel;
+			public MVStateModule.SwitchToState State;
+			public MVStateModule.SwitchToWorldmap Worldmap;
+			public MVStateModule.SwitchToDuelResult Result;
+
+			[Handler] private void On(MVStateModule.SwitchToCampaignComics msg) { Comics = msg; }
+			[Handler] private void On(MVStateModule.SwitchToDuel msg) { Duel = msg; }
+			[Handler] private void On(MVStateModule.SwitchToState msg) { State = msg; }
+			[Handler] private void On(MVStateModule.SwitchToWorldmap msg) { Worldmap = msg; }
+			[Handler] private void On(MVStateModule.SwitchToDuelResult msg) { Result = msg; }
+			[Handler] private void On(PlayCutsceneMessage msg) { msg.OnComplete?.Invoke(); }
+		}
+
+		private static Connected Connect(UserState user, out ServerDataModule data, out Listener seen)
+		{
+			EngineLoop.Start("TutorialTest", "RegistrationScene");
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			user.AddStages("story", DB.CampaignStageDataManager.stageDataTable.Keys.OrderBy(id => id).Select(id => id.ToString()).ToList());
+			data = new ServerDataModule();
+			seen = new Listener();
+			var net = new Connected(user, data, new LoginModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
+				new MailModule(), new RewardModule(), new DuelSceneEndModule(), new StoryModule(), new StoryHistoryModule(), seen);
+			var server = data;
+			net.PumpUntil(() => server.User != null);
+			return net;
+		}
+
+		// The duel the stage's start asked for, on the duel scene's modules as StageFinishTest plays it: the opponent
+		// gives up and the end presentation's result is sent (the duel module's Finish, then the DuelEndMessage).
+		private static void Win(Connected net, Listener seen)
+		{
+			net.PumpUntil(() => seen.Duel != null);
+			GameSystem.Config.Set("FeatureMatrix", "Release");
+			GameSystem.Config.SetBool("UseBattleConfig", true);
+			var module = DuelFactory.CreateDuelModules(DuelType.CampaignStage).OfType<DuelModule>().Single();
+			GameSystem.RegisterModule(module);
+			module.CreateDuel(seen.Duel.DuelParameter);
+			var main = new DuelSceneMainModule();
+			GameSystem.RegisterModule(main);
+			main.StartDuel(module.Duel.MyPlayerNo, seen.Duel.DuelSceneParameter);
+			module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
+			new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
+		}
+
+		private static LoginModule.LoginRequest Login(Connected net)
+		{
+			LoginModule.LoginRequest login = null;
+			IEnumerator Send()
+			{
+				var req = new LoginModule.LoginRequest();
+				yield return WaitFor.Reply(req);
+				login = req;
+			}
+			Chore.Execute(Send);
+			net.PumpUntil(() => { GameSystem.EndFrame(); return login != null; });
+			return login;
+		}
+
+		// A user the server has no account for (the start's NO_SUCH_USER) gets JoinBattleLineModule: the intro comics, the
+		// first tutorial stage's duel won, the second comics, the registration screen; the account created,
+		// RegistrationSceneModule's TutorialProceed moves the tutorial on to the world map auto-starting stage 100001.
+		[Fact]
+		public void TutorialProceedAfterRegistrationGoesToTheWorldmapsNextStage()
+		{
+			using (var net = Connect(new UserState(7, new World()), out ServerDataModule data, out Listener seen))
+			{
+				GameSystem.RegisterModule(new JoinBattleLineModule());
+				seen.Comics.NextAction();
+				Win(net, seen);
+				Assert.Equal("StoryCH1Comics_P2", seen.Comics.SceneName);
+				Assert.Null(seen.Result);
+				seen.Comics.NextAction();
+				Assert.Equal(MVStateModule.State.Registration, seen.State.State);
+
+				new GameObject("Background", typeof(Image)).transform.SetParent(new GameObject("Canvas").transform);
+				var popup = new GameObject("RegistrationPopup", typeof(RectTransform));
+				popup.transform.SetParent(new GameObject("Front UI Layer").transform);
+				var input = new GameObject("NameInputField", typeof(InputField));
+				foreach (var child in new[] { input, new GameObject("Error Text", typeof(Text)), new GameObject("AutoButton", typeof(Button)),
+					new GameObject("Avatar", typeof(StateSelector_V3)), new GameObject("ToggleGroup") })
+					child.transform.SetParent(popup.transform);
+				GameSystem.RegisterModule(new RegistrationSceneModule());
+				input.GetComponent<InputField>().text = "Newbie";
+				GameSystem.Dispatch(new MVUIInputModule.MVUIClick(), "SubmitButton");
+				net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return seen.Worldmap != null; });
+
+				Assert.Equal("Newbie", data.User.Account.TryRead().userName);
+				Assert.Equal(100000, seen.Worldmap.InitialStageID);
+				Assert.Equal(100001, seen.Worldmap.AutoStartStageID);
+				Assert.True(JoinBattleLineModule.IsTutorial);
+			}
+		}
+
+		// A user past the first tutorial stage (maxFinished 100001) resumes at its clear: TutorialClear records it and the
+		// world map auto-starts the last stage; that stage's duel is started and finished on the server, the tutorial
+		// module leaves, the result screen comes, and a new login reports the tutorial's end.
+		[Fact]
+		public void FinishingTheLastTutorialStageEndsTheTutorial()
+		{
+			var user = new UserState(7, "tester", 3);
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			user.Document.Add(UserState.StageTypeId, "story", null, "100001", "100001", now, now, "100001");
+			user.AddDeck("Deck", "PlayerFemale01", new System.Collections.Generic.List<string>());
+			using (var net = Connect(user, out ServerDataModule data, out Listener seen))
+			{
+				Assert.False(Login(net).IsTutorialEnd);
+				Assert.True(JoinBattleLineModule.TryUpdateTutorialProgressFromUserData());
+				GameSystem.RegisterModule(new JoinBattleLineModule());
+				net.PumpUntil(() => seen.Worldmap != null);
+				Assert.Equal(100002, seen.Worldmap.AutoStartStageID);
+				Assert.True(JoinBattleLineModule.IsLastTutorialStage);
+
+				DuelFactory.CreateDuel(DB.CampaignStageDataManager.GetStageDataByID(100002));
+				Win(net, seen);
+				net.PumpUntil(() => seen.Result != null);
+
+				Assert.Null(GameSystem.FindModule<JoinBattleLineModule>());
+				Assert.True(Login(net).IsTutorialEnd);
+				Assert.False(JoinBattleLineModule.TryUpdateTutorialProgressFromUserData());
+			}
+		}
+	}
+}
