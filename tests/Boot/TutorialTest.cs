@@ -66,9 +66,10 @@ namespace Tests.Boot
 			return net;
 		}
 
-		// The duel the stage's start asked for, on the duel scene's modules as StageFinishTest plays it: the opponent
-		// gives up and the end presentation's result is sent (the duel module's Finish, then the DuelEndMessage).
-		private static void Win(Connected net, Listener seen)
+		// The duel the stage's start asked for, on the duel scene's modules as StageFinishTest plays it: the opponent (or,
+		// conceding, the player) gives up and the end presentation's result is sent (the duel module's Finish or Cancel,
+		// then the DuelEndMessage).
+		private static void Play(Connected net, Listener seen, bool concede = false)
 		{
 			net.PumpUntil(() => seen.Duel != null);
 			GameSystem.Config.Set("FeatureMatrix", "Release");
@@ -79,8 +80,8 @@ namespace Tests.Boot
 			var main = new DuelSceneMainModule();
 			GameSystem.RegisterModule(main);
 			main.StartDuel(module.Duel.MyPlayerNo, seen.Duel.DuelSceneParameter);
-			module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
-			new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
+			module.AddDuelAction(new DuelActionGiveUpDuel(concede ? module.Duel.MyPlayerNo : module.Duel.MyPlayerNo.GetOppositePlayerNo()));
+			new ShowDuelResultMessage { Result = concede ? PVPResult.Concede : PVPResult.Win }.Dispatch();
 		}
 
 		private static LoginModule.LoginRequest Login(Connected net)
@@ -107,7 +108,7 @@ namespace Tests.Boot
 			{
 				GameSystem.RegisterModule(new JoinBattleLineModule());
 				seen.Comics.NextAction();
-				Win(net, seen);
+				Play(net, seen);
 				Assert.Equal("StoryCH1Comics_P2", seen.Comics.SceneName);
 				Assert.Null(seen.Result);
 				seen.Comics.NextAction();
@@ -152,12 +153,34 @@ namespace Tests.Boot
 				Assert.True(JoinBattleLineModule.IsLastTutorialStage);
 
 				DuelFactory.CreateDuel(DB.CampaignStageDataManager.GetStageDataByID(100002));
-				Win(net, seen);
+				Play(net, seen);
 				net.PumpUntil(() => seen.Result != null);
 
 				Assert.Null(GameSystem.FindModule<JoinBattleLineModule>());
 				Assert.True(Login(net).IsTutorialEnd);
 				Assert.False(JoinBattleLineModule.TryUpdateTutorialProgressFromUserData());
+			}
+		}
+
+		// A tutorial stage before the last one lost (conceded, the user resuming at stage 100001): StoryModule's Cancel
+		// asks nothing of the server and the tutorial sends the user back to the world map, with no result screen and no
+		// auto-start, still in the tutorial.
+		[Fact]
+		public void ALostTutorialStageGoesBackToTheWorldmap()
+		{
+			using (var net = Connect(new UserState(7, "tester", 3), out _, out Listener seen))
+			{
+				Login(net);
+				Assert.True(JoinBattleLineModule.TryUpdateTutorialProgressFromUserData());
+				GameSystem.RegisterModule(new JoinBattleLineModule());
+				DuelFactory.CreateDuel(DB.CampaignStageDataManager.GetStageDataByID(seen.Worldmap.AutoStartStageID.Value));
+				seen.Worldmap = null;
+				Play(net, seen, true);
+				net.PumpUntil(() => seen.Worldmap != null);
+
+				Assert.Null(seen.Worldmap.AutoStartStageID);
+				Assert.Null(seen.Result);
+				Assert.True(JoinBattleLineModule.IsTutorial);
 			}
 		}
 	}
