@@ -272,6 +272,12 @@ namespace GameServer
                 case "EventStage.Cancel":
                     User.CancelEventStage();
                     break;
+                case "Account.SetTitle":
+                    User.SetTitle(arg.Value<string>("titleName"));
+                    break;
+                case "Login.SetProfileImage":
+                    User.SetProfileImage(arg.Value<string>("profileImage"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

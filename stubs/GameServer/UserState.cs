@@ -1459,5 +1459,39 @@ namespace GameServer
             }
             Document.Update(playing, null, false);
         }
+
+        public const int TitleTypeId = 2100000180;
+
+        // A title the user owns (TitleRow: the key only).
+        public void AddTitle(string titleName)
+        {
+            Document.Add(TitleTypeId, titleName);
+        }
+
+        // Account.SetTitle: the account row's title (field 14) becomes one the user owns, or none (null).
+        public void SetTitle(string titleName)
+        {
+            if (titleName != null && Document.Find(TitleTypeId, titleName) == null)
+            {
+                throw new GameLogicException("NOT_OWNED_TITLE " + titleName);
+            }
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            var fields = (object[])account.Fields.Clone();
+            fields[14] = titleName;
+            Document.Update(account, fields);
+        }
+
+        // Login.SetProfileImage: the account row's profileImage (field 7), the leader card's name of the user's deck.
+        public void SetProfileImage(string profileImage)
+        {
+            if (string.IsNullOrEmpty(profileImage))
+            {
+                throw new GameLogicException("INVALID_PROFILE_IMAGE");
+            }
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            var fields = (object[])account.Fields.Clone();
+            fields[7] = profileImage;
+            Document.Update(account, fields);
+        }
     }
 }

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.UI;
+using ClientMV.UI.StateSelector;
+using EvtaRel;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Tests.Screens
+{
+	// Issue 12, the user profile and account: the title chosen in UserTitleSelectPopup (Account.SetTitle) and the profile
+	// image the deck editor saves on leaving (LoginModule.SetProfileImage, Login.SetProfileImage) reach the account row.
+	[Collection("Engine")]
+	public class ProfileTest
+	{
+		// The profile's title button opens the popup with the user's titles: clicks the popup's item for the title given,
+		// as a user owning Title_Rookie. Returns the account's title after the answer and the error logged, if any.
+		private static TitleName ChooseTitle(string title, out string refused)
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			var user = new UserState(7, "tester", 3);
+			user.AddTitle("Title_Rookie");
+			var data = new ServerDataModule();
+			using (var net = new Connected(user, data))
+			{
+				net.PumpUntil(() => data.User != null);
+				// Scenes are not written: the item prefab and the popup's objects
+				var item = new GameObject("UserTitleSelectItem", typeof(StateSelector_V3), typeof(Button));
+				new GameObject("Text", typeof(Text)).transform.SetParent(item.transform);
+				item.AddComponent<UserTitleSelectItem>();
+				Resources.Folder[UIPrefabPath.UserTitleSelectItem] = item;
+				var root = new GameObject("UserTitleSelectPopup", typeof(CanvasGroup));
+				new GameObject("Background", typeof(EventTrigger), typeof(BackgroundTrigger)).transform.SetParent(root.transform);
+				var content = new GameObject("Content");
+				content.transform.SetParent(root.transform);
+				root.AddComponent<UserTitleSelectPopup>().Initialize(new List<TitleName> { TitleName.FromRawValue(title) }, data.TitleName);
+				Resources.Folder.Remove(UIPrefabPath.UserTitleSelectItem);
+
+				string error = null;
+				Application.LogCallback onLog = (text, trace, type) => error = text.Contains("SetTitleAsync is Failed") ? text : error;
+				Application.logMessageReceived += onLog;
+				content.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
+				net.PumpUntil(() => data.TitleName != null || error != null);
+				Application.logMessageReceived -= onLog;
+				refused = error;
+				return data.TitleName;
+			}
+		}
+
+		[Fact]
+		public void ATitleChosenInThePopupBecomesTheAccountsTitle()
+		{
+			Assert.Equal("Title_Rookie", ChooseTitle("Title_Rookie", out string refused).RawValue);
+			Assert.Null(refused);
+		}
+
+		[Fact]
+		public void ATitleTheUserDoesNotOwnIsRefused()
+		{
+			Assert.Null(ChooseTitle("Title_Avenger", out string refused));
+			Assert.Contains("NOT_OWNED_TITLE", refused);
+		}
+
+		// Leaving the deck editor (DeckEditorSceneModule.OnUnregistering) saves the current deck's leader as the profile image.
+		[Fact]
+		public void TheCurrentDecksLeaderSavedAsProfileImageReachesTheAccount()
+		{
+			var user = new UserState(7, "tester", 3);
+			user.AddDeck("Deck 1", "PlayerMale01", new List<string>());
+			var data = new ServerDataModule();
+			var decks = new DeckModule();
+			var login = new LoginModule();
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), decks, login))
+			{
+				net.PumpUntil(() => data.User != null);
+				login.SetProfileImage(decks.CurrentDeckInfo.LeaderCard);
+				net.PumpUntil(() => data.ProfileImage == "PlayerMale01");
+			}
+		}
+	}
+}
