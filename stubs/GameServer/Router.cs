@@ -278,6 +278,9 @@ namespace GameServer
                 case "Login.SetProfileImage":
                     User.SetProfileImage(arg.Value<string>("profileImage"));
                     break;
+                case "Login.ReadEventNews":
+                    ret["news"] = User.EventNews.DeepClone();
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1493,5 +1493,15 @@ namespace GameServer
             fields[7] = profileImage;
             Document.Update(account, fields);
         }
+
+        // Login.ReadEventNews: the event news the server holds (EventNewsItem JSON; times in seconds, AvailableDayOfWeeks
+        // as DayOfWeeks bits, 127 every day); the client shows those running today.
+        public readonly JArray EventNews = new JArray();
+
+        public void AddEventNews(string linkTarget, long startTime, long? endTime, int availableDayOfWeeks)
+        {
+            EventNews.Add(new JObject { ["Title"] = linkTarget, ["Content"] = "", ["LinkTarget"] = linkTarget, ["StartTime"] = startTime, ["EndTime"] = endTime,
+                ["ImageUrl"] = null, ["DisplayOrder"] = EventNews.Count, ["AvailableDayOfWeeks"] = availableDayOfWeeks });
+        }
     }
 }

@@ -89,5 +89,40 @@ namespace Tests.Screens
 				net.PumpUntil(() => data.ProfileImage == "PlayerMale01");
 			}
 		}
+
+		private class EventListListener : Module
+		{
+			public EventModeUI.Initialize Got;
+
+			[Handler]
+			private void On(EventModeUI.Initialize msg)
+			{
+				Got = msg;
+			}
+		}
+
+		// The event screen (EventModeSceneModule, as its scene registers it) asks EventNewsModule for the server's news
+		// (Login.ReadEventNews) and lists those running today: an ended event is left out.
+		[Fact]
+		public void TheEventScreenListsTheRunningEventsOfTheServersNews()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			var user = new UserState(7, "tester", 3);
+			user.AddEventNews("EventGroup_Old", now - 10 * 86400, now - 86400, (int)DayOfWeeks.All);
+			user.AddEventNews("EventGroup_Opening", now - 86400, now + 86400, (int)DayOfWeeks.All);
+			var data = new ServerDataModule();
+			var listener = new EventListListener();
+			using (var net = new Connected(user, data, new EventNewsModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.RegisterModule(new EventModeSceneModule(false));
+				net.PumpUntil(() => listener.Got != null);
+				var shown = Assert.Single(listener.Got.EventModeScrollDataList);
+				Assert.Equal("EventGroup_Opening", ((EventNewsScrollData)shown).EventNewsItem.LinkTarget);
+			}
+		}
 	}
 }
