@@ -281,6 +281,9 @@ namespace GameServer
                 case "Login.ReadEventNews":
                     ret["news"] = User.EventNews.DeepClone();
                     break;
+                case "Account.ReceiveTenCouponItem":
+                    User.ReceiveCoupon(arg.Value<string>("toyToken"), arg.Value<string>("coupon"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1503,5 +1503,33 @@ namespace GameServer
             EventNews.Add(new JObject { ["Title"] = linkTarget, ["Content"] = "", ["LinkTarget"] = linkTarget, ["StartTime"] = startTime, ["EndTime"] = endTime,
                 ["ImageUrl"] = null, ["DisplayOrder"] = EventNews.Count, ["AvailableDayOfWeeks"] = availableDayOfWeeks });
         }
+
+        private readonly Dictionary<string, List<string[]>> coupons = new Dictionary<string, List<string[]>>();
+        private readonly HashSet<string> usedCoupons = new HashSet<string>();
+
+        // A coupon code and the money it gives (["money", moneyType, amount] rows).
+        public void AddCoupon(string coupon, List<string[]> reward)
+        {
+            coupons[coupon] = reward;
+        }
+
+        // Account.ReceiveTenCouponItem: with the sign-in's token, a known coupon gives its money once; errors as
+        // "COUPON:<reason>", the reason the client's Text/CouponError/<reason> translates.
+        public void ReceiveCoupon(string toyToken, string coupon)
+        {
+            if (string.IsNullOrEmpty(toyToken))
+            {
+                throw new GameLogicException("COUPON:INVALID_TOKEN");
+            }
+            if (!coupons.ContainsKey(coupon))
+            {
+                throw new GameLogicException("COUPON:NOT_FOUND");
+            }
+            if (!usedCoupons.Add(coupon))
+            {
+                throw new GameLogicException("COUPON:ALREADY_USED");
+            }
+            GiveMoney(coupons[coupon]);
+        }
     }
 }

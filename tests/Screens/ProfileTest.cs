@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.UI;
+using ClientMV.UI.Modal;
 using ClientMV.UI.StateSelector;
+using ClientMV.Protocol;
 using EvtaRel;
 using GameServer;
 using IxmeZa;
@@ -87,6 +89,26 @@ namespace Tests.Screens
 				net.PumpUntil(() => data.User != null);
 				login.SetProfileImage(decks.CurrentDeckInfo.LeaderCard);
 				net.PumpUntil(() => data.ProfileImage == "PlayerMale01");
+			}
+		}
+
+		// The coupon popup's OK button (InputCouponPopup.InputCoupon) reaches ToyModule, which sends the code with the
+		// sign-in's token (Account.ReceiveTenCouponItem); the coupon's gold comes back in the user document.
+		[Fact]
+		public void ACouponEnteredAfterSignInGivesItsGold()
+		{
+			var user = new UserState(7, "tester", 3);
+			user.AddCoupon("TEN-COUPON-1", new List<string[]> { new[] { "money", "Gold", "500" } });
+			var data = new ServerDataModule();
+			var toy = new ToyModule();
+			using (var net = new Connected(user, data, toy))
+			{
+				net.PumpUntil(() => data.User != null);
+				new ToyModule.StartToy().Dispatch();
+				Assert.True(toy.IsLogined);
+				new InputCouponPopup.InputCoupon { Coupon = "TEN-COUPON-1" }.Dispatch();
+				net.PumpUntil(() => data.User.Money.ReadByKey(MoneyType.Gold) != null);
+				Assert.Equal(500, data.User.Money.ReadByKey(MoneyType.Gold).free);
 			}
 		}
 
