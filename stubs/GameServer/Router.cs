@@ -284,6 +284,9 @@ namespace GameServer
                 case "Account.ReceiveTenCouponItem":
                     User.ReceiveCoupon(arg.Value<string>("toyToken"), arg.Value<string>("coupon"));
                     break;
+                case "Account.ReceiveExtraExpReward":
+                    ret["parcel"] = new JObject { ["Data"] = JArray.FromObject(User.ReceiveExtraExpReward()) }.ToString(Formatting.None);
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1531,5 +1531,31 @@ namespace GameServer
             }
             GiveMoney(coupons[coupon]);
         }
+
+        private int extraExpMax;
+        private List<string[]> extraExpReward;
+
+        // The exp gathered past the top level (ProgressRewardRow "ExtraExp": progress, lastReward), what earns a reward
+        // (the client's CommonConstants "ExtraExp") and the reward (money rows).
+        public void SetExtraExp(int progress, int max, List<string[]> reward)
+        {
+            extraExpMax = max;
+            extraExpReward = reward;
+            Document.Add(ProgressRewardTypeId, "ExtraExp", progress, 0);
+        }
+
+        // Account.ReceiveExtraExpReward: once the progress reaches max, max is taken from it, lastReward counts one more and
+        // the reward is given (returned as the answer's parcel); else NOT_ENOUGH_EXTRA_EXP, so a reward is not taken twice.
+        public List<string[]> ReceiveExtraExpReward()
+        {
+            ServerDocument.Row row = Document.Find(ProgressRewardTypeId, "ExtraExp");
+            if (row == null || extraExpMax <= 0 || (int)row.Fields[0] < extraExpMax)
+            {
+                throw new GameLogicException("NOT_ENOUGH_EXTRA_EXP");
+            }
+            Document.Update(row, (int)row.Fields[0] - extraExpMax, (int)row.Fields[1] + 1);
+            GiveMoney(extraExpReward);
+            return extraExpReward;
+        }
     }
 }
