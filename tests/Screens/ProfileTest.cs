@@ -5,7 +5,6 @@ using ClientMV.Data;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
 using ClientMV.UI.StateSelector;
-using ClientMV.Protocol;
 using EvtaRel;
 using GameServer;
 using IxmeZa;
@@ -21,7 +20,8 @@ using Assert = Xunit.Assert;
 namespace Tests.Screens
 {
 	// Issue 12, the user profile and account: the title chosen in UserTitleSelectPopup (Account.SetTitle) and the profile
-	// image the deck editor saves on leaving (LoginModule.SetProfileImage, Login.SetProfileImage) reach the account row.
+	// image the deck editor saves on leaving (LoginModule.SetProfileImage, Login.SetProfileImage) reach the account row;
+	// a coupon (ToyModule, Account.ReceiveTenCouponItem) and the event news (EventNewsModule, Login.ReadEventNews).
 	[Collection("Engine")]
 	public class ProfileTest
 	{
