@@ -399,6 +399,21 @@ namespace GameServer
                 case "LabArena.ReceiveReward":
                     User.ReceiveLabReward();
                     break;
+                case "Account.SetTitle":
+                    User.SetTitle(arg.Value<string>("titleName"));
+                    break;
+                case "Login.SetProfileImage":
+                    User.SetProfileImage(arg.Value<string>("profileImage"));
+                    break;
+                case "Login.ReadEventNews":
+                    ret["news"] = User.EventNews.DeepClone();
+                    break;
+                case "Account.ReceiveTenCouponItem":
+                    User.ReceiveCoupon(arg.Value<string>("toyToken"), arg.Value<string>("coupon"));
+                    break;
+                case "Account.ReceiveExtraExpReward":
+                    ret["parcel"] = new JObject { ["Data"] = JArray.FromObject(User.ReceiveExtraExpReward()) }.ToString(Formatting.None);
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -2128,5 +2128,103 @@ namespace GameServer
             List<string[]> reward;
             GiveMoney(LabSeasonRewards.TryGetValue((string)record.Fields[7], out reward) ? reward : new List<string[]>());
         }
+
+        public const int TitleTypeId = 2100000180;
+
+        // A title the user owns (TitleRow: the key only).
+        public void AddTitle(string titleName)
+        {
+            Document.Add(TitleTypeId, titleName);
+        }
+
+        // Account.SetTitle: the account row's title (field 14) becomes one the user owns, or none (null).
+        public void SetTitle(string titleName)
+        {
+            if (titleName != null && Document.Find(TitleTypeId, titleName) == null)
+            {
+                throw new GameLogicException("NOT_OWNED_TITLE " + titleName);
+            }
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            var fields = (object[])account.Fields.Clone();
+            fields[14] = titleName;
+            Document.Update(account, fields);
+        }
+
+        // Login.SetProfileImage: the account row's profileImage (field 7), the leader card's name of the user's deck.
+        public void SetProfileImage(string profileImage)
+        {
+            if (string.IsNullOrEmpty(profileImage))
+            {
+                throw new GameLogicException("INVALID_PROFILE_IMAGE");
+            }
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            var fields = (object[])account.Fields.Clone();
+            fields[7] = profileImage;
+            Document.Update(account, fields);
+        }
+
+        // Login.ReadEventNews: the event news the server holds (EventNewsItem JSON; times in seconds, AvailableDayOfWeeks
+        // as DayOfWeeks bits, 127 every day); the client shows those running today.
+        public readonly JArray EventNews = new JArray();
+
+        public void AddEventNews(string linkTarget, long startTime, long? endTime, int availableDayOfWeeks)
+        {
+            EventNews.Add(new JObject { ["Title"] = linkTarget, ["Content"] = "", ["LinkTarget"] = linkTarget, ["StartTime"] = startTime, ["EndTime"] = endTime,
+                ["ImageUrl"] = null, ["DisplayOrder"] = EventNews.Count, ["AvailableDayOfWeeks"] = availableDayOfWeeks });
+        }
+
+        private readonly Dictionary<string, List<string[]>> coupons = new Dictionary<string, List<string[]>>();
+        private readonly HashSet<string> usedCoupons = new HashSet<string>();
+
+        // A coupon code and the money it gives (["money", moneyType, amount] rows).
+        public void AddCoupon(string coupon, List<string[]> reward)
+        {
+            coupons[coupon] = reward;
+        }
+
+        // Account.ReceiveTenCouponItem: with the sign-in's token, a known coupon gives its money once; errors as
+        // "COUPON:<reason>", the reason the client's Text/CouponError/<reason> translates.
+        public void ReceiveCoupon(string toyToken, string coupon)
+        {
+            if (string.IsNullOrEmpty(toyToken))
+            {
+                throw new GameLogicException("COUPON:INVALID_TOKEN");
+            }
+            if (!coupons.ContainsKey(coupon))
+            {
+                throw new GameLogicException("COUPON:NOT_FOUND");
+            }
+            if (!usedCoupons.Add(coupon))
+            {
+                throw new GameLogicException("COUPON:ALREADY_USED");
+            }
+            GiveMoney(coupons[coupon]);
+        }
+
+        private int extraExpMax;
+        private List<string[]> extraExpReward;
+
+        // The exp gathered past the top level (ProgressRewardRow "ExtraExp": progress, lastReward), what earns a reward
+        // (the client's CommonConstants "ExtraExp") and the reward (money rows).
+        public void SetExtraExp(int progress, int max, List<string[]> reward)
+        {
+            extraExpMax = max;
+            extraExpReward = reward;
+            Document.Add(ProgressRewardTypeId, "ExtraExp", progress, 0);
+        }
+
+        // Account.ReceiveExtraExpReward: once the progress reaches max, max is taken from it, lastReward counts one more and
+        // the reward is given (returned as the answer's parcel); else NOT_ENOUGH_EXTRA_EXP, so a reward is not taken twice.
+        public List<string[]> ReceiveExtraExpReward()
+        {
+            ServerDocument.Row row = Document.Find(ProgressRewardTypeId, "ExtraExp");
+            if (row == null || extraExpMax <= 0 || (int)row.Fields[0] < extraExpMax)
+            {
+                throw new GameLogicException("NOT_ENOUGH_EXTRA_EXP");
+            }
+            Document.Update(row, (int)row.Fields[0] - extraExpMax, (int)row.Fields[1] + 1);
+            GiveMoney(extraExpReward);
+            return extraExpReward;
+        }
     }
 }
