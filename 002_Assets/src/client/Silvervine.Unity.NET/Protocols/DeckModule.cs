@@ -235,9 +235,10 @@ namespace ClientMV
                     {
                         //NOTICE: 클라이언트 최근 덱세팅을 저장해뒀다 서버의 덱정보가 없는 경우 서버에 저장한다.
                         var cardListString = playerPrefsModule.GetString(VALID_DECK_CARDLIST_KEY);
-                        SubmitDeckList(CurrentDeckIndex, 
-                            JsonConvert.DeserializeObject<List<string>>(cardListString), 
-                            EnumImpl<LeaderName>.FromRawValue(playerPrefsModule.GetString(VALID_DECK_LEADER_KEY)));
+                        if (!cardListString.IsNullOrEmpty())
+                            SubmitDeckList(CurrentDeckIndex, 
+                                JsonConvert.DeserializeObject<List<string>>(cardListString), 
+                                EnumImpl<LeaderName>.FromRawValue(playerPrefsModule.GetString(VALID_DECK_LEADER_KEY)));
                     }
 
                     break;

@@ -30,6 +30,12 @@ namespace ClientMV.DeckEditor
 
 		private bool isStartElimination;
 
+		// 개별 덱 편집 장면의 ModuleSetup 이 등록하면 MVStateModule 이 연 덱 종류로 화면을 엽니다
+		public override void OnRegistered()
+		{
+			Initialize(GameSystem.FindModule<MVStateModule>().ContentsDeckType);
+		}
+
 		public void Initialize(DeckType deckType)
 		{
 			switch (deckType)

@@ -157,6 +157,13 @@ namespace ClientMV.DeckEditor
             PushHistory();
         }
 
+        // 덱 편집 장면(DeckEditor, ContentsDeckEditor)의 ModuleSetup 이 등록하면 그 상태의 덱을 엽니다
+        public override void OnRegistered()
+        {
+            var stateModule = GameSystem.FindModule<MVStateModule>();
+            Initialize(stateModule.CurrentState == MVStateModule.State.ContentsDeckEditor ? stateModule.ContentsDeckType : DeckType.Default);
+        }
+
         public override void OnUnregistering()
         {
             if (deckType == DeckType.Default)
@@ -179,7 +186,7 @@ namespace ClientMV.DeckEditor
                             deckModule.InitCurrentDeck(deckType);
                         }
                     }
-                    else
+                    else if (!playerPrefsModule.GetString("ValidDeckCardList").IsNullOrEmpty())
                     {
                         string playerPrefsCardListStr = playerPrefsModule.GetString("ValidDeckCardList");
                         List<string> playerPrefsCardList =
