@@ -369,6 +369,12 @@ namespace GameServer
                 case "BlitzArena.ReceiveReward":
                     User.ReceiveRankingReward("blitzPVP");
                     break;
+                case "Stage.UseInstantTicket":
+                    User.UseInstantTicket(arg.Value<string>("stageType"), arg.Value<string>("stageId"), arg.Value<int>("count"));
+                    break;
+                case "Card.GrindMaxLevel":
+                    User.GrindMaxLevelCard(arg.Value<string>("cardName"), arg.Value<int>("count"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1989,5 +1989,56 @@ namespace GameServer
             var room = new JObject { ["duelType"] = "BlitzAI", ["playerA"] = me, ["playerB"] = match.Key, ["randomSeed"] = 0, ["endSN"] = 0 };
             return new JObject { ["roomInfo"] = room, ["serializedDuel"] = match.Value };
         }
+
+        // Stage tickets and the max-level grind (Stage.UseInstantTicket, Card.GrindMaxLevel).
+        private readonly Dictionary<string, string[]> maxLevelGrinds = new Dictionary<string, string[]>();
+
+        // Stage.UseInstantTicket: a stage of its kind cleared with all three objectives (its StageHistoryRow's stars, as the
+        // stage popup's instant button asks) is cleared count times without playing: count InstantCompleteTickets are
+        // taken (free first, then cash) and the stage's repeat reward is given count times, each with its STAGE_REWARD receipt.
+        public void UseInstantTicket(string stageType, string stageId, int count)
+        {
+            List<string> ids;
+            ServerDocument.Row history = Document.Find(StageHistoryTypeId, stageId);
+            if (count < 1 || !stageIds.TryGetValue(stageType, out ids) || !ids.Contains(stageId) || history == null
+                || !(bool)history.Fields[0] || !(bool)history.Fields[1] || !(bool)history.Fields[2])
+            {
+                throw new GameLogicException("STAGE_NOT_CLEARED " + stageType + " " + stageId);
+            }
+            ConsumeMoney("InstantCompleteTicket", count);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            for (int i = 0; i < count; i++)
+            {
+                GiveStageReward(stageId, false, "stageId", now);
+            }
+        }
+
+        // A card's max level (the last level of the game's level-up table for its rarity) and what grinding one extra
+        // copy of it at that level gives: its rarity's particle and MaxLevelExtraParticleExchange (CardRarityData).
+        public void SetCardMaxLevelGrind(string cardName, int maxLevel, string particle, int perCopy)
+        {
+            maxLevelGrinds[cardName] = new[] { maxLevel.ToString(), particle, perCopy.ToString() };
+        }
+
+        // Card.GrindMaxLevel: the card must be at its max level and have count (1 or more) extra copies, which are taken;
+        // count times the particles come in, with a GRIND_REWARD receipt as Card.GrindReworked gives it.
+        public void GrindMaxLevelCard(string cardName, int count)
+        {
+            ServerDocument.Row card = Document.Find(CardTypeId, cardName);
+            string[] grind;
+            if (card == null || !maxLevelGrinds.TryGetValue(cardName, out grind) || (int)card.Fields[0] < int.Parse(grind[0]))
+            {
+                throw new GameLogicException("NOT_MAX_LEVEL_CARD " + cardName);
+            }
+            if (count < 1 || (int)card.Fields[1] < count)
+            {
+                throw new GameLogicException("NOT_ENOUGH_CARD " + cardName);
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Document.Update(card, card.Fields[0], (int)card.Fields[1] - count, card.Fields[2], now);
+            var parcel = new List<string[]> { new[] { "money", grind[1], (int.Parse(grind[2]) * count).ToString() } };
+            GiveMoney(parcel);
+            AddRewardReceipt("GRIND_REWARD", parcel, now);
+        }
     }
 }
