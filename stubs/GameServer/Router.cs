@@ -375,6 +375,15 @@ namespace GameServer
                 case "Card.GrindMaxLevel":
                     User.GrindMaxLevelCard(arg.Value<string>("cardName"), arg.Value<int>("count"));
                     break;
+                case "Stage.ResetTrial":
+                    User.ResetTrial(UserState.TrialTypeId, "operation");
+                    break;
+                case "Stage.ResetBlitzTrial":
+                    User.ResetTrial(UserState.BlitzTrialTypeId, null);
+                    break;
+                case "Stage.ResetInfinity":
+                    User.ResetInfinity(arg.Value<bool>("useTicket"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -2040,5 +2040,71 @@ namespace GameServer
             GiveMoney(parcel);
             AddRewardReceipt("GRIND_REWARD", parcel, now);
         }
+
+        public const int TrialTypeId = 2100000135;
+        public const int BlitzTrialTypeId = 2100000186;
+        public const int InfinityTypeId = 2100000178;
+        private readonly Dictionary<int, string> trialOpponents = new Dictionary<int, string>();
+
+        // The opponents a trial's reset deals (TrialTypeId or BlitzTrialTypeId): a JSON list of TrialOpponent (userName,
+        // level, deck as DeckInfo JSON), as the server picks them from its players.
+        public void SetTrialOpponents(int typeId, string opponentDecks)
+        {
+            trialOpponents[typeId] = opponentDecks;
+        }
+
+        // Stage.ResetTrial / Stage.ResetBlitzTrial: once a trial day (002's BorderTrial: 06:00 in the account's time zone,
+        // the stand-in's accounts in UTC) the trial's row (TrialRow / BlitzTrialRow: resetDate, opponentDecks) gets the
+        // day and new opponents; the trial's progress (the "operation" StageRow's maxFinished) starts over. The blitz
+        // trial's progress has no stage kind the client maps (StoryModeConverter has none for BlitzTrial): only its row.
+        public void ResetTrial(int typeId, string stageType)
+        {
+            ServerDocument.Row trial = Document.Find(typeId, "");
+            int today = ShopToday();
+            if (trial != null && (int)trial.Fields[0] == today)
+            {
+                throw new GameLogicException("ALREADY_RESET_TODAY " + typeId);
+            }
+            if (trial == null)
+            {
+                Document.Add(typeId, "", today, trialOpponents[typeId]);
+            }
+            else
+            {
+                Document.Update(trial, today, trialOpponents[typeId]);
+            }
+            ResetStageProgress(stageType);
+        }
+
+        // Stage.ResetInfinity: the infinity tower starts over: with useTicket an InfinityEntranceTicket is taken (free first,
+        // then cash; none is refused), the InfinityRow (date_deprecated, isPlaying, isFinished, chapter0Played,
+        // chapter1Played, totalTurn, skipped) is a fresh one of the trial day and the "infinity" StageRow's maxFinished goes.
+        public void ResetInfinity(bool useTicket)
+        {
+            if (useTicket)
+            {
+                ConsumeMoney("InfinityEntranceTicket", 1);
+            }
+            ServerDocument.Row infinity = Document.Find(InfinityTypeId, "");
+            object[] fresh = { ShopToday(), false, false, false, false, 0, false };
+            if (infinity == null)
+            {
+                Document.Add(InfinityTypeId, "", fresh);
+            }
+            else
+            {
+                Document.Update(infinity, fresh);
+            }
+            ResetStageProgress("infinity");
+        }
+
+        private void ResetStageProgress(string stageType)
+        {
+            ServerDocument.Row stage = stageType == null ? null : Document.Find(StageTypeId, stageType);
+            if (stage != null)
+            {
+                Document.Update(stage, stage.Fields[0], stage.Fields[1], null, stage.Fields[3], DateTimeOffset.UtcNow.ToUnixTimeSeconds(), stage.Fields[5]);
+            }
+        }
     }
 }

@@ -78,5 +78,90 @@ namespace Tests.Screens
 			Assert.Equal(3, data.User.Money.ReadByKey(MoneyType.InstantCompleteTicket).free);
 			Assert.Null(data.User.Money.ReadByKey(MoneyType.Gold));
 		}
+
+		// The trial screens (OperationDataManager.InitStage/ResetStage, BlitzTrialDataManager's) reset the trial by
+		// StoryModule.ResetOperation / ResetBlitzTrial, then read its row (GetOperationInfo / GetBlitzTrialInfo): new
+		// opponents, today's reset date, and the trial's progress starts over. A second reset the same day is refused.
+		private static List<bool> ResetTwice(bool blitz, out ServerDataModule data)
+		{
+			var user = new UserState(7, "tester", 3);
+			user.SetStoryProgress("operation", "300002");
+			user.SetTrialOpponents(blitz ? UserState.BlitzTrialTypeId : UserState.TrialTypeId, "[{\"userName\":\"rival\",\"level\":4,\"deck\":\"{}\"}]");
+			data = new ServerDataModule();
+			var results = new List<bool>();
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new StoryModule()))
+			{
+				var server = data;
+				net.PumpUntil(() => server.User != null);
+				var story = StoryModule.GetInstance();
+				for (int i = 0; i < 2; i++)
+				{
+					bool? done = null;
+					if (blitz)
+					{
+						story.ResetBlitzTrial(() => done = true, () => done = false);
+					}
+					else
+					{
+						story.ResetOperation(() => done = true, () => done = false);
+					}
+					net.PumpUntil(() => done != null);
+					results.Add(done.Value);
+				}
+				string opponents = blitz ? story.GetBlitzTrialInfo().opponentDecks : story.GetOperationInfo().opponentDecks;
+				results.Add(opponents.Contains("rival"));
+			}
+			return results;
+		}
+
+		[Fact]
+		public void ATrialResetDealsNewOpponentsAndRestartsItsProgressOnceADay()
+		{
+			Assert.Equal(new[] { true, false, true }, ResetTwice(false, out ServerDataModule data));
+			Assert.Null(data.User.Stage.ReadByKey(EnumImpl<StageType>.FromRawValue("operation")).maxFinished);
+		}
+
+		[Fact]
+		public void ABlitzTrialResetDealsNewOpponents()
+		{
+			Assert.Equal(new[] { true, false, true }, ResetTwice(true, out _));
+		}
+
+		// The infinity tower's screen (InfinityModeSceneModule.RestartUsingTicket, and after buying a ticket) restarts the
+		// tower by StoryModule.ResetInfinityMode: a ticket is taken, the tower's row is a fresh one and its progress goes;
+		// without a ticket the server refuses.
+		private static bool ResetInfinity(int tickets, out ServerDataModule data)
+		{
+			var user = new UserState(7, "tester", 3);
+			user.SetStoryProgress("infinity", "600002");
+			user.AddMoney("InfinityEntranceTicket", tickets);
+			data = new ServerDataModule();
+			bool? done = null;
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new StoryModule()))
+			{
+				var server = data;
+				net.PumpUntil(() => server.User != null);
+				StoryModule.GetInstance().ResetInfinityMode(() => done = true, () => done = false);
+				net.PumpUntil(() => done != null);
+			}
+			return done.Value;
+		}
+
+		[Fact]
+		public void AnInfinityResetTakesATicketAndStartsTheTowerOver()
+		{
+			Assert.True(ResetInfinity(1, out ServerDataModule data));
+			Assert.Equal(0, data.User.Money.ReadByKey(MoneyType.InfinityEntranceTicket).free);
+			Assert.False(data.User.Infinity.TryRead().isPlaying);
+			Assert.Null(data.User.Stage.ReadByKey(EnumImpl<StageType>.FromRawValue("infinity")).maxFinished);
+		}
+
+		[Fact]
+		public void AnInfinityResetWithoutATicketIsRefused()
+		{
+			Assert.False(ResetInfinity(0, out ServerDataModule data));
+			Assert.Null(data.User.Infinity.TryRead());
+			Assert.Equal("600002", data.User.Stage.ReadByKey(EnumImpl<StageType>.FromRawValue("infinity")).maxFinished.ToString());
+		}
 	}
 }
