@@ -414,6 +414,21 @@ namespace GameServer
                 case "Account.ReceiveExtraExpReward":
                     ret["parcel"] = new JObject { ["Data"] = JArray.FromObject(User.ReceiveExtraExpReward()) }.ToString(Formatting.None);
                     break;
+                case "Stage.UseInstantTicket":
+                    User.UseInstantTicket(arg.Value<string>("stageType"), arg.Value<string>("stageId"), arg.Value<int>("count"));
+                    break;
+                case "Card.GrindMaxLevel":
+                    User.GrindMaxLevelCard(arg.Value<string>("cardName"), arg.Value<int>("count"));
+                    break;
+                case "Stage.ResetTrial":
+                    User.ResetTrial(UserState.TrialTypeId, "operation");
+                    break;
+                case "Stage.ResetBlitzTrial":
+                    User.ResetTrial(UserState.BlitzTrialTypeId, null);
+                    break;
+                case "Stage.ResetInfinity":
+                    User.ResetInfinity(arg.Value<bool>("useTicket"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -2226,5 +2226,122 @@ namespace GameServer
             GiveMoney(extraExpReward);
             return extraExpReward;
         }
+
+        // Stage tickets and the max-level grind (Stage.UseInstantTicket, Card.GrindMaxLevel).
+        private readonly Dictionary<string, string[]> maxLevelGrinds = new Dictionary<string, string[]>();
+
+        // Stage.UseInstantTicket: a stage of its kind cleared with all three objectives (its StageHistoryRow's stars, as the
+        // stage popup's instant button asks) is cleared count times without playing: count InstantCompleteTickets are
+        // taken (free first, then cash) and the stage's repeat reward is given count times, each with its STAGE_REWARD receipt.
+        public void UseInstantTicket(string stageType, string stageId, int count)
+        {
+            List<string> ids;
+            ServerDocument.Row history = Document.Find(StageHistoryTypeId, stageId);
+            if (count < 1 || !stageIds.TryGetValue(stageType, out ids) || !ids.Contains(stageId) || history == null
+                || !(bool)history.Fields[0] || !(bool)history.Fields[1] || !(bool)history.Fields[2])
+            {
+                throw new GameLogicException("STAGE_NOT_CLEARED " + stageType + " " + stageId);
+            }
+            ConsumeMoney("InstantCompleteTicket", count);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            for (int i = 0; i < count; i++)
+            {
+                GiveStageReward(stageId, false, "stageId", now);
+            }
+        }
+
+        // A card's max level (the last level of the game's level-up table for its rarity) and what grinding one extra
+        // copy of it at that level gives: its rarity's particle and MaxLevelExtraParticleExchange (CardRarityData).
+        public void SetCardMaxLevelGrind(string cardName, int maxLevel, string particle, int perCopy)
+        {
+            maxLevelGrinds[cardName] = new[] { maxLevel.ToString(), particle, perCopy.ToString() };
+        }
+
+        // Card.GrindMaxLevel: the card must be at its max level and have count (1 or more) extra copies, which are taken;
+        // count times the particles come in, with a GRIND_REWARD receipt as Card.GrindReworked gives it.
+        public void GrindMaxLevelCard(string cardName, int count)
+        {
+            ServerDocument.Row card = Document.Find(CardTypeId, cardName);
+            string[] grind;
+            if (card == null || !maxLevelGrinds.TryGetValue(cardName, out grind) || (int)card.Fields[0] < int.Parse(grind[0]))
+            {
+                throw new GameLogicException("NOT_MAX_LEVEL_CARD " + cardName);
+            }
+            if (count < 1 || (int)card.Fields[1] < count)
+            {
+                throw new GameLogicException("NOT_ENOUGH_CARD " + cardName);
+            }
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            Document.Update(card, card.Fields[0], (int)card.Fields[1] - count, card.Fields[2], now);
+            var parcel = new List<string[]> { new[] { "money", grind[1], (int.Parse(grind[2]) * count).ToString() } };
+            GiveMoney(parcel);
+            AddRewardReceipt("GRIND_REWARD", parcel, now);
+        }
+
+        public const int TrialTypeId = 2100000135;
+        public const int BlitzTrialTypeId = 2100000186;
+        public const int InfinityTypeId = 2100000178;
+        private readonly Dictionary<int, string> trialOpponents = new Dictionary<int, string>();
+
+        // The opponents a trial's reset deals (TrialTypeId or BlitzTrialTypeId): a JSON list of TrialOpponent (userName,
+        // level, deck as DeckInfo JSON), as the server picks them from its players.
+        public void SetTrialOpponents(int typeId, string opponentDecks)
+        {
+            trialOpponents[typeId] = opponentDecks;
+        }
+
+        // Stage.ResetTrial / Stage.ResetBlitzTrial: once a trial day (002's BorderTrial: 06:00 in the account's time zone,
+        // the stand-in's accounts in UTC) the trial's row (TrialRow / BlitzTrialRow: resetDate, opponentDecks) gets the
+        // day and new opponents; the trial's progress (the "operation" StageRow's maxFinished) starts over. The blitz
+        // trial's progress has no stage kind the client maps (StoryModeConverter has none for BlitzTrial): only its row.
+        public void ResetTrial(int typeId, string stageType)
+        {
+            ServerDocument.Row trial = Document.Find(typeId, "");
+            int today = ShopToday();
+            if (trial != null && (int)trial.Fields[0] == today)
+            {
+                throw new GameLogicException("ALREADY_RESET_TODAY " + typeId);
+            }
+            if (trial == null)
+            {
+                Document.Add(typeId, "", today, trialOpponents[typeId]);
+            }
+            else
+            {
+                Document.Update(trial, today, trialOpponents[typeId]);
+            }
+            ResetStageProgress(stageType);
+        }
+
+        // Stage.ResetInfinity: the infinity tower starts over: with useTicket an InfinityEntranceTicket is taken (free first,
+        // then cash; none is refused), the InfinityRow (date_deprecated, isPlaying, isFinished, chapter0Played,
+        // chapter1Played, totalTurn, skipped) is a fresh one of the trial day and the "infinity" StageRow's maxFinished goes.
+        public void ResetInfinity(bool useTicket)
+        {
+            if (useTicket)
+            {
+                ConsumeMoney("InfinityEntranceTicket", 1);
+            }
+            ServerDocument.Row infinity = Document.Find(InfinityTypeId, "");
+            object[] fresh = { ShopToday(), false, false, false, false, 0, false };
+            if (infinity == null)
+            {
+                Document.Add(InfinityTypeId, "", fresh);
+            }
+            else
+            {
+                Document.Update(infinity, fresh);
+            }
+            ResetStageProgress("infinity");
+        }
+
+        private void ResetStageProgress(string stageType)
+        {
+            ServerDocument.Row stage = stageType == null ? null : Document.Find(StageTypeId, stageType);
+            if (stage != null)
+            {
+                Document.Update(stage, stage.Fields[0], stage.Fields[1], null, stage.Fields[3], DateTimeOffset.UtcNow.ToUnixTimeSeconds(), stage.Fields[5]);
+            }
+        }
     }
 }
