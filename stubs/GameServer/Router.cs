@@ -369,6 +369,10 @@ namespace GameServer
                 case "BlitzArena.ReceiveReward":
                     User.ReceiveRankingReward("blitzPVP");
                     break;
+                case "RankingPVP.FinishDuel":
+                case "BlitzPVP.FinishDuel":
+                    ret["serverResult"] = User.FinishRankedDuel(method == "RankingPVP.FinishDuel" ? "rankingPVP" : "blitzPVP", arg["finishRecord"] as JObject);
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1064,6 +1064,7 @@ namespace GameServer
             }
             JObject started = StartInfinity("RankingPVE", deckIndex);
             started["roomInfo"]["duelType"] = "RankingAI";
+            StartRankedMatch("rankingPVP", (JObject)started["roomInfo"]["playerA"]);
             return started;
         }
 
@@ -1986,8 +1987,75 @@ namespace GameServer
                 .Select(c => new JObject { ["CardName"] = c, ["Level"] = (int)Document.Find(CardTypeId, c).Fields[0] }));
             var deckInfo = new JObject { ["DeckName"] = (string)deck.Fields[0], ["LeaderCard"] = (string)deck.Fields[1], ["Cards"] = cards };
             var me = new JObject { ["userId"] = UserId, ["userName"] = (string)Document.Find(AccountTypeId, "").Fields[2], ["userLevel"] = (int)Document.Find(LevelAndExpTypeId, "").Fields[0], ["deckInfo"] = deckInfo };
+            StartRankedMatch("blitzPVP", me);
             var room = new JObject { ["duelType"] = "BlitzAI", ["playerA"] = me, ["playerB"] = match.Key, ["randomSeed"] = 0, ["endSN"] = 0 };
             return new JObject { ["roomInfo"] = room, ["serializedDuel"] = match.Value };
+        }
+
+        // The ranked duels' finish (RankingPVP.FinishDuel: records "rankingPVP", BlitzPVP.FinishDuel: "blitzPVP"), on the
+        // arena's tiers as the game's PVPTierData/BlitzTierData give them, lowest first (SetRankedTiers). A tier holds
+        // ScoreMax points (the result screen's gauge fills Index * ScoreMax + tierScore): a win gives one, and StreakBonus
+        // more after a win (the result's win streak); a loss takes LoseScore. Past ScoreMax the next tier is reached with
+        // the rest, below 0 the previous one; the first tier stops at 0, the last at ScoreMax.
+        public class RankedTier
+        {
+            public string Name;
+            public int ScoreMax;
+            public int LoseScore;
+            public int StreakBonus;
+        }
+
+        private readonly Dictionary<string, List<RankedTier>> rankedTiers = new Dictionary<string, List<RankedTier>>();
+        private readonly HashSet<string> rankedMatches = new HashSet<string>();
+
+        public void SetRankedTiers(string arena, List<RankedTier> tiers)
+        {
+            rankedTiers[arena] = tiers;
+        }
+
+        // A started ranked match (StartAI): the one a finish ends. The room shows the player's record before it (PVPUserRecord).
+        private void StartRankedMatch(string arena, JObject player)
+        {
+            rankedMatches.Add(arena);
+            ServerDocument.Row record = SeasonRecord(arena);
+            player["record"] = record == null ? null : SeasonRecordJson(record);
+        }
+
+        // FinishDuel: the started match's result (the finish record's IsWin) counted in the running season's record, begun
+        // in the first tier; without a started match NOT_IN_DUEL, without a record (the duel not ended) DUEL_NOT_FINISHED.
+        // Answers the server's result (PVPResult: Win 0, Lose 1).
+        public int FinishRankedDuel(string arena, JObject finishRecord)
+        {
+            if (!rankedMatches.Contains(arena) || finishRecord == null)
+            {
+                throw new GameLogicException(finishRecord == null ? "DUEL_NOT_FINISHED" : "NOT_IN_DUEL");
+            }
+            rankedMatches.Remove(arena);
+            bool isWin = finishRecord.Value<bool>("IsWin");
+            List<RankedTier> tiers = rankedTiers[arena];
+            if (SeasonRecord(arena) == null)
+            {
+                AddSeasonRecord(arena, tiers[0].Name, 0, 0, 0);
+            }
+            ServerDocument.Row record = SeasonRecord(arena);
+            object[] f = (object[])record.Fields.Clone();
+            int index = tiers.FindIndex(t => t.Name == (string)f[7]);
+            int score = (int)f[8] + (isWin ? 1 + ((bool)f[6] ? tiers[index].StreakBonus : 0) : -Math.Abs(tiers[index].LoseScore));
+            for (; score >= tiers[index].ScoreMax && index + 1 < tiers.Count; index++)
+            {
+                score -= tiers[index].ScoreMax;
+            }
+            for (; score < 0 && index > 0; index--)
+            {
+                score += tiers[index - 1].ScoreMax;
+            }
+            f[1] = (int)f[1] + 1;
+            f[isWin ? 2 : 3] = (int)f[isWin ? 2 : 3] + 1;
+            f[6] = isWin;
+            f[7] = tiers[index].Name;
+            f[8] = Math.Max(0, Math.Min(score, tiers[index].ScoreMax));
+            Document.Update(record, f);
+            return isWin ? 0 : 1;
         }
     }
 }
