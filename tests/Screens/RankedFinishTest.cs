@@ -6,10 +6,6 @@ using ClientMV.Data;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
-using ClientMV.UI;
-using ClientMV.UI.DuelResult;
-using ClientMV.UI.Lab;
-using ClientMV.UI.Rank;
 using EvtaRel;
 using EvtaRel.Data;
 using EvtaRel.Duel;
@@ -32,7 +28,8 @@ namespace Tests.Screens
 	// A ranked duel against the server's AI ends (as StageFinishTest's stage duel): on the end presentation's
 	// ShowDuelResultMessage the duel's module (RankingPVEModule, BlitzRankServerPVEModule) finishes it on the server
 	// (RankingPVP.FinishDuel, BlitzPVP.FinishDuel), then DuelSceneEndModule switches to the rank (blitz) result, whose
-	// scene module (RankResultSceneModule, BlitzResultSceneModule) shows the season record the finish changed.
+	// scene module (RankResultSceneModule, BlitzResultSceneModule) shows the season record the finish changed: its tier
+	// and tierScore. That module is not registered here: its reward presentation needs the scene's user profile view.
 	[Collection("Engine")]
 	public class RankedFinishTest
 	{
@@ -97,7 +94,7 @@ namespace Tests.Screens
 		// Starts the rank duel (start: as the rank screen does), the AI gives up (the duel is played on the server: the
 		// give-up's executions are applied to the client's duel as the server's are) and the end presentation's result is
 		// sent; then the duel module's Finish is called again finishes - 1 times. Returns whether the switch to the duel type's
-		// result screen shows a win and each later finish's result; shown: the season record the result screen reads then (record).
+		// result screen shows a win and each later finish's result; shown: the season record the result screen reads (record).
 		private static List<bool?> Play(UserState user, DuelType type, Action start, int finishes, Func<SeasonRecordRow> record, out SeasonRecordRow shown, params IModule[] modules)
 		{
 			var server = new ServerDataModule();
