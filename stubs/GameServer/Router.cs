@@ -429,6 +429,10 @@ namespace GameServer
                 case "Stage.ResetInfinity":
                     User.ResetInfinity(arg.Value<bool>("useTicket"));
                     break;
+                case "RankingPVP.FinishDuel":
+                case "BlitzPVP.FinishDuel":
+                    ret["serverResult"] = User.FinishRankedDuel(method == "RankingPVP.FinishDuel" ? "rankingPVP" : "blitzPVP", arg["finishRecord"] as JObject);
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }
