@@ -1,0 +1,153 @@
+using System;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using ClientMV.Protocol;
+using ClientMV.Roguelike;
+using EvtaRel;
+using EvtaRel.Duel;
+using EvtaRel.Duel.Action;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+using Assert = Xunit.Assert;
+using DuelType = EvtaRel.Duel.DuelType;
+
+namespace Tests.Screens
+{
+	// The roguelike: the test menu's "Enter Roguelike Mode" dispatches MVStateModule.SwitchToRoguelike; RoguelikeModule (a scene's
+	// ModuleSetup registers it by name) opens its map's next page. The map's start (RoguelikeSceneMain.StartDuel) processes the
+	// page's duel cut: DuelFactory.CreateDuel(RoguelikeStageData) makes the duel from the run's deck and hp (no server call).
+	// At its end RoguelikeDuelModule.Finish keeps the leader's hp and DuelSceneEndModule switches back to the map: won, the next
+	// page; lost, the run starts over. A power-up cut taken changes the run's rules (PowerUp_D: rests heal nothing).
+	[Collection("Engine")]
+	public class RoguelikeTest
+	{
+		private class SwitchListener : Module
+		{
+			public MVStateModule.SwitchToDuel Got;
+
+			[Handler]
+			private void On(MVStateModule.SwitchToDuel msg)
+			{
+				Got = msg;
+			}
+		}
+
+		private static RoguelikeModule Enter()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			Assert.True(GameSystem.DynamicRegisterModule("RoguelikeModule"));
+			new MVStateModule.SwitchToRoguelike().Dispatch();
+			return GameSystem.FindModule<RoguelikeModule>();
+		}
+
+		// Plays the first page's duel to its end (won or conceded); returns the duel's start message
+		private static MVStateModule.SwitchToDuel PlayFirstDuel(bool win, out RoguelikeModule run, out int hpLeft)
+		{
+			var data = new ServerDataModule();
+			var listener = new SwitchListener();
+			using (var net = new Connected(new UserState(7, "tester", 3), data, new PlayerPrefsModule(), new CardModule(), new DeckModule(),
+				new UserLevelDataModule(), new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				run = Enter();
+				new RoguelikeModule.DamageLeaderHp { Damage = 1000 }.Dispatch();
+				var page = run.GetCurrentEventPage();
+				foreach (var c in page)
+				{
+					if (c is DuelEventCut)
+					{
+						page.SelectEventNode(c);
+						c.Process(run);
+						break;
+					}
+				}
+				net.PumpUntil(() => listener.Got != null);
+				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.Config.SetBool("UseBattleConfig", true);
+				var module = DuelFactory.CreateDuelModules(DuelType.Roguelike).OfType<DuelModule>().Single();
+				GameSystem.RegisterModule(module);
+				module.CreateDuel(listener.Got.DuelParameter);
+				var main = new DuelSceneMainModule();
+				GameSystem.RegisterModule(main);
+				main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
+				// the duel scene's entrance starts the duel once it has played in (EntranceModule.DuelStartSequence)
+				DuelFactory.StartDuel();
+				var me = module.Duel.MyPlayerNo;
+				module.AddDuelAction(new DuelActionGiveUpDuel(win ? me.GetOppositePlayerNo() : me));
+				hpLeft = module.Duel.UserPlayer.HP;
+				new ShowDuelResultMessage { Result = win ? PVPResult.Win : PVPResult.Concede }.Dispatch();
+				var started = listener.Got;
+				var finishedPage = page;
+				var r = run;
+				net.PumpUntil(() => r.GetCurrentEventPage() != finishedPage);
+				return started;
+			}
+		}
+
+		[Fact]
+		public void AWonStageDuelKeepsTheRunsHpAndOpensTheNextPage()
+		{
+			var started = PlayFirstDuel(true, out RoguelikeModule run, out int hpLeft);
+			Assert.Equal(new[] { "GwenpoolGwenPoole", "Badcop", "Gangster", "ColonyOfAnts", "SHIELDOperationsAgent", "IkariIkari", "PunisherFrankCastle",
+				"MindlessOnesBlaster", "DevilDinosaurDevilDinosaur", "SifSif", "SharpshootersArrow", "CommonEnemy" },
+				started.DuelParameter.GetDeckInfo(started.DuelParameter.MyPlayerNo).Cards.Select(c => c.CardName));
+			Assert.Equal(500001, started.DuelParameter.stageID);
+			Assert.Equal(2, run.GetCurrentEventPage().Number);
+			Assert.Equal(new[] { RoguelikeModule.DEFAULT_HP - 1000, RoguelikeModule.DEFAULT_HP - 1000 }, new[] { hpLeft, run.UserStatus.Hp });
+		}
+
+		[Fact]
+		public void ALostStageDuelStartsTheRunOverAtFullHp()
+		{
+			PlayFirstDuel(false, out RoguelikeModule run, out _);
+			Assert.Equal(1, run.GetCurrentEventPage().Number);
+			Assert.Equal(RoguelikeModule.DEFAULT_HP, run.UserStatus.Hp);
+		}
+
+		// The map's cuts, walked page by page (a new chapter once one is cleared) until a power-up D cut came up; a rest
+		// heals before it is taken and not after (PowerUp_D takes healing powers out of the chain)
+		[Fact]
+		public void ATakenPowerUpDStopsRestsHealing()
+		{
+			GameSystem.Cleanup();
+			GameSystem.Initialize();
+			try
+			{
+				var run = Enter();
+				PowerUpEventCut powerUpD = null;
+				RestEventCut rest = null;
+				while (powerUpD == null || rest == null)
+				{
+					foreach (var cut in run.GetCurrentEventPage())
+					{
+						var actual = cut is UnknownEventCut unknown ? unknown.ActualEventCut : cut;
+						powerUpD = actual is PowerUpEventCut p && p.PowerUp is PowerUp_D ? p : powerUpD;
+						rest = actual as RestEventCut ?? rest;
+					}
+					run.SetupNextEventPage();
+				}
+				new RoguelikeModule.DamageLeaderHp { Damage = 2500 }.Dispatch();
+				rest.Process(run);
+				int healed = run.UserStatus.Hp;
+				powerUpD.Process(run);
+				rest.Process(run);
+				Assert.Equal(new[] { 500 + RoguelikeModule.REST_HP_RECOVERY_AMOUNT, healed }, new[] { healed, run.UserStatus.Hp });
+			}
+			finally
+			{
+				GameSystem.UnregisterAllModules();
+				GameSystem.Cleanup();
+			}
+		}
+	}
+}
