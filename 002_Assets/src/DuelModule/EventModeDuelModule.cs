@@ -19,7 +19,7 @@ namespace ClientMV
             DuelSceneMainModule mainModule = FindModule<DuelSceneMainModule>();
             SetupSubObjectives((EventModeDuelSceneParameter)mainModule.DuelSceneParameter);
 
-            EventModeStageData stageData = DB.EventModeDataRepository.GetStageData(Duel.StageID);
+            StageDataBase stageData = (StageDataBase)DB.EventModeDataRepository.GetStageData(Duel.StageID) ?? DB.OriginalStoryDataManager.GetStageDataByID(Duel.StageID);
             var text = DB.LocalizationDataRepository.TranslateText(stageData.TitleKey);
             DuelActionSetObjectiveControllerScript action = new DuelActionSetObjectiveControllerScript(
                 Duel.MyPlayerNo, ObjectiveControllerType.StageNumber, text, true);
@@ -38,10 +38,19 @@ namespace ClientMV
         {
             EventModeModule blitzModule = FindModule<EventModeModule>();
             var finishRecord = Duel.CreateFinishRecord();
+            // 원작 스토리 스테이지는 StoryModule 로 시작했으니 (DuelFactory.CreateDuel(OriginalStoryStageData)) StoryModule 로 끝낸다
+            StoryModule storyModule = DB.EventModeDataRepository.GetStageData(Duel.StageID) == null ? FindModule<StoryModule>() : null;
             if (result == Protocol.PVPResult.Win || result == Protocol.PVPResult.Lose)
             {
                 List<bool> stars = GetStars(result == Protocol.PVPResult.Win);
-                blitzModule.Finish(Duel.StageID, finishRecord, stars, success, failed);
+                if (storyModule != null)
+                    storyModule.Finish(Duel.DuelType, StageDifficulty.Normal, Duel.StageID, finishRecord, stars, success, failed);
+                else
+                    blitzModule.Finish(Duel.StageID, finishRecord, stars, success, failed);
+            }
+            else if (storyModule != null)
+            {
+                storyModule.Cancel(Duel.DuelType, StageDifficulty.Normal, finishRecord, success, failed);
             }
             else
             {

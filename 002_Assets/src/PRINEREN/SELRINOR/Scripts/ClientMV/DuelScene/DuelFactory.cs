@@ -1178,7 +1178,7 @@ namespace ClientMV.DuelScene
                         break;
                     case DuelType.OriginalStory:
                         var osDialogues = DialougeFactory.DialoguesJsonParse(duel.StageID);
-                        var osEventModeStageData = ClientMV.Data.DB.EventModeDataRepository.GetStageData(duel.StageID);
+                        var osEventModeStageData = (StageDataBase)ClientMV.Data.DB.EventModeDataRepository.GetStageData(duel.StageID) ?? DB.OriginalStoryDataManager.GetStageDataByID(duel.StageID);
                         var osScenario = StageScenarioFactory.JsonParse(duel.StageID, osEventModeStageData.Number, duel.MyPlayerNo, true);
                         scenarioDuelModule.Scenario = osScenario;
                         duel.Dialogues = osDialogues;

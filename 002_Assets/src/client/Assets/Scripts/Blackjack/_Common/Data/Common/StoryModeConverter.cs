@@ -158,7 +158,7 @@ namespace ClientMV
                     return operationDuelSceneParameter.StageData;
 
                 case Duel.DuelType.OriginalStory:
-                    return EventModeDataRepository.GetStageData(dueScenePara.StageId);
+                    return (StageDataBase)EventModeDataRepository.GetStageData(dueScenePara.StageId) ?? DB.OriginalStoryDataManager.GetStageDataByID(dueScenePara.StageId);
 
                 case Duel.DuelType.Infinity:
                     return DB.InfinityModeDataRepository.GetStageData(dueScenePara.StageId);

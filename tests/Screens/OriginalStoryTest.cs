@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using ClientMV.Protocol;
+using ClientMV.UI.OriginalStory;
+using EvtaRel;
+using EvtaRel.Duel.Action;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+using Assert = Xunit.Assert;
+using DuelType = EvtaRel.Duel.DuelType;
+
+namespace Tests.Screens
+{
+	// The original story's screen (OriginalStoryModule, registered by its scene) lists the comics with each one's progress
+	// (OriginalStoryDataManager.LoadProgress, from the "comics" stage row's max finished stage); the stage list's start button
+	// sends OriginalStoryMessage.StartStage: DuelFactory.CreateDuel(OriginalStoryStageData) starts it by StoryModule (Stage.Start
+	// "comics"). The duel (DuelType.OriginalStory) reports a win by Stage.Finish, and the list opened again shows the next stage open.
+	[Collection("Engine")]
+	public class OriginalStoryTest
+	{
+		private class Listener : Module
+		{
+			public OriginalStoryMessage.InitStoryList List;
+			public MVStateModule.SwitchToDuel Got;
+			public MVStateModule.SwitchToDuelResult Result;
+
+			[Handler]
+			private void On(OriginalStoryMessage.InitStoryList msg)
+			{
+				List = msg;
+			}
+
+			[Handler]
+			private void On(MVStateModule.SwitchToDuel msg)
+			{
+				Got = msg;
+			}
+
+			[Handler]
+			private void On(MVStateModule.SwitchToDuelResult msg)
+			{
+				Result = msg;
+			}
+		}
+
+		[Fact]
+		public void AWonStageOpensTheComicsNextStage()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			var user = new UserState(7, "tester", 3);
+			user.AddStages("comics", DB.OriginalStoryDataManager.StageDataTable.Keys.OrderBy(id => id).Select(id => id.ToString()).ToList());
+			var server = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(user, server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
+				new MailModule(), new RewardModule(), new DuelSceneEndModule(), new StoryModule(), new StoryHistoryModule(), listener))
+			{
+				net.PumpUntil(() => server.User != null);
+				var screen = new OriginalStoryModule();
+				GameSystem.RegisterModule(screen);
+				var comics = listener.List.ComicsDataTable[1];
+				int before = comics.ProgressedStage;
+				new OriginalStoryMessage.StartStage { StageData = comics.Stages[before] }.Dispatch();
+				net.PumpUntil(() => listener.Got != null);
+
+				// the duel scene: its modules, the entrance's start, the opponent gives up and the end presentation sends the result
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.Config.SetBool("UseBattleConfig", true);
+				var module = DuelFactory.CreateDuelModules(DuelType.OriginalStory).OfType<DuelModule>().Single();
+				GameSystem.RegisterModule(module);
+				module.CreateDuel(listener.Got.DuelParameter);
+				var main = new DuelSceneMainModule();
+				GameSystem.RegisterModule(main);
+				main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
+				DuelFactory.StartDuel();
+				module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
+				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
+				net.PumpUntil(() => listener.Result != null);
+
+				GameSystem.UnregisterModule(screen);
+				GameSystem.RegisterModule(new OriginalStoryModule());
+				Assert.Equal(new[] { 0, 1 }, new[] { before, listener.List.ComicsDataTable[1].ProgressedStage });
+				Assert.Equal(new bool?[] { true, true }, new bool?[] { listener.Result.IsWin, listener.Result.StageData.ID == 401001 });
+			}
+		}
+	}
+}
