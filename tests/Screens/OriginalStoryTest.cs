@@ -51,8 +51,9 @@ namespace Tests.Screens
 			}
 		}
 
-		[Fact]
-		public void AWonStageOpensTheComicsNextStage()
+		// Starts the comics' next stage from the list, plays its duel to a win or a concession; returns the progress shown
+		// before and after, and the result screen's message
+		private static int[] Play(bool win, out MVStateModule.SwitchToDuelResult result, out StageRow row)
 		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
@@ -82,15 +83,31 @@ namespace Tests.Screens
 				GameSystem.RegisterModule(main);
 				main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
 				DuelFactory.StartDuel();
-				module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
-				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
+				module.AddDuelAction(new DuelActionGiveUpDuel(win ? module.Duel.MyPlayerNo.GetOppositePlayerNo() : module.Duel.MyPlayerNo));
+				new ShowDuelResultMessage { Result = win ? PVPResult.Win : PVPResult.Concede }.Dispatch();
 				net.PumpUntil(() => listener.Result != null);
 
 				GameSystem.UnregisterModule(screen);
 				GameSystem.RegisterModule(new OriginalStoryModule());
-				Assert.Equal(new[] { 0, 1 }, new[] { before, listener.List.ComicsDataTable[1].ProgressedStage });
-				Assert.Equal(new bool?[] { true, true }, new bool?[] { listener.Result.IsWin, listener.Result.StageData.ID == 401001 });
+				result = listener.Result;
+				row = server.User.Stage.ReadByKey(EnumImpl<StageType>.FromRawValue("comics"));
+				return new[] { before, listener.List.ComicsDataTable[1].ProgressedStage };
 			}
+		}
+
+		[Fact]
+		public void AWonStageOpensTheComicsNextStage()
+		{
+			Assert.Equal(new[] { 0, 1 }, Play(true, out MVStateModule.SwitchToDuelResult result, out _));
+			Assert.Equal(new bool?[] { true, true }, new bool?[] { result.IsWin, result.StageData.ID == 401001 });
+		}
+
+		// conceded, the stage is cancelled (Stage.Cancel "comics"): no longer playing, and not finished
+		[Fact]
+		public void AConcededStageIsCancelledAndOpensNothing()
+		{
+			Assert.Equal(new[] { 0, 0 }, Play(false, out _, out StageRow row));
+			Assert.Null(row.nowPlaying);
 		}
 	}
 }
