@@ -60,6 +60,7 @@ namespace Tests.Screens
 				net.PumpUntil(() => data.User != null);
 				run = Enter();
 				new RoguelikeModule.DamageLeaderHp { Damage = 1000 }.Dispatch();
+				// the map's start (RoguelikeSceneMain.StartDuel): the page's duel cut
 				var page = run.GetCurrentEventPage();
 				foreach (var c in page)
 				{
@@ -86,11 +87,9 @@ namespace Tests.Screens
 				module.AddDuelAction(new DuelActionGiveUpDuel(win ? me.GetOppositePlayerNo() : me));
 				hpLeft = module.Duel.UserPlayer.HP;
 				new ShowDuelResultMessage { Result = win ? PVPResult.Win : PVPResult.Concede }.Dispatch();
-				var started = listener.Got;
-				var finishedPage = page;
 				var r = run;
-				net.PumpUntil(() => r.GetCurrentEventPage() != finishedPage);
-				return started;
+				net.PumpUntil(() => r.GetCurrentEventPage() != page);
+				return listener.Got;
 			}
 		}
 
