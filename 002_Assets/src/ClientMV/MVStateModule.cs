@@ -187,6 +187,9 @@ namespace ClientMV
 		/// <summary> 마지막으로 연 덱 편집 화면의 덱 종류 </summary>
 		public global::ClientMV.DeckEditor.DeckType ContentsDeckType { get; private set; }
 
+		/// <summary> 마지막으로 연 월드맵. 월드맵 장면이 InitialStageID 의 지도를 열고 AutoStartStageID 의 스테이지를 시작합니다 </summary>
+		public SwitchToWorldmap WorldmapToShow { get; private set; }
+
 		/// <summary> 마지막으로 상대를 찾기 시작한 대전 종류 </summary>
 		public EvtaRel.Duel.DuelType MatchingDuelType { get; private set; }
 
@@ -230,6 +233,7 @@ namespace ClientMV
 		[Handler]
 		private void OnHandle(SwitchToWorldmap msg)
 		{
+			WorldmapToShow = msg;
 			Switch(State.Worldmap);
 		}
 

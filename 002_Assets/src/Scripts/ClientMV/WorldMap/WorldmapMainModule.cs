@@ -72,6 +72,12 @@ namespace ClientMV.Worldmap
             {
                 new ClientMV.UI.UIHistoryModule.SetBackButton() { LockSceneTranslate = true }.Dispatch();
             }
+
+            // 월드맵 장면의 ModuleSetup 이 등록하면 MVStateModule 이 연 스테이지의 지도를 열고, 요청된 스테이지를 시작합니다
+            var worldmap = GameSystem.FindModule<MVStateModule>().WorldmapToShow;
+            Initialize(worldmap?.InitialStageID);
+            if (worldmap?.AutoStartStageID != null)
+                StartStage(worldmap.AutoStartStageID.Value);
         }
 
         public override void OnUnregistering()
