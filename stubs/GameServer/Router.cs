@@ -433,6 +433,13 @@ namespace GameServer
                 case "BlitzPVP.FinishDuel":
                     ret["serverResult"] = User.FinishRankedDuel(method == "RankingPVP.FinishDuel" ? "rankingPVP" : "blitzPVP", arg["finishRecord"] as JObject);
                     break;
+                case "PVPRoom.GetPVPRoomBasicInfo":
+                case "PVPRoom.ResumeDuel":
+                    ret.Merge(User.PVPRoom(method == "PVPRoom.ResumeDuel"));
+                    break;
+                case "PVPRoom.Concede":
+                    User.ConcedePVPRoom();
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1065,6 +1065,7 @@ namespace GameServer
             JObject started = StartInfinity("RankingPVE", deckIndex);
             started["roomInfo"]["duelType"] = "RankingAI";
             StartRankedMatch("rankingPVP", (JObject)started["roomInfo"]["playerA"]);
+            EnterPVPRoom(started);
             return started;
         }
 
@@ -2409,7 +2410,48 @@ namespace GameServer
             f[7] = tiers[index].Name;
             f[8] = Math.Max(0, Math.Min(score, tiers[index].ScoreMax));
             Document.Update(record, f);
+            SetPVPRoomName(null);
             return isWin ? 0 : 1;
+        }
+
+        // The PvP room the user plays in: a started AI ranked match's (StartRankingAI) room and serialized duel; AccountRow's
+        // pvpRoomName names it while the duel runs (the login's isInPVP) until the match is finished or conceded.
+        // PVPRoom.GetPVPRoomBasicInfo answers the last room (the finish after a concede reads its duel type), ResumeDuel the
+        // running one and its duel as started (actions are not kept: the stand-in runs no rules); Concede ends it as a loss
+        // counted in the arena's record (FinishRankedDuel) and its concedes. No room: NOT_IN_PVP_ROOM; not running: ALREADY_FINISHED.
+        private JObject pvpRoom;
+
+        private void EnterPVPRoom(JObject started)
+        {
+            pvpRoom = (JObject)started.DeepClone();
+            SetPVPRoomName("RankingAI:" + UserId);
+        }
+
+        private void SetPVPRoomName(string name)
+        {
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            object[] f = (object[])account.Fields.Clone();
+            f[5] = name;
+            Document.Update(account, f);
+        }
+
+        public JObject PVPRoom(bool running)
+        {
+            if (pvpRoom == null || running && Document.Find(AccountTypeId, "").Fields[5] == null)
+            {
+                throw new GameLogicException(pvpRoom == null ? "NOT_IN_PVP_ROOM" : "ALREADY_FINISHED");
+            }
+            return running ? (JObject)pvpRoom.DeepClone() : new JObject { ["roomInfo"] = pvpRoom["roomInfo"].DeepClone() };
+        }
+
+        public void ConcedePVPRoom()
+        {
+            PVPRoom(true);
+            FinishRankedDuel("rankingPVP", new JObject { ["IsWin"] = false });
+            ServerDocument.Row record = SeasonRecord("rankingPVP");
+            object[] f = (object[])record.Fields.Clone();
+            f[4] = (int)f[4] + 1;
+            Document.Update(record, f);
         }
     }
 }

@@ -99,6 +99,8 @@ namespace ClientMV
 			req.UserID = account.userId;
 			req.UserName = account.userName;
 			req.IsTutorialEnd = LastFinishedCampaignStage(serverData.User) >= AssetBundle.AssetBundleModule.LastStageOfTutorial;
+			// 계정 행의 pvpRoomName 은 진행 중인 PVP 방(서버가 이어 가는 듀얼)의 이름입니다: 있으면 StartScene 이 그 듀얼을 이어 가거나 기권합니다
+			req.isInPVP = account.pvpRoomName != null;
 			req.FinishLogin = () => new LoginSuccessMessage().Dispatch();
 			IsLoggedIn = true;
 			yield return Exit.ReplyResult(req, true);
