@@ -433,6 +433,18 @@ namespace GameServer
                 case "BlitzPVP.FinishDuel":
                     ret["serverResult"] = User.FinishRankedDuel(method == "RankingPVP.FinishDuel" ? "rankingPVP" : "blitzPVP", arg["finishRecord"] as JObject);
                     break;
+                case "FriendPVP.InviteDuel":
+                    User.InviteDuel(arg.Value<long>("targetUserId"), arg.Value<int>("deckIndex"));
+                    break;
+                case "FriendPVP.AcceptDuel":
+                    User.AcceptDuel(arg.Value<long>("inviterUserId"), arg.Value<int>("deckIndex"));
+                    break;
+                case "FriendPVP.RejectDuel":
+                    User.RejectDuel(arg.Value<long>("inviterUserId"));
+                    break;
+                case "FriendPVP.CancelInvitation":
+                    User.CancelDuelInvitation();
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }
@@ -453,6 +465,12 @@ namespace GameServer
         private static byte[] ToBytes(JObject message)
         {
             return Encoding.UTF8.GetBytes(message.ToString(Formatting.None));
+        }
+
+        // a session of this router's server is logged in (the server not disposed)
+        public bool IsLoggedIn
+        {
+            get { return Array.Exists(sessions.ToArray(), server.HasSession); }
         }
     }
 }

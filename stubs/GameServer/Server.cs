@@ -342,5 +342,14 @@ namespace GameServer
             var frame = new ServerMessage<T>(message);
             return MessageEncoding.EncodeMessage(useWeakEncryption, ref frame);
         }
+
+        // a session logged in and not yet dropped by Dispose
+        public bool HasSession(long sessionId)
+        {
+            lock (sync)
+            {
+                return sessions.ContainsKey(sessionId);
+            }
+        }
     }
 }

@@ -2411,5 +2411,88 @@ namespace GameServer
             Document.Update(record, f);
             return isWin ? 0 : 1;
         }
+
+        // FriendPVP.InviteDuel: to a friend who is online, one invitation at a time, with one of the inviter's decks; the
+        // friend is told (InboxType.FriendPVP: ["invited", duelType, inviter's id, name, portraitId, duelRank]; the
+        // stand-in keeps no portrait id, profileImage being a card name, and gives the level as the rank).
+        public void InviteDuel(long targetUserId, int deckIndex)
+        {
+            UserState target = World?.Users.Values.FirstOrDefault(u => u.UserId == targetUserId);
+            if (target == null || Document.Find(FriendTypeId, targetUserId.ToString()) == null)
+            {
+                throw new GameLogicException("NOT_FRIEND");
+            }
+            if (!World.IsOnline(target))
+            {
+                throw new GameLogicException("TARGET_NOT_ONLINE");
+            }
+            if (World.DuelInvitations.ContainsKey(this))
+            {
+                throw new GameLogicException("INVITER_INVITING_OTHER_USER");
+            }
+            Deck(deckIndex);
+            World.DuelInvitations[this] = new KeyValuePair<UserState, int>(target, deckIndex);
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            World.PushInbox(target, 1, new JArray { "invited", "Friend", UserId, (string)account.Fields[2], 0, (int)account.Fields[6] });
+        }
+
+        // FriendPVP.AcceptDuel: the inviter's invitation to this user becomes the room (PVPRoomInfo, duelType Friend): the
+        // inviter (player A, with the deck invited with) and this user (player B, with deckIndex); both get it with the duel
+        // (["accepted", room, serializedDuel]).
+        public void AcceptDuel(long inviterUserId, int deckIndex)
+        {
+            UserState inviter = DuelInviter(inviterUserId);
+            JObject me = PvpUserInfo(deckIndex);
+            var room = new JObject { ["duelType"] = "Friend", ["playerA"] = inviter.PvpUserInfo(World.DuelInvitations[inviter].Value), ["playerB"] = me, ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
+            World.DuelInvitations.Remove(inviter);
+            var msg = new JArray { "accepted", room, World.PvpDuel };
+            World.PushInbox(inviter, 1, msg);
+            World.PushInbox(this, 1, msg);
+        }
+
+        // FriendPVP.RejectDuel: the invitation ends and the inviter is told (["rejected", this user's id]).
+        public void RejectDuel(long inviterUserId)
+        {
+            UserState inviter = DuelInviter(inviterUserId);
+            World.DuelInvitations.Remove(inviter);
+            World.PushInbox(inviter, 1, new JArray { "rejected", UserId });
+        }
+
+        // FriendPVP.CancelInvitation: this user's invitation ends and the invited user is told (["canceled"]).
+        public void CancelDuelInvitation()
+        {
+            KeyValuePair<UserState, int> invitation;
+            if (World == null || !World.DuelInvitations.TryGetValue(this, out invitation))
+            {
+                throw new GameLogicException("NO_INVITATION");
+            }
+            World.DuelInvitations.Remove(this);
+            World.PushInbox(invitation.Key, 1, new JArray { "canceled" });
+        }
+
+        // the user whose open invitation is to this user
+        private UserState DuelInviter(long inviterUserId)
+        {
+            UserState inviter = World?.DuelInvitations.Keys.FirstOrDefault(u => u.UserId == inviterUserId);
+            if (inviter == null || World.DuelInvitations[inviter].Key != this)
+            {
+                throw new GameLogicException("NO_INVITATION");
+            }
+            return inviter;
+        }
+
+        // PVPUserInfo of this user with the deck of deckIndex (DeckInfo's DeckName, LeaderCard, Cards), as Infinity.Start's.
+        private JObject PvpUserInfo(int deckIndex)
+        {
+            ServerDocument.Row deck = Deck(deckIndex);
+            var cards = new JArray();
+            foreach (string card in JsonConvert.DeserializeObject<List<string>>((string)deck.Fields[2]).FindAll(c => c != null))
+            {
+                cards.Add(new JObject { ["CardName"] = card, ["Level"] = (int)Document.Find(CardTypeId, card).Fields[0] });
+            }
+            var deckInfo = new JObject { ["DeckName"] = (string)deck.Fields[0], ["LeaderCard"] = (string)deck.Fields[1], ["Cards"] = cards };
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            return new JObject { ["userId"] = UserId, ["userName"] = (string)account.Fields[2], ["userLevel"] = (int)Document.Find(LevelAndExpTypeId, "").Fields[0], ["deckInfo"] = deckInfo };
+        }
     }
 }

@@ -117,5 +117,28 @@ namespace GameServer
 
         // How many guilds Guild.Create made: the next one's account is "guild_<user id>_<count>".
         public int GuildsCreated;
+
+        // Friend duels (FriendPVP.*): each inviter's open invitation (the invited user and the inviter's deck index), and the
+        // duel the server's rules set up for the next room (Duel.Serialize JSON: the stand-in does not run the duel rules,
+        // whoever makes the world sets it). A user is online while a router of theirs has a session logged in.
+        public readonly Dictionary<UserState, KeyValuePair<UserState, int>> DuelInvitations = new Dictionary<UserState, KeyValuePair<UserState, int>>();
+        public string PvpDuel;
+
+        public bool IsOnline(UserState user)
+        {
+            return Routers.Exists(r => r.User == user && r.IsLoggedIn);
+        }
+
+        // Pushes an inbox message (type as 002's InboxType number) to the user's routers.
+        public void PushInbox(UserState user, int type, JArray msg)
+        {
+            foreach (Router router in Routers.ToArray())
+            {
+                if (router.User == user)
+                {
+                    router.PushInbox(type, msg.ToString(Formatting.None));
+                }
+            }
+        }
     }
 }
