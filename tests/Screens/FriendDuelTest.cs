@@ -214,5 +214,32 @@ namespace Tests.Screens
 			});
 			Assert.Empty(world.DuelInvitations);
 		}
+
+		// alice cancels (the waiting popup's cancel) after bob's client asked him: bob's client takes the notice without a
+		// fault, and his accept is refused and shown as failed
+		[Fact]
+		public void ACanceledInvitationCannotBeAccepted()
+		{
+			var listener = new Listener();
+			var faults = new List<string>();
+			UnityEngine.Application.LogCallback record = (text, stack, type) => { if (type == UnityEngine.LogType.Exception) faults.Add(text); };
+			UnityEngine.Application.logMessageReceived += record;
+			using (new Online(alice))
+			{
+				LoggedIn(bob, listener, net =>
+				{
+					alice.InviteDuel(bob.UserId, 0);
+					net.PumpUntil(() => listener.Dialogue != null);
+					ModalModule.OpenDialogueMessage invitation = listener.Dialogue;
+					alice.CancelDuelInvitation();
+					invitation.OnConfirmAction();
+					net.PumpUntil(() => listener.Dialogue != invitation);
+					Assert.Null(listener.Dialogue.OnCancelAction);
+				});
+			}
+			UnityEngine.Application.logMessageReceived -= record;
+			Assert.Empty(faults);
+			Assert.Null(listener.Started);
+		}
 	}
 }

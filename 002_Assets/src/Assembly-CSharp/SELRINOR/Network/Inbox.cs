@@ -21,7 +21,9 @@ namespace SELRINOR.Network
             }
             else if (msg.type == InboxType.FriendPVP)
             {
-                GameSystem.Dispatch(ClientMV.FriendPVPMessage.Parse(msg.msg));
+                ClientMV.DuelMessage fm = ClientMV.FriendPVPMessage.Parse(msg.msg);
+                if (fm != null)
+                    GameSystem.Dispatch(fm);
             }
             else if (msg.type == InboxType.Guild)
             {
