@@ -445,6 +445,15 @@ namespace GameServer
                 case "FriendPVP.CancelInvitation":
                     User.CancelDuelInvitation();
                     break;
+                case "InstantPVP.Wait":
+                    User.WaitInstantPVP(arg.Value<int>("deckIndex"));
+                    break;
+                case "InstantPVP.Confirm":
+                    User.ConfirmInstantPVP();
+                    break;
+                case "InstantPVP.Cancel":
+                    User.CancelInstantPVP();
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

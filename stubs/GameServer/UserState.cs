@@ -2494,5 +2494,71 @@ namespace GameServer
             ServerDocument.Row account = Document.Find(AccountTypeId, "");
             return new JObject { ["userId"] = UserId, ["userName"] = (string)account.Fields[2], ["userLevel"] = (int)Document.Find(LevelAndExpTypeId, "").Fields[0], ["deckInfo"] = deckInfo };
         }
+
+        // InstantPVP.Wait: with one of the user's decks, into the queue; with a user waiting already, the two are matched
+        // and both told (InboxType.PVPMatch: ["found"]).
+        public void WaitInstantPVP(int deckIndex)
+        {
+            Deck(deckIndex);
+            if (World.InstantWaiting?.Key == this || InstantMatch() != null)
+            {
+                throw new GameLogicException("ALREADY_IN_QUEUE");
+            }
+            if (World.InstantWaiting == null)
+            {
+                World.InstantWaiting = new KeyValuePair<UserState, int>(this, deckIndex);
+                return;
+            }
+            KeyValuePair<UserState, int> other = World.InstantWaiting.Value;
+            World.InstantWaiting = null;
+            World.InstantMatches.Add(new World.InstantMatch { Users = new[] { other.Key, this }, DeckIndices = new[] { other.Value, deckIndex } });
+            World.PushInbox(other.Key, 2, new JArray { "found" });
+            World.PushInbox(this, 2, new JArray { "found" });
+        }
+
+        // InstantPVP.Confirm: of a match found; once both confirmed, the room (duelType Instant, the first waiting player A)
+        // goes to both with the duel (["start", room, serializedDuel]).
+        public void ConfirmInstantPVP()
+        {
+            World.InstantMatch match = InstantMatch();
+            if (match == null)
+            {
+                throw new GameLogicException(World.InstantWaiting?.Key == this ? "NOT_MATCHED" : "NOT_IN_QUEUE");
+            }
+            match.Confirmed[Array.IndexOf(match.Users, this)] = true;
+            if (match.Confirmed[0] && match.Confirmed[1])
+            {
+                World.InstantMatches.Remove(match);
+                var room = new JObject { ["duelType"] = "Instant", ["playerA"] = match.Users[0].PvpUserInfo(match.DeckIndices[0]), ["playerB"] = match.Users[1].PvpUserInfo(match.DeckIndices[1]), ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
+                foreach (UserState user in match.Users)
+                {
+                    World.PushInbox(user, 2, new JArray { "start", room, World.PvpDuel });
+                }
+            }
+        }
+
+        // InstantPVP.Cancel: out of the queue, or out of a match found, whose other user is told (["opponent_canceled"]).
+        public void CancelInstantPVP()
+        {
+            World.InstantMatch match = InstantMatch();
+            if (World.InstantWaiting?.Key == this)
+            {
+                World.InstantWaiting = null;
+            }
+            else if (match != null)
+            {
+                World.InstantMatches.Remove(match);
+                World.PushInbox(match.Users[1 - Array.IndexOf(match.Users, this)], 2, new JArray { "opponent_canceled" });
+            }
+            else
+            {
+                throw new GameLogicException("NOT_IN_QUEUE");
+            }
+        }
+
+        private World.InstantMatch InstantMatch()
+        {
+            return World.InstantMatches.FirstOrDefault(m => m.Users.Contains(this));
+        }
     }
 }

@@ -140,5 +140,17 @@ namespace GameServer
                 }
             }
         }
+
+        // Instant PvP (InstantPVP.*): the user waiting for a match with its deck index, and the matches found, each pair
+        // with its deck indices and who of them confirmed.
+        public KeyValuePair<UserState, int>? InstantWaiting;
+        public readonly List<InstantMatch> InstantMatches = new List<InstantMatch>();
+
+        public class InstantMatch
+        {
+            public UserState[] Users;
+            public int[] DeckIndices;
+            public readonly bool[] Confirmed = new bool[2];
+        }
     }
 }

@@ -71,14 +71,20 @@ namespace Tests.Screens
 				Pump(() => loggedIn && user.World.IsOnline(user));
 			}
 
-			// the FriendPVP inbox message, as the game's client reads it
-			public DuelMessage Received()
+			public bool Arrived()
+			{
+				connection.PerformIO();
+				return Inbox.Count > 0;
+			}
+
+			// the next inbox message's text, of the type given
+			public string Received(ClientMV.Protocol.InboxType type)
 			{
 				Pump(() => Inbox.Count > 0);
 				JObject inbox = Inbox[0];
 				Inbox.RemoveAt(0);
-				Assert.Equal((int)ClientMV.Protocol.InboxType.FriendPVP, inbox.Value<int>("type"));
-				return FriendPVPMessage.Parse(inbox.Value<string>("msg"));
+				Assert.Equal((int)type, inbox.Value<int>("type"));
+				return inbox.Value<string>("msg");
 			}
 
 			private void Pump(Func<bool> done)
@@ -149,10 +155,10 @@ namespace Tests.Screens
 		}
 
 		// the duel the server's rules would set up for the friends' room
-		private void SetUpDuel()
+		private void SetUpDuel(DuelType duelType)
 		{
 			var deck = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 10).ToList());
-			var parameter = new DuelParameter(DuelType.FriendPVP, PlayerNo.Player1,
+			var parameter = new DuelParameter(duelType, PlayerNo.Player1,
 				new[] { new Leader("PlayerMale01", 1000, false), new Leader("PlayerMale01", 1000, false) },
 				new[] { 1000, 1000 }, new[] { 1000, 1000 }, new[] { 5, 5 }, new[] { deck, deck },
 				new[] { AIMode.Disable, AIMode.Disable }, new[] { new AIScore(), new AIScore() }, 0, new[] { 1, 1 }, 0, new List<int> { 60 }, false);
@@ -165,7 +171,7 @@ namespace Tests.Screens
 		[Fact]
 		public void AnInvitationAcceptedByTheFriendGivesBothTheRoom()
 		{
-			SetUpDuel();
+			SetUpDuel(DuelType.FriendPVP);
 			var listener = new Listener();
 			using (var inviter = new Online(alice))
 			{
@@ -176,7 +182,7 @@ namespace Tests.Screens
 					listener.Dialogue.OnConfirmAction();
 					net.PumpUntil(() => listener.Started != null);
 				});
-				var accepted = Assert.IsType<FriendPVPAcceptedMessage>(inviter.Received());
+				var accepted = Assert.IsType<FriendPVPAcceptedMessage>(FriendPVPMessage.Parse(inviter.Received(ClientMV.Protocol.InboxType.FriendPVP)));
 				Assert.Equal(new[] { 1L, 2L }, new[] { accepted.RoomInfo.playerA.userId, accepted.RoomInfo.playerB.userId });
 			}
 			Assert.Equal(DuelType.FriendPVP, listener.Started.Duel.DuelType);
@@ -194,7 +200,7 @@ namespace Tests.Screens
 				{
 					new FriendUIModule.FriendDuelRequest { UserID = bob.UserId }.Dispatch();
 					net.PumpUntil(() => listener.Waiting != null);
-					Assert.Equal("alice", Assert.IsType<FriendPVPInvitedMessage>(invited.Received()).Name);
+					Assert.Equal("alice", Assert.IsType<FriendPVPInvitedMessage>(FriendPVPMessage.Parse(invited.Received(ClientMV.Protocol.InboxType.FriendPVP))).Name);
 					bob.RejectDuel(alice.UserId);
 					net.PumpUntil(() => listener.Rejected != null);
 				});
@@ -240,6 +246,33 @@ namespace Tests.Screens
 			UnityEngine.Application.logMessageReceived -= record;
 			Assert.Empty(faults);
 			Assert.Null(listener.Started);
+		}
+
+		// the battle menu's instant duel (RandomPVPQueueModule): alice waits and is matched with bob, who waits already;
+		// both confirm and alice's client switches to the duel of the room both get
+		[Fact]
+		public void TwoWaitingUsersAreMatchedAndStartOnceBothConfirm()
+		{
+			SetUpDuel(DuelType.RandomPVP);
+			var listener = new Listener();
+			using (var other = new Online(bob))
+			{
+				bob.WaitInstantPVP(0);
+				LoggedIn(alice, listener, net =>
+				{
+					var queue = new RandomPVPQueueModule();
+					GameSystem.RegisterModule(queue);
+					queue.SwitchToWaitState();
+					net.PumpUntil(other.Arrived);
+					Assert.IsType<PVPMatchFoundMessage>(PVPMatchMessage.Parse(other.Received(ClientMV.Protocol.InboxType.PVPMatch)));
+					bob.ConfirmInstantPVP();
+					net.PumpUntil(() => listener.Started != null);
+				});
+				var start = Assert.IsType<PVPMatchStartMessage>(PVPMatchMessage.Parse(other.Received(ClientMV.Protocol.InboxType.PVPMatch)));
+				Assert.Equal(new[] { 2L, 1L }, new[] { start.RoomInfo.playerA.userId, start.RoomInfo.playerB.userId });
+			}
+			Assert.Equal(DuelType.RandomPVP, listener.Started.Duel.DuelType);
+			Assert.Equal(PlayerNo.Player2, listener.Started.DuelParameter.MyPlayerNo);
 		}
 	}
 }
