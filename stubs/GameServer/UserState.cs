@@ -2453,5 +2453,154 @@ namespace GameServer
             f[4] = (int)f[4] + 1;
             Document.Update(record, f);
         }
+
+        // FriendPVP.InviteDuel: to a friend who is online, one invitation at a time, with one of the inviter's decks; the
+        // friend is told (InboxType.FriendPVP: ["invited", duelType, inviter's id, name, portraitId, duelRank]; the
+        // stand-in keeps no portrait id, profileImage being a card name, and gives the level as the rank).
+        public void InviteDuel(long targetUserId, int deckIndex)
+        {
+            UserState target = World?.Users.Values.FirstOrDefault(u => u.UserId == targetUserId);
+            if (target == null || Document.Find(FriendTypeId, targetUserId.ToString()) == null)
+            {
+                throw new GameLogicException("NOT_FRIEND");
+            }
+            if (!World.IsOnline(target))
+            {
+                throw new GameLogicException("TARGET_NOT_ONLINE");
+            }
+            if (World.DuelInvitations.ContainsKey(this))
+            {
+                throw new GameLogicException("INVITER_INVITING_OTHER_USER");
+            }
+            Deck(deckIndex);
+            World.DuelInvitations[this] = new KeyValuePair<UserState, int>(target, deckIndex);
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            World.PushInbox(target, 1, new JArray { "invited", "Friend", UserId, (string)account.Fields[2], 0, (int)account.Fields[6] });
+        }
+
+        // FriendPVP.AcceptDuel: the inviter's invitation to this user becomes the room (PVPRoomInfo, duelType Friend): the
+        // inviter (player A, with the deck invited with) and this user (player B, with deckIndex); both get it with the duel
+        // (["accepted", room, serializedDuel]).
+        public void AcceptDuel(long inviterUserId, int deckIndex)
+        {
+            UserState inviter = DuelInviter(inviterUserId);
+            JObject me = PvpUserInfo(deckIndex);
+            var room = new JObject { ["duelType"] = "Friend", ["playerA"] = inviter.PvpUserInfo(World.DuelInvitations[inviter].Value), ["playerB"] = me, ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
+            World.DuelInvitations.Remove(inviter);
+            var msg = new JArray { "accepted", room, World.PvpDuel };
+            World.PushInbox(inviter, 1, msg);
+            World.PushInbox(this, 1, msg);
+        }
+
+        // FriendPVP.RejectDuel: the invitation ends and the inviter is told (["rejected", this user's id]).
+        public void RejectDuel(long inviterUserId)
+        {
+            UserState inviter = DuelInviter(inviterUserId);
+            World.DuelInvitations.Remove(inviter);
+            World.PushInbox(inviter, 1, new JArray { "rejected", UserId });
+        }
+
+        // FriendPVP.CancelInvitation: this user's invitation ends and the invited user is told (["canceled"]).
+        public void CancelDuelInvitation()
+        {
+            KeyValuePair<UserState, int> invitation;
+            if (World == null || !World.DuelInvitations.TryGetValue(this, out invitation))
+            {
+                throw new GameLogicException("NO_INVITATION");
+            }
+            World.DuelInvitations.Remove(this);
+            World.PushInbox(invitation.Key, 1, new JArray { "canceled" });
+        }
+
+        // the user whose open invitation is to this user
+        private UserState DuelInviter(long inviterUserId)
+        {
+            UserState inviter = World?.DuelInvitations.Keys.FirstOrDefault(u => u.UserId == inviterUserId);
+            if (inviter == null || World.DuelInvitations[inviter].Key != this)
+            {
+                throw new GameLogicException("NO_INVITATION");
+            }
+            return inviter;
+        }
+
+        // PVPUserInfo of this user with the deck of deckIndex (DeckInfo's DeckName, LeaderCard, Cards), as Infinity.Start's.
+        private JObject PvpUserInfo(int deckIndex)
+        {
+            ServerDocument.Row deck = Deck(deckIndex);
+            var cards = new JArray();
+            foreach (string card in JsonConvert.DeserializeObject<List<string>>((string)deck.Fields[2]).FindAll(c => c != null))
+            {
+                cards.Add(new JObject { ["CardName"] = card, ["Level"] = (int)Document.Find(CardTypeId, card).Fields[0] });
+            }
+            var deckInfo = new JObject { ["DeckName"] = (string)deck.Fields[0], ["LeaderCard"] = (string)deck.Fields[1], ["Cards"] = cards };
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            return new JObject { ["userId"] = UserId, ["userName"] = (string)account.Fields[2], ["userLevel"] = (int)Document.Find(LevelAndExpTypeId, "").Fields[0], ["deckInfo"] = deckInfo };
+        }
+
+        // InstantPVP.Wait: with one of the user's decks, into the queue; with a user waiting already, the two are matched
+        // and both told (InboxType.PVPMatch: ["found"]).
+        public void WaitInstantPVP(int deckIndex)
+        {
+            Deck(deckIndex);
+            if (World.InstantWaiting?.Key == this || InstantMatch() != null)
+            {
+                throw new GameLogicException("ALREADY_IN_QUEUE");
+            }
+            if (World.InstantWaiting == null)
+            {
+                World.InstantWaiting = new KeyValuePair<UserState, int>(this, deckIndex);
+                return;
+            }
+            KeyValuePair<UserState, int> other = World.InstantWaiting.Value;
+            World.InstantWaiting = null;
+            World.InstantMatches.Add(new World.InstantMatch { Users = new[] { other.Key, this }, DeckIndices = new[] { other.Value, deckIndex } });
+            World.PushInbox(other.Key, 2, new JArray { "found" });
+            World.PushInbox(this, 2, new JArray { "found" });
+        }
+
+        // InstantPVP.Confirm: of a match found; once both confirmed, the room (duelType Instant, the first waiting player A)
+        // goes to both with the duel (["start", room, serializedDuel]).
+        public void ConfirmInstantPVP()
+        {
+            World.InstantMatch match = InstantMatch();
+            if (match == null)
+            {
+                throw new GameLogicException(World.InstantWaiting?.Key == this ? "NOT_MATCHED" : "NOT_IN_QUEUE");
+            }
+            match.Confirmed[Array.IndexOf(match.Users, this)] = true;
+            if (match.Confirmed[0] && match.Confirmed[1])
+            {
+                World.InstantMatches.Remove(match);
+                var room = new JObject { ["duelType"] = "Instant", ["playerA"] = match.Users[0].PvpUserInfo(match.DeckIndices[0]), ["playerB"] = match.Users[1].PvpUserInfo(match.DeckIndices[1]), ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
+                foreach (UserState user in match.Users)
+                {
+                    World.PushInbox(user, 2, new JArray { "start", room, World.PvpDuel });
+                }
+            }
+        }
+
+        // InstantPVP.Cancel: out of the queue, or out of a match found, whose other user is told (["opponent_canceled"]).
+        public void CancelInstantPVP()
+        {
+            World.InstantMatch match = InstantMatch();
+            if (World.InstantWaiting?.Key == this)
+            {
+                World.InstantWaiting = null;
+            }
+            else if (match != null)
+            {
+                World.InstantMatches.Remove(match);
+                World.PushInbox(match.Users[1 - Array.IndexOf(match.Users, this)], 2, new JArray { "opponent_canceled" });
+            }
+            else
+            {
+                throw new GameLogicException("NOT_IN_QUEUE");
+            }
+        }
+
+        private World.InstantMatch InstantMatch()
+        {
+            return World.InstantMatches.FirstOrDefault(m => m.Users.Contains(this));
+        }
     }
 }
