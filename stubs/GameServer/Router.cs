@@ -433,6 +433,9 @@ namespace GameServer
                 case "BlitzPVP.FinishDuel":
                     ret["serverResult"] = User.FinishRankedDuel(method == "RankingPVP.FinishDuel" ? "rankingPVP" : "blitzPVP", arg["finishRecord"] as JObject);
                     break;
+                case "Account.SetTutorialProgress":
+                    User.SetTutorialProgress(arg.Value<string>("newProgress"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -2411,5 +2411,15 @@ namespace GameServer
             Document.Update(record, f);
             return isWin ? 0 : 1;
         }
+
+        // Account.SetTutorialProgress: the account row's tutorialProgress (field 11), the cleared menu tutorial keys as the
+        // client joins them ("key,key,"), replaced whole.
+        public void SetTutorialProgress(string newProgress)
+        {
+            ServerDocument.Row account = Document.Find(AccountTypeId, "");
+            var fields = (object[])account.Fields.Clone();
+            fields[11] = newProgress;
+            Document.Update(account, fields);
+        }
     }
 }

@@ -369,6 +369,7 @@ namespace ClientMV
 					history.Action?.Invoke();
 				}
 				onSwitched?.Invoke();
+				new TutorialModule.CheckCall().Dispatch(); // 장면을 다 불러오면 메뉴 튜토리얼을 확인합니다 (SceneTransition.LoadNextScene 처럼)
 				new StateSwitchComplete { State = state }.Dispatch();
 			});
 		}
