@@ -461,6 +461,9 @@ namespace GameServer
                 case "InstantPVP.Cancel":
                     User.CancelInstantPVP();
                     break;
+                case "Account.SetTutorialProgress":
+                    User.SetTutorialProgress(arg.Value<string>("newProgress"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }
