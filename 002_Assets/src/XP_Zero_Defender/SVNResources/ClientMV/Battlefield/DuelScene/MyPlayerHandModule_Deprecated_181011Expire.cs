@@ -1005,9 +1005,10 @@ namespace ClientMV.DuelScene
             return isHide;
         }
 
-        public bool IsAvailable(int handIndex)
+        public bool IsAvailable(int cardID)
         {
-            return handIndex < HandCount;
+            var elem = FindHandCardElementByCardID(cardID);
+            return elem != null && elem.IsAvailable;
         }
 
         public CardType GetCardType(int handIndex)
@@ -1719,7 +1720,7 @@ namespace ClientMV.DuelScene
 
             seq.OnComplete(() =>
             {
-                var dummyView = dummyTransform.GetComponentInChildren<CardView>();
+                var dummyView = dummyTransform.GetComponentInChildren<CardView>(true);
                 
                 DespawnCard(dummyView.gameObject.name, dummyView);
                 GameObject.Destroy(dummyTransform.gameObject);

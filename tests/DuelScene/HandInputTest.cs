@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.Cutscene;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using ClientMV.UI;
+using ClientMV.UI.Modal;
+using EvtaRel;
+using Melvezo;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Tests.DuelScene
+{
+	[Collection("Engine")]
+	public class HandInputTest : IDisposable
+	{
+		class Receiver
+		{
+			public readonly List<DuelSceneMainModule.AddActionMessage> Actions = new List<DuelSceneMainModule.AddActionMessage>();
+
+			[Handler]
+			void OnAction(DuelSceneMainModule.AddActionMessage msg)
+			{
+				Actions.Add(msg);
+			}
+		}
+
+		static GameObject Child(GameObject parent, string name, params Type[] components)
+		{
+			var go = new GameObject(name, components);
+			if (parent != null)
+				go.transform.SetParent(parent.transform);
+			return go;
+		}
+
+		static void SetFields(object target, params (string, object)[] fields)
+		{
+			foreach (var (name, value) in fields)
+				target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+		}
+
+		// A card prefab (not shipped): the card view with the parts CardViewImage looks up, and its hit box.
+		static GameObject CardPrefab(string name, params Type[] hitBox)
+		{
+			var card = new GameObject(name, typeof(RectTransform));
+			Child(card, "Shadow", typeof(Image));
+			Child(card, "Glow", typeof(Image));
+			Child(card, "Image", typeof(RawImage), typeof(UIEffect));
+			Child(card, "Loading", typeof(RawImage));
+			Child(card, "BackSide", typeof(Image));
+			Child(card, "HitBox", hitBox);
+			card.AddComponent<CardViewImage>();
+			UnityEngine.Object.DontDestroyOnLoad(card);
+			return card;
+		}
+
+		// The duel scene's objects the hand, detail card and slot input modules look up.
+		static void BuildHandScene()
+		{
+			PresentationDuel.BuildBattlefield();
+			var root = new GameObject("Root");
+			var layer = Child(root, "MyPlayerHandLayer", typeof(RectTransform), typeof(GraphicRaycaster));
+			Child(layer, "RemoveRoot", typeof(RectTransform));
+			var hand = Child(layer, "MyPlayerHand", typeof(RectTransform));
+			hand.AddComponent(typeof(MyPlayerHandModule).Assembly.GetType("SELRINOR.UI.MyPlayerHandInspector"));
+			Child(root, "MyPlayerHand", typeof(RectTransform));
+			Child(root, "Front Layers", typeof(Canvas));
+			Child(root, "GameCamera", typeof(Camera));
+			var camera = Child(null, "GameCamera", typeof(Camera));
+			var front = new GameObject("Front UI Layer");
+			// the detail card popup (inactive until opened): its serialized parts are set before it wakes
+			var popup = Child(front, "BattlefieldDetailCardPopup", typeof(RectTransform));
+			popup.SetActive(false);
+			Child(popup, "ContentsGroup", typeof(RectTransform), typeof(VerticalLayoutGroup));
+			Child(popup, "CardGroup", typeof(RectTransform));
+			var buttons = new List<GameObject>();
+			for (var i = 1; i <= 3; i++)
+			{
+				var button = Child(popup, "Button" + i, typeof(RectTransform), typeof(Button));
+				Child(button, "Text", typeof(Text));
+				button.AddComponent<MVUIAssistant>().SetEventName("DetailCard/Button" + i);
+				buttons.Add(button);
+			}
+			var flow = Child(popup, "FlowText", typeof(RectTransform));
+			SetFields(flow.AddComponent<FlowText>(), ("viewport", flow.transform), ("poolRoot", flow.transform),
+				("sample", Child(flow, "Sample", typeof(RectTransform), typeof(Text)).transform));
+			popup.AddComponent<DetailCardUIAnimation>();
+			SetFields(popup.AddComponent<ButtonGroupUIAnimation>(), ("targets", buttons));
+			// the slots' recommended damage text
+			foreach (Transform slot in GameObject.Find("Battlefield").transform.Find("SlotLayer/Slots"))
+				Child(slot.gameObject, "DamageText", typeof(Text));
+			var cutscene = Child(front, "Cutscene Layer");
+			Child(cutscene, "TouchToProceedText", typeof(RectTransform), typeof(Text));
+			Child(cutscene, "TouchToProceedTextBottomRightTransform", typeof(RectTransform));
+			Child(cutscene, "TouchToProceedTextBottomCenterTransform", typeof(RectTransform));
+			Child(cutscene, "Button_SKIP", typeof(Button));
+			Child(cutscene, "Button_AutoPlay", typeof(Toggle));
+			// the boot's start scene loads its next scene on the frames: the duel scene's objects stay
+			foreach (var sceneRoot in new[] { root, front, camera, GameObject.Find("Battlefield") })
+				UnityEngine.Object.DontDestroyOnLoad(sceneRoot);
+			var character = new GameObject("Character", typeof(RectTransform), typeof(ClientMV.DuelScene.Character));
+			UnityEngine.Object.DontDestroyOnLoad(character);
+			Resources.Folder["Prefabs/UI/Character"] = character;
+			Resources.Folder["Prefabs/UI/Card/CARD_Hand_RT"] = CardPrefab("CARD_Hand_RT");
+			Resources.Folder["Prefabs/UI/Card/CARD_Detail"] = CardPrefab("CARD_Detail", typeof(MVUIAssistant));
+		}
+
+		static DuelModule Start(Receiver receiver, out MyPlayerHandModule hand)
+		{
+			var module = PresentationDuel.Start("SpiderManPeterParker", receiver, null, BuildHandScene);
+			GameSystem.RegisterModule(new MVUIInputModule());
+			GameSystem.RegisterModule(new CutsceneController());
+			GameSystem.RegisterModule(new DetailCardModule());
+			hand = new MyPlayerHandModule();
+			GameSystem.RegisterModule(hand);
+			hand.Preload(new List<KeyValuePair<string, int>>());
+			GameSystem.RegisterModule(new UserSlotInputModule());
+			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
+			return module;
+		}
+
+		// A tap as the scene's UI assistants report it to the game's MVUIInputModule (down, click, up under the object's filter).
+		static void Tap(GameObject target, string filter)
+		{
+			GameSystem.Dispatch(new MVUIMessage.AssistDown { GameObject = target, Filter = filter });
+			GameSystem.Dispatch(new MVUIMessage.AssistClick { GameObject = target, Filter = filter });
+			GameSystem.Dispatch(new MVUIMessage.AssistUp { GameObject = target, Filter = filter });
+			PresentationDuel.Frames(60);
+		}
+
+		// The player taps a hand character, the detail card's use button, then a free slot of theirs: the scene's input
+		// becomes the recruit action, and on the frames after it the battlefield shows the character on that slot.
+		[Fact]
+		public void TappingAHandCharacterUseAndAFreeSlotRecruitsIt()
+		{
+			var receiver = new Receiver();
+			var module = Start(receiver, out var hand);
+			receiver.Actions.Clear();
+			var card = hand.GetHandCardElement(0);
+			var slot = GameSystem.FindModule<BattlefieldModule>().GetSlot(SlotEnum.Slot5);
+
+			Tap(card.GetComponentInChildren<CardView>().transform.Find("HitBox").gameObject, MVUIInputModule.CARDSPRITE_FILTER);
+			Tap(GameObject.Find("Front UI Layer").transform.Find("BattlefieldDetailCardPopup/Button1").gameObject, "DetailCard/Button1");
+			Tap(slot.gameObject, MVUIInputModule.SLOT_FILTER);
+			PresentationDuel.Frames(300);
+
+			var action = Assert.IsType<EvtaRel.Duel.Action.DuelActionRecruitCharacter>(Assert.Single(receiver.Actions).Action);
+			Assert.Equal((card.GetCardID(), SlotEnum.Slot5), (action.cardId, action.slotEnum));
+			Assert.Equal(card.GetCardID(), module.Duel.Battlefield.GetSlot(SlotEnum.Slot5).GetCharacter().CardId);
+			Assert.Equal(card.GetCardID(), slot.Character.Card.CardId);
+		}
+
+		public void Dispose()
+		{
+			PresentationDuel.Restore();
+			Resources.Folder.Remove("Prefabs/UI/Card/CARD_Hand_RT");
+			Resources.Folder.Remove("Prefabs/UI/Card/CARD_Detail");
+			Resources.Folder.Remove("Prefabs/UI/Character");
+			foreach (var name in new[] { "Battlefield", "Root", "GameCamera", "Front UI Layer" })
+			{
+				var go = GameObject.Find(name);
+				if (go != null)
+					UnityEngine.Object.DestroyImmediate(go);
+			}
+		}
+	}
+}
