@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using ClientMV;
 using ClientMV.Cutscene;
 using ClientMV.DuelScene;
@@ -10,7 +9,6 @@ using ClientMV.UI.Modal;
 using EvtaRel;
 using Melvezo;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -111,9 +109,11 @@ namespace Tests.DuelScene
 			Resources.Folder["Prefabs/UI/Card/CARD_Detail"] = CardPrefab("CARD_Detail", typeof(MVUIAssistant));
 		}
 
-		static DuelModule Start(Receiver receiver, out MyPlayerHandModule hand)
+		static DuelModule Start(string cardName, Receiver receiver, out MyPlayerHandModule hand)
 		{
-			var module = PresentationDuel.Start("SpiderManPeterParker", receiver, null, BuildHandScene);
+			// effect prefabs pooled by the tests before (their scene objects are gone)
+			EffectPrefabPool.Cleanup();
+			var module = PresentationDuel.Start(cardName, receiver, null, BuildHandScene);
 			GameSystem.RegisterModule(new MVUIInputModule());
 			GameSystem.RegisterModule(new CutsceneController());
 			GameSystem.RegisterModule(new DetailCardModule());
@@ -122,6 +122,7 @@ namespace Tests.DuelScene
 			hand.Preload(new List<KeyValuePair<string, int>>());
 			GameSystem.RegisterModule(new UserSlotInputModule());
 			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
+			receiver.Actions.Clear();
 			return module;
 		}
 
@@ -134,34 +135,61 @@ namespace Tests.DuelScene
 			PresentationDuel.Frames(60);
 		}
 
-		// The player taps a hand character, the detail card's use button, then a free slot of theirs: the scene's input
-		// becomes the recruit action, and on the frames after it the battlefield shows the character on that slot.
+		// The player's choice of a hand card and a slot: the card (its detail card opens), the use button, the slot.
+		// Whether the detail card offered the use button.
+		static bool Choose(HandCardElement card, ClientMV.DuelScene.Slot slot)
+		{
+			Tap(card.GetComponentInChildren<CardView>().transform.Find("HitBox").gameObject, MVUIInputModule.CARDSPRITE_FILTER);
+			var use = GameObject.Find("Front UI Layer").transform.Find("BattlefieldDetailCardPopup/Button1").gameObject;
+			Assert.True(use.transform.parent.gameObject.activeSelf);
+			var offered = use.activeInHierarchy;
+			Tap(use, "DetailCard/Button1");
+			Tap(slot.gameObject, MVUIInputModule.SLOT_FILTER);
+			PresentationDuel.Frames(300);
+			return offered;
+		}
+
+		// On the player's main phase they tap a hand character, the use button its detail card offers, then a free slot of
+		// theirs: the scene's input becomes the recruit action, and on the frames after it the battlefield shows the
+		// character on that slot.
 		[Fact]
 		public void TappingAHandCharacterUseAndAFreeSlotRecruitsIt()
 		{
 			var receiver = new Receiver();
-			var module = Start(receiver, out var hand);
-			receiver.Actions.Clear();
+			var module = Start("SpiderManPeterParker", receiver, out var hand);
 			var card = hand.GetHandCardElement(0);
 			var slot = GameSystem.FindModule<BattlefieldModule>().GetSlot(SlotEnum.Slot5);
 
-			Tap(card.GetComponentInChildren<CardView>().transform.Find("HitBox").gameObject, MVUIInputModule.CARDSPRITE_FILTER);
-			Tap(GameObject.Find("Front UI Layer").transform.Find("BattlefieldDetailCardPopup/Button1").gameObject, "DetailCard/Button1");
-			Tap(slot.gameObject, MVUIInputModule.SLOT_FILTER);
-			PresentationDuel.Frames(300);
-
+			Assert.True(Choose(card, slot));
 			var action = Assert.IsType<EvtaRel.Duel.Action.DuelActionRecruitCharacter>(Assert.Single(receiver.Actions).Action);
 			Assert.Equal((card.GetCardID(), SlotEnum.Slot5), (action.cardId, action.slotEnum));
 			Assert.Equal(card.GetCardID(), module.Duel.Battlefield.GetSlot(SlotEnum.Slot5).GetCharacter().CardId);
 			Assert.Equal(card.GetCardID(), slot.Character.Card.CardId);
 		}
 
+		// At the start of the player's main phase the hand greys the cards the player cannot play yet (a cost-6 character
+		// on the first turn): its detail card offers no use button, and choosing it and a free slot anyway adds no action.
+		[Fact]
+		public void AHandCharacterThePlayerCannotPayForAddsNoAction()
+		{
+			var receiver = new Receiver();
+			Start("HelaHelaOdinsdottir", receiver, out var hand);
+			var slot = GameSystem.FindModule<BattlefieldModule>().GetSlot(SlotEnum.Slot5);
+
+			Assert.False(Choose(hand.GetHandCardElement(0), slot));
+			Assert.Empty(receiver.Actions);
+			Assert.Null(slot.Character);
+		}
+
 		public void Dispose()
 		{
 			PresentationDuel.Restore();
-			Resources.Folder.Remove("Prefabs/UI/Card/CARD_Hand_RT");
-			Resources.Folder.Remove("Prefabs/UI/Card/CARD_Detail");
-			Resources.Folder.Remove("Prefabs/UI/Character");
+			foreach (var prefab in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character" })
+			{
+				if (Resources.Folder.TryGetValue(prefab, out var asset))
+					UnityEngine.Object.DestroyImmediate(asset);
+				Resources.Folder.Remove(prefab);
+			}
 			foreach (var name in new[] { "Battlefield", "Root", "GameCamera", "Front UI Layer" })
 			{
 				var go = GameObject.Find(name);

@@ -472,7 +472,7 @@ namespace ClientMV.DuelScene
 
             if (data.cardType.IsCharacterCard())
             {
-                foreach (SlotEnum slot in Enum.GetValues(typeof(SlotEnum)))
+                foreach (SlotEnum slot in module.Duel.Battlefield.GetSlotEnumList())
                 {
                     var action = new DuelActionRecruitCharacter(module.Duel.MyPlayerNo, card.CardId, slot);
                     if (module.IsValidAction(action))
@@ -484,7 +484,7 @@ namespace ClientMV.DuelScene
             }
             else if (data.cardType == CardType.EventCard)
             {
-                foreach (SlotEnum slot in Enum.GetValues(typeof(SlotEnum)))
+                foreach (SlotEnum slot in module.Duel.Battlefield.GetSlotEnumList())
                 {
                     var action = new DuelActionUseActionCard(module.Duel.MyPlayerNo, card.CardId, slot);
                     if (module.IsValidAction(action))
