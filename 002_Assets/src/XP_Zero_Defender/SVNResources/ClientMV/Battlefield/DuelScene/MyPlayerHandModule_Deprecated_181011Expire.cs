@@ -472,7 +472,7 @@ namespace ClientMV.DuelScene
 
             if (data.cardType.IsCharacterCard())
             {
-                foreach (SlotEnum slot in Enum.GetValues(typeof(SlotEnum)))
+                foreach (SlotEnum slot in module.Duel.Battlefield.GetSlotEnumList())
                 {
                     var action = new DuelActionRecruitCharacter(module.Duel.MyPlayerNo, card.CardId, slot);
                     if (module.IsValidAction(action))
@@ -484,7 +484,7 @@ namespace ClientMV.DuelScene
             }
             else if (data.cardType == CardType.EventCard)
             {
-                foreach (SlotEnum slot in Enum.GetValues(typeof(SlotEnum)))
+                foreach (SlotEnum slot in module.Duel.Battlefield.GetSlotEnumList())
                 {
                     var action = new DuelActionUseActionCard(module.Duel.MyPlayerNo, card.CardId, slot);
                     if (module.IsValidAction(action))
@@ -1005,9 +1005,10 @@ namespace ClientMV.DuelScene
             return isHide;
         }
 
-        public bool IsAvailable(int handIndex)
+        public bool IsAvailable(int cardID)
         {
-            return handIndex < HandCount;
+            var elem = FindHandCardElementByCardID(cardID);
+            return elem != null && elem.IsAvailable;
         }
 
         public CardType GetCardType(int handIndex)
@@ -1719,7 +1720,7 @@ namespace ClientMV.DuelScene
 
             seq.OnComplete(() =>
             {
-                var dummyView = dummyTransform.GetComponentInChildren<CardView>();
+                var dummyView = dummyTransform.GetComponentInChildren<CardView>(true);
                 
                 DespawnCard(dummyView.gameObject.name, dummyView);
                 GameObject.Destroy(dummyTransform.gameObject);
