@@ -16,7 +16,7 @@ namespace ClientMV.Connect
 	//   요청: {"id":1,"category":"Deck","method":"Rename","arg":{...}}
 	//   답:   {"id":1,"ret":{...}} 또는 {"id":1,"error":{"msg":"..."}}
 	//   서버가 먼저 보내는 것: {"inbox":{"type":0,"msg":"..."}}, {"resync":{"docId":1,"tables":["base64", ...]}}
-	// DocumentPatch 와 DocumentTableResync 는 004 의 바이너리 형식을 base64 로 담습니다(DocumentPatchConverter).
+	// DocumentPatch 와 DocumentTableResync 는 004 의 바이너리 형식을 base64 로 담습니다(Base64BinaryConverter).
 	// Timestamp 은 RawValue(1970 년부터의 초) 숫자 하나로 담습니다(CustomStructFieldConverter).
 	public class SilvervineConnection : ISilvervineConnection, IConnectionCallback
 	{
@@ -25,7 +25,7 @@ namespace ClientMV.Connect
 		private readonly bool enableLog;
 		private readonly ErrorNotifier errorNotifier;
 		private readonly InboxMessageCallback inbox;
-		private readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new DocumentPatchConverter(), new DocumentTableResyncConverter(), new EvtaRel.CustomStructFieldConverter<Timestamp, long>() } });
+		private readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new Base64BinaryConverter<DocumentPatch>(r => new DocumentPatch(r)), new Base64BinaryConverter<DocumentTableResync>(r => new DocumentTableResync(r)), new EvtaRel.CustomStructFieldConverter<Timestamp, long>() } });
 
 		private int lastRequestId;
 		private readonly Dictionary<int, Action<JToken, JToken>> waitingReplies = new Dictionary<int, Action<JToken, JToken>>();
