@@ -133,20 +133,13 @@ namespace GameServer
             }
             foreach (string[] item in parcel)
             {
-                int count = int.Parse(item[2]);
-                ServerDocument.Row row = Document.Find(item[0] == "card" ? CardTypeId : MoneyTypeId, item[1]);
                 if (item[0] == "money")
                 {
-                    SetMoney(item[1], (row == null ? 0 : (int)row.Fields[0]) + count, row == null ? 0 : (int)row.Fields[1]);
-                }
-                else if (row == null)
-                {
-                    long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-                    Document.Add(CardTypeId, item[1], 1, count - 1, now, now);
+                    GiveMoney(new List<string[]> { item });
                 }
                 else
                 {
-                    Document.Update(row, row.Fields[0], (int)row.Fields[1] + count, row.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+                    GiveCard(item[1], int.Parse(item[2]), DateTimeOffset.UtcNow.ToUnixTimeSeconds());
                 }
             }
             var delivered = (object[])mail.Fields.Clone();
@@ -277,16 +270,19 @@ namespace GameServer
                 throw new GameLogicException("NOT_AVAILABLE_SHOP_ITEM " + itemName);
             }
             KeyValuePair<string, int> price = shopItemPrices[itemName];
-            ServerDocument.Row money = Document.Find(MoneyTypeId, price.Key);
-            int free = money == null ? 0 : (int)money.Fields[0];
-            int cash = money == null ? 0 : (int)money.Fields[1];
-            if (free + cash < price.Value)
+            if (Money(price.Key) < price.Value)
             {
                 throw new GameLogicException("NOT_ENOUGH_MONEY " + price.Key);
             }
             string parcel = OpenCardBoxes((string)item.Fields[1]);
-            SetMoney(price.Key, Math.Max(free - price.Value, 0), cash - Math.Max(price.Value - free, 0));
+            ConsumeMoney(price.Key, price.Value);
             Document.Update(item, item.Fields[0], item.Fields[1], (int)item.Fields[2] - 1, item.Fields[3]);
+            DeliverPurchase(itemName, parcel);
+        }
+
+        // A bought item's parcel: a SHOP_ITEM_PURCHASED mail, delivered at once, and its receipt.
+        private void DeliverPurchase(string itemName, string parcel)
+        {
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             string templateMsg = new JObject { ["TemplateKey"] = "SHOP_ITEM_PURCHASED", ["TemplateArgs"] = new JObject { ["itemName"] = itemName } }.ToString(Formatting.None);
             DeliverMail(Document.Add(MailTypeId, null, templateMsg, null, null, now, parcel, null, null).RowId);
@@ -532,6 +528,20 @@ namespace GameServer
             }
         }
 
+        // count copies of a card: a card not owned comes in at level 1, its other copies as extra.
+        private void GiveCard(string cardName, int count, long now)
+        {
+            ServerDocument.Row card = Document.Find(CardTypeId, cardName);
+            if (card == null)
+            {
+                Document.Add(CardTypeId, cardName, 1, count - 1, now, now);
+            }
+            else
+            {
+                Document.Update(card, card.Fields[0], (int)card.Fields[1] + count, card.Fields[2], now);
+            }
+        }
+
         // A reward receipt (ReceiptRow: templateMsg, parcelOutput, createTime, expireTime) that the client's MailModule pops.
         private void AddRewardReceipt(string templateKey, List<string[]> parcel, long now)
         {
@@ -768,15 +778,7 @@ namespace GameServer
             }
             Document.Update(card, card.Fields[0], (int)card.Fields[1] - 1, card.Fields[2], now);
             UserState requester = guild.Members.Find(m => m.UserId == targetUserId);
-            ServerDocument.Row theirs = requester.Document.Find(CardTypeId, cardName);
-            if (theirs == null)
-            {
-                requester.Document.Add(CardTypeId, cardName, 1, 0, now, now);
-            }
-            else
-            {
-                requester.Document.Update(theirs, theirs.Fields[0], (int)theirs.Fields[1] + 1, theirs.Fields[2], now);
-            }
+            requester.GiveCard(cardName, 1, now);
             int count = item.Value<int>("Count") + 1;
             item["Count"] = count;
             item["Valid"] = count < item.Value<int>("MaxCount");
@@ -988,7 +990,12 @@ namespace GameServer
         // is still to receive.
         public JObject ReadRankingRewardInfo(string arena = "rankingPVP")
         {
-            ServerDocument.Row record = LastSeasonRecord(arena);
+            return SeasonRewardInfo(LastSeasonRecord(arena));
+        }
+
+        // The reward info of an ended season's record (ranking, blitz or lab arena).
+        private JObject SeasonRewardInfo(ServerDocument.Row record)
+        {
             if (record == null)
             {
                 return new JObject { ["available"] = false, ["rank"] = null, ["record"] = null };
@@ -1004,13 +1011,18 @@ namespace GameServer
         // RankingArena.ReceiveReward: once per ended season, the reward of the tier reached (money) goes to the user.
         public void ReceiveRankingReward(string arena = "rankingPVP")
         {
-            ServerDocument.Row record = LastSeasonRecord(arena);
+            ReceiveSeasonReward(LastSeasonRecord(arena), World?.RankingSeasonRewards);
+        }
+
+        // Once per ended season's record, the reward of its tier (rewards by tier name; none without them) goes to the user.
+        private void ReceiveSeasonReward(ServerDocument.Row record, Dictionary<string, List<string[]>> rewards)
+        {
             if (record == null || !seasonRewardsReceived.Add(record.Key))
             {
                 throw new GameLogicException("NO_SEASON_REWARD");
             }
             List<string[]> reward;
-            GiveMoney(World != null && World.RankingSeasonRewards.TryGetValue((string)record.Fields[7], out reward) ? reward : new List<string[]>());
+            GiveMoney(rewards != null && rewards.TryGetValue((string)record.Fields[7], out reward) ? reward : new List<string[]>());
         }
 
         // RankingArena.Wait (inSeason: in the running season only), RankingPVP.Wait: into the match queue with one of the
@@ -1185,10 +1197,16 @@ namespace GameServer
         public void WriteEliminationDeck(string deckName, string leaderCard, List<string> cards)
         {
             CheckCards(cards);
-            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, "Elimination");
+            WriteSpecificDeck("Elimination", deckName, leaderCard, cards);
+        }
+
+        // A mode's own deck (SpecificDeckRow by the mode's key: deckName, leaderCard, the cards as a JSON list), written whole.
+        private void WriteSpecificDeck(string key, string deckName, string leaderCard, List<string> cards)
+        {
+            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, key);
             if (deck == null)
             {
-                Document.Add(SpecificDeckTypeId, "Elimination", deckName, leaderCard, JsonConvert.SerializeObject(cards));
+                Document.Add(SpecificDeckTypeId, key, deckName, leaderCard, JsonConvert.SerializeObject(cards));
             }
             else
             {
@@ -1395,15 +1413,7 @@ namespace GameServer
                     GiveMoney(new List<string[]> { item });
                     continue;
                 }
-                ServerDocument.Row card = Document.Find(CardTypeId, item[1]);
-                if (card == null)
-                {
-                    Document.Add(CardTypeId, item[1], 1, int.Parse(item[2]) - 1, now, now);
-                }
-                else
-                {
-                    Document.Update(card, card.Fields[0], (int)card.Fields[1] + int.Parse(item[2]), card.Fields[2], now);
-                }
+                GiveCard(item[1], int.Parse(item[2]), now);
             }
             string templateMsg = new JObject { ["TemplateKey"] = "STAGE_REWARD", ["TemplateArgs"] = new JObject { [argKey] = stageId } }.ToString(Formatting.None);
             Document.Add(ReceiptTypeId, null, templateMsg, new JObject { ["Data"] = JArray.FromObject(reward) }.ToString(Formatting.None), now, now + 86400);
@@ -1467,18 +1477,20 @@ namespace GameServer
             GiveMoney(new List<string[]> { new[] { "money", moneyType, amount.ToString() } });
         }
 
-        // Testing.ConsumeMoney: the amount is taken, free money first, then cash; more than the user has is refused.
+        // Takes an amount (Testing.ConsumeMoney, prices, tickets): free money first, then cash; more than the user has is refused.
         public void ConsumeMoney(string moneyType, int amount)
         {
-            ServerDocument.Row money = Document.Find(MoneyTypeId, moneyType);
-            int free = money == null ? 0 : (int)money.Fields[0];
-            int cash = money == null ? 0 : (int)money.Fields[1];
-            if (free + cash < amount)
+            if (Money(moneyType) < amount)
             {
                 throw new GameLogicException("NOT_ENOUGH_MONEY " + moneyType);
             }
-            int fromFree = Math.Min(free, amount);
-            SetMoney(moneyType, free - fromFree, cash - (amount - fromFree));
+            ServerDocument.Row money = Document.Find(MoneyTypeId, moneyType);
+            if (money != null)
+            {
+                int free = (int)money.Fields[0];
+                int fromFree = Math.Min(free, amount);
+                SetMoney(moneyType, free - fromFree, (int)money.Fields[1] - (amount - fromFree));
+            }
         }
 
         // TestingCard.AddMany: count copies of each card; a card not owned comes in at level 1, its other copies as extra.
@@ -1487,15 +1499,7 @@ namespace GameServer
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             foreach (string cardName in cardNames)
             {
-                ServerDocument.Row card = Document.Find(CardTypeId, cardName);
-                if (card == null)
-                {
-                    Document.Add(CardTypeId, cardName, 1, count - 1, now, now);
-                }
-                else
-                {
-                    Document.Update(card, card.Fields[0], (int)card.Fields[1] + count, card.Fields[2], now);
-                }
+                GiveCard(cardName, count, now);
             }
         }
 
@@ -1565,14 +1569,11 @@ namespace GameServer
             {
                 throw new GameLogicException("DUPLICATE_NAME");
             }
-            ServerDocument.Row gold = Document.Find(MoneyTypeId, "Gold");
-            int free = gold == null ? 0 : (int)gold.Fields[0];
-            int cash = gold == null ? 0 : (int)gold.Fields[1];
-            if (free + cash < GuildCreationCost)
+            if (Money("Gold") < GuildCreationCost)
             {
                 throw new GameLogicException("NOT_ENOUGH_MONEY");
             }
-            SetMoney("Gold", Math.Max(free - GuildCreationCost, 0), cash - Math.Max(GuildCreationCost - free, 0));
+            ConsumeMoney("Gold", GuildCreationCost);
             foreach (World.Guild requested in World.Guilds.Values)
             {
                 requested.Requests.Remove(this);
@@ -1851,7 +1852,7 @@ namespace GameServer
                 throw new GameLogicException("NOT_REFRESHABLE_SHOP " + shopName);
             }
             int refreshCount = (int)shop.Fields[4];
-            Pay(refresh.MoneyType, refresh.Prices[Math.Min(refreshCount, refresh.MaxCount - 1)]);
+            ConsumeMoney(refresh.MoneyType, refresh.Prices[Math.Min(refreshCount, refresh.MaxCount - 1)]);
             Reroll(shop, (int)shop.Fields[1], refreshCount + 1);
         }
 
@@ -1908,13 +1909,9 @@ namespace GameServer
                 throw new GameLogicException("NOT_AVAILABLE_SHOP_ITEM CardByGold " + cardName);
             }
             KeyValuePair<string, int> price = shopItemPrices[item.Key];
-            Pay(price.Key, price.Value * amount);
+            ConsumeMoney(price.Key, price.Value * amount);
             Document.Update(item, item.Fields[0], item.Fields[1], (int)item.Fields[2] - 1, item.Fields[3]);
-            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            string parcel = new JObject { ["Data"] = new JArray { new JArray("card", cardName, amount.ToString()) } }.ToString(Formatting.None);
-            string templateMsg = new JObject { ["TemplateKey"] = "SHOP_ITEM_PURCHASED", ["TemplateArgs"] = new JObject { ["itemName"] = item.Key } }.ToString(Formatting.None);
-            DeliverMail(Document.Add(MailTypeId, null, templateMsg, null, null, now, parcel, null, null).RowId);
-            Document.Add(ReceiptTypeId, null, templateMsg, parcel, now, now + 30 * 24 * 3600);
+            DeliverPurchase(item.Key, new JObject { ["Data"] = new JArray { new JArray("card", cardName, amount.ToString()) } }.ToString(Formatting.None));
             return item.Key;
         }
 
@@ -1922,21 +1919,6 @@ namespace GameServer
         {
             ServerDocument.Row money = Document.Find(MoneyTypeId, moneyType);
             return money == null ? 0 : (int)money.Fields[0] + (int)money.Fields[1];
-        }
-
-        // Takes a price: free money first, then cash; too little is refused.
-        private void Pay(string moneyType, int price)
-        {
-            if (Money(moneyType) < price)
-            {
-                throw new GameLogicException("NOT_ENOUGH_MONEY " + moneyType);
-            }
-            ServerDocument.Row money = Document.Find(MoneyTypeId, moneyType);
-            if (money != null)
-            {
-                int free = (int)money.Fields[0];
-                SetMoney(moneyType, Math.Max(free - price, 0), (int)money.Fields[1] - Math.Max(price - free, 0));
-            }
         }
 
         // The blitz arena (BlitzArena.*, BlitzPVP.*): its season runs on the world's ranking season clock, its records are
@@ -1956,15 +1938,7 @@ namespace GameServer
         public void WriteBlitzDeck(string deckName, string leaderCard, List<string> cards)
         {
             CheckCards(cards);
-            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, "Blitz");
-            if (deck == null)
-            {
-                Document.Add(SpecificDeckTypeId, "Blitz", deckName, leaderCard, JsonConvert.SerializeObject(cards));
-            }
-            else
-            {
-                Document.Update(deck, deckName, leaderCard, JsonConvert.SerializeObject(cards));
-            }
+            WriteSpecificDeck("Blitz", deckName, leaderCard, cards);
         }
 
         // The server's blitz AI match (BlitzPVP.StartAI: the blitz duel of a player of the first blitz tier): its AI
@@ -2045,15 +2019,7 @@ namespace GameServer
             {
                 throw new GameLogicException(other != null ? "NOT_LAB_CARD " + other : "TOO_MANY_CARDS");
             }
-            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, "Lab");
-            if (deck == null)
-            {
-                Document.Add(SpecificDeckTypeId, "Lab", deckName, leaderCard, JsonConvert.SerializeObject(cards));
-            }
-            else
-            {
-                Document.Update(deck, deckName, leaderCard, JsonConvert.SerializeObject(cards));
-            }
+            WriteSpecificDeck("Lab", deckName, leaderCard, cards);
         }
 
         // LabArena.Wait: into the match queue (the ranking arena's: Confirm refused, Cancel takes the user out) with the
@@ -2107,29 +2073,13 @@ namespace GameServer
         // first without a world) and whether its reward is still to receive.
         public JObject ReadLabRewardInfo()
         {
-            ServerDocument.Row record = LastLabSeasonRecord();
-            if (record == null)
-            {
-                return new JObject { ["available"] = false, ["rank"] = null, ["record"] = null };
-            }
-            return new JObject
-            {
-                ["available"] = !seasonRewardsReceived.Contains(record.Key),
-                ["rank"] = World == null ? 1 : World.Ranking(record.Key).IndexOf(this) + 1,
-                ["record"] = SeasonRecordJson(record)
-            };
+            return SeasonRewardInfo(LastLabSeasonRecord());
         }
 
         // LabArena.ReceiveReward: once per ended lab season, the reward of the tier reached (money) goes to the user.
         public void ReceiveLabReward()
         {
-            ServerDocument.Row record = LastLabSeasonRecord();
-            if (record == null || !seasonRewardsReceived.Add(record.Key))
-            {
-                throw new GameLogicException("NO_SEASON_REWARD");
-            }
-            List<string[]> reward;
-            GiveMoney(LabSeasonRewards.TryGetValue((string)record.Fields[7], out reward) ? reward : new List<string[]>());
+            ReceiveSeasonReward(LastLabSeasonRecord(), LabSeasonRewards);
         }
 
         public const int TitleTypeId = 2100000180;
