@@ -9,6 +9,7 @@ using ClientMV.UI.Modal;
 using EvtaRel;
 using Melvezo;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -114,7 +115,6 @@ namespace Tests.DuelScene
 			// effect prefabs pooled by the tests before (their scene objects are gone)
 			EffectPrefabPool.Cleanup();
 			var module = PresentationDuel.Start(cardName, receiver, null, BuildHandScene);
-			GameSystem.RegisterModule(new MVUIInputModule());
 			GameSystem.RegisterModule(new CutsceneController());
 			GameSystem.RegisterModule(new DetailCardModule());
 			hand = new MyPlayerHandModule();
@@ -143,7 +143,10 @@ namespace Tests.DuelScene
 			var use = GameObject.Find("Front UI Layer").transform.Find("BattlefieldDetailCardPopup/Button1").gameObject;
 			Assert.True(use.transform.parent.gameObject.activeSelf);
 			var offered = use.activeInHierarchy;
-			Tap(use, "DetailCard/Button1");
+			// the use button's own UI assistant (event name DetailCard/Button1), through the boot's MVUIInputModule
+			var assistant = use.GetComponent<MVUIAssistant>();
+			assistant.OnPointerDown(new PointerEventData(null));
+			assistant.OnPointerUp(new PointerEventData(null));
 			Tap(slot.gameObject, MVUIInputModule.SLOT_FILTER);
 			PresentationDuel.Frames(300);
 			return offered;

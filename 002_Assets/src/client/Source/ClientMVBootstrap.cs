@@ -19,6 +19,7 @@ public class ClientMVBootstrap : Bootstrap
 		"ClientMV.MVSceneLoadModule",
 		"Melvezo.HttpModule",
 		"ClientMV.UI.Modal.ModalModule",
+		"MVUIInputModule",
 		"ClientMV.NativeConnectorModule",
 		"Melvezo.ToyModule",
 		"ClientMV.LoginModule",

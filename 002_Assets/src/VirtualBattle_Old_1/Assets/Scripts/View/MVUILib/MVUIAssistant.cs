@@ -178,7 +178,10 @@ namespace ClientMV.UI
         protected void Dispatch(MVUIMessage.MVUIMessageBase msg)
         {
             msg.GameObject = gameObj;
+            msg.Filter = messageFilter;
             dispatcher.Dispatch(null, msg, messageFilter);
+            // MVUIInputModule 은 필터 없이 받아 msg.Filter 로 MVUIClick 등을 다시 보냅니다
+            dispatcher.Dispatch(null, msg, null);
             msg.GameObject = null;
         }
         #endregion
