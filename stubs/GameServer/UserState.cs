@@ -1322,8 +1322,10 @@ namespace GameServer
             World = world;
         }
 
-        // Anonymous.NewUser: the account (the client's account id, name, profile image), level 1 and the deck structure,
-        // when the user has none; a name another user of the world holds is refused. The user is then found by that name.
+        // Anonymous.NewUser: the account (the client's account id, name, profile image), level 1, the deck structure, the
+        // initial deck (SetInitialDeck) when one is set and the story's first stage (AddStages) finished, as the client's
+        // tutorial takes it (JoinBattleLineModule reads no stage row as 100000 finished), when the user has none; a name
+        // another user of the world holds is refused. The user is then found by that name.
         public void NewUser(string accountId, string userName, string profileImage)
         {
             if (Document.Find(AccountTypeId, "") != null)
@@ -1338,6 +1340,15 @@ namespace GameServer
             Document.Add(AccountTypeId, "", Document.DocId, accountId, userName, null, false, null, 1, profileImage, now, "", null, null, 1, null, null);
             Document.Add(LevelAndExpTypeId, "", 1, 0, null);
             Document.Add(DeckStructureTypeId, "", "[]", 0L);
+            if (initialDeck != null)
+            {
+                GiveInitialDeck();
+            }
+            List<string> story;
+            if (stageIds.TryGetValue("story", out story)) // the tutorial's first stage, played before the account was made: finished
+            {
+                Document.Add(StageTypeId, "story", null, story[0], story[0], now, now, story[0]);
+            }
             if (World != null)
             {
                 World.Users[userName] = this;
@@ -2561,6 +2572,25 @@ namespace GameServer
             var fields = (object[])account.Fields.Clone();
             fields[11] = newProgress;
             Document.Update(account, fields);
+        }
+
+        private Tuple<string, string, List<string>> initialDeck;
+
+        // The deck a new user gets (Anonymous.NewUser), as the client's InitialDeckData row marked InitialDeck names it:
+        // its name, leader and cards, a name listed n times coming as n copies.
+        public void SetInitialDeck(string deckName, string leaderCard, List<string> cards)
+        {
+            initialDeck = Tuple.Create(deckName, leaderCard, cards);
+        }
+
+        private void GiveInitialDeck()
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            foreach (IGrouping<string, string> copies in initialDeck.Item3.Where(card => !string.IsNullOrEmpty(card)).GroupBy(card => card))
+            {
+                GiveCard(copies.Key, copies.Count(), now);
+            }
+            AddDeck(initialDeck.Item1, initialDeck.Item2, initialDeck.Item3);
         }
     }
 }

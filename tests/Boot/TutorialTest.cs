@@ -99,13 +99,18 @@ namespace Tests.Boot
 		}
 
 		// A user the server has no account for (the start's NO_SUCH_USER) gets JoinBattleLineModule: the intro comics, the
-		// first tutorial stage's duel won, the second comics, the registration screen; the account created,
-		// RegistrationSceneModule's TutorialProceed moves the tutorial on to the world map auto-starting stage 100001.
+		// first tutorial stage's duel won, the second comics, the registration screen; the account created with the
+		// initial deck (InitialDeckData's SampleDeck1, as the server gives it), RegistrationSceneModule's TutorialProceed
+		// moves the tutorial on to the world map auto-starting stage 100001, whose win clears it (TutorialClear, with the
+		// current deck's leader) and auto-starts 100002.
 		[Fact]
 		public void TutorialProceedAfterRegistrationGoesToTheWorldmapsNextStage()
 		{
-			using (var net = Connect(new UserState(7, new World()), out ServerDataModule data, out Listener seen))
+			var user = new UserState(7, new World());
+			using (var net = Connect(user, out ServerDataModule data, out Listener seen))
 			{
+				var initial = DB.InitialDeckDataRepository.Get("SampleDeck1");
+				user.SetInitialDeck(initial.Name, initial.LeaderCard, initial.Cards.ToList());
 				GameSystem.RegisterModule(new JoinBattleLineModule());
 				seen.Comics.NextAction();
 				Play(net, seen);
@@ -130,6 +135,16 @@ namespace Tests.Boot
 				Assert.Equal(100000, seen.Worldmap.InitialStageID);
 				Assert.Equal(100001, seen.Worldmap.AutoStartStageID);
 				Assert.True(JoinBattleLineModule.IsTutorial);
+				Assert.Equal("PlayerMale01", DeckModule.GetInstance().CurrentDeckInfo.LeaderCard);
+
+				GameSystem.UnregisterModule(GameSystem.FindModule<DuelSceneMainModule>()); // the first stage's duel scene leaves
+				GameSystem.UnregisterModule(GameSystem.FindModule<DuelModule>());
+				seen.Worldmap = null;
+				seen.Duel = null;
+				DuelFactory.CreateDuel(DB.CampaignStageDataManager.GetStageDataByID(100001));
+				Play(net, seen);
+				net.PumpUntil(() => seen.Worldmap != null);
+				Assert.Equal(100002, seen.Worldmap.AutoStartStageID);
 			}
 		}
 
