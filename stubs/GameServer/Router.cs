@@ -120,8 +120,8 @@ namespace GameServer
                     User.BuyShopItem(arg.Value<string>("shopItemName"));
                     break;
                 case "Anonymous.IsAvailableVersion":
-                    // the stand-in takes every client from version 1.0 on
-                    ret["isAvailable"] = arg["version"].Value<int>("major") >= 1;
+                    // the stand-in takes every client from version MinimumMajorVersion.0 on
+                    ret["isAvailable"] = arg["version"].Value<int>("major") >= MinimumMajorVersion;
                     break;
                 case "Friend.InviteFriend":
                     User.InviteFriend(arg.Value<string>("targetUserName"));
@@ -491,5 +491,8 @@ namespace GameServer
         {
             get { return Array.Exists(sessions.ToArray(), server.HasSession); }
         }
+
+        // The oldest client (major version) the server takes at Anonymous.IsAvailableVersion: raised when an update is required.
+        public int MinimumMajorVersion = 1;
     }
 }
