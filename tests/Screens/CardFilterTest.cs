@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.DailyMission;
+using ClientMV.Data;
+using ClientMV.DeckEditor;
+using ClientMV.ReddotIndicator;
+using ClientMV.UI;
+using ClientMV.UI.DeckEditor;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using UnityEngine;
+using ZenviRen;
+using ZenviRen.ReddotIndicator;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Tests.Screens
+{
+	// The deck editor's binder (DeckEditorSceneModule): its filter button opens CardFilterPopup (ModalModule.OpenCardFilterPopup),
+	// whose apply button sends CardFilterPopup.ApplyFilter; its sort button opens ClientMV.UI.CardSortPopup, whose buttons send
+	// CardSortPopup.Sort. The module narrows (CardListHelper.FilterCardList) or orders (CardListHelper.SortCardList) the user's
+	// cards, shows them (ChangeBinder) and keeps the choice in PlayerPrefs for the next time the deck editor opens.
+	[Collection("Engine")]
+	public class CardFilterTest : IDisposable
+	{
+		private class Binder : Module
+		{
+			public List<string> Shown;
+
+			[Handler]
+			private void On(DeckEditorSceneModule.ChangeBinder msg)
+			{
+				Shown = msg.CardElementList.Select(c => c.CardData.name).ToList();
+			}
+		}
+
+		// cost 2 Common hp 3, cost 4 Rare hp 6, cost 3 Uncommon hp 2
+		private static readonly string[] Cards = { "SpiderManPeterParker", "CaptainAmericaStevenSteveRogers", "IronManModel38TonyStark" };
+
+		public CardFilterTest()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			Dispose();
+		}
+
+		public void Dispose()
+		{
+			PlayerPrefs.DeleteKey("Default_FilterData");
+			PlayerPrefs.DeleteKey("Default_SortType");
+		}
+
+		private static Connected OpenDeckEditor(Binder binder)
+		{
+			var user = new UserState(7, "tester", 3);
+			foreach (string card in Cards)
+			{
+				user.AddCard(card, 1);
+			}
+			user.AddDeck("Deck 1", "PlayerMale01", new List<string> { Cards[0] });
+			var data = new ServerDataModule();
+			// the modules the MainUI scene brings with those the start registered, then the login finished
+			var net = new Connected(user, data, new PlayerPrefsModule(), new LoginModule(), new ShopModule(), new DailyMissionMainModule(),
+				new MailModule(), new CardModule(), new CollectionModule(), new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(),
+				new MailBoxUIController(), new UserLevelDataModule(), new DeckModule(), new MVSceneLoadModule(), new MVStateModule(), binder);
+			net.PumpUntil(() => data.User != null);
+			new LoginModule.LoginSuccessMessage().Dispatch();
+			Assert.True(GameSystem.DynamicRegisterModule("DeckEditorSceneModule"));
+			return net;
+		}
+
+		// a cost filter leaves the cost-3 cards only, and still does when the deck editor opens again
+		[Fact]
+		public void ACostFilterLeavesOnlyCardsOfThatCostAndIsKept()
+		{
+			var binder = new Binder();
+			using (OpenDeckEditor(binder))
+			{
+				var filter = FilterData.None;
+				filter.UseFilter = true;
+				filter.Cost = 1 << 3;
+				new CardFilterPopup.ApplyFilter { FilterData = filter }.Dispatch();
+				Assert.Contains("IronManModel38TonyStark", binder.Shown);
+				Assert.All(binder.Shown, name => Assert.Equal(3, DB.CardDataRepository.GetCardData(name).cost));
+
+				Assert.True(GameSystem.DynamicUnregisterModule("DeckEditorSceneModule"));
+				binder.Shown = null;
+				Assert.True(GameSystem.DynamicRegisterModule("DeckEditorSceneModule"));
+				Assert.Contains("IronManModel38TonyStark", binder.Shown);
+				Assert.DoesNotContain("SpiderManPeterParker", binder.Shown);
+			}
+		}
+
+		// sorting by hp puts the Common SpiderMan (hp 3) before the Uncommon IronMan (hp 2) that the default rarity sort puts first
+		[Fact]
+		public void SortingByHpOrdersTheCardsByHp()
+		{
+			var binder = new Binder();
+			using (OpenDeckEditor(binder))
+			{
+				Assert.Equal(new[] { Cards[1], Cards[2], Cards[0] }, binder.Shown.Where(Cards.Contains));
+				new ClientMV.UI.CardSortPopup.Sort { SortType = SortType.Hp }.Dispatch();
+				Assert.Equal(new[] { Cards[1], Cards[0], Cards[2] }, binder.Shown.Where(Cards.Contains));
+			}
+		}
+	}
+}
