@@ -39,7 +39,7 @@ namespace Tests.Screens
 			}
 		}
 
-		// cost 2 Common hp 3, cost 4 Rare hp 6, cost 3 Uncommon hp 2
+		// cost 2 Common hp 3, cost 4 Rare hp 6 (the user's at level 3), cost 3 Uncommon hp 2
 		private static readonly string[] Cards = { "SpiderManPeterParker", "CaptainAmericaStevenSteveRogers", "IronManModel38TonyStark" };
 
 		public CardFilterTest()
@@ -61,7 +61,7 @@ namespace Tests.Screens
 			var user = new UserState(7, "tester", 3);
 			foreach (string card in Cards)
 			{
-				user.AddCard(card, 1);
+				user.AddCard(card, card == Cards[1] ? 3 : 1);
 			}
 			user.AddDeck("Deck 1", "PlayerMale01", new List<string> { Cards[0] });
 			var data = new ServerDataModule();
@@ -94,6 +94,23 @@ namespace Tests.Screens
 				Assert.True(GameSystem.DynamicRegisterModule("DeckEditorSceneModule"));
 				Assert.Contains("IronManModel38TonyStark", binder.Shown);
 				Assert.DoesNotContain("SpiderManPeterParker", binder.Shown);
+			}
+		}
+
+		// the level filter (CardFilterLevelGroup: one bit a level) leaves the cards the user has at those levels
+		[Fact]
+		public void ALevelFilterLeavesOnlyCardsOfThoseLevels()
+		{
+			var binder = new Binder();
+			using (OpenDeckEditor(binder))
+			{
+				var filter = FilterData.None;
+				filter.UseFilter = true;
+				filter.Level = (1 << 2) | (1 << 3) | (1 << 4) | (1 << 5);
+				new CardFilterPopup.ApplyFilter { FilterData = filter }.Dispatch();
+				Assert.Contains(Cards[1], binder.Shown);
+				Assert.DoesNotContain(Cards[0], binder.Shown);
+				Assert.DoesNotContain(Cards[2], binder.Shown);
 			}
 		}
 

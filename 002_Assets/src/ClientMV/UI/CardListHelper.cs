@@ -24,7 +24,8 @@ namespace ClientMV.UI
 
 		/// <summary>
 		/// 필터(FilterData)에 맞지 않는 카드를 목록에서 뺍니다. 각 값은 필터 창의 토글 하나가 한 비트입니다:
-		/// 비용, 등급, 카드 종류, 능력 태그(AbilityTag 순서), 시즌(덱 에디터의 시즌 목록 순서). 이름은 실제 이름에 들어 있는 글자로 찾습니다.
+		/// 비용, 등급, 카드 종류, 능력 태그(AbilityTag 순서), 시즌(덱 에디터의 시즌 목록 순서), 보유 카드의 레벨(없는 카드는 1, 정렬과 같이).
+		/// 이름은 실제 이름에 들어 있는 글자로 찾습니다.
 		/// </summary>
 		public static void FilterCardList<T>(ref List<T> list, FilterData filterData, Func<T, CardData> getCardData)
 		{
@@ -41,6 +42,7 @@ namespace ClientMV.UI
 			}
 
 			var abilityTags = (AbilityTag[])Enum.GetValues(typeof(AbilityTag));
+			var cardModule = Melvezo.GameSystem.FindModule<CardModule>();
 			list = list.FindAll(item =>
 			{
 				CardData cardData = getCardData(item);
@@ -59,6 +61,9 @@ namespace ClientMV.UI
 				if (!HasBit(filterData.Ability, Array.IndexOf(abilityTags, cardData.AbilityTag ?? AbilityTag.None)))
 					return false;
 				if (seasonList != null && !HasBit(filterData.Season, seasonList.IndexOf(cardData.season)))
+					return false;
+				var card = cardModule.GetCard(cardData.name);
+				if (!HasBit(filterData.Level, card == null ? 1 : card.level))
 					return false;
 				return true;
 			});
