@@ -125,6 +125,21 @@ namespace Tests.Screens
 			}
 		}
 
+		// the filter's search field: the cards whose real name (its translation, else the card's own name) holds the text
+		[Fact]
+		public void ANameTypedInTheFilterLeavesTheCardsNamedSo()
+		{
+			var binder = new Binder();
+			using (OpenDeckEditor(binder))
+			{
+				var filter = FilterData.None;
+				filter.UseFilter = true;
+				filter.CardName = "spider";
+				new CardFilterPopup.ApplyFilter { FilterData = filter }.Dispatch();
+				Assert.Equal(new[] { Cards[0] }, binder.Shown.Where(Cards.Contains));
+			}
+		}
+
 		// ClientMV.UI.CardSortPopup's prefab: the objects it looks up, its buttons made from the sample
 		private static void BuildSortPopup()
 		{

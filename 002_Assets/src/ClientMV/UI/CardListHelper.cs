@@ -48,7 +48,10 @@ namespace ClientMV.UI
 				CardData cardData = getCardData(item);
 				if (!string.IsNullOrEmpty(filterData.CardName))
 				{
-					string realName = DB.LocalizationDataRepository.TranslateText(cardData.realNameKey) ?? cardData.realName ?? cardData.name;
+					// TranslateText 는 번역이 없으면 빈 문자열을 줍니다
+					string realName = DB.LocalizationDataRepository.TranslateText(cardData.realNameKey);
+					if (string.IsNullOrEmpty(realName))
+						realName = cardData.realName ?? cardData.name;
 					if (realName.IndexOf(filterData.CardName, StringComparison.OrdinalIgnoreCase) < 0)
 						return false;
 				}
