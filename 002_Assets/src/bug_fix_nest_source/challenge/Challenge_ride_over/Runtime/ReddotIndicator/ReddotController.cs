@@ -30,6 +30,9 @@ namespace ZenviRen.ReddotIndicator
             reddotModule.UpdateCardIndicatorStatus();
             reddotModule.LoadLeaderIndicatorStatus();
             reddotModule.UpdateCollectionIndicatorStatus();
+            reddotModule.UpdateFriendIndicatorStatus();
+            reddotModule.UpdateAttendanceIndicatorStatus();
+            reddotModule.UpdateGuildJoinRequestIndicatorStatus();
         }
 
         [Handler]
