@@ -326,7 +326,7 @@ namespace GameServer
             return other;
         }
 
-        // Friend.InviteFriend: the other user gets the request ("invited"), this user keeps it as sent ("inviting");
+        // Friend.InviteFriend: the other user gets the request ("invited", also pushed as an inbox message), this user keeps it as sent ("inviting");
         // FriendRequestRow/FriendRow: key the other user's id, fields status, time. Not to a friend, not twice.
         public void InviteFriend(string userName)
         {
@@ -339,6 +339,7 @@ namespace GameServer
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             Document.Add(FriendRequestTypeId, key, "inviting", now);
             other.Document.Add(FriendRequestTypeId, UserId.ToString(), "invited", now);
+            World.PushInbox(other, 4, new JArray { "invited", (string)Document.Find(AccountTypeId, "").Fields[2] }); // InboxType.FriendRequest: the user is told at once
         }
 
         // Friend.AcceptFriend: a received request becomes a friend on both sides.
@@ -367,7 +368,8 @@ namespace GameServer
             Document.Update(account, fields);
         }
 
-        // Guild.RequestJoin: the guild keeps the request; the user's account names the guild, not yet in it.
+        // Guild.RequestJoin: the guild keeps the request; the user's account names the guild, not yet in it; its Elders and up are
+        // pushed the requests' count.
         public void RequestJoinGuild(string guildAccount)
         {
             World.Guild guild;
@@ -381,6 +383,10 @@ namespace GameServer
             }
             guild.Requests.Add(this);
             SetGuild(guildAccount, false);
+            foreach (UserState member in guild.Members.FindAll(m => GuildRankOf(guild, m) >= Array.IndexOf(GuildRanks, "Elder")))
+            {
+                World.PushInbox(member, 6, new JArray { "join_requested", guild.Requests.Count }); // InboxType.Guild: those who may accept are told the requests' count
+            }
         }
 
         // Guild.AcceptJoin: by an Elder or up of the guild; the requesting user becomes a member. Returns the guild (GuildResponse).

@@ -4,6 +4,7 @@ using ClientMV;
 using ClientMV.DailyMission;
 using ClientMV.Data;
 using ClientMV.ReddotIndicator;
+using EvtaRel;
 using GameServer;
 using IxmeZa;
 using Melvezo;
@@ -55,6 +56,22 @@ namespace Tests.Screens
 			}
 		}
 
+		// a request sent while the user plays comes as an inbox message (FriendInvitedMessage), which ReddotController marks
+		[Fact]
+		public void AFriendRequestReceivedOnlineIsMarked()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 5, world);
+			var bob = new UserState(2, "bob", 5, world);
+			var reddot = new ReddotIndicatorModule();
+			using (var net = Login(bob, reddot))
+			{
+				Assert.False(reddot.GetContentStatus(IndicatorData.Friend));
+				alice.InviteFriend("bob");
+				net.PumpUntil(() => reddot.GetContentStatus(IndicatorData.Friend));
+			}
+		}
+
 		[Fact]
 		public void AnUnclaimedAttendanceRewardIsMarkedAtLogin()
 		{
@@ -79,6 +96,27 @@ namespace Tests.Screens
 			var reddot = new ReddotIndicatorModule();
 			using (var net = Login(bob, reddot))
 			{
+				net.PumpUntil(() => reddot.GetContentStatus(IndicatorData.GuildJoinRequest));
+			}
+		}
+
+		// a request made while the leader plays comes as an inbox message (GuildJoinRequestedMessage) to GuildHandlerModule,
+		// which nothing in the files registers (a scene would: the test does)
+		[Fact]
+		public void AGuildJoinRequestMadeWhileTheLeaderPlaysIsMarked()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 5, world);
+			var bob = new UserState(2, "bob", 5, world);
+			world.AddGuild("guild_1", "Knights", bob);
+			var reddot = new ReddotIndicatorModule();
+			using (var net = Login(bob, reddot))
+			{
+				bool fenced = false; // answered after the login's guild sync, which found no request
+				net.Rpc.Card.AddSeenAsync(new List<CardName>(), r => fenced = true, e => fenced = true);
+				net.PumpUntil(() => fenced);
+				GameSystem.RegisterModule(new GuildHandlerModule());
+				alice.RequestJoinGuild("guild_1");
 				net.PumpUntil(() => reddot.GetContentStatus(IndicatorData.GuildJoinRequest));
 			}
 		}
