@@ -64,7 +64,7 @@ namespace Tests.Screens
 			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), listener))
 			{
 				net.PumpUntil(() => data.User != null);
-				DuelFactory.CreateDuel(new InfinityStageData { ID = 600001 });
+				DuelFactory.CreateDuel(DB.InfinityModeDataRepository.GetFirstStageData(InfinityModeDataRepository.NORMAL_CHAPTER));
 				net.PumpUntil(() => listener.Got != null);
 			}
 
