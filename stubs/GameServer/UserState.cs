@@ -2282,7 +2282,11 @@ namespace GameServer
         // chapter1Played, totalTurn, skipped) is a fresh one of the trial day and the "infinity" StageRow's maxFinished goes.
         public void ResetInfinity(bool useTicket)
         {
-            if (useTicket)
+            if (useTicket && Money("InfinityEntranceTicket") == 0 && infinityTicketPrice > 0)
+            {
+                ConsumeMoney("Gem", infinityTicketPrice);
+            }
+            else if (useTicket)
             {
                 ConsumeMoney("InfinityEntranceTicket", 1);
             }
@@ -2591,6 +2595,16 @@ namespace GameServer
                 GiveCard(copies.Key, copies.Count(), now);
             }
             AddDeck(initialDeck.Item1, initialDeck.Item2, initialDeck.Item3);
+        }
+
+        private int infinityTicketPrice;
+
+        // The infinity screen's ticket purchase popup (no call of its own: its buy button restarts the tower with a ticket):
+        // a Stage.ResetInfinity with useTicket and no ticket left buys one at this Gem price (the client's CommonConstants
+        // InfinityEntranceTicketPrice); unset, it is refused.
+        public void SetInfinityTicketPrice(int gems)
+        {
+            infinityTicketPrice = gems;
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Tests.Screens
 	// shipped stages (Data/InfinityStageData: 600000 the alert chapter 0, 600001-600003 the normal chapter 1) by the
 	// "infinity" stage row's lifetimeMaxFinished and shows the entrance tickets; its start button (InfinityModeSceneUI.StartDuel)
 	// starts the normal chapter's first stage at once on a first visit (no InfinityRow), else restarts the tower with a
-	// ticket (Stage.ResetInfinity) first, or offers to buy one.
+	// ticket (Stage.ResetInfinity) first, or offers to buy one (ModalModule.OpenStageTicketPurchasePopup).
 	[Collection("Engine")]
 	public class InfinityModeTest
 	{
@@ -148,6 +148,24 @@ namespace Tests.Screens
 				new InfinityModeSceneUI.StartDuel().Dispatch();
 			}
 			Assert.Equal(new object[] { 600001, MoneyType.Gem, 100 }, new object[] { listener.Purchase.StageID, listener.Purchase.MoneyType, listener.Purchase.Price });
+		}
+
+		// the purchase popup's buy button (StageTicketPurchasePopup.PuhrchaseTicket): the restart buys the ticket at its price
+		[Fact]
+		public void ABoughtTicketRestartsTheTowerAndStartsItsFirstStage()
+		{
+			var user = User();
+			user.ResetInfinity(false);
+			user.SetInfinityTicketPrice(DB.CommonConstants["InfinityEntranceTicketPrice"]);
+			user.AddMoney("Gem", 100);
+			var listener = new Listener();
+			using (var net = Open(user, listener, out ServerDataModule data))
+			{
+				new ClientMV.UI.StageTicketPurchasePopup.PuhrchaseTicket { StageID = 600001 }.Dispatch();
+				net.PumpUntil(() => listener.Duel != null);
+				Assert.Equal(0, data.User.Money.ReadByKey(MoneyType.Gem).free);
+			}
+			Assert.Equal(600001, listener.Duel.Duel.StageID);
 		}
 	}
 }
