@@ -464,6 +464,9 @@ namespace GameServer
                 case "Account.SetTutorialProgress":
                     User.SetTutorialProgress(arg.Value<string>("newProgress"));
                     break;
+                case "Stage.ReadInfinityRanking":
+                    ret.Merge(User.ReadInfinityRanking());
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -2606,5 +2606,30 @@ namespace GameServer
         {
             infinityTicketPrice = gems;
         }
+
+        // Stage.ReadInfinityRanking: the users (the world's, or this one) who ever finished an infinity stage (the "infinity"
+        // StageRow's lifetimeMaxFinished, the ranker's floor), the highest floor first, then the fewest turns (the
+        // InfinityRow's totalTurn): a rule chosen here. As RankingArena.ReadRanking: the top 100, this user's and the five
+        // above and below it, this user's friends, a user cache for each (InfinityRanker has no deck here).
+        public JObject ReadInfinityRanking()
+        {
+            Func<UserState, string> floor = u => (string)u.Document.Find(StageTypeId, "infinity")?.Fields[5];
+            Func<UserState, int> turns = u => (int?)u.Document.Find(InfinityTypeId, "")?.Fields[5] ?? 0;
+            List<UserState> ranking = (World == null ? new[] { this } : World.Users.Values.AsEnumerable()).Where(u => floor(u) != null)
+                .OrderByDescending(u => int.Parse(floor(u))).ThenBy(turns).ThenBy(u => u.UserId).ToList();
+            int mine = ranking.IndexOf(this);
+            Func<IEnumerable<UserState>, JArray> rankers = users => new JArray(users.Select(u => new JObject
+            {
+                ["rank"] = ranking.IndexOf(u) + 1, ["userId"] = u.UserId, ["userName"] = new JValue(u.Document.Find(AccountTypeId, "").Fields[2]),
+                ["totalTurn"] = turns(u), ["floor"] = int.Parse(floor(u)), ["deck"] = null
+            }));
+            var friends = ranking.Where(u => Document.Find(FriendTypeId, u.UserId.ToString()) != null).ToList();
+            var nearby = mine < 0 ? new List<UserState>() : ranking.Skip(Math.Max(mine - 5, 0)).Take(11).ToList();
+            return new JObject
+            {
+                ["myInfo"] = mine < 0 ? null : rankers(new[] { this })[0], ["totalCount"] = ranking.Count, ["topRankers"] = rankers(ranking.Take(100)),
+                ["nearbyRankers"] = rankers(nearby), ["friends"] = rankers(friends), ["userCaches"] = GuildCaches(ranking.Take(100).Concat(nearby).Concat(friends).Distinct())
+            };
+        }
     }
 }

@@ -35,6 +35,13 @@ namespace Tests.Screens
 			public MVStateModule.SwitchToDuel Duel;
 			public InfinityModeSceneUI.InitializeDeck Deck;
 			public ModalModule.OpenStageTicketPurchasePopup Purchase;
+			public InfinityModeSceneUI.InitializeRank Rank;
+
+			[Handler]
+			private void On(InfinityModeSceneUI.InitializeRank msg)
+			{
+				Rank = msg;
+			}
 
 			[Handler]
 			private void On(MVStateModule.SwitchToDuel msg)
@@ -55,13 +62,13 @@ namespace Tests.Screens
 			}
 		}
 
-		private static UserState User()
+		private static UserState User(World world = null)
 		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
 			var myDeck = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 10).ToList());
-			var user = new UserState(7, "tester", 3);
+			var user = world == null ? new UserState(7, "tester", 3) : new UserState(7, "tester", 3, world);
 			user.AddCard("SpiderManPeterParker", 1);
 			user.AddDeck("Deck 1", "PlayerMale01", myDeck.Cards.Select(c => c.CardName).ToList());
 			// the duel the server's rules set up for the normal chapter's first stage, against the stage's opponent deck
@@ -104,6 +111,23 @@ namespace Tests.Screens
 				Assert.Equal(2, listener.Deck.TicketCount);
 				Assert.Equal("Deck 1", listener.Deck.DeckInfo.DeckName);
 			}
+		}
+
+		// the screen's rank panel (InfinityModeSceneUI.InitializeRank): Stage.ReadInfinityRanking ranks the world's users by the
+		// highest floor ever finished
+		[Fact]
+		public void TheScreenShowsTheUsersRankByTheHighestFloorEverFinished()
+		{
+			var world = new World();
+			new UserState(8, "rival", 5, world).SetStoryProgress("infinity", "600003");
+			var user = User(world);
+			user.SetStoryProgress("infinity", "600002");
+			var listener = new Listener();
+			using (var net = Open(user, listener, out _))
+			{
+				net.PumpUntil(() => listener.Rank != null);
+			}
+			Assert.Equal(new[] { 2, 600002 }, new[] { listener.Rank.MyRankData.rank, listener.Rank.MyRankData.floor });
 		}
 
 		[Fact]
