@@ -424,7 +424,7 @@ namespace GameServer
                     User.ResetTrial(UserState.TrialTypeId, "operation");
                     break;
                 case "Stage.ResetBlitzTrial":
-                    User.ResetTrial(UserState.BlitzTrialTypeId, null);
+                    User.ResetTrial(UserState.BlitzTrialTypeId, "blitzTrial");
                     break;
                 case "Stage.ResetInfinity":
                     User.ResetInfinity(arg.Value<bool>("useTicket"));

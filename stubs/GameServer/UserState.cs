@@ -2256,8 +2256,8 @@ namespace GameServer
 
         // Stage.ResetTrial / Stage.ResetBlitzTrial: once a trial day (002's BorderTrial: 06:00 in the account's time zone,
         // the stand-in's accounts in UTC) the trial's row (TrialRow / BlitzTrialRow: resetDate, opponentDecks) gets the
-        // day and new opponents; the trial's progress (the "operation" StageRow's maxFinished) starts over. The blitz
-        // trial's progress has no stage kind the client maps (StoryModeConverter has none for BlitzTrial): only its row.
+        // day and new opponents; the trial's progress (the "operation" StageRow's maxFinished, the blitz trial's
+        // "blitzTrial") starts over.
         public void ResetTrial(int typeId, string stageType)
         {
             ServerDocument.Row trial = Document.Find(typeId, "");

@@ -22,6 +22,7 @@ namespace EvtaRel.Duel
         case DuelType.BlitzPVE:
         case DuelType.BlitzServerPVE:
         case DuelType.BlitzPVP:
+        case DuelType.BlitzTrial:
           return true;
       }
       return false;
@@ -53,6 +54,7 @@ namespace EvtaRel.Duel
         case DuelType.OriginalStory:
         case DuelType.Infinity:
         case DuelType.BlitzPVE:
+        case DuelType.BlitzTrial:
           return true;
       }
       return false;

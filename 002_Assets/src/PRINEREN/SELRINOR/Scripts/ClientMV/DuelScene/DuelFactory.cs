@@ -603,6 +603,56 @@ namespace ClientMV.DuelScene
             CreateStoryDuel(DuelType.BlitzPVE, StageDifficulty.Normal, blitzStageData.ID, success);
         }
 
+        // Blitz trial stage: the stage is started on the server (Stage.Start), then played with the blitz deck against the blitz trial's opponent
+        public static void CreateDuel(BlitzTrialData btData)
+        {
+            CreateStoryDuel(DuelType.BlitzTrial, StageDifficulty.Normal, btData.ID, () => CreateBlitzTrialDuel(btData));
+        }
+
+        public static void CreateBlitzTrialDuel(BlitzTrialData btData)
+        {
+            var opponentAIMode = GameSystem.IsConfigOn("AutoPVE") ? AIMode.AIPractice : AIMode.Disable;
+            var myAIMode = AIMode.AIPractice;
+            var userLevelModel = GameSystem.FindModule<UserLevelDataModule>();
+            var myDeck = GameSystem.FindModule<DeckModule>().GetBlitzDeckInfo();
+            var opponentDeck = BlitzTrialDataManager.GetDeckInfo(btData.UserName);
+            var opponentLevel = BlitzTrialDataManager.GetOpponentLevel(btData.UserName);
+            int leaderHpDefault = DB.CommonConstants.GetOrDefault("LeaderHpDefault", 1000);
+            var myLeader = DB.LeaderDataRepository.CreateLogicLeader(myDeck.LeaderCard, DB.LeaderDataRepository.Find(myDeck.LeaderCard).DefaultHp, false);
+            var opponentLeader = DB.LeaderDataRepository.CreateLogicLeader(opponentDeck.LeaderCard, DB.LeaderDataRepository.Find(opponentDeck.LeaderCard).DefaultHp, false);
+            var player1Hp = DuelParameterFactory.GetBlitzPlayerHp(leaderHpDefault, userLevelModel.Level);
+            var player2Hp = DuelParameterFactory.GetBlitzPlayerHp(leaderHpDefault, opponentLevel);
+
+            int initialResouceDefault = 1;
+            DB.CommonConstants.TryGetValue("InitialResourceDefault", out initialResouceDefault);
+            var myInitialResource = btData.MyInitialResource != 0 ? btData.MyInitialResource : initialResouceDefault;
+            var opponentInitialResource = btData.OpponentInitialResource != 0 ? btData.OpponentInitialResource : initialResouceDefault;
+
+            var parameter = DuelParameterFactory.Create(DuelType.BlitzTrial,
+                                        PlayerNo.Player1,
+                                        new[] { myLeader, opponentLeader },
+                                        new[] { player1Hp, player2Hp },
+                                        new[] { player1Hp, player2Hp },
+                                        new[] { userLevelModel.Level, opponentLevel },
+                                        new[] { myDeck, opponentDeck },
+                                        new[] { opponentAIMode, myAIMode },
+                                        new[]{
+                                            AIDataRepository.GetAIScore(opponentAIMode),
+                                            AIDataRepository.GetAIScore(myAIMode)
+                                        },
+                                        0,
+                                        new int[] { myInitialResource, opponentInitialResource },
+                                        initialFieldResource: btData.InitialFieldResource);
+            parameter.stageID = btData.ID;
+            var serverModel = GameSystem.FindModule<ServerDataModule>();
+            new MVStateModule.SwitchToDuel
+            {
+                DuelParameter = parameter,
+                DuelSceneParameter = new BlitzTrialDuelSceneParameter(serverModel.UserName, btData.UserName, btData.ID)
+            }
+            .Dispatch();
+        }
+
         // Trial stage 
         public static void CreateTrialDuel(OperationData opData)
         {
@@ -1042,6 +1092,7 @@ namespace ClientMV.DuelScene
                     modules.Add(new BlitzTurnMarker());
                     break;
                 case DuelType.BlitzPVE:
+                case DuelType.BlitzTrial:
                     modules.Add(new BlitzPveModule());
                     modules.Add(new BlitzTurnMarker());
                     break;
@@ -1080,6 +1131,7 @@ namespace ClientMV.DuelScene
 
                 case DuelType.BlitzPVE:
                 case DuelType.BlitzServerPVE:
+                case DuelType.BlitzTrial:
                     modules.Add(new BlitzAIModule(PlayerNo.Player2));
                     break;
             }

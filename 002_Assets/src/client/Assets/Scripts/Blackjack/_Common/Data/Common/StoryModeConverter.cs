@@ -122,6 +122,10 @@ namespace ClientMV
                     result.Append("blitz");
                     break;
 
+                case DuelType.BlitzTrial:
+                    result.Append("blitzTrial");
+                    break;
+
                 default:
                     throw new ArgumentOutOfRangeException("type", type, null);
             }
