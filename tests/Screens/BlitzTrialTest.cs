@@ -4,6 +4,7 @@ using System.Linq;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.DuelScene;
+using ClientMV.Presentation;
 using ClientMV.Protocol;
 using ClientMV.UI.Operation;
 using EvtaRel;
@@ -31,6 +32,13 @@ namespace Tests.Screens
 		{
 			public List<OperationScrollData> Stages;
 			public MVStateModule.SwitchToDuel Started;
+			public MVStateModule.SwitchToDuelResult Result;
+
+			[Handler]
+			private void On(MVStateModule.SwitchToDuelResult msg)
+			{
+				Result = msg;
+			}
 
 			[Handler]
 			private void On(OperationMessage.Initialize msg)
@@ -56,7 +64,7 @@ namespace Tests.Screens
 		}
 
 		// the user's blitz deck and the server's five blitz trial opponents, rival1..rival5
-		private Connected Connect()
+		private Connected Connect(params IModule[] more)
 		{
 			var user = new UserState(7, "tester", 3);
 			user.AddCard("SpiderManPeterParker", 4);
@@ -65,8 +73,8 @@ namespace Tests.Screens
 			var lokiDeck = JsonConvert.SerializeObject(new DeckInfo("Loki", "LokiLaufeyson", new List<CardInfo> { new CardInfo("LokiLaufeyson", 2) }));
 			user.SetTrialOpponents(UserState.BlitzTrialTypeId, JsonConvert.SerializeObject(Enumerable.Range(1, 5).Select(n => new TrialOpponent("rival" + n, n, lokiDeck))));
 			user.AddStages("blitzTrial", DB.BlitzTrialDataManager.BlitzTrialDataTable.Keys.Select(id => id.ToString()).ToList());
-			var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
-				new StoryModule(), new StoryHistoryModule(), listener);
+			var net = new Connected(user, new IModule[] { data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
+				new StoryModule(), new StoryHistoryModule(), listener }.Concat(more).ToArray());
 			net.PumpUntil(() => data.User != null);
 			return net;
 		}
@@ -121,11 +129,12 @@ namespace Tests.Screens
 			Assert.Equal("rival1", listener.Started.DuelSceneParameter.OpponentName);
 		}
 
-		// The blitz trial's duel module (BlitzPveModule) reports the win (StoryModule.Finish): back on the screen the stage is cleared.
+		// The duel scene (DuelSceneMainModule) has the blitz trial's duel module (BlitzPveModule) report the win (StoryModule.Finish,
+		// Stage.Finish), then DuelSceneEndModule shows the stage's result; back on the screen the stage is cleared.
 		[Fact]
 		public void AWonStageIsClearedOnTheScreen()
 		{
-			using (var net = Connect())
+			using (var net = Connect(new MailModule(), new RewardModule(), new DuelSceneEndModule()))
 			{
 				OpenScreen(net);
 				Start(net, 800001);
@@ -135,13 +144,16 @@ namespace Tests.Screens
 				var module = DuelFactory.CreateDuelModules(DuelType.BlitzTrial).OfType<DuelModule>().Single();
 				GameSystem.RegisterModule(module);
 				module.CreateDuel(listener.Started.DuelParameter);
+				var main = new DuelSceneMainModule();
+				GameSystem.RegisterModule(main);
+				main.StartDuel(PlayerNo.Player1, listener.Started.DuelSceneParameter);
 				module.AddDuelAction(new DuelActionGiveUpDuel(PlayerNo.Player2));
-				bool? finished = null;
-				module.Finish(PVPResult.Win, () => finished = true, () => finished = false);
-				net.PumpUntil(() => finished != null);
+				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
+				net.PumpUntil(() => listener.Result != null);
 				OpenScreen(net);
 			}
 
+			Assert.Equal(800001, listener.Result.StageData.ID);
 			Assert.Equal(new[] { true, false, false, false, false }, listener.Stages.Select(s => s.IsClear));
 		}
 

@@ -85,6 +85,7 @@ namespace ClientMV.DuelScene
                 case DuelType.OriginalStory:
                 case DuelType.Trial:
                 case DuelType.BlitzPVE:
+                case DuelType.BlitzTrial:
                 case DuelType.Infinity:
                     this.StageEnd(msg);
                     break;

@@ -170,6 +170,9 @@ namespace ClientMV
                 case Duel.DuelType.BlitzPVE:
                     return BlitzModeDataRepository.GetStageData(dueScenePara.StageId);
 
+                case Duel.DuelType.BlitzTrial:
+                    return ((BlitzTrialDuelSceneParameter)dueScenePara).StageData;
+
                 default:
                     return null;
             }
