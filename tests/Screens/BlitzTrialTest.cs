@@ -113,6 +113,8 @@ namespace Tests.Screens
 			Assert.DoesNotContain(listener.Stages, s => s.IsClear);
 		}
 
+		// The started stage (Stage.Start "blitzTrial") is a blitz trial duel of the blitz deck (its cards at the user's levels)
+		// against the stage's opponent of the day.
 		[Fact]
 		public void AStageIsPlayedWithTheBlitzDeckAgainstItsOpponent()
 		{
