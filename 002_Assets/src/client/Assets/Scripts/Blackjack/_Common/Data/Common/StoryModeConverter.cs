@@ -122,6 +122,10 @@ namespace ClientMV
                     result.Append("blitz");
                     break;
 
+                case DuelType.BlitzTrial:
+                    result.Append("blitzTrial");
+                    break;
+
                 default:
                     throw new ArgumentOutOfRangeException("type", type, null);
             }
@@ -165,6 +169,9 @@ namespace ClientMV
                 
                 case Duel.DuelType.BlitzPVE:
                     return BlitzModeDataRepository.GetStageData(dueScenePara.StageId);
+
+                case Duel.DuelType.BlitzTrial:
+                    return ((BlitzTrialDuelSceneParameter)dueScenePara).StageData;
 
                 default:
                     return null;
