@@ -150,6 +150,19 @@ namespace ClientMV.UI
             Debug.Log($"Set BackButton LockSceneTranslate: {LockSceneTranslate} LockPopupClose:{LockPopupClose}");
         }
 
+        // PvP 매칭 (QueueModuleBase): 매치를 찾아 확인하는 동안 백버튼으로 화면을 나가지 못하게 하고, 돌아가거나 대전을 시작하면 푼다
+        [Handler]
+        private void OnHandler(QueueModuleBase.LockBackButton msg)
+        {
+            new SetBackButton { LockSceneTranslate = true }.Dispatch();
+        }
+
+        [Handler]
+        private void OnHandler(QueueModuleBase.UnlockBackButton msg)
+        {
+            new SetBackButton { LockSceneTranslate = false }.Dispatch();
+        }
+
         [Handler]
         private void OnHandler(MVStateModule.StateSwitchComplete msg)
         {

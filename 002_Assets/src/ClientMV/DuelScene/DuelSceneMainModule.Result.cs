@@ -14,5 +14,12 @@ namespace ClientMV.DuelScene
         {
             duelModule.Finish(msg.Result, () => ExitDuel(false), () => { });
         }
+
+        // PvP 듀얼에 돌아왔을 때 (PvpModule.StartDuel) 듀얼이 이미 끝나 서버에 결과를 알렸거나, 방이 없을 때: 결과 화면으로 간다
+        [Handler]
+        void OnHandle(ShowDuelResultSceneWhenTimeOutLose msg)
+        {
+            ExitDuel(false);
+        }
     }
 }

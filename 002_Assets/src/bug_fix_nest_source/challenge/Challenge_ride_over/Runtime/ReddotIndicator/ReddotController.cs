@@ -86,6 +86,16 @@ namespace ZenviRen.ReddotIndicator
             reddotModule.SetContentIndicator(IndicatorData.Friend, true);
         }
         
+        // 친구 목록을 다시 받은 뒤 (FriendUIModule): 받은 친구 신청이 남았는지 다시 봅니다
+        [Handler]
+        void OnHandle(ClientMV.UI.Friend.FriendUIModule.UpdateFriendReddotIndicaotr msg)
+        {
+            if(!reddotModule.IsInit)
+                return;
+
+            reddotModule.UpdateFriendIndicatorStatus();
+        }
+
         [Handler]
         void OnHandle(GuildAcceptedMessage msg)
         {
