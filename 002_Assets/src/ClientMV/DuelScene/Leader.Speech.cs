@@ -1,6 +1,7 @@
 using ClientMV.Cutscene;
 using DG.Tweening;
 using IxmeZa;
+using Melvezo;
 using UnityEngine;
 
 namespace ClientMV.DuelScene
@@ -14,6 +15,69 @@ namespace ClientMV.DuelScene
 		private Tween speakingSequence;
 
 		public bool IsSpeaking { get; private set; }
+
+		void Awake()
+		{
+			GameSystem.RegisterObject(this);
+		}
+
+		void OnDestroy()
+		{
+			if (GameSystem.IsInitialized)
+				GameSystem.UnregisterObject(this);
+		}
+
+		// 台詞の相手: 総攻撃の演出は自分のリーダーを Leader2、相手のリーダーを Leader1 と呼ぶ (AllOutAttackLeaderSpeechShot)
+		bool IsSpeechTarget(SpeechTarget target)
+		{
+			var isOpponentTarget = target == SpeechTarget.OpponentLeader || target == SpeechTarget.Leader1;
+			return isOpponentTarget == IsOpponent;
+		}
+
+		static VoiceHelper.VoiceType VoiceTypeOf(SpeechType type)
+		{
+			switch (type)
+			{
+				case SpeechType.AllAttackLoop: return VoiceHelper.VoiceType.SPECIALATTACK02;
+				case SpeechType.Death: return VoiceHelper.VoiceType.END;
+				default: return (VoiceHelper.VoiceType)System.Enum.Parse(typeof(VoiceHelper.VoiceType), type.ToString());
+			}
+		}
+
+		/// <summary>
+		/// 対戦中の台詞: リーダーの LeaderSpeechData のその種類の台詞 (SpeechIndex 番目、負なら無作為) を吹き出しで話し、その声を鳴らす。
+		/// </summary>
+		[Handler]
+		void OnHandle(LeaderNormalSpeech msg)
+		{
+			if (!IsSpeechTarget(msg.SpeechTarget))
+				return;
+
+			var duel = GameSystem.FindModule<DuelModule>().Duel;
+			var leaderName = msg.LeaderName ?? duel.GetLeader(PlayerNo).Name;
+			var voiceType = VoiceTypeOf(msg.SpeechType);
+			var index = msg.SpeechIndex;
+			var word = VoiceHelper.GetVoiceScript(leaderName, !IsOpponent, voiceType, duel.DuelType, ref index);
+			if (string.IsNullOrEmpty(word))
+				return;
+
+			VoiceHelper.PlayVoiceAnywhere(leaderName, voiceType, index);
+			Speak(word, msg.BubbleType, msg.Duration);
+		}
+
+		[Handler]
+		void OnHandle(LeaderCutsceneSpeech msg)
+		{
+			if (IsSpeechTarget(msg.SpeechTarget))
+				Speak(msg.SpeechFunc(), msg.BubbleType, msg.Duration);
+		}
+
+		[Handler]
+		void OnHandle(HideLeaderCutsceneSpeech msg)
+		{
+			if (IsSpeechTarget(msg.SpeechTarget))
+				ForceSpeakEnd();
+		}
 
 		/// <summary>
 		/// 吹き出しで word を話す。duration が 0 より大きければその後に閉じる。話している途中なら前の台詞を閉じてから話す。

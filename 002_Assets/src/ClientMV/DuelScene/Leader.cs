@@ -45,7 +45,8 @@ namespace ClientMV.DuelScene
 			public float Duration;
 			public SpeechBubbleType BubbleType;
 			public SpeechTarget SpeechTarget;
-			public int SpeechIndex;
+			// 台詞の番号: 負なら無作為に選ぶ
+			public int SpeechIndex = -1;
 		}
 
 		public class LeaderCutsceneSpeech : PresentationMessageBase

@@ -937,6 +937,12 @@ namespace ClientMV.DuelScene
             }
         }
 
+        [Handler]
+        void OnHandle(InputLock msg)
+        {
+            SetInputLock(msg.Value);
+        }
+
         #region GetInfo
 
         public HandCardElement GetHandCardElement(int handIndex)
