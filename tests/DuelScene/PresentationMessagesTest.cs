@@ -9,6 +9,7 @@ using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using ClientMV.UI;
 using EvtaRel;
+using DuelType = EvtaRel.Duel.DuelType;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
@@ -140,6 +141,23 @@ namespace Tests.DuelScene
 			Assert.True(popup.activeSelf);
 		}
 
+		// A blitz duel's turn marker (as DuelFactory adds it) shows while the blitz portal shows its turn text.
+		[Fact]
+		public void TheBlitzTurnMarkerFollowsTheBlitzTurnText()
+		{
+			PresentationDuel.Start("SpiderManPeterParker", this);
+			var layers = new GameObject("Front Layers");
+			UnityEngine.Object.DontDestroyOnLoad(layers);
+			var marker = Child(Child(Child(layers, "Front UI Layer"), "MissionObjectiveBoard"), "BlitzTurnMarker");
+			marker.SetActive(false);
+			GameSystem.RegisterModule(DuelFactory.CreateDuelModules(DuelType.BlitzPVE).OfType<BlitzTurnMarker>().Single());
+
+			new ShowBlitzTurnTextMessage().Dispatch();
+			Assert.True(marker.activeSelf);
+			new HideBlitzTurnTextMessage().Dispatch();
+			Assert.False(marker.activeSelf);
+		}
+
 		public void Dispose()
 		{
 			PresentationDuel.Restore();
@@ -152,7 +170,7 @@ namespace Tests.DuelScene
 			if (Resources.Folder.TryGetValue("Prefabs/Cutscene/SpeechBubble", out var prefab))
 				UnityEngine.Object.DestroyImmediate(prefab);
 			Resources.Folder.Remove("Prefabs/Cutscene/SpeechBubble");
-			foreach (var name in new[] { "Battlefield", "Camera", "Root", "GameCamera", "Front UI Layer" })
+			foreach (var name in new[] { "Battlefield", "Camera", "Root", "GameCamera", "Front UI Layer", "Front Layers" })
 			{
 				var go = GameObject.Find(name);
 				if (go != null)
