@@ -161,15 +161,12 @@ namespace Tests.DuelScene
 		public void Dispose()
 		{
 			PresentationDuel.Restore();
-			foreach (var path in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character" })
+			foreach (var path in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character", "Prefabs/Cutscene/SpeechBubble" })
 			{
 				if (Resources.Folder.TryGetValue(path, out var asset))
 					UnityEngine.Object.DestroyImmediate(asset);
 				Resources.Folder.Remove(path);
 			}
-			if (Resources.Folder.TryGetValue("Prefabs/Cutscene/SpeechBubble", out var prefab))
-				UnityEngine.Object.DestroyImmediate(prefab);
-			Resources.Folder.Remove("Prefabs/Cutscene/SpeechBubble");
 			foreach (var name in new[] { "Battlefield", "Camera", "Root", "GameCamera", "Front UI Layer", "Front Layers" })
 			{
 				var go = GameObject.Find(name);
