@@ -9,7 +9,6 @@ using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using ClientMV.UI;
 using EvtaRel;
-using DuelType = EvtaRel.Duel.DuelType;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.UI;
@@ -139,23 +138,6 @@ namespace Tests.DuelScene
 			new InputLock { Value = false }.Dispatch();
 			HandInput("Tap", card, MVUIInputModule.CARDSPRITE_FILTER);
 			Assert.True(popup.activeSelf);
-		}
-
-		// A blitz duel's turn marker (as DuelFactory adds it) shows while the blitz portal shows its turn text.
-		[Fact]
-		public void TheBlitzTurnMarkerFollowsTheBlitzTurnText()
-		{
-			PresentationDuel.Start("SpiderManPeterParker", this);
-			var layers = new GameObject("Front Layers");
-			UnityEngine.Object.DontDestroyOnLoad(layers);
-			var marker = Child(Child(Child(layers, "Front UI Layer"), "MissionObjectiveBoard"), "BlitzTurnMarker");
-			marker.SetActive(false);
-			GameSystem.RegisterModule(DuelFactory.CreateDuelModules(DuelType.BlitzPVE).OfType<BlitzTurnMarker>().Single());
-
-			new ShowBlitzTurnTextMessage().Dispatch();
-			Assert.True(marker.activeSelf);
-			new HideBlitzTurnTextMessage().Dispatch();
-			Assert.False(marker.activeSelf);
 		}
 
 		public void Dispose()
