@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ClientMV.Protocol;
 using EvtaRel;
 using Melvezo;
+using ClientMV.UI.Modal;
 using SELRINOR.Network;
 using EpochDateBorder = EvtaRel.EpochDateBorder;
 
@@ -81,6 +82,22 @@ namespace ClientMV
 			{
 				new AttendanceCheckMessage.ShowAttendanceCheckPopup().Dispatch();
 			}
+		}
+
+		/// <summary> 출석 팝업 열기 (AutoRewardCall, 홈 메뉴의 출석 버튼): 출석 줄을 다시 읽어 받은 보상과 기간을 ModalModule 의 출석 팝업에 넘깁니다 </summary>
+		[Handler]
+		private void OnHandle(AttendanceCheckMessage.ShowAttendanceCheckPopup msg)
+		{
+			InitAttendanceData();
+
+			new ModalModule.OpenAttendanceCheckPopup
+			{
+				IsMonthRewardReceive = IsMonthlyRewardReceived(),
+				IsWeekRewardReceive = IsWeeklyRewardReceived(),
+				IsNewUserRewardReceive = IsRewardReceived(AttendanceRewardType.NewUser),
+				IsWeekPeriod = rows.ContainsKey(AttendanceRewardType.Weekly),
+				IsNewUserPeriod = rows.ContainsKey(AttendanceRewardType.NewUser),
+			}.Dispatch();
 		}
 
 		/// <summary> 출석 팝업의 보상 받기: 오늘 받지 않은 보상이면 서버에 받기를 요청하고, 받은 뒤 출석 줄을 다시 읽습니다 </summary>

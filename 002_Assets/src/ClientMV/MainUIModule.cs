@@ -40,6 +40,22 @@ namespace ClientMV
 			UpdateCanvasCamera();
 		}
 
+		// 하단 메인 메뉴의 버튼(GNBButtonView: "MainMenu/" + ButtonType). 하단 메뉴는 상태마다 보이므로 MainUI 의 이 모듈이 받아 그 버튼의 상태로 옮깁니다 (ReddotIndicatorModule.UpdateBottomMenuIndicator 의 버튼과 상태)
+		[Handler("MainMenu/Mission")]
+		private void OnMission(MVUIInputModule.MVUIClick msg) { MoveToHelper.MoveToScene(MVStateModule.State.MainMenu, null); }
+
+		[Handler("MainMenu/Battle")]
+		private void OnBattle(MVUIInputModule.MVUIClick msg) { MoveToHelper.MoveToScene(MVStateModule.State.Battle, null); }
+
+		[Handler("MainMenu/DeckEditor")]
+		private void OnDeckEditor(MVUIInputModule.MVUIClick msg) { MoveToHelper.MoveToScene(MVStateModule.State.DeckEditor, null); }
+
+		[Handler("MainMenu/Community")]
+		private void OnCommunity(MVUIInputModule.MVUIClick msg) { MoveToHelper.MoveToScene(MVStateModule.State.Guild, null); }
+
+		[Handler("MainMenu/Shop")]
+		private void OnShop(MVUIInputModule.MVUIClick msg) { MoveToHelper.MoveToScene(MVStateModule.State.Shop, null); }
+
 		public State GetMainMenuState()
 		{
 			return bottomMainMenu != null ? bottomMainMenu.LastState : State.Hide;

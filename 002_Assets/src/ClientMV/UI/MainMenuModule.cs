@@ -39,6 +39,49 @@ namespace ClientMV.UI
                 new ModalModule.OpenRankingBlitzRewardsPopup { PopupData = CreatePopupData(DuelType.BlitzPVP, info.rank, info.record) }.Dispatch()));
         }
 
+        // 메인 메뉴 장면을 다 불러오면 홈 메뉴의 버튼을 잇습니다 (TutorialModule 처럼 장면의 HomeMenuMap 을 이름으로 찾습니다)
+        [Handler]
+        void OnHandle(MVStateModule.StateSwitchComplete msg)
+        {
+            var homeMenuMap = GameObjectEx.Find<HomeMenu.HomeMenuMap>("HomeMenuMap");
+            if (msg.State == MVStateModule.State.MainMenu && homeMenuMap != null)
+                homeMenuMap.Init();
+        }
+
+        // 홈 메뉴(HomeMenuMap.Init, BannerButton)의 버튼: 그 화면으로 옮기거나 그 팝업을 엽니다
+        [Handler("GoTrial")]
+        void OnGoTrial(MVUIInputModule.MVUIClick msg) { new MVStateModule.SwitchToOperation().Dispatch(); }
+
+        [Handler("GoSpecialMission")]
+        void OnGoSpecialMission(MVUIInputModule.MVUIClick msg) { MoveToHelper.MoveToScene(MVStateModule.State.SpecialMission, null); }
+
+        [Handler("GoRankedPvp")]
+        void OnGoRankedPvp(MVUIInputModule.MVUIClick msg) { MoveToHelper.MoveToScene(MVStateModule.State.RankStandby, null); }
+
+        [Handler("GoLaboratory")]
+        void OnGoLaboratory(MVUIInputModule.MVUIClick msg) { new MVStateModule.SwitchToLaboratory().Dispatch(); }
+
+        [Handler("GoInfinityMode")]
+        void OnGoInfinityMode(MVUIInputModule.MVUIClick msg) { MoveToHelper.MoveToScene(MVStateModule.State.Infinity, null); }
+
+        [Handler("GoBlitzMode")]
+        void OnGoBlitzMode(MVUIInputModule.MVUIClick msg) { MoveToHelper.MoveToScene(MVStateModule.State.Blitz, null); }
+
+        [Handler("EventMode/Show")]
+        void OnEventMode(MVUIInputModule.MVUIClick msg) { MoveToHelper.MoveToScene(MVStateModule.State.EventMode, null); }
+
+        [Handler("Mission/Play Campaign")]
+        void OnPlayCampaign(MVUIInputModule.MVUIClick msg) { new MVStateModule.SwitchToWorldmap().Dispatch(); }
+
+        [Handler("AttendanceCheck/Show")]
+        void OnAttendanceCheck(MVUIInputModule.MVUIClick msg) { new AttendanceCheckMessage.ShowAttendanceCheckPopup().Dispatch(); }
+
+        [Handler("Friends/Show")]
+        void OnFriends(MVUIInputModule.MVUIClick msg) { new ModalModule.OpenFriendPopup().Dispatch(); }
+
+        [Handler("MailBox/Show")]
+        void OnMailBox(MVUIInputModule.MVUIClick msg) { new ModalModule.OpenMailBoxPopup().Dispatch(); }
+
         RankingArenaRewardsPopup.PopupData CreatePopupData(DuelType duelType, int? rank, SeasonRecordRow record)
         {
             return new RankingArenaRewardsPopup.PopupData
