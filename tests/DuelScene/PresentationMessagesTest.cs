@@ -119,15 +119,7 @@ namespace Tests.DuelScene
 		[Fact]
 		public void InputLockStopsTheHandUntilItIsUnlocked()
 		{
-			EffectPrefabPool.Cleanup();
-			var module = PresentationDuel.Start("SpiderManPeterParker", this, null, () => HandInput("BuildHandScene"));
-			GameSystem.RegisterModule(new CutsceneController());
-			GameSystem.RegisterModule(new DetailCardModule());
-			var hand = new MyPlayerHandModule();
-			GameSystem.RegisterModule(hand);
-			hand.Preload(new List<KeyValuePair<string, int>>());
-			GameSystem.RegisterModule(new UserSlotInputModule());
-			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
+			var hand = StartWithHand();
 			var card = hand.GetHandCardElement(0).GetComponentInChildren<CardView>().transform.Find("HitBox").gameObject;
 			var popup = GameObject.Find("Front UI Layer").transform.Find("BattlefieldDetailCardPopup").gameObject;
 
@@ -138,6 +130,35 @@ namespace Tests.DuelScene
 			new InputLock { Value = false }.Dispatch();
 			HandInput("Tap", card, MVUIInputModule.CARDSPRITE_FILTER);
 			Assert.True(popup.activeSelf);
+		}
+
+		// The all-out attack hides the player's hand while it plays (HideMyHand) and shows it again (ShowMyHand).
+		[Fact]
+		public void TheAllOutAttackMovesTheHandAwayAndBack()
+		{
+			StartWithHand();
+			var hand = GameObject.Find("Root").transform.Find("MyPlayerHandLayer/MyPlayerHand");
+			float y = hand.localPosition.y;
+			new HideMyHand().Dispatch();
+			PresentationDuel.Frames(60);
+			Assert.Equal(y - 500, hand.localPosition.y, 1);
+			new ShowMyHand().Dispatch();
+			PresentationDuel.Frames(60);
+			Assert.Equal(y, hand.localPosition.y, 1);
+		}
+
+		private MyPlayerHandModule StartWithHand()
+		{
+			EffectPrefabPool.Cleanup();
+			var module = PresentationDuel.Start("SpiderManPeterParker", this, null, () => HandInput("BuildHandScene"));
+			GameSystem.RegisterModule(new CutsceneController());
+			GameSystem.RegisterModule(new DetailCardModule());
+			var hand = new MyPlayerHandModule();
+			GameSystem.RegisterModule(hand);
+			hand.Preload(new List<KeyValuePair<string, int>>());
+			GameSystem.RegisterModule(new UserSlotInputModule());
+			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
+			return hand;
 		}
 
 		public void Dispose()

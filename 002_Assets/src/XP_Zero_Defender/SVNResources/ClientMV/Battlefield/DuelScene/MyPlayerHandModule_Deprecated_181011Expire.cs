@@ -901,7 +901,7 @@ namespace ClientMV.DuelScene
         }
 
         [Handler]
-        void OnHandle(HideHandMessage msg)
+        void OnHandle(HideMyHand msg)
         {
             if (isHide)
                 return;
@@ -915,7 +915,7 @@ namespace ClientMV.DuelScene
         }
 
         [Handler]
-        void OnHandle(ShowHandMessage msg)
+        void OnHandle(ShowMyHand msg)
         {
             if (!isHide)
                 return;
