@@ -957,18 +957,25 @@ namespace GameServer
         public JObject ReadRanking(string arena = "rankingPVP")
         {
             List<UserState> ranking = RunningRanking(arena);
+            return RankingPage(ranking, u => Ranker(ranking, u, arena));
+        }
+
+        // A ranking screen's page (RankingArena.ReadRanking, Stage.ReadInfinityRanking): the top 100, this user's entry and
+        // the five above and below it, this user's friends, a user cache for each one named; ranker writes a user's entry.
+        private JObject RankingPage(List<UserState> ranking, Func<UserState, JObject> ranker)
+        {
             int mine = ranking.IndexOf(this);
-            var caches = new JObject();
             var friends = ranking.Where(u => Document.Find(FriendTypeId, u.UserId.ToString()) != null).ToList();
             var nearby = mine < 0 ? new List<UserState>() : ranking.Skip(Math.Max(mine - 5, 0)).Take(11).ToList();
+            Func<IEnumerable<UserState>, JArray> rankers = users => new JArray(users.Select(ranker));
             return new JObject
             {
-                ["myInfo"] = mine < 0 ? null : Ranker(ranking, mine, caches, arena),
+                ["myInfo"] = mine < 0 ? null : ranker(this),
                 ["totalCount"] = ranking.Count,
-                ["topRankers"] = Rankers(ranking, ranking.Take(100), caches, arena),
-                ["nearbyRankers"] = Rankers(ranking, nearby, caches, arena),
-                ["friends"] = Rankers(ranking, friends, caches, arena),
-                ["userCaches"] = caches
+                ["topRankers"] = rankers(ranking.Take(100)),
+                ["nearbyRankers"] = rankers(nearby),
+                ["friends"] = rankers(friends),
+                ["userCaches"] = GuildCaches(ranking.Take(100).Concat(nearby).Concat(friends).Distinct())
             };
         }
 
@@ -976,8 +983,8 @@ namespace GameServer
         public JObject ReadTopRanking(int from, string arena = "rankingPVP")
         {
             List<UserState> ranking = RunningRanking(arena);
-            var caches = new JObject();
-            return new JObject { ["result"] = Rankers(ranking, ranking.Skip(from).Take(100), caches, arena), ["userCaches"] = caches };
+            List<UserState> users = ranking.Skip(from).Take(100).ToList();
+            return new JObject { ["result"] = new JArray(users.Select(u => Ranker(ranking, u, arena))), ["userCaches"] = GuildCaches(users) };
         }
 
         // RankingArena.ReadSeasonRecord: this user's record of the running season.
@@ -1103,22 +1110,14 @@ namespace GameServer
             return Document.Table(SeasonRecordTypeId).LastOrDefault(r => r.Key.StartsWith(arena + ":") && (World == null || r.Key != World.RankingSeasonKey?.Replace("rankingPVP", arena)));
         }
 
-        private static JArray Rankers(List<UserState> ranking, IEnumerable<UserState> users, JObject caches, string arena)
+        // PVPRanker of a user of the ranking.
+        private static JObject Ranker(List<UserState> ranking, UserState user, string arena)
         {
-            return new JArray(users.Select(u => Ranker(ranking, ranking.IndexOf(u), caches, arena)));
-        }
-
-        // PVPRanker of the ranking's index-th user, whose UserCacheItem goes into caches.
-        private static JObject Ranker(List<UserState> ranking, int index, JObject caches, string arena)
-        {
-            UserState user = ranking[index];
             ServerDocument.Row account = user.Document.Find(AccountTypeId, "");
             ServerDocument.Row record = user.SeasonRecord(arena);
-            int level = (int)user.Document.Find(LevelAndExpTypeId, "").Fields[0];
-            caches[user.UserId.ToString()] = new JObject { ["userId"] = user.UserId, ["accountId"] = new JValue(account.Fields[1]), ["userName"] = new JValue(account.Fields[2]), ["level"] = level, ["guildAccount"] = new JValue(account.Fields[3]), ["isInGuild"] = new JValue(account.Fields[4]) };
             return new JObject
             {
-                ["rank"] = index + 1, ["userId"] = user.UserId, ["userName"] = new JValue(account.Fields[2]), ["deck"] = null,
+                ["rank"] = ranking.IndexOf(user) + 1, ["userId"] = user.UserId, ["userName"] = new JValue(account.Fields[2]), ["deck"] = null,
                 ["tier"] = new JValue(record.Fields[7]), ["score"] = new JValue(record.Fields[8]), ["win"] = new JValue(record.Fields[2]), ["lose"] = new JValue(record.Fields[3])
             };
         }
@@ -2623,19 +2622,11 @@ namespace GameServer
             Func<UserState, int> turns = u => (int?)u.Document.Find(InfinityTypeId, "")?.Fields[5] ?? 0;
             List<UserState> ranking = (World == null ? new[] { this } : World.Users.Values.AsEnumerable()).Where(u => floor(u) != null)
                 .OrderByDescending(u => int.Parse(floor(u))).ThenBy(turns).ThenBy(u => u.UserId).ToList();
-            int mine = ranking.IndexOf(this);
-            Func<IEnumerable<UserState>, JArray> rankers = users => new JArray(users.Select(u => new JObject
+            return RankingPage(ranking, u => new JObject
             {
                 ["rank"] = ranking.IndexOf(u) + 1, ["userId"] = u.UserId, ["userName"] = new JValue(u.Document.Find(AccountTypeId, "").Fields[2]),
                 ["totalTurn"] = turns(u), ["floor"] = int.Parse(floor(u)), ["deck"] = null
-            }));
-            var friends = ranking.Where(u => Document.Find(FriendTypeId, u.UserId.ToString()) != null).ToList();
-            var nearby = mine < 0 ? new List<UserState>() : ranking.Skip(Math.Max(mine - 5, 0)).Take(11).ToList();
-            return new JObject
-            {
-                ["myInfo"] = mine < 0 ? null : rankers(new[] { this })[0], ["totalCount"] = ranking.Count, ["topRankers"] = rankers(ranking.Take(100)),
-                ["nearbyRankers"] = rankers(nearby), ["friends"] = rankers(friends), ["userCaches"] = GuildCaches(ranking.Take(100).Concat(nearby).Concat(friends).Distinct())
-            };
+            });
         }
     }
 }
