@@ -20,7 +20,7 @@ namespace DrasaBex
                 Exception exception = null;
                 try
                 {
-                    var instance = entry.CreateInstance();
+                    var instance = entry.Method.IsStatic ? null : entry.CreateInstance();
                     entry.Run(instance);
                     ++passCount;
                 }

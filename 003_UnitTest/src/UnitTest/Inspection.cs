@@ -56,7 +56,7 @@ namespace DrasaBex
             // 원시패턴인 경우
             if (aType.IsPrimitive)
             {
-                if (a.GetHashCode() != b.GetHashCode())
+                if (!a.Equals(b))
                 {
                     return new InspectionDiff(name, a.ToString(), b.ToString());
                 }
