@@ -2628,5 +2628,16 @@ namespace GameServer
                 ["totalTurn"] = turns(u), ["floor"] = int.Parse(floor(u)), ["deck"] = null
             });
         }
+
+        public const int ChallengeSeasonRecordTypeId = 2100000131;
+
+        // The user's challenge (advanced arena) record of a season (ChallengeSeasonRecordRow, key rankingName = the season's
+        // key; fields count, win, lose, concede, recentMatchUserIds, tier, tierScore, rewarded, finalRank, lastDate,
+        // winningStreak, highestWinningStreak, promoteRewardTier): the client takes its latest record's season as the one
+        // running until the server ranks it (finalRank, left null here). No Challenge call but FinishDuel is in the protocol.
+        public void AddChallengeRecord(string rankingName, string tier, int tierScore)
+        {
+            Document.Add(ChallengeSeasonRecordTypeId, rankingName, 0, 0, 0, 0, "[]", tier, tierScore, false, null, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 0, 0, null);
+        }
     }
 }

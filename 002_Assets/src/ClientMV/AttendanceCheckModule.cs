@@ -111,7 +111,12 @@ namespace ClientMV
 			}
 
 			GameSystem.FindModule<RPCModule>().Login.ReceiveAttendanceRewardAsync(type, msg.RewardNameKey, msg.currentIndex,
-				ret => InitAttendanceData(),
+				ret =>
+				{
+					InitAttendanceData();
+					// 받은 뒤 출석 표시(홈 메뉴의 출석 버튼)를 ReddotIndicatorModule.UpdateAttendanceIndicatorStatus 처럼 다시 정합니다
+					new ReddotMessage.UpdateIndicatorMessage { Type = ClientMV.Data.IndicatorData.AttendanceCheck, IsIndicate = HasNotReceivedReward() }.Dispatch();
+				},
 				error => Trace.Error("ReceiveAttendanceRewardAsync is Failed:" + error.msg));
 		}
 

@@ -52,6 +52,34 @@ namespace ClientMV.UI
         [Handler("GoTrial")]
         void OnGoTrial(MVUIInputModule.MVUIClick msg) { new MVStateModule.SwitchToOperation().Dispatch(); }
 
+        // 홈 메뉴의 도전(Challenge) 버튼은 도전 시즌(ChallengeModule, InitChallenge)의 버튼이고 작전은 GoTrial 이 따로 받습니다: 배틀 화면의 아레나 버튼(BattleMessage.GoArena)처럼 시즌 중이면 도전 준비 화면으로
+        [Handler("GoChallenge")]
+        void OnGoChallenge(MVUIInputModule.MVUIClick msg)
+        {
+            if (new ChallengeModule.Playable { ShowMessage = true }.Query())
+                new MVStateModule.SwitchToState(MVStateModule.State.ArenaPreparation).Dispatch();
+        }
+
+        // 홈 메뉴의 빠른 대전(QuickPVP) 버튼: 배틀 화면의 랜덤 대전 버튼(BattleMessage.GoRandomPVP, "EnterQuickBattle")처럼 덱을 고르면 상대 찾기로
+        [Handler("GoRandomPvp")]
+        void OnGoRandomPvp(MVUIInputModule.MVUIClick msg)
+        {
+            var query = new UnlockMessage.IsAvailableProgressQuery("Matching", true);
+            if (query.Query() && !query.IsAvailable)
+                return;
+
+            new ModalModule.OpenDeckSelectPopup
+            {
+                OnClickSelect = () =>
+                {
+                    var deckModule = FindModule<DeckModule>();
+                    deckModule.ScriptedDeckInfo = deckModule.CurrentDeckInfo;
+                    RecentDeckHandler.SaveCurrentDuel(deckModule.ScriptedDeckInfo, DuelType.RandomPVP);
+                    new MVStateModule.SwitchToMatching(DuelType.RandomPVP).Dispatch();
+                }
+            }.Dispatch();
+        }
+
         [Handler("GoSpecialMission")]
         void OnGoSpecialMission(MVUIInputModule.MVUIClick msg) { MoveToHelper.MoveToScene(MVStateModule.State.SpecialMission, null); }
 
