@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using ClientMV.Data;
 using ClientMV;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
@@ -8,6 +10,7 @@ using EvtaRel;
 using EvtaRel.Duel.Action;
 using Melvezo;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Assert = Xunit.Assert;
 
@@ -57,7 +60,7 @@ namespace Tests.DuelScene
 			var receiver = new Receiver();
 			var module = PresentationDuel.Start("AsgardianWarrior", receiver, null, PresentationDuel.BuildBattlefield);
 			GameSystem.RegisterModule(new AllOutAttackOptionModule());
-			FillALine(module, receiver);
+FillALine(module, receiver);
 			var opponent = module.Duel.GetPlayer(PlayerNo.Player2);
 			for (var turn = 0; turn < 10 && opponent.HP > 3; turn++)
 			{
@@ -72,6 +75,75 @@ namespace Tests.DuelScene
 			Assert.True(module.Duel.IsDuelEnd);
 			Assert.Equal(PlayerNo.Player1, module.Duel.Winner);
 		}
+
+		// The attack hides the HUD boards and both hands 0.9 s after the leaders rise (AllOutAttackModule, the scene's handler of
+		// the attack's messages) and, at its end, shows again what was shown before it: the player's hand is back.
+		[Fact]
+		public void TheAttackShowsThePlayersHandAgainAtItsEnd()
+		{
+			var receiver = new Receiver();
+			EffectPrefabPool.Cleanup();
+			var module = PresentationDuel.Start("AsgardianWarrior", receiver, null, BuildAttackScene);
+			GameSystem.RegisterModule(new ClientMV.Cutscene.CutsceneController());
+			GameSystem.RegisterModule(new ClientMV.UI.DetailCardModule());
+			var hand = new MyPlayerHandModule();
+			GameSystem.RegisterModule(hand);
+			hand.Preload(new List<KeyValuePair<string, int>>());
+			// the leader popup, as a stage's CustomizeBattleLineAttack sets it (the shipped options play the plain attack)
+			var options = new AllOutAttackOptionModule();
+			GameSystem.RegisterModule(options);
+			options.LockOption = true;
+			options.SetOption(BattlelineAttackType.UseLeaderPopup, true);
+			GameSystem.RegisterModule(new OpponentPlayerHandModule());
+			GameSystem.RegisterModule(new AllOutAttackModule());
+			FillALine(module, receiver);
+
+			Assert.Contains(receiver.Got, msg => msg is HideMyHand);
+			Assert.False(hand.IsHide());
+		}
+
+		const string Particle = "Prefabs/CutScene/AllOutAttack/LeaderMoveParticle";
+
+		// HandInputTest's duel scene with the layers the all-out attack plays on, the players' HUD boards, the leaders' figures
+		// and the rising leader's particles (the sequence data and prefabs the asset bundles bring, not shipped).
+		static void BuildAttackScene()
+		{
+			// the boot's start scene loads its next scenes on the first frames: the duel scene is made in the scene open then
+			PresentationDuel.Frames(5);
+			typeof(HandInputTest).GetMethod("BuildHandScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+			var root = GameObject.Find("Root");
+			foreach (var name in new[] { "CharacterLayer", "SlotLayer", "UILayers" })
+				new GameObject(name, typeof(RectTransform)).transform.SetParent(root.transform);
+			foreach (var name in new[] { "Front UI Layer", "Back UI Layer" })
+			{
+				var board = new GameObject("Board", typeof(RectTransform));
+				new GameObject("Resource", typeof(RectTransform)).transform.SetParent(board.transform);
+				board.AddComponent<ClientMV.UI.BattlefieldBoard>();
+				board.transform.SetParent(new GameObject(name, typeof(RectTransform)).transform);
+				board.transform.parent.SetParent(root.transform);
+			}
+			var battlefield = GameObject.Find("Battlefield");
+			foreach (var name in new[] { "MyLeader", "OpponentLeader" })
+			{
+				UnityEngine.Object.DestroyImmediate(battlefield.transform.Find(name).gameObject);
+				var leader = new GameObject(name);
+				leader.transform.SetParent(battlefield.transform);
+				var figure = new GameObject("Figure", typeof(RectTransform));
+				figure.transform.SetParent(leader.transform);
+				new GameObject("Image", typeof(RectTransform), typeof(Image)).transform.SetParent(figure.transform);
+				new GameObject("Billboard").transform.SetParent(leader.transform);
+				leader.AddComponent<ClientMV.DuelScene.Leader>();
+			}
+			var particle = new GameObject("LeaderMoveParticle");
+			UnityEngine.Object.DontDestroyOnLoad(particle);
+			Resources.Folder[Particle] = particle;
+			var prefab = "{\"AllyPrefabData\":{\"PrefabPath\":\"" + Particle + "\"}}";
+			File.WriteAllText(SequenceData, "{\"SequencePrefabDataBunches\":[{\"PrefabType\":\"LeaderMove_BackParticle\"," + prefab.Substring(1)
+				+ ",{\"PrefabType\":\"LeaderMove_FrontParticle\"," + prefab.Substring(1) + "]}");
+			DB.AllOutAttackSequenceDataRepository.Reload();
+		}
+
+		static string SequenceData => Path.Combine(IxmeZa.BundleResources.LocalPath, "Data", "AllOutAttackSequenceData.json");
 
 		// My characters recruited on Slot1-3 (one a turn); the scene's messages since the last recruit.
 		static List<int> FillALine(DuelModule module, Receiver receiver)
@@ -90,10 +162,20 @@ namespace Tests.DuelScene
 
 		public void Dispose()
 		{
+			File.Delete(SequenceData);
 			PresentationDuel.Restore();
-			var battlefield = GameObject.Find("Battlefield");
-			if (battlefield != null)
-				UnityEngine.Object.DestroyImmediate(battlefield);
+			foreach (var path in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character", Particle })
+			{
+				if (Resources.Folder.TryGetValue(path, out var asset))
+					UnityEngine.Object.DestroyImmediate(asset);
+				Resources.Folder.Remove(path);
+			}
+			foreach (var name in new[] { "Battlefield", "Root", "GameCamera", "Front UI Layer" })
+			{
+				var go = GameObject.Find(name);
+				if (go != null)
+					UnityEngine.Object.DestroyImmediate(go);
+			}
 		}
 	}
 }

@@ -582,8 +582,6 @@ namespace ClientMV.DuelScene
         [Handler]
         private void OnMessage(AllOutAttackEndMessage msg)
         {
-            isOnPresentation = false;
-
             RollBackDebugButton();
             if (!msg.SuppressCameraRollback)
             {
@@ -592,6 +590,7 @@ namespace ClientMV.DuelScene
             UnlockOptionModule();
 
             ShowHUDs(0);
+            isOnPresentation = false;
         }
 
         private void RollBackDebugButton()
