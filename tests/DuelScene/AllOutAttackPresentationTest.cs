@@ -60,7 +60,7 @@ namespace Tests.DuelScene
 			var receiver = new Receiver();
 			var module = PresentationDuel.Start("AsgardianWarrior", receiver, null, PresentationDuel.BuildBattlefield);
 			GameSystem.RegisterModule(new AllOutAttackOptionModule());
-FillALine(module, receiver);
+			FillALine(module, receiver);
 			var opponent = module.Duel.GetPlayer(PlayerNo.Player2);
 			for (var turn = 0; turn < 10 && opponent.HP > 3; turn++)
 			{
