@@ -110,7 +110,7 @@ namespace Tests.DuelScene
 		{
 			// the boot's start scene loads its next scenes on the first frames: the duel scene is made in the scene open then
 			PresentationDuel.Frames(5);
-			typeof(HandInputTest).GetMethod("BuildHandScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+			HandInputTest.BuildHandScene();
 			var root = GameObject.Find("Root");
 			foreach (var name in new[] { "CharacterLayer", "SlotLayer", "UILayers" })
 				new GameObject(name, typeof(RectTransform)).transform.SetParent(root.transform);

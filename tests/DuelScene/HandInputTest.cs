@@ -60,7 +60,7 @@ namespace Tests.DuelScene
 		}
 
 		// The duel scene's objects the hand, detail card and slot input modules look up.
-		static void BuildHandScene()
+		internal static void BuildHandScene()
 		{
 			PresentationDuel.BuildBattlefield();
 			var root = new GameObject("Root");
