@@ -102,9 +102,9 @@ namespace Tests.Duel
                 module.AddDuelAction(action);
             }
 
-            // every action the brain chose was valid and played; the turns went on and both sides recruited
+            // every action the brain chose was valid and played; the turns went on (or a battle line won) and both sides recruited
             // more than their starting resources pay for: they picked up the resources dropped on the field
-            Assert.True(duel.Turn > 20);
+            Assert.True(duel.Turn > 20 || duel.IsDuelEnd);
             Assert.True(recruited > 6);
             Assert.Contains(PlayerNo.Player1, recruitedBy);
             Assert.Contains(PlayerNo.Player2, recruitedBy);

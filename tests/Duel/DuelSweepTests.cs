@@ -1,0 +1,141 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using EvtaRel;
+using EvtaRel.Duel;
+using EvtaRel.Duel.Action;
+using EvtaRel.Duel.AI;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Xunit;
+using Assert = Xunit.Assert;
+using DuelType = EvtaRel.Duel.DuelType;
+using Leader = EvtaRel.Duel.Leader;
+
+namespace Tests.Duel
+{
+    /// <summary>
+    /// Faults an AI-vs-AI sweep of the shipped decks found in the duel rules and their data, each through the game's PvE duel module (DuelFactory) on the game's data.
+    /// </summary>
+    [Collection("Engine")]
+    public class DuelSweepTests
+    {
+        private static DuelModule StartPveDuel(string myCard, string aiCard)
+        {
+            return StartPveDuel(new DeckInfo("Mine", "PlayerMale01", Enumerable.Repeat(new CardInfo(myCard, 1), 12).ToList()),
+                new DeckInfo("AI", "PlayerFemale01", Enumerable.Repeat(new CardInfo(aiCard, 1), 12).ToList()));
+        }
+
+        private static void LoadData()
+        {
+            BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+            DB.PreAssetBundleInit();
+            DB.PostAssetBundleInit();
+        }
+
+        private static DuelModule StartPveDuel(DeckInfo mine, DeckInfo ai)
+        {
+            LoadData();
+            GameSystem.Cleanup();
+            GameSystem.Initialize();
+            GameSystem.Config.SetBool("UseBattleConfig", true);
+            // the build config's server kind (Resources/BuildConfig is not shipped)
+            GameSystem.Config.Set("FeatureMatrix", "Release");
+            // the duel's cards are marked seen on the way (DuelParameterFactory.Create), as the game makes its duels
+            GameSystem.RegisterModule(new ServerDataModule());
+            GameSystem.RegisterModule(new CardModule());
+            var score = DB.AIDataRepository.GetAIScore(AIMode.Default);
+            var parameter = DuelParameterFactory.Create(DuelType.PVE, PlayerNo.Player1,
+                new[] { new Leader("PlayerMale01", 20, false), new Leader("PlayerFemale01", 20, false) },
+                new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 }, new[] { mine, ai },
+                new[] { AIMode.Default, AIMode.Default }, new[] { score, score }, 0, new[] { 3, 3 }, 0);
+            var module = DuelFactory.CreateDuelModules(DuelType.PVE).OfType<DuelModule>().Single();
+            GameSystem.RegisterModule(module);
+            module.CreateDuel(parameter);
+            module.StartDuel();
+            return module;
+        }
+
+        private static void ToMainPhase(DuelModule module)
+        {
+            for (var i = 0; i < 20 && module.Duel.Phase != Phase.MainPhase; i++)
+            {
+                module.AddDuelAction(module.Duel.CreateEndPhaseAction(false));
+            }
+        }
+
+        // AIModule's way without a thread: sub-routines run inside the routine that yields them
+        private static void Run(IEnumerator routine)
+        {
+            while (routine.MoveNext())
+            {
+                if (routine.Current is IEnumerator sub)
+                {
+                    Run(sub);
+                }
+            }
+        }
+
+        // AIModule.ProcessAIThink and ProcessAction for the turn player
+        private static void Think(DuelModule module)
+        {
+            var duel = module.Duel;
+            var aiPlayer = duel.GetAIPlayer(duel.TurnSide);
+            aiPlayer.SetAIScore(DB.AIDataRepository.GetAIScore(aiPlayer.AIMode));
+            var brain = new AIBrain(duel, duel.TurnSide, aiPlayer);
+            Run(brain.Think());
+            aiPlayer.EnqueueAIBestAction(brain.SelectedAction);
+            Assert.True(module.IsValidAction(brain.SelectedAction));
+            module.AddDuelAction(brain.SelectedAction);
+        }
+
+        [Fact]
+        public void TheAiPlaysTheAiPracticesSampleDecks()
+        {
+            // InitialDeckDataRepository.GetAIPracticeDeck gives the AI practice's opponent one of SampleDeck1-4; SampleDeck2-4 name
+            // EinherjarGuard and IronManBlackAndGoldArmorTonyStark, which Data/CardData lacked: the AI failed on them in its hand
+            LoadData();
+            var module = StartPveDuel((DeckInfo)DB.InitialDeckDataRepository.Get("SampleDeck2"), (DeckInfo)DB.InitialDeckDataRepository.Get("SampleDeck3"));
+            var duel = module.Duel;
+            // 15 turns: each side has drawn most of its deck, both of those cards among them
+            while (duel.Turn <= 15 && !duel.IsDuelEnd)
+            {
+                ToMainPhase(module);
+                Think(module);
+            }
+            Assert.True(duel.Turn > 15 || duel.IsDuelEnd);
+            GameSystem.Cleanup();
+        }
+
+        [Fact]
+        public void TheDefaultAiFillsABattleLineToAttackTheOpponentsLeader()
+        {
+            // Data/AIScore's Default weighed the opponent leader's hp the wrong way (AICalculator scores it as lost hp): the AI
+            // kept away from every battle-line attack and duels between AIs never ended
+            var module = StartPveDuel("SpiderManPeterParker", "SpiderManPeterParker");
+            var duel = module.Duel;
+            foreach (var slot in new[] { SlotEnum.Slot1, SlotEnum.Slot10, SlotEnum.Slot2, SlotEnum.Slot11 })
+            {
+                ToMainPhase(module);
+                duel.GetPlayer(duel.TurnSide).ResourceCount = 2;
+                module.AddDuelAction(new DuelActionRecruitCharacter(duel.TurnSide, duel.GetPlayer(duel.TurnSide).GetHand().GetCardList().First().CardId, slot));
+            }
+            ToMainPhase(module);
+            var me = duel.TurnSide;
+            duel.GetPlayer(me).ResourceCount = 2;
+
+            Think(module);
+
+            // Slot3 fills the first line: its three characters (attack 2 each) hit the opponent's leader
+            Assert.Equal(PlayerNo.Player1, me);
+            Assert.Equal(me, duel.Battlefield.GetSlot(SlotEnum.Slot3).GetCharacter()?.Controller);
+            Assert.Equal(14, duel.GetPlayer(me.GetOppositePlayerNo()).HP);
+            GameSystem.Cleanup();
+        }
+    }
+}
