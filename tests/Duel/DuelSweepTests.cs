@@ -38,7 +38,7 @@ namespace Tests.Duel
             DB.PostAssetBundleInit();
         }
 
-        private static DuelModule StartPveDuel(DeckInfo mine, DeckInfo ai)
+        private static DuelModule StartPveDuel(DeckInfo mine, DeckInfo ai, DuelType type = DuelType.PVE)
         {
             LoadData();
             GameSystem.Cleanup();
@@ -50,14 +50,17 @@ namespace Tests.Duel
             GameSystem.RegisterModule(new ServerDataModule());
             GameSystem.RegisterModule(new CardModule());
             var score = DB.AIDataRepository.GetAIScore(AIMode.Default);
-            var parameter = DuelParameterFactory.Create(DuelType.PVE, PlayerNo.Player1,
+            var parameter = DuelParameterFactory.Create(type, PlayerNo.Player1,
                 new[] { new Leader("PlayerMale01", 20, false), new Leader("PlayerFemale01", 20, false) },
                 new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 }, new[] { mine, ai },
                 new[] { AIMode.Default, AIMode.Default }, new[] { score, score }, 0, new[] { 3, 3 }, 0);
-            var module = DuelFactory.CreateDuelModules(DuelType.PVE).OfType<DuelModule>().Single();
+            var module = DuelFactory.CreateDuelModules(type).OfType<DuelModule>().Single();
             GameSystem.RegisterModule(module);
             module.CreateDuel(parameter);
-            module.StartDuel();
+            if (type == DuelType.PVE)
+            {
+                module.StartDuel();
+            }
             return module;
         }
 
@@ -135,6 +138,25 @@ namespace Tests.Duel
             Assert.Equal(PlayerNo.Player1, me);
             Assert.Equal(me, duel.Battlefield.GetSlot(SlotEnum.Slot3).GetCharacter()?.Controller);
             Assert.Equal(14, duel.GetPlayer(me.GetOppositePlayerNo()).HP);
+            GameSystem.Cleanup();
+        }
+
+        [Fact]
+        public void AnOriginalStoryTurnEndGivesTheNextPlayerItsResourcesFromTheFragmentTable()
+        {
+            // Data/BattleConfig's OriginalStory uses the fragment table, which TurnByCosmicFragmentTable reads by turn and side
+            // ("1A", "1B", ...); Data/CosmicFragmentCreateRatio's rows were keyed by turn only and every turn end failed
+            var deck = new DeckInfo("Mine", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 12).ToList());
+            var module = StartPveDuel(deck, deck, DuelType.OriginalStory);
+            // the rules' part of EventModeDuelModule (whose StartDuel and AddDuelAction first set up and check the duel scene's objectives)
+            var duel = module.Duel;
+            PveModule.AddDuelAction(new DuelActionStartDuel(duel.MyPlayerNo), duel, null);
+            for (var i = 0; i < 20 && (duel.Turn, duel.TurnSide) != (1, PlayerNo.Player2); i++)
+            {
+                PveModule.AddDuelAction(duel.CreateEndPhaseAction(false), duel, null);
+            }
+            Assert.Equal(PlayerNo.Player2, duel.TurnSide);
+            Assert.InRange(duel.GetPlayer(PlayerNo.Player2).ResourceCount, 3, 6);
             GameSystem.Cleanup();
         }
     }
