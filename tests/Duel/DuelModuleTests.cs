@@ -65,6 +65,21 @@ namespace Tests.Duel
             }
         }
 
+        // AIModule.ProcessAIThink and ProcessAction for the turn player: the brain's choice, checked valid, to be played
+        internal static IDuelAction Think(ClientMV.DuelModule module)
+        {
+            var duel = module.Duel;
+            var aiPlayer = duel.GetAIPlayer(duel.TurnSide);
+            aiPlayer.SetAIScore(DB.AIDataRepository.GetAIScore(aiPlayer.AIMode));
+            var brain = new AIBrain(duel, duel.TurnSide, aiPlayer);
+            Run(brain.Think());
+            var action = brain.SelectedAction;
+            Assert.NotNull(action);
+            aiPlayer.EnqueueAIBestAction(action);
+            Assert.True(module.IsValidAction(action));
+            return action;
+        }
+
         [Fact]
         public void TheAiBrainPlaysBothSidesOfADuelMadeFromTheGameDataTurnAfterTurn()
         {
@@ -87,15 +102,7 @@ namespace Tests.Duel
                     module.AddDuelAction(duel.CreateEndPhaseAction(false));
                     continue;
                 }
-                // AIModule.ProcessAIThink and ProcessAction
-                var aiPlayer = duel.GetAIPlayer(duel.TurnSide);
-                aiPlayer.SetAIScore(DB.AIDataRepository.GetAIScore(aiPlayer.AIMode));
-                var brain = new AIBrain(duel, duel.TurnSide, aiPlayer);
-                Run(brain.Think());
-                var action = brain.SelectedAction;
-                Assert.NotNull(action);
-                aiPlayer.EnqueueAIBestAction(action);
-                Assert.True(module.IsValidAction(action));
+                var action = Think(module);
                 recruited += action is DuelActionRecruitCharacter ? 1 : 0;
                 if (action is DuelActionRecruitCharacter)
                     recruitedBy.Add(duel.TurnSide);

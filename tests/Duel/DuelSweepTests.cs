@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ClientMV;
@@ -72,29 +71,10 @@ namespace Tests.Duel
             }
         }
 
-        // AIModule's way without a thread: sub-routines run inside the routine that yields them
-        private static void Run(IEnumerator routine)
-        {
-            while (routine.MoveNext())
-            {
-                if (routine.Current is IEnumerator sub)
-                {
-                    Run(sub);
-                }
-            }
-        }
-
-        // AIModule.ProcessAIThink and ProcessAction for the turn player
+        // the AI's turn-player action (DuelModuleTests.Think), played
         private static void Think(DuelModule module)
         {
-            var duel = module.Duel;
-            var aiPlayer = duel.GetAIPlayer(duel.TurnSide);
-            aiPlayer.SetAIScore(DB.AIDataRepository.GetAIScore(aiPlayer.AIMode));
-            var brain = new AIBrain(duel, duel.TurnSide, aiPlayer);
-            Run(brain.Think());
-            aiPlayer.EnqueueAIBestAction(brain.SelectedAction);
-            Assert.True(module.IsValidAction(brain.SelectedAction));
-            module.AddDuelAction(brain.SelectedAction);
+            module.AddDuelAction(DuelModuleTests.Think(module));
         }
 
         [Fact]
