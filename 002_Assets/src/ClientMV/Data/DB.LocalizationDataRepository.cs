@@ -9,6 +9,8 @@ namespace ClientMV.Data
 		static partial void CreateLocalizationDataRepository()
 		{
 			LocalizationDataRepository = new LocalizationDataRepository();
+			// 고른 언어(SelectLanguagePopup, 테스트 메뉴가 PlayerPrefs "TargetLanguage" 에 저장)를 다시 씁니다.
+			LocalizationDataRepository.TargetLanguage = (Language)UnityEngine.PlayerPrefs.GetInt("TargetLanguage", (int)Language.English);
 		}
 	}
 }

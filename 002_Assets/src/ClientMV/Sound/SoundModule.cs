@@ -267,5 +267,14 @@ namespace ClientMV.Sound
         {
             PlayPlaylist(ConvertPlaylistEnum(playlist), true);
         }
+
+        /// <summary>
+        /// 타임라인의 사운드 클립(SoundPlayable)이 보낸 사운드 그룹을 그 줄에서 울립니다.
+        /// </summary>
+        [Handler("PlayTimelineSound")]
+        void OnHandle(OnSoundPlayableMessage msg)
+        {
+            PlaySoundByLane(msg.SoundGroupName, msg.Lane, msg.Delay);
+        }
     }
 }

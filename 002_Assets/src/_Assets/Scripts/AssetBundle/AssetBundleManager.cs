@@ -41,18 +41,22 @@ namespace ClientMV.AssetBundle
 			var source = loadHighResolution
 				? WaitFor.Return<T>(LoadHQCardAssetAsync<T>(cardName, assetName, showErrorLog))
 				: WaitFor.Return<T>(LoadDefaultResolutionCardAssetAsync<T>(cardName, assetName, showErrorLog));
+			yield return ChoreReturn.Control(source);
 
 			//default 번들에서 불러옴.
 			if (source.Value == null)
+			{
 				source = WaitFor.Return<T>(LoadDefaultResolutionCardAssetAsync<T>(cardName, assetName, showErrorLog));
+				yield return ChoreReturn.Control(source);
+			}
 
 			if (source.Value == null)
 			{
 				var newCardName = CardDataRepository.GetDefaultCardName(cardName);
 				source = WaitFor.Return<T>(LoadDefaultResolutionCardAssetAsync<T>(newCardName, assetName, showErrorLog));
+				yield return ChoreReturn.Control(source);
 			}
 
-			yield return ChoreReturn.Control(source);
 			yield return ChoreReturn.Return(source.Value);
 		}
 

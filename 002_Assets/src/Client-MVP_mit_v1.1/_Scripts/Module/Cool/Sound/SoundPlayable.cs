@@ -11,7 +11,7 @@ namespace ClientMV.Sound
     {
 	    public List<SoundTagInfo> SoundGroupInfo = new List<SoundTagInfo>();
 
-	    public void ProcessFrame(Playable playable, FrameData info)
+	    public override void ProcessFrame(Playable playable, FrameData info, object playerData)
         {
             if (!Active)
             {
