@@ -2,16 +2,20 @@ using System;
 using System.Collections;
 using System.IO;
 using ClientMV.AssetBundle;
+using ClientMV.Cutscene;
 using ClientMV.Data;
 using ClientMV.Localization;
+using ClientMV.Presentation;
 using ClientMV.Sound;
 using DarkTonic.MasterAudio;
+using EvtaRel;
 using IxmeZa;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.StandIn;
 using UnityEngine.Timeline;
+using UnityEngine.UI;
 using Xunit;
 using Assert = Xunit.Assert;
 
@@ -120,6 +124,48 @@ namespace Tests.Media
 			{
 				GameSystem.UnregisterAllModules();
 				GameSystem.Cleanup();
+			}
+		}
+
+		// A Hide take (as in the cutscene played for a dialogue key the duel does not have) takes the boxes down and the
+		// cutscene runs to its end.
+		[Fact]
+		public void HideTakePlaysAndTheCutsceneEnds()
+		{
+			GameSystem.Cleanup();
+			Host.Program.Boot(null);
+			EngineLoop.Step();
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PostAssetBundleInit();
+			var layer = new GameObject("Cutscene Layer");
+			layer.transform.SetParent(new GameObject("Front UI Layer").transform);
+			foreach (var name in new[] { "TouchToProceedText", "TouchToProceedTextBottomRightTransform", "TouchToProceedTextBottomCenterTransform" })
+				new GameObject(name, typeof(RectTransform), typeof(Text)).transform.SetParent(layer.transform);
+			new GameObject("Button_SKIP", typeof(Button)).transform.SetParent(layer.transform);
+			new GameObject("Button_AutoPlay", typeof(Toggle)).transform.SetParent(layer.transform);
+			var templates = new GameObject("CharacterBox Templates");
+			new GameObject("CharacterBox World").transform.SetParent(templates.transform);
+			Resources.Folder["Prefabs/Cutscene/CharacterBox Templates"] = templates;
+			try
+			{
+				GameSystem.RegisterModule(new CutsceneController());
+				bool ended = false;
+				new PlayCutsceneMessage
+				{
+					Type = CutsceneType.WorldmapDialogue,
+					JsonString = "[{\"$type\":\"DialogueSetting\",\"UseDimStart\":false,\"UseDimEnd\":false},{\"Characters\":\"*\",\"$type\":\"Hide\"}]",
+					OnComplete = () => ended = true,
+				}.Dispatch();
+				for (int i = 0; i < 60; i++)
+					EngineLoop.Step();
+
+				Assert.True(ended);
+				Assert.False(layer.activeSelf);
+			}
+			finally
+			{
+				Resources.Folder.Remove("Prefabs/Cutscene/CharacterBox Templates");
+				EngineLoop.Quit();
 			}
 		}
 	}
