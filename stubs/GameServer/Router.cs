@@ -467,6 +467,16 @@ namespace GameServer
                 case "Stage.ReadInfinityRanking":
                     ret.Merge(User.ReadInfinityRanking());
                     break;
+                // r22C: the friend screen's cancel, refuse and delete
+                case "Friend.CancelInviteFriend":
+                    User.DropFriendRequest(arg.Value<string>("targetUserName"), "inviting");
+                    break;
+                case "Friend.RejectFriend":
+                    User.DropFriendRequest(arg.Value<string>("invitingUserName"), "invited");
+                    break;
+                case "Friend.DeleteFriend":
+                    User.DeleteFriend(arg.Value<string>("targetUserName"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

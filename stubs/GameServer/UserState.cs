@@ -2639,5 +2639,32 @@ namespace GameServer
         {
             Document.Add(ChallengeSeasonRecordTypeId, rankingName, 0, 0, 0, 0, "[]", tier, tierScore, false, null, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 0, 0, null);
         }
+
+        // r22C: Friend.CancelInviteFriend (status "inviting": a sent request) and Friend.RejectFriend ("invited": a received
+        // one): the request is taken from both users.
+        public void DropFriendRequest(string userName, string status)
+        {
+            UserState other = OtherUser(userName);
+            ServerDocument.Row request = Document.Find(FriendRequestTypeId, other.UserId.ToString());
+            if (request == null || (string)request.Fields[0] != status)
+            {
+                throw new GameLogicException("NO_FRIEND_REQUEST " + userName);
+            }
+            Document.Delete(request);
+            other.Document.Delete(other.Document.Find(FriendRequestTypeId, UserId.ToString()));
+        }
+
+        // Friend.DeleteFriend: the friendship ends on both sides.
+        public void DeleteFriend(string userName)
+        {
+            UserState other = OtherUser(userName);
+            ServerDocument.Row friend = Document.Find(FriendTypeId, other.UserId.ToString());
+            if (friend == null)
+            {
+                throw new GameLogicException("NOT_FRIEND " + userName);
+            }
+            Document.Delete(friend);
+            other.Document.Delete(other.Document.Find(FriendTypeId, UserId.ToString()));
+        }
     }
 }

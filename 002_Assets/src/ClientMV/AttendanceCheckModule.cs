@@ -71,6 +71,25 @@ namespace ClientMV
 		private void OnHandle(RefreshCall msg)
 		{
 			InitAttendanceData();
+
+			AttendanceRewardType type = msg.IsWeekly ? AttendanceRewardType.Weekly : AttendanceRewardType.Monthly;
+			AttendanceRewardRow row;
+			if (rows.TryGetValue(type, out row) == false)
+			{
+				return;
+			}
+
+			// 오늘의 칸: 오늘 받았으면 받은 칸, 아니면 그 다음 칸 (RequestReward 의 currentIndex)
+			bool isReceive = IsRewardReceived(type);
+			int currentIndex = isReceive ? row.index : row.index + 1;
+			List<ClientMV.Data.AttendanceRewardData> list = msg.IsWeekly
+				? ClientMV.Data.AttendanceRewardDataRepository.GetWeeklyDataList(row.sheet)
+				: ClientMV.Data.AttendanceRewardDataRepository.GetMonthlyDataList(row.sheet);
+			new AttendanceCheckMessage.UpdateAttendanceCheckPopup
+			{
+				RewardInfo = new AttendanceRewardInfo(type, row.sheet, currentIndex, isReceive, list.Count > 0 && list[list.Count - 1].Index == currentIndex,
+					row.completeRewardReceived, row.expireAt),
+			}.Dispatch();
 		}
 
 		[Handler]

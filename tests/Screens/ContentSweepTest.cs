@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.UI.Friend;
+using ClientMV.UI.Modal;
+using EvtaRel;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+
+namespace Tests.Screens
+{
+	// Faults found by the content screens' sweep (friends, attendance, ...): each test takes the job that failed.
+	[Collection("Engine")]
+	public class ContentSweepTest
+	{
+		private class Listener : Module
+		{
+			public int Refreshed;
+			public ModalModule.OpenDialogueMessage Dialogue;
+			public AttendanceCheckMessage.UpdateAttendanceCheckPopup Attendance;
+
+			[Handler]
+			private void On(FriendUIModule.RefreshList msg) { Refreshed++; }
+
+			[Handler]
+			private void On(ModalModule.OpenDialogueMessage msg) { Dialogue = msg; }
+
+			[Handler]
+			private void On(AttendanceCheckMessage.UpdateAttendanceCheckPopup msg) { Attendance = msg; }
+		}
+
+		public ContentSweepTest()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+		}
+
+		// The friend screen's refuse, cancel and delete (FriendUIModule -> Friend.RejectFriend, CancelInviteFriend,
+		// DeleteFriend): each takes the request or friendship from both users and the list is read again.
+		[Fact]
+		public void TheFriendScreenRefusesCancelsAndDeletes()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 5, world);
+			var bob = new UserState(2, "bob", 5, world);
+			var carol = new UserState(3, "carol", 5, world);
+			var dave = new UserState(4, "dave", 5, world);
+			alice.InviteFriend("bob");
+			bob.InviteFriend("carol");
+			dave.InviteFriend("bob");
+			bob.AcceptFriend("dave");
+			var data = new ServerDataModule();
+			var friend = new FriendModule();
+			var listener = new Listener();
+			using (var net = new Connected(bob, data, new PlayerPrefsModule(), new DeckModule(), new UserLevelDataModule(), new DuelRequestModule(), friend, new FriendUIModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				new FriendUIModule.RejectFriendRequest { FriendName = "alice" }.Dispatch();
+				new FriendUIModule.CancelFriendRequest { FriendName = "carol" }.Dispatch();
+				new FriendUIModule.DeleteFriendRequest { FriendName = "dave" }.Dispatch();
+				listener.Dialogue.OnConfirmAction(); // the delete's question
+				net.PumpUntil(() => listener.Refreshed == 3);
+
+				Assert.Empty(data.User.FriendRequest.ReadAll());
+				Assert.Empty(friend.PullFriendList());
+			}
+			Assert.Null(alice.Document.Find(UserState.FriendRequestTypeId, "2"));
+			Assert.Null(carol.Document.Find(UserState.FriendRequestTypeId, "2"));
+			Assert.Null(dave.Document.Find(UserState.FriendTypeId, "2"));
+		}
+
+		// The attendance popup's tab (AttendanceCheckModule.RefreshCall) gets the tab's reward info (sheet, today's index),
+		// which its reward button sends back as RequestReward: today's reward comes in.
+		[Fact]
+		public void TheAttendancePopupsTabGetsTodaysRewardToClaim()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddAttendanceReward("Monthly", "Monthly_A", UserState.AttendanceToday() - 1, 3, new List<string[]> { new[] { "money", "Gold", "100" } });
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(user, data, listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.RegisterModule(new AttendanceCheckModule());
+				new AttendanceCheckModule.RefreshCall { IsWeekly = false }.Dispatch();
+				AttendanceRewardInfo info = listener.Attendance.RewardInfo;
+				Assert.False(info.IsReceive);
+
+				new AttendanceCheckMessage.RequestReward { IsWeekly = false, RewardNameKey = info.RewardNameKey, currentIndex = info.CurrentIndex }.Dispatch();
+				net.PumpUntil(() => data.User.Money.ReadByKey(MoneyType.Gold) != null);
+				Assert.Equal(100, data.User.Money.ReadByKey(MoneyType.Gold).free);
+			}
+		}
+	}
+}
