@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.UI.Friend;
+using ClientMV.UI.Guild;
 using ClientMV.UI.Modal;
 using EvtaRel;
 using GameServer;
@@ -11,6 +13,7 @@ using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
 using Xunit;
+using GuildMessage = ClientMV.UI.Guild.GuildMessage;
 
 namespace Tests.Screens
 {
@@ -23,6 +26,7 @@ namespace Tests.Screens
 			public int Refreshed;
 			public ModalModule.OpenDialogueMessage Dialogue;
 			public AttendanceCheckMessage.UpdateAttendanceCheckPopup Attendance;
+			public bool? Joining;
 
 			[Handler]
 			private void On(FriendUIModule.RefreshList msg) { Refreshed++; }
@@ -32,6 +36,9 @@ namespace Tests.Screens
 
 			[Handler]
 			private void On(AttendanceCheckMessage.UpdateAttendanceCheckPopup msg) { Attendance = msg; }
+
+			[Handler]
+			private void On(GuildMessage.JoiningGuild msg) { Joining = msg.IsJoin; }
 		}
 
 		public ContentSweepTest()
@@ -97,5 +104,38 @@ namespace Tests.Screens
 				Assert.Equal(100, data.User.Money.ReadByKey(MoneyType.Gold).free);
 			}
 		}
-	}
+	
+		// The guild chat screen (GuildChatUIModule, registered by the guild scene) shows a member's card request with whether
+		// the user may donate to it: the guild level's donate count of the card's rarity (Data/GuildLevelData).
+		[Fact]
+		public void TheGuildChatShowsAMembersCardRequest()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 15, world);
+			var bob = new UserState(2, "bob", 15, world);
+			world.AddGuild("guild_1", "Knights", alice);
+			bob.RequestJoinGuild("guild_1");
+			alice.AcceptJoinGuild("bob");
+			world.CardRequestSizes["SpiderManPeterParker"] = 10;
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			alice.Document.Add(UserState.CardTypeId, "SpiderManPeterParker", 1, 0, now, now);
+			alice.RequestCard(0, "SpiderManPeterParker");
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(bob, data, new GuildModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("GuildSceneModule");
+				net.PumpUntil(() => listener.Joining != null);
+				GameSystem.DynamicRegisterModule("GuildChatModule");
+				GameSystem.DynamicRegisterModule("GuildChatUIModule");
+				var chat = new GuildMessage.RequestChatDataList();
+				chat.Request(listener);
+				net.PumpUntil(() => chat.ChatDataList != null);
+
+				var request = Assert.IsType<ChatData_RequestCard>(chat.ChatDataList.Last());
+				Assert.Equal(new object[] { "alice", "SpiderManPeterParker", true }, new object[] { request.UserName, request.CardName, request.Dominateable });
+			}
+		}
+}
 }
