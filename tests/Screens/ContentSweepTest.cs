@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV;
 using ClientMV.Data;
+using ClientMV.OperationScene;
+using ClientMV.Protocol;
 using ClientMV.UI.Friend;
 using ClientMV.UI.Guild;
 using ClientMV.UI.Modal;
@@ -10,10 +12,12 @@ using EvtaRel;
 using GameServer;
 using IxmeZa;
 using Melvezo;
+using Newtonsoft.Json;
 using SELRINOR.Network;
 using Tests.Network;
 using Xunit;
 using GuildMessage = ClientMV.UI.Guild.GuildMessage;
+using StageState = ClientMV.Data.StageState;
 
 namespace Tests.Screens
 {
@@ -27,6 +31,7 @@ namespace Tests.Screens
 			public ModalModule.OpenDialogueMessage Dialogue;
 			public AttendanceCheckMessage.UpdateAttendanceCheckPopup Attendance;
 			public bool? Joining;
+			public OperationMessage.InitStageCall Trial;
 
 			[Handler]
 			private void On(FriendUIModule.RefreshList msg) { Refreshed++; }
@@ -39,6 +44,9 @@ namespace Tests.Screens
 
 			[Handler]
 			private void On(GuildMessage.JoiningGuild msg) { Joining = msg.IsJoin; }
+
+			[Handler]
+			private void On(OperationMessage.InitStageCall msg) { Trial = msg; }
 		}
 
 		public ContentSweepTest()
@@ -136,6 +144,33 @@ namespace Tests.Screens
 				var request = Assert.IsType<ChatData_RequestCard>(chat.ChatDataList.Last());
 				Assert.Equal(new object[] { "alice", "SpiderManPeterParker", true }, new object[] { request.UserName, request.CardName, request.Dominateable });
 			}
+		}
+
+		// The trial screen's daily reset (OperationMessage.ResetStageCall -> Stage.ResetTrial): the progress is gone, so the
+		// first stage is the one to clear and the others are not cleared, whatever the screen showed before.
+		[Fact]
+		public void AfterTheTrialsResetOnlyTheFirstStageIsToClear()
+		{
+			var user = new UserState(7, "tester", 3);
+			user.AddStages("operation", new List<string> { "300001", "300002", "300003" });
+			user.SetTrialOpponents(UserState.TrialTypeId, JsonConvert.SerializeObject(new[] { "r1", "r2", "r3" }.Select(name => new TrialOpponent(name, 4,
+				JsonConvert.SerializeObject(new DeckInfo(name, "LokiLaufeyson", Enumerable.Repeat(new CardInfo("ThorJaneFoster", 1), 12).ToList()))))));
+			user.ResetTrial(UserState.TrialTypeId, "operation");
+			GameServer.ServerDocument.Row trial = user.Document.Find(UserState.TrialTypeId, "");
+			user.Document.Update(trial, (int)trial.Fields[0] - 1, trial.Fields[1]); // dealt yesterday
+			user.SetStoryProgress("operation", "300001");
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(user, data, new StoryModule(), new StoryHistoryModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.RegisterModule(new OperationSceneController());
+				net.PumpUntil(() => listener.Trial != null);
+				listener.Trial = null;
+				new OperationMessage.ResetStageCall().Dispatch();
+				net.PumpUntil(() => listener.Trial != null);
+			}
+			Assert.Equal(new[] { StageState.ToClear, StageState.NotCleared, StageState.NotCleared }, listener.Trial.Data.Values.Select(d => d.ClearData.State));
 		}
 }
 }

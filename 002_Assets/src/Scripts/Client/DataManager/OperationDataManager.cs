@@ -88,7 +88,6 @@ public class OperationDataManager
             //최근 ID를 못 가져오면 첫번째 시나리오 ID가 최근 ID
             //최근 ID는 조사에 하나도 하지 않았을 때 최초 진입시 진행에 해당하는 해결 가능한 조사를 체크하기 위해 필요.
             OperationDataTable.First().Value.ClearData.State = StageState.ToClear;
-            return;
         }
 
         //진행도 체크
