@@ -467,7 +467,7 @@ namespace GameServer
                 case "Stage.ReadInfinityRanking":
                     ret.Merge(User.ReadInfinityRanking());
                     break;
-                // r22C: the friend screen's cancel, refuse and delete
+                // the friend screen's cancel, refuse and delete
                 case "Friend.CancelInviteFriend":
                     User.DropFriendRequest(arg.Value<string>("targetUserName"), "inviting");
                     break;

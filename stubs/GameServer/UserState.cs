@@ -2640,7 +2640,7 @@ namespace GameServer
             Document.Add(ChallengeSeasonRecordTypeId, rankingName, 0, 0, 0, 0, "[]", tier, tierScore, false, null, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 0, 0, null);
         }
 
-        // r22C: Friend.CancelInviteFriend (status "inviting": a sent request) and Friend.RejectFriend ("invited": a received
+        // Friend.CancelInviteFriend (status "inviting": a sent request) and Friend.RejectFriend ("invited": a received
         // one): the request is taken from both users.
         public void DropFriendRequest(string userName, string status)
         {
