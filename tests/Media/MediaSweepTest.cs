@@ -39,7 +39,7 @@ namespace Tests.Media
 		[Fact]
 		public void CardAssetLoadsFromTheCardsOwnBundle()
 		{
-			string root = Path.Combine(Path.GetTempPath(), "r22M-bundles-" + Guid.NewGuid().ToString("N"));
+			string root = Path.Combine(Path.GetTempPath(), "media-bundles-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(root, "carddata", "spidermanpeterparker"));
 			Directory.CreateDirectory(Path.Combine(root, "carddata", "dummy"));
 			File.WriteAllText(Path.Combine(root, "carddata", "spidermanpeterparker", "viewData.txt"), "spider-man");
@@ -111,14 +111,14 @@ namespace Tests.Media
 				GameSystem.RegisterModule(new SoundModule());
 				var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
 				var clip = (SoundPlayableClip)timeline.CreateTrack<SoundPlayableTrack>(null, "Sound").CreateClip<SoundPlayableClip>().asset;
-				clip.template.SoundGroupInfo.Add(new SoundTagInfo { SType = SoundType.Timeline, SoundGroupName = "Fx_r22M_Timeline" });
+				clip.template.SoundGroupInfo.Add(new SoundTagInfo { SType = SoundType.Timeline, SoundGroupName = "Fx_Media_Timeline" });
 				var director = new GameObject("Timeline", typeof(PlayableDirector)).GetComponent<PlayableDirector>();
 				director.playableAsset = timeline;
 
 				director.Play();
 				Frames(3);
 
-				Assert.Contains("Fx_r22M_Timeline", MasterAudio.PlayedSounds);
+				Assert.Contains("Fx_Media_Timeline", MasterAudio.PlayedSounds);
 			}
 			finally
 			{
