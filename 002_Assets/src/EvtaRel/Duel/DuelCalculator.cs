@@ -266,7 +266,7 @@ namespace EvtaRel.Duel
 				{
 					return false;
 				}
-				if (slotEnum.HasValue && targets.Any(target => target.SlotEnum == slotEnum) == false)
+				if (slotEnum.HasValue && targets.Any(target => target.SlotEnum == null || target.SlotEnum == slotEnum) == false)
 				{
 					return false;
 				}
