@@ -13,6 +13,7 @@ using SELRINOR.Network;
 using Xunit;
 using Assert = Xunit.Assert;
 using DuelType = EvtaRel.Duel.DuelType;
+using Character = EvtaRel.Duel.Character;
 using Leader = EvtaRel.Duel.Leader;
 
 namespace Tests.Duel
@@ -24,7 +25,7 @@ namespace Tests.Duel
     [Collection("Engine")]
     public class ActionSweepTests
     {
-        private static DuelModule StartPveDuel(string myCard)
+        private static DuelModule CreateDuel(DuelType type, string myCard, string otherCard)
         {
             BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
             DB.PreAssetBundleInit();
@@ -36,14 +37,21 @@ namespace Tests.Duel
             GameSystem.RegisterModule(new ServerDataModule());
             GameSystem.RegisterModule(new CardModule());
             var score = DB.AIDataRepository.GetAIScore(AIMode.Default);
-            var deck = new DeckInfo("Mine", "PlayerMale01", Enumerable.Repeat(new CardInfo(myCard, 1), 12).ToList());
-            var parameter = DuelParameterFactory.Create(DuelType.PVE, PlayerNo.Player1,
+            var parameter = DuelParameterFactory.Create(type, PlayerNo.Player1,
                 new[] { new Leader("PlayerMale01", 20, false), new Leader("PlayerFemale01", 20, false) },
-                new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 }, new[] { deck, deck },
+                new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
+                new[] { new DeckInfo("Mine", "PlayerMale01", Enumerable.Repeat(new CardInfo(myCard, 1), 12).ToList()),
+                    new DeckInfo("Other", "PlayerFemale01", Enumerable.Repeat(new CardInfo(otherCard, 1), 12).ToList()) },
                 new[] { AIMode.Default, AIMode.Default }, new[] { score, score }, 0, new[] { 3, 3 }, 0);
-            var module = DuelFactory.CreateDuelModules(DuelType.PVE).OfType<DuelModule>().Single();
+            var module = DuelFactory.CreateDuelModules(type).OfType<DuelModule>().Single();
             GameSystem.RegisterModule(module);
             module.CreateDuel(parameter);
+            return module;
+        }
+
+        private static DuelModule StartPveDuel(string myCard)
+        {
+            var module = CreateDuel(DuelType.PVE, myCard, myCard);
             module.StartDuel();
             for (var i = 0; i < 20 && module.Duel.Phase != Phase.MainPhase; i++)
             {
@@ -70,6 +78,35 @@ namespace Tests.Duel
 
             Assert.Equal(19, duel.GetPlayer(me.GetOppositePlayerNo()).HP);
             Assert.Equal(0, duel.GetPlayer(me).ResourceCount);
+            GameSystem.Cleanup();
+        }
+    
+        [Fact]
+        public void AnEliminationCharacterWithNoOneToItsSideOfTheFrontLaneFindsNoTarget()
+        {
+            // Elimination combat: each character attacks the opposite front lane, looking from its own line towards the middle and on;
+            // EliminationDuelCalculator.AttackTarget walks off the lane's ends and gives up after 100 steps. SlotEnumExtMethod's
+            // ConvertIndexToSlotEnum threw on an index off the field: the combat failed whenever a character had no one to attack that way
+            var module = CreateDuel(DuelType.Elimination, "AsgardianWarrior", "ThorThorOdinson");
+            var duel = module.Duel;
+            // the server's way (Duel.ExecuteAction) with the actions EliminationDuelModule sends
+            duel.ExecuteAction(new EliminationStartDuel(duel.MyPlayerNo));
+            for (var i = 0; i < 10 && duel.Phase != Phase.EliminationCombatPhase; i++)
+            {
+                duel.ExecuteAction(duel.CreateEndPhaseAction(false));
+            }
+            duel.Battlefield.ForEachSlot(slot => duel.Battlefield.RemoveCharacter(slot.SlotEnum));
+            // lanes of EliminationRow (6) slots: mine at the far end of my front lane (1), Thor nearer the middle of the opponent's (2)
+            var mine = new Character(duel.DuelType, duel.GetPlayer(PlayerNo.Player1).GetHand().GetCardList().First(), DB.CardDataRepository.GetCardData("AsgardianWarrior"), duel.CardEnhanceTable.EnhanceTable);
+            var thor = new Character(duel.DuelType, duel.GetPlayer(PlayerNo.Player2).GetHand().GetCardList().First(), DB.CardDataRepository.GetCardData("ThorThorOdinson"), duel.CardEnhanceTable.EnhanceTable);
+            duel.Battlefield.RecruitCharacter(EliminationSlotHelper.GetEliminationSlotEnum(5, 1), mine, false);
+            duel.Battlefield.RecruitCharacter(EliminationSlotHelper.GetEliminationSlotEnum(3, 2), thor, false);
+
+            duel.ExecuteAction(duel.CreateEndPhaseAction(false));
+
+            // Thor finds no one; the warrior (attack 1) hits Thor (hp 7)
+            Assert.Equal(6, duel.Battlefield.FindCharacter(thor.CardId).GetHp());
+            Assert.Equal(2, duel.Battlefield.FindCharacter(mine.CardId).GetHp());
             GameSystem.Cleanup();
         }
     }

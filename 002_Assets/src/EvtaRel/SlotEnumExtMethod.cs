@@ -24,10 +24,6 @@ namespace EvtaRel
 
 		public static SlotEnum ConvertIndexToSlotEnum(this int index)
 		{
-			if (Enum.IsDefined(typeof(SlotEnum), index) == false)
-			{
-				throw new ArgumentOutOfRangeException("index", index, "no slot");
-			}
 			return (SlotEnum)index;
 		}
 
