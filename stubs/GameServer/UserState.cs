@@ -420,7 +420,8 @@ namespace GameServer
             }
             var info = new JObject { ["account"] = guild.Account, ["name"] = guild.Name, ["masterUserId"] = guild.Leader.UserId, ["guildMemberVersion"] = guild.MemberVersion,
                 ["emblem"] = guild.Emblem, ["region"] = guild.Region, ["open"] = guild.Open, ["minLevel"] = guild.MinLevel, ["maxLevel"] = guild.MaxLevel, ["notice"] = guild.Notice };
-            return new JObject { ["info"] = info, ["users"] = users, ["requests"] = requests, ["userCount"] = guild.Members.Count };
+            // guilds stay at level 1 without exp: the stand-in gives no donation rewards
+            return new JObject { ["info"] = info, ["levelAndExp"] = new JObject { ["level"] = 1, ["exp"] = 0 }, ["users"] = users, ["requests"] = requests, ["userCount"] = guild.Members.Count };
         }
 
         // A daily mission of today: DailyMissionRow's key missionName, fields date, progress, limit, rewardedTime,
@@ -792,6 +793,10 @@ namespace GameServer
             var history = JArray.Parse((string)request.Fields[4]);
             history.Add(UserId);
             requester.Document.Update(request, request.Fields[0], count, request.Fields[2], request.Fields[3], history.ToString(Formatting.None));
+            // the requester's CARD_DONATED receipt (GuildModule lists the donors from them; nothing to deliver)
+            string donated = new JObject { ["TemplateKey"] = "CARD_DONATED", ["TemplateArgs"] = new JObject { ["donorUserId"] = UserId,
+                ["donorUserName"] = (string)Document.Find(AccountTypeId, "").Fields[2], ["cardName"] = cardName, ["count"] = 1 } }.ToString(Formatting.None);
+            requester.Document.Add(ReceiptTypeId, null, donated, new JObject { ["Data"] = new JArray() }.ToString(Formatting.None), now, now + 30 * 24 * 3600);
             World.NotifyChat(guild, chatIndex, true, this);
             return ReadChatItems(lastIndex, null);
         }

@@ -35,7 +35,7 @@ namespace Tests.Screens
 		{
 			var data = new ServerDataModule();
 			var chat = new GuildChatModule();
-			using (var net = new Connected(user, data, new PlayerPrefsModule(), chat))
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new GuildModule(), chat))
 			{
 				net.PumpUntil(() => data.User != null);
 				job(net, chat, data);
@@ -100,6 +100,11 @@ namespace Tests.Screens
 			{
 				Assert.Equal(1, data.User.Card.ReadByKey(CardName.FromRawValue(Card)).extra);
 				Assert.Equal(1, Recent(net, chat).OfType<ChatItemCardRequest>().Single().Count);
+				// the donors, as the guild screen's donation popup asks for them
+				var donors = new GuildModule.RequestUnreadRecievedDonationList();
+				donors.Request(null);
+				net.PumpUntil(() => donors.DonationUsers != null);
+				Assert.Equal(("bob", 1), (donors.DonationUsers.Single().UserName, donors.DonationUsers.Single().DonationCount));
 			});
 		}
 
