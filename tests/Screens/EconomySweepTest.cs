@@ -67,5 +67,21 @@ namespace Tests.Screens
 				Assert.True(GameSystem.FindModule<ReddotIndicatorModule>().GetCardEnhanceIndicatorStatus(card, 20));
 			}
 		}
+
+		// Data/CollectionData had the special mission's Hard and VeryHard star collections but not their card collections
+		// (HardCard_1, VeryHardCard_1): the difficulty popup's and the chapter's reward marks (CollectionModule) threw on
+		// them. Owning one of the chapter's cards reaches the first step of its Hard card collection.
+		[Fact]
+		public void TheSpecialMissionsHardChapterMarksItsCardRewardReady()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddCard("ThorThorOdinson", 1);
+			var data = new ServerDataModule();
+			using (var net = new Connected(user, data, new CardModule(), new CollectionModule()))
+			{
+				net.PumpUntil(() => data.User != null);
+				Assert.True(GameSystem.FindModule<CollectionModule>().HasNotReceivedSpecialMissionReward(StageDifficulty.Hard));
+			}
+		}
 	}
 }
