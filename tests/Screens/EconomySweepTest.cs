@@ -31,14 +31,13 @@ namespace Tests.Screens
 
 		// the modules the MainUI scene brings (MoneyModule answers the screens' money queries) with those the start
 		// registered, then the login finished (LoginSuccessMessage); the exception logged on the way, if any
-		private static Connected Login(UserState user, out string thrown, params IModule[] more)
+		private static Connected Login(UserState user, out string thrown)
 		{
 			var data = new ServerDataModule();
-			var modules = new IModule[] { data, new PlayerPrefsModule(), new MoneyModule(), new LoginModule(), new ShopModule(),
+			var net = new Connected(user, data, new PlayerPrefsModule(), new MoneyModule(), new LoginModule(), new ShopModule(),
 				new DailyMissionMainModule(), new MailModule(), new CardModule(), new CollectionModule(), new EventNewsModule(),
 				new ReddotIndicatorModule(), new ReddotController(), new MailBoxUIController(), new UserLevelDataModule(),
-				new DeckModule(), new MVSceneLoadModule(), new MVStateModule() };
-			var net = new Connected(user, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(modules, more)));
+				new DeckModule(), new MVSceneLoadModule(), new MVStateModule());
 			net.PumpUntil(() => data.User != null);
 			string error = null;
 			Application.LogCallback onLog = (text, trace, type) => error = type == LogType.Exception ? text : error;
