@@ -14,7 +14,7 @@ namespace Tests.Screens
 	// The deck editor's card detail popup offers a max-level card's extra copies to decompose (SelectDecomposePopup); the
 	// deck editor (DeckEditorSceneModule) sends them by CardModule.GrindMaxLevelCard, the server's Card.GrindMaxLevel, and
 	// on its answer pops the GRIND_REWARD receipt (MailModule.PopRewards) to show. Max level 5 and 10 RareParticle a copy
-	// are the stand-in's values (Data/CardRarityData does not ship).
+	// are the stand-in's values (SetCardMaxLevelGrind).
 	[Collection("Engine")]
 	public class GrindMaxLevelTest
 	{
