@@ -477,6 +477,10 @@ namespace GameServer
                 case "Friend.DeleteFriend":
                     User.DeleteFriend(arg.Value<string>("targetUserName"));
                     break;
+                // the test menu's leader button
+                case "Testing.AddLeader":
+                    User.AddLeader(arg.Value<string>("leaderName"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using ClientMV;
+using ClientMV.DailyMission;
 using ClientMV.Data;
+using ClientMV.ReddotIndicator;
 using ClientMV.UI;
 using GameServer;
 using IxmeZa;
@@ -13,6 +15,8 @@ using Tests.Network;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using ZenviRen;
+using ZenviRen.ReddotIndicator;
 using Assert = Xunit.Assert;
 
 namespace Tests.Screens
@@ -69,6 +73,40 @@ namespace Tests.Screens
 				profile.AddComponent<UserProfile>();
 				new LoginModule.LoginSuccessMessage().Dispatch();
 				Assert.Equal("50%", profile.transform.Find("ActivityPointText").GetComponent<Text>().text);
+			}
+		}
+	
+		private class BottomMenu : Melvezo.Module
+		{
+			public bool? DeckEditorMarked;
+
+			[Handler]
+			private void On(ReddotMessage.SetBottomMenuIndictorCall call)
+			{
+				if (call.IndicatorType == IndicatorData.DeckEditor)
+					DeckEditorMarked = call.Value;
+			}
+		}
+
+		// The test menu's leader button (TestingModule.AddLeader, Testing.AddLeader, which the stand-in did not answer): the
+		// new leader is marked on the bottom menu's deck editor button until the deck editor shows it.
+		[Fact]
+		public void ALeaderAddedFromTheTestMenuIsMarkedUntilTheDeckEditorShowsIt()
+		{
+			var data = new ServerDataModule();
+			var bottom = new BottomMenu();
+			using (var net = new Connected(new UserState(7, "tester", 5), data, new PlayerPrefsModule(), new ShopModule(),
+				new DailyMissionMainModule(), new MailModule(), new CardModule(), new CollectionModule(), new EventNewsModule(),
+				new ReddotIndicatorModule(), new ReddotController(), bottom))
+			{
+				net.PumpUntil(() => data.User != null);
+				new LoginModule.LoginSuccessMessage().Dispatch();
+				GameSystem.DynamicRegisterModule("TestingModule");
+				GameSystem.FindModule<TestingModule>().AddLeader("PlayerMale01");
+				net.PumpUntil(() => bottom.DeckEditorMarked == true);
+
+				new ReddotMessage.RemoveLeaderIndicatorMessage().Dispatch();
+				Assert.False(bottom.DeckEditorMarked);
 			}
 		}
 	}
