@@ -477,9 +477,12 @@ namespace GameServer
                 case "Friend.DeleteFriend":
                     User.DeleteFriend(arg.Value<string>("targetUserName"));
                     break;
-                // the test menu's leader button
+                // the test menu's leader and card level buttons
                 case "Testing.AddLeader":
                     User.AddLeader(arg.Value<string>("leaderName"));
+                    break;
+                case "TestingCard.SetLevel":
+                    User.SetCardLevel(arg.Value<string>("cardName"), arg.Value<int>("level"));
                     break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);

@@ -2671,5 +2671,16 @@ namespace GameServer
             Document.Delete(friend);
             other.Document.Delete(other.Document.Find(FriendTypeId, UserId.ToString()));
         }
+
+        // TestingCard.SetLevel (the test menu's card level buttons): an owned card's level is set, its copies kept.
+        public void SetCardLevel(string cardName, int level)
+        {
+            ServerDocument.Row card = Document.Find(CardTypeId, cardName);
+            if (card == null)
+            {
+                throw new GameLogicException("NOT_OWNED_CARD " + cardName);
+            }
+            Document.Update(card, level, card.Fields[1], card.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
     }
 }

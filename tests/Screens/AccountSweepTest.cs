@@ -109,5 +109,23 @@ namespace Tests.Screens
 				Assert.False(bottom.DeckEditorMarked);
 			}
 		}
+	
+		// The test menu's "Set My Card Level" (TestingModule.SetCardLevel, TestingCard.SetLevel, which the stand-in did not
+		// answer): the card's new level comes into the collection.
+		[Fact]
+		public void ACardLevelSetFromTheTestMenuComesIntoTheCollection()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddCard("SpiderManPeterParker", 1);
+			var data = new ServerDataModule();
+			var cards = new CardModule();
+			using (var net = new Connected(user, data, cards))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				GameSystem.FindModule<TestingModule>().SetCardLevel("SpiderManPeterParker", 3);
+				net.PumpUntil(() => cards.GetCard("SpiderManPeterParker").level == 3);
+			}
+		}
 	}
 }
