@@ -477,12 +477,15 @@ namespace GameServer
                 case "Friend.DeleteFriend":
                     User.DeleteFriend(arg.Value<string>("targetUserName"));
                     break;
-                // the test menu's leader and card level buttons
+                // the test menu's leader, card level and title buttons
                 case "Testing.AddLeader":
                     User.AddLeader(arg.Value<string>("leaderName"));
                     break;
                 case "TestingCard.SetLevel":
                     User.SetCardLevel(arg.Value<string>("cardName"), arg.Value<int>("level"));
+                    break;
+                case "Testing.AddAllTitle":
+                    User.AddAllTitles();
                     break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);

@@ -2682,5 +2682,17 @@ namespace GameServer
             }
             Document.Update(card, level, card.Fields[1], card.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
         }
+
+        // The game's titles (the client's Data/TitleData names), which Testing.AddAllTitle (the test menu's "Get All
+        // Title") gives: those the user does not own yet.
+        public readonly List<string> GameTitles = new List<string>();
+
+        public void AddAllTitles()
+        {
+            foreach (string titleName in GameTitles.FindAll(t => Document.Find(TitleTypeId, t) == null))
+            {
+                AddTitle(titleName);
+            }
+        }
     }
 }

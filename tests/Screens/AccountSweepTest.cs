@@ -127,5 +127,22 @@ namespace Tests.Screens
 				net.PumpUntil(() => cards.GetCard("SpiderManPeterParker").level == 3);
 			}
 		}
+	
+		// The test menu's "Get All Title" (TestingModule.AddAllTitle, Testing.AddAllTitle, which the stand-in did not answer):
+		// the user owns every title of Data/TitleData, which the profile's title button lists.
+		[Fact]
+		public void GetAllTitleFromTheTestMenuGivesEveryTitle()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.GameTitles.AddRange(DB.TitleDataRepository.Data.Keys.Select(title => title.RawValue));
+			var data = new ServerDataModule();
+			using (var net = new Connected(user, data))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				GameSystem.FindModule<TestingModule>().AddAllTitle();
+				net.PumpUntil(() => data.User.Title.ReadAll().Count == DB.TitleDataRepository.Data.Count);
+			}
+		}
 	}
 }
