@@ -2671,5 +2671,28 @@ namespace GameServer
             Document.Delete(friend);
             other.Document.Delete(other.Document.Find(FriendTypeId, UserId.ToString()));
         }
+
+        // TestingCard.SetLevel (the test menu's card level buttons): an owned card's level is set, its copies kept.
+        public void SetCardLevel(string cardName, int level)
+        {
+            ServerDocument.Row card = Document.Find(CardTypeId, cardName);
+            if (card == null)
+            {
+                throw new GameLogicException("NOT_OWNED_CARD " + cardName);
+            }
+            Document.Update(card, level, card.Fields[1], card.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
+
+        // The game's titles (the client's Data/TitleData names), which Testing.AddAllTitle (the test menu's "Get All
+        // Title") gives: those the user does not own yet.
+        public readonly List<string> GameTitles = new List<string>();
+
+        public void AddAllTitles()
+        {
+            foreach (string titleName in GameTitles.FindAll(t => Document.Find(TitleTypeId, t) == null))
+            {
+                AddTitle(titleName);
+            }
+        }
     }
 }
