@@ -477,6 +477,19 @@ namespace GameServer
                 case "Friend.DeleteFriend":
                     User.DeleteFriend(arg.Value<string>("targetUserName"));
                     break;
+                // the end of a friend or instant duel: its room ends (PvpModule's Finish; the instant duel's result as the ranked one's)
+                case "FriendPVP.FinishDuel":
+                case "InstantPVP.FinishDuel":
+                    User.FinishPVPRoom();
+                    if (method == "InstantPVP.FinishDuel")
+                    {
+                        ret["serverResult"] = arg["finishRecord"].Value<bool>("IsWin") ? 0 : 1;
+                    }
+                    else
+                    {
+                        ret["resyncList"] = new JArray(); // no table resynced
+                    }
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -1985,7 +1985,9 @@ namespace GameServer
             var me = new JObject { ["userId"] = UserId, ["userName"] = (string)Document.Find(AccountTypeId, "").Fields[2], ["userLevel"] = (int)Document.Find(LevelAndExpTypeId, "").Fields[0], ["deckInfo"] = deckInfo };
             StartRankedMatch("blitzPVP", me);
             var room = new JObject { ["duelType"] = "BlitzAI", ["playerA"] = me, ["playerB"] = match.Key, ["randomSeed"] = 0, ["endSN"] = 0 };
-            return new JObject { ["roomInfo"] = room, ["serializedDuel"] = match.Value };
+            var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = match.Value };
+            EnterPVPRoom(started);
+            return started;
         }
 
         private bool aiPracticePlaying;
@@ -2399,7 +2401,7 @@ namespace GameServer
         private void EnterPVPRoom(JObject started)
         {
             pvpRoom = (JObject)started.DeepClone();
-            SetPVPRoomName("RankingAI:" + UserId);
+            SetPVPRoomName(started["roomInfo"].Value<string>("duelType") + ":" + UserId);
         }
 
         private void SetPVPRoomName(string name)
@@ -2422,8 +2424,15 @@ namespace GameServer
         public void ConcedePVPRoom()
         {
             PVPRoom(true);
-            FinishRankedDuel("rankingPVP", new JObject { ["IsWin"] = false });
-            ServerDocument.Row record = SeasonRecord("rankingPVP");
+            string type = pvpRoom["roomInfo"].Value<string>("duelType");
+            if (type != "RankingAI" && type != "BlitzAI")
+            {
+                FinishPVPRoom();
+                return;
+            }
+            string arena = type == "BlitzAI" ? "blitzPVP" : "rankingPVP";
+            FinishRankedDuel(arena, new JObject { ["IsWin"] = false });
+            ServerDocument.Row record = SeasonRecord(arena);
             object[] f = (object[])record.Fields.Clone();
             f[4] = (int)f[4] + 1;
             Document.Update(record, f);
@@ -2463,6 +2472,8 @@ namespace GameServer
             var room = new JObject { ["duelType"] = "Friend", ["playerA"] = inviter.PvpUserInfo(World.DuelInvitations[inviter].Value), ["playerB"] = me, ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
             World.DuelInvitations.Remove(inviter);
             var msg = new JArray { "accepted", room, World.PvpDuel };
+            inviter.EnterPVPRoom(new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel });
+            EnterPVPRoom(new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel });
             World.PushInbox(inviter, 1, msg);
             World.PushInbox(this, 1, msg);
         }
@@ -2549,6 +2560,7 @@ namespace GameServer
                 var room = new JObject { ["duelType"] = "Instant", ["playerA"] = match.Users[0].PvpUserInfo(match.DeckIndices[0]), ["playerB"] = match.Users[1].PvpUserInfo(match.DeckIndices[1]), ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
                 foreach (UserState user in match.Users)
                 {
+                    user.EnterPVPRoom(new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel });
                     World.PushInbox(user, 2, new JArray { "start", room, World.PvpDuel });
                 }
             }
@@ -2670,6 +2682,14 @@ namespace GameServer
             }
             Document.Delete(friend);
             other.Document.Delete(other.Document.Find(FriendTypeId, UserId.ToString()));
+        }
+    
+        // FriendPVP.FinishDuel/InstantPVP.FinishDuel (and a concede there): the friend or instant room this user plays in
+        // ends; nothing is counted. No room: NOT_IN_PVP_ROOM; not running: ALREADY_FINISHED.
+        public void FinishPVPRoom()
+        {
+            PVPRoom(true);
+            SetPVPRoomName(null);
         }
     }
 }

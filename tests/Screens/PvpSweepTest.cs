@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using ClientMV.Protocol;
+using EvtaRel;
+using EvtaRel.Data;
+using EvtaRel.Duel;
+using EvtaRel.Duel.Action;
+using EvtaRel.Duel.AI;
+using EvtaRel.Duel.Execution;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using Newtonsoft.Json.Linq;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+using Assert = Xunit.Assert;
+using DuelType = EvtaRel.Duel.DuelType;
+using Leader = EvtaRel.Duel.Leader;
+
+namespace Tests.Screens
+{
+	// PvP sweep: duels started from their rooms are played on in the duel scene (the duel module's StartDuel reads the
+	// room, PVPRoom.GetPVPRoomBasicInfo, and without one ends the duel at once) and finish through their room.
+	[Collection("Engine")]
+	public class PvpSweepTest
+	{
+		private class Listener : Module
+		{
+			public MVStateModule.SwitchToPvP Started;
+			public MessageBase Result;
+
+			[Handler] private void On(MVStateModule.SwitchToPvP msg) { Started = msg; }
+			[Handler] private void On(MVStateModule.SwitchToDuelResult msg) { Result = msg; }
+			[Handler] private void On(MVStateModule.SwitchToRankResult msg) { Result = msg; }
+		}
+
+		public PvpSweepTest()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+		}
+
+		private static UserState User(long id, string name, World world = null)
+		{
+			var user = world == null ? new UserState(id, name, 5) : new UserState(id, name, 5, world);
+			user.AddCard("SpiderManPeterParker", 1);
+			user.AddDeck("Deck 1", "PlayerMale01", new List<string> { "SpiderManPeterParker" });
+			return user;
+		}
+
+		private static string SerializedDuel(DuelType type)
+		{
+			var deck = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 10).ToList());
+			var parameter = new DuelParameter(type, PlayerNo.Player1, new[] { new Leader("PlayerMale01", 1000, false), new Leader("PlayerMale01", 1000, false) },
+				new[] { 1000, 1000 }, new[] { 1000, 1000 }, new[] { 5, 5 }, new[] { deck, deck },
+				new[] { AIMode.Disable, AIMode.Disable }, new[] { new AIScore(), new AIScore() }, 0, new[] { 1, 1 }, 0, new List<int> { 60 }, false);
+			var enhance = new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable);
+			var fragments = new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table);
+			return (type.IsBlitzMode()
+				? new BlitzDuel(parameter, DB.CardDataRepository, DB.BlitzTriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new BattleConfigData(), null)
+				: new EvtaRel.Duel.Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new BattleConfigData(), null)).Serialize();
+		}
+
+		// The duel scene of the started duel: its duel module (DuelFactory.CreateDuelModules; the others need scene objects), the duel, and its start
+		// (DuelFactory.StartDuel); pumps until the server has answered the start's calls.
+		private static DuelModule EnterDuelScene(Connected net, Listener listener)
+		{
+			GameSystem.Config.Set("FeatureMatrix", "Release");
+			GameSystem.Config.SetBool("UseBattleConfig", true);
+			DuelModule duel = DuelFactory.CreateDuelModules(listener.Started.Duel.DuelType).OfType<DuelModule>().First();
+			GameSystem.RegisterModule(duel);
+			duel.SetDuel(listener.Started.Duel);
+			var main = new DuelSceneMainModule();
+			GameSystem.RegisterModule(main);
+			main.StartDuel(duel.Duel.MyPlayerNo, listener.Started.DuelSceneParameter);
+			DuelFactory.StartDuel();
+			bool answered = false;
+			net.Rpc.PVPRoom.GetPVPRoomBasicInfoAsync(r => answered = true, e => answered = true); // answered after the start's
+			net.PumpUntil(() => answered);
+			return duel;
+		}
+
+		// The blitz screen's start for a first tier player (BlitzPVP.StartAI): in the duel scene the AI match is played
+		// on, not ended at once as a room left.
+		[Fact]
+		public void TheBlitzAIMatchIsPlayedOnInTheDuelScene()
+		{
+			UserState user = User(1, "alice");
+			user.SetRankedTiers("blitzPVP", DB.BlitzPVPTierDataRepository.GetAllValues().Select(t => new UserState.RankedTier { Name = t.Name, ScoreMax = t.ScoreMax }).ToList());
+			user.WriteBlitzDeck("Blitz", "PlayerMale01", new List<string> { "SpiderManPeterParker" });
+			var ai = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 10).ToList());
+			user.AddBlitzAIMatch(new JObject { ["userId"] = 0, ["userName"] = "AI", ["userLevel"] = 1, ["deckInfo"] = JObject.FromObject(ai) }, SerializedDuel(DuelType.BlitzServerPVE));
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			var manager = new BlitzDuelRankingManagerModule();
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
+				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), manager, new BlitzArenaModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				manager.Initiate(() => Assert.Fail("StartAI failed"));
+				net.PumpUntil(() => listener.Started != null);
+				DuelModule duel = EnterDuelScene(net, listener);
+				Assert.Null(listener.Result);
+				Assert.False(duel.Duel.IsDuelEnd);
+			}
+		}
+
+		// bob accepts alice's invitation; his client starts the friend duel, plays it and, won, finishes it through the
+		// room (FriendPVP.FinishDuel): the room ends and the result screen shows the win.
+		[Fact]
+		public void AFriendDuelIsPlayedAndFinishedThroughItsRoom()
+		{
+			var world = new World { PvpDuel = SerializedDuel(DuelType.FriendPVP) };
+			UserState alice = User(1, "alice", world);
+			UserState bob = User(2, "bob", world);
+			alice.InviteFriend("bob");
+			bob.AcceptFriend("alice");
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(bob, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
+				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), new DuelRequestModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null && world.IsOnline(bob));
+				alice.InviteDuel(bob.UserId, 0);
+				bob.AcceptDuel(alice.UserId, 0);
+				net.PumpUntil(() => listener.Started != null);
+				DuelModule duel = EnterDuelScene(net, listener);
+				Assert.Null(listener.Result);
+				foreach (IExecution execution in DuelProcessor.ProcessAction(duel.Duel, new DuelActionGiveUpDuel(PlayerNo.Player1)))
+				{
+					DuelProcessor.ProcessDuelExecution(duel.Duel, execution);
+				}
+				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
+				net.PumpUntil(() => listener.Result != null);
+			}
+			Assert.True(Assert.IsType<MVStateModule.SwitchToDuelResult>(listener.Result).IsWin);
+			Assert.Null(bob.Document.Find(UserState.AccountTypeId, "").Fields[5]);
+		}
+	}
+}
