@@ -34,10 +34,12 @@ namespace Tests.Screens
 		{
 			public MVStateModule.SwitchToPvP Started;
 			public MessageBase Result;
+			public MVStateModule.SwitchToMatching Matching;
 
 			[Handler] private void On(MVStateModule.SwitchToPvP msg) { Started = msg; }
 			[Handler] private void On(MVStateModule.SwitchToDuelResult msg) { Result = msg; }
 			[Handler] private void On(MVStateModule.SwitchToRankResult msg) { Result = msg; }
+			[Handler] private void On(MVStateModule.SwitchToMatching msg) { Matching = msg; }
 		}
 
 		public PvpSweepTest()
@@ -142,6 +144,30 @@ namespace Tests.Screens
 			}
 			Assert.True(Assert.IsType<MVStateModule.SwitchToDuelResult>(listener.Result).IsWin);
 			Assert.Null(bob.Document.Find(UserState.AccountTypeId, "").Fields[5]);
+		}
+	
+		// The rank screen's start (DuelRankingManagerModule.Initiate) for a player of the ranking arena (a record of its
+		// tier Hero): not the first tier, so the matching screen, whose queue (RankPVPQueueModule) waits in the arena's.
+		[Fact]
+		public void ARankingArenaPlayersStartWaitsInTheArenasQueue()
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			var world = new World();
+			world.SetRankingSeason(1, "Running", now - 3600, now + 3600);
+			UserState user = User(1, "alice", world);
+			user.AddSeasonRecord("rankingPVP", "Hero", 1200, 20, 4);
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			var manager = new DuelRankingManagerModule();
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), manager, listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				manager.Initiate(() => Assert.Fail("StartAI"));
+				Assert.Equal(DuelType.RankingPVP, listener.Matching.DuelType);
+				GameSystem.DynamicRegisterModule("RankPVPQueueModule");
+				GameSystem.FindModule<RankPVPQueueModule>().SwitchToWaitState();
+				net.PumpUntil(() => user.IsInRankingQueue);
+			}
 		}
 	}
 }
