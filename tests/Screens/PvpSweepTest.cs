@@ -26,7 +26,8 @@ using Leader = EvtaRel.Duel.Leader;
 namespace Tests.Screens
 {
 	// PvP sweep: duels started from their rooms are played on in the duel scene (the duel module's StartDuel reads the
-	// room, PVPRoom.GetPVPRoomBasicInfo, and without one ends the duel at once) and finish through their room.
+	// room, PVPRoom.GetPVPRoomBasicInfo, and without one ends the duel at once) and finish through their room; a ranking
+	// arena player's rank start goes to matching.
 	[Collection("Engine")]
 	public class PvpSweepTest
 	{
