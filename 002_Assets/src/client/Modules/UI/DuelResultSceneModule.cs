@@ -58,6 +58,13 @@ namespace ClientMV.UI {
       this.lastAttackerName = lastAttackerName;
     }
 
+    // 결과 장면의 ModuleSetup 이 이름으로 등록할 때: MVStateModule 이 보낸 결과(SwitchToDuelResult, ResultToShow)를 보여 줍니다
+    public DuelResultSceneModule() : this((MVStateModule.SwitchToDuelResult)GameSystem.FindModule<MVStateModule>().ResultToShow) {
+    }
+
+    private DuelResultSceneModule(MVStateModule.SwitchToDuelResult msg) : this(msg.PvpData, msg.StageData, msg.IsWin, msg.MyLeaderName, msg.LastAttackerName, msg.DsParam, msg.RewardResult, msg.ChallengeResultData, msg.InfinityReultsData, msg.EliminationResultData) {
+    }
+
     private string GetResultSceneCharacterName(DuelType duelType) {
       switch (duelType) {
         case DuelType.SpecialMission: return myLeaderName;

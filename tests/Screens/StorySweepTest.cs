@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using ClientMV.Protocol;
+using ClientMV.UI.DuelResult;
+using EvtaRel;
+using EvtaRel.Duel;
+using EvtaRel.Duel.Action;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Assert = Xunit.Assert;
+using DuelType = EvtaRel.Duel.DuelType;
+
+namespace Tests.Screens
+{
+	// Faults found by the story screens' sweep (world map, campaign, event mode, result screen): each test takes the job that failed.
+	[Collection("Engine")]
+	public class StorySweepTest
+	{
+		private class Listener : Melvezo.Module
+		{
+			public MVStateModule.SwitchToDuel Got;
+			public MVStateModule.SwitchToDuelResult Result;
+			public MVStateModule.SwitchToWorldmap Worldmap;
+			public MVStateModule.SwitchToEventMode EventMode;
+
+			[Handler] private void On(MVStateModule.SwitchToDuel msg) { Got = msg; }
+			[Handler] private void On(MVStateModule.SwitchToDuelResult msg) { Result = msg; }
+			[Handler] private void On(MVStateModule.SwitchToWorldmap msg) { Worldmap = msg; }
+			[Handler] private void On(MVStateModule.SwitchToEventMode msg) { EventMode = msg; }
+		}
+
+		// Starts the stage (as its screen does), the opponent gives up and the end presentation's result is sent; the result
+		// scene's ModuleSetup registers its modules by name and the button given is pressed.
+		private static Listener WinAndPress(UserState user, DuelType type, Action start, MessageBase button, params IModule[] modules)
+		{
+			EngineLoop.Start("StorySweepTest", "MainUI");
+			var server = new ServerDataModule();
+			var listener = new Listener();
+			var common = new IModule[] { server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
+				new RewardModule(), new DuelSceneEndModule(), new TestingModule(), new MVSceneLoadModule(), new MVStateModule(), listener };
+			try
+			{
+				using (var net = new Connected(user, common.Concat(modules).ToArray()))
+				{
+					net.PumpUntil(() => server.User != null);
+					start();
+					net.PumpUntil(() => listener.Got != null);
+					GameSystem.Config.Set("FeatureMatrix", "Release");
+					GameSystem.Config.SetBool("UseBattleConfig", true);
+					var module = DuelFactory.CreateDuelModules(type).OfType<DuelModule>().Single();
+					GameSystem.RegisterModule(module);
+					module.CreateDuel(listener.Got.DuelParameter);
+					var main = new DuelSceneMainModule();
+					GameSystem.RegisterModule(main);
+					main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
+					module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
+					new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
+					net.PumpUntil(() => listener.Result != null);
+					// the result scene's objects the reward presentation looks up
+					new GameObject("Product");
+					Build("UserProfile", typeof(ClientMV.UI.UserProfile), new GameObject("MainUILayoutCanvas"));
+					Assert.True(GameSystem.DynamicRegisterModule("PlayRewardModule"));
+					Assert.True(GameSystem.DynamicRegisterModule("DuelResultSceneModule"));
+					button.Dispatch();
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return listener.Worldmap != null || listener.EventMode != null; });
+				}
+			}
+			finally
+			{
+				EngineLoop.Quit();
+			}
+			return listener;
+		}
+
+		// A scene object with the component and, first, the parts its [SceneObject("./...")] fields look up, each built so
+		private static GameObject Build(string name, Type type, GameObject parent = null)
+		{
+			var go = new GameObject(name, typeof(RectTransform));
+			if (parent != null)
+				go.transform.SetParent(parent.transform);
+			foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+			{
+				var path = field.GetCustomAttribute<SceneObjectAttribute>()?.PathTokens;
+				if (path == null || path[0] != "." || path.Length == 1 || !(typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(GameObject)))
+					continue;
+				var at = go;
+				for (int i = 1; i < path.Length; i++)
+					at = at.transform.Find(path[i])?.gameObject ?? (i < path.Length - 1 || field.FieldType == typeof(GameObject) ? Child(at, path[i]) : Build(path[i], field.FieldType, at));
+				if (field.FieldType != typeof(GameObject) && at.GetComponent(field.FieldType) == null)
+					at.AddComponent(field.FieldType);
+			}
+			if (type != typeof(GameObject))
+				go.AddComponent(type);
+			return go;
+		}
+
+		private static GameObject Child(GameObject parent, string name)
+		{
+			var go = new GameObject(name, typeof(RectTransform));
+			go.transform.SetParent(parent.transform);
+			return go;
+		}
+
+		private static void LoadData()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+		}
+
+		// The result scene (DuelResultSceneModule, registered by name by the scene's ModuleSetup) shows the result MVStateModule
+		// keeps; after a won campaign stage its next button opens the world map at that stage and starts the next one.
+		[Fact]
+		public void TheResultScreensNextButtonStartsTheNextCampaignStage()
+		{
+			LoadData();
+			var stage = DB.CampaignStageDataManager.GetStageDataByID(100000);
+			var user = new UserState(7, "tester", 3);
+			user.AddStages("story", DB.CampaignStageDataManager.stageDataTable.Keys.OrderBy(id => id).Select(id => id.ToString()).ToList());
+			var got = WinAndPress(user, DuelType.CampaignStage, () => DuelFactory.CreateDuel(stage), new DuelResultMessage.GoToNextGame(), new StoryModule(), new StoryHistoryModule());
+			Assert.Equal(new int?[] { 100000, 100001 }, new[] { got.Worldmap.InitialStageID, got.Worldmap.AutoStartStageID });
+		}
+
+		// After a won event stage the result screen's menu button goes back to the event mode, to the stage's group
+		[Fact]
+		public void TheResultScreensMenuButtonGoesBackToTheEventStagesGroup()
+		{
+			LoadData();
+			var stage = DB.EventModeDataRepository.GetStageData(400001);
+			var user = new UserState(7, "tester", 3);
+			user.AddEventStage("400001", stage.MaxClearCount, 0);
+			var got = WinAndPress(user, DuelType.OriginalStory, () => DuelFactory.CreateDuel(stage, false), new DuelResultMessage.GoToMenu(), new EventModeModule());
+			Assert.NotNull(got.EventMode.StageGroupId);
+			Assert.Equal(got.EventMode.StageGroupId, stage.StageGroupId);
+		}
+	}
+}
