@@ -145,5 +145,38 @@ namespace Tests.Screens
 			Assert.NotNull(got.EventMode.StageGroupId);
 			Assert.Equal(got.EventMode.StageGroupId, stage.StageGroupId);
 		}
+
+		private class EventScreenListener : Melvezo.Module
+		{
+			public ClientMV.UI.EventModeUI.Initialize List;
+			public ClientMV.UI.EventStageUI.Initialize Stages;
+
+			[Handler] private void On(ClientMV.UI.EventModeUI.Initialize msg) { List = msg; }
+			[Handler] private void On(ClientMV.UI.EventStageUI.Initialize msg) { Stages = msg; }
+		}
+
+		// The event mode screen (EventModeSceneModule) lists the server's event news (EventNewsModule); a news item whose
+		// LinkTarget is an event stage group is that group's entry, and choosing it (its start button's SelectEventMode)
+		// opens the group's stage list with each stage's clears today.
+		[Fact]
+		public void TheEventModeScreenOpensAStageGroupsStagesFromItsNews()
+		{
+			LoadData();
+			var user = new UserState(7, "tester", 3);
+			user.AddEventStage("400001", 3, 1);
+			user.AddEventNews("EventStage1", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 86400, null, (int)DayOfWeeks.All);
+			var server = new ServerDataModule();
+			var listener = new EventScreenListener();
+			using (var net = new Connected(user, server, new PlayerPrefsModule(), new EventNewsModule(), new EventModeModule(), listener))
+			{
+				net.PumpUntil(() => server.User != null);
+				GameSystem.RegisterModule(new ClientMV.UI.EventModeSceneModule(false));
+				net.PumpUntil(() => listener.List != null);
+				var entry = Assert.IsType<ClientMV.UI.EventModeScrollData>(Assert.Single(listener.List.EventModeScrollDataList));
+				new ClientMV.UI.EventModeScrollItem.SelectEventMode { StageGroupId = entry.StageGroupData.Id, IsDailyStage = entry.IsDailyStage }.Dispatch();
+				var stage = Assert.Single(listener.Stages.StageScrollDataList);
+				Assert.Equal(new[] { 400001, 1 }, new[] { stage.StageData.ID, stage.ClearCount });
+			}
+		}
 	}
 }

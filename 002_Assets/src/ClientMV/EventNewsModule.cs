@@ -66,12 +66,20 @@ namespace ClientMV
 		{
 			return GetEventNewsItems()
 				.Where(x => IsDailyEvent(x) == isDailyEvent)
-				.Select(x => (EventScrollData)new EventNewsScrollData
-				{
-					EventNewsItem = x,
-					IsDailyStage = isDailyEvent,
-					IsNewMark = reddots.Contains(x.LinkTarget),
-				})
+				.Select(x => ClientMV.Data.DB.EventModeDataRepository.GetStageGroupData(x.LinkTarget) != null
+					// LinkTarget 이 이벤트 모드 스테이지 묶음(EventModeStageGroupData)인 뉴스는 그 묶음의 스테이지 목록을 엽니다
+					? new EventModeScrollData
+					{
+						EventNewsItem = x,
+						StageGroupData = ClientMV.Data.DB.EventModeDataRepository.GetStageGroupData(x.LinkTarget),
+						IsDailyStage = isDailyEvent,
+					}
+					: (EventScrollData)new EventNewsScrollData
+					{
+						EventNewsItem = x,
+						IsDailyStage = isDailyEvent,
+						IsNewMark = reddots.Contains(x.LinkTarget),
+					})
 				.ToList();
 		}
 
