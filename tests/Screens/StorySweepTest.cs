@@ -45,6 +45,12 @@ namespace Tests.Screens
 		// scene's ModuleSetup registers its modules by name and the button given is pressed.
 		private static Listener WinAndPress(UserState user, DuelType type, Action start, MessageBase button, params IModule[] modules)
 		{
+			return WinAndPress(user, type, start, button, null, modules);
+		}
+
+		// then: what follows on the screen the button switched to
+		private static Listener WinAndPress(UserState user, DuelType type, Action start, MessageBase button, Action<Connected> then, params IModule[] modules)
+		{
 			EngineLoop.Start("StorySweepTest", "MainUI");
 			var server = new ServerDataModule();
 			var listener = new Listener();
@@ -75,6 +81,7 @@ namespace Tests.Screens
 					Assert.True(GameSystem.DynamicRegisterModule("DuelResultSceneModule"));
 					button.Dispatch();
 					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return listener.Worldmap != null || listener.EventMode != null; });
+					then?.Invoke(net);
 				}
 			}
 			finally
@@ -167,16 +174,55 @@ namespace Tests.Screens
 			user.AddEventNews("EventStage1", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 86400, null, (int)DayOfWeeks.All);
 			var server = new ServerDataModule();
 			var listener = new EventScreenListener();
-			using (var net = new Connected(user, server, new PlayerPrefsModule(), new EventNewsModule(), new EventModeModule(), listener))
+			EngineLoop.Start("StorySweepTest", "MainUI");
+			try
 			{
-				net.PumpUntil(() => server.User != null);
-				GameSystem.RegisterModule(new ClientMV.UI.EventModeSceneModule(false));
-				net.PumpUntil(() => listener.List != null);
-				var entry = Assert.IsType<ClientMV.UI.EventModeScrollData>(Assert.Single(listener.List.EventModeScrollDataList));
-				new ClientMV.UI.EventModeScrollItem.SelectEventMode { StageGroupId = entry.StageGroupData.Id, IsDailyStage = entry.IsDailyStage }.Dispatch();
-				var stage = Assert.Single(listener.Stages.StageScrollDataList);
-				Assert.Equal(new[] { 400001, 1 }, new[] { stage.StageData.ID, stage.ClearCount });
+				using (var net = new Connected(user, server, new PlayerPrefsModule(), new EventNewsModule(), new EventModeModule(), new MVSceneLoadModule(), new MVStateModule(), listener))
+				{
+					net.PumpUntil(() => server.User != null);
+					GameSystem.RegisterModule(new ClientMV.UI.EventModeSceneModule(false));
+					net.PumpUntil(() => listener.List != null);
+					var entry = Assert.IsType<ClientMV.UI.EventModeScrollData>(Assert.Single(listener.List.EventModeScrollDataList));
+					new ClientMV.UI.EventModeScrollItem.SelectEventMode { StageGroupId = entry.StageGroupData.Id, IsDailyStage = entry.IsDailyStage }.Dispatch();
+					var stage = Assert.Single(listener.Stages.StageScrollDataList);
+					Assert.Equal(new[] { 400001, 1 }, new[] { stage.StageData.ID, stage.ClearCount });
+				}
 			}
+			finally
+			{
+				EngineLoop.Quit();
+			}
+		}
+
+		private class StartPopupListener : Melvezo.Module
+		{
+			public ClientMV.UI.EventStageUI.Initialize Stages;
+			public ClientMV.UI.Modal.ModalModule.OpenEventModeStartMessage Popup;
+
+			[Handler] private void On(ClientMV.UI.EventStageUI.Initialize msg) { Stages = msg; }
+			[Handler] private void On(ClientMV.UI.Modal.ModalModule.OpenEventModeStartMessage msg) { Popup = msg; }
+		}
+
+		// The result screen's retry after an event stage switches to the event mode (SwitchToEventMode with the stage's group
+		// and the stage); the event mode scene (EventModeSceneModule, registered by name) opens that group's stages and the
+		// stage's start popup.
+		[Fact]
+		public void AfterTheResultScreensRetryTheEventModeOpensTheStagesStartPopup()
+		{
+			LoadData();
+			var stage = DB.EventModeDataRepository.GetStageData(400001);
+			var user = new UserState(7, "tester", 3);
+			user.AddEventStage("400001", stage.MaxClearCount, 0);
+			user.AddEventNews("EventStage1", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 86400, null, (int)DayOfWeeks.All);
+			var seen = new StartPopupListener();
+			WinAndPress(user, DuelType.OriginalStory, () => DuelFactory.CreateDuel(stage, false), new DuelResultMessage.RetryStage(), net =>
+			{
+				net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return GameSystem.FindModule<MVStateModule>().CurrentState == MVStateModule.State.EventMode; });
+				Assert.True(GameSystem.DynamicRegisterModule("EventModeSceneModule"));
+				net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return seen.Popup != null; });
+			}, new EventModeModule(), new EventNewsModule(), seen);
+			Assert.Equal(400001, Assert.Single(seen.Stages.StageScrollDataList).StageData.ID);
+			Assert.Equal(400001, seen.Popup.StageID);
 		}
 	}
 }

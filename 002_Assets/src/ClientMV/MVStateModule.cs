@@ -190,6 +190,9 @@ namespace ClientMV
 		/// <summary> 마지막으로 연 월드맵. 월드맵 장면이 InitialStageID 의 지도를 열고 AutoStartStageID 의 스테이지를 시작합니다 </summary>
 		public SwitchToWorldmap WorldmapToShow { get; private set; }
 
+		/// <summary> 마지막으로 연 이벤트 모드. 이벤트 모드 장면이 StageGroupId 의 스테이지 목록과 OpenPopupStageId 의 시작 창을 엽니다 </summary>
+		public SwitchToEventMode EventModeToShow { get; private set; }
+
 		/// <summary> 마지막으로 상대를 찾기 시작한 대전 종류 </summary>
 		public EvtaRel.Duel.DuelType MatchingDuelType { get; private set; }
 
@@ -252,6 +255,7 @@ namespace ClientMV
 		[Handler]
 		private void OnHandle(SwitchToEventMode msg)
 		{
+			EventModeToShow = msg;
 			Switch(msg.IsDailyEvent ? State.EventModeDaily : State.EventMode);
 		}
 

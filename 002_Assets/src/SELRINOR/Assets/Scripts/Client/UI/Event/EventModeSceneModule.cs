@@ -219,6 +219,13 @@ namespace ClientMV.UI
 			}.Dispatch();
 
 			new ManualWaitFinish().Dispatch();
+
+			// 결과 화면에서 돌아왔으면 (SwitchToEventMode 의 StageGroupId) 그 묶음의 스테이지 목록을 엽니다
+			var eventModeToShow = GameSystem.FindModule<MVStateModule>().EventModeToShow;
+			if (eventModeToShow != null && eventModeToShow.StageGroupId != null)
+			{
+				new OpenEventStage(eventModeToShow.StageGroupId, eventModeToShow.OpenPopupStageId).Dispatch();
+			}
 		}
 
 		/// <summary>
