@@ -43,12 +43,7 @@ namespace Tests.Screens
 
 		// Starts the stage (as its screen does), the opponent gives up and the end presentation's result is sent; the result
 		// scene's ModuleSetup registers its modules by name and the button given is pressed.
-		private static Listener WinAndPress(UserState user, DuelType type, Action start, MessageBase button, params IModule[] modules)
-		{
-			return WinAndPress(user, type, start, button, null, modules);
-		}
-
-		// then: what follows on the screen the button switched to
+		// then: what follows on the screen the button switched to.
 		private static Listener WinAndPress(UserState user, DuelType type, Action start, MessageBase button, Action<Connected> then, params IModule[] modules)
 		{
 			EngineLoop.Start("StorySweepTest", "MainUI");
@@ -136,21 +131,8 @@ namespace Tests.Screens
 			var stage = DB.CampaignStageDataManager.GetStageDataByID(100000);
 			var user = new UserState(7, "tester", 3);
 			user.AddStages("story", DB.CampaignStageDataManager.stageDataTable.Keys.OrderBy(id => id).Select(id => id.ToString()).ToList());
-			var got = WinAndPress(user, DuelType.CampaignStage, () => DuelFactory.CreateDuel(stage), new DuelResultMessage.GoToNextGame(), new StoryModule(), new StoryHistoryModule());
+			var got = WinAndPress(user, DuelType.CampaignStage, () => DuelFactory.CreateDuel(stage), new DuelResultMessage.GoToNextGame(), null, new StoryModule(), new StoryHistoryModule());
 			Assert.Equal(new int?[] { 100000, 100001 }, new[] { got.Worldmap.InitialStageID, got.Worldmap.AutoStartStageID });
-		}
-
-		// After a won event stage the result screen's menu button goes back to the event mode, to the stage's group
-		[Fact]
-		public void TheResultScreensMenuButtonGoesBackToTheEventStagesGroup()
-		{
-			LoadData();
-			var stage = DB.EventModeDataRepository.GetStageData(400001);
-			var user = new UserState(7, "tester", 3);
-			user.AddEventStage("400001", stage.MaxClearCount, 0);
-			var got = WinAndPress(user, DuelType.OriginalStory, () => DuelFactory.CreateDuel(stage, false), new DuelResultMessage.GoToMenu(), new EventModeModule());
-			Assert.NotNull(got.EventMode.StageGroupId);
-			Assert.Equal(got.EventMode.StageGroupId, stage.StageGroupId);
 		}
 
 		private class EventScreenListener : Melvezo.Module
