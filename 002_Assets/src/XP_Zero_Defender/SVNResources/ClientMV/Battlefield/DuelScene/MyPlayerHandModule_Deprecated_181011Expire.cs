@@ -875,6 +875,13 @@ namespace ClientMV.DuelScene
             }
         }
 
+        // 사용한 카드(소환/이벤트)를 손패에서 제거 (RecruitCharacterShot, UseActionCardShot)
+        [Handler]
+        void OnHandle(DiscardMyCardMessage msg)
+        {
+            this.RemoveCard(msg.CardIdToDiscard);
+        }
+
         [Handler]
         void OnHandle(DrawMyCardMessage msg)
         {

@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.Cutscene;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using ClientMV.UI;
+using EvtaRel;
+using EvtaRel.Duel.Action;
+using Melvezo;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Tests.DuelScene
+{
+	[Collection("Engine")]
+	public class EventCardPresentationTest : IDisposable
+	{
+		class Receiver
+		{
+			public readonly List<DuelSceneMainModule.AddActionMessage> Actions = new List<DuelSceneMainModule.AddActionMessage>();
+
+			[Handler]
+			void OnAction(DuelSceneMainModule.AddActionMessage msg)
+			{
+				Actions.Add(msg);
+			}
+		}
+
+		static void Tap(GameObject target, string filter)
+		{
+			GameSystem.Dispatch(new MVUIMessage.AssistDown { GameObject = target, Filter = filter });
+			GameSystem.Dispatch(new MVUIMessage.AssistClick { GameObject = target, Filter = filter });
+			GameSystem.Dispatch(new MVUIMessage.AssistUp { GameObject = target, Filter = filter });
+			PresentationDuel.Frames(60);
+		}
+
+		// The player taps ThorJaneFoster (an event card: damage to the opponent leader) in the hand, its detail card's use
+		// button and a slot (the rules take any slot for a leader target): the use action plays, the opponent leader loses
+		// the HP, and on the frames after it the hand shows the card gone (UseActionCardShot's DiscardMyCardMessage).
+		[Fact]
+		public void TappingAnEventCardUseAndASlotPlaysItAndTakesItFromTheHand()
+		{
+			var receiver = new Receiver();
+			EffectPrefabPool.Cleanup();
+			var module = PresentationDuel.Start("ThorJaneFoster", receiver, null, HandInputTest.BuildHandScene);
+			GameSystem.RegisterModule(new CutsceneController());
+			GameSystem.RegisterModule(new DetailCardModule());
+			var hand = new MyPlayerHandModule();
+			GameSystem.RegisterModule(hand);
+			hand.Preload(new List<KeyValuePair<string, int>>());
+			GameSystem.RegisterModule(new UserSlotInputModule());
+			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
+			receiver.Actions.Clear();
+			var count = hand.HandCount;
+			var card = hand.GetHandCardElement(0);
+
+			Tap(card.GetComponentInChildren<CardView>().transform.Find("HitBox").gameObject, MVUIInputModule.CARDSPRITE_FILTER);
+			var use = GameObject.Find("Front UI Layer").transform.Find("BattlefieldDetailCardPopup/Button1").gameObject.GetComponent<MVUIAssistant>();
+			use.OnPointerDown(new PointerEventData(null));
+			use.OnPointerUp(new PointerEventData(null));
+			Tap(GameSystem.FindModule<BattlefieldModule>().GetSlot(SlotEnum.Slot1).gameObject, MVUIInputModule.SLOT_FILTER);
+			PresentationDuel.Frames(300);
+			Assert.Equal(card.GetCardID(), Assert.IsType<DuelActionUseActionCard>(Assert.Single(receiver.Actions).Action).cardId);
+			Assert.Equal(19, module.Duel.GetPlayer(PlayerNo.Player2).HP);
+			Assert.Equal(count - 1, hand.HandCount);
+			Assert.Null(hand.GetCard(card.GetCardID()));
+		}
+
+		public void Dispose()
+		{
+			PresentationDuel.Restore();
+			foreach (var prefab in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character" })
+			{
+				if (Resources.Folder.TryGetValue(prefab, out var asset))
+					UnityEngine.Object.DestroyImmediate(asset);
+				Resources.Folder.Remove(prefab);
+			}
+			foreach (var name in new[] { "Battlefield", "Root", "GameCamera", "Front UI Layer" })
+			{
+				var go = GameObject.Find(name);
+				if (go != null)
+					UnityEngine.Object.DestroyImmediate(go);
+			}
+		}
+	}
+}
