@@ -11,6 +11,8 @@ using EvtaRel.Duel.Action;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
 using Xunit;
 using Assert = Xunit.Assert;
 
@@ -30,6 +32,17 @@ namespace Tests.DuelScene
 			}
 		}
 
+		// the card destroy effect's prefab (not shipped): counts its instances
+		class DestroyEffect : MonoBehaviour
+		{
+			public static int Made;
+
+			void Awake()
+			{
+				Made++;
+			}
+		}
+
 		static void Tap(GameObject target, string filter)
 		{
 			GameSystem.Dispatch(new MVUIMessage.AssistDown { GameObject = target, Filter = filter });
@@ -40,13 +53,18 @@ namespace Tests.DuelScene
 
 		// The player taps ThorJaneFoster (an event card: damage to the opponent leader) in the hand, its detail card's use
 		// button and a slot (the rules take any slot for a leader target): the use action plays, the opponent leader loses
-		// the HP, and on the frames after it the hand shows the card gone (UseActionCardShot's DiscardMyCardMessage).
+		// the HP, and on the frames after it the hand plays the card's destroy effect and shows the card gone
+		// (UseActionCardShot's PlayDisappearCard and DiscardMyCardMessage).
 		[Fact]
-		public void TappingAnEventCardUseAndASlotPlaysItAndTakesItFromTheHand()
+		public void TappingAnEventCardUseAndASlotPlaysItAndDestroysItInTheHand()
 		{
 			var receiver = new Receiver();
 			EffectPrefabPool.Cleanup();
 			var module = PresentationDuel.Start("ThorJaneFoster", receiver, null, HandInputTest.BuildHandScene);
+			var destroyEffect = new GameObject("Fx_Duel_CardDestroy", typeof(RectTransform), typeof(PlayableDirector), typeof(DestroyEffect));
+			destroyEffect.GetComponent<PlayableDirector>().playableAsset = ScriptableObject.CreateInstance<TimelineAsset>();
+			UnityEngine.Object.DontDestroyOnLoad(destroyEffect);
+			Resources.Folder["Prefabs/FX/Fx_Duel_CardDestroy"] = destroyEffect;
 			GameSystem.RegisterModule(new CutsceneController());
 			GameSystem.RegisterModule(new DetailCardModule());
 			var hand = new MyPlayerHandModule();
@@ -56,6 +74,7 @@ namespace Tests.DuelScene
 			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
 			receiver.Actions.Clear();
 			var count = hand.HandCount;
+			var made = DestroyEffect.Made;
 			var card = hand.GetHandCardElement(0);
 
 			Tap(card.GetComponentInChildren<CardView>().transform.Find("HitBox").gameObject, MVUIInputModule.CARDSPRITE_FILTER);
@@ -68,12 +87,13 @@ namespace Tests.DuelScene
 			Assert.Equal(19, module.Duel.GetPlayer(PlayerNo.Player2).HP);
 			Assert.Equal(count - 1, hand.HandCount);
 			Assert.Null(hand.GetCard(card.GetCardID()));
+			Assert.Equal(made + 1, DestroyEffect.Made);
 		}
 
 		public void Dispose()
 		{
 			PresentationDuel.Restore();
-			foreach (var prefab in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character" })
+			foreach (var prefab in new[] { "Prefabs/FX/Fx_Duel_CardDestroy", "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character" })
 			{
 				if (Resources.Folder.TryGetValue(prefab, out var asset))
 					UnityEngine.Object.DestroyImmediate(asset);

@@ -845,7 +845,7 @@ namespace ClientMV.DuelScene
         }
 
         [Handler]
-        void OnHandle(PlayDisappearCardMessage msg)
+        void OnHandle(PlayDisappearCard msg)
         {
             var effect = DirectorTool.PlayOnce("Prefabs/FX/Fx_Duel_CardDestroy", this.transform, null, null, true);
 
