@@ -845,7 +845,7 @@ namespace ClientMV.DuelScene
         }
 
         [Handler]
-        void OnHandle(PlayDisappearCardMessage msg)
+        void OnHandle(PlayDisappearCard msg)
         {
             var effect = DirectorTool.PlayOnce("Prefabs/FX/Fx_Duel_CardDestroy", this.transform, null, null, true);
 
@@ -873,6 +873,13 @@ namespace ClientMV.DuelScene
             {
                 this.RemoveCard(call.CardID);
             }
+        }
+
+        // 사용한 카드(소환/이벤트)를 손패에서 제거 (RecruitCharacterShot, UseActionCardShot)
+        [Handler]
+        void OnHandle(DiscardMyCardMessage msg)
+        {
+            this.RemoveCard(msg.CardIdToDiscard);
         }
 
         [Handler]
