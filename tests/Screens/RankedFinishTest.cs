@@ -59,7 +59,7 @@ namespace Tests.Screens
 		}
 
 		// The user, holding the deck, the arena's record and tiers, and the server's AI match of the duel type.
-		private static UserState User(DuelType type, string arena, PVPTierDataRepository tiers, string tier, int tierScore)
+		internal static UserState User(DuelType type, string arena, PVPTierDataRepository tiers, string tier, int tierScore)
 		{
 			var opponentDeck = new DeckInfo("Loki", "LokiLaufeyson", Enumerable.Repeat(new CardInfo("LokiLaufeyson", 2), 10).ToList());
 			var myDeck = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 10).ToList());
@@ -95,7 +95,7 @@ namespace Tests.Screens
 		// give-up's executions are applied to the client's duel as the server's are) and the end presentation's result is
 		// sent; then the duel module's Finish is called again finishes - 1 times. Returns whether the switch to the duel type's
 		// result screen shows a win and each later finish's result; shown: the season record the result screen reads (record).
-		private static List<bool?> Play(UserState user, DuelType type, Action start, int finishes, Func<SeasonRecordRow> record, out SeasonRecordRow shown, params IModule[] modules)
+		internal static List<bool?> Play(UserState user, DuelType type, Action start, int finishes, Func<SeasonRecordRow> record, out SeasonRecordRow shown, params IModule[] modules)
 		{
 			var server = new ServerDataModule();
 			var got = new Listener();

@@ -51,6 +51,15 @@ namespace ClientMV.UI.Lab
             this.pvpData = pvpData;
         }
 
+        // 결과 장면의 ModuleSetup 이 이름으로 등록할 때: MVStateModule 이 보낸 결과(SwitchToBlitzResult, ResultToShow)를 보여 줍니다
+        public BlitzResultSceneModule() : this((MVStateModule.SwitchToBlitzResult)GameSystem.FindModule<MVStateModule>().ResultToShow)
+        {
+        }
+
+        private BlitzResultSceneModule(MVStateModule.SwitchToBlitzResult msg) : this(msg.IsWin, msg.LastWin, msg.MyPlayerNo, msg.DsParam, msg.ElapsedTime, msg.RewardResult, msg.PvpData)
+        {
+        }
+
         public override void OnRegistered()
         {
             InitializeBlitzResultUI();

@@ -47,6 +47,15 @@ namespace ClientMV.UI.Rank
 			this.pvpData = pvpData;
 		}
 
+		// 결과 장면의 ModuleSetup 이 이름으로 등록할 때: MVStateModule 이 보낸 결과(SwitchToRankResult, ResultToShow)를 보여 줍니다
+		public RankResultSceneModule() : this((MVStateModule.SwitchToRankResult)GameSystem.FindModule<MVStateModule>().ResultToShow)
+		{
+		}
+
+		private RankResultSceneModule(MVStateModule.SwitchToRankResult msg) : this(msg.IsWin, msg.LastWin, msg.MyPlayerNo, msg.DsParam, msg.ElapsedTime, msg.RewardResult, msg.PvpData)
+		{
+		}
+
 		public override void OnRegistered()
 		{
 			InitializeRankResultUI();
