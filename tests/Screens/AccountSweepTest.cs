@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using ClientMV;
 using ClientMV.DailyMission;
 using ClientMV.Data;
@@ -32,32 +31,6 @@ namespace Tests.Screens
 			DB.PostAssetBundleInit();
 		}
 
-		// Scenes are not written: the objects a view's [SceneObject] fields name, each with the component its field wants.
-		private static GameObject SceneObjectsOf(Type view)
-		{
-			var root = new GameObject(view.Name);
-			foreach (FieldInfo field in view.GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-			{
-				var path = field.GetCustomAttribute<SceneObjectAttribute>();
-				if (path == null)
-					continue;
-				Transform at = root.transform;
-				foreach (string name in path.PathTokens.Skip(1))
-				{
-					Transform child = at.Find(name);
-					if (child == null)
-					{
-						child = new GameObject(name).transform;
-						child.SetParent(at);
-					}
-					at = child;
-				}
-				if (field.FieldType != typeof(GameObject) && at.GetComponent(field.FieldType) == null)
-					at.gameObject.AddComponent(field.FieldType);
-			}
-			return root;
-		}
-
 		// The profile panel at the top level shows the extra exp gathered against CommonConstants' "ExtraExp" (the reward's
 		// amount), which Data/CommonConstants lacked: the panel's Awake and every update stopped there.
 		[Fact]
@@ -69,8 +42,7 @@ namespace Tests.Screens
 			using (var net = new Connected(user, data, new UserLevelDataModule()))
 			{
 				net.PumpUntil(() => data.User != null);
-				GameObject profile = SceneObjectsOf(typeof(UserProfile));
-				profile.AddComponent<UserProfile>();
+				GameObject profile = SceneObjects.Build("UserProfile", typeof(UserProfile));
 				new LoginModule.LoginSuccessMessage().Dispatch();
 				Assert.Equal("50%", profile.transform.Find("ActivityPointText").GetComponent<Text>().text);
 			}

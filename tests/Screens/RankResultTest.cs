@@ -1,6 +1,4 @@
 using System;
-using System.Linq;
-using System.Reflection;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.UI.Rank;
@@ -36,7 +34,7 @@ namespace Tests.Screens
 				{
 					// the result scene's objects the reward presentation looks up, then its ModuleSetup
 					new GameObject("Product");
-					SceneObjectsOf(typeof(ClientMV.UI.UserProfile), null, new GameObject("MainUILayoutCanvas").transform);
+					SceneObjects.Build("UserProfile", typeof(ClientMV.UI.UserProfile), new GameObject("MainUILayoutCanvas"));
 					Assert.True(GameSystem.DynamicRegisterModule("PlayRewardModule"));
 					Assert.True(GameSystem.DynamicRegisterModule("RankResultSceneModule"));
 					new RankResultUI.GoToMenu().Dispatch();
@@ -48,27 +46,6 @@ namespace Tests.Screens
 				EngineLoop.Quit();
 			}
 			Assert.Equal(MVStateModule.State.RankStandby, state.CurrentState);
-		}
-
-		// A view's object (under parent) with, first, the parts its [SceneObject("./...")] fields look up, each built so
-		private static GameObject SceneObjectsOf(Type view, string name = null, Transform parent = null)
-		{
-			var root = new GameObject(name ?? view.Name, typeof(RectTransform));
-			root.transform.SetParent(parent);
-			foreach (FieldInfo field in view.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
-			{
-				var path = field.GetCustomAttribute<SceneObjectAttribute>()?.PathTokens;
-				if (path == null || path[0] != "." || !(typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(GameObject)))
-					continue;
-				Transform at = root.transform;
-				for (int i = 1; i < path.Length; i++)
-					at = at.Find(path[i]) ?? SceneObjectsOf(i < path.Length - 1 ? typeof(GameObject) : field.FieldType, path[i], at).transform;
-				if (field.FieldType != typeof(GameObject) && at.GetComponent(field.FieldType) == null)
-					at.gameObject.AddComponent(field.FieldType);
-			}
-			if (view != typeof(GameObject))
-				root.AddComponent(view);
-			return root;
 		}
 	}
 }
