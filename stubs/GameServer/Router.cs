@@ -489,16 +489,12 @@ namespace GameServer
                     break;
                 // the end of a friend or instant duel: its room ends (PvpModule's Finish; the instant duel's result as the ranked one's)
                 case "FriendPVP.FinishDuel":
+                    User.FinishPVPRoom();
+                    ret["resyncList"] = new JArray(); // no table resynced
+                    break;
                 case "InstantPVP.FinishDuel":
                     User.FinishPVPRoom();
-                    if (method == "InstantPVP.FinishDuel")
-                    {
-                        ret["serverResult"] = arg["finishRecord"].Value<bool>("IsWin") ? 0 : 1;
-                    }
-                    else
-                    {
-                        ret["resyncList"] = new JArray(); // no table resynced
-                    }
+                    ret["serverResult"] = arg["finishRecord"].Value<bool>("IsWin") ? 0 : 1;
                     break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);

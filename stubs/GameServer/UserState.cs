@@ -2472,8 +2472,9 @@ namespace GameServer
             var room = new JObject { ["duelType"] = "Friend", ["playerA"] = inviter.PvpUserInfo(World.DuelInvitations[inviter].Value), ["playerB"] = me, ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
             World.DuelInvitations.Remove(inviter);
             var msg = new JArray { "accepted", room, World.PvpDuel };
-            inviter.EnterPVPRoom(new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel });
-            EnterPVPRoom(new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel });
+            var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel };
+            inviter.EnterPVPRoom(started);
+            EnterPVPRoom(started);
             World.PushInbox(inviter, 1, msg);
             World.PushInbox(this, 1, msg);
         }
@@ -2558,9 +2559,10 @@ namespace GameServer
             {
                 World.InstantMatches.Remove(match);
                 var room = new JObject { ["duelType"] = "Instant", ["playerA"] = match.Users[0].PvpUserInfo(match.DeckIndices[0]), ["playerB"] = match.Users[1].PvpUserInfo(match.DeckIndices[1]), ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
+                var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel };
                 foreach (UserState user in match.Users)
                 {
-                    user.EnterPVPRoom(new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel });
+                    user.EnterPVPRoom(started);
                     World.PushInbox(user, 2, new JArray { "start", room, World.PvpDuel });
                 }
             }

@@ -66,20 +66,24 @@ namespace ClientMV
 		{
 			return GetEventNewsItems()
 				.Where(x => IsDailyEvent(x) == isDailyEvent)
-				.Select(x => ClientMV.Data.DB.EventModeDataRepository.GetStageGroupData(x.LinkTarget) != null
+				.Select(x =>
+				{
 					// LinkTarget 이 이벤트 모드 스테이지 묶음(EventModeStageGroupData)인 뉴스는 그 묶음의 스테이지 목록을 엽니다
-					? new EventModeScrollData
-					{
-						EventNewsItem = x,
-						StageGroupData = ClientMV.Data.DB.EventModeDataRepository.GetStageGroupData(x.LinkTarget),
-						IsDailyStage = isDailyEvent,
-					}
-					: (EventScrollData)new EventNewsScrollData
-					{
-						EventNewsItem = x,
-						IsDailyStage = isDailyEvent,
-						IsNewMark = reddots.Contains(x.LinkTarget),
-					})
+					var stageGroup = ClientMV.Data.DB.EventModeDataRepository.GetStageGroupData(x.LinkTarget);
+					return stageGroup != null
+						? new EventModeScrollData
+						{
+							EventNewsItem = x,
+							StageGroupData = stageGroup,
+							IsDailyStage = isDailyEvent,
+						}
+						: (EventScrollData)new EventNewsScrollData
+						{
+							EventNewsItem = x,
+							IsDailyStage = isDailyEvent,
+							IsNewMark = reddots.Contains(x.LinkTarget),
+						};
+				})
 				.ToList();
 		}
 
