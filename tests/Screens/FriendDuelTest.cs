@@ -157,13 +157,21 @@ namespace Tests.Screens
 		// the duel the server's rules would set up for the friends' room
 		private void SetUpDuel(DuelType duelType)
 		{
+			world.PvpDuel = SerializedDuel(duelType);
+		}
+
+		// a room's serialized duel of the type, as the server's rules would set it up
+		internal static string SerializedDuel(DuelType type)
+		{
 			var deck = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 10).ToList());
-			var parameter = new DuelParameter(duelType, PlayerNo.Player1,
-				new[] { new Leader("PlayerMale01", 1000, false), new Leader("PlayerMale01", 1000, false) },
+			var parameter = new DuelParameter(type, PlayerNo.Player1, new[] { new Leader("PlayerMale01", 1000, false), new Leader("PlayerMale01", 1000, false) },
 				new[] { 1000, 1000 }, new[] { 1000, 1000 }, new[] { 5, 5 }, new[] { deck, deck },
 				new[] { AIMode.Disable, AIMode.Disable }, new[] { new AIScore(), new AIScore() }, 0, new[] { 1, 1 }, 0, new List<int> { 60 }, false);
-			world.PvpDuel = new EvtaRel.Duel.Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository,
-				new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table), new BattleConfigData(), null).Serialize();
+			var enhance = new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable);
+			var fragments = new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table);
+			return (type.IsBlitzMode()
+				? new BlitzDuel(parameter, DB.CardDataRepository, DB.BlitzTriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new BattleConfigData(), null)
+				: new EvtaRel.Duel.Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new BattleConfigData(), null)).Serialize();
 		}
 
 		// alice invites bob, whose client asks him (the invitation popup); he accepts with his deck and both get the room:

@@ -58,19 +58,6 @@ namespace Tests.Screens
 			return user;
 		}
 
-		private static string SerializedDuel(DuelType type)
-		{
-			var deck = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 10).ToList());
-			var parameter = new DuelParameter(type, PlayerNo.Player1, new[] { new Leader("PlayerMale01", 1000, false), new Leader("PlayerMale01", 1000, false) },
-				new[] { 1000, 1000 }, new[] { 1000, 1000 }, new[] { 5, 5 }, new[] { deck, deck },
-				new[] { AIMode.Disable, AIMode.Disable }, new[] { new AIScore(), new AIScore() }, 0, new[] { 1, 1 }, 0, new List<int> { 60 }, false);
-			var enhance = new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable);
-			var fragments = new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table);
-			return (type.IsBlitzMode()
-				? new BlitzDuel(parameter, DB.CardDataRepository, DB.BlitzTriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new BattleConfigData(), null)
-				: new EvtaRel.Duel.Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new BattleConfigData(), null)).Serialize();
-		}
-
 		// The duel scene of the started duel: its duel module (DuelFactory.CreateDuelModules; the others need scene objects), the duel, and its start
 		// (DuelFactory.StartDuel); pumps until the server has answered the start's calls.
 		private static DuelModule EnterDuelScene(Connected net, Listener listener)
@@ -99,7 +86,7 @@ namespace Tests.Screens
 			user.SetRankedTiers("blitzPVP", DB.BlitzPVPTierDataRepository.GetAllValues().Select(t => new UserState.RankedTier { Name = t.Name, ScoreMax = t.ScoreMax }).ToList());
 			user.WriteBlitzDeck("Blitz", "PlayerMale01", new List<string> { "SpiderManPeterParker" });
 			var ai = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 10).ToList());
-			user.AddBlitzAIMatch(new JObject { ["userId"] = 0, ["userName"] = "AI", ["userLevel"] = 1, ["deckInfo"] = JObject.FromObject(ai) }, SerializedDuel(DuelType.BlitzServerPVE));
+			user.AddBlitzAIMatch(new JObject { ["userId"] = 0, ["userName"] = "AI", ["userLevel"] = 1, ["deckInfo"] = JObject.FromObject(ai) }, FriendDuelTest.SerializedDuel(DuelType.BlitzServerPVE));
 			var data = new ServerDataModule();
 			var listener = new Listener();
 			var manager = new BlitzDuelRankingManagerModule();
@@ -120,7 +107,7 @@ namespace Tests.Screens
 		[Fact]
 		public void AFriendDuelIsPlayedAndFinishedThroughItsRoom()
 		{
-			var world = new World { PvpDuel = SerializedDuel(DuelType.FriendPVP) };
+			var world = new World { PvpDuel = FriendDuelTest.SerializedDuel(DuelType.FriendPVP) };
 			UserState alice = User(1, "alice", world);
 			UserState bob = User(2, "bob", world);
 			alice.InviteFriend("bob");
