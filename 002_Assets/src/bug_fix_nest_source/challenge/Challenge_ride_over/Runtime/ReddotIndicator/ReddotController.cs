@@ -27,6 +27,11 @@ namespace ZenviRen.ReddotIndicator
             // 로그인 때 받은 유저 데이터로 표시를 처음 채웁니다. 그 뒤로는 아래 테이블 갱신 핸들러가 고칩니다
             reddotModule.UpdateMailIndicatorStatus();
             reddotModule.UpdateDailyMissionIndicator();
+            reddotModule.UpdateTrialIndicatorStatus();
+            reddotModule.UpdateChallengeIndicatorStatus();
+            reddotModule.UpdateArenaIndicatorStatus();
+            reddotModule.UpdateSpecialOpsIndicatorStatus();
+            reddotModule.UpdateDailyStageIndicatorStatus();
             reddotModule.UpdateCardIndicatorStatus();
             reddotModule.LoadLeaderIndicatorStatus();
             reddotModule.UpdateCollectionIndicatorStatus();
