@@ -25,7 +25,7 @@ namespace Tests.Data
 			Assert.Equal(150, chest.CardRatioDic["BlackPantherTChalla"]);
 			Assert.Equal(2, boxes.GetPersonalChestCount("PersonalChest_Hero"));
 			Assert.Equal(1, boxes.GetPersonalChestCount("NoSuchChest"));
-			Assert.Equal("Gem", boxes.GetPersonalChestKeyData("PersonalChestKey_Hero").ExchangeMoneyType);
+			Assert.Equal("Gem", boxes.GetPersonalChestKeyData("KeyForChest1Hero").ExchangeMoneyType);
 		}
 	}
 }

@@ -15,6 +15,9 @@ namespace ClientMV
     {
         public override void Finish(PVPResult clientResult, Action success, Action failed)
         {
+            var endModule = GameSystem.FindModule<DuelScene.DuelSceneEndModule>();
+            endModule.RecordLastPvpResult(EvtaRel.Duel.DuelType.BlitzPVP);
+
             var rpc = GameSystem.FindModule<RPCModule>();
             var blitzArenaModule = GameSystem.FindModule<BlitzArenaModule>();
             if (blitzArenaModule.IsCompetitionArena())

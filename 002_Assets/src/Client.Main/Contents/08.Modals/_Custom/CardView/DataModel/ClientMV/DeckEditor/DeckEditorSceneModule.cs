@@ -698,7 +698,7 @@ namespace ClientMV.DeckEditor
 
             // 추천 덱을 복사한 덱은 부족한 부분이 있어도 ZeroCostCharacterLack(하수인 3장 추천)으로 나오지 않는다.
             // 이에 부족한 부분을 자동으로 채워준다.
-            if (DeckValidHelper.CheckDeckValid(ToCardInfoList(deckCardList), deckType) != DeckValidType.Valid)
+            if (DeckValidHelper.CheckDeckValid(ToCardInfoList(deckCardList), deckType) == DeckValidType.Valid)
             {
                 SaveDeck();
             }
