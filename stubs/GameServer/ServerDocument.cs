@@ -19,6 +19,7 @@ namespace GameServer
         public readonly long DocId;
         private readonly List<Row> rows = new List<Row>();
         private readonly List<DocumentRowPatch> pending = new List<DocumentRowPatch>();
+        private readonly List<int> typeIds = new List<int>(); // every table a row was added to: in the resync even when emptied
         private long lastRowId;
 
         public ServerDocument(long docId)
@@ -41,6 +42,10 @@ namespace GameServer
         {
             var row = new Row { TypeId = typeId, RowId = ++lastRowId, Key = key, Fields = fields };
             rows.Add(row);
+            if (!typeIds.Contains(typeId))
+            {
+                typeIds.Add(typeId);
+            }
             pending.Add(Patch('A', row));
             return row;
         }
@@ -70,12 +75,12 @@ namespace GameServer
         {
             pending.Clear();
             var tables = new List<DocumentTableResync>();
-            foreach (var group in rows.GroupBy(r => r.TypeId))
+            foreach (int typeId in typeIds)
             {
                 var table = new DocumentTableResync();
                 table.DocId = DocId;
-                table.TableTypeId = group.Key;
-                table.Rows = group.Select(r => new DocumentRowResync { RowId = r.RowId, Key = r.Key, Fields = r.Fields }).ToList();
+                table.TableTypeId = typeId;
+                table.Rows = Table(typeId).Select(r => new DocumentRowResync { RowId = r.RowId, Key = r.Key, Fields = r.Fields }).ToList();
                 tables.Add(table);
             }
             return tables;
