@@ -496,6 +496,10 @@ namespace GameServer
                     User.FinishPVPRoom();
                     ret["serverResult"] = arg["finishRecord"].Value<bool>("IsWin") ? 0 : 1;
                     break;
+                // the friend screen's list: the user caches of the user's friends and of the users of its sent and received requests
+                case "Friend.Sync":
+                    ret["userCaches"] = User.FriendCaches();
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

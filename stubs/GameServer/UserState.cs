@@ -2716,5 +2716,13 @@ namespace GameServer
             PVPRoom(true);
             SetPVPRoomName(null);
         }
+
+        // Friend.Sync: the UserCacheItems (by user id) of the users this user's Friend and FriendRequest rows name.
+        public JObject FriendCaches()
+        {
+            var users = World == null ? new List<UserState>() : World.Users.Values.Where(u => Document.Find(FriendTypeId, u.UserId.ToString()) != null
+                || Document.Find(FriendRequestTypeId, u.UserId.ToString()) != null).ToList();
+            return GuildCaches(users);
+        }
     }
 }

@@ -47,8 +47,7 @@ namespace ClientMV
 		/// <summary> 친구와 신청한/받은 유저의 정보 (유저 ID → UserCacheItem) </summary>
 		public void FriendSync(Action<Dictionary<long, UserCacheItem>> success, Action<string> fail)
 		{
-			// the protocol has no Friend sync call and the user document keeps only the users' ids: no user caches to give
-			success.Invoke(new Dictionary<long, UserCacheItem>());
+			GameSystem.FindModule<RPCModule>().Friend.SyncAsync(ret => success.Invoke(ret.userCaches), err => fail.Invoke(err.msg));
 		}
 
 		/// <summary> 접속 중인 친구 </summary>

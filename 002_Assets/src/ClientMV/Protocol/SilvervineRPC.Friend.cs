@@ -46,6 +46,11 @@ namespace ClientMV.Protocol
 			{
 				connection.SendAsync<Friend_DeleteFriend.Arg, Friend_DeleteFriend.Ret>("Friend", "DeleteFriend", new Friend_DeleteFriend.Arg(targetUserName), callback, errorCallback);
 			}
+
+			public void SyncAsync(Action<Friend_Sync.Ret> callback, Action<LogicError> errorCallback)
+			{
+				connection.SendAsync<Friend_Sync.Arg, Friend_Sync.Ret>("Friend", "Sync", new Friend_Sync.Arg(), callback, errorCallback);
+			}
 		}
 	}
 }

@@ -377,7 +377,7 @@ namespace ClientMV
 			Timestamp todayTimestamp = Timestamp.FromDateTime(DateTime.UtcNow, Timezone.UTC);
 			foreach (var item in records)
 			{
-				if (item.lastDate == todayTimestamp)
+				if (item.lastDate.FloorByDay(Timezone.UTC) == todayTimestamp.FloorByDay(Timezone.UTC))
 				{
 					win += item.win;
 				}
