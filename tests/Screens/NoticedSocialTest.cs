@@ -1,13 +1,19 @@
 using System;
 using System.Linq;
+using System.Threading;
 using ClientMV;
 using ClientMV.Data;
+using ClientMV.Localization;
 using ClientMV.UI.Friend;
 using GameServer;
 using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
+using Tests.Boot;
+using Tests.Framework;
 using Tests.Network;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Tests.Screens
@@ -68,6 +74,45 @@ namespace Tests.Screens
 			{
 				net.PumpUntil(() => data.User != null);
 				Assert.Equal(2, elimination.GetWinCount());
+			}
+		}
+
+		// The localization DLC (LocalizationDataRepository's download from the server list's LocalizationDLCServer): the
+		// start sets the address before the asset step, whose data (AssetBundleModule.Initialize) now loads it; it was
+		// tried only when the repository was made at boot, before any address was known.
+		[Fact]
+		public void TheStartLoadsTheLocalizationDlcFromTheServerListsAddress()
+		{
+			var user = new UserState(7, "tester", 3);
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			user.Document.Add(UserState.StageTypeId, "story", null, "100002", "100002", now, now, "100002");
+			string dlcJson = "{\"Text/Test/Dlc\":{\"English\":\"from the DLC\"}}";
+			using (var dlc = new LocalHttpServer(string.Concat(dlcJson.Select(c => c + "\0")))) // the DLC is read as UTF-16
+			using (var server = new Server(0))
+			{
+				new Router(server, user);
+				string serverList = "{\"Android\":[{\"GameServer\":\"" + server.Endpoint + "\",\"Open\":true,\"LocalizationDLCServer\":\"" + dlc.Url + "\"}],\"Ios\":[]}";
+				using (var http = new LocalHttpServer(serverList))
+				{
+					GameSystem.Cleanup();
+					Host.Program.Boot(null);
+					string cache = UnityEngine.Application.persistentDataPath + "/LocalizationCache/LocalizationDLC.json";
+					if (System.IO.File.Exists(cache))
+						System.IO.File.Delete(cache); // a cache the server's answer is not newer than would be read instead
+					SceneManager.sceneLoaded += StartFlowTest.AddSceneObjects;
+					GameSystem.Config.Set("ServerListAddress", http.Url);
+					GameSystem.Config.Set("UseWaitingLine", "false");
+					MVStateModule state = GameSystem.FindModule<MVStateModule>();
+					for (int i = 0; i < 3000 && (state.CurrentState == MVStateModule.State.None || DB.LocalizationDataRepository.TranslateText("Text/Test/Dlc") == string.Empty); ++i)
+					{
+						EngineLoop.Step();
+						Thread.Sleep(5);
+					}
+					SceneManager.sceneLoaded -= StartFlowTest.AddSceneObjects;
+					EngineLoop.Quit();
+					LocalizationDataRepository.SetDlcServerUrl(string.Empty); // the address is static: later repositories load no DLC
+					Assert.Equal("from the DLC", DB.LocalizationDataRepository.TranslateText("Text/Test/Dlc"));
+				}
 			}
 		}
 	}

@@ -118,6 +118,7 @@ namespace ClientMV.AssetBundle
 			new DownloadableAssetBundleSizeMessage { DownloadTotalSize = 0 }.Dispatch();
 			new LoadingProgress { CurrentLoadingCount = bundles.Count, TotalLoadingCount = bundles.Count }.Dispatch();
 			new LoadingCompleteMessage().Dispatch();
+			InitRelatedModulesAfterSettleAppBundles(); // 앱 번들의 데이터를 다시: 현지화 DLC 는 시작 장면이 정한 서버 주소에서 받습니다
 			InitRelatedModulesAfterSettleOtherBundles();
 			initializeDone = true;
 
