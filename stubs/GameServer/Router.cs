@@ -500,6 +500,9 @@ namespace GameServer
                 case "Friend.Sync":
                     ret["userCaches"] = User.FriendCaches();
                     break;
+                case "Friend.GetOnlineFriendList":
+                    ret["result"] = User.OnlineFriends();
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

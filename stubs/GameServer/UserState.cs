@@ -2724,5 +2724,13 @@ namespace GameServer
                 || Document.Find(FriendRequestTypeId, u.UserId.ToString()) != null).ToList();
             return GuildCaches(users);
         }
+
+        // Friend.GetOnlineFriendList: the friends who are online (OnlineFriend: userId, status "PVP" while their account
+        // names a PvP room, else null).
+        public JArray OnlineFriends()
+        {
+            var friends = World == null ? new List<UserState>() : World.Users.Values.Where(u => Document.Find(FriendTypeId, u.UserId.ToString()) != null && World.IsOnline(u)).ToList();
+            return new JArray(friends.Select(u => new JObject { ["userId"] = u.UserId, ["status"] = u.Document.Find(AccountTypeId, "").Fields[5] == null ? null : "PVP" }));
+        }
     }
 }

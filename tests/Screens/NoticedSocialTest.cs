@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.Localization;
 using ClientMV.UI.Friend;
+using DrasaBex;
 using GameServer;
 using IxmeZa;
 using Melvezo;
@@ -15,6 +17,7 @@ using Tests.Network;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
+using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
@@ -30,6 +33,34 @@ namespace Tests.Screens
 			private void On(FriendUIModule.FriendList msg) { List = msg; }
 		}
 
+		// A user logged in on a connection of its own (001's Connection to its router's server): online for the world.
+		private class Online : IConnectionCallback, IDisposable
+		{
+			private readonly Server server = new Server(0);
+
+			public Online(UserState user)
+			{
+				new Router(server, user);
+				var connection = new Connection(new ConnectionArgument { ServerEndpoint = server.Endpoint, GameName = "ProjectMV", ConnectTimeoutMS = new[] { 2000 } }, this);
+				connection.Start();
+				for (int i = 0; i < 5000 && !user.World.IsOnline(user); ++i)
+				{
+					connection.PerformIO();
+					Thread.Sleep(1);
+				}
+			}
+
+			public void Dispose() { server.Dispose(); }
+			public void HandshakeSucceeded(long sessionId) { }
+			public void HandshakeFailed(HandshakeResultCode code) { }
+			public void ReceivedGameLogicMessageFromServer(ArraySegment<byte> data) { }
+			public void KickedByServer(KickReason reason, Dictionary<string, string> detail) { }
+			public void SessionRepairStarted() { }
+			public void SessionRepairFailed(HandshakeResultCode code) { }
+			public void SessionRepairSucceeded(long newSessionId) { }
+			public void DebugLog(DrasaBex.LogLevel lv, string message) { }
+		}
+
 		public NoticedSocialTest()
 		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
@@ -37,8 +68,9 @@ namespace Tests.Screens
 			DB.PostAssetBundleInit();
 		}
 
-		// The friend popup's list (FriendUIModule.RequestFriendList -> FriendModule.FriendSync -> Friend.Sync): the
-		// friends come with their user caches (the list showed only the ids it had caches for: none).
+		// The friend popup's list (FriendUIModule.RequestFriendList -> FriendModule.FriendSync -> Friend.Sync, then
+		// GetOnlineFriendListAsync -> Friend.GetOnlineFriendList): the friends come with their user caches (the list showed
+		// only the ids it had caches for: none) and an online friend with its OnlineFriend (the row's play button needs it).
 		[Fact]
 		public void TheFriendListShowsTheUsersFriends()
 		{
@@ -49,12 +81,17 @@ namespace Tests.Screens
 			bob.AcceptFriend("alice");
 			var data = new ServerDataModule();
 			var listener = new Listener();
+			using (new Online(bob))
 			using (var net = new Connected(alice, data, new PlayerPrefsModule(), new DeckModule(), new UserLevelDataModule(), new DuelRequestModule(), new FriendModule(), new FriendUIModule(), listener))
 			{
 				net.PumpUntil(() => data.User != null);
 				new FriendUIModule.RequestFriendList { FriendListType = FriendListType.Friend }.Dispatch();
 				net.PumpUntil(() => listener.List != null);
-				Assert.Equal("bob", Assert.Single(listener.List.FriendScrollDataList).UserCache.userName);
+				FriendScrollData row = Assert.Single(listener.List.FriendScrollDataList);
+				Assert.Equal("bob", row.UserCache.userName);
+				Assert.NotNull(row.OnlineFriend);
+				Assert.Equal(2, row.OnlineFriend.userId);
+				Assert.Null(row.OnlineFriend.status);
 			}
 		}
 

@@ -53,8 +53,7 @@ namespace ClientMV
 		/// <summary> 접속 중인 친구 </summary>
 		public void GetOnlineFriendListAsync(Action<List<OnlineFriend>> success, Action<string> fail)
 		{
-			// the protocol has no online-friends call: no friend is known to be online
-			success.Invoke(new List<OnlineFriend>());
+			GameSystem.FindModule<RPCModule>().Friend.GetOnlineFriendListAsync(ret => success.Invoke(ret.result), err => fail.Invoke(err.msg));
 		}
 
 		/// <summary> 추천 친구의 이름 (count 명까지) </summary>

@@ -51,6 +51,11 @@ namespace ClientMV.Protocol
 			{
 				connection.SendAsync<Friend_Sync.Arg, Friend_Sync.Ret>("Friend", "Sync", new Friend_Sync.Arg(), callback, errorCallback);
 			}
+
+			public void GetOnlineFriendListAsync(Action<Friend_GetOnlineFriendList.Ret> callback, Action<LogicError> errorCallback)
+			{
+				connection.SendAsync<Friend_GetOnlineFriendList.Arg, Friend_GetOnlineFriendList.Ret>("Friend", "GetOnlineFriendList", new Friend_GetOnlineFriendList.Arg(), callback, errorCallback);
+			}
 		}
 	}
 }
