@@ -2716,5 +2716,21 @@ namespace GameServer
             PVPRoom(true);
             SetPVPRoomName(null);
         }
+
+        // Friend.Sync: the UserCacheItems (by user id) of the users this user's Friend and FriendRequest rows name.
+        public JObject FriendCaches()
+        {
+            var users = World == null ? new List<UserState>() : World.Users.Values.Where(u => Document.Find(FriendTypeId, u.UserId.ToString()) != null
+                || Document.Find(FriendRequestTypeId, u.UserId.ToString()) != null).ToList();
+            return GuildCaches(users);
+        }
+
+        // Friend.GetOnlineFriendList: the friends who are online (OnlineFriend: userId, status "PVP" while their account
+        // names a PvP room, else null).
+        public JArray OnlineFriends()
+        {
+            var friends = World == null ? new List<UserState>() : World.Users.Values.Where(u => Document.Find(FriendTypeId, u.UserId.ToString()) != null && World.IsOnline(u)).ToList();
+            return new JArray(friends.Select(u => new JObject { ["userId"] = u.UserId, ["status"] = u.Document.Find(AccountTypeId, "").Fields[5] == null ? null : "PVP" }));
+        }
     }
 }

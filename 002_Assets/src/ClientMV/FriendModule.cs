@@ -47,15 +47,13 @@ namespace ClientMV
 		/// <summary> 친구와 신청한/받은 유저의 정보 (유저 ID → UserCacheItem) </summary>
 		public void FriendSync(Action<Dictionary<long, UserCacheItem>> success, Action<string> fail)
 		{
-			// the protocol has no Friend sync call and the user document keeps only the users' ids: no user caches to give
-			success.Invoke(new Dictionary<long, UserCacheItem>());
+			GameSystem.FindModule<RPCModule>().Friend.SyncAsync(ret => success.Invoke(ret.userCaches), err => fail.Invoke(err.msg));
 		}
 
 		/// <summary> 접속 중인 친구 </summary>
 		public void GetOnlineFriendListAsync(Action<List<OnlineFriend>> success, Action<string> fail)
 		{
-			// the protocol has no online-friends call: no friend is known to be online
-			success.Invoke(new List<OnlineFriend>());
+			GameSystem.FindModule<RPCModule>().Friend.GetOnlineFriendListAsync(ret => success.Invoke(ret.result), err => fail.Invoke(err.msg));
 		}
 
 		/// <summary> 추천 친구의 이름 (count 명까지) </summary>
