@@ -129,15 +129,19 @@ namespace EvtaRel.Duel
 			{
 				return 1;
 			}
-			return duel.TurnByCosmicFragmentTable.GetFragmentCountByTurn(turn, playerNo);
+			return duel.TurnByCosmicFragmentTable.GetGainCountByTurn(turn, playerNo);
 		}
 
 		/// <summary>
-		/// 이번 턴에 떨어지는 코스믹 큐브의 조각(shard) 수: 기본으로 얻는 자원 수와 같다
+		/// 이번 턴에 떨어지는 코스믹 큐브의 조각(shard) 수
 		/// </summary>
 		public static int GetCurrentShardCount(Duel duel, PlayerNo playerNo, int turn)
 		{
-			return GetCurrentCosmicGainCount(duel, playerNo, turn);
+			if (duel.TurnByCosmicFragmentTable == null)
+			{
+				return 1;
+			}
+			return duel.TurnByCosmicFragmentTable.GetFragmentCountByTurn(turn, playerNo);
 		}
 
 		/// <summary>
