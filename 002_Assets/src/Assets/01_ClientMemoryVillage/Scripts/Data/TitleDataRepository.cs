@@ -39,7 +39,7 @@ namespace ClientMV.Data
 
         public TitleData Find(string name)
         {
-            return Data.Values.First(x => x.Name == name);
+            return Data.Values.FirstOrDefault(x => x.Name == name);
         }
     }
 }
