@@ -67,7 +67,6 @@ namespace ClientMV.Data
             else
             {
                 BlitzTrialDataTable.First().Value.ClearData.State = StageState.ToClear;
-                return;
             }
 
             bool isSet = false;
