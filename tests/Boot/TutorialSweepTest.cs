@@ -83,5 +83,26 @@ namespace Tests.Boot
 				Assert.False(tutorial.IsOnTutorial);
 			}
 		}
-	}
+
+		// UnlockController (registered by StartSceneModule) reads Data/UnlockData, which did not ship: each of its handlers
+		// threw, so no unlock query was answered and the battle screen showed random PvP and the trial as locked. With the
+		// table (no feature locked by level or story) the query is answered.
+		[Fact]
+		public void TheUnlockQueryIsAnswered()
+		{
+			EngineLoop.Start("TutorialSweepTest", "StartScene");
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			GameSystem.Initialize();
+			GameSystem.RegisterModule(new PlayerPrefsModule());
+			GameSystem.RegisterModule(new StoryHistoryModule());
+			GameSystem.RegisterModule(new UserLevelDataModule());
+			GameSystem.RegisterModule(new ClientMV.Unlock.UnlockController());
+			var query = new UnlockMessage.IsAvailableProgressQuery("Matching", false);
+			Assert.True(query.Query() && query.IsAvailable);
+			GameSystem.Cleanup();
+			EngineLoop.Quit();
+		}
+}
 }
