@@ -503,6 +503,13 @@ namespace GameServer
                 case "Friend.GetOnlineFriendList":
                     ret["result"] = User.OnlineFriends();
                     break;
+                // the lab arena's rank popup (ContentsDeckEditorModule, LabArenaRankPopup): the running lab season's ranking
+                case "LabArena.ReadRanking":
+                    ret.Merge(User.ReadLabRanking());
+                    break;
+                case "LabArena.ReadTopRanking":
+                    ret.Merge(User.ReadLabTopRanking(arg.Value<int>("from")));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

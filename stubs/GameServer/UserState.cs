@@ -2732,5 +2732,30 @@ namespace GameServer
             var friends = World == null ? new List<UserState>() : World.Users.Values.Where(u => Document.Find(FriendTypeId, u.UserId.ToString()) != null && World.IsOnline(u)).ToList();
             return new JArray(friends.Select(u => new JObject { ["userId"] = u.UserId, ["status"] = u.Document.Find(AccountTypeId, "").Fields[5] == null ? null : "PVP" }));
         }
+
+        // LabArena.ReadRanking/ReadTopRanking: the running lab season's ranking, as the ranking arena's, of the users'
+        // "labArena" records (the running season's; an ended one's key is "labArena:<n>"): the world's users, or this user
+        // alone without a world. NOT_IN_SEASON outside the lab season.
+        private List<UserState> RunningLabRanking()
+        {
+            if (labSeasonKey == null || DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= labSeasonEnd)
+            {
+                throw new GameLogicException("NOT_IN_SEASON");
+            }
+            return World != null ? World.Ranking("labArena") : new List<UserState> { this }.Where(u => u.SeasonRecord("labArena") != null).ToList();
+        }
+
+        public JObject ReadLabRanking()
+        {
+            List<UserState> ranking = RunningLabRanking();
+            return RankingPage(ranking, u => Ranker(ranking, u, "labArena"));
+        }
+
+        public JObject ReadLabTopRanking(int from)
+        {
+            List<UserState> ranking = RunningLabRanking();
+            List<UserState> users = ranking.Skip(from).Take(100).ToList();
+            return new JObject { ["result"] = new JArray(users.Select(u => Ranker(ranking, u, "labArena"))), ["userCaches"] = GuildCaches(users) };
+        }
     }
 }
