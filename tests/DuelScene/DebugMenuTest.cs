@@ -75,9 +75,8 @@ namespace Tests.DuelScene
 
 		// The duel scene's debug menu (registered after the scene's modules, as the scene's ModuleSetup would): on the player's
 		// main phase its character search picks a character and a player, and a tap on a free slot sends the duel the debug
-		// recruit of that character on that slot. A PvE duel is made without the dev option (Duel.IsDebugUsable is false; the
-		// game turns it on only for replays or the feature matrix's EnableDebugDuelAction), so the action's own rule refuses
-		// it and the slot stays empty.
+		// recruit of that character on that slot. The duel is made without the dev option (Duel.IsDebugUsable is false, as
+		// DuelParameterFactory makes a PvP duel), so the action's own rule refuses it and the slot stays empty.
 		[Fact]
 		public void TheSearchedCharacterAndATappedSlotSendTheDebugRecruitThatThisDuelRefuses()
 		{

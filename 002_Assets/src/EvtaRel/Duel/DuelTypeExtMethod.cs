@@ -60,10 +60,10 @@ namespace EvtaRel.Duel
       return false;
     }
 
-    // 개발용 듀얼 행동(카드 뽑기, 손패 채우기 ...)을 쓸 수 있는 듀얼인지: 기록된 듀얼을 다시 보는 리플레이만
+    // 개발용·시나리오 스크립트 행동(카드 뽑기, 손패 채우기, 컷신, 웨이브 시작 ...)을 쓸 수 있는 듀얼인지: 다른 플레이어와 겨루는 PVP 가 아닌 듀얼
     public static bool IsDebugUsable(this DuelType duelType)
     {
-      return duelType == DuelType.Replay;
+      return !duelType.IsPvp();
     }
 
     // 시나리오/모드 스크립트 행동(DuelScriptActionBase)을 쓸 수 있는 듀얼인지: 스테이지 데이터로 진행되는 듀얼과 로그라이크

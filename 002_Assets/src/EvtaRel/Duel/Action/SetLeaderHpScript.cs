@@ -22,10 +22,9 @@ namespace EvtaRel.Duel.Action
         {
         }
 
-        // 디버그 메뉴, 또는 로그라이크 대전이 이어 온 체력 (RoguelikeDuelModule.StartDuel)
         public override bool Validate(Duel duel)
         {
-            return duel.IsDebugUsable || duel.DuelType == DuelType.Roguelike;
+            return duel.IsDebugUsable;
         }
 
         public override List<IExecution> Process(Duel duel)
