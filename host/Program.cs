@@ -46,7 +46,25 @@ namespace Host
 			EngineLoop.Start(ProductName, FirstScene);
 			EngineLoop.ExecutionOrder[typeof(InitialExecution)] = InitialExecution.SCRIPT_EXE_ORDER;
 			EngineLoop.ExecutionOrder[typeof(LastExecution)] = LastExecution.SCRIPT_EXE_ORDER;
+			firstSceneBootstrapName = bootstrapName;
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
+			return MakeFirstScene(bootstrapName);
+		}
 
+		private static string firstSceneBootstrapName;
+
+		// Loading the first scene again (IxmeZa.RestartManager.Restart: SceneManager.LoadScene(0)) makes its objects again, as Unity does.
+		private static void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+		{
+			if (scene.name == FirstScene)
+			{
+				MakeFirstScene(firstSceneBootstrapName);
+			}
+		}
+
+		private static GameObject MakeFirstScene(string bootstrapName)
+		{
 			// The one object of the start scene that StartSceneModule needs to register: the loading text it writes to.
 			var infoPanel = new GameObject("InfoPanel");
 			new GameObject("InfoText", typeof(UnityEngine.UI.Text)).transform.SetParent(infoPanel.transform);
