@@ -20,7 +20,7 @@ namespace GameServer
             public long MemberVersion = 1;
             // Guild.Create/SetOption's options (GuildAccountRow's emblem, region, open, minLevel, maxLevel, notice) and the
             // members' ranks but Member (GuildRank's names); the leader's rank is Leader.
-            public string Emblem = "", Region = "", Notice;
+            public string Emblem = "", Region = "", Notice = "";
             public bool Open = true;
             public int? MinLevel, MaxLevel;
             public readonly Dictionary<UserState, string> Ranks = new Dictionary<UserState, string>();
