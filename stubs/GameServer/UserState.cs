@@ -401,6 +401,7 @@ namespace GameServer
             guild.Members.Add(other);
             ++guild.MemberVersion;
             other.SetGuild(guild.Account, true);
+            World.PushInbox(other, 6, new JArray { "accepted" }); // InboxType.Guild: the user is told at once (GuildAcceptedMessage)
             World.AddChatItem(guild, "notification", new JObject { ["SubType"] = "Join", ["FromUserName"] = userName }, null); // the guild chat shows the join
             return GuildResponse(guild);
         }
@@ -1642,6 +1643,10 @@ namespace GameServer
                 throw new GameLogicException("NO_SUCH_JOIN_REQUEST");
             }
             SetGuild(null, false);
+            foreach (UserState member in guild.Members.FindAll(m => GuildRankOf(guild, m) >= Array.IndexOf(GuildRanks, "Elder")))
+            {
+                World.PushInbox(member, 6, new JArray { "join_canceled", guild.Requests.Count }); // the requests' count, as RequestJoin tells it
+            }
         }
 
         // Guild.RejectJoin
@@ -1654,6 +1659,7 @@ namespace GameServer
                 throw new GameLogicException("NO_SUCH_JOIN_REQUEST");
             }
             other.SetGuild(null, false);
+            World.PushInbox(other, 6, new JArray { "rejected" }); // GuildJoinRejectMessage
             return new JObject { ["response"] = GuildResponse(guild) };
         }
 
@@ -1663,6 +1669,7 @@ namespace GameServer
             World.Guild guild = RankedGuild("CoLeader");
             UserState other = GuildMemberBelow(guild, userName);
             LeaveGuild(guild, other);
+            World.PushInbox(other, 6, new JArray { "kicked" }); // GuildKickedMessage
             return GuildReply(guild, 0);
         }
 

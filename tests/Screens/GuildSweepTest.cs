@@ -8,6 +8,7 @@ using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
 using Xunit;
+using GuildMessage = ClientMV.UI.Guild.GuildMessage;
 using ZenviRen;
 using ZenviRen.ReddotIndicator;
 using ClientMV.ReddotIndicator;
@@ -18,6 +19,14 @@ namespace Tests.Screens
 	[Collection("Engine")]
 	public class GuildSweepTest
 	{
+		private class Listener : Module
+		{
+			public bool? Joining;
+
+			[Handler]
+			private void On(GuildMessage.JoiningGuild msg) { Joining = msg.IsJoin; }
+		}
+
 		private readonly World world = new World();
 
 		public GuildSweepTest()
@@ -46,6 +55,29 @@ namespace Tests.Screens
 				GameSystem.DynamicRegisterModule("MoneyModule");
 				GameSystem.DynamicRegisterModule("GuildSceneModule");
 				Assert.False(reddot.GetContentStatus(IndicatorData.GuildCardRequestable));
+			}
+		}
+
+		// a user waiting on the guild screen while an Elder accepts the join request is told (InboxType.Guild "accepted",
+		// GuildAcceptedMessage) and the screen shows the guild
+		[Fact]
+		public void AUserOnTheGuildScreenIsShownTheGuildOnceAccepted()
+		{
+			var alice = new UserState(1, "alice", 15, world);
+			world.AddGuild("guild_1", "Knights", alice);
+			var bob = new UserState(2, "bob", 15, world);
+			bob.RequestJoinGuild("guild_1");
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(bob, data, new GuildModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("MoneyModule");
+				GameSystem.DynamicRegisterModule("GuildSceneModule");
+				net.PumpUntil(() => listener.Joining == false);
+				alice.AcceptJoinGuild("bob");
+				net.PumpUntil(() => listener.Joining == true);
+				Assert.Equal(new[] { "alice", "bob" }, GameSystem.FindModule<ClientMV.UI.Guild.GuildSceneModule>().MyGuildData.MemberList.ConvertAll(m => m.CharacterName));
 			}
 		}
 	}
