@@ -57,13 +57,14 @@ namespace GameServer
         {
             JObject request = JObject.Parse(Encoding.UTF8.GetString(payload));
             var reply = new JObject { ["id"] = request["id"] };
+            int pendingBefore = User.Document.PendingCount; // changes other users' calls made to this user's document
             try
             {
                 reply["ret"] = Call(request.Value<string>("category") + "." + request.Value<string>("method"), (JObject)request["arg"]);
             }
             catch (GameLogicException e)
             {
-                User.Document.TakePatch(); // a refused request changes nothing
+                User.Document.DropPatchSince(pendingBefore); // a refused request changes nothing
                 reply["error"] = new JObject { ["msg"] = e.Message };
             }
             return ToBytes(reply);

@@ -70,6 +70,17 @@ namespace GameServer
             return patch;
         }
 
+        // The changes pending now, and dropping those made after (a refused request's; others' changes stay for the next answer).
+        public int PendingCount
+        {
+            get { return pending.Count; }
+        }
+
+        public void DropPatchSince(int count)
+        {
+            pending.RemoveRange(count, pending.Count - count);
+        }
+
         // The whole document, one resync per table (what a client gets after login); pending changes are in it.
         public List<DocumentTableResync> Resync()
         {

@@ -80,5 +80,29 @@ namespace Tests.Screens
 				Assert.Equal(new[] { "alice", "bob" }, GameSystem.FindModule<ClientMV.UI.Guild.GuildSceneModule>().MyGuildData.MemberList.ConvertAll(m => m.CharacterName));
 			}
 		}
+
+		// a member kicked while on the guild screen, whose next guild call is refused (not in the guild any more), is still
+		// told by the next answer's patch that the account is in no guild
+		[Fact]
+		public void AKickedMemberIsInNoGuildAfterARefusedCall()
+		{
+			var alice = new UserState(1, "alice", 15, world);
+			world.AddGuild("guild_1", "Knights", alice);
+			var bob = new UserState(2, "bob", 15, world);
+			bob.RequestJoinGuild("guild_1");
+			alice.AcceptJoinGuild("bob");
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(bob, data, new GuildModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("MoneyModule");
+				GameSystem.DynamicRegisterModule("GuildSceneModule");
+				net.PumpUntil(() => listener.Joining == true);
+				alice.KickGuildMember("bob");
+				new GuildMessage.KickMember { MemberName = "alice" }.Dispatch(); // refused
+				net.PumpUntil(() => !data.User.Account.TryRead().isInGuild);
+			}
+		}
 	}
 }
