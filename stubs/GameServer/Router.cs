@@ -131,7 +131,7 @@ namespace GameServer
                     User.AcceptFriend(arg.Value<string>("invitingUserName"));
                     break;
                 case "Guild.RequestJoin":
-                    User.RequestJoinGuild(arg.Value<string>("account"));
+                    User.RequestJoinGuild(arg.Value<string>("account"), arg.Value<string>("comment"));
                     break;
                 case "Guild.AcceptJoin":
                     User.AcceptJoinGuild(arg.Value<string>("targetUserName"));

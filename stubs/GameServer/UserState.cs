@@ -370,7 +370,7 @@ namespace GameServer
 
         // Guild.RequestJoin: the guild keeps the request; the user's account names the guild, not yet in it; its Elders and up are
         // pushed the requests' count.
-        public void RequestJoinGuild(string guildAccount)
+        public void RequestJoinGuild(string guildAccount, string comment = "")
         {
             World.Guild guild;
             if (World == null || !World.Guilds.TryGetValue(guildAccount, out guild))
@@ -382,6 +382,7 @@ namespace GameServer
                 throw new GameLogicException("ALREADY_IN_GUILD_OR_REQUESTED");
             }
             guild.Requests.Add(this);
+            guild.Comments[this] = comment;
             SetGuild(guildAccount, false);
             foreach (UserState member in guild.Members.FindAll(m => GuildRankOf(guild, m) >= Array.IndexOf(GuildRanks, "Elder")))
             {
@@ -417,7 +418,7 @@ namespace GameServer
             var requests = new JArray();
             foreach (UserState request in guild.Requests)
             {
-                requests.Add(new JObject { ["userId"] = request.UserId });
+                requests.Add(new JObject { ["userId"] = request.UserId, ["comment"] = guild.Comments[request] });
             }
             var info = new JObject { ["account"] = guild.Account, ["name"] = guild.Name, ["masterUserId"] = guild.Leader.UserId, ["guildMemberVersion"] = guild.MemberVersion,
                 ["emblem"] = guild.Emblem, ["region"] = guild.Region, ["open"] = guild.Open, ["minLevel"] = guild.MinLevel, ["maxLevel"] = guild.MaxLevel, ["notice"] = guild.Notice };

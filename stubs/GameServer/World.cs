@@ -17,6 +17,7 @@ namespace GameServer
             public UserState Leader;
             public readonly List<UserState> Members = new List<UserState>();
             public readonly List<UserState> Requests = new List<UserState>();
+            public readonly Dictionary<UserState, string> Comments = new Dictionary<UserState, string>(); // the requests' introductions
             public long MemberVersion = 1;
             // Guild.Create/SetOption's options (GuildAccountRow's emblem, region, open, minLevel, maxLevel, notice) and the
             // members' ranks but Member (GuildRank's names); the leader's rank is Leader.

@@ -104,5 +104,36 @@ namespace Tests.Screens
 				net.PumpUntil(() => !data.User.Account.TryRead().isInGuild);
 			}
 		}
+
+		// the join popup's introduction (ApplyGuild -> Guild.RequestJoin's comment) is what the guild's join request list shows
+		[Fact]
+		public void AJoinRequestIsListedWithItsIntroduction()
+		{
+			var alice = new UserState(1, "alice", 15, world);
+			world.AddGuild("guild_1", "Knights", alice);
+			var bob = new UserState(2, "bob", 15, world);
+			foreach (UserState user in new[] { bob, alice })
+			{
+				var data = new ServerDataModule();
+				var listener = new Listener();
+				using (var net = new Connected(user, data, new GuildModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), listener))
+				{
+					net.PumpUntil(() => data.User != null);
+					GameSystem.DynamicRegisterModule("MoneyModule");
+					GameSystem.DynamicRegisterModule("GuildSceneModule");
+					net.PumpUntil(() => listener.Joining != null);
+					if (user == bob)
+					{
+						new GuildMessage.ApplyGuild { GuildBasicData = new ClientMV.UI.Guild.GuildBasicData { ID = "guild_1" }, IntroduceText = "hello" }.Dispatch();
+						net.PumpUntil(() => data.User.Account.TryRead().guildAccount != null);
+					}
+					else
+					{
+						var request = Assert.Single(GameSystem.FindModule<ClientMV.UI.Guild.GuildSceneModule>().JoinRequestDataList);
+						Assert.Equal("hello", request.Introduce);
+					}
+				}
+			}
+		}
 	}
 }
