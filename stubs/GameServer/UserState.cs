@@ -1671,6 +1671,7 @@ namespace GameServer
             UserState other = GuildMemberBelow(guild, userName);
             LeaveGuild(guild, other);
             World.PushInbox(other, 6, new JArray { "kicked" }); // GuildKickedMessage
+            World.AddChatItem(guild, "notification", new JObject { ["SubType"] = "Kick", ["TargetUserName"] = userName }, null); // the guild chat's notices
             return GuildReply(guild, 0);
         }
 
@@ -1686,6 +1687,7 @@ namespace GameServer
             }
             guild.Ranks[other] = newRank;
             ++guild.MemberVersion;
+            World.AddChatItem(guild, "notification", new JObject { ["SubType"] = newRank, ["TargetUserName"] = userName }, null);
             return new JObject { ["response"] = GuildResponse(guild) };
         }
 
@@ -1698,6 +1700,7 @@ namespace GameServer
             guild.Ranks.Remove(other);
             guild.Ranks[this] = "CoLeader";
             ++guild.MemberVersion;
+            World.AddChatItem(guild, "notification", new JObject { ["SubType"] = "Leader", ["TargetUserName"] = userName }, null);
             return new JObject { ["response"] = GuildResponse(guild) };
         }
 
@@ -1710,6 +1713,7 @@ namespace GameServer
                 throw new GameLogicException("PERMISSION_DENIED");
             }
             LeaveGuild(guild, this);
+            World.AddChatItem(guild, "notification", new JObject { ["SubType"] = "Quit", ["FromUserName"] = (string)Document.Find(AccountTypeId, "").Fields[2] }, null);
         }
 
         // Guild.Disband: the guild is gone; its members' and requesters' accounts name none.

@@ -135,5 +135,33 @@ namespace Tests.Screens
 				}
 			}
 		}
+
+		// the guild chat tells of a kick by the member grade popup (a "notification" item, SubType Kick, its target)
+		[Fact]
+		public void TheGuildChatTellsOfAKick()
+		{
+			var alice = new UserState(1, "alice", 15, world);
+			world.AddGuild("guild_1", "Knights", alice);
+			var bob = new UserState(2, "bob", 15, world);
+			bob.RequestJoinGuild("guild_1");
+			alice.AcceptJoinGuild("bob");
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			var chat = new GuildChatModule();
+			using (var net = new Connected(alice, data, new GuildModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), chat, listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("MoneyModule");
+				GameSystem.DynamicRegisterModule("GuildSceneModule");
+				net.PumpUntil(() => listener.Joining == true);
+				new GuildMessage.KickMember { MemberName = "bob" }.Dispatch();
+				net.PumpUntil(() => !world.Guilds["guild_1"].Members.Contains(bob));
+				System.Collections.Generic.List<GuildChatItem> items = null;
+				chat.ReadRecentChatItems(null, ret => items = ret, Assert.Fail);
+				net.PumpUntil(() => items != null);
+				var kick = Assert.IsType<ChatItemNotification>(items[items.Count - 1]);
+				Assert.Equal(("Kick", "bob"), (kick.SubType, kick.TargetUserName));
+			}
+		}
 	}
 }
