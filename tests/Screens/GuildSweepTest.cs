@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using ClientMV;
 using ClientMV.Data;
+using ClientMV.ReddotIndicator;
+using ClientMV.UI.Guild;
 using EvtaRel;
 using GameServer;
 using IxmeZa;
@@ -8,14 +11,14 @@ using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
 using Xunit;
-using GuildMessage = ClientMV.UI.Guild.GuildMessage;
 using ZenviRen;
 using ZenviRen.ReddotIndicator;
-using ClientMV.ReddotIndicator;
+using GuildMessage = ClientMV.UI.Guild.GuildMessage;
 
 namespace Tests.Screens
 {
-	// Faults found sweeping the guild screens (GuildSceneModule, registered by the guild scene) on the game-server stand-in.
+	// Faults found sweeping the guild screens (GuildSceneModule, registered by the guild scene by name) on the game-server
+	// stand-in: alice leads guild_1; bob asks to join or is a member.
 	[Collection("Engine")]
 	public class GuildSweepTest
 	{
@@ -28,12 +31,40 @@ namespace Tests.Screens
 		}
 
 		private readonly World world = new World();
+		private readonly UserState alice;
+		private readonly UserState bob;
 
 		public GuildSweepTest()
 		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
+			alice = new UserState(1, "alice", 15, world);
+			world.AddGuild("guild_1", "Knights", alice);
+			bob = new UserState(2, "bob", 15, world);
+		}
+
+		private void Member()
+		{
+			bob.RequestJoinGuild("guild_1");
+			alice.AcceptJoinGuild("bob");
+		}
+
+		// the user on the guild screen once it has read the account's guild
+		private static void OnGuildScene(UserState user, Action<Connected, Listener, ServerDataModule> job, params IModule[] more)
+		{
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			var modules = new List<IModule> { data, new GuildModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), listener };
+			modules.AddRange(more);
+			using (var net = new Connected(user, modules.ToArray()))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("MoneyModule");
+				GameSystem.DynamicRegisterModule("GuildSceneModule");
+				net.PumpUntil(() => listener.Joining != null);
+				job(net, listener, data);
+			}
 		}
 
 		// a member without a card request is marked that a card may be requested (the call ReddotController answers after a
@@ -41,8 +72,6 @@ namespace Tests.Screens
 		[Fact]
 		public void EnteringTheGuildClearsTheCardRequestableMark()
 		{
-			var alice = new UserState(1, "alice", 15, world);
-			world.AddGuild("guild_1", "Knights", alice);
 			var data = new ServerDataModule();
 			var reddot = new ReddotIndicatorModule();
 			using (var net = new Connected(alice, data, new PlayerPrefsModule(), new ShopModule(), new MailModule(), new CardModule(),
@@ -63,22 +92,14 @@ namespace Tests.Screens
 		[Fact]
 		public void AUserOnTheGuildScreenIsShownTheGuildOnceAccepted()
 		{
-			var alice = new UserState(1, "alice", 15, world);
-			world.AddGuild("guild_1", "Knights", alice);
-			var bob = new UserState(2, "bob", 15, world);
 			bob.RequestJoinGuild("guild_1");
-			var data = new ServerDataModule();
-			var listener = new Listener();
-			using (var net = new Connected(bob, data, new GuildModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), listener))
+			OnGuildScene(bob, (net, listener, data) =>
 			{
-				net.PumpUntil(() => data.User != null);
-				GameSystem.DynamicRegisterModule("MoneyModule");
-				GameSystem.DynamicRegisterModule("GuildSceneModule");
-				net.PumpUntil(() => listener.Joining == false);
 				alice.AcceptJoinGuild("bob");
 				net.PumpUntil(() => listener.Joining == true);
-				Assert.Equal(new[] { "alice", "bob" }, GameSystem.FindModule<ClientMV.UI.Guild.GuildSceneModule>().MyGuildData.MemberList.ConvertAll(m => m.CharacterName));
-			}
+				var members = GameSystem.FindModule<GuildSceneModule>().MyGuildData.MemberList;
+				Assert.Equal(new[] { "alice", "bob" }, members.ConvertAll(m => m.CharacterName));
+			});
 		}
 
 		// a member kicked while on the guild screen, whose next guild call is refused (not in the guild any more), is still
@@ -86,82 +107,44 @@ namespace Tests.Screens
 		[Fact]
 		public void AKickedMemberIsInNoGuildAfterARefusedCall()
 		{
-			var alice = new UserState(1, "alice", 15, world);
-			world.AddGuild("guild_1", "Knights", alice);
-			var bob = new UserState(2, "bob", 15, world);
-			bob.RequestJoinGuild("guild_1");
-			alice.AcceptJoinGuild("bob");
-			var data = new ServerDataModule();
-			var listener = new Listener();
-			using (var net = new Connected(bob, data, new GuildModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), listener))
+			Member();
+			OnGuildScene(bob, (net, listener, data) =>
 			{
-				net.PumpUntil(() => data.User != null);
-				GameSystem.DynamicRegisterModule("MoneyModule");
-				GameSystem.DynamicRegisterModule("GuildSceneModule");
-				net.PumpUntil(() => listener.Joining == true);
 				alice.KickGuildMember("bob");
 				new GuildMessage.KickMember { MemberName = "alice" }.Dispatch(); // refused
 				net.PumpUntil(() => !data.User.Account.TryRead().isInGuild);
-			}
+			});
 		}
 
 		// the join popup's introduction (ApplyGuild -> Guild.RequestJoin's comment) is what the guild's join request list shows
 		[Fact]
 		public void AJoinRequestIsListedWithItsIntroduction()
 		{
-			var alice = new UserState(1, "alice", 15, world);
-			world.AddGuild("guild_1", "Knights", alice);
-			var bob = new UserState(2, "bob", 15, world);
-			foreach (UserState user in new[] { bob, alice })
+			OnGuildScene(bob, (net, listener, data) =>
 			{
-				var data = new ServerDataModule();
-				var listener = new Listener();
-				using (var net = new Connected(user, data, new GuildModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), listener))
-				{
-					net.PumpUntil(() => data.User != null);
-					GameSystem.DynamicRegisterModule("MoneyModule");
-					GameSystem.DynamicRegisterModule("GuildSceneModule");
-					net.PumpUntil(() => listener.Joining != null);
-					if (user == bob)
-					{
-						new GuildMessage.ApplyGuild { GuildBasicData = new ClientMV.UI.Guild.GuildBasicData { ID = "guild_1" }, IntroduceText = "hello" }.Dispatch();
-						net.PumpUntil(() => data.User.Account.TryRead().guildAccount != null);
-					}
-					else
-					{
-						var request = Assert.Single(GameSystem.FindModule<ClientMV.UI.Guild.GuildSceneModule>().JoinRequestDataList);
-						Assert.Equal("hello", request.Introduce);
-					}
-				}
-			}
+				new GuildMessage.ApplyGuild { GuildBasicData = new GuildBasicData { ID = "guild_1" }, IntroduceText = "hello" }.Dispatch();
+				net.PumpUntil(() => data.User.Account.TryRead().guildAccount != null);
+			});
+			OnGuildScene(alice, (net, listener, data) =>
+				Assert.Equal("hello", Assert.Single(GameSystem.FindModule<GuildSceneModule>().JoinRequestDataList).Introduce));
 		}
 
 		// the guild chat tells of a kick by the member grade popup (a "notification" item, SubType Kick, its target)
 		[Fact]
 		public void TheGuildChatTellsOfAKick()
 		{
-			var alice = new UserState(1, "alice", 15, world);
-			world.AddGuild("guild_1", "Knights", alice);
-			var bob = new UserState(2, "bob", 15, world);
-			bob.RequestJoinGuild("guild_1");
-			alice.AcceptJoinGuild("bob");
-			var data = new ServerDataModule();
-			var listener = new Listener();
+			Member();
 			var chat = new GuildChatModule();
-			using (var net = new Connected(alice, data, new GuildModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), chat, listener))
+			OnGuildScene(alice, (net, listener, data) =>
 			{
-				net.PumpUntil(() => data.User != null);
-				GameSystem.DynamicRegisterModule("MoneyModule");
-				GameSystem.DynamicRegisterModule("GuildSceneModule");
-				net.PumpUntil(() => listener.Joining == true);
 				new GuildMessage.KickMember { MemberName = "bob" }.Dispatch();
 				net.PumpUntil(() => !world.Guilds["guild_1"].Members.Contains(bob));
-				System.Collections.Generic.List<GuildChatItem> items = null;
+				List<GuildChatItem> items = null;
 				chat.ReadRecentChatItems(null, ret => items = ret, Assert.Fail);
 				net.PumpUntil(() => items != null);
 				var kick = Assert.IsType<ChatItemNotification>(items[items.Count - 1]);
 				Assert.Equal(("Kick", "bob"), (kick.SubType, kick.TargetUserName));
-			}
+			}, chat);
 		}
 	}
 }
