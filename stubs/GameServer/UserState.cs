@@ -370,7 +370,7 @@ namespace GameServer
 
         // Guild.RequestJoin: the guild keeps the request; the user's account names the guild, not yet in it; its Elders and up are
         // pushed the requests' count.
-        public void RequestJoinGuild(string guildAccount)
+        public void RequestJoinGuild(string guildAccount, string comment = "")
         {
             World.Guild guild;
             if (World == null || !World.Guilds.TryGetValue(guildAccount, out guild))
@@ -382,6 +382,7 @@ namespace GameServer
                 throw new GameLogicException("ALREADY_IN_GUILD_OR_REQUESTED");
             }
             guild.Requests.Add(this);
+            guild.Comments[this] = comment;
             SetGuild(guildAccount, false);
             foreach (UserState member in guild.Members.FindAll(m => GuildRankOf(guild, m) >= Array.IndexOf(GuildRanks, "Elder")))
             {
@@ -401,6 +402,7 @@ namespace GameServer
             guild.Members.Add(other);
             ++guild.MemberVersion;
             other.SetGuild(guild.Account, true);
+            World.PushInbox(other, 6, new JArray { "accepted" }); // InboxType.Guild: the user is told at once (GuildAcceptedMessage)
             World.AddChatItem(guild, "notification", new JObject { ["SubType"] = "Join", ["FromUserName"] = userName }, null); // the guild chat shows the join
             return GuildResponse(guild);
         }
@@ -416,7 +418,7 @@ namespace GameServer
             var requests = new JArray();
             foreach (UserState request in guild.Requests)
             {
-                requests.Add(new JObject { ["userId"] = request.UserId });
+                requests.Add(new JObject { ["userId"] = request.UserId, ["comment"] = guild.Comments[request] });
             }
             var info = new JObject { ["account"] = guild.Account, ["name"] = guild.Name, ["masterUserId"] = guild.Leader.UserId, ["guildMemberVersion"] = guild.MemberVersion,
                 ["emblem"] = guild.Emblem, ["region"] = guild.Region, ["open"] = guild.Open, ["minLevel"] = guild.MinLevel, ["maxLevel"] = guild.MaxLevel, ["notice"] = guild.Notice };
@@ -1642,6 +1644,10 @@ namespace GameServer
                 throw new GameLogicException("NO_SUCH_JOIN_REQUEST");
             }
             SetGuild(null, false);
+            foreach (UserState member in guild.Members.FindAll(m => GuildRankOf(guild, m) >= Array.IndexOf(GuildRanks, "Elder")))
+            {
+                World.PushInbox(member, 6, new JArray { "join_canceled", guild.Requests.Count }); // the requests' count, as RequestJoin tells it
+            }
         }
 
         // Guild.RejectJoin
@@ -1654,6 +1660,7 @@ namespace GameServer
                 throw new GameLogicException("NO_SUCH_JOIN_REQUEST");
             }
             other.SetGuild(null, false);
+            World.PushInbox(other, 6, new JArray { "rejected" }); // GuildJoinRejectMessage
             return new JObject { ["response"] = GuildResponse(guild) };
         }
 
@@ -1663,6 +1670,8 @@ namespace GameServer
             World.Guild guild = RankedGuild("CoLeader");
             UserState other = GuildMemberBelow(guild, userName);
             LeaveGuild(guild, other);
+            World.PushInbox(other, 6, new JArray { "kicked" }); // GuildKickedMessage
+            World.AddChatItem(guild, "notification", new JObject { ["SubType"] = "Kick", ["TargetUserName"] = userName }, null); // the guild chat's notices
             return GuildReply(guild, 0);
         }
 
@@ -1678,6 +1687,7 @@ namespace GameServer
             }
             guild.Ranks[other] = newRank;
             ++guild.MemberVersion;
+            World.AddChatItem(guild, "notification", new JObject { ["SubType"] = newRank, ["TargetUserName"] = userName }, null);
             return new JObject { ["response"] = GuildResponse(guild) };
         }
 
@@ -1690,6 +1700,7 @@ namespace GameServer
             guild.Ranks.Remove(other);
             guild.Ranks[this] = "CoLeader";
             ++guild.MemberVersion;
+            World.AddChatItem(guild, "notification", new JObject { ["SubType"] = "Leader", ["TargetUserName"] = userName }, null);
             return new JObject { ["response"] = GuildResponse(guild) };
         }
 
@@ -1702,6 +1713,7 @@ namespace GameServer
                 throw new GameLogicException("PERMISSION_DENIED");
             }
             LeaveGuild(guild, this);
+            World.AddChatItem(guild, "notification", new JObject { ["SubType"] = "Quit", ["FromUserName"] = (string)Document.Find(AccountTypeId, "").Fields[2] }, null);
         }
 
         // Guild.Disband: the guild is gone; its members' and requesters' accounts name none.
