@@ -81,7 +81,7 @@ namespace Tests.Screens
 			using (var net = OpenDeckEditor(new Listener(), null, "AsgardianWarrior", "BlackPantherTChalla", "CaptainAmericaStevenSteveRogers"))
 			{
 				// Dummy x3, SpiderManPeterParker x6, and HelaHelaOdinsdottir, ThanosWithInfinityGauntlet, ThorThorOdinson not owned
-				new DeckEditorMessage.AddDeckByDeckCode { CardIDList = new List<int> { 9001, 9001, 9001, 1001, 1001, 1001, 1001, 1001, 1001, 1007, 1008, 1004 } }.Dispatch();
+				new DeckEditorMessage.AddDeckByDeckCode { CardIDList = new List<int> { 29, 29, 29, 1, 1, 1, 1, 1, 1, 7, 8, 4 } }.Dispatch();
 				var decks = DeckModule.GetInstance();
 				net.PumpUntil(() => decks.CurrentDeckInfo.Cards[11].CardName != "SpiderManPeterParker");
 				Assert.Equal(new[] { "AsgardianWarrior", "BlackPantherTChalla", "CaptainAmericaStevenSteveRogers" }, decks.CurrentDeckInfo.Cards.Skip(9).Select(c => c.CardName).OrderBy(n => n));
