@@ -989,7 +989,12 @@ namespace GameServer
         // RankingArena.ReadTopRanking: the next 100 of the ranking after rank from.
         public JObject ReadTopRanking(int from, string arena = "rankingPVP")
         {
-            List<UserState> ranking = RunningRanking(arena);
+            return TopRankingPage(RunningRanking(arena), from, arena);
+        }
+
+        // The next 100 of a ranking after rank from (ReadTopRanking, LabArena.ReadTopRanking).
+        private JObject TopRankingPage(List<UserState> ranking, int from, string arena)
+        {
             List<UserState> users = ranking.Skip(from).Take(100).ToList();
             return new JObject { ["result"] = new JArray(users.Select(u => Ranker(ranking, u, arena))), ["userCaches"] = GuildCaches(users) };
         }
@@ -2765,9 +2770,7 @@ namespace GameServer
 
         public JObject ReadLabTopRanking(int from)
         {
-            List<UserState> ranking = RunningLabRanking();
-            List<UserState> users = ranking.Skip(from).Take(100).ToList();
-            return new JObject { ["result"] = new JArray(users.Select(u => Ranker(ranking, u, "labArena"))), ["userCaches"] = GuildCaches(users) };
+            return TopRankingPage(RunningLabRanking(), from, "labArena");
         }
     }
 }
