@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using ClientMV;
 using ClientMV.Data;
 using GameServer;
@@ -52,15 +51,7 @@ namespace Tests.Boot
 			using (var net = new Connected(user, data, new LoginModule(), new PlayerPrefsModule(), new StoryHistoryModule(), new MVSceneLoadModule(), new MVStateModule(), seen))
 			{
 				net.PumpUntil(() => data.User != null);
-				LoginModule.LoginRequest login = null;
-				IEnumerator Send()
-				{
-					var req = new LoginModule.LoginRequest();
-					yield return WaitFor.Reply(req);
-					login = req;
-				}
-				Chore.Execute(Send);
-				net.PumpUntil(() => login != null);
+				LoginModule.LoginRequest login = TutorialTest.Login(net);
 
 				SceneManager.sceneLoaded += StartFlowTest.AddSceneObjects;
 				SceneManager.LoadScene("MainUI");

@@ -84,7 +84,7 @@ namespace Tests.Boot
 			new ShowDuelResultMessage { Result = concede ? PVPResult.Concede : PVPResult.Win }.Dispatch();
 		}
 
-		private static LoginModule.LoginRequest Login(Connected net)
+		internal static LoginModule.LoginRequest Login(Connected net)
 		{
 			LoginModule.LoginRequest login = null;
 			IEnumerator Send()
