@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ClientMV;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -58,6 +59,21 @@ namespace Tests.Boot
 			EngineLoop.Quit();
 			Assert.False(GameSystem.IsInitialized);
 			Assert.Empty(GameSystem.ModuleManager.Modules);
+		}
+
+		// The options popup's quality toggles set the quality through GraphicsConfig; the graphics module that the boot
+		// registers (with the [RegisterOnLoad] card image module it injects) applies it.
+		[Fact]
+		public void QualityChosenInTheOptionsIsApplied()
+		{
+			BootLogged(null);
+
+			GraphicsConfig.SetConfigValue(GraphicsConfigModule.ConfigType.Quality, GraphicsConfigModule.QualityOption.LowQuality.ToString());
+			Assert.Equal(30, Application.targetFrameRate);
+			GraphicsConfig.SetConfigValue(GraphicsConfigModule.ConfigType.Quality, GraphicsConfigModule.QualityOption.HighQuality.ToString());
+			Assert.Equal(60, Application.targetFrameRate);
+			Assert.NotNull(GameSystem.FindModule<CardViewImageRenderModule>());
+			EngineLoop.Quit();
 		}
 
 		[Fact]

@@ -37,6 +37,8 @@ namespace Tests.Cutscene
 			// Scenes and prefabs are not written: the objects the controller looks up, and the worldmap box templates.
 			var layer = new GameObject("Cutscene Layer");
 			layer.transform.SetParent(new GameObject("Front UI Layer").transform);
+			// The boot goes on loading its sub-scenes (single), which would take the layer away.
+			Object.DontDestroyOnLoad(layer.transform.parent.gameObject);
 			new GameObject("TouchToProceedText", typeof(RectTransform), typeof(Text)).transform.SetParent(layer.transform);
 			new GameObject("TouchToProceedTextBottomRightTransform", typeof(RectTransform)).transform.SetParent(layer.transform);
 			new GameObject("TouchToProceedTextBottomCenterTransform", typeof(RectTransform)).transform.SetParent(layer.transform);

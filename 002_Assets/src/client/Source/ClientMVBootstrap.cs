@@ -19,6 +19,7 @@ public class ClientMVBootstrap : Bootstrap
 		"ClientMV.MVSceneLoadModule",
 		"Melvezo.HttpModule",
 		"ClientMV.UI.Modal.ModalModule",
+		"ClientMV.GraphicsConfigModule",
 		"MVUIInputModule",
 		"ClientMV.NativeConnectorModule",
 		"Melvezo.ToyModule",
@@ -32,6 +33,14 @@ public class ClientMVBootstrap : Bootstrap
 
 	public override void InitializeModule()
 	{
+		// [RegisterOnLoad] 모듈을 먼저 등록합니다. DontLoadOnPlayMode 인 모듈은 에디터의 플레이 모드에서 건너뜁니다.
+		foreach (Type type in GameSystem.AssemblyCatalog.FindAttribute<RegisterOnLoadAttribute>())
+		{
+			var attribute = (RegisterOnLoadAttribute)Attribute.GetCustomAttribute(type, typeof(RegisterOnLoadAttribute));
+			if (!(attribute.DontLoadOnPlayMode && Application.isEditor))
+				GameSystem.RegisterModule((IModule)Activator.CreateInstance(type, true));
+		}
+
 		foreach (string name in StartModules)
 		{
 			Type type = UnityAssembly.Script.GetType(name);
