@@ -13,7 +13,8 @@ namespace ClientMV.UI
 		/// <summary> 정렬 버튼에 쓰는 정렬 기준의 이름 (Text/DeckEditor/SortType/*) </summary>
 		public static string GetSortText(SortType sortType)
 		{
-			return DB.LocalizationDataRepository.TranslateText("Text/DeckEditor/SortType/" + sortType);
+			// Upradeable 의 키는 Upgradable 입니다 (CardSortHelper.GetSortText)
+			return DB.LocalizationDataRepository.TranslateText("Text/DeckEditor/SortType/" + (sortType == SortType.Upradeable ? "Upgradable" : sortType.ToString()));
 		}
 
 		/// <summary> 정렬 기준(과 그다음 기준들)으로 카드 목록을 정렬합니다 (CardSortHelper) </summary>
