@@ -30,6 +30,7 @@ namespace UnityEngine
 		internal virtual Component CloneFor(GameObject owner)
 		{
 			var copy = (Component)MemberwiseClone();
+			copy.TakeNewInstanceId();
 			copy.gameObject = owner;
 			copy.IsDestroyed = false;
 			return copy;

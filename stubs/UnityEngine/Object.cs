@@ -10,7 +10,7 @@ namespace UnityEngine
 		private static int nextInstanceId = 1;
 
 		private string objectName;
-		private readonly int instanceId = nextInstanceId++;
+		private int instanceId = nextInstanceId++;
 
 		// True once the object has been destroyed: such an object compares equal to null, as in Unity.
 		internal bool IsDestroyed;
@@ -22,6 +22,9 @@ namespace UnityEngine
 		}
 
 		public int GetInstanceID() => instanceId;
+
+		// A copy made by Instantiate is a new object with its own instance id (and hash code), as in Unity.
+		internal void TakeNewInstanceId() => instanceId = nextInstanceId++;
 
 		public override string ToString() => (name ?? "") + " (" + GetType().FullName + ")";
 
@@ -69,6 +72,7 @@ namespace UnityEngine
 			if (sourceObject == null)
 			{
 				Object copy = (Object)original.MemberwiseClone();
+				copy.TakeNewInstanceId();
 				copy.IsDestroyed = false;
 				copy.name = original.name + "(Clone)";
 				return copy;

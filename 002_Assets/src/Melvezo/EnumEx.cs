@@ -33,9 +33,10 @@ namespace Melvezo
 			return false;
 		}
 
+		// 읽을 수 없는 값이면 null (ShowObjective, Variant.GetEnumValue 가 그렇게 받는다).
 		public static object Parse(this Type enumType, string value, bool ignoreCase = false)
 		{
-			return Enum.Parse(enumType, value.Trim(), ignoreCase);
+			return Enum.TryParse(enumType, value?.Trim(), ignoreCase, out object result) ? result : null;
 		}
 	}
 }
