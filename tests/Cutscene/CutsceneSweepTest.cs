@@ -2,11 +2,14 @@ using System;
 using ClientMV.Cutscene;
 using ClientMV.Data;
 using ClientMV.Presentation;
+using ClientMV.Timeline;
 using EvtaRel;
 using IxmeZa;
 using Melvezo;
 using UnityEngine;
+using UnityEngine.Playables;
 using UnityEngine.StandIn;
+using UnityEngine.Timeline;
 using UnityEngine.UI;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -100,6 +103,43 @@ namespace Tests.Cutscene
 		{
 			Assert.True(PlayToEnd("{\"$type\":\"Show\",\"ImageCharacters\":{\"A\":\"a\",\"B\":\"b\"}}," +
 				"{\"$type\":\"Say\",\"Speeches\":[{\"Speaker\":\"A\",\"LocalizeKey\":\"Text/Synergy/Avengers\"},{\"Speaker\":\"B\",\"LocalizeKey\":\"Text/Synergy/Avengers\"}],\"Duration\":0.5}"));
+		}
+	
+		// A timeline played faster (PlayableDirectorHelper.SetTimeScale, as the all-out attack's slow motion does) reaches
+		// its last clip within the helper's scaled duration: the director advances at its root playable's speed (it
+		// advanced at 1x, so the helper ended first and ran the last clip's action as never called, then the clip again).
+		[Fact]
+		public void FasterTimelineRunsItsLastClipBeforeItsEnd()
+		{
+			EngineLoop.Start("Cutscene", "TimelineSpeed");
+			GameSystem.Cleanup();
+			GameSystem.Initialize();
+			try
+			{
+				var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+				var clip = timeline.CreateTrack<ActionTrack>(null, "Action").CreateClip<ActionPlayable>();
+				clip.start = 2.9;
+				clip.duration = 0.1;
+				((ActionPlayable)clip.asset).Behaviour.ActionName = "Last";
+				var director = new GameObject("Timeline", typeof(PlayableDirector)).GetComponent<PlayableDirector>();
+				director.playableAsset = timeline;
+				var helper = director.gameObject.AddComponent<PlayableDirectorHelper>();
+				var calls = new System.Collections.Generic.List<string>();
+				helper.ActionPool.Add("Last", duration => calls.Add("Last " + duration));
+				helper.SetOnComplete(() => calls.Add("Complete"));
+
+				helper.SetTimeScale(2f);
+				helper.Play();
+				for (int i = 0; i < 120; i++)
+					EngineLoop.Step();
+
+				Assert.Equal(new[] { "Last " + 0.1f, "Complete" }, calls);
+			}
+			finally
+			{
+				GameSystem.Cleanup();
+				EngineLoop.Quit();
+			}
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // Stands in for the Unity engine: UnityEngine.Playables.PlayableDirector, plays a playable asset (a timeline) on this object:
-// builds its graph with one output per binding, and in game time advances it each frame to the end, where it holds, loops or stops.
+// builds its graph with one output per binding, and in game time advances it each frame (at its root playable's speed) to the end,
+// where it holds, loops or stops.
 // (A MonoBehaviour here, so that the frame loop updates it.)
 using System;
 using System.Collections.Generic;
@@ -156,7 +157,7 @@ namespace UnityEngine.Playables
 		{
 			if (root.IsValid())
 			{
-				root.SetTime(timeValue - deltaTime);
+				root.SetTime(timeValue - deltaTime * root.GetSpeed());
 				graph.Evaluate(deltaTime);
 			}
 		}
@@ -169,7 +170,7 @@ namespace UnityEngine.Playables
 			}
 			float delta = timeUpdateMode == DirectorUpdateMode.UnscaledGameTime ? Time.unscaledDeltaTime : Time.deltaTime;
 			double end = duration;
-			timeValue += delta;
+			timeValue += delta * root.GetSpeed();
 			if (timeValue < end)
 			{
 				Evaluate(delta);
