@@ -105,6 +105,15 @@ namespace Tests.Cutscene
 				"{\"$type\":\"Say\",\"Speeches\":[{\"Speaker\":\"A\",\"LocalizeKey\":\"Text/Synergy/Avengers\"},{\"Speaker\":\"B\",\"LocalizeKey\":\"Text/Synergy/Avengers\"}],\"Duration\":0.5}"));
 		}
 	
+		// A box for a character that is no card (the player "Me", as in the dialogue played for a key the duel lacks) has
+		// no image path: its image load finds nothing and the box takes the Dummy image (the Resources stand-in threw on
+		// the missing path and the cutscene stopped at the Show take).
+		[Fact]
+		public void PlayersBoxShowsWithoutAnImagePath()
+		{
+			Assert.True(PlayToEnd("{\"CardCharacters\":\"Me\",\"$type\":\"Show\"},{\"Characters\":\"Me\",\"$type\":\"Hide\"}"));
+		}
+
 		// A timeline played faster (PlayableDirectorHelper.SetTimeScale, as the all-out attack's slow motion does) reaches
 		// its last clip within the helper's scaled duration: the director advances at its root playable's speed (it
 		// advanced at 1x, so the helper ended first and ran the last clip's action as never called, then the clip again).
