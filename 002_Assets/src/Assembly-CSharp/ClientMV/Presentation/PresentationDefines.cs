@@ -8,7 +8,6 @@ namespace ClientMV.Presentation
 	#region Base
 	public class PresentationMessageBase : MessageBase
 	{
-		public object Filter; // 스케줄러가 디스패치할 때 쓰는 필터
 	}
 
 	public class PresentationQueryBase : QueryBase
