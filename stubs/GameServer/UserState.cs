@@ -270,11 +270,13 @@ namespace GameServer
                 throw new GameLogicException("NOT_AVAILABLE_SHOP_ITEM " + itemName);
             }
             KeyValuePair<string, int> price = shopItemPrices[itemName];
-            if (Money(price.Key) < price.Value)
+            int exchanged = ChestKeysToExchange(price.Key, price.Value);
+            if (Money(price.Key) + exchanged < price.Value)
             {
                 throw new GameLogicException("NOT_ENOUGH_MONEY " + price.Key);
             }
             string parcel = OpenCardBoxes((string)item.Fields[1]);
+            ExchangeChestKeys(price.Key, exchanged);
             ConsumeMoney(price.Key, price.Value);
             Document.Update(item, item.Fields[0], item.Fields[1], (int)item.Fields[2] - 1, item.Fields[3]);
             DeliverPurchase(itemName, parcel);
@@ -2771,6 +2773,41 @@ namespace GameServer
         public JObject ReadLabTopRanking(int from)
         {
             return TopRankingPage(RunningLabRanking(), from, "labArena");
+        }
+
+        // A personal chest key (a shop price's money type) and what the keys the user lacks are bought with at Shop.Buy,
+        // as 002's Data/RandomBoxPersonalChestKeyData gives them (ExchangeMoneyType, ExchangeRate) and its chest key
+        // purchase popup charges them: the keys held are used first, each missing one costs the rate in that money.
+        private readonly Dictionary<string, KeyValuePair<string, int>> chestKeyExchanges = new Dictionary<string, KeyValuePair<string, int>>();
+
+        public void SetChestKeyExchange(string keyMoneyType, string exchangeMoneyType, int exchangeRate)
+        {
+            chestKeyExchanges[keyMoneyType] = new KeyValuePair<string, int>(exchangeMoneyType, exchangeRate);
+        }
+
+        // The keys a price lacks that its exchange money pays for (0 for other money); too little of that money is refused.
+        private int ChestKeysToExchange(string moneyType, int price)
+        {
+            KeyValuePair<string, int> exchange;
+            int missing = Math.Max(0, price - Money(moneyType));
+            if (missing == 0 || !chestKeyExchanges.TryGetValue(moneyType, out exchange))
+            {
+                return 0;
+            }
+            if (Money(exchange.Key) < missing * exchange.Value)
+            {
+                throw new GameLogicException("NOT_ENOUGH_MONEY " + exchange.Key);
+            }
+            return missing;
+        }
+
+        private void ExchangeChestKeys(string moneyType, int count)
+        {
+            if (count > 0)
+            {
+                ConsumeMoney(chestKeyExchanges[moneyType].Key, count * chestKeyExchanges[moneyType].Value);
+                GiveMoney(new List<string[]> { new[] { "money", moneyType, count.ToString() } });
+            }
         }
     }
 }
