@@ -670,6 +670,11 @@ namespace GameServer
             var parcel = new List<string[]>();
             foreach (string[] row in JObject.Parse(parcelInput)["Data"].ToObject<List<string[]>>())
             {
+                if (row[0] == "randomBox")
+                {
+                    parcel.AddRange(OpenRandomBox(row[1], int.Parse(row[2])));
+                    continue;
+                }
                 if (row[0] != "cardBox")
                 {
                     parcel.Add(row);
@@ -2808,6 +2813,32 @@ namespace GameServer
                 ConsumeMoney(chestKeyExchanges[moneyType].Key, count * chestKeyExchanges[moneyType].Value);
                 GiveMoney(new List<string[]> { new[] { "money", moneyType, count.ToString() } });
             }
+        }
+
+        // A random box (a card pack: a shop parcel's ["randomBox", key, n] row): each opening draws cardsPerOpen cards at
+        // random by their weights, which never run out (unlike a card box); the cards come as ["card", name, "1", key]
+        // rows, the random box's name last as 002's MailParser reads it (RandomName). Contents set with AddRandomBox.
+        private readonly Dictionary<string, KeyValuePair<Dictionary<string, int>, int>> randomBoxes = new Dictionary<string, KeyValuePair<Dictionary<string, int>, int>>();
+
+        public void AddRandomBox(string randomBoxKey, Dictionary<string, int> cardWeights, int cardsPerOpen)
+        {
+            randomBoxes[randomBoxKey] = new KeyValuePair<Dictionary<string, int>, int>(new Dictionary<string, int>(cardWeights), cardsPerOpen);
+        }
+
+        private List<string[]> OpenRandomBox(string randomBoxKey, int count)
+        {
+            KeyValuePair<Dictionary<string, int>, int> box;
+            if (!randomBoxes.TryGetValue(randomBoxKey, out box))
+            {
+                throw new GameLogicException("NO_RANDOM_BOX " + randomBoxKey);
+            }
+            var cards = new List<string[]>();
+            for (int i = 0; i < count * box.Value; i++)
+            {
+                int at = cardBoxRandom.Next(box.Key.Values.Sum());
+                cards.Add(new[] { "card", box.Key.Keys.First(name => (at -= box.Key[name]) < 0), "1", randomBoxKey });
+            }
+            return cards;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.UI.Shop;
@@ -77,6 +78,34 @@ namespace Tests.Screens
 				Assert.True(bought);
 				Assert.Equal(0, data.User.Money.ReadByKey(MoneyType.FromRawValue(key.ExchangeMoneyType)).free);
 				Assert.Equal(0, data.User.Money.ReadByKey(MoneyType.FromRawValue(chest.ShopPriceType)).free);
+			}
+		}
+
+		// A card pack (a RandomBox product) bought in the shop (RandomBoxDetailPopup's buy, through the shop scene's
+		// BuyShopItem) shows the cards of the purchase's receipt (MailModule.PopItemPurchased). The stand-in refused the
+		// shop parcel's randomBox row (UNSUPPORTED_PARCEL).
+		[Fact]
+		public void BuyingACardPackShowsTheCardsItOpenedTo()
+		{
+			ShopItemData pack = DB.ShopItemDataRepository.Data["RandomBox_Normal"];
+			var user = new UserState(7, "tester", 5);
+			user.SetMoney(pack.ShopPriceType, pack.ShopPrice, 0);
+			user.AddRandomBox(pack.GetFirst().Name, new Dictionary<string, int> { ["SpiderManPeterParker"] = 3, ["BlackPantherTChalla"] = 1 }, 3);
+			user.AddShopItem(pack.Name, pack.ShopName, pack.ShopPriceType, pack.ShopPrice, new List<string[]> { new[] { "randomBox", pack.GetFirst().Name, "1" } }, pack.Count);
+			var data = new ServerDataModule();
+			using (var net = OpenShop(user, data))
+			{
+				var cards = new List<string>();
+				bool? bought = null;
+				new ShopMessage.BuyShopItem(GameSystem.FindModule<ShopModule>().GetShopItemUIData(pack.Name), () =>
+				{
+					cards = GameSystem.FindModule<MailModule>().PopItemPurchased(pack.Name).Select(x => x.ProductName).ToList();
+					bought = true;
+				}, () => bought = false).Dispatch();
+				net.PumpUntil(() => bought != null);
+				Assert.True(bought);
+				Assert.Equal(3, cards.Count);
+				Assert.Equal(3, cards.Distinct().Sum(card => data.User.Card.ReadByKey(CardName.FromRawValue(card)).extra + 1));
 			}
 		}
 	}
