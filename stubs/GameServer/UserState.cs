@@ -126,7 +126,7 @@ namespace GameServer
             List<string[]> parcel = mail.Fields[4] == null ? new List<string[]>() : JObject.Parse((string)mail.Fields[4])["Data"].ToObject<List<string[]>>();
             foreach (string[] item in parcel)
             {
-                if (item[0] != "card" && item[0] != "money")
+                if (item[0] != "card" && item[0] != "money" && !MailParcelKinds.Contains(item[0]))
                 {
                     throw new GameLogicException("UNSUPPORTED_PARCEL " + item[0]);
                 }
@@ -137,13 +137,17 @@ namespace GameServer
                 {
                     GiveMoney(new List<string[]> { item });
                 }
-                else
+                else if (item[0] == "card")
                 {
                     GiveCard(item[1], int.Parse(item[2]), DateTimeOffset.UtcNow.ToUnixTimeSeconds());
                 }
+                else
+                {
+                    GiveMailParcel(item);
+                }
             }
             var delivered = (object[])mail.Fields.Clone();
-            delivered[2] = mail.Fields[4];
+            delivered[2] = MailParcelOutput(parcel, (string)mail.Fields[4]);
             Document.Update(mail, delivered);
         }
 
@@ -2771,6 +2775,74 @@ namespace GameServer
         public JObject ReadLabTopRanking(int from)
         {
             return TopRankingPage(RunningLabRanking(), from, "labArena");
+        }
+
+        // Mail parcel rows other than cards and money, as 002's MailParser reads them: ["leader", name] (a LeaderRow),
+        // ["title", name] (a TitleRow), ["cashGem", n] and ["cashGold", n] (paid Gem and Gold), ["exp", n] (the account's
+        // exp, as Testing.AddExp), ["randomBox", name, n] (opened: the box's cards set with SetRandomBox, n times).
+        private static readonly string[] MailParcelKinds = { "leader", "title", "cashGem", "cashGold", "exp", "randomBox" };
+        private readonly Dictionary<string, List<string[]>> randomBoxes = new Dictionary<string, List<string[]>>();
+
+        // The cards a random box gives when a mail's box is opened (["card", name, count] rows; a rule chosen here: the
+        // same cards each time).
+        public void SetRandomBox(string randomBoxName, List<string[]> cards)
+        {
+            randomBoxes[randomBoxName] = cards;
+        }
+
+        private void GiveMailParcel(string[] item)
+        {
+            switch (item[0])
+            {
+                case "leader":
+                    if (Document.Find(LeaderTypeId, item[1]) == null)
+                    {
+                        AddLeader(item[1]);
+                    }
+                    break;
+                case "title":
+                    if (Document.Find(TitleTypeId, item[1]) == null)
+                    {
+                        AddTitle(item[1]);
+                    }
+                    break;
+                case "cashGem":
+                case "cashGold":
+                    string moneyType = item[0].Substring(4);
+                    ServerDocument.Row money = Document.Find(MoneyTypeId, moneyType);
+                    SetMoney(moneyType, money == null ? 0 : (int)money.Fields[0], (money == null ? 0 : (int)money.Fields[1]) + int.Parse(item[1]));
+                    break;
+                case "exp":
+                    AddExp(int.Parse(item[1]));
+                    break;
+                case "randomBox":
+                    foreach (string[] card in RandomBoxCards(item))
+                    {
+                        GiveCard(card[1], int.Parse(card[2]), DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+                    }
+                    break;
+            }
+        }
+
+        // a random box's cards, the box named in their fourth column (MailCardRewardData.RandomName: the client plays the box's opening)
+        private IEnumerable<string[]> RandomBoxCards(string[] item)
+        {
+            if (!randomBoxes.ContainsKey(item[1]))
+            {
+                throw new GameLogicException("UNKNOWN_RANDOM_BOX " + item[1]);
+            }
+            return Enumerable.Repeat(randomBoxes[item[1]], item.Length > 2 ? int.Parse(item[2]) : 1).SelectMany(cards => cards).Select(card => new[] { card[0], card[1], card[2], item[1] });
+        }
+
+        // the delivered mail's parcelOutput: its parcel with each random box replaced by the cards it gave
+        private string MailParcelOutput(List<string[]> parcel, string parcelInput)
+        {
+            if (!parcel.Any(item => item[0] == "randomBox"))
+            {
+                return parcelInput;
+            }
+            List<string[]> output = parcel.SelectMany(item => item[0] == "randomBox" ? RandomBoxCards(item) : new[] { item }).ToList();
+            return new JObject { ["Data"] = JArray.FromObject(output) }.ToString(Formatting.None);
         }
     }
 }
