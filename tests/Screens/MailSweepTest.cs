@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.UI;
@@ -11,7 +12,11 @@ using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
+using TabUI = ClientMV.UI.Tab.TabUI;
 
 namespace Tests.Screens
 {
@@ -19,7 +24,7 @@ namespace Tests.Screens
 	[Collection("Engine")]
 	public class MailSweepTest
 	{
-		private class Listener : Module
+		private class Listener : Melvezo.Module
 		{
 			public ModalModule.OpenMailRewardCall Opened;
 			public MailBoxUIMessage.UpdateMailDataList Updated;
@@ -85,6 +90,83 @@ namespace Tests.Screens
 			AttendanceRewardInfo info = listener.Attendance.RewardInfo;
 			Assert.Equal(new object[] { AttendanceRewardType.Weekly, "Weekly_A", 7, false, true },
 				new object[] { info.AttendanceRewardType, info.RewardNameKey, info.CurrentIndex, info.IsReceive, info.IsLastReward });
+		}
+
+		// a tab toggle of its own event: the stand-in's Instantiate hands a prefab's event on to each copy (Unity copies it)
+		private class TabMenuToggle : Toggle
+		{
+			protected override void Awake()
+			{
+				base.Awake();
+				onValueChanged = new ToggleEvent();
+			}
+		}
+
+		private static GameObject Child(GameObject parent, string name, params Type[] components)
+		{
+			var go = new GameObject(name, components.Prepend(typeof(RectTransform)).ToArray());
+			go.transform.SetParent(parent.transform);
+			return go;
+		}
+
+		// AttendanceCheckPopup_new's prefab, which ModalModule opens: the objects AttendanceCheckPopup looks up, its tabs
+		// (Monthly, Weekly) made by TabUI from the tab menu prefab; status selectors without statuses
+		private static void BuildAttendancePopup()
+		{
+			var assets = new GameObject("Assets");
+			assets.SetActive(false);
+			var tab = Child(assets, "TabMenu_Skyblue40_Number", typeof(TabMenuToggle), typeof(StatusSelector));
+			Child(tab, "Text", typeof(Text));
+			Child(tab, "Line", typeof(Image));
+			var popup = SceneObjects.Build("AttendanceCheckPopup_new", typeof(AttendanceCheckPopup), assets);
+			UnityEngine.Object.DestroyImmediate(popup.GetComponent<AttendanceCheckPopup>());
+			popup.AddComponent<AttendanceCheckPopup_new>();
+			typeof(TabUI).GetField("toggleNames", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(popup.GetComponentInChildren<TabUI>(true), new List<string> { "Monthly", "Weekly" });
+			popup.transform.Find("Button_GetReward").gameObject.AddComponent<StatusSelector>();
+			foreach (var bonus in new[] { "AttendanceGroup_Monthly/AttendanceBonusItem", "AttendanceGroup_Weekly/AttendanceBonusItem" }.Select(path => popup.transform.Find(path).gameObject))
+			{
+				bonus.AddComponent<StatusSelector>();
+				Child(bonus, "Icon_RewardItem", typeof(Image));
+				Child(bonus, "Text_EventSubject", typeof(Text));
+				Child(bonus, "Text_EventComment", typeof(Text));
+			}
+			var statuses = typeof(StatusSelector).GetField("statusList", BindingFlags.Instance | BindingFlags.NonPublic);
+			foreach (var selector in assets.GetComponentsInChildren<StatusSelector>(true))
+				statuses.SetValue(selector, Activator.CreateInstance(statuses.FieldType));
+			Resources.Folder["Prefabs/UI/TabMenu_Skyblue40_Number"] = tab;
+			Resources.Folder["Prefabs/UI/Modal/AttendanceCheckPopup_new"] = popup;
+		}
+
+		// The attendance popup (AttendanceCheckMessage.ShowAttendanceCheckPopup, the home menu's attendance button) opens on
+		// its monthly tab, whose selection asks the module for the tab's reward info (RefreshCall); its reward button claims
+		// today's reward with it.
+		[Fact]
+		public void TheAttendancePopupsRewardButtonClaimsTodaysReward()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddAttendanceReward("Monthly", "Monthly_A", UserState.AttendanceToday() - 1, 3, new List<string[]> { new[] { "money", "Gold", "100" } });
+			var data = new ServerDataModule();
+			EngineLoop.Start("MailSweepTest", "MainUI");
+			try
+			{
+				BuildAttendancePopup();
+				using (var net = new Connected(user, data, new ModalModule()))
+				{
+					net.PumpUntil(() => data.User != null);
+					GameSystem.RegisterModule(new AttendanceCheckModule());
+					new AttendanceCheckMessage.ShowAttendanceCheckPopup().Dispatch();
+					var popup = UnityEngine.Object.FindObjectOfType<AttendanceCheckPopup_new>();
+					popup.transform.Find("Button_GetReward").GetComponent<Button>().onClick.Invoke();
+					net.PumpUntil(() => data.User.AttendanceReward.ReadByKey(AttendanceRewardType.Monthly).index == 4);
+					Assert.Equal(100, data.User.Money.ReadByKey(MoneyType.Gold).free);
+				}
+			}
+			finally
+			{
+				EngineLoop.Quit();
+				Resources.Folder.Remove("Prefabs/UI/TabMenu_Skyblue40_Number");
+				Resources.Folder.Remove("Prefabs/UI/Modal/AttendanceCheckPopup_new");
+			}
 		}
 	}
 }

@@ -100,12 +100,12 @@ namespace ClientMV.UI
 
             if(isMonthRewardReceive && isWeekRewardReceive == false) //주간만 미수령인 경우
             {
-                tabUI.SetIndex(TabToIndex(AttendanceCheckMessage.Tab.Weekly));
+                tabUI.SetIndex(TabToIndex(AttendanceCheckMessage.Tab.Weekly), true);
                 monthlyToggleStatusSelector.Set(ReddotIndicatorModule.NEW_MARK_OFF);     
             }
             else                       //그외
             {
-                tabUI.SetIndex(TabToIndex(AttendanceCheckMessage.Tab.Monthly));
+                tabUI.SetIndex(TabToIndex(AttendanceCheckMessage.Tab.Monthly), true);
                 var status = isWeekRewardReceive == false ? ReddotIndicatorModule.NEW_MARK_ON : ReddotIndicatorModule.NEW_MARK_OFF;                
                 weeklyToggleStatusSelector.Set(status);                
             }
