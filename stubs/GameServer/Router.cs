@@ -141,7 +141,7 @@ namespace GameServer
                     User.CompleteDailyMissions(arg["missionNames"].ToObject<List<string>>());
                     break;
                 case "Login.ReceiveAttendanceReward":
-                    User.ReceiveAttendanceReward(arg.Value<string>("type"), arg.Value<string>("sheet"), arg.Value<int>("index"));
+                    ret["parcel"] = new JObject { ["Data"] = JArray.FromObject(User.ReceiveAttendanceReward(arg.Value<string>("type"), arg.Value<string>("sheet"), arg.Value<int>("index"))) }.ToString(Formatting.None);
                     break;
                 case "Card.GrindReworked":
                     User.GrindReworkedCard(arg.Value<string>("cardName"));

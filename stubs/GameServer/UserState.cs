@@ -478,8 +478,9 @@ namespace GameServer
             Document.Add(AttendanceRewardTypeId, type, sheet, date, index, false, null);
         }
 
-        // Login.ReceiveAttendanceReward: once a day, the next column of the user's sheet; its money goes to the user.
-        public void ReceiveAttendanceReward(string type, string sheet, int index)
+        // Login.ReceiveAttendanceReward: once a day, the next column of the user's sheet; its money goes to the user (the
+        // parcel given, which the answer carries).
+        public List<string[]> ReceiveAttendanceReward(string type, string sheet, int index)
         {
             ServerDocument.Row row = Document.Find(AttendanceRewardTypeId, type);
             int today = AttendanceToday();
@@ -489,6 +490,7 @@ namespace GameServer
             }
             Document.Update(row, sheet, today, index, row.Fields[3], row.Fields[4]);
             GiveMoney(attendanceRewards[type]);
+            return attendanceRewards[type];
         }
 
         // A card changed by the renewal, to be ground: CardReworkRow's fields count (the copies to grind), endTime; what

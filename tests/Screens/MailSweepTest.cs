@@ -29,10 +29,12 @@ namespace Tests.Screens
 			public ModalModule.OpenMailRewardCall Opened;
 			public MailBoxUIMessage.UpdateMailDataList Updated;
 			public AttendanceCheckMessage.UpdateAttendanceCheckPopup Attendance;
+			public ModalModule.OpenAttendanceRewardPopup Reward;
 
 			[Handler] private void On(ModalModule.OpenMailRewardCall msg) { Opened = msg; }
 			[Handler] private void On(MailBoxUIMessage.UpdateMailDataList msg) { Updated = msg; }
 			[Handler] private void On(AttendanceCheckMessage.UpdateAttendanceCheckPopup msg) { Attendance = msg; }
+			[Handler] private void On(ModalModule.OpenAttendanceRewardPopup msg) { Reward = msg; }
 		}
 
 		public MailSweepTest()
@@ -90,6 +92,26 @@ namespace Tests.Screens
 			AttendanceRewardInfo info = listener.Attendance.RewardInfo;
 			Assert.Equal(new object[] { AttendanceRewardType.Weekly, "Weekly_A", 7, false, true },
 				new object[] { info.AttendanceRewardType, info.RewardNameKey, info.CurrentIndex, info.IsReceive, info.IsLastReward });
+		}
+
+		// A claimed attendance reward (AttendanceCheckMessage.RequestReward -> Login.ReceiveAttendanceReward) is shown: the
+		// answer's parcel opens ModalModule's attendance reward popup with the kind and day.
+		[Fact]
+		public void AClaimedAttendanceRewardIsShown()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddAttendanceReward("Monthly", "Monthly_A", UserState.AttendanceToday() - 1, 3, new List<string[]> { new[] { "money", "Gold", "100" } });
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(user, data, listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.RegisterModule(new AttendanceCheckModule());
+				new AttendanceCheckMessage.RequestReward { IsWeekly = false, RewardNameKey = "Monthly_A", currentIndex = 4 }.Dispatch();
+				net.PumpUntil(() => listener.Reward != null);
+			}
+			var reward = Assert.Single(listener.Reward.Rewards);
+			Assert.Equal(new object[] { AttendanceRewardType.Monthly, 4, "Gold", 100 }, new object[] { listener.Reward.Type, listener.Reward.Index, reward.ProductName, reward.Count });
 		}
 
 		// a tab toggle of its own event: the stand-in's Instantiate hands a prefab's event on to each copy (Unity copies it)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ClientMV.Protocol;
 using EvtaRel;
 using Melvezo;
@@ -133,6 +134,8 @@ namespace ClientMV
 				ret =>
 				{
 					InitAttendanceData();
+					// 받은 보상(ret.parcel)을 ModalModule 의 출석 보상 팝업으로 보여 줍니다 (보상 연출 뒤 열림)
+					new ModalModule.OpenAttendanceRewardPopup { Type = type, Index = msg.currentIndex, Rewards = MailParser.Parse(ret.parcel.Data).ToList() }.Dispatch();
 					// 받은 뒤 출석 표시(홈 메뉴의 출석 버튼)를 ReddotIndicatorModule.UpdateAttendanceIndicatorStatus 처럼 다시 정합니다
 					new ReddotMessage.UpdateIndicatorMessage { Type = ClientMV.Data.IndicatorData.AttendanceCheck, IsIndicate = HasNotReceivedReward() }.Dispatch();
 				},
