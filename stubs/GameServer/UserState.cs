@@ -114,7 +114,7 @@ namespace GameServer
             Document.Add(MailTypeId, null, null, message, null, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), parcelInput, title, null);
         }
 
-        // Mail.DeliverParcel: the mail's parcel goes to the user (cards and money only) and the mail keeps it as its
+        // Mail.DeliverParcel: the mail's parcel goes to the user (cards, money and the kinds of MailParcelKinds) and the mail keeps it as its
         // parcelOutput (what 002's mail box shows as received, before it removes the mail by Mail.Remove).
         public void DeliverMail(long rowId)
         {
@@ -126,24 +126,30 @@ namespace GameServer
             List<string[]> parcel = mail.Fields[4] == null ? new List<string[]>() : JObject.Parse((string)mail.Fields[4])["Data"].ToObject<List<string[]>>();
             foreach (string[] item in parcel)
             {
-                if (item[0] != "card" && item[0] != "money")
+                if (item[0] != "card" && item[0] != "money" && !MailParcelKinds.Contains(item[0]))
                 {
                     throw new GameLogicException("UNSUPPORTED_PARCEL " + item[0]);
                 }
             }
-            foreach (string[] item in parcel)
+            // a random box is opened into its cards (["card", name, "1", box]), which the delivered mail lists in its place
+            List<string[]> given = parcel.SelectMany(item => item[0] == "randomBox" ? OpenRandomBox(item[1], item.Length > 2 ? int.Parse(item[2]) : 1) : new List<string[]> { item }).ToList();
+            foreach (string[] item in given)
             {
                 if (item[0] == "money")
                 {
                     GiveMoney(new List<string[]> { item });
                 }
-                else
+                else if (item[0] == "card")
                 {
                     GiveCard(item[1], int.Parse(item[2]), DateTimeOffset.UtcNow.ToUnixTimeSeconds());
                 }
+                else
+                {
+                    GiveMailParcel(item);
+                }
             }
             var delivered = (object[])mail.Fields.Clone();
-            delivered[2] = mail.Fields[4];
+            delivered[2] = parcel.Any(item => item[0] == "randomBox") ? new JObject { ["Data"] = JArray.FromObject(given) }.ToString(Formatting.None) : mail.Fields[4];
             Document.Update(mail, delivered);
         }
 
@@ -476,8 +482,9 @@ namespace GameServer
             Document.Add(AttendanceRewardTypeId, type, sheet, date, index, false, null);
         }
 
-        // Login.ReceiveAttendanceReward: once a day, the next column of the user's sheet; its money goes to the user.
-        public void ReceiveAttendanceReward(string type, string sheet, int index)
+        // Login.ReceiveAttendanceReward: once a day, the next column of the user's sheet; its money goes to the user (the
+        // parcel given, which the answer carries).
+        public List<string[]> ReceiveAttendanceReward(string type, string sheet, int index)
         {
             ServerDocument.Row row = Document.Find(AttendanceRewardTypeId, type);
             int today = AttendanceToday();
@@ -487,6 +494,7 @@ namespace GameServer
             }
             Document.Update(row, sheet, today, index, row.Fields[3], row.Fields[4]);
             GiveMoney(attendanceRewards[type]);
+            return attendanceRewards[type];
         }
 
         // A card changed by the renewal, to be ground: CardReworkRow's fields count (the copies to grind), endTime; what
@@ -2839,6 +2847,39 @@ namespace GameServer
                 cards.Add(new[] { "card", box.Key.Keys.First(name => (at -= box.Key[name]) < 0), "1", randomBoxKey });
             }
             return cards;
+        }
+
+        // Mail parcel rows other than cards and money, as 002's MailParser reads them: ["leader", name] (a LeaderRow),
+        // ["title", name] (a TitleRow), ["cashGem", n] and ["cashGold", n] (paid Gem and Gold), ["exp", n] (the account's
+        // exp, as Testing.AddExp); a ["randomBox", key, n] row is opened into its cards (OpenRandomBox) first.
+        private static readonly string[] MailParcelKinds = { "leader", "title", "cashGem", "cashGold", "exp", "randomBox" };
+
+        private void GiveMailParcel(string[] item)
+        {
+            switch (item[0])
+            {
+                case "leader":
+                    if (Document.Find(LeaderTypeId, item[1]) == null)
+                    {
+                        AddLeader(item[1]);
+                    }
+                    break;
+                case "title":
+                    if (Document.Find(TitleTypeId, item[1]) == null)
+                    {
+                        AddTitle(item[1]);
+                    }
+                    break;
+                case "cashGem":
+                case "cashGold":
+                    string moneyType = item[0].Substring(4);
+                    ServerDocument.Row money = Document.Find(MoneyTypeId, moneyType);
+                    SetMoney(moneyType, money == null ? 0 : (int)money.Fields[0], (money == null ? 0 : (int)money.Fields[1]) + int.Parse(item[1]));
+                    break;
+                case "exp":
+                    AddExp(int.Parse(item[1]));
+                    break;
+            }
         }
     }
 }
