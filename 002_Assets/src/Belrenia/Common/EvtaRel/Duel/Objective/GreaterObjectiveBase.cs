@@ -4,6 +4,7 @@ namespace EvtaRel.Duel.Objective
 {
     public abstract class GreaterObjectiveBase : IObjective
     {
+        [JsonProperty]
         protected string progressFormat;
         bool needToUpdate;
         bool needToEndWave;
@@ -36,8 +37,10 @@ namespace EvtaRel.Duel.Objective
             this.progressFormat = progressFormat;
         }
 
+        [JsonProperty]
         public int Current { get; private set; }
 
+        [JsonProperty]
         public int Required { get; private set; }
 
         public bool Update(Duel duel)

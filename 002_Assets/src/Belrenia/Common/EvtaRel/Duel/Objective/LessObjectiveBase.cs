@@ -5,6 +5,7 @@ namespace EvtaRel.Duel.Objective
 {
     public abstract class LessObjectiveBase : IObjective
     {
+        [JsonProperty]
         protected string progressFormat;
         bool needToUpdate;
         bool needToEndWave;
@@ -42,8 +43,10 @@ namespace EvtaRel.Duel.Objective
             this.progressFormat = progressFormat;
         }
 
+        [JsonProperty]
         public int Current { get; private set; }
 
+        [JsonProperty]
         public int Required { get; private set; }
 
         public virtual void SetBase(PlayerNo playerNo_, string progressFormat_, int requiredValue_, int requiredTurn_, bool needUpdateRequired_ = false)
