@@ -54,13 +54,14 @@ namespace Tests.Duel
         // The wave is lost once the player's leader has less than 15 hp (LeaderHpRemained, as MaintainLeaderHpMission
         // sets it). A saved duel (DuelSnapshot: SerializeToBase64Encoded, resumed by DeserializeFromBase64Encoded) kept
         // the objective's required value but not its current one (Current/Required had no [JsonProperty], their
-        // setters are private): the resumed wave was no longer lost.
+        // setters are private): the resumed wave was no longer lost. Its number came back as the first (the
+        // constructor's no_ is no saved name, and No's setter is private).
         [Fact]
         public void ASavedDuelKeepsItsWaveObjectivesProgress()
         {
             var duel = NewStageDuel();
             var toLose = new List<IObjective> { new LeaderHpRemained(PlayerNo.Player1, "{0}/{1}", 14) };
-            duel.ExecuteAction(new AddExecutionScript(PlayerNo.Player1, new StartWave(Wave.Number.First, "", "", new List<IObjective>(), toLose, PlayerNo.Player2, new List<WaveDeckData>())));
+            duel.ExecuteAction(new AddExecutionScript(PlayerNo.Player1, new StartWave(Wave.Number.Second, "", "", new List<IObjective>(), toLose, PlayerNo.Player2, new List<WaveDeckData>())));
             duel.ExecuteAction(new AddExecutionScript(PlayerNo.Player1, new SetLeaderHp(PlayerNo.Player1, 10, 10)));
             duel.ExecuteAction(new WaveProgressAction(PlayerNo.Player1));
             duel.ExecuteAction(new WaveProgressAction(PlayerNo.Player1));
@@ -69,6 +70,7 @@ namespace Tests.Duel
             var resumed = EvtaRel.Duel.Duel.DeserializeFromBase64Encoded(duel.SerializeToBase64Encoded(), Cards, Triggers, Synergies(), Enhance, Fragments);
 
             Assert.True(resumed.Wave.CheckLose());
+            Assert.Equal(Wave.Number.Second, resumed.Wave.No);
             Assert.Equal("10/14", resumed.Wave.ObjectiveToLose.Single().GetProgress());
         }
     }

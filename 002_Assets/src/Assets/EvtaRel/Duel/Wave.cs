@@ -56,6 +56,7 @@ namespace EvtaRel.Duel
             NeedNextPhase = needNextPhase_;
         }
 
+        [JsonProperty]
         public Number No { get; private set; }
         public int StartTurn { get; set; }
         public Dictionary<PlayerNo, Archive> Records { get; set; }
