@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.UI;
+using ClientMV.UI.Modal;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+
+namespace Tests.Screens
+{
+	// Faults the card growth screens' sweep mended (level-up, decompose, grind, card get).
+	[Collection("Engine")]
+	public class CardGrowthSweepTest
+	{
+		private class Listener : Module
+		{
+			public ModalModule.OpenDecomposePopupCall Decompose;
+
+			[Handler]
+			private void On(ModalModule.OpenDecomposePopupCall msg)
+			{
+				Decompose = msg;
+			}
+		}
+
+		private const string Card = "IronManModel38TonyStark"; // Uncommon, max level 5, renewed by Data/CardRenewalData
+
+		public CardGrowthSweepTest()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+		}
+
+		// Data/CardLevelUpData stopped at level 3 while the cards go to level 5: the decompose popup of a reworked card at
+		// max level (DecomposeSceneModule.GetSumGoldCost, the gold of its level-ups 1 to 4) added the table's -1 for level 4.
+		[Fact]
+		public void TheDecomposePopupOfAMaxLevelCardGivesBackTheGoldOfAllItsLevelUps()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddCard(Card, 5);
+			user.AddCardRework(Card, 1, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600, new List<string[]>(), 0);
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(user, data, new MailModule(), new CardModule(), new CardRenewalModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("DecomposeSceneModule");
+				new CardChangeLogPopup.Call_DecomposePopup { CardName = Card }.Dispatch();
+				Assert.Equal(20 + 50 + 150 + 400, listener.Decompose.Gold);
+			}
+		}
+	}
+}
