@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using ClientMV;
+using ClientMV.CardGetScene;
 using ClientMV.Data;
+using ClientMV.Presentation;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
 using GameServer;
@@ -9,6 +11,9 @@ using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Screens
@@ -53,6 +58,42 @@ namespace Tests.Screens
 				GameSystem.DynamicRegisterModule("DecomposeSceneModule");
 				new CardChangeLogPopup.Call_DecomposePopup { CardName = Card }.Dispatch();
 				Assert.Equal(20 + 50 + 150 + 400, listener.Decompose.Gold);
+			}
+		}
+
+		// The card get presentation (ShowCardGet, as the reward screen sends it for a new card) gives the character's sprite
+		// and a new stencil material to its three masks; CardGetPresentation looked up its third mask under the second's name
+		// (Fx_CharacterBack02, where CardGetModule's is Fx_CharacterBack03), so the third was never set.
+		[Fact]
+		public void TheCardGetPresentationSetsUpAllThreeCharacterMasks()
+		{
+			EngineLoop.Start("CardGrowthSweepTest", "MainUI");
+			GameSystem.Cleanup();
+			GameSystem.Initialize();
+			var assets = new GameObject("Assets");
+			assets.SetActive(false);
+			var prefab = SceneObjects.Build("CardGetRoot_New", typeof(CardGetPresentation), assets);
+			SceneObjects.Build("DetailCardAnchor", typeof(GameObject), prefab);
+			var overlay = new GameObject("SimpleOverlay");
+			SceneObjects.Build("OverlayImage", typeof(Image), overlay).transform.SetParent(overlay.transform);
+			overlay.transform.SetParent(assets.transform);
+			Resources.Folder["Prefabs/Cutscene/CardGet/CardGetRoot_New"] = prefab;
+			Resources.Folder["Prefabs/Cutscene/SimpleOverlay"] = overlay;
+			try
+			{
+				var root = new GameObject("Root");
+				GameSystem.RegisterModule(new PresentationHandlingModule());
+				new ShowCardGet { CardName = Card }.Dispatch();
+				var masks = root.transform.GetChild(0).Find("Timeline/3rd/Card_creat_new");
+				Assert.Same(masks.Find("Fx_CharacterBack").GetComponent<Image>().material, masks.Find("Fx_CharacterBack03").GetComponent<Image>().material);
+			}
+			finally
+			{
+				Resources.Folder.Remove("Prefabs/Cutscene/CardGet/CardGetRoot_New");
+				Resources.Folder.Remove("Prefabs/Cutscene/SimpleOverlay");
+				GameSystem.UnregisterAllModules();
+				GameSystem.Cleanup();
+				EngineLoop.Quit();
 			}
 		}
 	}

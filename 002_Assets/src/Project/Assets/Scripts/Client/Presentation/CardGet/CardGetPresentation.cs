@@ -21,7 +21,7 @@ namespace ClientMV.CardGetScene
         private Image characterMask1;
         [SceneObject("./Timeline/3rd/Card_creat_new/Fx_CharacterBack02")]
         private Image characterMask2;
-        [SceneObject("./Timeline/3rd/Card_creat_new/Fx_CharacterBack02")]
+        [SceneObject("./Timeline/3rd/Card_creat_new/Fx_CharacterBack03")]
         private Image characterMask3;
         [SceneObject("./Overlay/InputBlock")]
         private GameObject inputBlock;
