@@ -70,9 +70,17 @@ namespace GameServer
             if (levelUpCosts.TryGetValue(cardName + ":" + card.Fields[0], out cost))
             {
                 ServerDocument.Row gold = Document.Find(MoneyTypeId, "Gold");
-                if (extra < cost[0] || gold == null || (int)gold.Fields[0] < cost[1])
+                string[] pay = null;
+                ServerDocument.Row particle = extra < cost[0] && levelUpParticles.TryGetValue(cardName, out pay) ? Document.Find(MoneyTypeId, pay[0]) : null;
+                int particles = particle == null ? 0 : (cost[0] - extra) * int.Parse(pay[1]);
+                if ((extra < cost[0] && (particle == null || (int)particle.Fields[0] < particles)) || gold == null || (int)gold.Fields[0] < cost[1])
                 {
                     throw new GameLogicException("NOT_ENOUGH_CARD_OR_GOLD " + cardName);
+                }
+                if (particle != null)
+                {
+                    SetMoney((string)particle.Key, (int)particle.Fields[0] - particles, (int)particle.Fields[1]);
+                    extra = cost[0];
                 }
                 extra -= cost[0];
                 SetMoney("Gold", (int)gold.Fields[0] - cost[1], (int)gold.Fields[1]);
@@ -87,7 +95,7 @@ namespace GameServer
         private readonly Dictionary<string, int[]> levelUpCosts = new Dictionary<string, int[]>();
 
         // What leveling the card up from level costs, as the game's level-up table gives it: extra copies and gold
-        // (free gold), taken by Card.LevelUp; copies short are not paid in particles here (refused).
+        // (free gold), taken by Card.LevelUp; copies short are paid in particles where SetCardLevelUpParticles names them, else refused.
         public void SetCardLevelUpCost(string cardName, int level, int extraCount, int gold)
         {
             levelUpCosts[cardName + ":" + level] = new[] { extraCount, gold };
@@ -2880,6 +2888,15 @@ namespace GameServer
                     AddExp(int.Parse(item[1]));
                     break;
             }
+        }
+
+        private readonly Dictionary<string, string[]> levelUpParticles = new Dictionary<string, string[]>();
+
+        // The card rarity's particle and how many of it pay for one copy short of a level-up's cost (CardRarityData's
+        // ParticleName, RatioOfExtraToParticle), as the client's level-up popup offers them: Card.LevelUp takes them (free).
+        public void SetCardLevelUpParticles(string cardName, string particle, int perCopy)
+        {
+            levelUpParticles[cardName] = new[] { particle, perCopy.ToString() };
         }
     }
 }

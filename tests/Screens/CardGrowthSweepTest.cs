@@ -25,11 +25,18 @@ namespace Tests.Screens
 		private class Listener : Module
 		{
 			public ModalModule.OpenDecomposePopupCall Decompose;
+			public ShowCardLevelUp LevelUp;
 
 			[Handler]
 			private void On(ModalModule.OpenDecomposePopupCall msg)
 			{
 				Decompose = msg;
+			}
+
+			[Handler]
+			private void On(ShowCardLevelUp msg)
+			{
+				LevelUp = msg;
 			}
 		}
 
@@ -58,6 +65,31 @@ namespace Tests.Screens
 				GameSystem.DynamicRegisterModule("DecomposeSceneModule");
 				new CardChangeLogPopup.Call_DecomposePopup { CardName = Card }.Dispatch();
 				Assert.Equal(20 + 50 + 150 + 400, listener.Decompose.Gold);
+			}
+		}
+
+		// The deck editor's level-up (CardLevelUpModule.RequestCardLevelUp, which the level-up popup's button sends when the
+		// particles pay for the copies short, CardLevelUpModule.IsUpgradable) was refused by the game-server stand-in, which
+		// took no particles for missing copies; the level-up is shown and the particles are taken.
+		[Fact]
+		public void ALevelUpShortOfCopiesIsPaidWithParticles()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddCard(Card, 2);
+			user.SetMoney("Gold", 50, 0);
+			user.SetMoney("UncommonParticle", 4 * 10, 0);
+			user.SetCardLevelUpCost(Card, 2, 4, 50); // Data/CardLevelUpData, Uncommon level 2; CardRarityData: 10 particles a copy
+			user.SetCardLevelUpParticles(Card, "UncommonParticle", 10);
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(user, data, new MoneyModule(), new CardModule(), new UserLevelDataModule(), new CardLevelUpModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				Assert.True(CardLevelUpModule.IsUpgradable(Card));
+				new CardLevelUpModule.RequestCardLevelUp { CardName = Card, Level = 2 }.Dispatch();
+				net.PumpUntil(() => listener.LevelUp != null);
+				Assert.Equal(3, listener.LevelUp.AfterLevel);
+				Assert.Equal(0, data.User.Money.ReadByKey(EvtaRel.MoneyType.UncommonParticle).free);
 			}
 		}
 
