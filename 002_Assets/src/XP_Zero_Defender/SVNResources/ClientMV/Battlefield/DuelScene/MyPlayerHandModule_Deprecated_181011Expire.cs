@@ -882,6 +882,14 @@ namespace ClientMV.DuelScene
             this.RemoveCard(msg.CardIdToDiscard);
         }
 
+        // 교체/버린 카드를 손패에서 덱으로 (DiscardMyCardShot)
+        [Handler]
+        void OnHandle(DiscardMyCardsMessage msg)
+        {
+            foreach (var card in msg.CardsToDiscard)
+                new RemoveCardCall { CardID = card.CardId, IsDiscard = true, IsMultiple = msg.CardsToDiscard.Count > 1 }.Dispatch();
+        }
+
         [Handler]
         void OnHandle(DrawMyCardMessage msg)
         {
