@@ -6,7 +6,11 @@ using ClientMV.Cutscene;
 using ClientMV.Presentation;
 using ClientMV.DuelScene;
 using ClientMV.UI;
+using ClientMV.Data;
 using EvtaRel;
+using EvtaRel.Duel;
+using EvtaRel.Duel.Action;
+using EvtaRel.Duel.AI;
 using Melvezo;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -21,6 +25,13 @@ namespace Tests.DuelScene
 	{
 		class Receiver
 		{
+			public int AllOutAttacks;
+
+			[Handler]
+			void OnEnd(AllOutAttackEndMessage msg)
+			{
+				AllOutAttacks++;
+			}
 		}
 
 		static DuelModule Start(string cardName, out MyPlayerHandModule hand)
@@ -63,6 +74,54 @@ namespace Tests.DuelScene
 			var duelHand = module.Duel.GetPlayer(PlayerNo.Player1).GetHand().GetCardList().Select(c => c.CardId).ToList();
 			Assert.DoesNotContain(replaced, duelHand);
 			Assert.Equal(duelHand.OrderBy(id => id), Enumerable.Range(0, hand.HandCount).Select(i => hand.GetCardID(i)).OrderBy(id => id));
+		}
+
+		// A campaign stage's duel (the game's StoryDuelModule) on the duel scene's battlefield: my third character fills a
+		// line, and the line attack's options (AllOutAttackOptionModule) are those of the data's "Story" rows; the attack
+		// plays to its end and takes the opponent leader's HP (the options threw for a row missing from the data).
+		[Fact]
+		public void AFullLineAttacksInACampaignStageDuel()
+		{
+			var receiver = new Receiver();
+			// PresentationDuel's data (the presentation files the asset bundles bring), for a duel of another type
+			PresentationDuel.Start("AsgardianWarrior", receiver);
+			GameSystem.Cleanup();
+			Host.Program.Boot(null);
+			Scheduler.Clear();
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			GameSystem.Config.SetBool("UseBattleConfig", true);
+			GameSystem.Config.Set("FeatureMatrix", "Release");
+			var deck = Enumerable.Repeat(new CardInfo("AsgardianWarrior", 1), 12).ToList();
+			var parameter = new DuelParameter(DuelType.CampaignStage, PlayerNo.Player1,
+				new[] { new EvtaRel.Duel.Leader("PlayerMale01", 20, false), new EvtaRel.Duel.Leader("PlayerFemale01", 20, false) },
+				new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
+				new[] { new DeckInfo("Mine", "PlayerMale01", deck), new DeckInfo("AI", "PlayerFemale01", deck.ToList()) },
+				new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
+				0, new[] { 3, 3 }, 0, new List<int> { 60 }, false);
+			var module = DuelFactory.CreateDuelModules(DuelType.CampaignStage).OfType<DuelModule>().Single();
+			GameSystem.RegisterModule(module);
+			var main = new DuelSceneMainModule();
+			GameSystem.RegisterModule(main);
+			PresentationDuel.BuildBattlefield();
+			var battlefield = new BattlefieldModule();
+			foreach (var sceneModule in new IModule[] { battlefield, new CombatShotFactory(), new PresentationShotFactory(), new TriggerShotFactory(), new PresentationInterpreter(), new AllOutAttackOptionModule() })
+				GameSystem.RegisterModule(sceneModule);
+			GameSystem.RegisterObject(receiver);
+			module.CreateDuel(parameter);
+			battlefield.Initialize(PlayerNo.Player1, PlayerNo.Player2, DB.CardDataRepository.CreateCard("LokiLaufeyson"), DB.CardDataRepository.CreateCard("LokiLaufeyson"));
+			main.StartDuel(PlayerNo.Player1, null);
+			module.StartDuel();
+
+			foreach (var slot in new[] { SlotEnum.Slot1, SlotEnum.Slot2, SlotEnum.Slot3 })
+			{
+				PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
+				var cardId = module.Duel.GetPlayer(PlayerNo.Player1).GetHand().GetCardList().First().CardId;
+				new DuelSceneMainModule.AddActionMessage { Action = new DuelActionRecruitCharacter(PlayerNo.Player1, cardId, slot) }.Dispatch();
+				PresentationDuel.Frames(300);
+			}
+			Assert.Equal(1, receiver.AllOutAttacks);
+			Assert.Equal(17, module.Duel.GetPlayer(PlayerNo.Player2).HP);
 		}
 
 		public void Dispose()
