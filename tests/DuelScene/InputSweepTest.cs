@@ -15,6 +15,7 @@ using Melvezo;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static ClientMV.DuelScene.Leader;
 using Assert = Xunit.Assert;
 
 namespace Tests.DuelScene
@@ -26,6 +27,13 @@ namespace Tests.DuelScene
 		class Receiver
 		{
 			public int AllOutAttacks;
+			public readonly List<SpeechType> Speeches = new List<SpeechType>();
+
+			[Handler]
+			void OnSpeech(LeaderNormalSpeech msg)
+			{
+				Speeches.Add(msg.SpeechType);
+			}
 
 			[Handler]
 			void OnEnd(AllOutAttackEndMessage msg)
@@ -34,10 +42,10 @@ namespace Tests.DuelScene
 			}
 		}
 
-		static DuelModule Start(string cardName, out MyPlayerHandModule hand)
+		static DuelModule Start(string cardName, out MyPlayerHandModule hand, Receiver receiver = null)
 		{
 			EffectPrefabPool.Cleanup();
-			var module = PresentationDuel.Start(cardName, new Receiver(), null, HandInputTest.BuildHandScene);
+			var module = PresentationDuel.Start(cardName, receiver ?? new Receiver(), null, HandInputTest.BuildHandScene);
 			GameSystem.RegisterModule(new CutsceneController());
 			GameSystem.RegisterModule(new DetailCardModule());
 			hand = new MyPlayerHandModule();
@@ -124,10 +132,34 @@ namespace Tests.DuelScene
 			Assert.Equal(17, module.Duel.GetPlayer(PlayerNo.Player2).HP);
 		}
 
+		// On the first turn the player drags a cost-6 character up from the hand (the hand module, started by the scene with its
+		// ready effect on a canvas, sees it above the hand) and lets it go: the slot input finds the hand card under the
+		// pointer and the leader says the player lacks shards (the slot input looked for another hand card component and threw).
+		[Fact]
+		public void LettingGoOfACardTooCostlyAboveTheHandMakesTheLeaderSaySo()
+		{
+			var receiver = new Receiver();
+			Start("HelaHelaOdinsdottir", out var hand, receiver);
+			var effect = new GameObject("Fx_Handcard_loop", typeof(ParticleSystem));
+			UnityEngine.Object.DontDestroyOnLoad(effect);
+			Resources.Folder[ReadyEffect] = effect;
+			GameObject.Find("Root").transform.Find("MyPlayerHandLayer").gameObject.AddComponent<Canvas>();
+			hand.Initialize(PlayerNo.Player1, false);
+			var hitBox = hand.GetHandCardElement(0).GetComponentInChildren<CardView>().transform.Find("HitBox").gameObject;
+
+			GameSystem.Dispatch(new MVUIMessage.AssistDown { GameObject = hitBox, Filter = MVUIInputModule.CARDSPRITE_FILTER });
+			GameSystem.Dispatch(new MVUIMessage.AssistBeginDrag { GameObject = hitBox, Filter = MVUIInputModule.CARDSPRITE_FILTER, Origin = new Vector2(100, 100) });
+			GameSystem.Dispatch(new MVUIMessage.AssistDrag { GameObject = hitBox, Filter = MVUIInputModule.CARDSPRITE_FILTER, Origin = new Vector2(100, 500) });
+			GameSystem.Dispatch(new MVUIMessage.AssistUp { GameObject = hitBox, Filter = MVUIInputModule.CARDSPRITE_FILTER });
+			Assert.Equal(new[] { SpeechType.InsufficientShards }, receiver.Speeches);
+		}
+
+		const string ReadyEffect = "Prefabs/FX/Fx_Handcard_loop";
+
 		public void Dispose()
 		{
 			PresentationDuel.Restore();
-			foreach (var prefab in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character" })
+			foreach (var prefab in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character", ReadyEffect })
 			{
 				if (Resources.Folder.TryGetValue(prefab, out var asset))
 					UnityEngine.Object.DestroyImmediate(asset);

@@ -526,11 +526,11 @@ namespace ClientMV.DuelScene
 
         HandCard FindAvaliableHandCard(GameObject obj)
         {
-            var script = obj.GetComponentInParent<HandCardBehaviour>();
+            var script = obj.GetComponentInParent<HandCardElement>();
             if (script == null)
                 return null;
 
-            var handCard = myPlayerHand.GetCard(script.CardId);
+            var handCard = myPlayerHand.GetCard(script.GetCardID());
             if (handCard == null)
                 return null;
 
@@ -640,8 +640,8 @@ namespace ClientMV.DuelScene
             if (msg.GameObject == null)
                 return;
 
-            var script = msg.GameObject.GetComponentInParent<HandCardBehaviour>();
-            var handCard = myPlayerHand.GetCard(script.CardId);
+            var script = msg.GameObject.GetComponentInParent<HandCardElement>();
+            var handCard = myPlayerHand.GetCard(script.GetCardID());
 
             if (!duelSceneMainModule.DuelStarted)
                 return;
