@@ -665,7 +665,7 @@ namespace ClientMV.UI
 
 			UpdateActivityPoint(null, IsSkip);
 
-			UpdateTitle(IsSkip);
+			UpdateTitle();
 		}
 
 		void SetPanelState(PanelState state)
