@@ -67,5 +67,31 @@ namespace Tests.Screens
 				Assert.False(profile.transform.Find("UserTitle").gameObject.activeSelf);
 			}
 		}
+	
+		// UserLevelDataModule (registered by the start before a new user names itself) remembers the level of the last
+		// level-up popup; for a new user it had none, so the first level reached (here 2, set from the test menu) was taken
+		// as the one shown and the result screens' IsLevelUp said no: it now takes the level the user document first gives.
+		[Fact]
+		public void ANewUsersFirstLevelUpIsReported()
+		{
+			var data = new ServerDataModule();
+			var levels = new UserLevelDataModule();
+			using (var net = new Connected(new UserState(7, new World()), data, new LoginModule(), levels))
+			{
+				net.PumpUntil(() => data.User != null);
+				var request = new LoginModule.NewUserRequest { UserName = "Newbie", ProfileImage = "PlayerMale01" };
+				Chore.Execute(Register(request));
+				net.PumpUntil(() => { GameSystem.EndFrame(); return levels.Level == 1; });
+				GameSystem.DynamicRegisterModule("TestingModule");
+				GameSystem.FindModule<TestingModule>().SetUserLevel(2);
+				net.PumpUntil(() => levels.Level == 2);
+				Assert.True(new IsLevelUp().Query());
+			}
+		}
+
+		private static System.Collections.IEnumerator Register(LoginModule.NewUserRequest request)
+		{
+			yield return WaitFor.Reply(request);
+		}
 	}
 }

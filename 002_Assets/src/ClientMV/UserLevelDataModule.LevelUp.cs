@@ -1,6 +1,7 @@
 using ClientMV.Data;
 using ClientMV.UI.Modal;
 using Melvezo;
+using SELRINOR.Network;
 
 namespace ClientMV
 {
@@ -15,6 +16,16 @@ namespace ClientMV
 		{
 			base.OnRegistered();
 			shownLevel = Level;
+		}
+
+		// 로그인 전에 등록되면(신규 유저) 레벨이 처음 들어올 때의 레벨을 기억합니다
+		[Handler("update_levelAndExp")]
+		void OnUpdateLevelAndExp(ServerDataModule.TableUpdated msg)
+		{
+			if (shownLevel <= 0)
+			{
+				shownLevel = Level;
+			}
 		}
 
 		[Handler]
