@@ -1,11 +1,16 @@
 using System;
+using System.Linq;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.Roguelike;
 using IxmeZa;
+using GameServer;
 using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
 using Xunit;
 using Assert = Xunit.Assert;
+using StageState = ClientMV.Data.StageState;
 
 namespace Tests.Screens
 {
@@ -37,6 +42,31 @@ namespace Tests.Screens
 			{
 				GameSystem.UnregisterAllModules();
 				GameSystem.Cleanup();
+			}
+		}
+
+		// The world map shows each campaign stage as its ClearData.State, which CampaignStageDataManager.LoadProgress sets from the
+		// user's story history when the server's story row changes. A player who has finished no stage yet, having started the
+		// first (StoryModule's Stage.Start), has that stage to clear and the rest locked, as the server opens them; the rest
+		// stayed at the data's default (ToClear: open).
+		[Fact]
+		public void BeforeAnyStageIsFinishedTheCampaignStagesAfterTheFirstAreLocked()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			var user = new UserState(7, "tester", 3);
+			var data = new ServerDataModule();
+			bool started = false;
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new StoryModule(), new StoryHistoryModule()))
+			{
+				// the boot loads the data (CampaignStageDataManager listens to the story rows) before the login
+				DB.PreAssetBundleInit();
+				DB.PostAssetBundleInit();
+				user.AddStages("story", DB.CampaignStageDataManager.stageDataTable.Keys.OrderBy(id => id).Select(id => id.ToString()).ToList());
+				net.PumpUntil(() => data.User != null);
+				GameSystem.FindModule<StoryModule>().Start(EvtaRel.Duel.DuelType.CampaignStage, StageDifficulty.Normal, 100000, 0, () => started = true, null);
+				net.PumpUntil(() => started);
+				Assert.Equal(new[] { StageState.ToClear, StageState.NotCleared, StageState.NotCleared },
+					new[] { 100000, 100001, 100002 }.Select(id => DB.CampaignStageDataManager.GetStageDataByID(id).ClearData.State));
 			}
 		}
 	}

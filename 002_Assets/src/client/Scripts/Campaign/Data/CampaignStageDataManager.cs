@@ -107,6 +107,7 @@ namespace ClientMV.Data
                 stageIdWhichClearedLast = storyHistoryDoc.LastID;
             else
             {
+                ResetProgress();
                 var firstStageData = stageDataTable.First().Value;
                 firstStageData.ClearData.State = StageState.ToClear;
                 return;
