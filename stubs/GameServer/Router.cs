@@ -511,6 +511,20 @@ namespace GameServer
                 case "LabArena.ReadTopRanking":
                     ret.Merge(User.ReadLabTopRanking(arg.Value<int>("from")));
                     break;
+                // the test menu's daily mission and arena buttons
+                case "Testing.AddDailyMissionObjectiveCount":
+                    User.AddDailyMissionProgress(arg.Value<string>("missionName"), arg.Value<int>("count"));
+                    break;
+                case "Testing.IncreaseRankingPVPWin":
+                case "Testing.IncreaseRankingPVPLose":
+                    User.ChangeSeasonRecord("rankingPVP", method.EndsWith("Win") ? 1 : 0);
+                    break;
+                case "Testing.ClearRankingPVPRecord":
+                    User.ChangeSeasonRecord("rankingPVP", null);
+                    break;
+                case "Testing.SetRankingPVPTier":
+                    User.ChangeSeasonRecord("rankingPVP", null, arg.Value<string>("tier"), arg.Value<int>("tierScore"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -2881,5 +2881,45 @@ namespace GameServer
                     break;
             }
         }
+    
+
+        // The test menu's daily mission and arena buttons (Testing.AddDailyMissionObjectiveCount, IncreaseRankingPVPWin/Lose,
+        // ClearRankingPVPRecord, SetRankingPVPTier): the mission's progress goes up to its limit; the running season's
+        // record (SeasonRecordRow) counts a won or lost match, is cleared, or takes the tier and score given.
+        public void AddDailyMissionProgress(string missionName, int count)
+        {
+            ServerDocument.Row mission = Document.Find(DailyMissionTypeId, missionName);
+            if (mission == null)
+            {
+                throw new GameLogicException("MISSION_NOT_FOUND " + missionName);
+            }
+            Document.Update(mission, mission.Fields[0], Math.Min((int)mission.Fields[1] + count, (int)mission.Fields[2]), mission.Fields[2], mission.Fields[3], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
+
+        public void ChangeSeasonRecord(string rankingName, int? won, string tier = null, int? tierScore = null)
+        {
+            ServerDocument.Row record = SeasonRecord(rankingName);
+            if (record == null)
+            {
+                throw new GameLogicException("NO_SEASON_RECORD " + rankingName);
+            }
+            object[] fields = (object[])record.Fields.Clone();
+            if (won == null && tier == null)
+            {
+                fields[1] = fields[2] = fields[3] = fields[4] = 0;
+            }
+            else if (won != null)
+            {
+                fields[1] = (int)fields[1] + 1;
+                fields[won == 1 ? 2 : 3] = (int)fields[won == 1 ? 2 : 3] + 1;
+                fields[6] = won == 1;
+            }
+            else
+            {
+                fields[7] = tier;
+                fields[8] = tierScore;
+            }
+            Document.Update(record, fields);
+        }
     }
 }

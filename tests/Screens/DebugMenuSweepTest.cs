@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using ClientMV;
+using GameServer;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+
+namespace Tests.Screens
+{
+	// Issue 12, debug and test menu sweep: the test menu's buttons whose Testing calls the game-server stand-in did not answer.
+	[Collection("Engine")]
+	public class DebugMenuSweepTest
+	{
+		// The test menu's daily mission "Clear" (TestingModule.AddDailyMissionObjectiveCount with the mission's objective
+		// count): the mission's progress reaches its limit and the menu is shown again.
+		[Fact]
+		public void ClearingADailyMissionFromTheTestMenuCompletesIt()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddDailyMission("Mission_A", 1, 3, new List<string[]> { new[] { "money", "Gold", "50" } });
+			var data = new ServerDataModule();
+			using (var net = new Connected(user, data))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				bool shown = false;
+				GameSystem.FindModule<TestingModule>().AddDailyMissionObjectiveCount("Mission_A", 3, () => shown = true);
+				net.PumpUntil(() => shown);
+				Assert.Equal(3, data.User.DailyMission.ReadByKey("Mission_A").progress);
+			}
+		}
+
+		// The test menu's "Arena PVP Win +1" and "Arena Tier and Star" (DuelRankingManagerModule's IncreaseWinCall,
+		// TestingModule.SetRankingPVPTier): the running season's record counts the win and takes the tier and star.
+		[Fact]
+		public void ArenaButtonsOfTheTestMenuChangeTheSeasonRecord()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddSeasonRecord("rankingPVP", "Rookie", 1, 3, 1);
+			var data = new ServerDataModule();
+			using (var net = new Connected(user, data, new DuelRankingManagerModule()))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				new DuelRankingManagerModule.IncreaseWinCall().Dispatch();
+				GameSystem.FindModule<TestingModule>().SetRankingPVPTier("Hero", 2);
+				net.PumpUntil(() => data.User.SeasonRecord.ReadByKey("rankingPVP").tier == "Hero");
+				var record = data.User.SeasonRecord.ReadByKey("rankingPVP");
+				Assert.Equal((4, 1, 2), (record.win, record.lose, record.tierScore));
+			}
+		}
+	}
+}
