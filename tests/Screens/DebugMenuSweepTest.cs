@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ClientMV;
+using EvtaRel;
+using EvtaRel.Duel;
 using GameServer;
 using Melvezo;
 using SELRINOR.Network;
@@ -49,6 +51,31 @@ namespace Tests.Screens
 				net.PumpUntil(() => data.User.SeasonRecord.ReadByKey("rankingPVP").tier == "Hero");
 				var record = data.User.SeasonRecord.ReadByKey("rankingPVP");
 				Assert.Equal((4, 1, 2), (record.win, record.lose, record.tierScore));
+			}
+		}
+	
+
+		// The test menu's "Reset All Horde Stages" (TestingModule.ForceResetInfinity) and its horde stage start past a
+		// chapter's first stage (Testing.SetStoryProgress of StageType.Infinity, whose raw value was "Infinity" where the
+		// stages are kept under "infinity"): the tower starts over, then its last finished stage is the one set.
+		[Fact]
+		public void TheHordeMenuResetsTheTowerAndSetsItsProgress()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.SetStoryProgress("infinity", "600002");
+			var data = new ServerDataModule();
+			using (var net = new Connected(user, data))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				GameSystem.DynamicRegisterModule("StoryHistoryModule");
+				GameSystem.FindModule<TestingModule>().ForceResetInfinity();
+				bool set = false;
+				GameSystem.FindModule<RPCModule>().Testing.SetStoryProgressAsync(StageType.Infinity, "600004", result => set = true, error => { });
+				net.PumpUntil(() => set);
+				var finished = new StoryHistoryModule.GetMaxFinishedQuery(DuelType.Infinity);
+				Assert.True(finished.Query());
+				Assert.Equal((600004, false), (finished.LastID, data.User.Infinity.TryRead().isPlaying));
 			}
 		}
 	}

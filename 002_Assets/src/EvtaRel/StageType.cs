@@ -24,7 +24,7 @@ namespace EvtaRel
 	[JsonConverter(typeof(CustomClassFieldConverter<StageType, string>))]
 	public class StageType : EnumImpl<StageType>
 	{
-		public static readonly StageType Infinity = new StageType("Infinity");
+		public static readonly StageType Infinity = new StageType("infinity");
 
 		private StageType(string name) : base(name) { }
 	}
