@@ -525,6 +525,9 @@ namespace GameServer
                 case "Testing.SetRankingPVPTier":
                     User.ChangeSeasonRecord("rankingPVP", null, arg.Value<string>("tier"), arg.Value<int>("tierScore"));
                     break;
+                case "Testing.ResetDailyMission":
+                    User.ResetDailyMissions();
+                    break;
                 case "Testing.ForceResetInfinity": // the horde menu's reset: the tower starts over, no ticket taken
                     User.ResetInfinity(false);
                     break;

@@ -2883,8 +2883,9 @@ namespace GameServer
         }
     
 
-        // The test menu's daily mission and arena buttons (Testing.AddDailyMissionObjectiveCount, IncreaseRankingPVPWin/Lose,
-        // ClearRankingPVPRecord, SetRankingPVPTier): the mission's progress goes up to its limit; the running season's
+        // The test menu's daily mission and arena buttons (Testing.AddDailyMissionObjectiveCount, ResetDailyMission,
+        // IncreaseRankingPVPWin/Lose, ClearRankingPVPRecord, SetRankingPVPTier): the mission's progress goes up to its limit,
+        // or every mission starts again unrewarded; the running season's
         // record (SeasonRecordRow) counts a won or lost match, is cleared, or takes the tier and score given.
         public void AddDailyMissionProgress(string missionName, int count)
         {
@@ -2894,6 +2895,14 @@ namespace GameServer
                 throw new GameLogicException("MISSION_NOT_FOUND " + missionName);
             }
             Document.Update(mission, mission.Fields[0], Math.Min((int)mission.Fields[1] + count, (int)mission.Fields[2]), mission.Fields[2], mission.Fields[3], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
+
+        public void ResetDailyMissions()
+        {
+            foreach (ServerDocument.Row mission in Document.Table(DailyMissionTypeId).ToArray())
+            {
+                Document.Update(mission, mission.Fields[0], 0, mission.Fields[2], null, null);
+            }
         }
 
         public void ChangeSeasonRecord(string rankingName, int? won, string tier = null, int? tierScore = null)

@@ -16,7 +16,8 @@ namespace Tests.Screens
 	public class DebugMenuSweepTest
 	{
 		// The test menu's daily mission "Clear" (TestingModule.AddDailyMissionObjectiveCount with the mission's objective
-		// count): the mission's progress reaches its limit and the menu is shown again.
+		// count): the mission's progress reaches its limit and the menu is shown again; "Reset All Daily Mission"
+		// (TestingModule.ResetDailyMission) starts it over.
 		[Fact]
 		public void ClearingADailyMissionFromTheTestMenuCompletesIt()
 		{
@@ -31,6 +32,8 @@ namespace Tests.Screens
 				GameSystem.FindModule<TestingModule>().AddDailyMissionObjectiveCount("Mission_A", 3, () => shown = true);
 				net.PumpUntil(() => shown);
 				Assert.Equal(3, data.User.DailyMission.ReadByKey("Mission_A").progress);
+				GameSystem.FindModule<TestingModule>().ResetDailyMission();
+				net.PumpUntil(() => data.User.DailyMission.ReadByKey("Mission_A").progress == 0);
 			}
 		}
 
