@@ -511,19 +511,23 @@ namespace GameServer
                 case "LabArena.ReadTopRanking":
                     ret.Merge(User.ReadLabTopRanking(arg.Value<int>("from")));
                     break;
-                // the test menu's daily mission and arena buttons
+                // the test menu's daily mission, arena and blitz arena buttons
                 case "Testing.AddDailyMissionObjectiveCount":
                     User.AddDailyMissionProgress(arg.Value<string>("missionName"), arg.Value<int>("count"));
                     break;
                 case "Testing.IncreaseRankingPVPWin":
                 case "Testing.IncreaseRankingPVPLose":
-                    User.ChangeSeasonRecord("rankingPVP", method.EndsWith("Win") ? 1 : 0);
+                case "Testing.IncreaseBlitzPVPWin":
+                case "Testing.IncreaseBlitzPVPLose":
+                    User.ChangeSeasonRecord(method.Contains("Blitz") ? "blitzPVP" : "rankingPVP", method.EndsWith("Win") ? 1 : 0);
                     break;
                 case "Testing.ClearRankingPVPRecord":
-                    User.ChangeSeasonRecord("rankingPVP", null);
+                case "Testing.ClearBlitzPVPRecord":
+                    User.ChangeSeasonRecord(method.Contains("Blitz") ? "blitzPVP" : "rankingPVP", null);
                     break;
                 case "Testing.SetRankingPVPTier":
-                    User.ChangeSeasonRecord("rankingPVP", null, arg.Value<string>("tier"), arg.Value<int>("tierScore"));
+                case "Testing.SetBlitzPVPTier":
+                    User.ChangeSeasonRecord(method.Contains("Blitz") ? "blitzPVP" : "rankingPVP", null, arg.Value<string>("tier"), arg.Value<int>("tierScore"));
                     break;
                 case "Testing.ResetDailyMission":
                     User.ResetDailyMissions();

@@ -2885,8 +2885,8 @@ namespace GameServer
 
         // The test menu's daily mission and arena buttons (Testing.AddDailyMissionObjectiveCount, ResetDailyMission,
         // IncreaseRankingPVPWin/Lose, ClearRankingPVPRecord, SetRankingPVPTier): the mission's progress goes up to its limit,
-        // or every mission starts again unrewarded; the running season's
-        // record (SeasonRecordRow) counts a won or lost match, is cleared, or takes the tier and score given.
+        // or every mission starts again unrewarded; the running season's record (SeasonRecordRow, "rankingPVP" or the
+        // blitz arena's "blitzPVP") counts a won or lost match, is cleared, or takes the tier and score given.
         public void AddDailyMissionProgress(string missionName, int count)
         {
             ServerDocument.Row mission = Document.Find(DailyMissionTypeId, missionName);

@@ -37,23 +37,27 @@ namespace Tests.Screens
 			}
 		}
 
-		// The test menu's "Arena PVP Win +1" and "Arena Tier and Star" (DuelRankingManagerModule's IncreaseWinCall,
-		// TestingModule.SetRankingPVPTier): the running season's record counts the win and takes the tier and star.
+		// The test menu's "Arena PVP Win +1", "Arena Tier and Star" and "Blitz Arena PVP Lose +1" (DuelRankingManagerModule's
+		// IncreaseWinCall, TestingModule.SetRankingPVPTier, BlitzDuelRankingManagerModule's IncreaseBlitzLoseCall): the running
+		// season's record counts the win and takes the tier and star; the blitz arena's counts the loss.
 		[Fact]
 		public void ArenaButtonsOfTheTestMenuChangeTheSeasonRecord()
 		{
 			var user = new UserState(7, "tester", 5);
 			user.AddSeasonRecord("rankingPVP", "Rookie", 1, 3, 1);
+			user.AddSeasonRecord("blitzPVP", "Rookie", 1, 0, 0);
 			var data = new ServerDataModule();
-			using (var net = new Connected(user, data, new DuelRankingManagerModule()))
+			using (var net = new Connected(user, data, new DuelRankingManagerModule(), new BlitzDuelRankingManagerModule()))
 			{
 				net.PumpUntil(() => data.User != null);
 				GameSystem.DynamicRegisterModule("TestingModule");
 				new DuelRankingManagerModule.IncreaseWinCall().Dispatch();
+				new BlitzDuelRankingManagerModule.IncreaseBlitzLoseCall().Dispatch();
 				GameSystem.FindModule<TestingModule>().SetRankingPVPTier("Hero", 2);
 				net.PumpUntil(() => data.User.SeasonRecord.ReadByKey("rankingPVP").tier == "Hero");
 				var record = data.User.SeasonRecord.ReadByKey("rankingPVP");
 				Assert.Equal((4, 1, 2), (record.win, record.lose, record.tierScore));
+				Assert.Equal(1, data.User.SeasonRecord.ReadByKey("blitzPVP").lose);
 			}
 		}
 	
