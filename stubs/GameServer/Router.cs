@@ -511,6 +511,30 @@ namespace GameServer
                 case "LabArena.ReadTopRanking":
                     ret.Merge(User.ReadLabTopRanking(arg.Value<int>("from")));
                     break;
+                // the test menu's daily mission, arena and blitz arena buttons
+                case "Testing.AddDailyMissionObjectiveCount":
+                    User.AddDailyMissionProgress(arg.Value<string>("missionName"), arg.Value<int>("count"));
+                    break;
+                case "Testing.IncreaseRankingPVPWin":
+                case "Testing.IncreaseRankingPVPLose":
+                case "Testing.IncreaseBlitzPVPWin":
+                case "Testing.IncreaseBlitzPVPLose":
+                    User.ChangeSeasonRecord(method.Contains("Blitz") ? "blitzPVP" : "rankingPVP", method.EndsWith("Win") ? 1 : 0);
+                    break;
+                case "Testing.ClearRankingPVPRecord":
+                case "Testing.ClearBlitzPVPRecord":
+                    User.ChangeSeasonRecord(method.Contains("Blitz") ? "blitzPVP" : "rankingPVP", null);
+                    break;
+                case "Testing.SetRankingPVPTier":
+                case "Testing.SetBlitzPVPTier":
+                    User.ChangeSeasonRecord(method.Contains("Blitz") ? "blitzPVP" : "rankingPVP", null, arg.Value<string>("tier"), arg.Value<int>("tierScore"));
+                    break;
+                case "Testing.ResetDailyMission":
+                    User.ResetDailyMissions();
+                    break;
+                case "Testing.ForceResetInfinity": // the horde menu's reset: the tower starts over, no ticket taken
+                    User.ResetInfinity(false);
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }
