@@ -511,6 +511,10 @@ namespace GameServer
                 case "LabArena.ReadTopRanking":
                     ret.Merge(User.ReadLabTopRanking(arg.Value<int>("from")));
                     break;
+                // the infinity tower's run ends (InfinityDuelModule.GameOver: a lost wave, or the last one)
+                case "Infinity.Finish":
+                    User.FinishInfinity(arg.Value<string>("stageId"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -2881,5 +2881,23 @@ namespace GameServer
                     break;
             }
         }
+
+        // Infinity.Finish: the run of a known infinity stage ends: the InfinityRow (date_deprecated, isPlaying, isFinished,
+        // chapter0Played, chapter1Played, totalTurn, skipped) is no longer playing and is finished; the run's reward
+        // (SetStageRewards under "infinity", its first list) is given with a receipt naming stageType "infinity" (what 002's
+        // MailModule.PopInfinityRewards reads; the result screen takes the last one as the run's play reward).
+        public void FinishInfinity(string stageId)
+        {
+            if (!infinityStages.ContainsKey(stageId))
+            {
+                throw new GameLogicException("NO_INFINITY_STAGE " + stageId);
+            }
+            ServerDocument.Row infinity = Document.Find(InfinityTypeId, "");
+            if (infinity != null)
+            {
+                Document.Update(infinity, infinity.Fields[0], false, true, infinity.Fields[3], infinity.Fields[4], infinity.Fields[5], infinity.Fields[6]);
+            }
+            GiveStageReward("infinity", true, "stageType", DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
     }
 }
