@@ -535,6 +535,10 @@ namespace GameServer
                 case "Testing.ForceResetInfinity": // the horde menu's reset: the tower starts over, no ticket taken
                     User.ResetInfinity(false);
                     break;
+                // the infinity tower's run ends (InfinityDuelModule.GameOver: a lost wave, or the last one)
+                case "Infinity.Finish":
+                    User.FinishInfinity(arg.Value<string>("stageId"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }
