@@ -69,5 +69,23 @@ namespace Tests.Screens
 					new[] { 100000, 100001, 100002 }.Select(id => DB.CampaignStageDataManager.GetStageDataByID(id).ClearData.State));
 			}
 		}
+
+		// The original story's screen before any comics stage is finished: the stages after the first are locked
+		// (OriginalStoryDataManager.LoadProgress returned after opening the first, and the rest kept the data's default, open).
+		[Fact]
+		public void BeforeAnyComicsStageIsFinishedTheStagesAfterTheFirstAreLocked()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			var data = new ServerDataModule();
+			using (var net = new Connected(new UserState(7, "tester", 3), data, new PlayerPrefsModule(), new StoryHistoryModule()))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.RegisterModule(new ClientMV.UI.OriginalStory.OriginalStoryModule());
+				Assert.Equal(new[] { StageState.ToClear, StageState.NotCleared },
+					new[] { 401001, 401002 }.Select(id => DB.OriginalStoryDataManager.StageDataTable[id].ClearData.State));
+			}
+		}
 	}
 }

@@ -100,7 +100,6 @@ namespace ClientMV.Data
             else
             {
                 StageDataTable.First().Value.ClearData.State = StageState.ToClear;
-                return;
             }
 
             // 진행한 스테이지 조회 결과를 적용
