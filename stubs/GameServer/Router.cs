@@ -539,6 +539,25 @@ namespace GameServer
                 case "Infinity.Finish":
                     User.FinishInfinity(arg.Value<string>("stageId"));
                     break;
+                // the test menu's attendance, shop and stage buttons
+                case "Testing.ResetAttendance":
+                    User.ResetAttendance(arg.Value<bool>("all"));
+                    break;
+                case "Testing.AddAttendance":
+                    User.AddAttendance(arg.Value<int>("count"));
+                    break;
+                case "Testing.ForceRefreshShop":
+                    User.ForceRefreshShop();
+                    break;
+                case "Testing.ClearShopPurchaseRecord":
+                    User.ClearShopPurchaseRecord(arg.Value<string>("itemName"));
+                    break;
+                case "Testing.ForceResetTrial":
+                    User.ForceResetTrial();
+                    break;
+                case "Testing.ResetEventStage":
+                    User.ResetEventStage(arg.Value<string>("eventStageId"));
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -2964,5 +2964,67 @@ namespace GameServer
             }
             GiveStageReward("infinity", true, "stageType", DateTimeOffset.UtcNow.ToUnixTimeSeconds());
         }
+
+        // The test menu's attendance buttons. Testing.ResetAttendance: today's attendance is undone (each AttendanceRewardRow's
+        // date, the day last received, goes), with all the sheets start over too (no column received, the complete reward not
+        // taken). Testing.AddAttendance: each sheet moves count columns on.
+        public void ResetAttendance(bool all)
+        {
+            foreach (ServerDocument.Row row in Document.Table(AttendanceRewardTypeId))
+            {
+                Document.Update(row, row.Fields[0], 0, all ? 0 : row.Fields[2], all ? false : row.Fields[3], row.Fields[4]);
+            }
+        }
+
+        public void AddAttendance(int count)
+        {
+            foreach (ServerDocument.Row row in Document.Table(AttendanceRewardTypeId))
+            {
+                Document.Update(row, row.Fields[0], row.Fields[1], (int)row.Fields[2] + count, row.Fields[3], row.Fields[4]);
+            }
+        }
+
+        // The test menu's shop buttons. Testing.ForceRefreshShop: every shop is re-rolled for the shop day, no price taken,
+        // its day's refreshes not counted. Testing.ClearShopPurchaseRecord: the item is for sale again as many times as it
+        // was added with.
+        public void ForceRefreshShop()
+        {
+            foreach (ServerDocument.Row shop in Document.Table(ShopTypeId))
+            {
+                Reroll(shop, ShopToday(), (int)shop.Fields[4]);
+            }
+        }
+
+        public void ClearShopPurchaseRecord(string itemName)
+        {
+            ServerDocument.Row item = Document.Find(ShopItemTypeId, itemName);
+            int count;
+            if (item == null || !shopItemCounts.TryGetValue(itemName, out count))
+            {
+                throw new GameLogicException("NO_SHOP_ITEM " + itemName);
+            }
+            Document.Update(item, item.Fields[0], item.Fields[1], count, item.Fields[3]);
+        }
+
+        // The test menu's stage buttons. Testing.ForceResetTrial: the trial is reset (Stage.ResetTrial's) even when it was
+        // today. Testing.ResetEventStage: a held event stage's record starts over (no clear today nor in all, not playing).
+        public void ForceResetTrial()
+        {
+            ServerDocument.Row trial = Document.Find(TrialTypeId, "");
+            if (trial != null)
+            {
+                Document.Update(trial, -1, trial.Fields[1]);
+            }
+            ResetTrial(TrialTypeId, "operation");
+        }
+
+        public void ResetEventStage(string stageId)
+        {
+            ServerDocument.Row record = Document.Find(EventStageRecordTypeId, stageId);
+            if (record != null) // the menu resets every stage of the game's data: those the user never played have no record
+            {
+                Document.Update(record, AttendanceToday(), 0, record.Fields[2], null, 0);
+            }
+        }
     }
 }

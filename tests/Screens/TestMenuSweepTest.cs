@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using ClientMV;
+using ClientMV.Data;
+using EvtaRel;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+
+namespace Tests.Screens
+{
+	// The test menu's buttons whose Testing calls the game-server stand-in refused as unknown.
+	[Collection("Engine")]
+	public class TestMenuSweepTest
+	{
+		// The attendance menu (TestingModule.AddAttendance, ResetAttendance): the sheet moves on by the count given, then
+		// today's attendance is undone, so the attendance module finds the reward not received.
+		[Fact]
+		public void TheAttendanceButtonsMoveTheSheetAndUndoToday()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddAttendanceReward("Weekly", "Weekly_A", UserState.AttendanceToday(), 3, new List<string[]> { new[] { "money", "Gold", "100" } });
+			var data = new ServerDataModule();
+			var attendance = new AttendanceCheckModule();
+			using (var net = new Connected(user, data, attendance))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				GameSystem.FindModule<TestingModule>().AddAttendance(2);
+				GameSystem.FindModule<TestingModule>().ResetAttendance(false);
+				net.PumpUntil(() => !attendance.IsWeeklyRewardReceived());
+				Assert.Equal(5, data.User.AttendanceReward.ReadByKey(AttendanceRewardType.Weekly).index);
+			}
+		}
+
+		// The shop menu's "Clear Purchase Record" (TestingModule.ClearShopPurchaseRecord, which then refreshes the shops by
+		// ForceRefreshShop): the sold-out item is for sale again and the shop gets a new catalog, no refresh price taken.
+		[Fact]
+		public void ClearingAPurchaseRecordPutsTheItemBackAndRefreshesTheShop()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.SetMoney("Gold", 100, 0);
+			user.AddShopItem("GoldShop_Card_A", "GoldShop", "Gold", 100, new List<string[]> { new[] { "money", "Gem", "1" } }, 1);
+			user.AddShop("GoldShop", 1, UserState.ShopToday(), "Gem", "50", 1);
+			user.BuyShopItem("GoldShop_Card_A");
+			var data = new ServerDataModule();
+			using (var net = new Connected(user, data))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				GameSystem.FindModule<TestingModule>().ClearShopPurchaseRecord("GoldShop_Card_A");
+				net.PumpUntil(() => data.User.Shop.ReadByKey("GoldShop").shopId == 2);
+				Assert.Equal((1, 0), (data.User.ShopItem.ReadByKey("GoldShop_Card_A").availableCount, data.User.Shop.ReadByKey("GoldShop").refreshCount));
+			}
+		}
+
+		// The stage menu's "Reset Operation" (TestingModule.ForceResetOperation) on a trial already reset today, and "Reset
+		// Event Mode" (TestingModule.ResetEventMode, every event stage of the game's data): the trial's progress starts over
+		// and the played event stage has no clear left.
+		[Fact]
+		public void TheStageResetButtonsStartTheTrialAndTheEventStagesOver()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			var user = new UserState(7, "tester", 5);
+			user.SetTrialOpponents(UserState.TrialTypeId, "[]");
+			user.ResetTrial(UserState.TrialTypeId, "operation");
+			user.SetStoryProgress("operation", "300002");
+			user.AddEventStage("400001", 3, 2);
+			var data = new ServerDataModule();
+			using (var net = new Connected(user, data))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				GameSystem.FindModule<TestingModule>().ResetEventMode();
+				GameSystem.FindModule<TestingModule>().ForceResetOperation();
+				net.PumpUntil(() => data.User.Stage.ReadByKey(EnumImpl<StageType>.FromRawValue("operation")).maxFinished == null);
+				Assert.Equal(0, data.User.EventStageRecord.ReadByKey("400001").todayProgress);
+			}
+		}
+	}
+}
