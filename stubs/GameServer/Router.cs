@@ -539,7 +539,7 @@ namespace GameServer
                 case "Infinity.Finish":
                     User.FinishInfinity(arg.Value<string>("stageId"));
                     break;
-                // the test menu's attendance, shop and stage buttons
+                // the test menu's attendance, shop, stage, event quest and leader buttons
                 case "Testing.ResetAttendance":
                     User.ResetAttendance(arg.Value<bool>("all"));
                     break;
@@ -557,6 +557,15 @@ namespace GameServer
                     break;
                 case "Testing.ResetEventStage":
                     User.ResetEventStage(arg.Value<string>("eventStageId"));
+                    break;
+                case "Testing.AddQuestObjectiveCount":
+                    User.AddQuestObjectiveCount(arg.Value<string>("questName"), arg.Value<int>("count"));
+                    break;
+                case "Testing.ResetEventQuest":
+                    User.ResetEventQuests();
+                    break;
+                case "Testing.AddAllLeader":
+                    User.AddAllLeaders();
                     break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);

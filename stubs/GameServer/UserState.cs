@@ -3026,5 +3026,38 @@ namespace GameServer
                 Document.Update(record, AttendanceToday(), 0, record.Fields[2], null, 0);
             }
         }
+
+        // The test menu's event quest buttons. Testing.AddQuestObjectiveCount: the quest's objective row (the stand-in keeps
+        // one a quest) makes count more progress, up to its limit. Testing.ResetEventQuest: every quest and quest group starts
+        // over (no progress, not rewarded).
+        public void AddQuestObjectiveCount(string questName, int count)
+        {
+            ServerDocument.Row objective = Document.Find(QuestTypeId, "Mission." + questName + ".0");
+            if (objective == null)
+            {
+                throw new GameLogicException("INVALID_QUEST " + questName);
+            }
+            Document.Update(objective, Math.Min((int)objective.Fields[0] + count, (int)objective.Fields[1]), objective.Fields[1], objective.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
+
+        public void ResetEventQuests()
+        {
+            foreach (ServerDocument.Row row in Document.Table(QuestTypeId))
+            {
+                Document.Update(row, row.Key.StartsWith("Mission.") ? 0 : row.Fields[0], row.Fields[1], false, null);
+            }
+        }
+
+        // The game's leaders (the client's leader data names), which Testing.AddAllLeader (the test menu's "Add All Leader")
+        // gives: those the user does not have yet.
+        public readonly List<string> GameLeaders = new List<string>();
+
+        public void AddAllLeaders()
+        {
+            foreach (string leaderName in GameLeaders.FindAll(l => Document.Find(LeaderTypeId, l) == null))
+            {
+                AddLeader(leaderName);
+            }
+        }
     }
 }

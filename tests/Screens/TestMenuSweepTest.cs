@@ -82,5 +82,32 @@ namespace Tests.Screens
 				Assert.Equal(0, data.User.EventStageRecord.ReadByKey("400001").todayProgress);
 			}
 		}
+
+		// The event quest menu's "Clear" (TestingModule.AddQuestObjectiveCount) and "Reset Event Quest" (ResetEventQuest),
+		// and "Add All Leader" (AddCompletedLeader): the quest's objective gets the count up to its limit and starts over;
+		// the leaders the user lacks are given.
+		[Fact]
+		public void TheQuestAndLeaderButtonsChangeTheQuestsAndLeaders()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddEventQuest("EventGroup_Opening", "EventQuest_Win3", 1, 3, new List<string[]> { new[] { "money", "Gold", "300" } });
+			user.GameLeaders.AddRange(new[] { "PlayerMale01", "LokiLaufeyson" });
+			user.AddLeader("PlayerMale01");
+			var data = new ServerDataModule();
+			using (var net = new Connected(user, data))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				var objective = new QuestKey(QuestType.Mission, "EventQuest_Win3");
+				bool shown = false;
+				GameSystem.FindModule<TestingModule>().AddQuestObjectiveCount("EventGroup_Opening", "EventQuest_Win3", ObjectiveType.WinMode, null, 5, () => shown = true);
+				net.PumpUntil(() => shown);
+				Assert.Equal(3, data.User.Quest.ReadByKey(objective).progress);
+				GameSystem.FindModule<TestingModule>().ResetEventQuest();
+				GameSystem.FindModule<TestingModule>().AddCompletedLeader();
+				net.PumpUntil(() => data.User.Leader.ReadByKey(LeaderName.FromRawValue("LokiLaufeyson")) != null);
+				Assert.Equal(0, data.User.Quest.ReadByKey(objective).progress);
+			}
+		}
 	}
 }
