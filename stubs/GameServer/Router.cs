@@ -539,7 +539,7 @@ namespace GameServer
                 case "Infinity.Finish":
                     User.FinishInfinity(arg.Value<string>("stageId"));
                     break;
-                // the test menu's attendance, shop, stage, event quest and leader buttons
+                // the test menu's attendance, shop, stage, event quest, leader and arena buttons
                 case "Testing.ResetAttendance":
                     User.ResetAttendance(arg.Value<bool>("all"));
                     break;
@@ -566,6 +566,18 @@ namespace GameServer
                     break;
                 case "Testing.AddAllLeader":
                     User.AddAllLeaders();
+                    break;
+                case "Testing.IncreaseRankingArenaWin":
+                    User.ChangeSeasonRecord("rankingPVP", 1);
+                    break;
+                case "Testing.ResetRecentMatch":
+                    User.ResetRecentMatch();
+                    break;
+                case "Testing.SetChallengeScore":
+                    User.SetChallengeScore(arg.Value<int>("score"));
+                    break;
+                case "Testing.SetChallengeDailyWinCount":
+                    User.SetChallengeDailyWinCount(arg.Value<int>("winCount"));
                     break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);

@@ -3059,5 +3059,49 @@ namespace GameServer
                 AddLeader(leaderName);
             }
         }
+
+        // The test menu's arena buttons. Testing.IncreaseRankingArenaWin: the ranking arena's running season ("rankingPVP")
+        // counts a win; Testing.ResetRecentMatch: its recent opponents are forgotten. Testing.SetChallengeScore: the challenge's
+        // running season record (the latest) gets the score; Testing.SetChallengeDailyWinCount: today's challenge wins
+        // (ChallengeDailyStorageRow: date, the day turning at 01:00 UTC as BorderChallengePenalty, and challengeWinCount).
+        public const int ChallengeDailyStorageTypeId = 2100000145;
+
+        public void ResetRecentMatch()
+        {
+            ServerDocument.Row record = SeasonRecord("rankingPVP");
+            if (record == null)
+            {
+                throw new GameLogicException("NO_SEASON_RECORD rankingPVP");
+            }
+            object[] fields = (object[])record.Fields.Clone();
+            fields[5] = "[]";
+            Document.Update(record, fields);
+        }
+
+        public void SetChallengeScore(int score)
+        {
+            ServerDocument.Row record = Document.Table(ChallengeSeasonRecordTypeId).OrderBy(r => r.RowId).LastOrDefault();
+            if (record == null)
+            {
+                throw new GameLogicException("NO_CHALLENGE_RECORD");
+            }
+            object[] fields = (object[])record.Fields.Clone();
+            fields[6] = score;
+            Document.Update(record, fields);
+        }
+
+        public void SetChallengeDailyWinCount(int winCount)
+        {
+            int today = (int)Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1) - TimeSpan.FromHours(1)).TotalDays);
+            ServerDocument.Row storage = Document.Find(ChallengeDailyStorageTypeId, "");
+            if (storage == null)
+            {
+                Document.Add(ChallengeDailyStorageTypeId, "", today, winCount);
+            }
+            else
+            {
+                Document.Update(storage, today, winCount);
+            }
+        }
     }
 }

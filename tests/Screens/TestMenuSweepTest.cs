@@ -109,5 +109,29 @@ namespace Tests.Screens
 				Assert.Equal(0, data.User.Quest.ReadByKey(objective).progress);
 			}
 		}
+
+		// The arena menu's "Ranking Arena Win +1", "Challenge Score" and "Challenge Daily Win Count" (TestingModule's
+		// IncreaseRankingArenaWin, SetChallengeScore, SetChallengeDailyWinCount): the ranking arena's season counts the win,
+		// the challenge's season record takes the score and the challenge module finds today's wins.
+		[Fact]
+		public void TheArenaButtonsChangeTheRankingAndChallengeRecords()
+		{
+			var user = new UserState(7, "tester", 5);
+			user.AddSeasonRecord("rankingPVP", "Rookie", 1, 3, 1);
+			user.AddChallengeRecord("challenge:1", "Rookie", 0);
+			var data = new ServerDataModule();
+			var challenge = new ChallengeModule();
+			using (var net = new Connected(user, data, challenge))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				GameSystem.FindModule<TestingModule>().IncreaseRankingArenaWin();
+				GameSystem.FindModule<TestingModule>().SetChallengeScore(40);
+				GameSystem.FindModule<TestingModule>().SetChallengeDailyWinCount(3);
+				net.PumpUntil(() => challenge.GetWinCount() == 3);
+				Assert.Equal((4, 40), (data.User.SeasonRecord.ReadByKey("rankingPVP").win, data.User.ChallengeSeasonRecord.ReadByKey("challenge:1").tierScore));
+			}
+		}
+
 	}
 }
