@@ -539,7 +539,7 @@ namespace GameServer
                 case "Infinity.Finish":
                     User.FinishInfinity(arg.Value<string>("stageId"));
                     break;
-                // the test menu's attendance, shop, stage, event quest, leader and arena buttons
+                // the test menu's attendance, shop, stage, event quest, leader, arena and guild buttons
                 case "Testing.ResetAttendance":
                     User.ResetAttendance(arg.Value<bool>("all"));
                     break;
@@ -578,6 +578,18 @@ namespace GameServer
                     break;
                 case "Testing.SetChallengeDailyWinCount":
                     User.SetChallengeDailyWinCount(arg.Value<int>("winCount"));
+                    break;
+                case "Testing.EnforceSetGuildLevelAndExp":
+                    User.SetGuildLevelAndExp(arg.Value<int>("level"), arg.Value<int>("exp"));
+                    break;
+                case "Testing.AddGuildExp":
+                    User.AddGuildExp(arg.Value<int>("amount"));
+                    break;
+                case "Testing.ForceDummyUserJoinGuild":
+                    User.ForceDummyUsersJoinGuild(arg.Value<int>("count"));
+                    break;
+                case "Testing.ForceRemoveCardRequest":
+                    User.ForceRemoveCardRequest();
                     break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);

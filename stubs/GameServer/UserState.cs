@@ -438,8 +438,7 @@ namespace GameServer
             }
             var info = new JObject { ["account"] = guild.Account, ["name"] = guild.Name, ["masterUserId"] = guild.Leader.UserId, ["guildMemberVersion"] = guild.MemberVersion,
                 ["emblem"] = guild.Emblem, ["region"] = guild.Region, ["open"] = guild.Open, ["minLevel"] = guild.MinLevel, ["maxLevel"] = guild.MaxLevel, ["notice"] = guild.Notice };
-            // guilds stay at level 1 without exp: the stand-in gives no donation rewards
-            return new JObject { ["info"] = info, ["levelAndExp"] = new JObject { ["level"] = 1, ["exp"] = 0 }, ["users"] = users, ["requests"] = requests, ["userCount"] = guild.Members.Count };
+            return new JObject { ["info"] = info, ["levelAndExp"] = new JObject { ["level"] = guild.Level, ["exp"] = guild.Exp }, ["users"] = users, ["requests"] = requests, ["userCount"] = guild.Members.Count };
         }
 
         // A daily mission of today: DailyMissionRow's key missionName, fields date, progress, limit, rewardedTime,
@@ -3101,6 +3100,58 @@ namespace GameServer
             else
             {
                 Document.Update(storage, today, winCount);
+            }
+        }
+
+        // The test menu's guild buttons, on the user's guild. Testing.EnforceSetGuildLevelAndExp: its level and exp.
+        // Testing.AddGuildExp: the exp comes in; each time it reaches the level's required exp (World.GuildRequiredExps) that
+        // exp is spent and the level goes up. Testing.ForceDummyUserJoinGuild: count new users of the world join it as
+        // members. Testing.ForceRemoveCardRequest: the user's card request is gone (its chat item no longer valid), so a new
+        // one may be made at once.
+        public void SetGuildLevelAndExp(int level, int exp)
+        {
+            World.Guild guild = MemberGuild();
+            guild.Level = level;
+            guild.Exp = exp;
+        }
+
+        public void AddGuildExp(int exp)
+        {
+            World.Guild guild = MemberGuild();
+            guild.Exp += exp;
+            int required;
+            while (World.GuildRequiredExps.TryGetValue(guild.Level, out required) && guild.Exp >= required)
+            {
+                guild.Exp -= required;
+                guild.Level++;
+            }
+        }
+
+        public void ForceDummyUsersJoinGuild(int count)
+        {
+            World.Guild guild = MemberGuild();
+            for (int i = 0; i < count; i++)
+            {
+                long userId = World.Users.Values.Select(u => u.UserId).Concat(new[] { UserId }).Max() + 1;
+                var dummy = new UserState(userId, "dummy_" + userId, 1, World);
+                guild.Members.Add(dummy);
+                dummy.SetGuild(guild.Account, true);
+            }
+            ++guild.MemberVersion;
+        }
+
+        public void ForceRemoveCardRequest()
+        {
+            World.Guild guild = MemberGuild();
+            ServerDocument.Row request = Document.Find(CardRequestTypeId, "");
+            if (request != null)
+            {
+                Document.Delete(request);
+            }
+            foreach (JObject item in World.Chat(guild).FindAll(i => i.Value<string>("Type") == "card_request" && i.Value<long>("UserId") == UserId && i.Value<bool>("Valid")))
+            {
+                item["Valid"] = false;
+                World.NotifyChat(guild, item.Value<long>("Index"), true, this);
             }
         }
     }

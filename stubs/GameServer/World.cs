@@ -31,6 +31,9 @@ namespace GameServer
                 string rank;
                 return member == Leader ? "Leader" : Ranks.TryGetValue(member, out rank) ? rank : "Member";
             }
+
+            // the guild's level and exp (GuildLevelAndExpRow), which the test menu sets (Testing.EnforceSetGuildLevelAndExp, AddGuildExp)
+            public int Level = 1, Exp;
         }
 
         public readonly Dictionary<string, UserState> Users = new Dictionary<string, UserState>();
@@ -153,5 +156,8 @@ namespace GameServer
             public int[] DeckIndices;
             public readonly bool[] Confirmed = new bool[2];
         }
+
+        // The exp a guild level needs to reach the next, as the game's guild level data gives it (Testing.AddGuildExp).
+        public readonly Dictionary<int, int> GuildRequiredExps = new Dictionary<int, int>();
     }
 }

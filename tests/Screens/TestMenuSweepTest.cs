@@ -133,5 +133,38 @@ namespace Tests.Screens
 			}
 		}
 
+		// The guild menu's "Guild Level", "Guild Exp", "Dummy User Join" and "Remove Card Request" (TestingModule's
+		// SetGuildLevel, AddGuildExp, JoinDummyUserToGuild, RemoveGuildCardRequest): the guild module's next sync finds the
+		// guild a level up with the rest of the exp and the new members; the card request is gone.
+		[Fact]
+		public void TheGuildButtonsChangeTheGuild()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 15, world);
+			world.AddGuild("guild_1", "Knights", alice);
+			world.GuildRequiredExps[3] = 40;
+			world.CardRequestSizes["SpiderManPeterParker"] = 2;
+			alice.AddCard("SpiderManPeterParker", 1);
+			alice.RequestCard(0, "SpiderManPeterParker");
+			var data = new ServerDataModule();
+			var guild = new GuildModule();
+			using (var net = new Connected(alice, data, guild))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("TestingModule");
+				var testing = GameSystem.FindModule<TestingModule>();
+				testing.SetGuildLevel(3);
+				testing.AddGuildExp(50);
+				testing.JoinDummyUserToGuild(2);
+				testing.RemoveGuildCardRequest();
+				bool synced = false;
+				guild.ForceSync(caches => synced = true, error => { });
+				net.PumpUntil(() => synced);
+				Assert.Equal((4, 10, 3), (guild.LevelExp.level, guild.LevelExp.exp, guild.UserCount));
+				Assert.Null(data.User.CardRequest.TryRead());
+			}
+		}
+
+
 	}
 }
