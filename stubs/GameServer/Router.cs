@@ -539,7 +539,7 @@ namespace GameServer
                 case "Infinity.Finish":
                     User.FinishInfinity(arg.Value<string>("stageId"));
                     break;
-                // the test menu's attendance, shop, stage, event quest, leader, arena and guild buttons
+                // the test menu's attendance, shop, stage, event quest, leader, arena, guild and booster buttons
                 case "Testing.ResetAttendance":
                     User.ResetAttendance(arg.Value<bool>("all"));
                     break;
@@ -590,6 +590,12 @@ namespace GameServer
                     break;
                 case "Testing.ForceRemoveCardRequest":
                     User.ForceRemoveCardRequest();
+                    break;
+                case "Testing.AddBoosterTicket":
+                    User.AddBoosterTicket(arg.Value<string>("boosterPackKey"));
+                    break;
+                case "Testing.AddAndUseBoosterTicket":
+                    ret["parcel"] = new JObject { ["Data"] = JArray.FromObject(User.AddAndUseBoosterTicket(arg.Value<string>("boosterPackKey"))) }.ToString(Formatting.None);
                     break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
