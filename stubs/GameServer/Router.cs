@@ -591,6 +591,9 @@ namespace GameServer
                 case "Testing.ForceRemoveCardRequest":
                     User.ForceRemoveCardRequest();
                     break;
+                case "Testing.SetDailyCardDonationCount":
+                    User.SetDailyCardDonationCount(arg.Value<int>("count"));
+                    break;
                 case "Testing.AddBoosterTicket":
                     User.AddBoosterTicket(arg.Value<string>("boosterPackKey"));
                     break;

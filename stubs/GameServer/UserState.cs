@@ -3140,6 +3140,24 @@ namespace GameServer
             ++guild.MemberVersion;
         }
 
+        // Testing.SetDailyCardDonationCount: the cards the user donated today (GuildDailyStorageRow: date, the day turning at
+        // 06:00 local time as BorderGuild, and cardDonationCount).
+        public const int GuildDailyStorageTypeId = 2100000128;
+
+        public void SetDailyCardDonationCount(int count)
+        {
+            MemberGuild();
+            ServerDocument.Row storage = Document.Find(GuildDailyStorageTypeId, "");
+            if (storage == null)
+            {
+                Document.Add(GuildDailyStorageTypeId, "", AttendanceToday(), count);
+            }
+            else
+            {
+                Document.Update(storage, AttendanceToday(), count);
+            }
+        }
+
         public void ForceRemoveCardRequest()
         {
             World.Guild guild = MemberGuild();

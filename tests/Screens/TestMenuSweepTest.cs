@@ -133,9 +133,10 @@ namespace Tests.Screens
 			}
 		}
 
-		// The guild menu's "Guild Level", "Guild Exp", "Dummy User Join" and "Remove Card Request" (TestingModule's
-		// SetGuildLevel, AddGuildExp, JoinDummyUserToGuild, RemoveGuildCardRequest): the guild module's next sync finds the
-		// guild a level up with the rest of the exp and the new members; the card request is gone.
+		// The guild menu's "Guild Level", "Guild Exp", "Dummy User Join", "Remove Card Request" and "Daily Card
+		// Donation Count" (TestingModule's SetGuildLevel, AddGuildExp, JoinDummyUserToGuild, RemoveGuildCardRequest,
+		// SetDailyCardDonationCount): the guild module's next sync finds the guild a level up with the rest of the exp and the
+		// new members; the card request is gone and today's donations are the count set.
 		[Fact]
 		public void TheGuildButtonsChangeTheGuild()
 		{
@@ -157,11 +158,12 @@ namespace Tests.Screens
 				testing.AddGuildExp(50);
 				testing.JoinDummyUserToGuild(2);
 				testing.RemoveGuildCardRequest();
+				testing.SetDailyCardDonationCount(4);
 				bool synced = false;
 				guild.ForceSync(caches => synced = true, error => { });
 				net.PumpUntil(() => synced);
 				Assert.Equal((4, 10, 3), (guild.LevelExp.level, guild.LevelExp.exp, guild.UserCount));
-				Assert.Null(data.User.CardRequest.TryRead());
+				Assert.Equal((null, 4), (data.User.CardRequest.TryRead(), data.User.GuildDailyStorage.TryRead().cardDonationCount));
 			}
 		}
 
