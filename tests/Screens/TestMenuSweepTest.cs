@@ -16,8 +16,8 @@ namespace Tests.Screens
 	[Collection("Engine")]
 	public class TestMenuSweepTest
 	{
-		// The attendance menu (TestingModule.AddAttendance, ResetAttendance): the sheet moves on by the count given, then
-		// today's attendance is undone, so the attendance module finds the reward not received.
+		// The attendance menu's "Add Attendance +1" and "Reset Today" (TestingModule.AddAttendance, ResetAttendance(false)): the
+		// sheet moves on by the count given, then today's attendance is undone, so the attendance module finds the reward not received.
 		[Fact]
 		public void TheAttendanceButtonsMoveTheSheetAndUndoToday()
 		{
@@ -36,8 +36,8 @@ namespace Tests.Screens
 			}
 		}
 
-		// The shop menu's "Clear Purchase Record" (TestingModule.ClearShopPurchaseRecord, which then refreshes the shops by
-		// ForceRefreshShop): the sold-out item is for sale again and the shop gets a new catalog, no refresh price taken.
+		// The test menu's "Reset Tutorial Shop Product" (TestingModule.ClearShopPurchaseRecord, which then refreshes the shops
+		// by ForceRefreshShop, the "Reset Shop" button's call): the sold-out item is for sale again and the shop gets a new catalog, no refresh price taken.
 		[Fact]
 		public void ClearingAPurchaseRecordPutsTheItemBackAndRefreshesTheShop()
 		{
@@ -57,8 +57,8 @@ namespace Tests.Screens
 			}
 		}
 
-		// The stage menu's "Reset Operation" (TestingModule.ForceResetOperation) on a trial already reset today, and "Reset
-		// Event Mode" (TestingModule.ResetEventMode, every event stage of the game's data): the trial's progress starts over
+		// The trial stages' "Reset All" (TestingModule.ForceResetOperation) on a trial already reset today, and "Reset All
+		// Event Stages" (TestingModule.ResetEventMode, every event stage of the game's data): the trial's progress starts over
 		// and the played event stage has no clear left.
 		[Fact]
 		public void TheStageResetButtonsStartTheTrialAndTheEventStagesOver()
@@ -83,8 +83,8 @@ namespace Tests.Screens
 			}
 		}
 
-		// The event quest menu's "Clear" (TestingModule.AddQuestObjectiveCount) and "Reset Event Quest" (ResetEventQuest),
-		// and "Add All Leader" (AddCompletedLeader): the quest's objective gets the count up to its limit and starts over;
+		// The event quest menu's "Clear Event Quest" (TestingModule.AddQuestObjectiveCount) and "Reset Event Quest"
+		// (ResetEventQuest), and "Get Complete Leaders" (AddCompletedLeader): the quest's objective gets the count up to its limit and starts over;
 		// the leaders the user lacks are given.
 		[Fact]
 		public void TheQuestAndLeaderButtonsChangeTheQuestsAndLeaders()
@@ -110,7 +110,7 @@ namespace Tests.Screens
 			}
 		}
 
-		// The arena menu's "Ranking Arena Win +1", "Challenge Score" and "Challenge Daily Win Count" (TestingModule's
+		// The arena menu's "Arena PVP Lose +1" in a competition arena, "Challenge Score" and "Challenge Win Count" (TestingModule's
 		// IncreaseRankingArenaWin, SetChallengeScore, SetChallengeDailyWinCount): the ranking arena's season counts the win,
 		// the challenge's season record takes the score and the challenge module finds today's wins.
 		[Fact]
@@ -133,8 +133,8 @@ namespace Tests.Screens
 			}
 		}
 
-		// The guild menu's "Guild Level", "Guild Exp", "Dummy User Join", "Remove Card Request" and "Daily Card
-		// Donation Count" (TestingModule's SetGuildLevel, AddGuildExp, JoinDummyUserToGuild, RemoveGuildCardRequest,
+		// The guild menu's "Set Guild Level", "Add Guild Exp", "Add Dummy Users", "Remove Card Request" and "Set Donation
+		// Count" (TestingModule's SetGuildLevel, AddGuildExp, JoinDummyUserToGuild, RemoveGuildCardRequest,
 		// SetDailyCardDonationCount): the guild module's next sync finds the guild a level up with the rest of the exp and the
 		// new members; the card request is gone and today's donations are the count set.
 		[Fact]
@@ -167,7 +167,7 @@ namespace Tests.Screens
 			}
 		}
 
-		// The booster menu's "Add Ticket" (TestingModule.AddBoosterTicket) and "Add And Open" (its AddAndUseBoosterRequest):
+		// TestingModule's booster calls (AddBoosterTicket, its AddAndUseBoosterRequest; no menu button calls them in this copy):
 		// the user holds a ticket of the pack; the opened pack's cards are the user's and the request answers their names.
 		[Fact]
 		public void TheBoosterButtonsGiveATicketAndOpenAPack()
