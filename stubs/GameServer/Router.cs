@@ -539,6 +539,67 @@ namespace GameServer
                 case "Infinity.Finish":
                     User.FinishInfinity(arg.Value<string>("stageId"));
                     break;
+                // the test menu's attendance, shop, stage, event quest, leader, arena, guild and booster buttons
+                case "Testing.ResetAttendance":
+                    User.ResetAttendance(arg.Value<bool>("all"));
+                    break;
+                case "Testing.AddAttendance":
+                    User.AddAttendance(arg.Value<int>("count"));
+                    break;
+                case "Testing.ForceRefreshShop":
+                    User.ForceRefreshShop();
+                    break;
+                case "Testing.ClearShopPurchaseRecord":
+                    User.ClearShopPurchaseRecord(arg.Value<string>("itemName"));
+                    break;
+                case "Testing.ForceResetTrial":
+                    User.ForceResetTrial();
+                    break;
+                case "Testing.ResetEventStage":
+                    User.ResetEventStage(arg.Value<string>("eventStageId"));
+                    break;
+                case "Testing.AddQuestObjectiveCount":
+                    User.AddQuestObjectiveCount(arg.Value<string>("questName"), arg.Value<int>("count"));
+                    break;
+                case "Testing.ResetEventQuest":
+                    User.ResetEventQuests();
+                    break;
+                case "Testing.AddAllLeader":
+                    User.AddAllLeaders();
+                    break;
+                case "Testing.IncreaseRankingArenaWin":
+                    User.ChangeSeasonRecord("rankingPVP", 1);
+                    break;
+                case "Testing.ResetRecentMatch":
+                    User.ResetRecentMatch();
+                    break;
+                case "Testing.SetChallengeScore":
+                    User.SetChallengeScore(arg.Value<int>("score"));
+                    break;
+                case "Testing.SetChallengeDailyWinCount":
+                    User.SetChallengeDailyWinCount(arg.Value<int>("winCount"));
+                    break;
+                case "Testing.EnforceSetGuildLevelAndExp":
+                    User.SetGuildLevelAndExp(arg.Value<int>("level"), arg.Value<int>("exp"));
+                    break;
+                case "Testing.AddGuildExp":
+                    User.AddGuildExp(arg.Value<int>("amount"));
+                    break;
+                case "Testing.ForceDummyUserJoinGuild":
+                    User.ForceDummyUsersJoinGuild(arg.Value<int>("count"));
+                    break;
+                case "Testing.ForceRemoveCardRequest":
+                    User.ForceRemoveCardRequest();
+                    break;
+                case "Testing.SetDailyCardDonationCount":
+                    User.SetDailyCardDonationCount(arg.Value<int>("count"));
+                    break;
+                case "Testing.AddBoosterTicket":
+                    User.AddBoosterTicket(arg.Value<string>("boosterPackKey"));
+                    break;
+                case "Testing.AddAndUseBoosterTicket":
+                    ret["parcel"] = new JObject { ["Data"] = JArray.FromObject(User.AddAndUseBoosterTicket(arg.Value<string>("boosterPackKey"))) }.ToString(Formatting.None);
+                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

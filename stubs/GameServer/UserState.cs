@@ -438,8 +438,7 @@ namespace GameServer
             }
             var info = new JObject { ["account"] = guild.Account, ["name"] = guild.Name, ["masterUserId"] = guild.Leader.UserId, ["guildMemberVersion"] = guild.MemberVersion,
                 ["emblem"] = guild.Emblem, ["region"] = guild.Region, ["open"] = guild.Open, ["minLevel"] = guild.MinLevel, ["maxLevel"] = guild.MaxLevel, ["notice"] = guild.Notice };
-            // guilds stay at level 1 without exp: the stand-in gives no donation rewards
-            return new JObject { ["info"] = info, ["levelAndExp"] = new JObject { ["level"] = 1, ["exp"] = 0 }, ["users"] = users, ["requests"] = requests, ["userCount"] = guild.Members.Count };
+            return new JObject { ["info"] = info, ["levelAndExp"] = new JObject { ["level"] = guild.Level, ["exp"] = guild.Exp }, ["users"] = users, ["requests"] = requests, ["userCount"] = guild.Members.Count };
         }
 
         // A daily mission of today: DailyMissionRow's key missionName, fields date, progress, limit, rewardedTime,
@@ -2963,6 +2962,234 @@ namespace GameServer
                 Document.Update(infinity, infinity.Fields[0], false, true, infinity.Fields[3], infinity.Fields[4], infinity.Fields[5], infinity.Fields[6]);
             }
             GiveStageReward("infinity", true, "stageType", DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
+
+        // The test menu's attendance buttons. Testing.ResetAttendance: today's attendance is undone (each AttendanceRewardRow's
+        // date, the day last received, goes), with all the sheets start over too (no column received, the complete reward not
+        // taken). Testing.AddAttendance: each sheet moves count columns on.
+        public void ResetAttendance(bool all)
+        {
+            foreach (ServerDocument.Row row in Document.Table(AttendanceRewardTypeId))
+            {
+                Document.Update(row, row.Fields[0], 0, all ? 0 : row.Fields[2], all ? false : row.Fields[3], row.Fields[4]);
+            }
+        }
+
+        public void AddAttendance(int count)
+        {
+            foreach (ServerDocument.Row row in Document.Table(AttendanceRewardTypeId))
+            {
+                Document.Update(row, row.Fields[0], row.Fields[1], (int)row.Fields[2] + count, row.Fields[3], row.Fields[4]);
+            }
+        }
+
+        // The test menu's shop buttons. Testing.ForceRefreshShop: every shop is re-rolled for the shop day, no price taken,
+        // its day's refreshes not counted. Testing.ClearShopPurchaseRecord: the item is for sale again as many times as it
+        // was added with.
+        public void ForceRefreshShop()
+        {
+            foreach (ServerDocument.Row shop in Document.Table(ShopTypeId))
+            {
+                Reroll(shop, ShopToday(), (int)shop.Fields[4]);
+            }
+        }
+
+        public void ClearShopPurchaseRecord(string itemName)
+        {
+            ServerDocument.Row item = Document.Find(ShopItemTypeId, itemName);
+            int count;
+            if (item == null || !shopItemCounts.TryGetValue(itemName, out count))
+            {
+                throw new GameLogicException("NO_SHOP_ITEM " + itemName);
+            }
+            Document.Update(item, item.Fields[0], item.Fields[1], count, item.Fields[3]);
+        }
+
+        // The test menu's stage buttons. Testing.ForceResetTrial: the trial is reset (Stage.ResetTrial's) even when it was
+        // today. Testing.ResetEventStage: a held event stage's record starts over (no clear today nor in all, not playing).
+        public void ForceResetTrial()
+        {
+            ServerDocument.Row trial = Document.Find(TrialTypeId, "");
+            if (trial != null)
+            {
+                Document.Update(trial, -1, trial.Fields[1]);
+            }
+            ResetTrial(TrialTypeId, "operation");
+        }
+
+        public void ResetEventStage(string stageId)
+        {
+            ServerDocument.Row record = Document.Find(EventStageRecordTypeId, stageId);
+            if (record != null) // the menu resets every stage of the game's data: those the user never played have no record
+            {
+                Document.Update(record, AttendanceToday(), 0, record.Fields[2], null, 0);
+            }
+        }
+
+        // The test menu's event quest buttons. Testing.AddQuestObjectiveCount: the quest's objective row (the stand-in keeps
+        // one a quest) makes count more progress, up to its limit. Testing.ResetEventQuest: every quest and quest group starts
+        // over (no progress, not rewarded).
+        public void AddQuestObjectiveCount(string questName, int count)
+        {
+            ServerDocument.Row objective = Document.Find(QuestTypeId, "Mission." + questName + ".0");
+            if (objective == null)
+            {
+                throw new GameLogicException("INVALID_QUEST " + questName);
+            }
+            Document.Update(objective, Math.Min((int)objective.Fields[0] + count, (int)objective.Fields[1]), objective.Fields[1], objective.Fields[2], DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
+
+        public void ResetEventQuests()
+        {
+            foreach (ServerDocument.Row row in Document.Table(QuestTypeId))
+            {
+                Document.Update(row, row.Key.StartsWith("Mission.") ? 0 : row.Fields[0], row.Fields[1], false, null);
+            }
+        }
+
+        // The game's leaders (the client's leader data names), which Testing.AddAllLeader (the test menu's "Add All Leader")
+        // gives: those the user does not have yet.
+        public readonly List<string> GameLeaders = new List<string>();
+
+        public void AddAllLeaders()
+        {
+            foreach (string leaderName in GameLeaders.FindAll(l => Document.Find(LeaderTypeId, l) == null))
+            {
+                AddLeader(leaderName);
+            }
+        }
+
+        // The test menu's arena buttons. Testing.IncreaseRankingArenaWin: the ranking arena's running season ("rankingPVP")
+        // counts a win; Testing.ResetRecentMatch: its recent opponents are forgotten. Testing.SetChallengeScore: the challenge's
+        // running season record (the latest) gets the score; Testing.SetChallengeDailyWinCount: today's challenge wins
+        // (ChallengeDailyStorageRow: date, the day turning at 01:00 UTC as BorderChallengePenalty, and challengeWinCount).
+        public const int ChallengeDailyStorageTypeId = 2100000145;
+
+        public void ResetRecentMatch()
+        {
+            ServerDocument.Row record = SeasonRecord("rankingPVP");
+            if (record == null)
+            {
+                throw new GameLogicException("NO_SEASON_RECORD rankingPVP");
+            }
+            object[] fields = (object[])record.Fields.Clone();
+            fields[5] = "[]";
+            Document.Update(record, fields);
+        }
+
+        public void SetChallengeScore(int score)
+        {
+            ServerDocument.Row record = Document.Table(ChallengeSeasonRecordTypeId).OrderBy(r => r.RowId).LastOrDefault();
+            if (record == null)
+            {
+                throw new GameLogicException("NO_CHALLENGE_RECORD");
+            }
+            object[] fields = (object[])record.Fields.Clone();
+            fields[6] = score;
+            Document.Update(record, fields);
+        }
+
+        public void SetChallengeDailyWinCount(int winCount)
+        {
+            int today = (int)Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1) - TimeSpan.FromHours(1)).TotalDays);
+            ServerDocument.Row storage = Document.Find(ChallengeDailyStorageTypeId, "");
+            if (storage == null)
+            {
+                Document.Add(ChallengeDailyStorageTypeId, "", today, winCount);
+            }
+            else
+            {
+                Document.Update(storage, today, winCount);
+            }
+        }
+
+        // The test menu's guild buttons, on the user's guild. Testing.EnforceSetGuildLevelAndExp: its level and exp.
+        // Testing.AddGuildExp: the exp comes in; each time it reaches the level's required exp (World.GuildRequiredExps) that
+        // exp is spent and the level goes up. Testing.ForceDummyUserJoinGuild: count new users of the world join it as
+        // members. Testing.ForceRemoveCardRequest: the user's card request is gone (its chat item no longer valid), so a new
+        // one may be made at once.
+        public void SetGuildLevelAndExp(int level, int exp)
+        {
+            World.Guild guild = MemberGuild();
+            guild.Level = level;
+            guild.Exp = exp;
+        }
+
+        public void AddGuildExp(int exp)
+        {
+            World.Guild guild = MemberGuild();
+            guild.Exp += exp;
+            int required;
+            while (World.GuildRequiredExps.TryGetValue(guild.Level, out required) && guild.Exp >= required)
+            {
+                guild.Exp -= required;
+                guild.Level++;
+            }
+        }
+
+        public void ForceDummyUsersJoinGuild(int count)
+        {
+            World.Guild guild = MemberGuild();
+            for (int i = 0; i < count; i++)
+            {
+                long userId = World.Users.Values.Select(u => u.UserId).Concat(new[] { UserId }).Max() + 1;
+                var dummy = new UserState(userId, "dummy_" + userId, 1, World);
+                guild.Members.Add(dummy);
+                dummy.SetGuild(guild.Account, true);
+            }
+            ++guild.MemberVersion;
+        }
+
+        // Testing.SetDailyCardDonationCount: the cards the user donated today (GuildDailyStorageRow: date, the day turning at
+        // 06:00 local time as BorderGuild, and cardDonationCount).
+        public const int GuildDailyStorageTypeId = 2100000128;
+
+        public void SetDailyCardDonationCount(int count)
+        {
+            MemberGuild();
+            ServerDocument.Row storage = Document.Find(GuildDailyStorageTypeId, "");
+            if (storage == null)
+            {
+                Document.Add(GuildDailyStorageTypeId, "", AttendanceToday(), count);
+            }
+            else
+            {
+                Document.Update(storage, AttendanceToday(), count);
+            }
+        }
+
+        public void ForceRemoveCardRequest()
+        {
+            World.Guild guild = MemberGuild();
+            ServerDocument.Row request = Document.Find(CardRequestTypeId, "");
+            if (request != null)
+            {
+                Document.Delete(request);
+            }
+            foreach (JObject item in World.Chat(guild).FindAll(i => i.Value<string>("Type") == "card_request" && i.Value<long>("UserId") == UserId && i.Value<bool>("Valid")))
+            {
+                item["Valid"] = false;
+                World.NotifyChat(guild, item.Value<long>("Index"), true, this);
+            }
+        }
+
+        // The test menu's booster buttons. Testing.AddBoosterTicket: a ticket of the booster pack (BoosterTicketRow: name,
+        // boosterPackKey, endTime; no end). Testing.AddAndUseBoosterTicket: the pack is opened at once, as the card box of its
+        // key (AddCardBox) picks; its cards are given and answered as the parcel.
+        public const int BoosterTicketTypeId = 2100000122;
+
+        public void AddBoosterTicket(string boosterPackKey)
+        {
+            Document.Add(BoosterTicketTypeId, null, boosterPackKey, boosterPackKey, null);
+        }
+
+        public List<string[]> AddAndUseBoosterTicket(string boosterPackKey)
+        {
+            string parcel = OpenCardBoxes(new JObject { ["Data"] = new JArray { new JArray("cardBox", boosterPackKey, "1") } }.ToString(Formatting.None));
+            List<string[]> cards = JObject.Parse(parcel)["Data"].ToObject<List<string[]>>();
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            cards.ForEach(card => GiveCard(card[1], int.Parse(card[2]), now));
+            return cards;
         }
     }
 }
