@@ -594,12 +594,6 @@ namespace GameServer
                 case "Testing.SetDailyCardDonationCount":
                     User.SetDailyCardDonationCount(arg.Value<int>("count"));
                     break;
-                case "Testing.AddBoosterTicket":
-                    User.AddBoosterTicket(arg.Value<string>("boosterPackKey"));
-                    break;
-                case "Testing.AddAndUseBoosterTicket":
-                    ret["parcel"] = new JObject { ["Data"] = JArray.FromObject(User.AddAndUseBoosterTicket(arg.Value<string>("boosterPackKey"))) }.ToString(Formatting.None);
-                    break;
                 default:
                     throw new GameLogicException("UNKNOWN_METHOD " + method);
             }

@@ -3172,24 +3172,5 @@ namespace GameServer
                 World.NotifyChat(guild, item.Value<long>("Index"), true, this);
             }
         }
-
-        // The test menu's booster buttons. Testing.AddBoosterTicket: a ticket of the booster pack (BoosterTicketRow: name,
-        // boosterPackKey, endTime; no end). Testing.AddAndUseBoosterTicket: the pack is opened at once, as the card box of its
-        // key (AddCardBox) picks; its cards are given and answered as the parcel.
-        public const int BoosterTicketTypeId = 2100000122;
-
-        public void AddBoosterTicket(string boosterPackKey)
-        {
-            Document.Add(BoosterTicketTypeId, null, boosterPackKey, boosterPackKey, null);
-        }
-
-        public List<string[]> AddAndUseBoosterTicket(string boosterPackKey)
-        {
-            string parcel = OpenCardBoxes(new JObject { ["Data"] = new JArray { new JArray("cardBox", boosterPackKey, "1") } }.ToString(Formatting.None));
-            List<string[]> cards = JObject.Parse(parcel)["Data"].ToObject<List<string[]>>();
-            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            cards.ForEach(card => GiveCard(card[1], int.Parse(card[2]), now));
-            return cards;
-        }
     }
 }

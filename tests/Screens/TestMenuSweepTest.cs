@@ -166,29 +166,5 @@ namespace Tests.Screens
 				Assert.Equal((null, 4), (data.User.CardRequest.TryRead(), data.User.GuildDailyStorage.TryRead().cardDonationCount));
 			}
 		}
-
-		// TestingModule's booster calls (AddBoosterTicket, its AddAndUseBoosterRequest; no menu button calls them in this copy):
-		// the user holds a ticket of the pack; the opened pack's cards are the user's and the request answers their names.
-		[Fact]
-		public void TheBoosterButtonsGiveATicketAndOpenAPack()
-		{
-			var user = new UserState(7, "tester", 5);
-			user.AddCardBox("Booster_A", new Dictionary<string, int> { ["SpiderManPeterParker"] = 2 }, 2);
-			var data = new ServerDataModule();
-			using (var net = new Connected(user, data))
-			{
-				net.PumpUntil(() => data.User != null);
-				GameSystem.DynamicRegisterModule("TestingModule");
-				GameSystem.FindModule<TestingModule>().AddBoosterTicket("Booster A", "Booster_A");
-				var open = new TestingModule.AddAndUseBoosterRequest { TicketName = "Booster_A" };
-				open.Request(data);
-				net.PumpUntil(() => open.Success);
-				Assert.Equal(new[] { "SpiderManPeterParker", "SpiderManPeterParker" }, open.CardNames);
-				Assert.Equal(("Booster_A", 1), (Assert.Single(data.User.BoosterTicket.ReadAll()).boosterPackKey, data.User.Card.ReadByKey(CardName.FromRawValue("SpiderManPeterParker")).extra));
-			}
-		}
-
-
-
 	}
 }
