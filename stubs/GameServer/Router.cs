@@ -141,7 +141,7 @@ namespace GameServer
                     User.CompleteDailyMissions(arg["missionNames"].ToObject<List<string>>());
                     break;
                 case "Login.ReceiveAttendanceReward":
-                    ret["parcel"] = new JObject { ["Data"] = JArray.FromObject(User.ReceiveAttendanceReward(arg.Value<string>("type"), arg.Value<string>("sheet"), arg.Value<int>("index"))) }.ToString(Formatting.None);
+                    ret["parcel"] = UserState.ParcelJson(User.ReceiveAttendanceReward(arg.Value<string>("type"), arg.Value<string>("sheet"), arg.Value<int>("index")));
                     break;
                 case "Card.GrindReworked":
                     User.GrindReworkedCard(arg.Value<string>("cardName"));
@@ -413,7 +413,7 @@ namespace GameServer
                     User.ReceiveCoupon(arg.Value<string>("toyToken"), arg.Value<string>("coupon"));
                     break;
                 case "Account.ReceiveExtraExpReward":
-                    ret["parcel"] = new JObject { ["Data"] = JArray.FromObject(User.ReceiveExtraExpReward()) }.ToString(Formatting.None);
+                    ret["parcel"] = UserState.ParcelJson(User.ReceiveExtraExpReward());
                     break;
                 case "Stage.UseInstantTicket":
                     User.UseInstantTicket(arg.Value<string>("stageType"), arg.Value<string>("stageId"), arg.Value<int>("count"));
@@ -539,7 +539,7 @@ namespace GameServer
                 case "Infinity.Finish":
                     User.FinishInfinity(arg.Value<string>("stageId"));
                     break;
-                // the test menu's attendance, shop, stage, event quest, leader, arena, guild and booster buttons
+                // the test menu's attendance, shop, stage, event quest, leader, arena and guild buttons
                 case "Testing.ResetAttendance":
                     User.ResetAttendance(arg.Value<bool>("all"));
                     break;

@@ -118,7 +118,7 @@ namespace GameServer
         // MailRow's fields in wire order: templateMsg, customMsg, parcelOutput, creationTime, parcelInput, customMsgTitle, expireTime.
         public void AddMail(string title, string message, List<string[]> parcel)
         {
-            string parcelInput = parcel == null ? null : new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+            string parcelInput = parcel == null ? null : ParcelJson(parcel);
             Document.Add(MailTypeId, null, null, message, null, DateTimeOffset.UtcNow.ToUnixTimeSeconds(), parcelInput, title, null);
         }
 
@@ -157,7 +157,7 @@ namespace GameServer
                 }
             }
             var delivered = (object[])mail.Fields.Clone();
-            delivered[2] = parcel.Any(item => item[0] == "randomBox") ? new JObject { ["Data"] = JArray.FromObject(given) }.ToString(Formatting.None) : mail.Fields[4];
+            delivered[2] = parcel.Any(item => item[0] == "randomBox") ? ParcelJson(given) : mail.Fields[4];
             Document.Update(mail, delivered);
         }
 
@@ -269,7 +269,7 @@ namespace GameServer
         public void AddShopItem(string itemName, string shopName, string moneyType, int price, List<string[]> parcel, int availableCount)
         {
             shopItemPrices[itemName] = new KeyValuePair<string, int>(moneyType, price);
-            string parcelInput = new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+            string parcelInput = ParcelJson(parcel);
             Document.Add(ShopItemTypeId, itemName, shopName, parcelInput, availableCount, 0L);
         }
 
@@ -545,6 +545,12 @@ namespace GameServer
             AddRewardReceipt("GRIND_REWARD", grindRewards[cardName], now);
         }
 
+        // A parcel as the game's JSON carries it: {"Data":[[kind, name, count, ...], ...]}.
+        public static string ParcelJson(List<string[]> parcel)
+        {
+            return new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+        }
+
         private void GiveMoney(List<string[]> parcel)
         {
             foreach (string[] item in parcel)
@@ -571,7 +577,7 @@ namespace GameServer
         // A reward receipt (ReceiptRow: templateMsg, parcelOutput, createTime, expireTime) that the client's MailModule pops.
         private void AddRewardReceipt(string templateKey, List<string[]> parcel, long now)
         {
-            string parcelOutput = new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+            string parcelOutput = ParcelJson(parcel);
             Document.Add(ReceiptTypeId, null, "{\"TemplateKey\":\"" + templateKey + "\",\"TemplateArgs\":{}}", parcelOutput, now, now + 86400);
         }
 
@@ -711,7 +717,7 @@ namespace GameServer
                 }
                 Document.Update(box, JsonConvert.SerializeObject(remain), box.Fields[1], box.Fields[2]);
             }
-            return new JObject { ["Data"] = JArray.FromObject(parcel) }.ToString(Formatting.None);
+            return ParcelJson(parcel);
         }
 
         public const int CardRequestTypeId = 2100000123;
@@ -820,7 +826,7 @@ namespace GameServer
             // the requester's CARD_DONATED receipt (GuildModule lists the donors from them; nothing to deliver)
             string donated = new JObject { ["TemplateKey"] = "CARD_DONATED", ["TemplateArgs"] = new JObject { ["donorUserId"] = UserId,
                 ["donorUserName"] = (string)Document.Find(AccountTypeId, "").Fields[2], ["cardName"] = cardName, ["count"] = 1 } }.ToString(Formatting.None);
-            requester.Document.Add(ReceiptTypeId, null, donated, new JObject { ["Data"] = new JArray() }.ToString(Formatting.None), now, now + 30 * 24 * 3600);
+            requester.Document.Add(ReceiptTypeId, null, donated, ParcelJson(new List<string[]>()), now, now + 30 * 24 * 3600);
             World.NotifyChat(guild, chatIndex, true, this);
             return ReadChatItems(lastIndex, null);
         }
@@ -1466,7 +1472,7 @@ namespace GameServer
                 GiveCard(item[1], int.Parse(item[2]), now);
             }
             string templateMsg = new JObject { ["TemplateKey"] = "STAGE_REWARD", ["TemplateArgs"] = new JObject { [argKey] = stageId } }.ToString(Formatting.None);
-            Document.Add(ReceiptTypeId, null, templateMsg, new JObject { ["Data"] = JArray.FromObject(reward) }.ToString(Formatting.None), now, now + 86400);
+            Document.Add(ReceiptTypeId, null, templateMsg, ParcelJson(reward), now, now + 86400);
         }
 
         // Stage.Cancel (a drawn duel): the kind's stage playing stops and becomes lastPlayed; nothing is finished.
@@ -1971,7 +1977,7 @@ namespace GameServer
             KeyValuePair<string, int> price = shopItemPrices[item.Key];
             ConsumeMoney(price.Key, price.Value * amount);
             Document.Update(item, item.Fields[0], item.Fields[1], (int)item.Fields[2] - 1, item.Fields[3]);
-            DeliverPurchase(item.Key, new JObject { ["Data"] = new JArray { new JArray("card", cardName, amount.ToString()) } }.ToString(Formatting.None));
+            DeliverPurchase(item.Key, ParcelJson(new List<string[]> { new[] { "card", cardName, amount.ToString() } }));
             return item.Key;
         }
 
@@ -2826,7 +2832,7 @@ namespace GameServer
             if (count > 0)
             {
                 ConsumeMoney(chestKeyExchanges[moneyType].Key, count * chestKeyExchanges[moneyType].Value);
-                GiveMoney(new List<string[]> { new[] { "money", moneyType, count.ToString() } });
+                AddMoney(moneyType, count);
             }
         }
 
