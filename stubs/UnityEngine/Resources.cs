@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		public static Object Load(string path) => null;
 
-		public static Object Load(string path, Type systemTypeInstance) => path != null && Folder.TryGetValue(path, out var asset) && systemTypeInstance.IsInstanceOfType(asset) ? asset : systemTypeInstance == typeof(GameObject) ? new GameObject(path.Substring(path.LastIndexOf('/') + 1)) : null;
+		public static Object Load(string path, Type systemTypeInstance) => path == null ? null : Folder.TryGetValue(path, out var asset) && systemTypeInstance.IsInstanceOfType(asset) ? asset : systemTypeInstance == typeof(GameObject) ? new GameObject(path.Substring(path.LastIndexOf('/') + 1)) : null;
 
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
