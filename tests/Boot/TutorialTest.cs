@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Threading;
 using ClientMV;
 using ClientMV.Data;
+using ClientMV.Cutscene;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
@@ -15,7 +17,9 @@ using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
+using Tests.Framework;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -82,6 +86,85 @@ namespace Tests.Boot
 			main.StartDuel(module.Duel.MyPlayerNo, seen.Duel.DuelSceneParameter);
 			module.AddDuelAction(new DuelActionGiveUpDuel(concede ? module.Duel.MyPlayerNo : module.Duel.MyPlayerNo.GetOppositePlayerNo()));
 			new ShowDuelResultMessage { Result = concede ? PVPResult.Concede : PVPResult.Win }.Dispatch();
+		}
+
+		// A scene's ModuleSetup, registering its module by name.
+		private static void AddModuleSetup(string module)
+		{
+			var setup = new GameObject(module);
+			setup.SetActive(false);
+			setup.AddComponent<ModuleSetup>().ModuleName = module;
+			setup.SetActive(true);
+		}
+
+		// Scenes are not written: the MainUI scene gets the ModuleSetups of the card, deck and story modules (the duel's start
+		// reads them); the intro comics scene (as JoinBattleLineModule names it) its book of two pages that turn by themselves
+		// (UseTouchToNext off), the transition's objects, and the ModuleSetups of its modules.
+		private static void AddScenes(Scene scene, LoadSceneMode mode)
+		{
+			StartFlowTest.AddSceneObjects(scene, mode);
+			if (scene.name == "MainUI")
+			{
+				foreach (var module in new[] { "ClientMV.CardModule", "ClientMV.DeckModule", "ClientMV.StoryModule" })
+					AddModuleSetup(module);
+			}
+			if (scene.name != "StoryCH1Comics_P1")
+				return;
+			var book = new GameObject("ComicsBook", typeof(RectTransform));
+			((RectTransform)book.transform).sizeDelta = new Vector2(1080, 1920);
+			book.transform.SetParent(new GameObject("ComicsCanvas", typeof(RectTransform)).transform);
+			book.transform.parent.SetParent(new GameObject("Root").transform); // the scene's root: the transition's scene objects are found below it
+			var transition = new GameObject("Transition", typeof(RectTransform));
+			transition.transform.SetParent(book.transform);
+			new GameObject("CaptureCamera", typeof(Camera)).transform.SetParent(transition.transform);
+			new GameObject("PrevRT", typeof(RawImage)).transform.SetParent(transition.transform);
+			new GameObject("NextRT", typeof(RawImage)).transform.SetParent(transition.transform);
+			foreach (var name in new[] { "Page1", "Page2" })
+			{
+				var page = new GameObject(name, typeof(RectTransform)).AddComponent<ComicsPage>();
+				page.transform.SetParent(book.transform);
+				typeof(ComicsPage).GetField("useTouchToNext", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(page, false);
+			}
+			AddModuleSetup("ComicsTransitionModule");
+			AddModuleSetup("ComicsMainModule");
+		}
+
+		// A new user's start (no account on the server: NO_SUCH_USER, JoinBattleLineModule) switches to the intro comics:
+		// MVStateModule loads the comics scene by its name, its ComicsMainModule plays the pages through and, at the last,
+		// runs the comics' NextAction, which starts the tutorial's stage 100000 (its duel switched to).
+		[Fact]
+		public void ANewUsersStartGoesThroughTheComicsToTheFirstStage()
+		{
+			var user = new UserState(7, new World());
+			using (var server = new Server(0))
+			{
+				new Router(server, user);
+				string serverList = "{\"Android\":[{\"GameServer\":\"" + server.Endpoint + "\",\"Open\":true,\"ServerName\":\"Local\"}],\"Ios\":[]}";
+				using (var http = new LocalHttpServer(serverList))
+				{
+					GameSystem.Cleanup();
+					Host.Program.Boot(null);
+					var scenes = new System.Collections.Generic.List<string>();
+					Action<Scene, LoadSceneMode> onLoaded = (scene, mode) => scenes.Add(scene.name);
+					SceneManager.sceneLoaded += AddScenes;
+					SceneManager.sceneLoaded += onLoaded;
+					GameSystem.Config.Set("ServerListAddress", http.Url);
+					GameSystem.Config.Set("UseWaitingLine", "false");
+					MVStateModule state = GameSystem.FindModule<MVStateModule>();
+					for (int i = 0; i < 3000 && state.DuelToStart == null; ++i)
+					{
+						EngineLoop.Step();
+						Thread.Sleep(5);
+					}
+					SceneManager.sceneLoaded -= AddScenes;
+					SceneManager.sceneLoaded -= onLoaded;
+					EngineLoop.Quit();
+
+					Assert.Contains("StoryCH1Comics_P1", scenes);
+					Assert.Equal("StoryCH1Comics_P1", state.ComicsToShow.SceneName);
+					Assert.Equal(100000, state.DuelToStart?.DuelParameter.stageID);
+				}
+			}
 		}
 
 		internal static LoginModule.LoginRequest Login(Connected net)

@@ -190,6 +190,9 @@ namespace ClientMV
 		/// <summary> 마지막으로 연 월드맵. 월드맵 장면이 InitialStageID 의 지도를 열고 AutoStartStageID 의 스테이지를 시작합니다 </summary>
 		public SwitchToWorldmap WorldmapToShow { get; private set; }
 
+		/// <summary> 마지막으로 연 만화. 만화 장면(SceneName)의 ComicsMainModule 이 페이지를 다 보여 주면 NextAction 을 실행합니다 </summary>
+		public SwitchToCampaignComics ComicsToShow { get; private set; }
+
 		/// <summary> 마지막으로 연 이벤트 모드. 이벤트 모드 장면이 StageGroupId 의 스테이지 목록과 OpenPopupStageId 의 시작 창을 엽니다 </summary>
 		public SwitchToEventMode EventModeToShow { get; private set; }
 
@@ -274,7 +277,8 @@ namespace ClientMV
 		[Handler]
 		private void OnHandle(SwitchToCampaignComics msg)
 		{
-			Switch(State.CampaignComics);
+			ComicsToShow = msg;
+			Switch(State.CampaignComics, sceneName: msg.SceneName);
 		}
 
 		[Handler]
@@ -361,11 +365,11 @@ namespace ClientMV
 			return history;
 		}
 
-		private void Switch(State state, Action onSwitched = null)
+		private void Switch(State state, Action onSwitched = null, string sceneName = null)
 		{
 			Debug.Log("MVStateModule: " + CurrentState + " -> " + state);
 			CurrentState = state;
-			sceneLoadModule.Load(GetSceneName(state), onCompleted: (sceneName, success, elapsed) =>
+			sceneLoadModule.Load(sceneName ?? GetSceneName(state), onCompleted: (sceneName, success, elapsed) =>
 			{
 				if (success == false || CurrentState != state)
 				{

@@ -9,7 +9,7 @@ namespace IxmeZa
 
 	/// <summary>
 	/// [SceneObject("경로")] 필드와 프로퍼티를 씬의 계층에서 찾아 채웁니다.
-	/// 경로는 씬 루트 오브젝트부터("Root/Child"), "./" 로 시작하면 대상 컴포넌트의 오브젝트부터("./Child", "./" 는 그 오브젝트 자신).
+	/// 경로는 씬 루트 오브젝트부터("Root/Child", 그 이름의 루트가 없으면 부모가 있는 오브젝트부터), "./" 로 시작하면 대상 컴포넌트의 오브젝트부터("./Child", "./" 는 그 오브젝트 자신).
 	/// 타입이 GameObject 면 그 오브젝트, Transform 이나 컴포넌트면 그 오브젝트의 컴포넌트를 넣습니다.
 	/// 클래스에 [Prefab] 이 있고 그 인스턴스가 씬에 없으면, 먼저 프리팹에서 만들고 Clear() 때 없앱니다.
 	/// </summary>
@@ -140,7 +140,11 @@ namespace IxmeZa
 			}
 
 			GameObject root = GameObject.Find("/" + attr.PathTokens[0]);
-			if (root == null || attr.PathTokens.Length == 1)
+			if (root == null)
+			{
+				return GameObject.Find(attr.Path); // 그 이름의 루트가 없으면 GameObject.Find 처럼 부모가 있는 첫 오브젝트부터 ("Root/ComicsCanvas/..." 의 "ComicsCanvas/...")
+			}
+			if (attr.PathTokens.Length == 1)
 			{
 				return root;
 			}

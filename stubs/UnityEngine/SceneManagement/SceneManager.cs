@@ -33,13 +33,11 @@ namespace UnityEngine.SceneManagement
 
 		internal static int ActiveHandle => activeHandle;
 
-		// The first scene, opened by the host before any object is made.
+		// The first scene, opened by the host before any object is made: build index 0, as a restart loads it.
 		internal static Scene OpenFirst(string sceneName)
 		{
-			if (!BuildScenes.Contains(sceneName))
-			{
-				BuildScenes.Insert(0, sceneName);
-			}
+			BuildScenes.Remove(sceneName);
+			BuildScenes.Insert(0, sceneName);
 			Scene scene = Add(sceneName);
 			activeHandle = scene.handle;
 			return scene;
