@@ -8,6 +8,8 @@ using EvtaRel.Duel.Scenario;
 using ClientMV.Protocol;
 using ClientMV.DuelScene;
 using ClientMV.Data;
+using ClientMV.Presentation;
+using ClientMV.UI.Modal;
 using DuelType = EvtaRel.Duel.DuelType;
 
 namespace ClientMV {
@@ -122,6 +124,14 @@ namespace ClientMV {
                           Trace.Error("StoryModule.CancelStory() is Failed");
                       }
                   );
+            }
+        }
+
+        //シナリオの開始ポップアップ (ShowMissionStartPopup): キャンペーンステージの開始ポップアップを開く。確認でデュエルが始まる
+        [Handler]
+        private void OnHandle(ShowMissionStartPopupMessage msg) {
+            if (Duel.DuelType == DuelType.CampaignStage) {
+                new ModalModule.OpenCampaignStartMessage { StageID = Duel.StageID }.Dispatch();
             }
         }
 
