@@ -42,20 +42,26 @@ namespace Tests.DuelScene
 			return text;
 		}
 
+		// The duel scene's turn markers; gives the player's timer text.
+		internal static Text BuildTurnMarkers()
+		{
+			var front = new GameObject("Front Layers");
+			var board = Child(front, "Front UI Layer", typeof(RectTransform)).transform;
+			var info = Child(Child(Child(board.gameObject, "MissionObjectiveBoard"), "Corner_TL"), "InfoGroup");
+			TurnMarker(info, "OpponentTurnGroup");
+			Child(Child(info, "TurnInfo"), "TextTurn", typeof(Text), typeof(TextTranslator));
+			return TurnMarker(Child(board.Find("MissionObjectiveBoard").gameObject, "Corner_RB"), "MyTurnGroup");
+		}
+
 		// The player's main phase start (the duel's SetPhase shot) hands the turn marker the turn, so the turn timer
 		// message (as a PvP turn's StartTurnTimer shot sends it) runs the player's countdown on the frame loop.
 		[Fact]
 		public void PlayersPhaseStartLetsTheTurnTimerRun()
 		{
 			var module = PresentationDuel.Start("SpiderManPeterParker", new Receiver());
+			var myTimer = BuildTurnMarkers();
 			// (kept over the boot's scene loads)
-			var front = new GameObject("Front Layers");
-			UnityEngine.Object.DontDestroyOnLoad(front);
-			var board = Child(front, "Front UI Layer", typeof(RectTransform)).transform;
-			var info = Child(Child(Child(board.gameObject, "MissionObjectiveBoard"), "Corner_TL"), "InfoGroup");
-			TurnMarker(info, "OpponentTurnGroup");
-			var myTimer = TurnMarker(Child(board.Find("MissionObjectiveBoard").gameObject, "Corner_RB"), "MyTurnGroup");
-			Child(Child(info, "TurnInfo"), "TextTurn", typeof(Text), typeof(TextTranslator));
+			UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("Front Layers"));
 			GameSystem.RegisterModule(DuelFactory.CreateDuelModules(DuelType.PVE).OfType<TurnMarkerController>().Single());
 
 			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);

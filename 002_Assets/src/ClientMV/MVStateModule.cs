@@ -282,6 +282,7 @@ namespace ClientMV
 		{
 			Switch(State.Duel, () =>
 			{
+				RegisterDuelModules(msg.Duel.DuelType);
 				GameSystem.FindModule<DuelModule>().SetDuel(msg.Duel);
 				GameSystem.FindModule<DuelScene.DuelSceneMainModule>().RecoverDuel(msg.Duel.MyPlayerNo, msg.DuelSceneParameter, msg.Scenario);
 			});
@@ -292,6 +293,7 @@ namespace ClientMV
 		{
 			Switch(State.Duel, () =>
 			{
+				RegisterDuelModules(EvtaRel.Duel.DuelType.Replay);
 				DuelModule duelModule = GameSystem.FindModule<DuelModule>();
 				duelModule.CreateDuel(msg.DuelParameter);
 				GameSystem.FindModule<DuelScene.DuelSceneMainModule>().StartDuel(msg.DuelParameter.MyPlayerNo, msg.DuelSceneParameter);
@@ -320,7 +322,28 @@ namespace ClientMV
 		private void OnHandle(SwitchToDuel msg)
 		{
 			DuelToStart = msg;
-			Switch(State.Duel);
+			Switch(State.Duel, () =>
+			{
+				RegisterDuelModules(DuelToStart.DuelParameter.Type);
+				GameSystem.FindModule<DuelScene.DuelSceneMainModule>().OpenDuel(DuelToStart);
+			});
+		}
+
+		private readonly List<IModule> duelModules = new List<IModule>();
+
+		/// <summary> 대전 장면을 다 불러오면 그 대전 종류의 모듈(DuelFactory.CreateDuelModules)을 등록합니다. 지난 대전의 모듈은 내립니다 </summary>
+		private void RegisterDuelModules(EvtaRel.Duel.DuelType type)
+		{
+			foreach (IModule module in duelModules)
+			{
+				GameSystem.UnregisterModule(module);
+			}
+			duelModules.Clear();
+			duelModules.AddRange(DuelScene.DuelFactory.CreateDuelModules(type));
+			foreach (IModule module in duelModules)
+			{
+				GameSystem.RegisterModule(module);
+			}
 		}
 
 		[Handler]

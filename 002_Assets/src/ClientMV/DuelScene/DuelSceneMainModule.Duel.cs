@@ -35,6 +35,7 @@ namespace ClientMV.DuelScene
         /// </summary>
         public void StartDuel(PlayerNo myPlayerNo, DuelSceneParameter duelSceneParameter)
         {
+            duelModule = GameSystem.FindModule<DuelModule>(); // 장면의 모듈이 먼저 등록되고, 듀얼 모듈은 장면을 다 불러온 뒤에 등록된다
             MyPlayerNo = myPlayerNo;
             DuelSceneParameter = duelSceneParameter;
             IsInputBlocked = false;

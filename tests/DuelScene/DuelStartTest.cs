@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using ClientMV.ReddotIndicator;
+using ClientMV.UI.Friend;
+using ClientMV.UI.Modal;
+using EvtaRel;
+using EvtaRel.Duel;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Tests.DuelScene
+{
+	// Issue 26: the duel the program switches to is opened by the program. An AI practice is started from the friend list's
+	// AI entry; MVStateModule loads the duel scene, whose ModuleSetups register the scene's modules (built here), and once
+	// the scene has loaded it registers the duel type's modules (DuelFactory.CreateDuelModules) and the scene's main module
+	// opens the duel: InitDuel, the battlefield initialized with the leaders, StartDuel.
+	[Collection("Engine")]
+	public class DuelStartTest
+	{
+		internal class Listener : Melvezo.Module
+		{
+			public MVStateModule.StateSwitchComplete Switched;
+			public MVStateModule.SwitchToDuelResult Result;
+
+			[Handler] private void On(ModalModule.OpenDeckSelectPopup msg) { msg.OnClickSelect(); }
+			[Handler] private void On(MVStateModule.StateSwitchComplete msg) { Switched = msg; }
+			[Handler] private void On(MVStateModule.SwitchToDuelResult msg) { Result = msg; }
+		}
+
+		// The duel scene's objects: the battlefield and the ModuleSetups of the scene's modules.
+		internal static void BuildDuelScene(Scene scene, LoadSceneMode mode)
+		{
+			if (scene.name != "DuelScene")
+				return;
+			PresentationDuel.BuildBattlefield();
+			TurnTimerTest.BuildTurnMarkers();
+			var setups = new GameObject("ModuleSetups");
+			setups.SetActive(false);
+			foreach (var name in new[] { "DuelSceneMainModule", "BattlefieldModule", "CombatShotFactory", "PresentationShotFactory", "TriggerShotFactory", "PresentationInterpreter" })
+				setups.AddComponent<ModuleSetup>().ModuleName = name;
+			setups.SetActive(true);
+		}
+
+		// Boots the game's modules on the game-server stand-in, presses the friend list's AI entry and steps frames until the
+		// duel scene has loaded.
+		internal static Connected StartAIPractice(Listener seen, bool twoAIs = false)
+		{
+			EngineLoop.Start("DuelStartTest", "MainUI");
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			var user = new UserState(7, "tester", 3);
+			user.AddCard("SpiderManPeterParker", 1);
+			user.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 12).ToList());
+			user.SetAIPracticeRewards(new List<string[]> { new[] { "money", "Gold", "50" } }, new List<string[]> { new[] { "money", "Gold", "10" } });
+			var data = new ServerDataModule();
+			var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
+				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), new ReddotIndicatorModule(), new FriendUIModule(),
+				new MVSceneLoadModule(), new MVStateModule(), seen);
+			// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped); AutoPVE plays the player's side too
+			GameSystem.Config.Set("FeatureMatrix", "Release");
+			GameSystem.Config.SetBool("UseBattleConfig", true);
+			GameSystem.Config.SetBool("BattleTestMode", false);
+			GameSystem.Config.SetBool("AutoPVE", twoAIs);
+			net.PumpUntil(() => data.User != null);
+			SceneManager.sceneLoaded += BuildDuelScene;
+			new FriendUIModule.AiDuelRequest { stageId = JoinBattleLineModule.TUTORIAL_AI_PRACTICE_ID }.Dispatch();
+			net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return seen.Switched?.State == MVStateModule.State.Duel; });
+			SceneManager.sceneLoaded -= BuildDuelScene;
+			return net;
+		}
+
+		[Fact]
+		public void TheDuelSceneOpensTheAIPracticeItSwitchedTo()
+		{
+			var seen = new Listener();
+			try
+			{
+				using (StartAIPractice(seen))
+				{
+					var duel = GameSystem.FindModule<DuelSceneMainModule>().Duel;
+					Assert.IsType<AIPracticeDuelModule>(GameSystem.FindModule<DuelModule>());
+					Assert.True(duel.HasFlag(DuelFlag.DuelStarted));
+					Assert.Equal(new object[] { DuelType.PVE, 1, PlayerNo.Player1 }, new object[] { duel.DuelType, duel.Turn, GameSystem.FindModule<BattlefieldModule>().MyPlayerNo });
+				}
+			}
+			finally
+			{
+				EngineLoop.Quit();
+			}
+		}
+	}
+}
