@@ -47,7 +47,7 @@ namespace Tests.Screens
 		}
 
 		// The world map scene's objects the module looks up, and the StageMap prefab's parts its Initialize reads.
-		private static void BuildScene()
+		internal static void BuildScene()
 		{
 			var canvas = new GameObject("WorldmapCanvas", typeof(RectTransform), typeof(Canvas));
 			new GameObject("WorldmapCamera", typeof(Camera));
