@@ -34,29 +34,46 @@ namespace Tests.Boot
 	// 100001 by a start and finish of its own); once 100002 is finished LoginModule's login reports IsTutorialEnd and the
 	// start goes to the main menu (TryUpdateTutorialProgressFromUserData false).
 	[Collection("Engine")]
-	public class TutorialTest
+	public class TutorialTest : IDisposable
 	{
-		// The states the tutorial switches to (MVStateModule, which would load the scenes, is not registered); cutscenes
-		// play to their end.
+		// The states the tutorial switches to, which MVStateModule loads the scenes of (built by AddScenes); cutscenes play
+		// to their end.
 		private class Listener : Module
 		{
 			public MVStateModule.SwitchToCampaignComics Comics;
 			public MVStateModule.SwitchToDuel Duel;
-			public MVStateModule.SwitchToState State;
 			public MVStateModule.SwitchToWorldmap Worldmap;
 			public MVStateModule.SwitchToDuelResult Result;
+			public MVStateModule.State Switched;
 
 			[Handler] private void On(MVStateModule.SwitchToCampaignComics msg) { Comics = msg; }
 			[Handler] private void On(MVStateModule.SwitchToDuel msg) { Duel = msg; }
-			[Handler] private void On(MVStateModule.SwitchToState msg) { State = msg; }
 			[Handler] private void On(MVStateModule.SwitchToWorldmap msg) { Worldmap = msg; }
 			[Handler] private void On(MVStateModule.SwitchToDuelResult msg) { Result = msg; }
+			[Handler] private void On(MVStateModule.StateSwitchComplete msg) { Switched = msg.State; }
 			[Handler] private void On(PlayCutsceneMessage msg) { msg.OnComplete?.Invoke(); }
+		}
+
+		public TutorialTest()
+		{
+			SceneManager.sceneLoaded += AddScenes;
+		}
+
+		public void Dispose()
+		{
+			SceneManager.sceneLoaded -= AddScenes;
+			foreach (var prefab in new[] { "Prefabs/CampaignMode/StageMap", "Prefabs/UI/StageStartPopup", "Prefabs/UI/RewardSlot_V2" })
+				Resources.Folder.Remove(prefab);
+		}
+
+		private static void Step(Connected net, Func<bool> done)
+		{
+			net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return done(); });
 		}
 
 		private static Connected Connect(UserState user, out ServerDataModule data, out Listener seen)
 		{
-			EngineLoop.Start("TutorialTest", "RegistrationScene");
+			var mainUI = EngineLoop.Start("TutorialTest", "MainUI");
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
@@ -64,28 +81,34 @@ namespace Tests.Boot
 			data = new ServerDataModule();
 			seen = new Listener();
 			var net = new Connected(user, data, new LoginModule(), new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
-				new MailModule(), new RewardModule(), new DuelSceneEndModule(), new StoryModule(), new StoryHistoryModule(), seen);
+				new MailModule(), new RewardModule(), new DuelSceneEndModule(), new StoryModule(), new StoryHistoryModule(), new ClientMV.UI.Modal.ModalModule(),
+				new MVSceneLoadModule(), new MVStateModule(), seen);
+			// the MainUI scene's UITutorial object and TutorialModule, which the start registers after MainUI
+			StartFlowTest.AddSceneObjects(mainUI, LoadSceneMode.Single);
+			UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("UITutorial"));
+			GameSystem.RegisterModule(new TutorialModule());
+			// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
+			GameSystem.Config.Set("FeatureMatrix", "Release");
+			GameSystem.Config.SetBool("UseBattleConfig", true);
+			Tests.Screens.CampaignDuelTest.BuildPrefabs();
 			var server = data;
 			net.PumpUntil(() => server.User != null);
 			return net;
 		}
 
-		// The duel the stage's start asked for, on the duel scene's modules as StageFinishTest plays it: the opponent (or,
-		// conceding, the player) gives up and the end presentation's result is sent (the duel module's Finish or Cancel,
-		// then the DuelEndMessage).
+		// The duel the stage's start asked for, opened by the duel scene: the stage's start popup confirmed, the opponent
+		// (or, conceding, the player) gives up, and the end presentation sends the result.
 		private static void Play(Connected net, Listener seen, bool concede = false)
 		{
-			net.PumpUntil(() => seen.Duel != null);
-			GameSystem.Config.Set("FeatureMatrix", "Release");
-			GameSystem.Config.SetBool("UseBattleConfig", true);
-			var module = DuelFactory.CreateDuelModules(DuelType.CampaignStage).OfType<DuelModule>().Single();
-			GameSystem.RegisterModule(module);
-			module.CreateDuel(seen.Duel.DuelParameter);
-			var main = new DuelSceneMainModule();
-			GameSystem.RegisterModule(main);
-			main.StartDuel(module.Duel.MyPlayerNo, seen.Duel.DuelSceneParameter);
-			module.AddDuelAction(new DuelActionGiveUpDuel(concede ? module.Duel.MyPlayerNo : module.Duel.MyPlayerNo.GetOppositePlayerNo()));
-			new ShowDuelResultMessage { Result = concede ? PVPResult.Concede : PVPResult.Win }.Dispatch();
+			ClientMV.UI.StageStartPopup popup = null;
+			DuelModule module = null;
+			Step(net, () => (module = GameSystem.FindModule<DuelModule>()) != null && (popup = UnityEngine.Object.FindObjectOfType<ClientMV.UI.StageStartPopup>()) != null);
+			popup.transform.Find("ConfirmButton").GetComponent<Button>().onClick.Invoke();
+			Step(net, () => module.Duel.Turn > 0);
+			if (concede)
+				module.GiveUpDuel();
+			else
+				module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
 		}
 
 		// A scene's ModuleSetup, registering its module by name.
@@ -98,40 +121,58 @@ namespace Tests.Boot
 		}
 
 		// Scenes are not written: the MainUI scene gets the ModuleSetups of the card, deck and story modules (the duel's start
-		// reads them); the intro comics scene (as JoinBattleLineModule names it) its book of two pages that turn by themselves
-		// (UseTouchToNext off), the transition's objects, and the ModuleSetups of its modules.
+		// reads them); a comics scene its book of two pages that turn by themselves (UseTouchToNext off), the transition's
+		// objects and the ModuleSetups of its modules; the duel scene CampaignDuelTest's objects; the registration scene the
+		// popup's parts and its module's ModuleSetup; the world map WorldmapTest's objects and its module's ModuleSetup.
 		private static void AddScenes(Scene scene, LoadSceneMode mode)
 		{
 			StartFlowTest.AddSceneObjects(scene, mode);
+			Tests.Screens.CampaignDuelTest.BuildDuelScene(scene, mode);
 			if (scene.name == "MainUI")
 			{
 				foreach (var module in new[] { "ClientMV.CardModule", "ClientMV.DeckModule", "ClientMV.StoryModule" })
 					AddModuleSetup(module);
 			}
-			if (scene.name != "StoryCH1Comics_P1")
-				return;
-			var book = new GameObject("ComicsBook", typeof(RectTransform));
-			((RectTransform)book.transform).sizeDelta = new Vector2(1080, 1920);
-			book.transform.SetParent(new GameObject("ComicsCanvas", typeof(RectTransform)).transform);
-			book.transform.parent.SetParent(new GameObject("Root").transform); // the scene's root: the transition's scene objects are found below it
-			var transition = new GameObject("Transition", typeof(RectTransform));
-			transition.transform.SetParent(book.transform);
-			new GameObject("CaptureCamera", typeof(Camera)).transform.SetParent(transition.transform);
-			new GameObject("PrevRT", typeof(RawImage)).transform.SetParent(transition.transform);
-			new GameObject("NextRT", typeof(RawImage)).transform.SetParent(transition.transform);
-			foreach (var name in new[] { "Page1", "Page2" })
+			else if (scene.name == "RegistrationScene")
 			{
-				var page = new GameObject(name, typeof(RectTransform)).AddComponent<ComicsPage>();
-				page.transform.SetParent(book.transform);
-				typeof(ComicsPage).GetField("useTouchToNext", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(page, false);
+				new GameObject("Background", typeof(Image)).transform.SetParent(new GameObject("Canvas").transform);
+				var popup = new GameObject("RegistrationPopup", typeof(RectTransform));
+				popup.transform.SetParent(new GameObject("Front UI Layer").transform);
+				foreach (var child in new[] { new GameObject("NameInputField", typeof(InputField)), new GameObject("Error Text", typeof(Text)), new GameObject("AutoButton", typeof(Button)),
+					new GameObject("Avatar", typeof(StateSelector_V3)), new GameObject("ToggleGroup") })
+					child.transform.SetParent(popup.transform);
+				AddModuleSetup("RegistrationSceneModule");
 			}
-			AddModuleSetup("ComicsTransitionModule");
-			AddModuleSetup("ComicsMainModule");
+			else if (scene.name == "WorldmapScene")
+			{
+				Tests.Screens.WorldmapTest.BuildScene();
+				AddModuleSetup("WorldmapMainModule");
+			}
+			else if (scene.name.StartsWith("StoryCH1Comics_"))
+			{
+				var book = new GameObject("ComicsBook", typeof(RectTransform));
+				((RectTransform)book.transform).sizeDelta = new Vector2(1080, 1920);
+				book.transform.SetParent(new GameObject("ComicsCanvas", typeof(RectTransform)).transform);
+				book.transform.parent.SetParent(new GameObject("Root").transform); // the scene's root: the transition's scene objects are found below it
+				var transition = new GameObject("Transition", typeof(RectTransform));
+				transition.transform.SetParent(book.transform);
+				new GameObject("CaptureCamera", typeof(Camera)).transform.SetParent(transition.transform);
+				new GameObject("PrevRT", typeof(RawImage)).transform.SetParent(transition.transform);
+				new GameObject("NextRT", typeof(RawImage)).transform.SetParent(transition.transform);
+				foreach (var name in new[] { "Page1", "Page2" })
+				{
+					var page = new GameObject(name, typeof(RectTransform)).AddComponent<ComicsPage>();
+					page.transform.SetParent(book.transform);
+					typeof(ComicsPage).GetField("useTouchToNext", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(page, false);
+				}
+				AddModuleSetup("ComicsTransitionModule");
+				AddModuleSetup("ComicsMainModule");
+			}
 		}
 
 		// A new user's start (no account on the server: NO_SUCH_USER, JoinBattleLineModule) switches to the intro comics:
 		// MVStateModule loads the comics scene by its name, its ComicsMainModule plays the pages through and, at the last,
-		// runs the comics' NextAction, which starts the tutorial's stage 100000 (its duel switched to).
+		// runs the comics' NextAction, which starts the tutorial's stage 100000 (its duel opened, at its start popup).
 		[Fact]
 		public void ANewUsersStartGoesThroughTheComicsToTheFirstStage()
 		{
@@ -146,23 +187,25 @@ namespace Tests.Boot
 					Host.Program.Boot(null);
 					var scenes = new System.Collections.Generic.List<string>();
 					Action<Scene, LoadSceneMode> onLoaded = (scene, mode) => scenes.Add(scene.name);
-					SceneManager.sceneLoaded += AddScenes;
 					SceneManager.sceneLoaded += onLoaded;
 					GameSystem.Config.Set("ServerListAddress", http.Url);
 					GameSystem.Config.Set("UseWaitingLine", "false");
+					GameSystem.Config.Set("FeatureMatrix", "Release");
+					GameSystem.Config.SetBool("UseBattleConfig", true);
+					Tests.Screens.CampaignDuelTest.BuildPrefabs();
 					MVStateModule state = GameSystem.FindModule<MVStateModule>();
-					for (int i = 0; i < 3000 && state.DuelToStart == null; ++i)
+					for (int i = 0; i < 3000 && UnityEngine.Object.FindObjectOfType<ClientMV.UI.StageStartPopup>() == null; ++i)
 					{
 						EngineLoop.Step();
 						Thread.Sleep(5);
 					}
-					SceneManager.sceneLoaded -= AddScenes;
 					SceneManager.sceneLoaded -= onLoaded;
+					var duel = GameSystem.FindModule<DuelModule>()?.Duel;
 					EngineLoop.Quit();
 
 					Assert.Contains("StoryCH1Comics_P1", scenes);
 					Assert.Equal("StoryCH1Comics_P1", state.ComicsToShow.SceneName);
-					Assert.Equal(100000, state.DuelToStart?.DuelParameter.stageID);
+					Assert.Equal(100000, duel?.StageID);
 				}
 			}
 		}
@@ -195,24 +238,14 @@ namespace Tests.Boot
 				var initial = DB.InitialDeckDataRepository.Get("SampleDeck1");
 				user.SetInitialDeck(initial.Name, initial.LeaderCard, initial.Cards.ToList());
 				GameSystem.RegisterModule(new JoinBattleLineModule());
-				seen.Comics.NextAction();
 				Play(net, seen);
+				Step(net, () => seen.Switched == MVStateModule.State.Registration);
 				Assert.Equal("StoryCH1Comics_P2", seen.Comics.SceneName);
 				Assert.Null(seen.Result);
-				seen.Comics.NextAction();
-				Assert.Equal(MVStateModule.State.Registration, seen.State.State);
 
-				new GameObject("Background", typeof(Image)).transform.SetParent(new GameObject("Canvas").transform);
-				var popup = new GameObject("RegistrationPopup", typeof(RectTransform));
-				popup.transform.SetParent(new GameObject("Front UI Layer").transform);
-				var input = new GameObject("NameInputField", typeof(InputField));
-				foreach (var child in new[] { input, new GameObject("Error Text", typeof(Text)), new GameObject("AutoButton", typeof(Button)),
-					new GameObject("Avatar", typeof(StateSelector_V3)), new GameObject("ToggleGroup") })
-					child.transform.SetParent(popup.transform);
-				GameSystem.RegisterModule(new RegistrationSceneModule());
-				input.GetComponent<InputField>().text = "Newbie";
+				GameObject.Find("NameInputField").GetComponent<InputField>().text = "Newbie";
 				GameSystem.Dispatch(new MVUIInputModule.MVUIClick(), "SubmitButton");
-				net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return seen.Worldmap != null; });
+				Step(net, () => seen.Worldmap != null);
 
 				Assert.Equal("Newbie", data.User.Account.TryRead().userName);
 				Assert.Equal(100000, seen.Worldmap.InitialStageID);
@@ -220,19 +253,15 @@ namespace Tests.Boot
 				Assert.True(JoinBattleLineModule.IsTutorial);
 				Assert.Equal("PlayerMale01", DeckModule.GetInstance().CurrentDeckInfo.LeaderCard);
 
-				GameSystem.UnregisterModule(GameSystem.FindModule<DuelSceneMainModule>()); // the first stage's duel scene leaves
-				GameSystem.UnregisterModule(GameSystem.FindModule<DuelModule>());
 				seen.Worldmap = null;
-				seen.Duel = null;
-				DuelFactory.CreateDuel(DB.CampaignStageDataManager.GetStageDataByID(100001));
 				Play(net, seen);
-				net.PumpUntil(() => seen.Worldmap != null);
+				Step(net, () => seen.Worldmap != null);
 				Assert.Equal(100002, seen.Worldmap.AutoStartStageID);
 			}
 		}
 
 		// A user past the first tutorial stage (maxFinished 100001) resumes at its clear: TutorialClear records it and the
-		// world map auto-starts the last stage; that stage's duel is started and finished on the server, the tutorial
+		// world map auto-starts the last stage; that stage's duel is started (by the world map) and finished on the server, the tutorial
 		// module leaves, the result screen comes, and a new login reports the tutorial's end.
 		[Fact]
 		public void FinishingTheLastTutorialStageEndsTheTutorial()
@@ -246,13 +275,12 @@ namespace Tests.Boot
 				Assert.False(Login(net).IsTutorialEnd);
 				Assert.True(JoinBattleLineModule.TryUpdateTutorialProgressFromUserData());
 				GameSystem.RegisterModule(new JoinBattleLineModule());
-				net.PumpUntil(() => seen.Worldmap != null);
+				Step(net, () => seen.Worldmap != null);
 				Assert.Equal(100002, seen.Worldmap.AutoStartStageID);
 				Assert.True(JoinBattleLineModule.IsLastTutorialStage);
 
-				DuelFactory.CreateDuel(DB.CampaignStageDataManager.GetStageDataByID(100002));
 				Play(net, seen);
-				net.PumpUntil(() => seen.Result != null);
+				Step(net, () => seen.Result != null);
 
 				Assert.Null(GameSystem.FindModule<JoinBattleLineModule>());
 				Assert.True(Login(net).IsTutorialEnd);
@@ -260,7 +288,7 @@ namespace Tests.Boot
 			}
 		}
 
-		// A tutorial stage before the last one lost (conceded, the user resuming at stage 100001): StoryModule's Cancel
+		// A tutorial stage before the last one lost (the world map's auto-start, conceded, the user resuming at stage 100001): StoryModule's Cancel
 		// asks nothing of the server and the tutorial sends the user back to the world map, with no result screen and no
 		// auto-start, still in the tutorial.
 		[Fact]
@@ -271,10 +299,10 @@ namespace Tests.Boot
 				Login(net);
 				Assert.True(JoinBattleLineModule.TryUpdateTutorialProgressFromUserData());
 				GameSystem.RegisterModule(new JoinBattleLineModule());
-				DuelFactory.CreateDuel(DB.CampaignStageDataManager.GetStageDataByID(seen.Worldmap.AutoStartStageID.Value));
+				Step(net, () => seen.Duel != null);
 				seen.Worldmap = null;
 				Play(net, seen, true);
-				net.PumpUntil(() => seen.Worldmap != null);
+				Step(net, () => seen.Worldmap != null);
 
 				Assert.Null(seen.Worldmap.AutoStartStageID);
 				Assert.Null(seen.Result);

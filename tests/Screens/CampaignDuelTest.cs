@@ -35,7 +35,7 @@ namespace Tests.Screens
 		// The StageStartPopup and RewardSlot_V2 prefabs (not shipped) with what InitForCampaign reads: the popup's own canvas,
 		// the battlefield background with no textures, the illustration and leader card views, texts with a font, the
 		// selectors' (empty) status lists; the reward slot's card views.
-		private static void BuildPrefabs()
+		internal static void BuildPrefabs()
 		{
 			var assets = new GameObject("Assets");
 			assets.SetActive(false);
@@ -71,7 +71,7 @@ namespace Tests.Screens
 
 		// The duel scene's objects (DuelStartTest's), with the mission objective board that a stage duel's ObjectiveController
 		// looks up.
-		private static void BuildDuelScene(Scene scene, LoadSceneMode mode)
+		internal static void BuildDuelScene(Scene scene, LoadSceneMode mode)
 		{
 			Tests.DuelScene.DuelStartTest.BuildDuelScene(scene, mode);
 			if (scene.name != "DuelScene")
