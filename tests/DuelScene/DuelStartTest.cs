@@ -49,9 +49,13 @@ namespace Tests.DuelScene
 			TurnTimerTest.BuildTurnMarkers();
 			var setups = new GameObject("ModuleSetups");
 			setups.SetActive(false);
-			foreach (var name in new[] { "DuelSceneMainModule", "BattlefieldModule", "CombatShotFactory", "PresentationShotFactory", "TriggerShotFactory", "PresentationInterpreter" })
+			foreach (var name in new[] { "DuelSceneMainModule", "BattlefieldModule", "CombatShotFactory", "PresentationShotFactory", "TriggerShotFactory", "PresentationInterpreter", "AllOutAttackOptionModule" })
 				setups.AddComponent<ModuleSetup>().ModuleName = name;
 			setups.SetActive(true);
+			// the character prefab (not shipped)
+			var character = new GameObject("Character", typeof(RectTransform), typeof(ClientMV.DuelScene.Character));
+			character.SetActive(false);
+			Resources.Folder["Prefabs/UI/Character"] = character;
 		}
 
 		// Boots the game's modules on the game-server stand-in, presses the friend list's AI entry and steps frames until the
@@ -59,6 +63,7 @@ namespace Tests.DuelScene
 		internal static Connected StartAIPractice(Listener seen, bool twoAIs = false)
 		{
 			EngineLoop.Start("DuelStartTest", "MainUI");
+			Scheduler.Clear(); // (presentations a test before left)
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
@@ -99,6 +104,40 @@ namespace Tests.DuelScene
 			}
 			finally
 			{
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
+			}
+		}
+
+		// Two AIs (AutoPVE plays the player's side too) play the opened practice on the frame loop alone: the phases no one
+		// plays end once their presentation has played, the AIs end their main phases, and the ended duel goes to its result.
+		[Fact]
+		public void AnAIPracticePlaysOnTheFrameLoopToItsResult()
+		{
+			var seen = new Listener();
+			EngineLoop.FrameSeconds = 1f;
+			try
+			{
+				using (var net = StartAIPractice(seen, true))
+				{
+					var duel = GameSystem.FindModule<DuelSceneMainModule>().Duel;
+					for (var i = 0; i < 20000 && seen.Result == null; i++)
+					{
+						GameSystem.Update();
+						GameSystem.EndFrame();
+						EngineLoop.Step();
+						System.Threading.Thread.Sleep(duel.IsDuelEnd ? 1 : 0);
+					}
+
+					Assert.True(duel.IsDuelEnd);
+					Assert.True(duel.Turn > 1);
+					Assert.Equal(duel.Winner == PlayerNo.Player1, seen.Result.IsWin);
+				}
+			}
+			finally
+			{
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.FrameSeconds = 1f / 60f;
 				EngineLoop.Quit();
 			}
 		}

@@ -73,7 +73,6 @@ namespace Tests.DuelScene
 			GameSystem.RegisterModule(new UserSlotInputModule());
 			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
 			receiver.Actions.Clear();
-			var count = hand.HandCount;
 			var made = DestroyEffect.Made;
 			var card = hand.GetHandCardElement(0);
 
@@ -85,7 +84,7 @@ namespace Tests.DuelScene
 			PresentationDuel.Frames(300);
 			Assert.Equal(card.GetCardID(), Assert.IsType<DuelActionUseActionCard>(Assert.Single(receiver.Actions).Action).cardId);
 			Assert.Equal(19, module.Duel.GetPlayer(PlayerNo.Player2).HP);
-			Assert.Equal(count - 1, hand.HandCount);
+			Assert.Equal(module.Duel.GetPlayer(PlayerNo.Player1).GetHand().CardIdList.Count, hand.HandCount); // (the spent main phase ends, and the turn's draw comes)
 			Assert.Null(hand.GetCard(card.GetCardID()));
 			Assert.Equal(made + 1, DestroyEffect.Made);
 		}

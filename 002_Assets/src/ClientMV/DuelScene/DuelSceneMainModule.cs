@@ -78,6 +78,7 @@ namespace ClientMV.DuelScene
         public override void Update()
         {
             Scheduler.Update(Time.deltaTime);
+            EndAutoPhase();
         }
 
         [Handler]

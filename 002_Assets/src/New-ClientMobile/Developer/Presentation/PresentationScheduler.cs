@@ -129,6 +129,14 @@ namespace ClientMV.Presentation
     }
 
     /// <summary>
+    ///     every presentation shot and message played.
+    /// </summary>
+    public static bool IsEmpty()
+    {
+      return mainScheduler.IsEmpty();
+    }
+
+    /// <summary>
     ///     skip for a moment.
     /// </summary>
     public static void Skip(float seconds)
