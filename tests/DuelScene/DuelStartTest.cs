@@ -17,7 +17,9 @@ using SELRINOR.Network;
 using Tests.Network;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 using Assert = Xunit.Assert;
 
@@ -52,6 +54,19 @@ namespace Tests.DuelScene
 			foreach (var name in new[] { "DuelSceneMainModule", "BattlefieldModule", "CombatShotFactory", "PresentationShotFactory", "TriggerShotFactory", "PresentationInterpreter", "AllOutAttackOptionModule" })
 				setups.AddComponent<ModuleSetup>().ModuleName = name;
 			setups.SetActive(true);
+			// the end-turn button in the front UI layer
+			var button = new GameObject("EndTurnButton", typeof(RectTransform));
+			button.SetActive(false);
+			button.transform.SetParent(new GameObject("Front UI Layer", typeof(RectTransform)).transform);
+			button.transform.parent.SetParent(new GameObject("Root").transform);
+			var endTurn = button.AddComponent<EndTurnButton>();
+			foreach (var (field, type) in new[] { ("button", typeof(Button)), ("timerText", typeof(Text)), ("timerAnimator", typeof(Animator)), ("controllerAniamtor", typeof(Animator)) })
+			{
+				var part = new GameObject(field, typeof(RectTransform), type);
+				part.transform.SetParent(button.transform);
+				PresentationDuel.SetField(endTurn, field, part.GetComponent(type));
+			}
+			button.SetActive(true);
 			// the character prefab (not shipped)
 			var character = new GameObject("Character", typeof(RectTransform), typeof(ClientMV.DuelScene.Character));
 			character.SetActive(false);
@@ -100,6 +115,34 @@ namespace Tests.DuelScene
 					Assert.IsType<AIPracticeDuelModule>(GameSystem.FindModule<DuelModule>());
 					Assert.True(duel.HasFlag(DuelFlag.DuelStarted));
 					Assert.Equal(new object[] { DuelType.PVE, 1, PlayerNo.Player1 }, new object[] { duel.DuelType, duel.Turn, GameSystem.FindModule<BattlefieldModule>().MyPlayerNo });
+				}
+			}
+			finally
+			{
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
+			}
+		}
+
+		// The player's own main phase makes the end-turn button interactable; pressing it ends the phase through the duel
+		// module, the phases no one plays go on, and the turn goes to the AI, whose turn leaves the button off.
+		[Fact]
+		public void TheEndTurnButtonEndsThePlayersMainPhase()
+		{
+			var seen = new Listener();
+			try
+			{
+				using (var net = StartAIPractice(seen))
+				{
+					var main = GameSystem.FindModule<DuelSceneMainModule>();
+					var duel = main.Duel;
+					var button = main.EndTurnButton;
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return button.Interactable; });
+					Assert.Equal(new object[] { Phase.MainPhase, PlayerNo.Player1 }, new object[] { duel.Phase, duel.TurnSide });
+
+					button.Button.OnPointerClick(new PointerEventData(null));
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return duel.TurnSide == PlayerNo.Player2; });
+					Assert.False(button.Interactable);
 				}
 			}
 			finally

@@ -119,7 +119,7 @@ namespace Tests.DuelScene
 			return go;
 		}
 
-		static void SetField(object target, string name, object value)
+		internal static void SetField(object target, string name, object value)
 		{
 			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}

@@ -24,6 +24,20 @@ public class EndTurnButton : MonoBehaviour
     private bool interactable = false;
     private void Start()
     {
+        this.button.onClick.AddListener(this.EndTurn);
+    }
+
+    // 내 메인 페이즈를 끝낸다: 듀얼의 페이즈 끝 액션을 듀얼 모듈에 더한다
+    private void EndTurn()
+    {
+        var duel = GameSystem.FindModule<ClientMV.DuelScene.DuelSceneMainModule>()?.Duel;
+        if (duel == null)
+        {
+            return;
+        }
+
+        this.Interactable = false;
+        new ClientMV.DuelScene.DuelSceneMainModule.AddActionMessage { Action = duel.CreateEndPhaseAction() }.Dispatch();
     }
 
     public Button Button
