@@ -17,7 +17,9 @@ using SELRINOR.Network;
 using Tests.Network;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 using Assert = Xunit.Assert;
 
@@ -49,9 +51,26 @@ namespace Tests.DuelScene
 			TurnTimerTest.BuildTurnMarkers();
 			var setups = new GameObject("ModuleSetups");
 			setups.SetActive(false);
-			foreach (var name in new[] { "DuelSceneMainModule", "BattlefieldModule", "CombatShotFactory", "PresentationShotFactory", "TriggerShotFactory", "PresentationInterpreter" })
+			foreach (var name in new[] { "DuelSceneMainModule", "BattlefieldModule", "CombatShotFactory", "PresentationShotFactory", "TriggerShotFactory", "PresentationInterpreter", "AllOutAttackOptionModule" })
 				setups.AddComponent<ModuleSetup>().ModuleName = name;
 			setups.SetActive(true);
+			// the end-turn button in the front UI layer
+			var button = new GameObject("EndTurnButton", typeof(RectTransform));
+			button.SetActive(false);
+			button.transform.SetParent(new GameObject("Front UI Layer", typeof(RectTransform)).transform);
+			button.transform.parent.SetParent(new GameObject("Root").transform);
+			var endTurn = button.AddComponent<EndTurnButton>();
+			foreach (var (field, type) in new[] { ("button", typeof(Button)), ("timerText", typeof(Text)), ("timerAnimator", typeof(Animator)), ("controllerAniamtor", typeof(Animator)) })
+			{
+				var part = new GameObject(field, typeof(RectTransform), type);
+				part.transform.SetParent(button.transform);
+				PresentationDuel.SetField(endTurn, field, part.GetComponent(type));
+			}
+			button.SetActive(true);
+			// the character prefab (not shipped)
+			var character = new GameObject("Character", typeof(RectTransform), typeof(ClientMV.DuelScene.Character));
+			character.SetActive(false);
+			Resources.Folder["Prefabs/UI/Character"] = character;
 		}
 
 		// Boots the game's modules on the game-server stand-in, presses the friend list's AI entry and steps frames until the
@@ -59,6 +78,7 @@ namespace Tests.DuelScene
 		internal static Connected StartAIPractice(Listener seen, bool twoAIs = false)
 		{
 			EngineLoop.Start("DuelStartTest", "MainUI");
+			Scheduler.Clear(); // (presentations a test before left)
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
@@ -99,6 +119,68 @@ namespace Tests.DuelScene
 			}
 			finally
 			{
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
+			}
+		}
+
+		// The player's own main phase makes the end-turn button interactable; pressing it ends the phase through the duel
+		// module, the phases no one plays go on, and the turn goes to the AI, whose turn leaves the button off.
+		[Fact]
+		public void TheEndTurnButtonEndsThePlayersMainPhase()
+		{
+			var seen = new Listener();
+			try
+			{
+				using (var net = StartAIPractice(seen))
+				{
+					var main = GameSystem.FindModule<DuelSceneMainModule>();
+					var duel = main.Duel;
+					var button = main.EndTurnButton;
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return button.Interactable; });
+					Assert.Equal(new object[] { Phase.MainPhase, PlayerNo.Player1 }, new object[] { duel.Phase, duel.TurnSide });
+
+					button.Button.OnPointerClick(new PointerEventData(null));
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return duel.TurnSide == PlayerNo.Player2; });
+					Assert.False(button.Interactable);
+				}
+			}
+			finally
+			{
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
+			}
+		}
+
+		// Two AIs (AutoPVE plays the player's side too) play the opened practice on the frame loop alone: the phases no one
+		// plays end once their presentation has played, the AIs end their main phases, and the ended duel goes to its result.
+		[Fact]
+		public void AnAIPracticePlaysOnTheFrameLoopToItsResult()
+		{
+			var seen = new Listener();
+			EngineLoop.FrameSeconds = 1f;
+			try
+			{
+				using (var net = StartAIPractice(seen, true))
+				{
+					var duel = GameSystem.FindModule<DuelSceneMainModule>().Duel;
+					for (var i = 0; i < 20000 && seen.Result == null; i++)
+					{
+						GameSystem.Update();
+						GameSystem.EndFrame();
+						EngineLoop.Step();
+						System.Threading.Thread.Sleep(duel.IsDuelEnd ? 1 : 0);
+					}
+
+					Assert.True(duel.IsDuelEnd);
+					Assert.True(duel.Turn > 1);
+					Assert.Equal(duel.Winner == PlayerNo.Player1, seen.Result.IsWin);
+				}
+			}
+			finally
+			{
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.FrameSeconds = 1f / 60f;
 				EngineLoop.Quit();
 			}
 		}
