@@ -90,7 +90,7 @@ namespace Tests.Screens
 		}
 
 		// The world map auto-starts stage 100001 (Stage.Start on the server): the duel scene opens its duel, which waits at
-		// turn 0 behind the stage's start popup; the popup's confirm starts it.
+		// turn 0 behind the stage's start popup; the popup's confirm starts it, and it plays on to the player's main phase.
 		[Fact]
 		public void ACampaignStageShowsItsStartPopupAndItsConfirmStartsTheDuel()
 		{
@@ -130,8 +130,10 @@ namespace Tests.Screens
 					Assert.Equal(new[] { 100001, 0 }, new[] { duel.StageID, duel.Turn });
 
 					popup.transform.Find("ConfirmButton").GetComponent<Button>().onClick.Invoke();
-					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return duel.Turn > 0; });
+					var endTurn = GameSystem.FindModule<ClientMV.DuelScene.DuelSceneMainModule>().EndTurnButton;
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return endTurn.Interactable; });
 					Assert.True(duel.HasFlag(EvtaRel.Duel.DuelFlag.DuelStarted));
+					Assert.Equal(new object[] { EvtaRel.Phase.MainPhase, duel.MyPlayerNo }, new object[] { duel.Phase, duel.TurnSide });
 				}
 			}
 			finally
