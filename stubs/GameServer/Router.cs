@@ -251,7 +251,7 @@ namespace GameServer
                     User.FinishElimination(arg.Value<int>("result"));
                     break;
                 case "Anonymous.NewUser":
-                    User.NewUser(arg.Value<string>("accountId"), arg.Value<string>("name"), arg.Value<string>("profileImage"));
+                    User.NewUser(arg.Value<string>("accountId"), arg.Value<string>("name"), arg.Value<string>("profileImage"), arg.Value<string>("country"));
                     var newUserTables = new JArray();
                     foreach (DocumentTableResync table in User.Document.Resync())
                     {
@@ -345,6 +345,10 @@ namespace GameServer
                     break;
                 case "Shop.BuyCardByGold":
                     ret["shopItemName"] = User.BuyCardByGold(arg.Value<string>("cardName"), arg.Value<int>("amount"));
+                    break;
+                case "Shop.RestoreInAppPurchaseData": // nothing is paid through the billing stand-in: nothing to restore
+                    ret["status"] = new JArray();
+                    ret["resyncList"] = new JArray();
                     break;
                 case "BlitzArena.WriteDeck":
                     User.WriteBlitzDeck(arg.Value<string>("deckName"), arg.Value<string>("leaderCard"), arg["cards"].ToObject<List<string>>());

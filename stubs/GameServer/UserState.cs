@@ -276,6 +276,7 @@ namespace GameServer
         // Shop.Buy: the item must be left and the user must have its price (free money first, then cash); the price is
         // taken and the item's parcel comes as a SHOP_ITEM_PURCHASED mail, delivered at once and kept as a receipt
         // (what 002's MailModule.PopItemPurchased reads). ReceiptRow's fields: templateMsg, parcelOutput, creationTime, expireTime.
+        // An item paid with real money (ShopPriceType "Cash", a ToyProductId) comes only through the store's billing: refused.
         public void BuyShopItem(string itemName)
         {
             ServerDocument.Row item = Document.Find(ShopItemTypeId, itemName);
@@ -284,6 +285,10 @@ namespace GameServer
                 throw new GameLogicException("NOT_AVAILABLE_SHOP_ITEM " + itemName);
             }
             KeyValuePair<string, int> price = shopItemPrices[itemName];
+            if (price.Key == "Cash")
+            {
+                throw new GameLogicException("IN_APP_PURCHASE_ONLY " + itemName);
+            }
             int exchanged = ChestKeysToExchange(price.Key, price.Value);
             if (Money(price.Key) + exchanged < price.Value)
             {
@@ -337,20 +342,25 @@ namespace GameServer
             UserState other;
             if (World == null || !World.Users.TryGetValue(userName, out other) || other == this)
             {
-                throw new GameLogicException("NO_USER " + userName);
+                throw new GameLogicException("NO_USER");
             }
             return other;
         }
 
         // Friend.InviteFriend: the other user gets the request ("invited", also pushed as an inbox message), this user keeps it as sent ("inviting");
-        // FriendRequestRow/FriendRow: key the other user's id, fields status, time. Not to a friend, not twice.
+        // FriendRequestRow/FriendRow: key the other user's id, fields status, time. Not to a friend, not twice (errors the
+        // reason alone: the client looks up Text/Friend/Popup/Error/<reason> and compares ALREADY_FRIEND).
         public void InviteFriend(string userName)
         {
             UserState other = OtherUser(userName);
             string key = other.UserId.ToString();
-            if (Document.Find(FriendTypeId, key) != null || Document.Find(FriendRequestTypeId, key) != null)
+            if (Document.Find(FriendTypeId, key) != null)
             {
-                throw new GameLogicException("ALREADY_FRIEND_OR_INVITED " + userName);
+                throw new GameLogicException("ALREADY_FRIEND");
+            }
+            if (Document.Find(FriendRequestTypeId, key) != null)
+            {
+                throw new GameLogicException("ALREADY_INVITED");
             }
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             Document.Add(FriendRequestTypeId, key, "inviting", now);
@@ -646,23 +656,35 @@ namespace GameServer
 
         public const int EventStageRecordTypeId = 2100000156;
         public const int PlayingEventStageTypeId = 2100000157;
+        private readonly Dictionary<string, string> eventStageTickets = new Dictionary<string, string>();
 
         // An event-mode stage the server holds: its EventStageRecordRow (fields today, todayProgress, todayLimit, stageUid,
-        // totalProgress), today's clears so far and the day's limit (the stage data's MaxClearCount).
-        public void AddEventStage(string stageId, int todayLimit, int todayProgress)
+        // totalProgress), today's clears so far and the day's limit (the stage data's MaxClearCount); its entrance ticket's
+        // money type (the stage data's EntranceTicket), if it has one.
+        public void AddEventStage(string stageId, int todayLimit, int todayProgress, string entranceTicket = null)
         {
+            eventStageTickets[stageId] = entranceTicket;
             Document.Add(EventStageRecordTypeId, stageId, AttendanceToday(), todayProgress, todayLimit, null, todayProgress);
         }
 
         // EventStage.Start: a known stage; without an entrance ticket only while today's clears (the day turning at 06:00
         // as BorderEventStage) are under the limit. It becomes PlayingEventStage's nowPlaying (usingTicket), its start time
-        // the record's stageUid. The stand-in keeps no entrance tickets to take.
+        // the record's stageUid. With an entrance ticket one of the stage's tickets is taken (free first), else refused.
         public void StartEventStage(string stageId, bool useEntranceTicket)
         {
             ServerDocument.Row record = Document.Find(EventStageRecordTypeId, stageId);
             if (record == null)
             {
                 throw new GameLogicException("NO_EVENT_STAGE " + stageId);
+            }
+            if (useEntranceTicket)
+            {
+                string ticket;
+                if (!eventStageTickets.TryGetValue(stageId, out ticket) || ticket == null || Money(ticket) == 0)
+                {
+                    throw new GameLogicException("NOT_ENOUGH_MONEY");
+                }
+                ConsumeMoney(ticket, 1);
             }
             int today = AttendanceToday();
             int todayProgress = (int)record.Fields[0] == today ? (int)record.Fields[1] : 0;
@@ -898,7 +920,7 @@ namespace GameServer
             RewardQuest("QuestGroup." + group);
         }
 
-        // Once only: the row (progress = limit = 1) marked rewarded, the money given and an EVENT_QUEST_REWARD receipt written.
+        // Once only: the row (progress = limit = 1) marked rewarded, the money and cards given and an EVENT_QUEST_REWARD receipt written.
         private void RewardQuest(string key)
         {
             ServerDocument.Row row = Document.Find(QuestTypeId, key + ".0");
@@ -915,7 +937,11 @@ namespace GameServer
             {
                 Document.Update(row, row.Fields[0], row.Fields[1], true, now);
             }
-            GiveMoney(questRewards[key]);
+            GiveMoney(questRewards[key].FindAll(item => item[0] != "card"));
+            foreach (string[] card in questRewards[key].FindAll(item => item[0] == "card"))
+            {
+                GiveCard(card[1], int.Parse(card[2]), now);
+            }
             AddRewardReceipt("EVENT_QUEST_REWARD", questRewards[key], now);
         }
 
@@ -1371,7 +1397,7 @@ namespace GameServer
         // initial deck (SetInitialDeck) when one is set and the story's first stage (AddStages) finished, as the client's
         // tutorial takes it (JoinBattleLineModule reads no stage row as 100000 finished), when the user has none; a name
         // another user of the world holds is refused. The user is then found by that name.
-        public void NewUser(string accountId, string userName, string profileImage)
+        public void NewUser(string accountId, string userName, string profileImage, string country = null)
         {
             if (Document.Find(AccountTypeId, "") != null)
             {
@@ -1394,11 +1420,14 @@ namespace GameServer
             {
                 Document.Add(StageTypeId, "story", null, story[0], story[0], now, now, story[0]);
             }
+            Country = country;
             if (World != null)
             {
                 World.Users[userName] = this;
             }
         }
+
+        public string Country; // the country NewUser was given, which user caches carry
 
         public const int StageHistoryTypeId = 2100000136;
         private readonly Dictionary<string, List<string[]>[]> stageRewards = new Dictionary<string, List<string[]>[]>();
@@ -1638,6 +1667,7 @@ namespace GameServer
             World.AddGuild(account, name, this);
             World.Guild guild = World.Guilds[account];
             SetGuildOption(guild, emblem, location, isPublic, minLevel, maxLevel, "");
+            World.AddChatItem(guild, "system", new JObject { ["SubType"] = "RoomCreated" }, this); // the chat's first item, the client's RoomCreated notice
             return GuildReply(guild, 0);
         }
 
@@ -1830,15 +1860,22 @@ namespace GameServer
             return new JObject { ["response"] = response, ["userCaches"] = GuildCaches(members ? guild.Members.Concat(guild.Requests) : guild.Requests) };
         }
 
-        // UserCacheItems by user id.
+        // UserCacheItems by user id: the account's fields, its country (as NewUser got it) and its guild's name and level.
         private static JObject GuildCaches(IEnumerable<UserState> users)
         {
             var caches = new JObject();
             foreach (UserState user in users)
             {
                 object[] account = user.Document.Find(AccountTypeId, "").Fields;
+                World.Guild guild = null;
+                if ((bool)account[4] && user.World != null)
+                {
+                    user.World.Guilds.TryGetValue((string)account[3], out guild);
+                }
                 caches[user.UserId.ToString()] = new JObject { ["userId"] = user.UserId, ["accountId"] = new JValue(account[1]), ["userName"] = new JValue(account[2]),
-                    ["level"] = new JValue(user.Document.Find(LevelAndExpTypeId, "").Fields[0]), ["guildAccount"] = new JValue(account[3]), ["isInGuild"] = new JValue(account[4]) };
+                    ["level"] = new JValue(user.Document.Find(LevelAndExpTypeId, "").Fields[0]), ["guildAccount"] = new JValue(account[3]), ["isInGuild"] = new JValue(account[4]),
+                    ["profileImage"] = new JValue(account[7]), ["title"] = new JValue(account[14]), ["country"] = user.Country,
+                    ["guildName"] = guild?.Name, ["guildLevel"] = guild?.Level };
             }
             return caches;
         }

@@ -32,14 +32,16 @@ namespace Tests.Screens
 			}
 		}
 
-		private static MVStateModule.SwitchToDuel Start(bool clearedUpToTheLimit, out EventModeStageData stage)
+		// tickets: a start with an entrance ticket (EntranceTicket1), the user holding that many
+		private static MVStateModule.SwitchToDuel Start(bool clearedUpToTheLimit, out EventModeStageData stage, int? tickets = null)
 		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
 			stage = DB.EventModeDataRepository.GetStageData(400001);
 			var user = new UserState(7, "tester", 3);
-			user.AddEventStage("400001", stage.MaxClearCount, clearedUpToTheLimit ? stage.MaxClearCount : 0);
+			user.AddEventStage("400001", stage.MaxClearCount, clearedUpToTheLimit ? stage.MaxClearCount : 0, "EntranceTicket1");
+			user.SetMoney("EntranceTicket1", tickets ?? 0, 0);
 			var data = new ServerDataModule();
 			var listener = new SwitchListener();
 			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new EventModeModule(), listener))
@@ -48,9 +50,10 @@ namespace Tests.Screens
 				string refused = null;
 				UnityEngine.Application.LogCallback onLog = (text, trace, type) => refused = text.StartsWith("EventMode.StartAsync is Failed") ? text : refused;
 				UnityEngine.Application.logMessageReceived += onLog;
-				DuelFactory.CreateDuel(stage, false);
+				DuelFactory.CreateDuel(stage, tickets != null);
 				net.PumpUntil(() => listener.Got != null || refused != null);
 				UnityEngine.Application.logMessageReceived -= onLog;
+				Assert.Equal(Math.Max(0, (tickets ?? 0) - 1), data.User.Money.ReadByKey(MoneyType.FromRawValue("EntranceTicket1")).free);
 				return listener.Got;
 			}
 		}
@@ -69,6 +72,14 @@ namespace Tests.Screens
 		public void PastTheDaysClearLimitAStartWithoutTicketIsRefused()
 		{
 			Assert.Null(Start(true, out _));
+		}
+
+		// the ticket popup's start (StageTicketPurchasePopup's PuhrchaseTicket): past the limit, one ticket is taken; without one, refused
+		[Fact]
+		public void AStartWithAnEntranceTicketTakesOneOrIsRefused()
+		{
+			Assert.NotNull(Start(true, out _, 2));
+			Assert.Null(Start(true, out _, 0));
 		}
 	}
 }

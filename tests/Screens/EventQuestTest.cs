@@ -43,14 +43,14 @@ namespace Tests.Screens
 			}
 		}
 
-		private static Listener Complete(int progress, bool thenTheEvent, out ServerDataModule data)
+		private static Listener Complete(int progress, bool thenTheEvent, out ServerDataModule data, string[] eventReward = null)
 		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
 			var user = new UserState(7, "tester", 5);
 			user.AddEventQuest("EventGroup_Opening", "EventQuest_Win3", progress, 3, new List<string[]> { new[] { "money", "Gold", "300" } });
-			user.AddEventQuestGroup("EventGroup_Opening", new List<string[]> { new[] { "money", "Gem", "10" } });
+			user.AddEventQuestGroup("EventGroup_Opening", new List<string[]> { eventReward ?? new[] { "money", "Gem", "10" } });
 			data = new ServerDataModule();
 			var listener = new Listener();
 			using (var net = new Connected(user, data, new MVStateModule(), new MailModule(), new EventNewsModule(), listener))
@@ -99,6 +99,15 @@ namespace Tests.Screens
 			Assert.Equal(10, data.User.Money.ReadByKey(MoneyType.Gem).free);
 			Assert.Equal(10, Assert.Single(shown.Opened.RewardDataList).Count);
 			Assert.True(data.User.Quest.ReadByKey(new QuestKey(QuestType.QuestGroup, "EventGroup_Opening")).rewarded);
+		}
+
+		// a ["card", name, n] reward comes as the card, as a mail's parcel gives it
+		[Fact]
+		public void AnEventsCardRewardGivesTheCard()
+		{
+			Complete(3, true, out ServerDataModule data, new[] { "card", "SpiderManPeterParker", "2" });
+			Assert.Equal(1, data.User.Card.ReadByKey(CardName.FromRawValue("SpiderManPeterParker")).extra);
+			Assert.Null(data.User.Money.ReadByKey(MoneyType.FromRawValue("SpiderManPeterParker")));
 		}
 	}
 }

@@ -31,6 +31,7 @@ namespace Tests.Screens
 			public GuildGradePopup.Update Grades;
 			public ModalModule.OpenDialogueMessage Dialogue;
 			public string Error;
+			public GuildMessage.ReceiveChatData Chat;
 
 			[Handler]
 			private void On(GuildMessage.JoiningGuild msg) { Joining = msg.IsJoin; }
@@ -49,6 +50,9 @@ namespace Tests.Screens
 
 			[Handler]
 			private void On(ModalModule.ShowErrorPopupMessage msg) { Error = msg.FailReason; }
+
+			[Handler]
+			private void On(GuildMessage.ReceiveChatData msg) { Chat = msg; }
 		}
 
 		private readonly World world = new World();
@@ -103,6 +107,26 @@ namespace Tests.Screens
 				net.PumpUntil(() => listener.Searched != null);
 				GuildDetailData found = Assert.Single(listener.Searched.SearchedDataList);
 				Assert.Equal(new[] { "Knights", "alice" }, new[] { found.BasicData.GuildName, found.GuildMasterName });
+			});
+		}
+
+		// The new guild's chat (GuildChatUIModule) opens on its RoomCreated notice, whose index the leader's first message is sent after.
+		[Fact]
+		public void ANewGuildsChatTakesTheLeadersFirstMessage()
+		{
+			OnGuildScene(Creator(1, "alice"), (net, listener, data) =>
+			{
+				Create(net, listener, "Knights");
+				GameSystem.DynamicRegisterModule("GuildChatModule");
+				GameSystem.DynamicRegisterModule("GuildChatUIModule");
+				var chat = new GuildMessage.RequestChatDataList();
+				chat.Request(listener);
+				net.PumpUntil(() => chat.ChatDataList != null);
+				Assert.Equal("RoomCreated", Assert.IsType<ChatData_Notice>(Assert.Single(chat.ChatDataList)).NoticeType);
+
+				new GuildMessage.SendChatData { ChatData = new ChatData_Chat { ChatText = "hello" } }.Dispatch();
+				net.PumpUntil(() => listener.Chat != null || listener.Error != null);
+				Assert.Equal("hello", Assert.IsType<ChatData_Chat>(listener.Chat?.ChatData).ChatText);
 			});
 		}
 

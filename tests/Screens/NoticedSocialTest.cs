@@ -28,9 +28,13 @@ namespace Tests.Screens
 		private class Listener : Module
 		{
 			public FriendUIModule.FriendList List;
+			public string Error;
 
 			[Handler]
 			private void On(FriendUIModule.FriendList msg) { List = msg; }
+
+			[Handler]
+			private void On(ClientMV.UI.Modal.ModalModule.ShowErrorPopupMessage msg) { Error = msg.FailReason; }
 		}
 
 		// A user logged in on a connection of its own (001's Connection to its router's server): online for the world.
@@ -71,12 +75,18 @@ namespace Tests.Screens
 		// The friend popup's list (FriendUIModule.RequestFriendList -> FriendModule.FriendSync -> Friend.Sync, then
 		// GetOnlineFriendListAsync -> Friend.GetOnlineFriendList): the friends come with their user caches (the list showed
 		// only the ids it had caches for: none) and an online friend with its OnlineFriend (the row's play button needs it).
+		// A cache carries what FriendScrollItem.InitUser shows: the profile image and the guild's name, and its level, title, country.
 		[Fact]
 		public void TheFriendListShowsTheUsersFriends()
 		{
 			var world = new World();
 			var alice = new UserState(1, "alice", 5, world);
-			var bob = new UserState(2, "bob", 5, world);
+			var bob = new UserState(2, world);
+			bob.NewUser("account2", "bob", "SpiderManPeterParker", "KR");
+			world.AddGuild("guild_1", "Shrike", bob);
+			world.Guilds["guild_1"].Level = 3;
+			bob.AddTitle("Title_Avengers");
+			bob.SetTitle("Title_Avengers");
 			alice.InviteFriend("bob");
 			bob.AcceptFriend("alice");
 			var data = new ServerDataModule();
@@ -88,10 +98,36 @@ namespace Tests.Screens
 				new FriendUIModule.RequestFriendList { FriendListType = FriendListType.Friend }.Dispatch();
 				net.PumpUntil(() => listener.List != null);
 				FriendScrollData row = Assert.Single(listener.List.FriendScrollDataList);
-				Assert.Equal("bob", row.UserCache.userName);
+				Assert.Equal(new object[] { "bob", "SpiderManPeterParker", "Shrike", 3, "Title_Avengers", "KR" },
+					new object[] { row.UserCache.userName, row.UserCache.profileImage, row.UserCache.guildName, row.UserCache.guildLevel, row.UserCache.title, row.UserCache.country });
 				Assert.NotNull(row.OnlineFriend);
 				Assert.Equal(2, row.OnlineFriend.userId);
 				Assert.Null(row.OnlineFriend.status);
+			}
+		}
+
+		// The friend popup's request (FriendUIModule.SendFriendRequest): a refusal's reason is shown by its key
+		// (Text/Friend/Popup/Error/<reason>) and compared as it is (ALREADY_FRIEND), so it comes without the user's name.
+		[Fact]
+		public void AFriendRequestsRefusalIsTheReasonAlone()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 5, world);
+			var bob = new UserState(2, "bob", 5, world);
+			alice.InviteFriend("bob");
+			bob.AcceptFriend("alice");
+			var data = new ServerDataModule();
+			var listener = new Listener();
+			using (var net = new Connected(alice, data, new PlayerPrefsModule(), new DeckModule(), new UserLevelDataModule(), new DuelRequestModule(), new FriendModule(), new FriendUIModule(), listener))
+			{
+				net.PumpUntil(() => data.User != null);
+				new FriendUIModule.SendFriendRequest { FriendName = "bob" }.Dispatch();
+				net.PumpUntil(() => listener.Error != null);
+				Assert.Equal("ALREADY_FRIEND", listener.Error);
+				listener.Error = null;
+				new FriendUIModule.SendFriendRequest { FriendName = "Nobody" }.Dispatch();
+				net.PumpUntil(() => listener.Error != null);
+				Assert.Equal("NO_USER", listener.Error);
 			}
 		}
 

@@ -15,11 +15,12 @@ namespace Tests.Screens
 	[Collection("Engine")]
 	public class ShopBuyTest
 	{
-		private static bool? Buy(int gold, out ServerDataModule data)
+		private static bool? Buy(int gold, out ServerDataModule data, string itemName = "GoldShop_Card_A")
 		{
 			var user = new UserState(7, "tester", 3);
 			user.SetMoney("Gold", gold, 0);
 			user.AddShopItem("GoldShop_Card_A", "GoldShop", "Gold", 300, new List<string[]> { new[] { "card", "Card_A", "1" } }, 2);
+			user.AddShopItem("Gem_Pack", "GemRecharge", "Cash", 0, new List<string[]> { new[] { "money", "Gem", "100" } }, 1); // as Data/ShopItemData: Cash 0, a ToyProductId
 			data = new ServerDataModule();
 			using (var net = new Connected(user, data))
 			{
@@ -27,7 +28,7 @@ namespace Tests.Screens
 				net.PumpUntil(() => server.User != null);
 				GameSystem.DynamicRegisterModule("ShopModule");
 				bool? bought = null;
-				GameSystem.FindModule<ShopModule>().Buy("GoldShop_Card_A", false, () => bought = true, () => bought = false);
+				GameSystem.FindModule<ShopModule>().Buy(itemName, false, () => bought = true, () => bought = false);
 				net.PumpUntil(() => bought != null);
 				return bought;
 			}
@@ -48,6 +49,35 @@ namespace Tests.Screens
 			Assert.False(Buy(100, out ServerDataModule data));
 			Assert.Equal(100, data.User.Money.ReadByKey(MoneyType.Gold).free);
 			Assert.Null(data.User.Card.ReadByKey(CardName.FromRawValue("Card_A")));
+		}
+
+		// an item paid with real money comes only through the store's billing, which the stand-in answers unpaid
+		[Fact]
+		public void ARealMoneyItemIsRefused()
+		{
+			Assert.False(Buy(500, out ServerDataModule data, "Gem_Pack"));
+			Assert.Null(data.User.Money.ReadByKey(MoneyType.Gem));
+			Assert.Equal(1, data.User.ShopItem.ReadByKey("Gem_Pack").availableCount);
+		}
+
+		// ToyModule's billing restore (ShopModule.BillingRestore, at login and on entering the shop on a phone): nothing
+		// to restore, answered (its answer comes before the next call's)
+		[Fact]
+		public void TheBillingRestoreIsAnsweredWithNothingToRestore()
+		{
+			var user = new UserState(7, "tester", 3);
+			var data = new ServerDataModule();
+			using (var net = new Connected(user, data))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.DynamicRegisterModule("ShopModule");
+				string failed = null;
+				bool? checkedAfter = null;
+				GameSystem.FindModule<ShopModule>().BillingRestore(() => { }, reason => failed = reason);
+				GameSystem.FindModule<ShopModule>().CheckBuyableItem("Gem_Pack", () => checkedAfter = true, reason => checkedAfter = false);
+				net.PumpUntil(() => checkedAfter != null);
+				Assert.Null(failed);
+			}
 		}
 	}
 }
