@@ -43,7 +43,8 @@ namespace Host
 		// The first scene as Unity loads it: the object with InitialExecution and LastExecution, its fields set, then Awake.
 		public static GameObject Boot(string bootstrapName)
 		{
-			EngineLoop.Start(ProductName, FirstScene);
+			// The game is made for phones (its server list, sign-in, billing and push are the phone's): the host runs as Android.
+			EngineLoop.Start(ProductName, FirstScene, RuntimePlatform.Android);
 			EngineLoop.ExecutionOrder[typeof(InitialExecution)] = InitialExecution.SCRIPT_EXE_ORDER;
 			EngineLoop.ExecutionOrder[typeof(LastExecution)] = LastExecution.SCRIPT_EXE_ORDER;
 			firstSceneBootstrapName = bootstrapName;

@@ -29,9 +29,9 @@ namespace Tests.Screens
 	public class DeckEditorTest
 	{
 		// a deck the deck rules take: 12 cards, three of them zero-cost characters
-		private static readonly List<string> Valid = Enumerable.Repeat("Dummy", 3).Concat(Enumerable.Repeat("SpiderManPeterParker", 9)).ToList();
+		internal static readonly List<string> Valid = Enumerable.Repeat("Dummy", 3).Concat(Enumerable.Repeat("SpiderManPeterParker", 9)).ToList();
 
-		private class Listener : Module
+		internal class Listener : Module
 		{
 			public DeckEditorSceneModule.ChangeDeck Shown;
 			public ClientMV.UI.DeckEditor.ContentsDeckEditorUI.InitializeBlitz Blitz;
@@ -66,7 +66,7 @@ namespace Tests.Screens
 
 		// the modules the MainUI scene brings (DeckModule, the reddot modules) with those the start registered, then the login
 		// finished (LoginSuccessMessage), with nothing thrown on the way
-		private static Connected Login(UserState user, Listener listener, params string[] validDeckKept)
+		internal static Connected Login(UserState user, Listener listener, params string[] validDeckKept)
 		{
 			var data = new ServerDataModule();
 			var prefs = new PlayerPrefsModule();

@@ -41,7 +41,7 @@ namespace Tests.Screens
 		}
 
 		// Scenes are not written: the registration scene's objects the module looks up; gives the error text.
-		private static Text AddSceneObjects(string name)
+		internal static Text AddSceneObjects(string name)
 		{
 			new GameObject("Background", typeof(Image)).transform.SetParent(new GameObject("Canvas").transform);
 			var popup = new GameObject("RegistrationPopup", typeof(RectTransform));

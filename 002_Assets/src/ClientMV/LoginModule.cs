@@ -218,6 +218,12 @@ namespace ClientMV
 			IsLoggedIn = false;
 		}
 
+		// 재시작(IxmeZa.RestartManager.Restart)이나 종료로 모듈이 빠지면 로그인도 끝납니다: 다시 시작한 게임의 새 유저가 가입할 수 있습니다
+		public override void OnUnregistering()
+		{
+			Logout();
+		}
+
 		/// <summary> 프로필 이미지(덱의 리더 카드 이름)를 서버에 저장하고, 답의 유저 패치를 ServerDataModule 에 반영합니다 </summary>
 		public void SetProfileImage(string profileImage)
 		{
