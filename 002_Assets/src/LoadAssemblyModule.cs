@@ -28,6 +28,10 @@ namespace ZenviRen {
 		Dictionary<CollectionsPopup.CollectionType, List<CollectionsScrollData>> scrollDataDic = new Dictionary<CollectionsPopup.CollectionType, List<CollectionsScrollData>>();
 		SortType[] sortType = { SortType.None, SortType.Name };
 		CollectionsPopup.CollectionType collectionType;
+		// 도감(CardBookUI)의 탭마다의 모음, 정렬, 보고 있는 탭
+		Dictionary<CollectionType, List<ClientMV.UI.CollectionsScrollData>> cardBookDataDic = new Dictionary<CollectionType, List<ClientMV.UI.CollectionsScrollData>>();
+		SortType cardBookSortType = SortType.Rarity;
+		CollectionType cardBookType;
 
 		public CardCollectionsModule() {
 		}
@@ -35,6 +39,12 @@ namespace ZenviRen {
 			InitializeScrollData();
 			Sort(CollectionsPopup.CollectionType.Team, sortType[0]);
 			Sort(CollectionsPopup.CollectionType.Season, sortType[1]);
+			InitializeCardBookData();
+			new ClientMV.UI.CardBookUI.Initialize {
+				HasNotReceivedTeamReward = HasNotReceivedReward(CollectionType.TeamCard),
+				HasNotReceivedMinionReward = HasNotReceivedReward(CollectionType.Minion),
+				HasNotReceivedSeasonReward = HasNotReceivedReward(CollectionType.SeasonCard),
+			}.Dispatch();
 		}
 
 		#region Received Callbacks
@@ -72,6 +82,7 @@ namespace ZenviRen {
 				{
 					Name = msg.Name,
 				}.Dispatch();
+				new ClientMV.UI.CollectionsScrollItem.UpdateScrollItem { Name = msg.Name }.Dispatch();
 				if(CardCollectionsModule.HasNotReceivedReward() == false)
 				{
 					ReddotMessage.UpdateIndicatorMessage reddotMsg =
@@ -83,7 +94,82 @@ namespace ZenviRen {
 			},
 			(result) => { Trace.Error("ReceiveRewardAsync is Failed: " + result.msg); });
 		}
+		[Handler]
+		void OnHandler(ClientMV.UI.CardBookUI.ChangeTab msg) {
+			cardBookType = msg.Type;
+			var scrollDataList = cardBookDataDic[cardBookType];
+			foreach (var scrollData in scrollDataList)
+				scrollData.Toggle = false;
+			if (scrollDataList.Count > 0)
+				scrollDataList[0].Toggle = true;
+			this.indicatorModule.ClearCardBookIndicatorStatus();
+			UpdateCardBook();
+		}
+		[Handler]
+		void OnHandler(ClientMV.UI.CardBookSortPopup.SortCardBook msg) {
+			cardBookSortType = msg.SortType;
+			UpdateCardBook();
+		}
+		// 도감의 정렬 버튼은 CardSortPopup 을 엽니다 (ModalModule.OpenCardSortPopup)
+		[Handler]
+		void OnHandler(ClientMV.UI.CardSortPopup.Sort msg) {
+			cardBookSortType = msg.SortType;
+			UpdateCardBook();
+		}
+		[Handler]
+		void OnHandler(ClientMV.UI.CollectionRewardItem.RequestReward msg) {
+			OnHandler(new CollectionRewardItem.RequestReward { Name = msg.Name });
+		}
 		#endregion
+		void InitializeCardBookData() {
+			foreach (var type in new[] { CollectionType.TeamCard, CollectionType.Minion, CollectionType.SeasonCard })
+				cardBookDataDic.Add(type, new List<ClientMV.UI.CollectionsScrollData>());
+			foreach (var item in CollectionDataRepository.CollectionDictionary.Values.Where(x => x.Type == CollectionType.TeamCard || x.Type == CollectionType.SeasonCard))
+				cardBookDataDic[item.Type].Add(CreateCardBookData(item.Type, item.Name, item.DisplayNameKey, item.TeamDescriptionKey, item.CardNameList, item.Rewards, item.CompleteProductImage));
+			// 하수인 탭: 하수인 묶음(CollectionMinionData)마다 한 줄, 보상은 하수인 모음(Minion) 하나가 탭의 게이지로
+			foreach (var minion in CollectionDataRepository.MinionCollectionDictionary.Values)
+				cardBookDataDic[CollectionType.Minion].Add(CreateCardBookData(CollectionType.Minion, minion.Name, minion.DisplayNameKey, minion.TeamDescriptionKey, minion.CardNameList.Split('/').ToList(), null, null));
+		}
+
+		ClientMV.UI.CollectionsScrollData CreateCardBookData(CollectionType type, string name, string displayNameKey, string descriptionKey, List<string> cardNameList, ProgressRewardData rewards, string rewardImage) {
+			return new ClientMV.UI.CollectionsScrollData {
+				Type = type,
+				Name = name,
+				DisplayNameKey = displayNameKey,
+				TeamDescriptionKey = descriptionKey,
+				Rewards = rewards,
+				RewardImage = rewardImage,
+				CardDataList = cardNameList.Select(x => ClientMV.Data.DB.CardDataRepository.GetCardData(x)).ToList(),
+				FindCardNameList = GetFindCardNameList(cardNameList),
+				HaveCardNameList = GetHaveCardNameList(cardNameList),
+			};
+		}
+
+		void UpdateCardBook() {
+			var dataList = cardBookDataDic[cardBookType];
+			foreach (var scrollData in dataList)
+				Sort(scrollData.CardDataList, cardBookSortType);
+			bool team = HasNotReceivedReward(CollectionType.TeamCard), minion = HasNotReceivedReward(CollectionType.Minion), season = HasNotReceivedReward(CollectionType.SeasonCard);
+			if (cardBookType != CollectionType.Minion) {
+				new ClientMV.UI.CardBookUI.UpdateCollections { SortType = cardBookSortType, DataList = dataList, HasNotReceivedTeamReward = team, HasNotReceivedMinionReward = minion, HasNotReceivedSeasonReward = season }.Dispatch();
+				return;
+			}
+			var minionData = CollectionDataRepository.CollectionDictionary.Values.FirstOrDefault(x => x.Type == CollectionType.Minion);
+			new ClientMV.UI.CardBookUI.UpdateMinionCollections {
+				SortType = cardBookSortType,
+				DataList = dataList,
+				HasNotReceivedTeamReward = team,
+				HasNotReceivedMinionReward = minion,
+				HasNotReceivedSeasonReward = season,
+				MinionRewardData = minionData == null ? null : new ClientMV.UI.CardBookUI.MinionRewardData {
+					Name = minionData.Name,
+					Rewards = minionData.Rewards,
+					HaveCardNameList = GetHaveCardNameList(minionData.CardNameList),
+					RewardImage = minionData.CompleteProductImage,
+				},
+			}.Dispatch();
+		}
+
 		void InitializeScrollData() {
 			List<CollectionsScrollData> dataList = new List<CollectionsScrollData>();
 			foreach (var item in CollectionDataRepository.CollectionDictionary.Values) {
@@ -127,28 +213,30 @@ namespace ZenviRen {
 
 		void Sort(CollectionsPopup.CollectionType collectionType, SortType sortType) {
 			var scrollDataList = scrollDataDic[collectionType];
-			foreach (var scrollData in scrollDataList) {
-				var cardDataList = scrollData.CardDataList;
-				switch (sortType) {
-					case SortType.Name:
-						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Name, SortType.Rarity));
-						break;
-					case SortType.Rarity:
-						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Rarity, SortType.Name));
-						break;
-					case SortType.Cost:
-						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Cost, SortType.Rarity, SortType.Name));
-						break;
-					case SortType.Atk:
-						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Atk, SortType.Rarity, SortType.Name));
-						break;
-					case SortType.Hp:
-						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Hp, SortType.Rarity, SortType.Name));
-						break;
-					case SortType.GetTime:
-						cardDataList.Sort((a, b) => SortComparision(a, b, SortType.GetTime, SortType.Rarity, SortType.Name));
-						break;
-				}
+			foreach (var scrollData in scrollDataList)
+				Sort(scrollData.CardDataList, sortType);
+		}
+
+		void Sort(List<EvtaRel.Data.CardData> cardDataList, SortType sortType) {
+			switch (sortType) {
+				case SortType.Name:
+					cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Name, SortType.Rarity));
+					break;
+				case SortType.Rarity:
+					cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Rarity, SortType.Name));
+					break;
+				case SortType.Cost:
+					cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Cost, SortType.Rarity, SortType.Name));
+					break;
+				case SortType.Atk:
+					cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Atk, SortType.Rarity, SortType.Name));
+					break;
+				case SortType.Hp:
+					cardDataList.Sort((a, b) => SortComparision(a, b, SortType.Hp, SortType.Rarity, SortType.Name));
+					break;
+				case SortType.GetTime:
+					cardDataList.Sort((a, b) => SortComparision(a, b, SortType.GetTime, SortType.Rarity, SortType.Name));
+					break;
 			}
 		}
 

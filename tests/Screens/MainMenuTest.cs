@@ -68,7 +68,7 @@ namespace Tests.Screens
 		}
 
 		// The main menu scene's home menu: the objects HomeMenuMap's Awake and Init look up; the scene's ModuleSetup registers MainMenuModule.
-		private static void AddSceneObjects(Scene scene, LoadSceneMode mode)
+		internal static void AddSceneObjects(Scene scene, LoadSceneMode mode)
 		{
 			var map = new GameObject("HomeMenuMap");
 			Child(map, "Scroll View", typeof(ScrollRect));

@@ -193,6 +193,9 @@ namespace ClientMV
 		/// <summary> 마지막으로 연 이벤트 모드. 이벤트 모드 장면이 StageGroupId 의 스테이지 목록과 OpenPopupStageId 의 시작 창을 엽니다 </summary>
 		public SwitchToEventMode EventModeToShow { get; private set; }
 
+		/// <summary> 마지막으로 연 상점. 상점 장면이 ShopType 의 분류로 엽니다 </summary>
+		public SwitchToShop ShopToShow { get; private set; }
+
 		/// <summary> 마지막으로 상대를 찾기 시작한 대전 종류 </summary>
 		public EvtaRel.Duel.DuelType MatchingDuelType { get; private set; }
 
@@ -249,6 +252,7 @@ namespace ClientMV
 		[Handler]
 		private void OnHandle(SwitchToShop msg)
 		{
+			ShopToShow = msg;
 			Switch(State.Shop);
 		}
 

@@ -110,6 +110,10 @@ namespace ClientMV.UI
         [Handler("MailBox/Show")]
         void OnMailBox(MVUIInputModule.MVUIClick msg) { new ModalModule.OpenMailBoxPopup().Dispatch(); }
 
+        // 이벤트 소식 버튼: 이벤트 화면(EventModeSceneModule)처럼 소식 목록을 서버에서 다시 받고 소식 창을 엽니다
+        [Handler("EventNews/Show")]
+        void OnEventNews(MVUIInputModule.MVUIClick msg) { FindModule<EventNewsModule>().UpdateEventNews(() => new ModalModule.OpenEventNewsPopup().Dispatch()); }
+
         RankingArenaRewardsPopup.PopupData CreatePopupData(DuelType duelType, int? rank, SeasonRecordRow record)
         {
             return new RankingArenaRewardsPopup.PopupData

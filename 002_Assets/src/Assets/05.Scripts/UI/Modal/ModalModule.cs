@@ -481,6 +481,9 @@ namespace ClientMV.UI.Modal
 
 		public class OpenVideoHubPopup : MessageBase
 		{ }
+
+		public class OpenEventNewsPopup : MessageBase
+		{ }
 		
 		public class OpenCardSortPopup : MessageBase
 		{ 
@@ -2224,6 +2227,18 @@ namespace ClientMV.UI.Modal
 			var popup = Instantiate<VideoHubPopup>("Prefabs/UI/VideoHubPopup", commonLayer.transform);
 			popup.Initialize();
         }
+
+		[Handler]
+		void OnHandle(OpenEventNewsPopup msg)
+		{
+			if (Contains<EventNewsPopup>())
+			{
+				return;
+			}
+
+			var popup = Instantiate<EventNewsPopup>("Prefabs/UI/Modal/EventNewsPopup", commonLayer.transform, false);
+			popup.Initialize();
+		}
 
         #endregion
 

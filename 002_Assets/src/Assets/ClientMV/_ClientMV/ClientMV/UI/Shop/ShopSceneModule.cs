@@ -96,7 +96,8 @@ namespace ClientMV.UI.Shop
 
             InitIndicator();
 
-
+            // 상점 장면의 ModuleSetup 이 등록하면 MVStateModule 이 연 상점의 분류(SwitchToShop.ShopType)로 상점을 엽니다
+            Initialize(GameSystem.FindModule<MVStateModule>().ShopToShow?.ShopType, true);
         }
 
         public void Initialize(string initType, bool isSwitchScene = false)
