@@ -285,20 +285,15 @@ namespace UnityEngine
 
 		public Component[] GetComponentsInParent(Type type, bool includeInactive = false) => ComponentsInParent(type, includeInactive).ToArray();
 
-		// This object first, then its children depth-first; inactive objects only when asked.
+		// This object first, whatever its state, then its children depth-first; inactive children only when asked.
 		private IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive)
 		{
-			if (!includeInactive && !activeInHierarchy)
-			{
-				yield break;
-			}
-
 			foreach (Component component in Components.Where(type.IsInstanceOfType).ToArray())
 			{
 				yield return component;
 			}
 
-			foreach (Transform child in transform.Children.ToArray())
+			foreach (Transform child in transform.Children.ToArray().Where(c => includeInactive || c.gameObject.activeSelf))
 			{
 				foreach (Component component in child.gameObject.ComponentsInChildren(type, includeInactive))
 				{

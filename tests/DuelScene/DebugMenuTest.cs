@@ -56,7 +56,7 @@ namespace Tests.DuelScene
 			Child(popup, "ContentsGroup", typeof(RectTransform), typeof(VerticalLayoutGroup));
 			Child(popup, "CardGroup", typeof(RectTransform));
 			for (var i = 1; i <= 3; i++)
-				Child(Child(popup, "Button" + i, typeof(RectTransform), typeof(Button)), "Text", typeof(Text));
+				Child(Child(popup, "Button" + i, typeof(RectTransform), typeof(Button)), "Text", typeof(Text)).GetComponent<Text>().font = new Font { name = "Arial" };
 			Child(popup, "FlowText", typeof(RectTransform), typeof(FlowText));
 			popup.AddComponent<DetailCardUIAnimation>();
 			popup.AddComponent<ButtonGroupUIAnimation>();

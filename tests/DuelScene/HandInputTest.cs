@@ -82,7 +82,7 @@ namespace Tests.DuelScene
 			for (var i = 1; i <= 3; i++)
 			{
 				var button = Child(popup, "Button" + i, typeof(RectTransform), typeof(Button));
-				Child(button, "Text", typeof(Text));
+				Child(button, "Text", typeof(Text)).GetComponent<Text>().font = new Font { name = "Arial" };
 				button.AddComponent<MVUIAssistant>().SetEventName("DetailCard/Button" + i);
 				buttons.Add(button);
 			}

@@ -6,6 +6,7 @@ using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
 using ClientMV.Roguelike;
+using ClientMV.UI.Modal;
 using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
@@ -14,6 +15,8 @@ using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Assert = Xunit.Assert;
 using DuelType = EvtaRel.Duel.DuelType;
@@ -49,8 +52,8 @@ namespace Tests.Screens
 			return GameSystem.FindModule<RoguelikeModule>();
 		}
 
-		// Plays the first page's duel to its end (won or conceded); returns the duel's start message
-		private static MVStateModule.SwitchToDuel PlayFirstDuel(bool win, out RoguelikeModule run, out int hpLeft)
+		// Plays the first page's duel to its end (won or conceded), then runs onMap back on the map; returns the duel's start message
+		private static MVStateModule.SwitchToDuel PlayFirstDuel(bool win, out RoguelikeModule run, out int hpLeft, Action<Connected> onMap = null)
 		{
 			var data = new ServerDataModule();
 			var listener = new SwitchListener();
@@ -89,6 +92,7 @@ namespace Tests.Screens
 				new ShowDuelResultMessage { Result = win ? PVPResult.Win : PVPResult.Concede }.Dispatch();
 				var r = run;
 				net.PumpUntil(() => r.GetCurrentEventPage() != page);
+				onMap?.Invoke(net);
 				return listener.Got;
 			}
 		}
@@ -103,6 +107,42 @@ namespace Tests.Screens
 			Assert.Equal(500001, started.DuelParameter.stageID);
 			Assert.Equal(2, run.GetCurrentEventPage().Number);
 			Assert.Equal(new[] { RoguelikeModule.DEFAULT_HP - 1000, RoguelikeModule.DEFAULT_HP - 1000 }, new[] { hpLeft, run.UserStatus.Hp });
+		}
+
+		// Back on the map after a won duel (the map's scene object, its cut buttons copies of its hidden templates): a button
+		// for each cut of the new page, and the duel's card reward (ReviseDeckPopup, copies of its first card button) offers
+		// the new cards. The copies, inactive when made, found no Text in their children: the map and the reward threw.
+		[Fact]
+		public void TheMapAfterAWonDuelShowsItsCutsAndTheCardReward()
+		{
+			var assets = new GameObject("Assets");
+			assets.SetActive(false);
+			var popup = SceneObjects.Build("ReviseDeckPopup", typeof(ReviseDeckPopup), assets);
+			foreach (var container in new[] { "NewCardButtonContainer", "DeckCardButtonContainer" })
+				SceneObjects.Build("Text", typeof(Text), SceneObjects.Build("CardButton", typeof(Button), popup.transform.Find(container).gameObject));
+			var map = SceneObjects.Build("RoguelikeSceneMain", typeof(RoguelikeSceneMain), assets);
+			foreach (RoguelikeEventType type in Enum.GetValues(typeof(RoguelikeEventType)))
+				SceneObjects.Build("Text", typeof(Text), SceneObjects.Build(type + "EventNodeButton", typeof(Button), map.transform.Find("NodeButtonContainer").gameObject));
+			Resources.Folder["Prefabs/UI/ReviseDeckPopup"] = popup;
+			try
+			{
+				PlayFirstDuel(true, out _, out _, net =>
+				{
+					GameSystem.RegisterModule(new ModalModule());
+					map.transform.SetParent(null);
+					net.PumpUntil(() => UnityEngine.Object.FindObjectOfType<ReviseDeckPopup>() != null);
+					var cuts = map.transform.Find("NodeButtonContainer").Cast<Transform>().Where(b => b.gameObject.activeSelf);
+					Assert.Equal(GameSystem.FindModule<RoguelikeModule>().GetCurrentEventPage().Count, cuts.Count(b => b.GetComponentInChildren<Text>().text != ""));
+					var cards = UnityEngine.Object.FindObjectOfType<ReviseDeckPopup>().transform.Find("NewCardButtonContainer").Cast<Transform>().Where(b => b.gameObject.activeSelf);
+					Assert.Equal(RoguelikeModule.MAX_REVISABLE_CARD_COUNT, cards.Count());
+				});
+			}
+			finally
+			{
+				Resources.Folder.Remove("Prefabs/UI/ReviseDeckPopup");
+				UnityEngine.Object.DestroyImmediate(assets);
+				UnityEngine.Object.DestroyImmediate(map);
+			}
 		}
 
 		[Fact]
