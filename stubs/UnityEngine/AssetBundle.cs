@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: UnityEngine.AssetBundle. The asset server is not rebuilt: a bundle is a folder on this
 // machine, its assets the files in it, named without their extension. A text/json/bytes file loads as a TextAsset, an
-// image as a Texture2D; a GameObject or any other asset type is a blank placeholder of that type named after the file
-// (the game's art is not part of this build). An asset whose file is missing loads as null.
+// image as a Texture2D (asked for as a Sprite, a Sprite of the whole texture); a GameObject or any other asset type is a
+// blank placeholder of that type named after the file (the game's art is not part of this build). An asset whose file is missing loads as null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -88,11 +88,11 @@ namespace UnityEngine
 			{
 				asset = new TextAsset(File.ReadAllBytes(file));
 			}
-			else if (type == typeof(Texture2D) || type == typeof(Texture))
+			else if (type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(Sprite))
 			{
 				var texture = new Texture2D(2, 2);
 				texture.LoadImage(File.ReadAllBytes(file));
-				asset = texture;
+				asset = type == typeof(Sprite) ? Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f)) : (Object)texture;
 			}
 			else if (type == typeof(GameObject))
 			{

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using ClientMV;
+using ClientMV.AssetBundle;
 using ClientMV.CardGetScene;
 using ClientMV.Data;
 using ClientMV.Presentation;
@@ -99,9 +101,38 @@ namespace Tests.Screens
 		[Fact]
 		public void TheCardGetPresentationSetsUpAllThreeCharacterMasks()
 		{
+			ShowCardGet(null, masks => Assert.Same(masks.Find("Fx_CharacterBack").GetComponent<Image>().material, masks.Find("Fx_CharacterBack03").GetComponent<Image>().material));
+		}
+
+		// The card's image in its bundle folder (carddata/<card>/character): the card get presentation's masks show it (an
+		// image asked for as a Sprite loaded as null from a bundle, so no card art showed anywhere).
+		[Fact]
+		public void TheCardGetPresentationShowsTheCardsImageFromItsBundle()
+		{
+			string root = Path.Combine(Path.GetTempPath(), "cardget-bundles-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(root, "carddata", Card.ToLowerInvariant()));
+			File.WriteAllBytes(Path.Combine(root, "carddata", Card.ToLowerInvariant(), "character.jpg"), new Texture2D(300, 400).EncodeToJPG());
+			try
+			{
+				ShowCardGet(root, masks => Assert.Equal(new Vector2(300, 400), masks.Find("Fx_CharacterBack").GetComponent<Image>().sprite.rect.size));
+			}
+			finally
+			{
+				Directory.Delete(root, true);
+			}
+		}
+
+		// Shows the card get (as the reward screen sends it for a new card) with the card bundles of the folder given, if any
+		private static void ShowCardGet(string bundleRoot, Action<Transform> check)
+		{
 			EngineLoop.Start("CardGrowthSweepTest", "MainUI");
 			GameSystem.Cleanup();
 			GameSystem.Initialize();
+			if (bundleRoot != null)
+			{
+				GameSystem.Config.Set(AssetBundleModule.BUNDLE_PATH_CONFIG_KEY, bundleRoot);
+				GameSystem.RegisterModule(new AssetBundleModule());
+			}
 			var assets = new GameObject("Assets");
 			assets.SetActive(false);
 			var prefab = SceneObjects.Build("CardGetRoot_New", typeof(CardGetPresentation), assets);
@@ -116,8 +147,7 @@ namespace Tests.Screens
 				var root = new GameObject("Root");
 				GameSystem.RegisterModule(new PresentationHandlingModule());
 				new ShowCardGet { CardName = Card }.Dispatch();
-				var masks = root.transform.GetChild(0).Find("Timeline/3rd/Card_creat_new");
-				Assert.Same(masks.Find("Fx_CharacterBack").GetComponent<Image>().material, masks.Find("Fx_CharacterBack03").GetComponent<Image>().material);
+				check(root.transform.GetChild(0).Find("Timeline/3rd/Card_creat_new"));
 			}
 			finally
 			{
