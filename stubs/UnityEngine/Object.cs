@@ -1,5 +1,6 @@
 // Stands in for the Unity engine: UnityEngine.Object, the base of every engine object (name, Instantiate, Destroy, finding objects).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -93,15 +94,31 @@ namespace UnityEngine
 			return original is GameObject ? cloned : map[original];
 		}
 
+		// A copy also gets its own lists (their items pointed at the copies too) and its own UI events, with no
+		// run-time listeners, as Unity's copies do.
 		private static void RemapReferences(Component component, Dictionary<Object, Object> map)
 		{
 			for (Type type = component.GetType(); type != null && type != typeof(Component); type = type.BaseType)
 			{
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (typeof(Object).IsAssignableFrom(field.FieldType) && field.GetValue(component) is Object value && map.TryGetValue(value, out Object copy))
+					object value = field.GetValue(component);
+					if (value is Object reference && map.TryGetValue(reference, out Object copy))
 					{
 						field.SetValue(component, copy);
+					}
+					else if (value is Events.UnityEventBase)
+					{
+						field.SetValue(component, Activator.CreateInstance(value.GetType()));
+					}
+					else if (value is IList list && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+					{
+						var own = (IList)Activator.CreateInstance(value.GetType());
+						foreach (object item in list)
+						{
+							own.Add(item is Object o && map.TryGetValue(o, out Object itemCopy) ? itemCopy : item);
+						}
+						field.SetValue(component, own);
 					}
 				}
 			}

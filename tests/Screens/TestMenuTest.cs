@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ClientMV;
 using ClientMV.UI.Modal;
 using EvtaRel;
@@ -9,6 +10,8 @@ using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
 using Tests.Network;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Screens
@@ -104,6 +107,58 @@ namespace Tests.Screens
 				Assert.Equal(1, data.User.Card.ReadByKey(CardName.FromRawValue("Card_B")).extra);
 			});
 		}
+
+		// The test menu (ModalModule.OpenTestMenu, its prefabs built as the scene's are): "Card/Leader", then "Rare" chosen in
+		// "Add Cards (By Rarity)" and "Add": every rare card comes into the collection. Each form is a copy of one prefab,
+		// whose dropdown's option list every copy shared: each form listed the last form's items and "Rare" was not there.
+		[Fact]
+		public void ChoosingRareInAddCardsByRarityAddsTheRareCards()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			ClientMV.Data.DB.PreAssetBundleInit();
+			ClientMV.Data.DB.PostAssetBundleInit();
+			var assets = new GameObject("Assets");
+			assets.SetActive(false);
+			SceneObjects.Build("Contents", typeof(ContentSizeFitter), SceneObjects.Build("TestMenuPopup", typeof(TestMenuPopup), assets).transform.Find("SubMenu").gameObject);
+			var button = SceneObjects.Build("TestMenuItemButton", typeof(Button), assets);
+			button.AddComponent<Image>();
+			SceneObjects.Build("Label", typeof(Text), button);
+			SceneObjects.Build("PopupLabel", typeof(Text), button);
+			var form = SceneObjects.Build("TestMenuItemForm", typeof(GameObject), assets);
+			SceneObjects.Build("Label", typeof(Text), form);
+			var dropdown = SceneObjects.Build("Dropdown", typeof(LayoutElement), form).AddComponent<Dropdown>();
+			dropdown.captionText = SceneObjects.Build("Caption", typeof(Text), dropdown.gameObject).GetComponent<Text>();
+			var field = SceneObjects.Build("InputField", typeof(InputField), form).GetComponent<InputField>();
+			field.textComponent = SceneObjects.Build("Text", typeof(Text), field.gameObject).GetComponent<Text>();
+			SceneObjects.Build("Text", typeof(Text), SceneObjects.Build("Button", typeof(LayoutElement), form).AddComponent<Button>().gameObject).AddComponent<Image>();
+			foreach (Transform prefab in assets.transform)
+				Resources.Folder["Prefabs/UI/" + prefab.name] = prefab.gameObject;
+			var rare = ClientMV.Data.DB.CardDataRepository.GetAllCard().Where(c => c.rarity == CardRarity.Rare).Select(c => c.name).ToList();
+			try
+			{
+				Run(User(), (net, data, testing) =>
+				{
+					GameSystem.RegisterModule(new ModalModule());
+					new ModalModule.OpenTestMenu().Dispatch();
+					var menu = UnityEngine.Object.FindObjectOfType<TestMenuPopup>().transform;
+					Item(menu.Find("ButtonGroup"), "Card/Leader").GetComponent<Button>().onClick.Invoke();
+					var byRarity = Item(menu.Find("SubMenu/Contents"), "Add Cards (By Rarity)");
+					var choice = byRarity.GetComponentInChildren<Dropdown>();
+					choice.value = choice.options.FindIndex(o => o.text == "Rare");
+					byRarity.GetComponentInChildren<Button>().onClick.Invoke();
+					net.PumpUntil(() => rare.All(c => data.User.Card.ReadByKey(CardName.FromRawValue(c)) != null));
+				});
+			}
+			finally
+			{
+				foreach (Transform prefab in assets.transform)
+					Resources.Folder.Remove("Prefabs/UI/" + prefab.name);
+				UnityEngine.Object.DestroyImmediate(assets);
+			}
+		}
+
+		// The test menu's item (button or form) whose label reads the text
+		private static Transform Item(Transform list, string label) => list.Cast<Transform>().First(item => item.GetComponentInChildren<Text>().text == label);
 
 		// "Campaign Stages" Clear: the campaign's last finished stage, as the story screens read it
 		[Fact]

@@ -37,13 +37,5 @@ namespace UnityEngine.UI
 		}
 
 		public virtual void OnSubmit(BaseEventData eventData) => Press();
-
-		// A copy (Instantiate) gets its own click event: listeners added at run time stay with the original's, as in Unity.
-		internal override Component CloneFor(GameObject owner)
-		{
-			var copy = (Button)base.CloneFor(owner);
-			copy.clicked = new ButtonClickedEvent();
-			return copy;
-		}
 	}
 }
