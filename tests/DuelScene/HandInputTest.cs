@@ -184,6 +184,35 @@ namespace Tests.DuelScene
 			Assert.Null(slot.Character);
 		}
 
+		// On the player's main phase they drag a hand character onto a free slot of theirs and let go there: the slot under
+		// the pointer (UserSlotInputModule.FindSlotAtMousePoint, a ray from the game camera at the slots' colliders, placed
+		// apart as the scene has them) takes the recruit action. The rays hit nothing and a dragged card played nothing.
+		[Fact]
+		public void DraggingAHandCharacterOntoAFreeSlotRecruitsIt()
+		{
+			var receiver = new Receiver();
+			Start("SpiderManPeterParker", receiver, out var hand);
+			var slots = GameObject.Find("Battlefield").transform.Find("SlotLayer/Slots");
+			for (var i = 0; i < slots.childCount; i++)
+			{
+				slots.GetChild(i).position = new Vector3(i * 2 - 8, 0, 10);
+				slots.GetChild(i).gameObject.AddComponent<BoxCollider>().size = new Vector3(1.5f, 1.5f, 0.1f);
+			}
+			var card = hand.GetHandCardElement(0);
+			var hitBox = card.GetComponentInChildren<CardView>().transform.Find("HitBox").gameObject;
+			var slot = GameSystem.FindModule<BattlefieldModule>().GetSlot(SlotEnum.Slot5);
+			Vector2 from = new Vector2(960, 100), to = GameObject.Find("GameCamera").GetComponent<Camera>().WorldToScreenPoint(slot.transform.position);
+
+			GameSystem.Dispatch(new MVUIMessage.AssistDown { GameObject = hitBox, Filter = MVUIInputModule.CARDSPRITE_FILTER });
+			GameSystem.Dispatch(new MVUIMessage.AssistBeginDrag { GameObject = hitBox, Filter = MVUIInputModule.CARDSPRITE_FILTER, Origin = from });
+			GameSystem.Dispatch(new MVUIMessage.AssistDrag { GameObject = hitBox, Filter = MVUIInputModule.CARDSPRITE_FILTER, Origin = from, Delta = to - from });
+			GameSystem.Dispatch(new MVUIMessage.AssistUp { GameObject = hitBox, Filter = MVUIInputModule.CARDSPRITE_FILTER });
+			PresentationDuel.Frames(300);
+
+			var action = Assert.IsType<EvtaRel.Duel.Action.DuelActionRecruitCharacter>(Assert.Single(receiver.Actions).Action);
+			Assert.Equal((card.GetCardID(), SlotEnum.Slot5), (action.cardId, action.slotEnum));
+		}
+
 		public void Dispose()
 		{
 			PresentationDuel.Restore();
