@@ -1,7 +1,8 @@
 // Stands in for the Unity engine: UnityEngine.AssetBundle. The asset server is not rebuilt: a bundle is a folder on this
 // machine, its assets the files in it, named without their extension. A text/json/bytes file loads as a TextAsset, an
 // image as a Texture2D (asked for as a Sprite, a Sprite of the whole texture); a GameObject or any other asset type is a
-// blank placeholder of that type named after the file (the game's art is not part of this build). An asset whose file is missing loads as null.
+// blank placeholder of that type named after the file (the game's art is not part of this build). An asset whose file
+// is missing loads as null.
 using System;
 using System.Collections.Generic;
 using System.IO;
