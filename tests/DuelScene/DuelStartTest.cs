@@ -49,6 +49,12 @@ namespace Tests.DuelScene
 				return;
 			PresentationDuel.BuildBattlefield();
 			TurnTimerTest.BuildTurnMarkers();
+			// the slots Battlefield lays out (its SlotLayer's own children) and the blitz card portals
+			var battlefield = GameObject.Find("Battlefield").transform;
+			for (var i = 0; i < EvtaRel.Duel.Battlefield.Size; i++)
+				new GameObject("Slot" + i, typeof(RectTransform), typeof(ClientMV.DuelScene.Slot)).transform.SetParent(battlefield.Find("SlotLayer"));
+			foreach (var name in new[] { "MyPortal", "OppPortal" })
+				new GameObject(name, typeof(RectTransform), typeof(ClientMV.DuelScene.CardPortal)).transform.SetParent(battlefield.Find("CardPortalLayer"));
 			var setups = new GameObject("ModuleSetups");
 			setups.SetActive(false);
 			foreach (var name in new[] { "DuelSceneMainModule", "BattlefieldModule", "CombatShotFactory", "PresentationShotFactory", "TriggerShotFactory", "PresentationInterpreter", "AllOutAttackOptionModule" })

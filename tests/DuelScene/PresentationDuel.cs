@@ -128,7 +128,9 @@ namespace Tests.DuelScene
 		public static void BuildBattlefield()
 		{
 			var root = new GameObject("Battlefield");
-			SetField(root.AddComponent<ClientMV.DuelScene.Battlefield>(), "standardParameter", new ClientMV.DuelScene.Battlefield.StandardParameter());
+			var battlefield = root.AddComponent<ClientMV.DuelScene.Battlefield>();
+			SetField(battlefield, "standardParameter", new ClientMV.DuelScene.Battlefield.StandardParameter());
+			SetField(battlefield, "blitzParameter", new ClientMV.DuelScene.Battlefield.BlitzParameter());
 			var slotLayer = Child(root, "SlotLayer");
 			Child(root, "CharacterLayer");
 			Child(root, "CardPortalLayer");

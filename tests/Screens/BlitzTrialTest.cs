@@ -15,7 +15,10 @@ using IxmeZa;
 using Melvezo;
 using Newtonsoft.Json;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
 using DuelType = EvtaRel.Duel.DuelType;
@@ -131,28 +134,37 @@ namespace Tests.Screens
 			Assert.Equal("rival1", listener.Started.DuelSceneParameter.OpponentName);
 		}
 
-		// The duel scene (DuelSceneMainModule) has the blitz trial's duel module (BlitzPveModule) report the win (StoryModule.Finish,
-		// Stage.Finish), then DuelSceneEndModule shows the stage's result; back on the screen the stage is cleared.
+		// The started stage's duel is opened by the duel scene (a blitz trial duel starts, DuelFactory.StartDuel), whose main
+		// module has the blitz trial's duel module (BlitzPveModule) report the win (StoryModule.Finish, Stage.Finish) once the
+		// end presentation has played, then DuelSceneEndModule shows the stage's result; back on the screen the stage is cleared.
 		[Fact]
 		public void AWonStageIsClearedOnTheScreen()
 		{
-			using (var net = Connect(new MailModule(), new RewardModule(), new DuelSceneEndModule()))
+			EngineLoop.Start("BlitzTrialTest", "MainUI");
+			var state = new MVStateModule();
+			try
 			{
-				OpenScreen(net);
-				Start(net, 800001);
-				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
-				var module = DuelFactory.CreateDuelModules(DuelType.BlitzTrial).OfType<DuelModule>().Single();
-				GameSystem.RegisterModule(module);
-				module.CreateDuel(listener.Started.DuelParameter);
-				var main = new DuelSceneMainModule();
-				GameSystem.RegisterModule(main);
-				main.StartDuel(PlayerNo.Player1, listener.Started.DuelSceneParameter);
-				module.AddDuelAction(new DuelActionGiveUpDuel(PlayerNo.Player2));
-				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
-				net.PumpUntil(() => listener.Result != null);
-				OpenScreen(net);
+				using (var net = Connect(new MailModule(), new RewardModule(), new DuelSceneEndModule(), new MVSceneLoadModule(), state))
+				{
+					OpenScreen(net);
+					// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
+					GameSystem.Config.Set("FeatureMatrix", "Release");
+					GameSystem.Config.SetBool("UseBattleConfig", true);
+					SceneManager.sceneLoaded += DuelStartTest.BuildDuelScene;
+					Start(net, 800001);
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return GameSystem.FindModule<DuelModule>()?.Duel != null; });
+					SceneManager.sceneLoaded -= DuelStartTest.BuildDuelScene;
+					var module = GameSystem.FindModule<DuelModule>();
+					Assert.True(module.Duel.HasFlag(DuelFlag.DuelStarted));
+					module.AddDuelAction(new DuelActionGiveUpDuel(PlayerNo.Player2));
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return listener.Result != null; });
+					OpenScreen(net);
+				}
+			}
+			finally
+			{
+				UnityEngine.Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
 			}
 
 			Assert.Equal(800001, listener.Result.StageData.ID);

@@ -1336,6 +1336,7 @@ namespace ClientMV.DuelScene
                     break;
 
                 case DuelType.BlitzPVE:
+                case DuelType.BlitzTrial:
                     duelMain.StartDuel();
                     break;
 
