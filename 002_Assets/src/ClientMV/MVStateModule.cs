@@ -190,6 +190,9 @@ namespace ClientMV
 		/// <summary> 마지막으로 연 월드맵. 월드맵 장면이 InitialStageID 의 지도를 열고 AutoStartStageID 의 스테이지를 시작합니다 </summary>
 		public SwitchToWorldmap WorldmapToShow { get; private set; }
 
+		/// <summary> 마지막으로 연 만화. 만화 장면(SceneName)의 ComicsMainModule 이 페이지를 다 보여 주면 NextAction 을 실행합니다 </summary>
+		public SwitchToCampaignComics ComicsToShow { get; private set; }
+
 		/// <summary> 마지막으로 연 이벤트 모드. 이벤트 모드 장면이 StageGroupId 의 스테이지 목록과 OpenPopupStageId 의 시작 창을 엽니다 </summary>
 		public SwitchToEventMode EventModeToShow { get; private set; }
 
@@ -278,7 +281,8 @@ namespace ClientMV
 		[Handler]
 		private void OnHandle(SwitchToCampaignComics msg)
 		{
-			Switch(State.CampaignComics);
+			ComicsToShow = msg;
+			Switch(State.CampaignComics, sceneName: msg.SceneName);
 		}
 
 		[Handler]
@@ -286,6 +290,7 @@ namespace ClientMV
 		{
 			Switch(State.Duel, () =>
 			{
+				RegisterDuelModules(msg.Duel.DuelType);
 				GameSystem.FindModule<DuelModule>().SetDuel(msg.Duel);
 				GameSystem.FindModule<DuelScene.DuelSceneMainModule>().RecoverDuel(msg.Duel.MyPlayerNo, msg.DuelSceneParameter, msg.Scenario);
 			});
@@ -296,6 +301,7 @@ namespace ClientMV
 		{
 			Switch(State.Duel, () =>
 			{
+				RegisterDuelModules(EvtaRel.Duel.DuelType.Replay);
 				DuelModule duelModule = GameSystem.FindModule<DuelModule>();
 				duelModule.CreateDuel(msg.DuelParameter);
 				GameSystem.FindModule<DuelScene.DuelSceneMainModule>().StartDuel(msg.DuelParameter.MyPlayerNo, msg.DuelSceneParameter);
@@ -324,7 +330,28 @@ namespace ClientMV
 		private void OnHandle(SwitchToDuel msg)
 		{
 			DuelToStart = msg;
-			Switch(State.Duel);
+			Switch(State.Duel, () =>
+			{
+				RegisterDuelModules(DuelToStart.DuelParameter.Type);
+				GameSystem.FindModule<DuelScene.DuelSceneMainModule>().OpenDuel(DuelToStart);
+			});
+		}
+
+		private readonly List<IModule> duelModules = new List<IModule>();
+
+		/// <summary> 대전 장면을 다 불러오면 그 대전 종류의 모듈(DuelFactory.CreateDuelModules)을 등록합니다. 지난 대전의 모듈은 내립니다 </summary>
+		private void RegisterDuelModules(EvtaRel.Duel.DuelType type)
+		{
+			foreach (IModule module in duelModules)
+			{
+				GameSystem.UnregisterModule(module);
+			}
+			duelModules.Clear();
+			duelModules.AddRange(DuelScene.DuelFactory.CreateDuelModules(type));
+			foreach (IModule module in duelModules)
+			{
+				GameSystem.RegisterModule(module);
+			}
 		}
 
 		[Handler]
@@ -365,11 +392,11 @@ namespace ClientMV
 			return history;
 		}
 
-		private void Switch(State state, Action onSwitched = null)
+		private void Switch(State state, Action onSwitched = null, string sceneName = null)
 		{
 			Debug.Log("MVStateModule: " + CurrentState + " -> " + state);
 			CurrentState = state;
-			sceneLoadModule.Load(GetSceneName(state), onCompleted: (sceneName, success, elapsed) =>
+			sceneLoadModule.Load(sceneName ?? GetSceneName(state), onCompleted: (sceneName, success, elapsed) =>
 			{
 				if (success == false || CurrentState != state)
 				{

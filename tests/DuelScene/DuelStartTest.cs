@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using ClientMV.ReddotIndicator;
+using ClientMV.UI.Friend;
+using ClientMV.UI.Modal;
+using EvtaRel;
+using EvtaRel.Duel;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using SELRINOR.Network;
+using Tests.Network;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Tests.DuelScene
+{
+	// Issue 26: the duel the program switches to is opened by the program. An AI practice is started from the friend list's
+	// AI entry; MVStateModule loads the duel scene, whose ModuleSetups register the scene's modules (built here), and once
+	// the scene has loaded it registers the duel type's modules (DuelFactory.CreateDuelModules) and the scene's main module
+	// opens the duel: InitDuel, the battlefield initialized with the leaders, StartDuel.
+	[Collection("Engine")]
+	public class DuelStartTest
+	{
+		internal class Listener : Melvezo.Module
+		{
+			public MVStateModule.StateSwitchComplete Switched;
+			public MVStateModule.SwitchToDuelResult Result;
+
+			[Handler] private void On(ModalModule.OpenDeckSelectPopup msg) { msg.OnClickSelect(); }
+			[Handler] private void On(MVStateModule.StateSwitchComplete msg) { Switched = msg; }
+			[Handler] private void On(MVStateModule.SwitchToDuelResult msg) { Result = msg; }
+		}
+
+		// The duel scene's objects: the battlefield and the ModuleSetups of the scene's modules.
+		internal static void BuildDuelScene(Scene scene, LoadSceneMode mode)
+		{
+			if (scene.name != "DuelScene")
+				return;
+			PresentationDuel.BuildBattlefield();
+			TurnTimerTest.BuildTurnMarkers();
+			// the slots Battlefield lays out (its SlotLayer's own children) and the blitz card portals
+			var battlefield = GameObject.Find("Battlefield").transform;
+			for (var i = 0; i < EvtaRel.Duel.Battlefield.Size; i++)
+				new GameObject("Slot" + i, typeof(RectTransform), typeof(ClientMV.DuelScene.Slot)).transform.SetParent(battlefield.Find("SlotLayer"));
+			foreach (var name in new[] { "MyPortal", "OppPortal" })
+				new GameObject(name, typeof(RectTransform), typeof(ClientMV.DuelScene.CardPortal)).transform.SetParent(battlefield.Find("CardPortalLayer"));
+			var setups = new GameObject("ModuleSetups");
+			setups.SetActive(false);
+			foreach (var name in new[] { "DuelSceneMainModule", "BattlefieldModule", "CombatShotFactory", "PresentationShotFactory", "TriggerShotFactory", "PresentationInterpreter", "AllOutAttackOptionModule" })
+				setups.AddComponent<ModuleSetup>().ModuleName = name;
+			setups.SetActive(true);
+			// the end-turn button in the front UI layer
+			var button = new GameObject("EndTurnButton", typeof(RectTransform));
+			button.SetActive(false);
+			button.transform.SetParent(new GameObject("Front UI Layer", typeof(RectTransform)).transform);
+			button.transform.parent.SetParent(new GameObject("Root").transform);
+			var endTurn = button.AddComponent<EndTurnButton>();
+			foreach (var (field, type) in new[] { ("button", typeof(Button)), ("timerText", typeof(Text)), ("timerAnimator", typeof(Animator)), ("controllerAniamtor", typeof(Animator)) })
+			{
+				var part = new GameObject(field, typeof(RectTransform), type);
+				part.transform.SetParent(button.transform);
+				PresentationDuel.SetField(endTurn, field, part.GetComponent(type));
+			}
+			button.SetActive(true);
+			// the character prefab (not shipped)
+			var character = new GameObject("Character", typeof(RectTransform), typeof(ClientMV.DuelScene.Character));
+			character.SetActive(false);
+			Resources.Folder["Prefabs/UI/Character"] = character;
+		}
+
+		// Boots the game's modules on the game-server stand-in, presses the friend list's AI entry and steps frames until the
+		// duel scene has loaded.
+		internal static Connected StartAIPractice(Listener seen, bool twoAIs = false)
+		{
+			EngineLoop.Start("DuelStartTest", "MainUI");
+			Scheduler.Clear(); // (presentations a test before left)
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			var user = new UserState(7, "tester", 3);
+			user.AddCard("SpiderManPeterParker", 1);
+			user.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 12).ToList());
+			user.SetAIPracticeRewards(new List<string[]> { new[] { "money", "Gold", "50" } }, new List<string[]> { new[] { "money", "Gold", "10" } });
+			var data = new ServerDataModule();
+			var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
+				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), new ReddotIndicatorModule(), new FriendUIModule(),
+				new MVSceneLoadModule(), new MVStateModule(), seen);
+			// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped); AutoPVE plays the player's side too
+			GameSystem.Config.Set("FeatureMatrix", "Release");
+			GameSystem.Config.SetBool("UseBattleConfig", true);
+			GameSystem.Config.SetBool("BattleTestMode", false);
+			GameSystem.Config.SetBool("AutoPVE", twoAIs);
+			net.PumpUntil(() => data.User != null);
+			SceneManager.sceneLoaded += BuildDuelScene;
+			new FriendUIModule.AiDuelRequest { stageId = JoinBattleLineModule.TUTORIAL_AI_PRACTICE_ID }.Dispatch();
+			net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return seen.Switched?.State == MVStateModule.State.Duel; });
+			SceneManager.sceneLoaded -= BuildDuelScene;
+			return net;
+		}
+
+		[Fact]
+		public void TheDuelSceneOpensTheAIPracticeItSwitchedTo()
+		{
+			var seen = new Listener();
+			try
+			{
+				using (StartAIPractice(seen))
+				{
+					var duel = GameSystem.FindModule<DuelSceneMainModule>().Duel;
+					Assert.IsType<AIPracticeDuelModule>(GameSystem.FindModule<DuelModule>());
+					Assert.True(duel.HasFlag(DuelFlag.DuelStarted));
+					Assert.Equal(new object[] { DuelType.PVE, 1, PlayerNo.Player1 }, new object[] { duel.DuelType, duel.Turn, GameSystem.FindModule<BattlefieldModule>().MyPlayerNo });
+				}
+			}
+			finally
+			{
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
+			}
+		}
+
+		// The player's own main phase makes the end-turn button interactable; pressing it ends the phase through the duel
+		// module, the phases no one plays go on, and the turn goes to the AI, whose turn leaves the button off.
+		[Fact]
+		public void TheEndTurnButtonEndsThePlayersMainPhase()
+		{
+			var seen = new Listener();
+			try
+			{
+				using (var net = StartAIPractice(seen))
+				{
+					var main = GameSystem.FindModule<DuelSceneMainModule>();
+					var duel = main.Duel;
+					var button = main.EndTurnButton;
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return button.Interactable; });
+					Assert.Equal(new object[] { Phase.MainPhase, PlayerNo.Player1 }, new object[] { duel.Phase, duel.TurnSide });
+
+					button.Button.OnPointerClick(new PointerEventData(null));
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return duel.TurnSide == PlayerNo.Player2; });
+					Assert.False(button.Interactable);
+				}
+			}
+			finally
+			{
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
+			}
+		}
+
+		// Two AIs (AutoPVE plays the player's side too) play the opened practice on the frame loop alone: the phases no one
+		// plays end once their presentation has played, the AIs end their main phases, and the ended duel goes to its result.
+		[Fact]
+		public void AnAIPracticePlaysOnTheFrameLoopToItsResult()
+		{
+			var seen = new Listener();
+			EngineLoop.FrameSeconds = 1f;
+			try
+			{
+				using (var net = StartAIPractice(seen, true))
+				{
+					var duel = GameSystem.FindModule<DuelSceneMainModule>().Duel;
+					for (var i = 0; i < 20000 && seen.Result == null; i++)
+					{
+						GameSystem.Update();
+						GameSystem.EndFrame();
+						EngineLoop.Step();
+						System.Threading.Thread.Sleep(duel.IsDuelEnd ? 1 : 0);
+					}
+
+					Assert.True(duel.IsDuelEnd);
+					Assert.True(duel.Turn > 1);
+					Assert.Equal(duel.Winner == PlayerNo.Player1, seen.Result.IsWin);
+				}
+			}
+			finally
+			{
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.FrameSeconds = 1f / 60f;
+				EngineLoop.Quit();
+			}
+		}
+	}
+}
