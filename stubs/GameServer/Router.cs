@@ -438,6 +438,13 @@ namespace GameServer
                 case "PVPRoom.ResumeDuel":
                     ret.Merge(User.PVPRoom(method == "PVPRoom.ResumeDuel"));
                     break;
+                case "PVPRoom.AddDuelAction":
+                    ret["sn"] = User.PVPDuelRoom().AddAction(this, arg.Value<string>("actionName"), arg.Value<string>("action"));
+                    ret["opponentId"] = User.PVPDuelRoom().Members.Find(u => u != User)?.UserId ?? 0;
+                    break;
+                case "PVPRoom.GetDuelExecution":
+                    ret.Merge(User.PVPDuelRoom().Execution(arg.Value<int>("sn")));
+                    break;
                 case "PVPRoom.Concede":
                     User.ConcedePVPRoom();
                     break;

@@ -2398,7 +2398,7 @@ namespace GameServer
             player["record"] = record == null ? null : SeasonRecordJson(record);
         }
 
-        // FinishDuel: the started match's result (the finish record's IsWin) counted in the running season's record, begun
+        // FinishDuel: the started match's result (the room's duel's winner, else the finish record's IsWin) counted in the running season's record, begun
         // in the first tier; without a started match NOT_IN_DUEL, without a record (the duel not ended) DUEL_NOT_FINISHED.
         // Answers the server's result (PVPResult: Win 0, Lose 1).
         public int FinishRankedDuel(string arena, JObject finishRecord)
@@ -2408,7 +2408,7 @@ namespace GameServer
                 throw new GameLogicException(finishRecord == null ? "DUEL_NOT_FINISHED" : "NOT_IN_DUEL");
             }
             rankedMatches.Remove(arena);
-            bool isWin = finishRecord.Value<bool>("IsWin");
+            bool isWin = duelRoom?.IsWinner(this) ?? finishRecord.Value<bool>("IsWin");
             List<RankedTier> tiers = rankedTiers[arena];
             if (SeasonRecord(arena) == null)
             {
@@ -2443,9 +2443,18 @@ namespace GameServer
         // counted in the arena's record (FinishRankedDuel) and its concedes. No room: NOT_IN_PVP_ROOM; not running: ALREADY_FINISHED.
         private JObject pvpRoom;
 
-        private void EnterPVPRoom(JObject started)
+        // the room's duel (DuelRoom), shared by the room's members; none: NOT_IN_PVP_ROOM
+        private DuelRoom duelRoom;
+
+        public DuelRoom PVPDuelRoom()
+        {
+            return duelRoom ?? throw new GameLogicException("NOT_IN_PVP_ROOM");
+        }
+
+        private void EnterPVPRoom(JObject started, DuelRoom duelRoom = null)
         {
             pvpRoom = (JObject)started.DeepClone();
+            this.duelRoom = duelRoom ?? new DuelRoom(started.Value<string>("serializedDuel"), this);
             SetPVPRoomName(started["roomInfo"].Value<string>("duelType") + ":" + UserId);
         }
 
@@ -2518,8 +2527,9 @@ namespace GameServer
             World.DuelInvitations.Remove(inviter);
             var msg = new JArray { "accepted", room, World.PvpDuel };
             var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel };
-            inviter.EnterPVPRoom(started);
-            EnterPVPRoom(started);
+            var duelRoom = new DuelRoom(World.PvpDuel, inviter, this);
+            inviter.EnterPVPRoom(started, duelRoom);
+            EnterPVPRoom(started, duelRoom);
             World.PushInbox(inviter, 1, msg);
             World.PushInbox(this, 1, msg);
         }
@@ -2605,9 +2615,10 @@ namespace GameServer
                 World.InstantMatches.Remove(match);
                 var room = new JObject { ["duelType"] = "Instant", ["playerA"] = match.Users[0].PvpUserInfo(match.DeckIndices[0]), ["playerB"] = match.Users[1].PvpUserInfo(match.DeckIndices[1]), ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
                 var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel };
+                var duelRoom = new DuelRoom(World.PvpDuel, match.Users);
                 foreach (UserState user in match.Users)
                 {
-                    user.EnterPVPRoom(started);
+                    user.EnterPVPRoom(started, duelRoom);
                     World.PushInbox(user, 2, new JArray { "start", room, World.PvpDuel });
                 }
             }

@@ -818,7 +818,7 @@ namespace EvtaRel.Duel {
 		/// <param name="actionData"></param>
 		/// <returns></returns>
 		private static IDuelAction InstantiateAction(string actionName, string actionData) {
-			var type = Type.GetType("EvtaRel.Duel.Action." + actionName + ", EvtaRel");
+			var type = typeof(IDuelAction).Assembly.GetType("EvtaRel.Duel.Action." + actionName);
 
 			return type != null ?
 				JsonConvert.DeserializeObject(actionData, type) as IDuelAction :

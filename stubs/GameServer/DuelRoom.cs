@@ -1,0 +1,142 @@
+// Stands in for the game server: a PvP room's duel, run by the project's own rules (002's EvtaRel duel). PVPRoom.AddDuelAction
+// runs the action (Duel.ExecuteAction, the rules' server entry), then what the server plays itself: the phases that no
+// player plays (Duel.CreateEndPhaseAction) and the AI's side (players whose AIPlayer has an AI mode: AIBrain, as the
+// client's AIModule thinks; in blitz the AI ends its card pick and before-combat phases, as BlitzAIModule does), until a
+// player's main phase or the duel's end (blitz's card pick and before-combat phases, which both players end, the
+// server ends when both are ready). Each call's executions are numbered (sn from 1), the room's members get
+// InboxType.Duel ["new_execution", sn] and PVPRoom.GetDuelExecution answers them.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using EvtaRel;
+using EvtaRel.Duel;
+using EvtaRel.Duel.Action;
+using EvtaRel.Duel.AI;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class DuelRoom
+    {
+        public readonly Duel Duel;
+        public readonly List<UserState> Members;
+        private readonly List<JObject> executions = new List<JObject>();
+
+        public DuelRoom(string serializedDuel, params UserState[] members)
+        {
+            Duel = ResumeDuel.DeserializeServerDuel(serializedDuel, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository,
+                new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table));
+            Members = members.ToList();
+        }
+
+        // PVPRoom.AddDuelAction: the action and what the server plays after it; the executions' sn (null: nothing ran).
+        public int? AddAction(Router caller, string actionName, string action)
+        {
+            lock (this)
+            {
+                var list = new List<DuelExecutionItem>(Duel.ExecuteAction(actionName, action));
+                IDuelAction next;
+                for (int i = 0; i < 1000 && (next = ServerAction()) != null; i++)
+                {
+                    list.AddRange(Duel.ExecuteAction(next));
+                }
+                if (list.Count == 0)
+                {
+                    return null;
+                }
+                executions.Add(new JObject { ["userId"] = caller.User.UserId, ["executions"] = JArray.FromObject(list) });
+                var msg = new JArray { "new_execution", executions.Count };
+                foreach (UserState member in Members)
+                {
+                    if (member.World != null)
+                    {
+                        member.World.PushInbox(member, 0, msg);
+                    }
+                }
+                if (caller.User.World == null)
+                {
+                    caller.PushInbox(0, msg.ToString(Newtonsoft.Json.Formatting.None));
+                }
+                return executions.Count;
+            }
+        }
+
+        // PVPRoom.GetDuelExecution: the executions numbered sn ({userId, executions: [{name, data}]}).
+        public JObject Execution(int sn)
+        {
+            lock (this)
+            {
+                if (sn < 1 || sn > executions.Count)
+                {
+                    throw new GameLogicException("NO_SUCH_EXECUTION");
+                }
+                return executions[sn - 1];
+            }
+        }
+
+        // Whether the member (player A, then B) won the room's duel; null while it runs.
+        public bool? IsWinner(UserState member)
+        {
+            return Duel.IsDuelEnd ? Duel.Winner == (PlayerNo)Members.IndexOf(member) : (bool?)null;
+        }
+
+        private bool IsAI(PlayerNo playerNo)
+        {
+            return Duel.AIPlayers != null && Duel.GetAIPlayer(playerNo).AIMode != AIMode.Disable;
+        }
+
+        // What the server plays next, or null while a player is to act (or the duel has not started or has ended).
+        private IDuelAction ServerAction()
+        {
+            if (Duel.IsDuelEnd || !Duel.HasFlag(DuelFlag.DuelStarted))
+            {
+                return null;
+            }
+            PlayerNo side = Duel.TurnSide;
+            switch (Duel.Phase)
+            {
+                case Phase.MainPhase:
+                    return IsAI(side) ? Think(side) : null;
+                case Phase.BlitzPickCardPhase:
+                case Phase.BlitzBeforeCombatPhase:
+                    foreach (PlayerNo p in Duel.GetPlayerNoList().Where(p => IsAI(p) && !Duel.GetPlayer(p).HasFlag(PlayerFlag.SlotReady)))
+                    {
+                        return Duel.Phase == Phase.BlitzPickCardPhase ? new EndBlitzCardPickPhase(p, Duel.Phase, Duel.Turn) : (IDuelAction)new DuelActionEndBlitzBeforeCombatPhase(p, Duel.Phase, Duel.Turn);
+                    }
+                    return Duel.GetPlayerNoList().TrueForAll(p => Duel.GetPlayer(p).HasFlag(PlayerFlag.SlotReady)) ? Duel.CreateEndPhaseAction(false) : null;
+                default:
+                    return Duel.CreateEndPhaseAction(false);
+            }
+        }
+
+        // The AI's action in its main phase (AIModule.ProcessAIThink's), its turn's end when it picks none that is valid.
+        private IDuelAction Think(PlayerNo playerNo)
+        {
+            AIPlayer aiPlayer = Duel.GetAIPlayer(playerNo);
+            aiPlayer.SetAIScore(DB.AIDataRepository.GetAIScore(aiPlayer.AIMode));
+            var brain = new AIBrain(Duel, playerNo, aiPlayer);
+            Run(brain.Think());
+            IDuelAction action = brain.SelectedAction;
+            if (action == null || !DuelProcessor.ValidateAction(Duel, action))
+            {
+                return Duel.CreateEndPhaseAction(false);
+            }
+            aiPlayer.EnqueueAIBestAction(action);
+            return action;
+        }
+
+        private static void Run(IEnumerator routine)
+        {
+            while (routine.MoveNext())
+            {
+                if (routine.Current is IEnumerator sub)
+                {
+                    Run(sub);
+                }
+            }
+        }
+    }
+}

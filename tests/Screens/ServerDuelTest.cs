@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using ClientMV.Protocol;
+using EvtaRel;
+using EvtaRel.Data;
+using EvtaRel.Duel;
+using EvtaRel.Duel.Action;
+using EvtaRel.Duel.AI;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using Newtonsoft.Json.Linq;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+using Assert = Xunit.Assert;
+using DuelType = EvtaRel.Duel.DuelType;
+using Leader = EvtaRel.Duel.Leader;
+
+namespace Tests.Screens
+{
+	// The duels the server plays, on the game-server stand-in: the client's duel module sends its actions
+	// (PVPRoom.AddDuelAction), the room runs them on the game's rules with the phases no player plays and the AI's turns,
+	// and the client applies what it is told of (InboxType.Duel new_execution -> PVPRoom.GetDuelExecution).
+	[Collection("Engine")]
+	public class ServerDuelTest
+	{
+		private class Listener : Module
+		{
+			public MVStateModule.SwitchToPvP Started;
+			public MVStateModule.SwitchToRankResult Result;
+
+			[Handler]
+			private void On(MVStateModule.SwitchToPvP msg)
+			{
+				Started = msg;
+			}
+
+			[Handler]
+			private void On(MVStateModule.SwitchToRankResult msg)
+			{
+				Result = msg;
+			}
+		}
+
+		public ServerDuelTest()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+		}
+
+		// The room's duel of an AI match (the AI, player B, plays AIPractice), both sides with the deck, the leaders at 10 HP.
+		private static string AIDuel(DuelType type, DeckInfo deck)
+		{
+			var parameter = new DuelParameter(type, PlayerNo.Player1, new[] { new Leader("PlayerMale01", 10, false), new Leader("PlayerMale01", 10, false) },
+				new[] { 10, 10 }, new[] { 10, 10 }, new[] { 1, 1 }, new[] { deck, deck },
+				new[] { AIMode.Disable, AIMode.AIPractice }, new[] { new AIScore(), new AIScore() }, 0, new[] { 1, 1 }, 0, new List<int> { 60 }, false);
+			var enhance = new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable);
+			var fragments = new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table);
+			return (type.IsBlitzMode()
+				? new BlitzDuel(parameter, DB.CardDataRepository, DB.BlitzTriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new BattleConfigData(), null)
+				: new EvtaRel.Duel.Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new BattleConfigData(), null)).Serialize();
+		}
+
+		// The player passes the phases it plays for some rounds, then gives up: its main phase (the pass button's action),
+		// and in blitz its card pick and before-combat phases (ended as the blitz screen's buttons end them).
+		internal static void PassThenGiveUp(Connected net, EvtaRel.Duel.Duel duel, int rounds)
+		{
+			Func<object> state = () => (duel.Turn, duel.TurnSide, duel.Phase, duel.UserPlayer.HasFlag(PlayerFlag.SlotReady));
+			for (int i = 0; i < rounds && !duel.IsDuelEnd; i++)
+			{
+				net.PumpUntil(() => duel.IsDuelEnd || duel.Phase == Phase.MainPhase && duel.TurnSide == duel.MyPlayerNo
+					|| (duel.Phase == Phase.BlitzPickCardPhase || duel.Phase == Phase.BlitzBeforeCombatPhase) && !duel.UserPlayer.HasFlag(PlayerFlag.SlotReady));
+				object before = state();
+				IDuelAction pass = duel.Phase == Phase.MainPhase ? duel.CreateEndPhaseAction()
+					: duel.Phase == Phase.BlitzPickCardPhase ? new EndBlitzCardPickPhase(duel.MyPlayerNo, duel.Phase, duel.Turn)
+					: (IDuelAction)new DuelActionEndBlitzBeforeCombatPhase(duel.MyPlayerNo, duel.Phase, duel.Turn);
+				new DuelSceneMainModule.AddActionMessage { Action = pass }.Dispatch();
+				net.PumpUntil(() => duel.IsDuelEnd || !state().Equals(before));
+			}
+			new DuelSceneMainModule.AddActionMessage { Action = new DuelActionGiveUpDuel(duel.MyPlayerNo) }.Dispatch();
+			net.PumpUntil(() => duel.IsDuelEnd);
+		}
+
+		// A ranked (blitz) AI match from the rank screen's start: the server's AI plays its side until the player, who only
+		// passes, loses; the end presentation's result finishes it (RankingPVP/BlitzPVP.FinishDuel) and the result screen follows.
+		private static void PlayRankedAIMatch(DuelType type, string arena, PVPTierDataRepository tiers, string tier)
+		{
+			var user = new UserState(1, "alice", 3);
+			user.AddCard("SpiderManPeterParker", 1);
+			user.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 10).ToList());
+			user.WriteBlitzDeck("Blitz", "PlayerMale01", new List<string> { "SpiderManPeterParker" });
+			user.AddSeasonRecord(arena, tier, 0, 0, 0);
+			user.SetRankedTiers(arena, tiers.GetAllValues().Select(t => new UserState.RankedTier { Name = t.Name, ScoreMax = t.ScoreMax, LoseScore = t.LoseScore, StreakBonus = t.StreakBonus }).ToList());
+			var deck = new DeckInfo("AI", "PlayerMale01", Enumerable.Repeat(new CardInfo(type.IsBlitzMode() ? "SpiderManPeterParker" : "Dummy", 1), 10).ToList());
+			var opponent = new JObject { ["userId"] = 0, ["userName"] = "AI", ["userLevel"] = 1, ["deckInfo"] = JObject.FromObject(deck) };
+			string duel = AIDuel(type, deck);
+			if (type == DuelType.RankingPVE)
+			{
+				user.AddRankingAIMatch(opponent, duel);
+			}
+			else
+			{
+				user.AddBlitzAIMatch(opponent, duel);
+			}
+			RankingManagerModule manager = type == DuelType.RankingPVE ? new DuelRankingManagerModule() : (RankingManagerModule)new BlitzDuelRankingManagerModule();
+			var server = new ServerDataModule();
+			var got = new Listener();
+			bool won;
+			using (var net = new Connected(user, server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
+				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), got, manager))
+			{
+				net.PumpUntil(() => server.User != null);
+				manager.Initiate(() => Assert.Fail("StartAI failed"));
+				net.PumpUntil(() => got.Started != null);
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.Config.SetBool("UseBattleConfig", true);
+				GameSystem.Config.SetBool("BattleTestMode", false);
+				GameSystem.RegisterModule(DuelFactory.CreateDuelModules(type).OfType<DuelModule>().First());
+				var main = new DuelSceneMainModule();
+				GameSystem.RegisterModule(main);
+				DuelFactory.InitDuel(got.Started.DuelParameter, got.Started.DuelSceneParameter, got.Started.Duel);
+				DuelFactory.StartDuel();
+				EvtaRel.Duel.Duel played = got.Started.Duel;
+				PassThenGiveUp(net, played, 6);
+				won = played.Winner == played.MyPlayerNo;
+				Assert.Equal(played.Winner, user.PVPDuelRoom().Duel.Winner);
+				new ShowDuelResultMessage { Result = won ? PVPResult.Win : PVPResult.Lose }.Dispatch();
+				net.PumpUntil(() => got.Result != null);
+			}
+			Assert.Equal(won, got.Result.IsWin);
+			Assert.Equal(1, (int)user.SeasonRecord(arena).Fields[won ? 2 : 3]);
+		}
+
+		[Fact]
+		public void ARankedAIMatchIsPlayedToItsResult()
+		{
+			PlayRankedAIMatch(DuelType.RankingPVE, "rankingPVP", DB.DuelPVPTierDataRepository, "RankPVP_Bronze3");
+		}
+
+		[Fact]
+		public void ABlitzAIMatchIsPlayedToItsResult()
+		{
+			PlayRankedAIMatch(DuelType.BlitzServerPVE, "blitzPVP", DB.BlitzPVPTierDataRepository, "Blitz_Rookie");
+		}
+	}
+}
