@@ -55,7 +55,7 @@ namespace Tests.Screens
 		}
 
 		// A user logged in on a connection of its own (001's Connection to its router's server), keeping the inbox messages.
-		private class Online : IConnectionCallback, IDisposable
+		internal class Online : IConnectionCallback, IDisposable
 		{
 			private readonly Server server = new Server(0);
 			private readonly Connection connection;

@@ -36,6 +36,18 @@ namespace Tests.Screens
 			public MVStateModule.SwitchToRankResult Result;
 
 			[Handler]
+			private void On(ClientMV.UI.Modal.ModalModule.OpenDialogueMessage msg)
+			{
+				msg.OnConfirmAction();
+			}
+
+			[Handler]
+			private void On(ClientMV.UI.Modal.ModalModule.OpenDeckSelectPopup msg)
+			{
+				msg.OnClickSelect();
+			}
+
+			[Handler]
 			private void On(MVStateModule.SwitchToPvP msg)
 			{
 				Started = msg;
@@ -148,6 +160,55 @@ namespace Tests.Screens
 		public void ABlitzAIMatchIsPlayedToItsResult()
 		{
 			PlayRankedAIMatch(DuelType.BlitzServerPVE, "blitzPVP", DB.BlitzPVPTierDataRepository, "Blitz_Rookie");
+		}
+
+		// A friend duel of two clients: alice invites bob, whose game client accepts and plays player B; alice, on her own
+		// connection, plays player A through the server. Both are told of each execution; bob gives up in his first main
+		// phase, his client finishes the duel (FriendPVP.FinishDuel) and the room ends.
+		[Fact]
+		public void AFriendDuelIsPlayedToItsEnd()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 5, world);
+			var bob = new UserState(2, "bob", 5, world);
+			foreach (UserState u in new[] { alice, bob })
+			{
+				u.AddCard("SpiderManPeterParker", 1);
+				u.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 10).ToList());
+			}
+			alice.InviteFriend("bob");
+			bob.AcceptFriend("alice");
+			world.PvpDuel = FriendDuelTest.SerializedDuel(DuelType.FriendPVP);
+			var got = new Listener();
+			var data = new ServerDataModule();
+			using (var inviter = new FriendDuelTest.Online(alice))
+			using (var net = new Connected(bob, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new ClientMV.ReddotIndicator.ReddotIndicatorModule(),
+				new MVStateModule(), new DuelRequestModule(), new ClientMV.UI.Friend.FriendUIModule(), new DuelSceneEndModule(), got))
+			{
+				net.PumpUntil(() => data.User != null);
+				alice.InviteDuel(bob.UserId, 0);
+				net.PumpUntil(() => got.Started != null);
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.RegisterModule(DuelFactory.CreateDuelModules(DuelType.FriendPVP).OfType<DuelModule>().First());
+				GameSystem.RegisterModule(new DuelSceneMainModule());
+				DuelFactory.InitDuel(got.Started.DuelParameter, got.Started.DuelSceneParameter, got.Started.Duel);
+				DuelFactory.StartDuel();
+				DuelRoom room = alice.PVPDuelRoom();
+				Assert.Same(room, bob.PVPDuelRoom());
+				net.PumpUntil(() => room.Duel.HasFlag(DuelFlag.Player2Ready));
+				Router aliceRouter = world.Routers.Find(r => r.User == alice);
+				foreach (IDuelAction action in new IDuelAction[] { new DuelActionStartDuel(PlayerNo.Player1), new DuelActionEndMainPhase(PlayerNo.Player1, false) })
+				{
+					room.AddAction(aliceRouter, action.GetActionName(), Newtonsoft.Json.JsonConvert.SerializeObject(action));
+				}
+				EvtaRel.Duel.Duel played = got.Started.Duel;
+				net.PumpUntil(() => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player2);
+				PassThenGiveUp(net, played, 0);
+				Assert.Equal(PlayerNo.Player1, room.Duel.Winner);
+				new ShowDuelResultMessage { Result = PVPResult.Lose }.Dispatch();
+				net.PumpUntil(() => bob.Document.Find(UserState.AccountTypeId, "").Fields[5] == null);
+				net.PumpUntil(() => inviter.Arrived() && inviter.Inbox.Exists(m => m.Value<int>("type") == (int)InboxType.Duel));
+			}
 		}
 	}
 }
