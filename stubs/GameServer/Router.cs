@@ -150,9 +150,16 @@ namespace GameServer
                     User.StartStage(arg.Value<string>("stageType"), arg.Value<string>("stageId"));
                     break;
                 case "Infinity.Start":
-                    JObject started = User.StartInfinity(arg.Value<string>("stageId"), arg.Value<int>("deckIndex"));
-                    ret["roomInfo"] = started["roomInfo"];
-                    ret["serializedDuel"] = started["serializedDuel"];
+                    ret.Merge(User.PlayInfinity(arg.Value<string>("stageId"), arg.Value<int>("deckIndex")));
+                    break;
+                case "Infinity.NextWave":
+                case "Infinity.Skip":
+                    JObject next = User.NextInfinityWave(arg.Value<int>("deckIndex"));
+                    if (method == "Infinity.NextWave")
+                    {
+                        next.Remove("nextStageId");
+                    }
+                    ret.Merge(next);
                     break;
                 case "EventStage.Start":
                     User.StartEventStage(arg.Value<string>("stageId"), arg.Value<bool>("useEntranceTicket"));

@@ -34,6 +34,13 @@ namespace Tests.Screens
 		{
 			public MVStateModule.SwitchToPvP Started;
 			public MVStateModule.SwitchToRankResult Result;
+			public MVStateModule.SwitchToDuel Duel;
+
+			[Handler]
+			private void On(MVStateModule.SwitchToDuel msg)
+			{
+				Duel = msg;
+			}
 
 			[Handler]
 			private void On(ClientMV.UI.Modal.ModalModule.OpenDialogueMessage msg)
@@ -209,6 +216,56 @@ namespace Tests.Screens
 				net.PumpUntil(() => bob.Document.Find(UserState.AccountTypeId, "").Fields[5] == null);
 				net.PumpUntil(() => inviter.Arrived() && inviter.Inbox.Exists(m => m.Value<int>("type") == (int)InboxType.Duel));
 			}
+		}
+
+		// An infinity run: its first wave's duel runs on the server (the start and the AI's turns up to the player's main
+		// phase), then the next wave, asked as InfinityDuelModule asks it after a won wave (Infinity.NextWave; Data ships no
+		// infinity stages past the first, so the module itself would end the run), is the next stage's room and duel. The
+		// run's InfinityRow is kept: finished, the next visit takes a ticket.
+		[Fact]
+		public void AnInfinityRunGoesPastItsFirstWave()
+		{
+			var deck = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("Dummy", 1), 10).ToList());
+			var user = new UserState(7, "tester", 3);
+			user.AddCard("Dummy", 1);
+			user.AddDeck("Deck 1", "PlayerMale01", deck.Cards.Select(c => c.CardName).ToList());
+			foreach (int stage in new[] { 600001, 600002 })
+			{
+				var parameter = new DuelParameter(DuelType.Infinity, PlayerNo.Player1, new[] { new Leader("PlayerMale01", 10, false), new Leader("PlayerMale01", 10, false) },
+					new[] { 10, 10 }, new[] { 10, 10 }, new[] { 3, 1 }, new[] { deck, deck }, new[] { AIMode.Disable, AIMode.Default }, new[] { new AIScore(), new AIScore() },
+					0, new[] { 1, 1 }, 0, new List<int> { 60 }, false);
+				parameter.stageID = stage;
+				user.AddInfinityStage(stage.ToString(), new JObject { ["userId"] = 0, ["userName"] = "Loki", ["userLevel"] = 1, ["deckInfo"] = JObject.FromObject(deck) },
+					new EvtaRel.Duel.Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable),
+						new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table), new BattleConfigData(), null).Serialize());
+			}
+			var data = new ServerDataModule();
+			var got = new Listener();
+			Infinity_NextWave.Ret next = null;
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), got))
+			{
+				net.PumpUntil(() => data.User != null);
+				DuelFactory.CreateDuel(DB.InfinityModeDataRepository.GetFirstStageData(InfinityModeDataRepository.NORMAL_CHAPTER));
+				net.PumpUntil(() => got.Duel != null);
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.RegisterModule(DuelFactory.CreateDuelModules(DuelType.Infinity).OfType<DuelModule>().First());
+				GameSystem.RegisterModule(new DuelSceneMainModule());
+				DuelFactory.InitDuel(got.Duel.DuelParameter, got.Duel.DuelSceneParameter, null, got.Duel.Duel);
+				DuelFactory.StartDuel();
+				EvtaRel.Duel.Duel played = got.Duel.Duel;
+				net.PumpUntil(() => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player1);
+				new DuelSceneMainModule.AddActionMessage { Action = played.CreateEndPhaseAction() }.Dispatch();
+				net.PumpUntil(() => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player1 && played.Turn > 1);
+				net.Rpc.Infinity.NextWaveAsync(0, ret => next = ret, error => Assert.Fail(error.msg));
+				net.PumpUntil(() => next != null);
+				Assert.Equal(600002, user.PVPDuelRoom().Duel.StageID);
+				Assert.True((bool)user.Document.Find(UserState.InfinityTypeId, "").Fields[1]);
+				user.FinishInfinity("600002");
+			}
+			Assert.Equal(7L, next.roomInfo.playerA.userId);
+			Assert.Equal(600002, EvtaRel.Duel.Duel.Deserialize(next.serializedDuel, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository,
+				new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table)).StageID);
+			Assert.Equal(new object[] { false, true }, user.Document.Find(UserState.InfinityTypeId, "").Fields.Skip(1).Take(2).ToArray());
 		}
 	}
 }
