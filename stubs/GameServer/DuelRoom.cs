@@ -15,6 +15,7 @@ using EvtaRel;
 using EvtaRel.Duel;
 using EvtaRel.Duel.Action;
 using EvtaRel.Duel.AI;
+using Melvezo;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -30,6 +31,29 @@ namespace GameServer
             Duel = ResumeDuel.DeserializeServerDuel(serializedDuel, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository,
                 new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table));
             Members = members.ToList();
+        }
+
+        // A room's duel as the server's rules set it up (with DuelFactory.CreatePvpDuel's parameters): of the given duel's
+        // type, AI modes and turn times, with the room's players' decks and leaders (PVPUserInfo's deckInfo) and their levels' HP.
+        public static string NewDuel(string given, JObject room)
+        {
+            Duel like = ResumeDuel.DeserializeServerDuel(given, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository,
+                new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table));
+            DuelType type = like.DuelType;
+            JToken[] players = { room["playerA"], room["playerB"] };
+            DeckInfo[] decks = players.Select(p => p["deckInfo"].ToObject<DeckInfo>()).ToArray();
+            int[] levels = players.Select(p => p.Value<int>("userLevel")).ToArray();
+            EvtaRel.Duel.Leader[] leaders = decks.Select(d => DB.LeaderDataRepository.CreateLogicLeader(d.LeaderCard, DB.LeaderDataRepository.Find(d.LeaderCard).DefaultHp, DB.LeaderDataRepository.Find(d.LeaderCard).LeaderSkillUsable, null)).ToArray();
+            int baseHp = DB.CommonConstants.GetOrDefault("LeaderHpDefault", 1000), resource = DB.CommonConstants.GetOrDefault("InitialResourceDefault", 1);
+            int[] hps = Enumerable.Range(0, 2).Select(i => type.IsBlitzMode() ? DuelParameterFactory.GetBlitzPlayerHp(baseHp, levels[i]) : DuelParameterFactory.GetPlayerHp(baseHp, levels[i], leaders[i].DefaultLeaderHp)).ToArray();
+            AIMode[] modes = like.AIPlayers?.Select(a => a.AIMode).ToArray() ?? new[] { AIMode.Disable, AIMode.Disable };
+            var parameter = new DuelParameter(type, PlayerNo.Player1, leaders, hps, hps, levels, decks, modes, modes.Select(DB.AIDataRepository.GetAIScore).ToArray(),
+                0, new[] { resource, resource }, 0, like.TurnTimeTable, type.IsDebugUsable());
+            var enhance = new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable);
+            var fragments = new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table);
+            return (type.IsBlitzMode()
+                ? new BlitzDuel(parameter, DB.CardDataRepository, DB.BlitzTriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new EvtaRel.Data.BattleConfigData(), null)
+                : new Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new EvtaRel.Data.BattleConfigData(), null)).Serialize();
         }
 
         // PVPRoom.AddDuelAction: the action and what the server plays after it; the executions' sn (null: nothing ran).

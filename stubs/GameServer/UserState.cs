@@ -2488,6 +2488,10 @@ namespace GameServer
 
         private void EnterPVPRoom(JObject started, DuelRoom duelRoom = null)
         {
+            if (duelRoom == null)
+            {
+                started["serializedDuel"] = DuelRoom.NewDuel(started.Value<string>("serializedDuel"), (JObject)started["roomInfo"]);
+            }
             pvpRoom = (JObject)started.DeepClone();
             this.duelRoom = duelRoom ?? new DuelRoom(started.Value<string>("serializedDuel"), this);
             SetPVPRoomName(started["roomInfo"].Value<string>("duelType") + ":" + UserId);
@@ -2560,9 +2564,10 @@ namespace GameServer
             JObject me = PvpUserInfo(deckIndex);
             var room = new JObject { ["duelType"] = "Friend", ["playerA"] = inviter.PvpUserInfo(World.DuelInvitations[inviter].Value), ["playerB"] = me, ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
             World.DuelInvitations.Remove(inviter);
-            var msg = new JArray { "accepted", room, World.PvpDuel };
-            var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel };
-            var duelRoom = new DuelRoom(World.PvpDuel, inviter, this);
+            string duel = DuelRoom.NewDuel(World.PvpDuel, room);
+            var msg = new JArray { "accepted", room, duel };
+            var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = duel };
+            var duelRoom = new DuelRoom(duel, inviter, this);
             inviter.EnterPVPRoom(started, duelRoom);
             EnterPVPRoom(started, duelRoom);
             World.PushInbox(inviter, 1, msg);
@@ -2649,12 +2654,13 @@ namespace GameServer
             {
                 World.InstantMatches.Remove(match);
                 var room = new JObject { ["duelType"] = "Instant", ["playerA"] = match.Users[0].PvpUserInfo(match.DeckIndices[0]), ["playerB"] = match.Users[1].PvpUserInfo(match.DeckIndices[1]), ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
-                var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel };
-                var duelRoom = new DuelRoom(World.PvpDuel, match.Users);
+                string duel = DuelRoom.NewDuel(World.PvpDuel, room);
+                var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = duel };
+                var duelRoom = new DuelRoom(duel, match.Users);
                 foreach (UserState user in match.Users)
                 {
                     user.EnterPVPRoom(started, duelRoom);
-                    World.PushInbox(user, 2, new JArray { "start", room, World.PvpDuel });
+                    World.PushInbox(user, 2, new JArray { "start", room, duel });
                 }
             }
         }

@@ -91,24 +91,24 @@ namespace Tests.Screens
 		// and in blitz its card pick and before-combat phases (ended as the blitz screen's buttons end them).
 		internal static void PassThenGiveUp(Connected net, EvtaRel.Duel.Duel duel, int rounds)
 		{
-			Func<object> state = () => (duel.Turn, duel.TurnSide, duel.Phase, duel.UserPlayer.HasFlag(PlayerFlag.SlotReady));
 			for (int i = 0; i < rounds && !duel.IsDuelEnd; i++)
 			{
 				net.PumpUntil(() => duel.IsDuelEnd || duel.Phase == Phase.MainPhase && duel.TurnSide == duel.MyPlayerNo
 					|| (duel.Phase == Phase.BlitzPickCardPhase || duel.Phase == Phase.BlitzBeforeCombatPhase) && !duel.UserPlayer.HasFlag(PlayerFlag.SlotReady));
-				object before = state();
+				string before = duel.Serialize();
 				IDuelAction pass = duel.Phase == Phase.MainPhase ? duel.CreateEndPhaseAction()
 					: duel.Phase == Phase.BlitzPickCardPhase ? new EndBlitzCardPickPhase(duel.MyPlayerNo, duel.Phase, duel.Turn)
 					: (IDuelAction)new DuelActionEndBlitzBeforeCombatPhase(duel.MyPlayerNo, duel.Phase, duel.Turn);
 				new DuelSceneMainModule.AddActionMessage { Action = pass }.Dispatch();
-				net.PumpUntil(() => duel.IsDuelEnd || !state().Equals(before));
+				net.PumpUntil(() => duel.IsDuelEnd || duel.Serialize() != before);
 			}
 			new DuelSceneMainModule.AddActionMessage { Action = new DuelActionGiveUpDuel(duel.MyPlayerNo) }.Dispatch();
 			net.PumpUntil(() => duel.IsDuelEnd);
 		}
 
-		// A ranked (blitz) AI match from the rank screen's start: the server's AI plays its side until the player, who only
-		// passes, loses; the end presentation's result finishes it (RankingPVP/BlitzPVP.FinishDuel) and the result screen follows.
+		// A ranked (blitz) AI match from the rank screen's start, dealt from the player's deck: the server's AI plays its side
+		// while the player passes some rounds, then gives up (or the duel ends before); the end presentation's result finishes
+		// it (RankingPVP/BlitzPVP.FinishDuel), counted in the record, and the result screen follows.
 		private static void PlayRankedAIMatch(DuelType type, string arena, PVPTierDataRepository tiers, string tier)
 		{
 			var user = new UserState(1, "alice", 3);
@@ -147,6 +147,8 @@ namespace Tests.Screens
 				DuelFactory.InitDuel(got.Started.DuelParameter, got.Started.DuelSceneParameter, got.Started.Duel);
 				DuelFactory.StartDuel();
 				EvtaRel.Duel.Duel played = got.Started.Duel;
+				// the room's duel is dealt from the player's own deck, not the one the match was set up with
+				Assert.Equal(new[] { "SpiderManPeterParker" }, played.UserPlayer.GetDeck().GetCards().Concat(played.UserPlayer.GetHand().GetCardList()).Select(c => c.Name).Distinct());
 				PassThenGiveUp(net, played, 6);
 				won = played.Winner == played.MyPlayerNo;
 				Assert.Equal(played.Winner, user.PVPDuelRoom().Duel.Winner);
