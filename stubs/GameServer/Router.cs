@@ -152,15 +152,6 @@ namespace GameServer
                 case "Infinity.Start":
                     ret.Merge(User.PlayInfinity(arg.Value<string>("stageId"), arg.Value<int>("deckIndex")));
                     break;
-                case "Infinity.NextWave":
-                case "Infinity.Skip":
-                    JObject next = User.NextInfinityWave(arg.Value<int>("deckIndex"));
-                    if (method == "Infinity.NextWave")
-                    {
-                        next.Remove("nextStageId");
-                    }
-                    ret.Merge(next);
-                    break;
                 case "EventStage.Start":
                     User.StartEventStage(arg.Value<string>("stageId"), arg.Value<bool>("useEntranceTicket"));
                     break;
@@ -548,6 +539,16 @@ namespace GameServer
                     break;
                 case "Testing.ForceResetInfinity": // the horde menu's reset: the tower starts over, no ticket taken
                     User.ResetInfinity(false);
+                    break;
+                // the infinity tower's next wave (InfinityDuelModule.Finish after a won wave, its skip)
+                case "Infinity.NextWave":
+                case "Infinity.Skip":
+                    JObject next = User.NextInfinityWave(arg.Value<int>("deckIndex"));
+                    if (method == "Infinity.NextWave")
+                    {
+                        next.Remove("nextStageId");
+                    }
+                    ret.Merge(next);
                     break;
                 // the infinity tower's run ends (InfinityDuelModule.GameOver: a lost wave, or the last one)
                 case "Infinity.Finish":

@@ -644,41 +644,6 @@ namespace GameServer
             return new JObject { ["roomInfo"] = room, ["serializedDuel"] = stage.Value };
         }
 
-        private string infinityStageId;
-
-        // Infinity.Start: the stage's room, whose duel the server runs (DuelRoom); the run's InfinityRow is playing (a first
-        // run, without one, gets it), so that once finished the next run takes a ticket (Stage.ResetInfinity).
-        public JObject PlayInfinity(string stageId, int deckIndex)
-        {
-            JObject started = StartInfinity(stageId, deckIndex);
-            infinityStageId = stageId;
-            duelRoom = new DuelRoom(started.Value<string>("serializedDuel"), this);
-            ServerDocument.Row infinity = Document.Find(InfinityTypeId, "");
-            if (infinity == null)
-            {
-                Document.Add(InfinityTypeId, "", ShopToday(), true, false, false, false, 0, false);
-            }
-            else
-            {
-                Document.Update(infinity, infinity.Fields[0], true, infinity.Fields[2], infinity.Fields[3], infinity.Fields[4], infinity.Fields[5], infinity.Fields[6]);
-            }
-            return started;
-        }
-
-        // Infinity.NextWave (after a won wave) and Infinity.Skip (InfinityDuelModule's skip): the run goes on to the stage
-        // after the one played, with the deck of deckIndex; Skip names it (nextStageId). Without a run NOT_IN_INFINITY.
-        public JObject NextInfinityWave(int deckIndex)
-        {
-            if (infinityStageId == null)
-            {
-                throw new GameLogicException("NOT_IN_INFINITY");
-            }
-            string next = (int.Parse(infinityStageId) + 1).ToString();
-            JObject started = PlayInfinity(next, deckIndex);
-            started["nextStageId"] = next;
-            return started;
-        }
-
         public const int EventStageRecordTypeId = 2100000156;
         public const int PlayingEventStageTypeId = 2100000157;
 
@@ -3020,6 +2985,41 @@ namespace GameServer
                 Document.Update(infinity, infinity.Fields[0], false, true, infinity.Fields[3], infinity.Fields[4], infinity.Fields[5], infinity.Fields[6]);
             }
             GiveStageReward("infinity", true, "stageType", DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
+
+        private string infinityStageId;
+
+        // Infinity.Start: the stage's room, whose duel the server runs (DuelRoom); the run's InfinityRow is playing (a first
+        // run, without one, gets it), so that once finished the next run takes a ticket (Stage.ResetInfinity).
+        public JObject PlayInfinity(string stageId, int deckIndex)
+        {
+            JObject started = StartInfinity(stageId, deckIndex);
+            infinityStageId = stageId;
+            duelRoom = new DuelRoom(started.Value<string>("serializedDuel"), this);
+            ServerDocument.Row infinity = Document.Find(InfinityTypeId, "");
+            if (infinity == null)
+            {
+                Document.Add(InfinityTypeId, "", ShopToday(), true, false, false, false, 0, false);
+            }
+            else
+            {
+                Document.Update(infinity, infinity.Fields[0], true, infinity.Fields[2], infinity.Fields[3], infinity.Fields[4], infinity.Fields[5], infinity.Fields[6]);
+            }
+            return started;
+        }
+
+        // Infinity.NextWave (after a won wave) and Infinity.Skip (InfinityDuelModule's skip): the run goes on to the stage
+        // after the one played, with the deck of deckIndex; Skip names it (nextStageId). Without a run NOT_IN_INFINITY.
+        public JObject NextInfinityWave(int deckIndex)
+        {
+            if (infinityStageId == null)
+            {
+                throw new GameLogicException("NOT_IN_INFINITY");
+            }
+            string next = (int.Parse(infinityStageId) + 1).ToString();
+            JObject started = PlayInfinity(next, deckIndex);
+            started["nextStageId"] = next;
+            return started;
         }
 
         // The test menu's attendance buttons. Testing.ResetAttendance: today's attendance is undone (each AttendanceRewardRow's
