@@ -150,9 +150,7 @@ namespace GameServer
                     User.StartStage(arg.Value<string>("stageType"), arg.Value<string>("stageId"));
                     break;
                 case "Infinity.Start":
-                    JObject started = User.StartInfinity(arg.Value<string>("stageId"), arg.Value<int>("deckIndex"));
-                    ret["roomInfo"] = started["roomInfo"];
-                    ret["serializedDuel"] = started["serializedDuel"];
+                    ret.Merge(User.PlayInfinity(arg.Value<string>("stageId"), arg.Value<int>("deckIndex")));
                     break;
                 case "EventStage.Start":
                     User.StartEventStage(arg.Value<string>("stageId"), arg.Value<bool>("useEntranceTicket"));
@@ -442,6 +440,13 @@ namespace GameServer
                 case "PVPRoom.ResumeDuel":
                     ret.Merge(User.PVPRoom(method == "PVPRoom.ResumeDuel"));
                     break;
+                case "PVPRoom.AddDuelAction":
+                    ret["sn"] = User.PVPDuelRoom().AddAction(this, arg.Value<string>("actionName"), arg.Value<string>("action"));
+                    ret["opponentId"] = User.PVPDuelRoom().Members.Find(u => u != User)?.UserId ?? 0;
+                    break;
+                case "PVPRoom.GetDuelExecution":
+                    ret.Merge(User.PVPDuelRoom().Execution(arg.Value<int>("sn")));
+                    break;
                 case "PVPRoom.Concede":
                     User.ConcedePVPRoom();
                     break;
@@ -538,6 +543,16 @@ namespace GameServer
                     break;
                 case "Testing.ForceResetInfinity": // the horde menu's reset: the tower starts over, no ticket taken
                     User.ResetInfinity(false);
+                    break;
+                // the infinity tower's next wave (InfinityDuelModule.Finish after a won wave, its skip)
+                case "Infinity.NextWave":
+                case "Infinity.Skip":
+                    JObject next = User.NextInfinityWave(arg.Value<int>("deckIndex"));
+                    if (method == "Infinity.NextWave")
+                    {
+                        next.Remove("nextStageId");
+                    }
+                    ret.Merge(next);
                     break;
                 // the infinity tower's run ends (InfinityDuelModule.GameOver: a lost wave, or the last one)
                 case "Infinity.Finish":

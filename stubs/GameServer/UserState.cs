@@ -2435,7 +2435,7 @@ namespace GameServer
             player["record"] = record == null ? null : SeasonRecordJson(record);
         }
 
-        // FinishDuel: the started match's result (the finish record's IsWin) counted in the running season's record, begun
+        // FinishDuel: the started match's result (the room's duel's winner, else the finish record's IsWin) counted in the running season's record, begun
         // in the first tier; without a started match NOT_IN_DUEL, without a record (the duel not ended) DUEL_NOT_FINISHED.
         // Answers the server's result (PVPResult: Win 0, Lose 1).
         public int FinishRankedDuel(string arena, JObject finishRecord)
@@ -2445,7 +2445,7 @@ namespace GameServer
                 throw new GameLogicException(finishRecord == null ? "DUEL_NOT_FINISHED" : "NOT_IN_DUEL");
             }
             rankedMatches.Remove(arena);
-            bool isWin = finishRecord.Value<bool>("IsWin");
+            bool isWin = duelRoom?.IsWinner(this) ?? finishRecord.Value<bool>("IsWin");
             List<RankedTier> tiers = rankedTiers[arena];
             if (SeasonRecord(arena) == null)
             {
@@ -2480,9 +2480,22 @@ namespace GameServer
         // counted in the arena's record (FinishRankedDuel) and its concedes. No room: NOT_IN_PVP_ROOM; not running: ALREADY_FINISHED.
         private JObject pvpRoom;
 
-        private void EnterPVPRoom(JObject started)
+        // the room's duel (DuelRoom), shared by the room's members; none: NOT_IN_PVP_ROOM
+        private DuelRoom duelRoom;
+
+        public DuelRoom PVPDuelRoom()
         {
+            return duelRoom ?? throw new GameLogicException("NOT_IN_PVP_ROOM");
+        }
+
+        private void EnterPVPRoom(JObject started, DuelRoom duelRoom = null)
+        {
+            if (duelRoom == null)
+            {
+                started["serializedDuel"] = DuelRoom.NewDuel(started.Value<string>("serializedDuel"), (JObject)started["roomInfo"]);
+            }
             pvpRoom = (JObject)started.DeepClone();
+            this.duelRoom = duelRoom ?? new DuelRoom(started.Value<string>("serializedDuel"), this);
             SetPVPRoomName(started["roomInfo"].Value<string>("duelType") + ":" + UserId);
         }
 
@@ -2553,10 +2566,12 @@ namespace GameServer
             JObject me = PvpUserInfo(deckIndex);
             var room = new JObject { ["duelType"] = "Friend", ["playerA"] = inviter.PvpUserInfo(World.DuelInvitations[inviter].Value), ["playerB"] = me, ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
             World.DuelInvitations.Remove(inviter);
-            var msg = new JArray { "accepted", room, World.PvpDuel };
-            var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel };
-            inviter.EnterPVPRoom(started);
-            EnterPVPRoom(started);
+            string duel = DuelRoom.NewDuel(World.PvpDuel, room);
+            var msg = new JArray { "accepted", room, duel };
+            var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = duel };
+            var duelRoom = new DuelRoom(duel, inviter, this);
+            inviter.EnterPVPRoom(started, duelRoom);
+            EnterPVPRoom(started, duelRoom);
             World.PushInbox(inviter, 1, msg);
             World.PushInbox(this, 1, msg);
         }
@@ -2641,11 +2656,13 @@ namespace GameServer
             {
                 World.InstantMatches.Remove(match);
                 var room = new JObject { ["duelType"] = "Instant", ["playerA"] = match.Users[0].PvpUserInfo(match.DeckIndices[0]), ["playerB"] = match.Users[1].PvpUserInfo(match.DeckIndices[1]), ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
-                var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = World.PvpDuel };
+                string duel = DuelRoom.NewDuel(World.PvpDuel, room);
+                var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = duel };
+                var duelRoom = new DuelRoom(duel, match.Users);
                 foreach (UserState user in match.Users)
                 {
-                    user.EnterPVPRoom(started);
-                    World.PushInbox(user, 2, new JArray { "start", room, World.PvpDuel });
+                    user.EnterPVPRoom(started, duelRoom);
+                    World.PushInbox(user, 2, new JArray { "start", room, duel });
                 }
             }
         }
@@ -3005,6 +3022,41 @@ namespace GameServer
                 Document.Update(infinity, infinity.Fields[0], false, true, infinity.Fields[3], infinity.Fields[4], infinity.Fields[5], infinity.Fields[6]);
             }
             GiveStageReward("infinity", true, "stageType", DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        }
+
+        private string infinityStageId;
+
+        // Infinity.Start: the stage's room, whose duel the server runs (DuelRoom); the run's InfinityRow is playing (a first
+        // run, without one, gets it), so that once finished the next run takes a ticket (Stage.ResetInfinity).
+        public JObject PlayInfinity(string stageId, int deckIndex)
+        {
+            JObject started = StartInfinity(stageId, deckIndex);
+            infinityStageId = stageId;
+            duelRoom = new DuelRoom(started.Value<string>("serializedDuel"), this);
+            ServerDocument.Row infinity = Document.Find(InfinityTypeId, "");
+            if (infinity == null)
+            {
+                Document.Add(InfinityTypeId, "", ShopToday(), true, false, false, false, 0, false);
+            }
+            else
+            {
+                Document.Update(infinity, infinity.Fields[0], true, infinity.Fields[2], infinity.Fields[3], infinity.Fields[4], infinity.Fields[5], infinity.Fields[6]);
+            }
+            return started;
+        }
+
+        // Infinity.NextWave (after a won wave) and Infinity.Skip (InfinityDuelModule's skip): the run goes on to the stage
+        // after the one played, with the deck of deckIndex; Skip names it (nextStageId). Without a run NOT_IN_INFINITY.
+        public JObject NextInfinityWave(int deckIndex)
+        {
+            if (infinityStageId == null)
+            {
+                throw new GameLogicException("NOT_IN_INFINITY");
+            }
+            string next = (int.Parse(infinityStageId) + 1).ToString();
+            JObject started = PlayInfinity(next, deckIndex);
+            started["nextStageId"] = next;
+            return started;
         }
 
         // The test menu's attendance buttons. Testing.ResetAttendance: today's attendance is undone (each AttendanceRewardRow's

@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ClientMV;
+using ClientMV.Data;
+using ClientMV.DuelScene;
+using ClientMV.Presentation;
+using ClientMV.Protocol;
+using EvtaRel;
+using EvtaRel.Data;
+using EvtaRel.Duel;
+using EvtaRel.Duel.Action;
+using EvtaRel.Duel.AI;
+using GameServer;
+using IxmeZa;
+using Melvezo;
+using Newtonsoft.Json.Linq;
+using SELRINOR.Network;
+using Tests.Network;
+using Xunit;
+using Assert = Xunit.Assert;
+using DuelType = EvtaRel.Duel.DuelType;
+using Leader = EvtaRel.Duel.Leader;
+
+namespace Tests.Screens
+{
+	// The duels the server plays, on the game-server stand-in: the client's duel module sends its actions
+	// (PVPRoom.AddDuelAction), the room runs them on the game's rules with the phases no player plays and the AI's turns,
+	// and the client applies what it is told of (InboxType.Duel new_execution -> PVPRoom.GetDuelExecution).
+	[Collection("Engine")]
+	public class ServerDuelTest
+	{
+		private class Listener : Module
+		{
+			public MVStateModule.SwitchToPvP Started;
+			public MVStateModule.SwitchToRankResult Result;
+			public MVStateModule.SwitchToDuel Duel;
+
+			[Handler]
+			private void On(MVStateModule.SwitchToDuel msg)
+			{
+				Duel = msg;
+			}
+
+			[Handler]
+			private void On(ClientMV.UI.Modal.ModalModule.OpenDialogueMessage msg)
+			{
+				msg.OnConfirmAction();
+			}
+
+			[Handler]
+			private void On(ClientMV.UI.Modal.ModalModule.OpenDeckSelectPopup msg)
+			{
+				msg.OnClickSelect();
+			}
+
+			[Handler]
+			private void On(MVStateModule.SwitchToPvP msg)
+			{
+				Started = msg;
+			}
+
+			[Handler]
+			private void On(MVStateModule.SwitchToRankResult msg)
+			{
+				Result = msg;
+			}
+		}
+
+		public ServerDuelTest()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+		}
+
+		// The room's duel of an AI match (the AI, player B, plays AIPractice), both sides with the deck, the leaders at 10 HP.
+		private static string AIDuel(DuelType type, DeckInfo deck)
+		{
+			var parameter = new DuelParameter(type, PlayerNo.Player1, new[] { new Leader("PlayerMale01", 10, false), new Leader("PlayerMale01", 10, false) },
+				new[] { 10, 10 }, new[] { 10, 10 }, new[] { 1, 1 }, new[] { deck, deck },
+				new[] { AIMode.Disable, AIMode.AIPractice }, new[] { new AIScore(), new AIScore() }, 0, new[] { 1, 1 }, 0, new List<int> { 60 }, false);
+			var enhance = new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable);
+			var fragments = new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table);
+			return (type.IsBlitzMode()
+				? new BlitzDuel(parameter, DB.CardDataRepository, DB.BlitzTriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new BattleConfigData(), null)
+				: new EvtaRel.Duel.Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new BattleConfigData(), null)).Serialize();
+		}
+
+		// The player passes the phases it plays for some rounds, then gives up: its main phase (the pass button's action),
+		// and in blitz its card pick and before-combat phases (ended as the blitz screen's buttons end them).
+		internal static void PassThenGiveUp(Connected net, EvtaRel.Duel.Duel duel, int rounds)
+		{
+			for (int i = 0; i < rounds && !duel.IsDuelEnd; i++)
+			{
+				net.PumpUntil(() => duel.IsDuelEnd || duel.Phase == Phase.MainPhase && duel.TurnSide == duel.MyPlayerNo
+					|| (duel.Phase == Phase.BlitzPickCardPhase || duel.Phase == Phase.BlitzBeforeCombatPhase) && !duel.UserPlayer.HasFlag(PlayerFlag.SlotReady));
+				string before = duel.Serialize();
+				IDuelAction pass = duel.Phase == Phase.MainPhase ? duel.CreateEndPhaseAction()
+					: duel.Phase == Phase.BlitzPickCardPhase ? new EndBlitzCardPickPhase(duel.MyPlayerNo, duel.Phase, duel.Turn)
+					: (IDuelAction)new DuelActionEndBlitzBeforeCombatPhase(duel.MyPlayerNo, duel.Phase, duel.Turn);
+				new DuelSceneMainModule.AddActionMessage { Action = pass }.Dispatch();
+				net.PumpUntil(() => duel.IsDuelEnd || duel.Serialize() != before);
+			}
+			new DuelSceneMainModule.AddActionMessage { Action = new DuelActionGiveUpDuel(duel.MyPlayerNo) }.Dispatch();
+			net.PumpUntil(() => duel.IsDuelEnd);
+		}
+
+		// A ranked (blitz) AI match from the rank screen's start, dealt from the player's deck: the server's AI plays its side
+		// while the player passes some rounds, then gives up (or the duel ends before); the end presentation's result finishes
+		// it (RankingPVP/BlitzPVP.FinishDuel), counted in the record, and the result screen follows.
+		private static void PlayRankedAIMatch(DuelType type, string arena, PVPTierDataRepository tiers, string tier)
+		{
+			var user = new UserState(1, "alice", 3);
+			user.AddCard("SpiderManPeterParker", 1);
+			user.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 10).ToList());
+			user.WriteBlitzDeck("Blitz", "PlayerMale01", new List<string> { "SpiderManPeterParker" });
+			user.AddSeasonRecord(arena, tier, 0, 0, 0);
+			user.SetRankedTiers(arena, tiers.GetAllValues().Select(t => new UserState.RankedTier { Name = t.Name, ScoreMax = t.ScoreMax, LoseScore = t.LoseScore, StreakBonus = t.StreakBonus }).ToList());
+			var deck = new DeckInfo("AI", "PlayerMale01", Enumerable.Repeat(new CardInfo(type.IsBlitzMode() ? "SpiderManPeterParker" : "Dummy", 1), 10).ToList());
+			var opponent = new JObject { ["userId"] = 0, ["userName"] = "AI", ["userLevel"] = 1, ["deckInfo"] = JObject.FromObject(deck) };
+			string duel = AIDuel(type, deck);
+			if (type == DuelType.RankingPVE)
+			{
+				user.AddRankingAIMatch(opponent, duel);
+			}
+			else
+			{
+				user.AddBlitzAIMatch(opponent, duel);
+			}
+			RankingManagerModule manager = type == DuelType.RankingPVE ? new DuelRankingManagerModule() : (RankingManagerModule)new BlitzDuelRankingManagerModule();
+			var server = new ServerDataModule();
+			var got = new Listener();
+			bool won;
+			using (var net = new Connected(user, server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
+				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), got, manager))
+			{
+				net.PumpUntil(() => server.User != null);
+				manager.Initiate(() => Assert.Fail("StartAI failed"));
+				net.PumpUntil(() => got.Started != null);
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.Config.SetBool("UseBattleConfig", true);
+				GameSystem.Config.SetBool("BattleTestMode", false);
+				GameSystem.RegisterModule(DuelFactory.CreateDuelModules(type).OfType<DuelModule>().First());
+				var main = new DuelSceneMainModule();
+				GameSystem.RegisterModule(main);
+				DuelFactory.InitDuel(got.Started.DuelParameter, got.Started.DuelSceneParameter, got.Started.Duel);
+				DuelFactory.StartDuel();
+				EvtaRel.Duel.Duel played = got.Started.Duel;
+				// the room's duel is dealt from the player's own deck, not the one the match was set up with
+				Assert.Equal(new[] { "SpiderManPeterParker" }, played.UserPlayer.GetDeck().GetCards().Concat(played.UserPlayer.GetHand().GetCardList()).Select(c => c.Name).Distinct());
+				PassThenGiveUp(net, played, 6);
+				won = played.Winner == played.MyPlayerNo;
+				Assert.Equal(played.Winner, user.PVPDuelRoom().Duel.Winner);
+				new ShowDuelResultMessage { Result = won ? PVPResult.Win : PVPResult.Lose }.Dispatch();
+				net.PumpUntil(() => got.Result != null);
+			}
+			Assert.Equal(won, got.Result.IsWin);
+			Assert.Equal(1, (int)user.SeasonRecord(arena).Fields[won ? 2 : 3]);
+		}
+
+		[Fact]
+		public void ARankedAIMatchIsPlayedToItsResult()
+		{
+			PlayRankedAIMatch(DuelType.RankingPVE, "rankingPVP", DB.DuelPVPTierDataRepository, "RankPVP_Bronze3");
+		}
+
+		[Fact]
+		public void ABlitzAIMatchIsPlayedToItsResult()
+		{
+			PlayRankedAIMatch(DuelType.BlitzServerPVE, "blitzPVP", DB.BlitzPVPTierDataRepository, "Blitz_Rookie");
+		}
+
+		// A friend duel of two clients: alice invites bob, whose game client accepts and plays player B; alice, on her own
+		// connection, plays player A through the server. Both are told of each execution; bob gives up in his first main
+		// phase, his client finishes the duel (FriendPVP.FinishDuel) and the room ends.
+		[Fact]
+		public void AFriendDuelIsPlayedToItsEnd()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 5, world);
+			var bob = new UserState(2, "bob", 5, world);
+			foreach (UserState u in new[] { alice, bob })
+			{
+				u.AddCard("SpiderManPeterParker", 1);
+				u.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 10).ToList());
+			}
+			alice.InviteFriend("bob");
+			bob.AcceptFriend("alice");
+			world.PvpDuel = FriendDuelTest.SerializedDuel(DuelType.FriendPVP);
+			var got = new Listener();
+			var data = new ServerDataModule();
+			using (var inviter = new FriendDuelTest.Online(alice))
+			using (var net = new Connected(bob, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new ClientMV.ReddotIndicator.ReddotIndicatorModule(),
+				new MVStateModule(), new DuelRequestModule(), new ClientMV.UI.Friend.FriendUIModule(), new DuelSceneEndModule(), got))
+			{
+				net.PumpUntil(() => data.User != null);
+				alice.InviteDuel(bob.UserId, 0);
+				net.PumpUntil(() => got.Started != null);
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.RegisterModule(DuelFactory.CreateDuelModules(DuelType.FriendPVP).OfType<DuelModule>().First());
+				GameSystem.RegisterModule(new DuelSceneMainModule());
+				DuelFactory.InitDuel(got.Started.DuelParameter, got.Started.DuelSceneParameter, got.Started.Duel);
+				DuelFactory.StartDuel();
+				DuelRoom room = alice.PVPDuelRoom();
+				Assert.Same(room, bob.PVPDuelRoom());
+				net.PumpUntil(() => room.Duel.HasFlag(DuelFlag.Player2Ready));
+				Router aliceRouter = world.Routers.Find(r => r.User == alice);
+				foreach (IDuelAction action in new IDuelAction[] { new DuelActionStartDuel(PlayerNo.Player1), new DuelActionEndMainPhase(PlayerNo.Player1, false) })
+				{
+					room.AddAction(aliceRouter, action.GetActionName(), Newtonsoft.Json.JsonConvert.SerializeObject(action));
+				}
+				EvtaRel.Duel.Duel played = got.Started.Duel;
+				net.PumpUntil(() => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player2);
+				PassThenGiveUp(net, played, 0);
+				Assert.Equal(PlayerNo.Player1, room.Duel.Winner);
+				new ShowDuelResultMessage { Result = PVPResult.Lose }.Dispatch();
+				net.PumpUntil(() => bob.Document.Find(UserState.AccountTypeId, "").Fields[5] == null);
+				net.PumpUntil(() => inviter.Arrived() && inviter.Inbox.Exists(m => m.Value<int>("type") == (int)InboxType.Duel));
+			}
+		}
+
+		// An infinity run: its first wave's duel runs on the server (the start and the AI's turns up to the player's main
+		// phase), then the next wave, asked as InfinityDuelModule asks it after a won wave (Infinity.NextWave; Data ships no
+		// infinity stages past the first, so the module itself would end the run), is the next stage's room and duel. The
+		// run's InfinityRow is kept: finished, the next visit takes a ticket.
+		[Fact]
+		public void AnInfinityRunGoesPastItsFirstWave()
+		{
+			var deck = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("Dummy", 1), 10).ToList());
+			var user = new UserState(7, "tester", 3);
+			user.AddCard("Dummy", 1);
+			user.AddDeck("Deck 1", "PlayerMale01", deck.Cards.Select(c => c.CardName).ToList());
+			foreach (int stage in new[] { 600001, 600002 })
+			{
+				var parameter = new DuelParameter(DuelType.Infinity, PlayerNo.Player1, new[] { new Leader("PlayerMale01", 10, false), new Leader("PlayerMale01", 10, false) },
+					new[] { 10, 10 }, new[] { 10, 10 }, new[] { 3, 1 }, new[] { deck, deck }, new[] { AIMode.Disable, AIMode.Default }, new[] { new AIScore(), new AIScore() },
+					0, new[] { 1, 1 }, 0, new List<int> { 60 }, false);
+				parameter.stageID = stage;
+				user.AddInfinityStage(stage.ToString(), new JObject { ["userId"] = 0, ["userName"] = "Loki", ["userLevel"] = 1, ["deckInfo"] = JObject.FromObject(deck) },
+					new EvtaRel.Duel.Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable),
+						new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table), new BattleConfigData(), null).Serialize());
+			}
+			var data = new ServerDataModule();
+			var got = new Listener();
+			Infinity_NextWave.Ret next = null;
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), got))
+			{
+				net.PumpUntil(() => data.User != null);
+				DuelFactory.CreateDuel(DB.InfinityModeDataRepository.GetFirstStageData(InfinityModeDataRepository.NORMAL_CHAPTER));
+				net.PumpUntil(() => got.Duel != null);
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.RegisterModule(DuelFactory.CreateDuelModules(DuelType.Infinity).OfType<DuelModule>().First());
+				GameSystem.RegisterModule(new DuelSceneMainModule());
+				DuelFactory.InitDuel(got.Duel.DuelParameter, got.Duel.DuelSceneParameter, null, got.Duel.Duel);
+				DuelFactory.StartDuel();
+				EvtaRel.Duel.Duel played = got.Duel.Duel;
+				net.PumpUntil(() => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player1);
+				new DuelSceneMainModule.AddActionMessage { Action = played.CreateEndPhaseAction() }.Dispatch();
+				net.PumpUntil(() => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player1 && played.Turn > 1);
+				net.Rpc.Infinity.NextWaveAsync(0, ret => next = ret, error => Assert.Fail(error.msg));
+				net.PumpUntil(() => next != null);
+				Assert.Equal(600002, user.PVPDuelRoom().Duel.StageID);
+				Assert.True((bool)user.Document.Find(UserState.InfinityTypeId, "").Fields[1]);
+				user.FinishInfinity("600002");
+			}
+			Assert.Equal(7L, next.roomInfo.playerA.userId);
+			Assert.Equal(600002, EvtaRel.Duel.Duel.Deserialize(next.serializedDuel, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository,
+				new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table)).StageID);
+			Assert.Equal(new object[] { false, true }, user.Document.Find(UserState.InfinityTypeId, "").Fields.Skip(1).Take(2).ToArray());
+		}
+	}
+}
