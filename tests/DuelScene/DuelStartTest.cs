@@ -49,6 +49,11 @@ namespace Tests.DuelScene
 				return;
 			PresentationDuel.BuildBattlefield();
 			TurnTimerTest.BuildTurnMarkers();
+			// the mission board the objective controller looks up
+			var board = GameObject.Find("Front Layers").transform.Find("Front UI Layer/MissionObjectiveBoard");
+			board.gameObject.AddComponent<ClientMV.UI.StateSelector.StateSelector_V3>();
+			new GameObject("Content").transform.SetParent(new GameObject("SpecialOps").transform);
+			GameObject.Find("SpecialOps").transform.SetParent(board.Find("Corner_TL/InfoGroup"));
 			// the slots Battlefield lays out (its SlotLayer's own children) and the blitz card portals
 			var battlefield = GameObject.Find("Battlefield").transform;
 			for (var i = 0; i < EvtaRel.Duel.Battlefield.Size; i++)

@@ -89,13 +89,17 @@ namespace Tests.DuelScene
 			return module;
 		}
 
-		// Ends phases as the player's input does until it is the given player's main phase, then plays what was queued.
+		// Steps frames until the given player's main phase has played: the scene ends the phases no player plays, and the
+		// other player's main phase is ended as the end-turn input (AddActionMessage) does.
 		public static void ToMainPhase(DuelModule module, PlayerNo player)
 		{
 			var duel = module.Duel;
-			for (var i = 0; i < 20 && !(duel.Phase == Phase.MainPhase && duel.TurnSide == player); i++)
-				new DuelSceneMainModule.AddActionMessage { Action = duel.CreateEndPhaseAction() }.Dispatch();
-			Frames(300);
+			for (var i = 0; i < 3000 && !(duel.Phase == Phase.MainPhase && duel.TurnSide == player && Scheduler.IsEmpty()); i++)
+			{
+				if (duel.Phase == Phase.MainPhase && Scheduler.IsEmpty())
+					new DuelSceneMainModule.AddActionMessage { Action = duel.CreateEndPhaseAction() }.Dispatch();
+				EngineLoop.Step();
+			}
 		}
 
 		public static void Frames(int count)

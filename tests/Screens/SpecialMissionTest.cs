@@ -14,7 +14,10 @@ using GameServer;
 using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
 using DuelType = EvtaRel.Duel.DuelType;
@@ -67,8 +70,12 @@ namespace Tests.Screens
 			user.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("Dummy", 3).Concat(Enumerable.Repeat("SpiderManPeterParker", 9)).ToList());
 			var server = new ServerDataModule();
 			var listener = new SwitchListener();
+			EngineLoop.Start("SpecialMissionTest", "MainUI");
+			SceneManager.sceneLoaded += DuelStartTest.BuildDuelScene;
+			try
+			{
 			using (var net = new Connected(user, server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
-				new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener, new StoryModule(), new StoryHistoryModule()))
+				new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener, new StoryModule(), new StoryHistoryModule(), new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => server.User != null);
 				// the game's data, loaded after login as the asset step does (SpecialMissionDataManager follows the stage rows)
@@ -82,28 +89,28 @@ namespace Tests.Screens
 				decks.InitCurrentDeck(ClientMV.DeckEditor.DeckType.Default);
 				decks.ScriptedDeckInfo = decks.CurrentDeckInfo;
 				new SpecialMissionMessage.RequestSpecialMissionStart { StageID = 200001 }.Dispatch();
-				net.PumpUntil(() => listener.Got != null);
 				GameSystem.Config.Set("FeatureMatrix", "Release");
 				GameSystem.Config.SetBool("UseBattleConfig", true);
-				var module = DuelFactory.CreateDuelModules(DuelType.SpecialMission).OfType<DuelModule>().Single();
-				GameSystem.RegisterModule(module);
-				module.CreateDuel(listener.Got.DuelParameter);
-				var main = new DuelSceneMainModule();
-				GameSystem.RegisterModule(main);
-				main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
-				DuelFactory.StartDuel();
+				net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return GameSystem.FindModule<DuelModule>()?.Duel != null; });
+				var module = GameSystem.FindModule<DuelModule>();
 				if (replace)
 				{
-					Tests.DuelScene.PresentationDuel.ToMainPhase(module, module.Duel.MyPlayerNo);
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return module.Duel.Phase == Phase.MainPhase && Scheduler.IsEmpty(); });
 					module.AddDuelAction(new ReplaceCard(module.Duel.MyPlayerNo, new List<int> { module.Duel.UserPlayer.GetHand()[0] }));
 				}
 				module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
-				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
-				net.PumpUntil(() => listener.Result != null);
+				net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return listener.Result != null; });
 				GameSystem.UnregisterModule(screen);
 				GameSystem.RegisterModule(new SpecialMissionSceneModule());
 				next = listener.Screen.ChapterDataListTable[1].Single(c => c.Difficulty == StageDifficulty.Normal).Missions.Single(m => m.ID == 200002).ClearData.State;
 				return GameSystem.FindModule<StoryHistoryModule>().GetSubQuestInfo(200001);
+			}
+			}
+			finally
+			{
+				SceneManager.sceneLoaded -= DuelStartTest.BuildDuelScene;
+				UnityEngine.Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
 			}
 		}
 
