@@ -84,6 +84,38 @@ namespace Tests.DuelScene
 			Resources.Folder["Prefabs/UI/Character"] = character;
 		}
 
+		// While in use, the frame loop runs and the duel scene's objects are built on its load (with MVSceneLoadModule and
+		// MVStateModule registered, the program loads it and opens the duel it switched to).
+		internal sealed class SceneOnLoad : IDisposable
+		{
+			public SceneOnLoad()
+			{
+				EngineLoop.Start("DuelStartTest", "MainUI");
+				Scheduler.Clear(); // (presentations a test before left)
+				SceneManager.sceneLoaded += BuildDuelScene;
+			}
+
+			public void Dispose()
+			{
+				SceneManager.sceneLoaded -= BuildDuelScene;
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
+			}
+		}
+
+		// Steps frames until done.
+		internal static void Frames(Connected net, Func<bool> done)
+		{
+			net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return done(); });
+		}
+
+		// Steps frames until the duel scene has opened the duel; gives its duel module.
+		internal static DuelModule Opened(Connected net)
+		{
+			Frames(net, () => GameSystem.FindModule<DuelModule>()?.Duel != null);
+			return GameSystem.FindModule<DuelModule>();
+		}
+
 		// Boots the game's modules on the game-server stand-in, presses the friend list's AI entry and steps frames until the
 		// duel scene has loaded.
 		internal static Connected StartAIPractice(Listener seen, bool twoAIs = false)

@@ -12,6 +12,7 @@ using GameServer;
 using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -62,10 +63,14 @@ namespace Tests.Screens
 			user.AddStages("comics", DB.OriginalStoryDataManager.StageDataTable.Keys.OrderBy(id => id).Select(id => id.ToString()).ToList());
 			var server = new ServerDataModule();
 			var listener = new Listener();
+			using (new DuelStartTest.SceneOnLoad())
 			using (var net = new Connected(user, server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
-				new MailModule(), new RewardModule(), new DuelSceneEndModule(), new StoryModule(), new StoryHistoryModule(), listener))
+				new MailModule(), new RewardModule(), new DuelSceneEndModule(), new StoryModule(), new StoryHistoryModule(), listener, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => server.User != null);
+				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.Config.SetBool("UseBattleConfig", true);
 				var screen = new OriginalStoryModule();
 				GameSystem.RegisterModule(screen);
 				var comics = listener.List.ComicsDataTable[1];
@@ -73,19 +78,10 @@ namespace Tests.Screens
 				new OriginalStoryMessage.StartStage { StageData = comics.Stages[before] }.Dispatch();
 				net.PumpUntil(() => listener.Got != null);
 
-				// the duel scene: its modules, the entrance's start, the opponent gives up and the end presentation sends the result
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
-				var module = DuelFactory.CreateDuelModules(DuelType.OriginalStory).OfType<DuelModule>().Single();
-				GameSystem.RegisterModule(module);
-				module.CreateDuel(listener.Got.DuelParameter);
-				var main = new DuelSceneMainModule();
-				GameSystem.RegisterModule(main);
-				main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
-				DuelFactory.StartDuel();
+				// the duel scene opens the duel, the opponent (or the player) gives up and the end presentation sends the result
+				var module = DuelStartTest.Opened(net);
 				module.AddDuelAction(new DuelActionGiveUpDuel(win ? module.Duel.MyPlayerNo.GetOppositePlayerNo() : module.Duel.MyPlayerNo));
-				new ShowDuelResultMessage { Result = win ? PVPResult.Win : PVPResult.Concede }.Dispatch();
-				net.PumpUntil(() => listener.Result != null);
+				DuelStartTest.Frames(net, () => listener.Result != null);
 
 				GameSystem.UnregisterModule(screen);
 				GameSystem.RegisterModule(new OriginalStoryModule());

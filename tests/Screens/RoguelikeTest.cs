@@ -13,6 +13,7 @@ using GameServer;
 using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -54,10 +55,14 @@ namespace Tests.Screens
 		{
 			var data = new ServerDataModule();
 			var listener = new SwitchListener();
+			using (new DuelStartTest.SceneOnLoad())
 			using (var net = new Connected(new UserState(7, "tester", 3), data, new PlayerPrefsModule(), new CardModule(), new DeckModule(),
-				new UserLevelDataModule(), new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener))
+				new UserLevelDataModule(), new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);
+				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.Config.SetBool("UseBattleConfig", true);
 				run = Enter();
 				new RoguelikeModule.DamageLeaderHp { Damage = 1000 }.Dispatch();
 				// the map's start (RoguelikeSceneMain.StartDuel): the page's duel cut
@@ -71,24 +76,13 @@ namespace Tests.Screens
 						break;
 					}
 				}
-				net.PumpUntil(() => listener.Got != null);
-				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
-				var module = DuelFactory.CreateDuelModules(DuelType.Roguelike).OfType<DuelModule>().Single();
-				GameSystem.RegisterModule(module);
-				module.CreateDuel(listener.Got.DuelParameter);
-				var main = new DuelSceneMainModule();
-				GameSystem.RegisterModule(main);
-				main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
-				// the duel scene's entrance starts the duel once it has played in (EntranceModule.DuelStartSequence)
-				DuelFactory.StartDuel();
+				// the duel scene opens the duel, the opponent (or the player) gives up and the end presentation sends the result
+				var module = DuelStartTest.Opened(net);
 				var me = module.Duel.MyPlayerNo;
 				module.AddDuelAction(new DuelActionGiveUpDuel(win ? me.GetOppositePlayerNo() : me));
 				hpLeft = module.Duel.UserPlayer.HP;
-				new ShowDuelResultMessage { Result = win ? PVPResult.Win : PVPResult.Concede }.Dispatch();
 				var r = run;
-				net.PumpUntil(() => r.GetCurrentEventPage() != page);
+				DuelStartTest.Frames(net, () => r.GetCurrentEventPage() != page);
 				return listener.Got;
 			}
 		}

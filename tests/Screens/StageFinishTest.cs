@@ -13,6 +13,7 @@ using GameServer;
 using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -72,23 +73,17 @@ namespace Tests.Screens
 			var listener = new SwitchListener();
 			var results = new List<bool?>();
 			var common = new IModule[] { server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener };
-			using (var net = new Connected(user, common.Concat(modules).ToArray()))
+			using (new DuelStartTest.SceneOnLoad())
+			using (var net = new Connected(user, common.Concat(modules).Concat(new IModule[] { new MVSceneLoadModule(), new MVStateModule() }).ToArray()))
 			{
 				net.PumpUntil(() => server.User != null);
-				start();
-				net.PumpUntil(() => listener.Got != null);
 				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
 				GameSystem.Config.Set("FeatureMatrix", "Release");
 				GameSystem.Config.SetBool("UseBattleConfig", true);
-				var module = DuelFactory.CreateDuelModules(type).OfType<DuelModule>().Single();
-				GameSystem.RegisterModule(module);
-				module.CreateDuel(listener.Got.DuelParameter);
-				var main = new DuelSceneMainModule();
-				GameSystem.RegisterModule(main);
-				main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
+				start();
+				var module = DuelStartTest.Opened(net);
 				module.AddDuelAction(new DuelActionGiveUpDuel(concede ? module.Duel.MyPlayerNo : module.Duel.MyPlayerNo.GetOppositePlayerNo()));
-				new ShowDuelResultMessage { Result = concede ? PVPResult.Concede : PVPResult.Win }.Dispatch();
-				net.PumpUntil(() => listener.Result != null);
+				DuelStartTest.Frames(net, () => listener.Result != null);
 				results.Add(listener.Result.IsWin);
 				for (int i = 1; i < finishes; i++)
 				{

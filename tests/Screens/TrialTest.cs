@@ -15,6 +15,7 @@ using IxmeZa;
 using Melvezo;
 using Newtonsoft.Json;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -70,8 +71,9 @@ namespace Tests.Screens
 			user.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 12).ToList());
 			var server = new ServerDataModule();
 			var listener = new Listener();
+			using (new DuelStartTest.SceneOnLoad())
 			using (var net = new Connected(user, server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
-				new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener, new StoryModule(), new StoryHistoryModule()))
+				new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener, new StoryModule(), new StoryHistoryModule(), new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => server.User != null);
 				BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
@@ -84,6 +86,9 @@ namespace Tests.Screens
 				var decks = GameSystem.FindModule<DeckModule>();
 				decks.InitCurrentDeck(ClientMV.DeckEditor.DeckType.Default);
 				decks.ScriptedDeckInfo = decks.CurrentDeckInfo;
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.Config.SetBool("UseBattleConfig", true);
+				GameSystem.Config.SetBool("BattleTestMode", false); // a build's config key (SUF/BuildConfig)
 				string refused = null;
 				UnityEngine.Application.LogCallback onLog = (text, trace, type) => refused = text.StartsWith("Story.StartAsync is Failed") ? text : refused;
 				UnityEngine.Application.logMessageReceived += onLog;
@@ -95,19 +100,9 @@ namespace Tests.Screens
 				{
 					return listener.Screen;
 				}
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
-				GameSystem.Config.SetBool("BattleTestMode", false); // a build's config key (SUF/BuildConfig)
-				var module = DuelFactory.CreateDuelModules(DuelType.Trial).OfType<DuelModule>().Single();
-				GameSystem.RegisterModule(module);
-				module.CreateDuel(duel.DuelParameter);
-				var main = new DuelSceneMainModule();
-				GameSystem.RegisterModule(main);
-				main.StartDuel(module.Duel.MyPlayerNo, duel.DuelSceneParameter);
-				DuelFactory.StartDuel();
+				var module = DuelStartTest.Opened(net);
 				module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
-				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
-				net.PumpUntil(() => listener.Result != null);
+				DuelStartTest.Frames(net, () => listener.Result != null);
 				GameSystem.UnregisterModule(screen);
 				listener.Screen = null;
 				GameSystem.RegisterModule(new OperationSceneController());
