@@ -17,6 +17,7 @@ using IxmeZa;
 using Melvezo;
 using Newtonsoft.Json.Linq;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -52,30 +53,19 @@ namespace Tests.Screens
 			EngineLoop.Start("ResultSweepTest", "MainUI");
 			try
 			{
+				using (new DuelStartTest.SceneOnLoad())
 				using (var net = new Connected(user, modules.Concat(new IModule[] { server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
 					new MailModule(), new RewardModule(), new DuelSceneEndModule(), new TestingModule(), new MVSceneLoadModule(), new MVStateModule(), listener }).ToArray()))
 				{
 					net.PumpUntil(() => server.User != null);
-					start();
-					net.PumpUntil(() => listener.Got != null);
 					GameSystem.Config.Set("FeatureMatrix", "Release");
 					GameSystem.Config.SetBool("UseBattleConfig", true);
-					var module = DuelFactory.CreateDuelModules(type).OfType<DuelModule>().First();
-					GameSystem.RegisterModule(module);
-					if (listener.Got.Duel != null)
-					{
-						module.SetDuel(listener.Got.Duel);
-					}
-					else
-					{
-						module.CreateDuel(listener.Got.DuelParameter);
-					}
-					var main = new DuelSceneMainModule();
-					GameSystem.RegisterModule(main);
-					main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
+					start();
+					var module = DuelStartTest.Opened(net);
 					module.AddDuelAction(new DuelActionGiveUpDuel(result == PVPResult.Win ? module.Duel.MyPlayerNo.GetOppositePlayerNo() : module.Duel.MyPlayerNo));
-					new ShowDuelResultMessage { Result = result }.Dispatch();
-					net.PumpUntil(() => listener.Result != null);
+					if (type == DuelType.Infinity) // played on the server, which the stand-in doesn't run: its end presentation's result
+						new ShowDuelResultMessage { Result = result }.Dispatch();
+					DuelStartTest.Frames(net, () => listener.Result != null);
 					// the result scene's objects the reward presentation looks up
 					new GameObject("Product");
 					SceneObjects.Build("UserProfile", typeof(ClientMV.UI.UserProfile), new GameObject("MainUILayoutCanvas"));

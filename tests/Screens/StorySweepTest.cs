@@ -14,6 +14,7 @@ using GameServer;
 using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -52,22 +53,16 @@ namespace Tests.Screens
 				new RewardModule(), new DuelSceneEndModule(), new TestingModule(), new MVSceneLoadModule(), new MVStateModule(), listener };
 			try
 			{
+				using (new DuelStartTest.SceneOnLoad())
 				using (var net = new Connected(user, common.Concat(modules).ToArray()))
 				{
 					net.PumpUntil(() => server.User != null);
-					start();
-					net.PumpUntil(() => listener.Got != null);
 					GameSystem.Config.Set("FeatureMatrix", "Release");
 					GameSystem.Config.SetBool("UseBattleConfig", true);
-					var module = DuelFactory.CreateDuelModules(type).OfType<DuelModule>().Single();
-					GameSystem.RegisterModule(module);
-					module.CreateDuel(listener.Got.DuelParameter);
-					var main = new DuelSceneMainModule();
-					GameSystem.RegisterModule(main);
-					main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
+					start();
+					var module = DuelStartTest.Opened(net);
 					module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
-					new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
-					net.PumpUntil(() => listener.Result != null);
+					DuelStartTest.Frames(net, () => listener.Result != null);
 					// the result scene's objects the reward presentation looks up
 					new GameObject("Product");
 					SceneObjects.Build("UserProfile", typeof(ClientMV.UI.UserProfile), new GameObject("MainUILayoutCanvas"));

@@ -331,14 +331,10 @@ namespace ClientMV
 
 		private readonly List<IModule> duelModules = new List<IModule>();
 
-		/// <summary> 대전 장면을 다 불러오면 그 대전 종류의 모듈(DuelFactory.CreateDuelModules)을 등록합니다. 지난 대전의 모듈은 내립니다 </summary>
+		/// <summary> 대전 장면을 다 불러오면 그 대전 종류의 모듈(DuelFactory.CreateDuelModules)을 등록합니다 </summary>
 		private void RegisterDuelModules(EvtaRel.Duel.DuelType type)
 		{
-			foreach (IModule module in duelModules)
-			{
-				GameSystem.UnregisterModule(module);
-			}
-			duelModules.Clear();
+			UnregisterDuelModules();
 			duelModules.AddRange(DuelScene.DuelFactory.CreateDuelModules(type));
 			foreach (IModule module in duelModules)
 			{
@@ -384,8 +380,22 @@ namespace ClientMV
 			return history;
 		}
 
+		/// <summary> 지난 대전의 모듈을 내립니다 (대전 장면을 떠날 때, 다음 대전을 열 때) </summary>
+		private void UnregisterDuelModules()
+		{
+			foreach (IModule module in duelModules)
+			{
+				GameSystem.UnregisterModule(module);
+			}
+			duelModules.Clear();
+		}
+
 		private void Switch(State state, Action onSwitched = null)
 		{
+			if (state != State.Duel)
+			{
+				UnregisterDuelModules();
+			}
 			Debug.Log("MVStateModule: " + CurrentState + " -> " + state);
 			CurrentState = state;
 			sceneLoadModule.Load(GetSceneName(state), onCompleted: (sceneName, success, elapsed) =>
