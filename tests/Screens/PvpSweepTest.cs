@@ -17,6 +17,7 @@ using IxmeZa;
 using Melvezo;
 using Newtonsoft.Json.Linq;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -58,19 +59,13 @@ namespace Tests.Screens
 			return user;
 		}
 
-		// The duel scene of the started duel: its duel module (DuelFactory.CreateDuelModules; the others need scene objects), the duel, and its start
-		// (DuelFactory.StartDuel); pumps until the server has answered the start's calls.
+		// The duel scene opens the started duel (DuelStartTest.SceneOnLoad builds the scene); pumps until the server has
+		// answered the start's calls.
 		private static DuelModule EnterDuelScene(Connected net, Listener listener)
 		{
 			GameSystem.Config.Set("FeatureMatrix", "Release");
 			GameSystem.Config.SetBool("UseBattleConfig", true);
-			DuelModule duel = DuelFactory.CreateDuelModules(listener.Started.Duel.DuelType).OfType<DuelModule>().First();
-			GameSystem.RegisterModule(duel);
-			duel.SetDuel(listener.Started.Duel);
-			var main = new DuelSceneMainModule();
-			GameSystem.RegisterModule(main);
-			main.StartDuel(duel.Duel.MyPlayerNo, listener.Started.DuelSceneParameter);
-			DuelFactory.StartDuel();
+			DuelModule duel = DuelStartTest.Opened(net);
 			bool answered = false;
 			net.Rpc.PVPRoom.GetPVPRoomBasicInfoAsync(r => answered = true, e => answered = true); // answered after the start's
 			net.PumpUntil(() => answered);
@@ -90,8 +85,9 @@ namespace Tests.Screens
 			var data = new ServerDataModule();
 			var listener = new Listener();
 			var manager = new BlitzDuelRankingManagerModule();
+			using (new DuelStartTest.SceneOnLoad())
 			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
-				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), manager, new BlitzArenaModule(), listener))
+				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), manager, new BlitzArenaModule(), listener, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);
 				manager.Initiate(() => Assert.Fail("StartAI failed"));
@@ -114,8 +110,9 @@ namespace Tests.Screens
 			bob.AcceptFriend("alice");
 			var data = new ServerDataModule();
 			var listener = new Listener();
+			using (new DuelStartTest.SceneOnLoad())
 			using (var net = new Connected(bob, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
-				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), new DuelRequestModule(), listener))
+				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), new DuelRequestModule(), listener, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null && world.IsOnline(bob));
 				alice.InviteDuel(bob.UserId, 0);
@@ -128,7 +125,7 @@ namespace Tests.Screens
 					DuelProcessor.ProcessDuelExecution(duel.Duel, execution);
 				}
 				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
-				net.PumpUntil(() => listener.Result != null);
+				DuelStartTest.Frames(net, () => listener.Result != null);
 			}
 			Assert.True(Assert.IsType<MVStateModule.SwitchToDuelResult>(listener.Result).IsWin);
 			Assert.Null(bob.Document.Find(UserState.AccountTypeId, "").Fields[5]);

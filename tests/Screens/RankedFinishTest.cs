@@ -17,6 +17,7 @@ using IxmeZa;
 using Melvezo;
 using Newtonsoft.Json.Linq;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -102,25 +103,20 @@ namespace Tests.Screens
 			var results = new List<bool?>();
 			var common = new IModule[] { server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(), new RewardModule(),
 				new HistoryModule(), new DuelSceneEndModule(), got };
-			using (var net = new Connected(user, common.Concat(modules).ToArray()))
+			using (new DuelStartTest.SceneOnLoad())
+			using (var net = new Connected(user, common.Concat(modules).Concat(new IModule[] { new MVSceneLoadModule(), new MVStateModule() }).ToArray()))
 			{
 				net.PumpUntil(() => server.User != null);
-				start();
-				net.PumpUntil(() => got.Started != null);
 				GameSystem.Config.Set("FeatureMatrix", "Release");
 				GameSystem.Config.SetBool("UseBattleConfig", true);
-				var module = DuelFactory.CreateDuelModules(type).OfType<DuelModule>().First();
-				GameSystem.RegisterModule(module);
-				module.SetDuel(got.Started.Duel);
-				var main = new DuelSceneMainModule();
-				GameSystem.RegisterModule(main);
-				main.StartDuel(module.Duel.MyPlayerNo, got.Started.DuelSceneParameter);
+				start();
+				var module = DuelStartTest.Opened(net);
 				foreach (IExecution execution in DuelProcessor.ProcessAction(module.Duel, new DuelActionGiveUpDuel(PlayerNo.Player2)))
 				{
 					DuelProcessor.ProcessDuelExecution(module.Duel, execution);
 				}
 				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
-				net.PumpUntil(() => got.Result != null);
+				DuelStartTest.Frames(net, () => got.Result != null);
 				results.Add(got.Result.IsWin && got.Result is MVStateModule.SwitchToBlitzResult == type.IsBlitzMode());
 				for (int i = 1; i < finishes; i++)
 				{

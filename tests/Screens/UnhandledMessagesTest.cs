@@ -16,6 +16,7 @@ using GameServer;
 using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
 using Xunit;
 using ZenviRen;
@@ -94,18 +95,14 @@ namespace Tests.Screens
 				new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table), new BattleConfigData(), null);
 			var data = new ServerDataModule();
 			var seen = new Listener();
+			using (new DuelStartTest.SceneOnLoad())
 			using (var net = new Connected(new UserState(1, "alice", 5), data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
-				new MailModule(), new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), seen))
+				new MailModule(), new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), seen, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);
-				var module = DuelFactory.CreateDuelModules(DuelType.RankingPVP).OfType<PvpModule>().First();
-				GameSystem.RegisterModule(module);
-				module.SetDuel(duel);
-				var main = new DuelSceneMainModule();
-				GameSystem.RegisterModule(main);
-				main.StartDuel(PlayerNo.Player1, new PVPDuelSceneParameter("alice", "bob", null));
-				module.StartDuel();
-				net.PumpUntil(() => seen.Result != null);
+				// the server duel's switch, as DuelFactory.CreatePvpDuel sends it; the duel scene opens and starts it
+				new MVStateModule.SwitchToPvP { DuelParameter = parameter, DuelSceneParameter = new PVPDuelSceneParameter("alice", "bob", null), Duel = duel }.Dispatch();
+				DuelStartTest.Frames(net, () => seen.Result != null);
 			}
 			Assert.False(seen.Result.IsWin);
 		}
