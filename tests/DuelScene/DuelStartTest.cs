@@ -85,20 +85,27 @@ namespace Tests.DuelScene
 		}
 
 		// While in use, the frame loop runs and the duel scene's objects are built on its load (with MVSceneLoadModule and
-		// MVStateModule registered, the program loads it and opens the duel it switched to).
+		// MVStateModule registered, the program loads it and opens the duel it switched to); for a campaign stage, the
+		// campaign duel's scene objects and its start popup's prefabs.
 		internal sealed class SceneOnLoad : IDisposable
 		{
-			public SceneOnLoad()
+			private readonly Action<Scene, LoadSceneMode> build;
+
+			public SceneOnLoad(bool campaignStage = false)
 			{
 				EngineLoop.Start("DuelStartTest", "MainUI");
 				Scheduler.Clear(); // (presentations a test before left)
-				SceneManager.sceneLoaded += BuildDuelScene;
+				build = campaignStage ? Tests.Screens.CampaignDuelTest.BuildDuelScene : BuildDuelScene;
+				SceneManager.sceneLoaded += build;
+				if (campaignStage)
+					Tests.Screens.CampaignDuelTest.BuildPrefabs();
 			}
 
 			public void Dispose()
 			{
-				SceneManager.sceneLoaded -= BuildDuelScene;
-				Resources.Folder.Remove("Prefabs/UI/Character");
+				SceneManager.sceneLoaded -= build;
+				foreach (var prefab in new[] { "Prefabs/UI/Character", "Prefabs/UI/StageStartPopup", "Prefabs/UI/RewardSlot_V2" })
+					Resources.Folder.Remove(prefab);
 				EngineLoop.Quit();
 			}
 		}
@@ -114,6 +121,18 @@ namespace Tests.DuelScene
 		{
 			Frames(net, () => GameSystem.FindModule<DuelModule>()?.Duel != null);
 			return GameSystem.FindModule<DuelModule>();
+		}
+
+		// Steps frames until the duel scene shows the campaign stage's start popup, presses its confirm as the player does and
+		// steps frames until the duel has started; gives its duel module.
+		internal static DuelModule Confirmed(Connected net)
+		{
+			ClientMV.UI.StageStartPopup popup = null;
+			Frames(net, () => (popup = UnityEngine.Object.FindObjectOfType<ClientMV.UI.StageStartPopup>()) != null);
+			popup.transform.Find("ConfirmButton").GetComponent<Button>().onClick.Invoke();
+			var module = Opened(net);
+			Frames(net, () => module.Duel.Turn > 0);
+			return module;
 		}
 
 		// Boots the game's modules on the game-server stand-in, presses the friend list's AI entry and steps frames until the

@@ -144,5 +144,39 @@ namespace Tests.Screens
 				EngineLoop.Quit();
 			}
 		}
+
+		// A player who has played with a deck (RecentDeckHandler keeps it; this practice deck is led by PlayerMale01, no card)
+		// starts the stage with it: the confirm puts its leader on the battlefield as the duel's open does (a leader that is no
+		// card shows as Dummy; the confirm threw) and starts the duel.
+		[Fact]
+		public void TheConfirmStartsTheStageWithTheRecentDecksLeader()
+		{
+			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
+			DB.PreAssetBundleInit();
+			DB.PostAssetBundleInit();
+			var user = new UserState(7, "tester", 3);
+			user.AddStages("story", DB.CampaignStageDataManager.stageDataTable.Keys.OrderBy(id => id).Select(id => id.ToString()).ToList());
+			var data = new ServerDataModule();
+			try
+			{
+				using (new Tests.DuelScene.DuelStartTest.SceneOnLoad(true))
+				using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new StoryModule(),
+					new StoryHistoryModule(), new ClientMV.UI.Modal.ModalModule(), new MVSceneLoadModule(), new MVStateModule()))
+				{
+					net.PumpUntil(() => data.User != null);
+					GameSystem.Config.Set("FeatureMatrix", "Release");
+					GameSystem.Config.SetBool("UseBattleConfig", true);
+					RecentDeckHandler.SaveCurrentDuel(new EvtaRel.DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new EvtaRel.CardInfo("SpiderManPeterParker", 1), 12).ToList()), EvtaRel.Duel.DuelType.PVE);
+					ClientMV.DuelScene.DuelFactory.CreateDuel(DB.CampaignStageDataManager.GetStageDataByID(100000));
+					var duel = Tests.DuelScene.DuelStartTest.Confirmed(net).Duel;
+					Assert.Equal("PlayerMale01", duel.UserPlayer.Leader.Name);
+					Assert.Equal("Dummy", GameSystem.FindModule<ClientMV.DuelScene.BattlefieldModule>().MyLeader.Card.Name);
+				}
+			}
+			finally
+			{
+				PlayerPrefs.DeleteKey("RecentDeck");
+			}
+		}
 	}
 }

@@ -109,19 +109,20 @@ namespace Tests.Screens
 		[Fact]
 		public void TheMapAfterAWonDuelShowsItsCutsAndTheCardReward()
 		{
-			var assets = new GameObject("Assets");
-			assets.SetActive(false);
-			var popup = SceneObjects.Build("ReviseDeckPopup", typeof(ReviseDeckPopup), assets);
-			foreach (var container in new[] { "NewCardButtonContainer", "DeckCardButtonContainer" })
-				SceneObjects.Build("Text", typeof(Text), SceneObjects.Build("CardButton", typeof(Button), popup.transform.Find(container).gameObject));
-			var map = SceneObjects.Build("RoguelikeSceneMain", typeof(RoguelikeSceneMain), assets);
-			foreach (RoguelikeEventType type in Enum.GetValues(typeof(RoguelikeEventType)))
-				SceneObjects.Build("Text", typeof(Text), SceneObjects.Build(type + "EventNodeButton", typeof(Button), map.transform.Find("NodeButtonContainer").gameObject));
-			Resources.Folder["Prefabs/UI/ReviseDeckPopup"] = popup;
 			try
 			{
 				PlayFirstDuel(true, out _, out _, net =>
 				{
+					// built on the map scene (the engine's start and the scene loads before left none of them)
+					var assets = new GameObject("Assets");
+					assets.SetActive(false);
+					var popup = SceneObjects.Build("ReviseDeckPopup", typeof(ReviseDeckPopup), assets);
+					foreach (var container in new[] { "NewCardButtonContainer", "DeckCardButtonContainer" })
+						SceneObjects.Build("Text", typeof(Text), SceneObjects.Build("CardButton", typeof(Button), popup.transform.Find(container).gameObject));
+					var map = SceneObjects.Build("RoguelikeSceneMain", typeof(RoguelikeSceneMain), assets);
+					foreach (RoguelikeEventType type in Enum.GetValues(typeof(RoguelikeEventType)))
+						SceneObjects.Build("Text", typeof(Text), SceneObjects.Build(type + "EventNodeButton", typeof(Button), map.transform.Find("NodeButtonContainer").gameObject));
+					Resources.Folder["Prefabs/UI/ReviseDeckPopup"] = popup;
 					GameSystem.RegisterModule(new ModalModule());
 					map.transform.SetParent(null);
 					net.PumpUntil(() => UnityEngine.Object.FindObjectOfType<ReviseDeckPopup>() != null);
@@ -134,8 +135,6 @@ namespace Tests.Screens
 			finally
 			{
 				Resources.Folder.Remove("Prefabs/UI/ReviseDeckPopup");
-				UnityEngine.Object.DestroyImmediate(assets);
-				UnityEngine.Object.DestroyImmediate(map);
 			}
 		}
 

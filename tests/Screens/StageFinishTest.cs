@@ -73,7 +73,7 @@ namespace Tests.Screens
 			var listener = new SwitchListener();
 			var results = new List<bool?>();
 			var common = new IModule[] { server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener };
-			using (new DuelStartTest.SceneOnLoad())
+			using (new DuelStartTest.SceneOnLoad(type == DuelType.CampaignStage))
 			using (var net = new Connected(user, common.Concat(modules).Concat(new IModule[] { new MVSceneLoadModule(), new MVStateModule() }).ToArray()))
 			{
 				net.PumpUntil(() => server.User != null);
@@ -81,7 +81,7 @@ namespace Tests.Screens
 				GameSystem.Config.Set("FeatureMatrix", "Release");
 				GameSystem.Config.SetBool("UseBattleConfig", true);
 				start();
-				var module = DuelStartTest.Opened(net);
+				var module = type == DuelType.CampaignStage ? DuelStartTest.Confirmed(net) : DuelStartTest.Opened(net);
 				module.AddDuelAction(new DuelActionGiveUpDuel(concede ? module.Duel.MyPlayerNo : module.Duel.MyPlayerNo.GetOppositePlayerNo()));
 				DuelStartTest.Frames(net, () => listener.Result != null);
 				results.Add(listener.Result.IsWin);
@@ -113,7 +113,7 @@ namespace Tests.Screens
 				data => "Gold " + data.User.Money.ReadByKey(MoneyType.Gold)?.free == given[0]
 					&& data.User.Card.ReadByKey(CardName.FromRawValue(given[1].Split(' ')[0])) != null,
 				data => data.User.Stage.ReadByKey(EnumImpl<StageType>.FromRawValue("story")).nowPlaying == null,
-			}, out rewards, new StoryModule(), new StoryHistoryModule());
+			}, out rewards, new StoryModule(), new StoryHistoryModule(), new ClientMV.UI.Modal.ModalModule());
 		}
 
 		[Fact]

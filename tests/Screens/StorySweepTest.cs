@@ -53,14 +53,14 @@ namespace Tests.Screens
 				new RewardModule(), new DuelSceneEndModule(), new TestingModule(), new MVSceneLoadModule(), new MVStateModule(), listener };
 			try
 			{
-				using (new DuelStartTest.SceneOnLoad())
+				using (new DuelStartTest.SceneOnLoad(type == DuelType.CampaignStage))
 				using (var net = new Connected(user, common.Concat(modules).ToArray()))
 				{
 					net.PumpUntil(() => server.User != null);
 					GameSystem.Config.Set("FeatureMatrix", "Release");
 					GameSystem.Config.SetBool("UseBattleConfig", true);
 					start();
-					var module = DuelStartTest.Opened(net);
+					var module = type == DuelType.CampaignStage ? DuelStartTest.Confirmed(net) : DuelStartTest.Opened(net);
 					module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
 					DuelStartTest.Frames(net, () => listener.Result != null);
 					// the result scene's objects the reward presentation looks up
@@ -96,7 +96,7 @@ namespace Tests.Screens
 			var stage = DB.CampaignStageDataManager.GetStageDataByID(100000);
 			var user = new UserState(7, "tester", 3);
 			user.AddStages("story", DB.CampaignStageDataManager.stageDataTable.Keys.OrderBy(id => id).Select(id => id.ToString()).ToList());
-			var got = WinAndPress(user, DuelType.CampaignStage, () => DuelFactory.CreateDuel(stage), new DuelResultMessage.GoToNextGame(), null, new StoryModule(), new StoryHistoryModule());
+			var got = WinAndPress(user, DuelType.CampaignStage, () => DuelFactory.CreateDuel(stage), new DuelResultMessage.GoToNextGame(), null, new StoryModule(), new StoryHistoryModule(), new ClientMV.UI.Modal.ModalModule());
 			Assert.Equal(new int?[] { 100000, 100001 }, new[] { got.Worldmap.InitialStageID, got.Worldmap.AutoStartStageID });
 		}
 
