@@ -49,6 +49,11 @@ namespace Tests.DuelScene
 				return;
 			PresentationDuel.BuildBattlefield();
 			TurnTimerTest.BuildTurnMarkers();
+			// the mission board the objective controller looks up
+			var board = GameObject.Find("Front Layers").transform.Find("Front UI Layer/MissionObjectiveBoard");
+			board.gameObject.AddComponent<ClientMV.UI.StateSelector.StateSelector_V3>();
+			new GameObject("Content").transform.SetParent(new GameObject("SpecialOps").transform);
+			GameObject.Find("SpecialOps").transform.SetParent(board.Find("Corner_TL/InfoGroup"));
 			// the slots Battlefield lays out (its SlotLayer's own children) and the blitz card portals
 			var battlefield = GameObject.Find("Battlefield").transform;
 			for (var i = 0; i < EvtaRel.Duel.Battlefield.Size; i++)
@@ -77,6 +82,57 @@ namespace Tests.DuelScene
 			var character = new GameObject("Character", typeof(RectTransform), typeof(ClientMV.DuelScene.Character));
 			character.SetActive(false);
 			Resources.Folder["Prefabs/UI/Character"] = character;
+		}
+
+		// While in use, the frame loop runs and the duel scene's objects are built on its load (with MVSceneLoadModule and
+		// MVStateModule registered, the program loads it and opens the duel it switched to); for a campaign stage, the
+		// campaign duel's scene objects and its start popup's prefabs.
+		internal sealed class SceneOnLoad : IDisposable
+		{
+			private readonly Action<Scene, LoadSceneMode> build;
+
+			public SceneOnLoad(bool campaignStage = false)
+			{
+				EngineLoop.Start("DuelStartTest", "MainUI");
+				Scheduler.Clear(); // (presentations a test before left)
+				build = campaignStage ? Tests.Screens.CampaignDuelTest.BuildDuelScene : BuildDuelScene;
+				SceneManager.sceneLoaded += build;
+				if (campaignStage)
+					Tests.Screens.CampaignDuelTest.BuildPrefabs();
+			}
+
+			public void Dispose()
+			{
+				SceneManager.sceneLoaded -= build;
+				foreach (var prefab in new[] { "Prefabs/UI/Character", "Prefabs/UI/StageStartPopup", "Prefabs/UI/RewardSlot_V2" })
+					Resources.Folder.Remove(prefab);
+				EngineLoop.Quit();
+			}
+		}
+
+		// Steps frames until done.
+		internal static void Frames(Connected net, Func<bool> done)
+		{
+			net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return done(); });
+		}
+
+		// Steps frames until the duel scene has opened the duel; gives its duel module.
+		internal static DuelModule Opened(Connected net)
+		{
+			Frames(net, () => GameSystem.FindModule<DuelModule>()?.Duel != null);
+			return GameSystem.FindModule<DuelModule>();
+		}
+
+		// Steps frames until the duel scene shows the campaign stage's start popup, presses its confirm as the player does and
+		// steps frames until the duel has started; gives its duel module.
+		internal static DuelModule Confirmed(Connected net)
+		{
+			ClientMV.UI.StageStartPopup popup = null;
+			Frames(net, () => (popup = UnityEngine.Object.FindObjectOfType<ClientMV.UI.StageStartPopup>()) != null);
+			popup.transform.Find("ConfirmButton").GetComponent<Button>().onClick.Invoke();
+			var module = Opened(net);
+			Frames(net, () => module.Duel.Turn > 0);
+			return module;
 		}
 
 		// Boots the game's modules on the game-server stand-in, presses the friend list's AI entry and steps frames until the

@@ -14,6 +14,7 @@ using GameServer;
 using IxmeZa;
 using Melvezo;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
 using UnityEngine;
 using UnityEngine.UI;
@@ -57,10 +58,14 @@ namespace Tests.Screens
 		{
 			var data = new ServerDataModule();
 			var listener = new SwitchListener();
+			using (new DuelStartTest.SceneOnLoad())
 			using (var net = new Connected(new UserState(7, "tester", 3), data, new PlayerPrefsModule(), new CardModule(), new DeckModule(),
-				new UserLevelDataModule(), new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener))
+				new UserLevelDataModule(), new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);
+				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.Config.SetBool("UseBattleConfig", true);
 				run = Enter();
 				new RoguelikeModule.DamageLeaderHp { Damage = 1000 }.Dispatch();
 				// the map's start (RoguelikeSceneMain.StartDuel): the page's duel cut
@@ -74,24 +79,13 @@ namespace Tests.Screens
 						break;
 					}
 				}
-				net.PumpUntil(() => listener.Got != null);
-				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
-				var module = DuelFactory.CreateDuelModules(DuelType.Roguelike).OfType<DuelModule>().Single();
-				GameSystem.RegisterModule(module);
-				module.CreateDuel(listener.Got.DuelParameter);
-				var main = new DuelSceneMainModule();
-				GameSystem.RegisterModule(main);
-				main.StartDuel(module.Duel.MyPlayerNo, listener.Got.DuelSceneParameter);
-				// the duel scene's entrance starts the duel once it has played in (EntranceModule.DuelStartSequence)
-				DuelFactory.StartDuel();
+				// the duel scene opens the duel, the opponent (or the player) gives up and the end presentation sends the result
+				var module = DuelStartTest.Opened(net);
 				var me = module.Duel.MyPlayerNo;
 				module.AddDuelAction(new DuelActionGiveUpDuel(win ? me.GetOppositePlayerNo() : me));
 				hpLeft = module.Duel.UserPlayer.HP;
-				new ShowDuelResultMessage { Result = win ? PVPResult.Win : PVPResult.Concede }.Dispatch();
 				var r = run;
-				net.PumpUntil(() => r.GetCurrentEventPage() != page);
+				DuelStartTest.Frames(net, () => r.GetCurrentEventPage() != page);
 				onMap?.Invoke(net);
 				return listener.Got;
 			}
@@ -115,19 +109,20 @@ namespace Tests.Screens
 		[Fact]
 		public void TheMapAfterAWonDuelShowsItsCutsAndTheCardReward()
 		{
-			var assets = new GameObject("Assets");
-			assets.SetActive(false);
-			var popup = SceneObjects.Build("ReviseDeckPopup", typeof(ReviseDeckPopup), assets);
-			foreach (var container in new[] { "NewCardButtonContainer", "DeckCardButtonContainer" })
-				SceneObjects.Build("Text", typeof(Text), SceneObjects.Build("CardButton", typeof(Button), popup.transform.Find(container).gameObject));
-			var map = SceneObjects.Build("RoguelikeSceneMain", typeof(RoguelikeSceneMain), assets);
-			foreach (RoguelikeEventType type in Enum.GetValues(typeof(RoguelikeEventType)))
-				SceneObjects.Build("Text", typeof(Text), SceneObjects.Build(type + "EventNodeButton", typeof(Button), map.transform.Find("NodeButtonContainer").gameObject));
-			Resources.Folder["Prefabs/UI/ReviseDeckPopup"] = popup;
 			try
 			{
 				PlayFirstDuel(true, out _, out _, net =>
 				{
+					// built on the map scene (the engine's start and the scene loads before left none of them)
+					var assets = new GameObject("Assets");
+					assets.SetActive(false);
+					var popup = SceneObjects.Build("ReviseDeckPopup", typeof(ReviseDeckPopup), assets);
+					foreach (var container in new[] { "NewCardButtonContainer", "DeckCardButtonContainer" })
+						SceneObjects.Build("Text", typeof(Text), SceneObjects.Build("CardButton", typeof(Button), popup.transform.Find(container).gameObject));
+					var map = SceneObjects.Build("RoguelikeSceneMain", typeof(RoguelikeSceneMain), assets);
+					foreach (RoguelikeEventType type in Enum.GetValues(typeof(RoguelikeEventType)))
+						SceneObjects.Build("Text", typeof(Text), SceneObjects.Build(type + "EventNodeButton", typeof(Button), map.transform.Find("NodeButtonContainer").gameObject));
+					Resources.Folder["Prefabs/UI/ReviseDeckPopup"] = popup;
 					GameSystem.RegisterModule(new ModalModule());
 					map.transform.SetParent(null);
 					net.PumpUntil(() => UnityEngine.Object.FindObjectOfType<ReviseDeckPopup>() != null);
@@ -140,8 +135,6 @@ namespace Tests.Screens
 			finally
 			{
 				Resources.Folder.Remove("Prefabs/UI/ReviseDeckPopup");
-				UnityEngine.Object.DestroyImmediate(assets);
-				UnityEngine.Object.DestroyImmediate(map);
 			}
 		}
 
