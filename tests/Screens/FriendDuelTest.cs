@@ -60,6 +60,7 @@ namespace Tests.Screens
 			private readonly Server server = new Server(0);
 			private readonly Connection connection;
 			public readonly List<JObject> Inbox = new List<JObject>();
+			private readonly Dictionary<int, JObject> replies = new Dictionary<int, JObject>();
 			private bool loggedIn;
 
 			public Online(UserState user)
@@ -87,6 +88,17 @@ namespace Tests.Screens
 				return inbox.Value<string>("msg");
 			}
 
+			// a request as the game's client sends it ({"id","category","method","arg"}), pumped until answered: its ret
+			public JObject Call(string category, string method, JObject arg)
+			{
+				int id = replies.Count + 1;
+				replies[id] = null;
+				connection.EnqueueGameLogicMessageToServer(System.Text.Encoding.UTF8.GetBytes(new JObject { ["id"] = id, ["category"] = category, ["method"] = method, ["arg"] = arg }.ToString()));
+				Pump(() => replies[id] != null);
+				Assert.Null(replies[id]["error"]);
+				return (JObject)replies[id]["ret"];
+			}
+
 			private void Pump(Func<bool> done)
 			{
 				var watch = Stopwatch.StartNew();
@@ -104,6 +116,10 @@ namespace Tests.Screens
 				if (message["inbox"] != null)
 				{
 					Inbox.Add((JObject)message["inbox"]);
+				}
+				else if (message["id"] != null)
+				{
+					replies[message.Value<int>("id")] = message;
 				}
 			}
 

@@ -111,6 +111,7 @@ namespace Tests.Screens
 			var data = new ServerDataModule();
 			var listener = new Listener();
 			using (new DuelStartTest.SceneOnLoad())
+			using (var inviter = new FriendDuelTest.Online(alice))
 			using (var net = new Connected(bob, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
 				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), new DuelRequestModule(), listener, new MVSceneLoadModule(), new MVStateModule()))
 			{
@@ -120,11 +121,11 @@ namespace Tests.Screens
 				net.PumpUntil(() => listener.Started != null);
 				DuelModule duel = EnterDuelScene(net, listener);
 				Assert.Null(listener.Result);
-				foreach (IExecution execution in DuelProcessor.ProcessAction(duel.Duel, new DuelActionGiveUpDuel(PlayerNo.Player1)))
+				// alice's client starts the duel and gives up (PVPRoom.AddDuelAction); the room's executions end bob's duel
+				foreach (IDuelAction action in new IDuelAction[] { new DuelActionStartDuel(PlayerNo.Player1), new DuelActionGiveUpDuel(PlayerNo.Player1) })
 				{
-					DuelProcessor.ProcessDuelExecution(duel.Duel, execution);
+					inviter.Call("PVPRoom", "AddDuelAction", new JObject { ["actionName"] = action.GetActionName(), ["action"] = Newtonsoft.Json.JsonConvert.SerializeObject(action) });
 				}
-				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
 				DuelStartTest.Frames(net, () => listener.Result != null);
 			}
 			Assert.True(Assert.IsType<MVStateModule.SwitchToDuelResult>(listener.Result).IsWin);

@@ -92,10 +92,9 @@ namespace Tests.Screens
 			return user;
 		}
 
-		// Starts the rank duel (start: as the rank screen does), the AI gives up (the duel is played on the server: the
-		// give-up's executions are applied to the client's duel as the server's are) and the end presentation's result is
-		// sent; then the duel module's Finish is called again finishes - 1 times. Returns whether the switch to the duel type's
-		// result screen shows a win and each later finish's result; shown: the season record the result screen reads (record).
+		// Starts the rank duel (start: as the rank screen does), the AI gives up on the server (its executions come back to
+		// the client's duel, whose end presentation sends the result); then the duel module's Finish is called again
+		// finishes - 1 times. Returns whether the switch to the duel type's result screen shows a win and each later finish's result; shown: the season record the result screen reads (record).
 		internal static List<bool?> Play(UserState user, DuelType type, Action start, int finishes, Func<SeasonRecordRow> record, out SeasonRecordRow shown, params IModule[] modules)
 		{
 			var server = new ServerDataModule();
@@ -109,13 +108,12 @@ namespace Tests.Screens
 				net.PumpUntil(() => server.User != null);
 				GameSystem.Config.Set("FeatureMatrix", "Release");
 				GameSystem.Config.SetBool("UseBattleConfig", true);
+				GameSystem.Config.SetBool("BattleTestMode", false);
 				start();
 				var module = DuelStartTest.Opened(net);
-				foreach (IExecution execution in DuelProcessor.ProcessAction(module.Duel, new DuelActionGiveUpDuel(PlayerNo.Player2)))
-				{
-					DuelProcessor.ProcessDuelExecution(module.Duel, execution);
-				}
-				new ShowDuelResultMessage { Result = PVPResult.Win }.Dispatch();
+				DuelStartTest.Frames(net, () => module.Duel.HasFlag(DuelFlag.DuelStarted) || module.Duel.HasFlag(DuelFlag.Player1Ready));
+				// the server's AI (or the PvP opponent) gives up in its room; its executions come back to the client and end the duel
+				user.PVPDuelRoom().AddAction(net.Router, new DuelActionGiveUpDuel(PlayerNo.Player2).GetActionName(), Newtonsoft.Json.JsonConvert.SerializeObject(new DuelActionGiveUpDuel(PlayerNo.Player2)));
 				DuelStartTest.Frames(net, () => got.Result != null);
 				results.Add(got.Result.IsWin && got.Result is MVStateModule.SwitchToBlitzResult == type.IsBlitzMode());
 				for (int i = 1; i < finishes; i++)

@@ -43,8 +43,9 @@ namespace Tests.Screens
 			[Handler] private void On(DuelResultMessage.InitializeResultUI msg) { Shown = msg; }
 		}
 
-		// Starts the duel (start, as its screen does), the opponent (or, losing, the player) gives up and the end
-		// presentation's result is sent (the duel scene's ExitDuel sends the DuelEndMessage); the result scene
+		// Starts the duel (start, as its screen does), the opponent (or, losing, the player) gives up through the duel module
+		// (a duel the server plays, on the server) and the end presentation's result is sent (the duel scene's ExitDuel sends
+		// the DuelEndMessage); the result scene
 		// (DuelResultSceneModule, registered by name by its ModuleSetup) is opened on the result DuelSceneEndModule switched to.
 		private static Listener End(UserState user, DuelType type, Action start, PVPResult result, params IModule[] modules)
 		{
@@ -62,9 +63,8 @@ namespace Tests.Screens
 					GameSystem.Config.SetBool("UseBattleConfig", true);
 					start();
 					var module = DuelStartTest.Opened(net);
+					DuelStartTest.Frames(net, () => module.Duel.HasFlag(DuelFlag.DuelStarted)); // (on the server, once its start has come back)
 					module.AddDuelAction(new DuelActionGiveUpDuel(result == PVPResult.Win ? module.Duel.MyPlayerNo.GetOppositePlayerNo() : module.Duel.MyPlayerNo));
-					if (type == DuelType.Infinity) // played on the server, which the stand-in doesn't run: its end presentation's result
-						new ShowDuelResultMessage { Result = result }.Dispatch();
 					DuelStartTest.Frames(net, () => listener.Result != null);
 					// the result scene's objects the reward presentation looks up
 					new GameObject("Product");

@@ -16,6 +16,7 @@ using IxmeZa;
 using Melvezo;
 using Newtonsoft.Json.Linq;
 using SELRINOR.Network;
+using Tests.DuelScene;
 using Tests.Network;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -35,6 +36,13 @@ namespace Tests.Screens
 			public MVStateModule.SwitchToPvP Started;
 			public MVStateModule.SwitchToRankResult Result;
 			public MVStateModule.SwitchToDuel Duel;
+			public MVStateModule.SwitchToDuelResult Ended;
+
+			[Handler]
+			private void On(MVStateModule.SwitchToDuelResult msg)
+			{
+				Ended = msg;
+			}
 
 			[Handler]
 			private void On(MVStateModule.SwitchToDuel msg)
@@ -93,17 +101,17 @@ namespace Tests.Screens
 		{
 			for (int i = 0; i < rounds && !duel.IsDuelEnd; i++)
 			{
-				net.PumpUntil(() => duel.IsDuelEnd || duel.Phase == Phase.MainPhase && duel.TurnSide == duel.MyPlayerNo
+				DuelStartTest.Frames(net, () => duel.IsDuelEnd || duel.Phase == Phase.MainPhase && duel.TurnSide == duel.MyPlayerNo
 					|| (duel.Phase == Phase.BlitzPickCardPhase || duel.Phase == Phase.BlitzBeforeCombatPhase) && !duel.UserPlayer.HasFlag(PlayerFlag.SlotReady));
 				string before = duel.Serialize();
 				IDuelAction pass = duel.Phase == Phase.MainPhase ? duel.CreateEndPhaseAction()
 					: duel.Phase == Phase.BlitzPickCardPhase ? new EndBlitzCardPickPhase(duel.MyPlayerNo, duel.Phase, duel.Turn)
 					: (IDuelAction)new DuelActionEndBlitzBeforeCombatPhase(duel.MyPlayerNo, duel.Phase, duel.Turn);
 				new DuelSceneMainModule.AddActionMessage { Action = pass }.Dispatch();
-				net.PumpUntil(() => duel.IsDuelEnd || duel.Serialize() != before);
+				DuelStartTest.Frames(net, () => duel.IsDuelEnd || duel.Serialize() != before);
 			}
 			new DuelSceneMainModule.AddActionMessage { Action = new DuelActionGiveUpDuel(duel.MyPlayerNo) }.Dispatch();
-			net.PumpUntil(() => duel.IsDuelEnd);
+			DuelStartTest.Frames(net, () => duel.IsDuelEnd);
 		}
 
 		// A ranked (blitz) AI match from the rank screen's start, dealt from the player's deck: the server's AI plays its side
@@ -132,28 +140,22 @@ namespace Tests.Screens
 			var server = new ServerDataModule();
 			var got = new Listener();
 			bool won;
+			using (new DuelStartTest.SceneOnLoad())
 			using (var net = new Connected(user, server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
-				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), got, manager))
+				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), got, manager, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => server.User != null);
-				manager.Initiate(() => Assert.Fail("StartAI failed"));
-				net.PumpUntil(() => got.Started != null);
 				GameSystem.Config.Set("FeatureMatrix", "Release");
 				GameSystem.Config.SetBool("UseBattleConfig", true);
 				GameSystem.Config.SetBool("BattleTestMode", false);
-				GameSystem.RegisterModule(DuelFactory.CreateDuelModules(type).OfType<DuelModule>().First());
-				var main = new DuelSceneMainModule();
-				GameSystem.RegisterModule(main);
-				DuelFactory.InitDuel(got.Started.DuelParameter, got.Started.DuelSceneParameter, got.Started.Duel);
-				DuelFactory.StartDuel();
-				EvtaRel.Duel.Duel played = got.Started.Duel;
+				manager.Initiate(() => Assert.Fail("StartAI failed"));
+				EvtaRel.Duel.Duel played = DuelStartTest.Opened(net).Duel;
 				// the room's duel is dealt from the player's own deck, not the one the match was set up with
 				Assert.Equal(new[] { "SpiderManPeterParker" }, played.UserPlayer.GetDeck().GetCards().Concat(played.UserPlayer.GetHand().GetCardList()).Select(c => c.Name).Distinct());
 				PassThenGiveUp(net, played, 6);
 				won = played.Winner == played.MyPlayerNo;
 				Assert.Equal(played.Winner, user.PVPDuelRoom().Duel.Winner);
-				new ShowDuelResultMessage { Result = won ? PVPResult.Win : PVPResult.Lose }.Dispatch();
-				net.PumpUntil(() => got.Result != null);
+				DuelStartTest.Frames(net, () => got.Result != null);
 			}
 			Assert.Equal(won, got.Result.IsWin);
 			Assert.Equal(1, (int)user.SeasonRecord(arena).Fields[won ? 2 : 3]);
@@ -171,9 +173,10 @@ namespace Tests.Screens
 			PlayRankedAIMatch(DuelType.BlitzServerPVE, "blitzPVP", DB.BlitzPVPTierDataRepository, "Blitz_Rookie");
 		}
 
-		// A friend duel of two clients: alice invites bob, whose game client accepts and plays player B; alice, on her own
-		// connection, plays player A through the server. Both are told of each execution; bob gives up in his first main
-		// phase, his client finishes the duel (FriendPVP.FinishDuel) and the room ends.
+		// A friend duel of two clients: alice invites bob, whose game client accepts and plays player B in the duel scene;
+		// alice, on her own connection, plays player A as her client sends its actions (PVPRoom.AddDuelAction). Both are
+		// told of each execution; bob gives up in his first main phase, the end presentation's result finishes the duel
+		// (FriendPVP.FinishDuel), the room ends and bob's result screen follows.
 		[Fact]
 		public void AFriendDuelIsPlayedToItsEnd()
 		{
@@ -190,40 +193,37 @@ namespace Tests.Screens
 			world.PvpDuel = FriendDuelTest.SerializedDuel(DuelType.FriendPVP);
 			var got = new Listener();
 			var data = new ServerDataModule();
+			using (new DuelStartTest.SceneOnLoad())
 			using (var inviter = new FriendDuelTest.Online(alice))
 			using (var net = new Connected(bob, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new ClientMV.ReddotIndicator.ReddotIndicatorModule(),
-				new MVStateModule(), new DuelRequestModule(), new ClientMV.UI.Friend.FriendUIModule(), new DuelSceneEndModule(), got))
+				new MailModule(), new RewardModule(), new HistoryModule(), new DuelRequestModule(), new ClientMV.UI.Friend.FriendUIModule(), new DuelSceneEndModule(), got,
+				new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);
-				alice.InviteDuel(bob.UserId, 0);
-				net.PumpUntil(() => got.Started != null);
 				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.RegisterModule(DuelFactory.CreateDuelModules(DuelType.FriendPVP).OfType<DuelModule>().First());
-				GameSystem.RegisterModule(new DuelSceneMainModule());
-				DuelFactory.InitDuel(got.Started.DuelParameter, got.Started.DuelSceneParameter, got.Started.Duel);
-				DuelFactory.StartDuel();
+				inviter.Call("FriendPVP", "InviteDuel", new JObject { ["targetUserId"] = bob.UserId, ["deckIndex"] = 0 });
+				EvtaRel.Duel.Duel played = DuelStartTest.Opened(net).Duel;
 				DuelRoom room = alice.PVPDuelRoom();
 				Assert.Same(room, bob.PVPDuelRoom());
-				net.PumpUntil(() => room.Duel.HasFlag(DuelFlag.Player2Ready));
-				Router aliceRouter = world.Routers.Find(r => r.User == alice);
+				DuelStartTest.Frames(net, () => room.Duel.HasFlag(DuelFlag.Player2Ready));
 				foreach (IDuelAction action in new IDuelAction[] { new DuelActionStartDuel(PlayerNo.Player1), new DuelActionEndMainPhase(PlayerNo.Player1, false) })
 				{
-					room.AddAction(aliceRouter, action.GetActionName(), Newtonsoft.Json.JsonConvert.SerializeObject(action));
+					inviter.Call("PVPRoom", "AddDuelAction", new JObject { ["actionName"] = action.GetActionName(), ["action"] = Newtonsoft.Json.JsonConvert.SerializeObject(action) });
 				}
-				EvtaRel.Duel.Duel played = got.Started.Duel;
-				net.PumpUntil(() => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player2);
+				DuelStartTest.Frames(net, () => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player2);
 				PassThenGiveUp(net, played, 0);
 				Assert.Equal(PlayerNo.Player1, room.Duel.Winner);
-				new ShowDuelResultMessage { Result = PVPResult.Lose }.Dispatch();
-				net.PumpUntil(() => bob.Document.Find(UserState.AccountTypeId, "").Fields[5] == null);
+				DuelStartTest.Frames(net, () => got.Ended != null);
+				Assert.False(got.Ended.IsWin);
+				Assert.Null(bob.Document.Find(UserState.AccountTypeId, "").Fields[5]);
 				net.PumpUntil(() => inviter.Arrived() && inviter.Inbox.Exists(m => m.Value<int>("type") == (int)InboxType.Duel));
 			}
 		}
 
-		// An infinity run: its first wave's duel runs on the server (the start and the AI's turns up to the player's main
-		// phase), then the next wave, asked as InfinityDuelModule asks it after a won wave (Infinity.NextWave; Data ships no
-		// infinity stages past the first, so the module itself would end the run), is the next stage's room and duel. The
-		// run's InfinityRow is kept: finished, the next visit takes a ticket.
+		// An infinity run: its first wave's duel, opened by the duel scene, runs on the server (the start and the AI's turns
+		// up to the player's main phase), then the next wave, asked as InfinityDuelModule asks it after a won wave
+		// (Infinity.NextWave), is the next stage's room and duel. The run's InfinityRow is kept: finished, the next visit
+		// takes a ticket.
 		[Fact]
 		public void AnInfinityRunGoesPastItsFirstWave()
 		{
@@ -244,20 +244,16 @@ namespace Tests.Screens
 			var data = new ServerDataModule();
 			var got = new Listener();
 			Infinity_NextWave.Ret next = null;
-			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), got))
+			using (new DuelStartTest.SceneOnLoad())
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), got, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);
-				DuelFactory.CreateDuel(DB.InfinityModeDataRepository.GetFirstStageData(InfinityModeDataRepository.NORMAL_CHAPTER));
-				net.PumpUntil(() => got.Duel != null);
 				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.RegisterModule(DuelFactory.CreateDuelModules(DuelType.Infinity).OfType<DuelModule>().First());
-				GameSystem.RegisterModule(new DuelSceneMainModule());
-				DuelFactory.InitDuel(got.Duel.DuelParameter, got.Duel.DuelSceneParameter, null, got.Duel.Duel);
-				DuelFactory.StartDuel();
-				EvtaRel.Duel.Duel played = got.Duel.Duel;
-				net.PumpUntil(() => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player1);
+				DuelFactory.CreateDuel(DB.InfinityModeDataRepository.GetFirstStageData(InfinityModeDataRepository.NORMAL_CHAPTER));
+				EvtaRel.Duel.Duel played = DuelStartTest.Opened(net).Duel;
+				DuelStartTest.Frames(net, () => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player1);
 				new DuelSceneMainModule.AddActionMessage { Action = played.CreateEndPhaseAction() }.Dispatch();
-				net.PumpUntil(() => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player1 && played.Turn > 1);
+				DuelStartTest.Frames(net, () => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player1 && played.Turn > 1);
 				net.Rpc.Infinity.NextWaveAsync(0, ret => next = ret, error => Assert.Fail(error.msg));
 				net.PumpUntil(() => next != null);
 				Assert.Equal(600002, user.PVPDuelRoom().Duel.StageID);
