@@ -57,6 +57,12 @@ namespace Tests.Screens
 			}
 
 			[Handler]
+			private void On(ClientMV.UI.Modal.ModalModule.OpenInfinityRewardPopup msg)
+			{
+				msg.Callback();
+			}
+
+			[Handler]
 			private void On(ClientMV.UI.Modal.ModalModule.OpenDeckSelectPopup msg)
 			{
 				msg.OnClickSelect();
@@ -220,10 +226,10 @@ namespace Tests.Screens
 			}
 		}
 
-		// An infinity run: its first wave's duel, opened by the duel scene, runs on the server (the start and the AI's turns
-		// up to the player's main phase), then the next wave, asked as InfinityDuelModule asks it after a won wave
-		// (Infinity.NextWave), is the next stage's room and duel. The run's InfinityRow is kept: finished, the next visit
-		// takes a ticket.
+		// An infinity run: its first wave's duel runs on the server; the wave's AI gives up in its room, the won wave's end
+		// presentation sends the result and InfinityDuelModule asks for the next wave (Infinity.NextWave): the next stage's
+		// room and duel, which the module opens after the wave's reward popup. The run's InfinityRow is kept: finished, the
+		// next visit takes a ticket.
 		[Fact]
 		public void AnInfinityRunGoesPastItsFirstWave()
 		{
@@ -243,26 +249,39 @@ namespace Tests.Screens
 			}
 			var data = new ServerDataModule();
 			var got = new Listener();
-			Infinity_NextWave.Ret next = null;
 			using (new DuelStartTest.SceneOnLoad())
 			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), got, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);
 				GameSystem.Config.Set("FeatureMatrix", "Release");
 				DuelFactory.CreateDuel(DB.InfinityModeDataRepository.GetFirstStageData(InfinityModeDataRepository.NORMAL_CHAPTER));
-				EvtaRel.Duel.Duel played = DuelStartTest.Opened(net).Duel;
-				DuelStartTest.Frames(net, () => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player1);
-				new DuelSceneMainModule.AddActionMessage { Action = played.CreateEndPhaseAction() }.Dispatch();
-				DuelStartTest.Frames(net, () => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player1 && played.Turn > 1);
-				net.Rpc.Infinity.NextWaveAsync(0, ret => next = ret, error => Assert.Fail(error.msg));
-				net.PumpUntil(() => next != null);
+				DuelModule module = DuelStartTest.Opened(net);
+				// the opponent's HUD board (the back UI layer's), which the next wave's transit hides
+				var board = new UnityEngine.GameObject("Board", typeof(UnityEngine.RectTransform));
+				new UnityEngine.GameObject("Resource", typeof(UnityEngine.RectTransform)).transform.SetParent(board.transform);
+				board.AddComponent<ClientMV.UI.BattlefieldBoard>();
+				board.transform.SetParent(new UnityEngine.GameObject("Back UI Layer", typeof(UnityEngine.RectTransform)).transform);
+				board.transform.parent.SetParent(GameSystem.FindModule<DuelSceneMainModule>().EndTurnButton.transform.parent.parent);
+				// the detail card popup (closed), which the transit closes if open
+				var popup = new UnityEngine.GameObject("BattlefieldDetailCardPopup", typeof(UnityEngine.RectTransform));
+				popup.transform.SetParent(new UnityEngine.GameObject("Front UI Layer").transform);
+				popup.SetActive(false);
+				foreach (string part in new[] { "CardGroup", "Button1", "Button2", "Button3" })
+				{
+					var child = new UnityEngine.GameObject(part, typeof(UnityEngine.RectTransform), typeof(UnityEngine.UI.Button));
+					child.transform.SetParent(popup.transform);
+					var text = new UnityEngine.GameObject("Text", typeof(UnityEngine.UI.Text));
+					text.GetComponent<UnityEngine.UI.Text>().font = new UnityEngine.Font { name = "Arial" };
+					text.transform.SetParent(child.transform);
+				}
+				GameSystem.RegisterModule(new ClientMV.UI.DetailCardModule());
+				DuelStartTest.Frames(net, () => module.Duel.Phase == Phase.MainPhase && module.Duel.TurnSide == PlayerNo.Player1);
+				user.PVPDuelRoom().AddAction(net.Router, new DuelActionGiveUpDuel(PlayerNo.Player2).GetActionName(), Newtonsoft.Json.JsonConvert.SerializeObject(new DuelActionGiveUpDuel(PlayerNo.Player2)));
+				DuelStartTest.Frames(net, () => module.Duel.StageID == 600002 && module.Duel.HasFlag(DuelFlag.DuelStarted));
 				Assert.Equal(600002, user.PVPDuelRoom().Duel.StageID);
 				Assert.True((bool)user.Document.Find(UserState.InfinityTypeId, "").Fields[1]);
 				user.FinishInfinity("600002");
 			}
-			Assert.Equal(7L, next.roomInfo.playerA.userId);
-			Assert.Equal(600002, EvtaRel.Duel.Duel.Deserialize(next.serializedDuel, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository,
-				new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table)).StageID);
 			Assert.Equal(new object[] { false, true }, user.Document.Find(UserState.InfinityTypeId, "").Fields.Skip(1).Take(2).ToArray());
 		}
 	}
