@@ -100,8 +100,8 @@ namespace Tests.Screens
 				new MailModule(), new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), seen, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);
-				// the server duel's switch, as DuelFactory.CreatePvpDuel sends it; the duel scene opens and starts it
-				new MVStateModule.SwitchToPvP { DuelParameter = parameter, DuelSceneParameter = new PVPDuelSceneParameter("alice", "bob", null), Duel = duel }.Dispatch();
+				// the matched duel, as the queue hands it on (DuelFactory.CreatePvpDuel); the duel scene opens and starts it
+				DuelFactory.CreatePvpDuel(DuelType.RankingPVP, new ClientMV.Protocol.PVPRoomInfo(ClientMV.Protocol.DuelType.Ranking, new ClientMV.Protocol.PVPUserInfo(1, "alice", 5, deck, null), new ClientMV.Protocol.PVPUserInfo(2, "bob", 5, deck, null), 0, 0), duel.Serialize());
 				DuelStartTest.Frames(net, () => seen.Result != null);
 			}
 			Assert.False(seen.Result.IsWin);
