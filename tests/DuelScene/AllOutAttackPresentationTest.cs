@@ -38,8 +38,7 @@ namespace Tests.DuelScene
 		public void AFullLinePlaysTheAllOutAttackShotOnTheFrameLoop()
 		{
 			var receiver = new Receiver();
-			var module = PresentationDuel.Start("AsgardianWarrior", receiver, null, PresentationDuel.BuildBattlefield);
-			GameSystem.RegisterModule(new AllOutAttackOptionModule());
+			var module = PresentationDuel.Start("AsgardianWarrior", receiver, null, PresentationDuel.BuildBattlefield, new AllOutAttackOptionModule());
 			var attackers = FillALine(module, receiver);
 
 			var attack = receiver.Got.SkipWhile(msg => !(msg is AllOutAttackInitializeMessage)).TakeWhile(msg => !(msg is AllOutAttackEndMessage)).ToList();
@@ -58,8 +57,7 @@ namespace Tests.DuelScene
 		public void TheAttackThatDefeatsTheOpponentLeaderPlaysTheFinish()
 		{
 			var receiver = new Receiver();
-			var module = PresentationDuel.Start("AsgardianWarrior", receiver, null, PresentationDuel.BuildBattlefield);
-			GameSystem.RegisterModule(new AllOutAttackOptionModule());
+			var module = PresentationDuel.Start("AsgardianWarrior", receiver, null, PresentationDuel.BuildBattlefield, new AllOutAttackOptionModule());
 			FillALine(module, receiver);
 			var opponent = module.Duel.GetPlayer(PlayerNo.Player2);
 			for (var turn = 0; turn < 10 && opponent.HP > 3; turn++)
@@ -83,19 +81,13 @@ namespace Tests.DuelScene
 		{
 			var receiver = new Receiver();
 			EffectPrefabPool.Cleanup();
-			var module = PresentationDuel.Start("AsgardianWarrior", receiver, null, BuildAttackScene);
-			GameSystem.RegisterModule(new ClientMV.Cutscene.CutsceneController());
-			GameSystem.RegisterModule(new ClientMV.UI.DetailCardModule());
-			var hand = new MyPlayerHandModule();
-			GameSystem.RegisterModule(hand);
-			hand.Preload(new List<KeyValuePair<string, int>>());
+			var module = PresentationDuel.Start("AsgardianWarrior", receiver, null, BuildAttackScene, new ClientMV.Cutscene.CutsceneController(),
+				new ClientMV.UI.DetailCardModule(), new MyPlayerHandModule(), new AllOutAttackOptionModule(), new OpponentPlayerHandModule(), new AllOutAttackModule());
+			var hand = GameSystem.FindModule<MyPlayerHandModule>();
 			// the leader popup, as a stage's CustomizeBattleLineAttack sets it (the shipped options play the plain attack)
-			var options = new AllOutAttackOptionModule();
-			GameSystem.RegisterModule(options);
+			var options = GameSystem.FindModule<AllOutAttackOptionModule>();
 			options.LockOption = true;
 			options.SetOption(BattlelineAttackType.UseLeaderPopup, true);
-			GameSystem.RegisterModule(new OpponentPlayerHandModule());
-			GameSystem.RegisterModule(new AllOutAttackModule());
 			FillALine(module, receiver);
 
 			Assert.Contains(receiver.Got, msg => msg is HideMyHand);
@@ -108,8 +100,6 @@ namespace Tests.DuelScene
 		// and the rising leader's particles (the sequence data and prefabs the asset bundles bring, not shipped).
 		static void BuildAttackScene()
 		{
-			// the boot's start scene loads its next scenes on the first frames: the duel scene is made in the scene open then
-			PresentationDuel.Frames(5);
 			HandInputTest.BuildHandScene();
 			var root = GameObject.Find("Root");
 			foreach (var name in new[] { "CharacterLayer", "SlotLayer", "UILayers" })

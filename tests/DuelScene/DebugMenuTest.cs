@@ -48,7 +48,7 @@ namespace Tests.DuelScene
 			Child(root, "MyPlayerHand", typeof(RectTransform));
 			Child(root, "Front Layers", typeof(Canvas));
 			Child(root, "GameCamera", typeof(Camera));
-			var camera = new GameObject("GameCamera", typeof(Camera));
+			new GameObject("GameCamera", typeof(Camera));
 			// the detail card popup (inactive until opened)
 			var front = new GameObject("Front UI Layer");
 			var popup = Child(front, "BattlefieldDetailCardPopup", typeof(RectTransform));
@@ -62,8 +62,6 @@ namespace Tests.DuelScene
 			popup.AddComponent<ButtonGroupUIAnimation>();
 			foreach (Transform slot in GameObject.Find("Battlefield").transform.Find("SlotLayer/Slots"))
 				Child(slot.gameObject, "DamageText", typeof(Text));
-			foreach (var sceneRoot in new[] { root, camera, front, GameObject.Find("Battlefield") })
-				UnityEngine.Object.DontDestroyOnLoad(sceneRoot);
 			var prefab = new GameObject("DuelDebug", typeof(RectTransform));
 			Child(prefab, "OpenDebugPanel", typeof(Button));
 			var main = Child(prefab, "DebugMain");
@@ -73,7 +71,7 @@ namespace Tests.DuelScene
 			Resources.Folder["Prefabs/UI/DuelDebug"] = prefab;
 		}
 
-		// The duel scene's debug menu (registered after the scene's modules, as the scene's ModuleSetup would): on the player's
+		// The duel scene's debug menu (one of the scene's modules, as its ModuleSetup registers it): on the player's
 		// main phase its character search picks a character and a player, and a tap on a free slot sends the duel the debug
 		// recruit of that character on that slot. The duel is made without the dev option (Duel.IsDebugUsable is false, as
 		// DuelParameterFactory makes a PvP duel), so the action's own rule refuses it and the slot stays empty.
@@ -81,12 +79,8 @@ namespace Tests.DuelScene
 		public void TheSearchedCharacterAndATappedSlotSendTheDebugRecruitThatThisDuelRefuses()
 		{
 			var receiver = new Receiver();
-			var module = PresentationDuel.Start("SpiderManPeterParker", receiver, null, BuildScene);
-			GameSystem.RegisterModule(new MyPlayerHandModule());
-			GameSystem.RegisterModule(new DetailCardModule());
-			GameSystem.RegisterModule(new UserSlotInputModule());
-			GameSystem.RegisterModule(new GameDevAssistsModule());
-			GameSystem.RegisterModule(new DebugMenuController());
+			var module = PresentationDuel.Start("SpiderManPeterParker", receiver, null, BuildScene,
+				new MyPlayerHandModule(), new DetailCardModule(), new UserSlotInputModule(), new GameDevAssistsModule(), new DebugMenuController());
 			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
 			receiver.Actions.Clear();
 			var slot = GameSystem.FindModule<BattlefieldModule>().GetSlot(SlotEnum.Slot5);

@@ -60,17 +60,12 @@ namespace Tests.DuelScene
 		{
 			var receiver = new Receiver();
 			EffectPrefabPool.Cleanup();
-			var module = PresentationDuel.Start("ThorJaneFoster", receiver, null, HandInputTest.BuildHandScene);
+			var module = PresentationDuel.Start("ThorJaneFoster", receiver, null, HandInputTest.BuildHandScene, HandInputTest.SceneModules());
 			var destroyEffect = new GameObject("Fx_Duel_CardDestroy", typeof(RectTransform), typeof(PlayableDirector), typeof(DestroyEffect));
 			destroyEffect.GetComponent<PlayableDirector>().playableAsset = ScriptableObject.CreateInstance<TimelineAsset>();
 			UnityEngine.Object.DontDestroyOnLoad(destroyEffect);
 			Resources.Folder["Prefabs/FX/Fx_Duel_CardDestroy"] = destroyEffect;
-			GameSystem.RegisterModule(new CutsceneController());
-			GameSystem.RegisterModule(new DetailCardModule());
-			var hand = new MyPlayerHandModule();
-			GameSystem.RegisterModule(hand);
-			hand.Preload(new List<KeyValuePair<string, int>>());
-			GameSystem.RegisterModule(new UserSlotInputModule());
+			var hand = GameSystem.FindModule<MyPlayerHandModule>();
 			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
 			receiver.Actions.Clear();
 			var made = DestroyEffect.Made;

@@ -71,7 +71,7 @@ namespace Tests.DuelScene
 			Child(root, "MyPlayerHand", typeof(RectTransform));
 			Child(root, "Front Layers", typeof(Canvas));
 			Child(root, "GameCamera", typeof(Camera));
-			var camera = Child(null, "GameCamera", typeof(Camera));
+			Child(null, "GameCamera", typeof(Camera));
 			var front = new GameObject("Front UI Layer");
 			// the detail card popup (inactive until opened): its serialized parts are set before it wakes
 			var popup = Child(front, "BattlefieldDetailCardPopup", typeof(RectTransform));
@@ -100,9 +100,6 @@ namespace Tests.DuelScene
 			Child(cutscene, "TouchToProceedTextBottomCenterTransform", typeof(RectTransform));
 			Child(cutscene, "Button_SKIP", typeof(Button));
 			Child(cutscene, "Button_AutoPlay", typeof(Toggle));
-			// the boot's start scene loads its next scene on the frames: the duel scene's objects stay
-			foreach (var sceneRoot in new[] { root, front, camera, GameObject.Find("Battlefield") })
-				UnityEngine.Object.DontDestroyOnLoad(sceneRoot);
 			var character = new GameObject("Character", typeof(RectTransform), typeof(ClientMV.DuelScene.Character));
 			UnityEngine.Object.DontDestroyOnLoad(character);
 			Resources.Folder["Prefabs/UI/Character"] = character;
@@ -110,17 +107,18 @@ namespace Tests.DuelScene
 			Resources.Folder["Prefabs/UI/Card/CARD_Detail"] = CardPrefab("CARD_Detail", typeof(MVUIAssistant));
 		}
 
+		// The hand scene's modules (its ModuleSetups): the duel scene's opening preloads the hand.
+		internal static IModule[] SceneModules()
+		{
+			return new IModule[] { new CutsceneController(), new DetailCardModule(), new MyPlayerHandModule(), new UserSlotInputModule() };
+		}
+
 		static DuelModule Start(string cardName, Receiver receiver, out MyPlayerHandModule hand)
 		{
 			// effect prefabs pooled by the tests before (their scene objects are gone)
 			EffectPrefabPool.Cleanup();
-			var module = PresentationDuel.Start(cardName, receiver, null, BuildHandScene);
-			GameSystem.RegisterModule(new CutsceneController());
-			GameSystem.RegisterModule(new DetailCardModule());
-			hand = new MyPlayerHandModule();
-			GameSystem.RegisterModule(hand);
-			hand.Preload(new List<KeyValuePair<string, int>>());
-			GameSystem.RegisterModule(new UserSlotInputModule());
+			var module = PresentationDuel.Start(cardName, receiver, null, BuildHandScene, SceneModules());
+			hand = GameSystem.FindModule<MyPlayerHandModule>();
 			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
 			receiver.Actions.Clear();
 			return module;

@@ -45,13 +45,8 @@ namespace Tests.DuelScene
 		static DuelModule Start(string cardName, out MyPlayerHandModule hand, Receiver receiver = null)
 		{
 			EffectPrefabPool.Cleanup();
-			var module = PresentationDuel.Start(cardName, receiver ?? new Receiver(), null, HandInputTest.BuildHandScene);
-			GameSystem.RegisterModule(new CutsceneController());
-			GameSystem.RegisterModule(new DetailCardModule());
-			hand = new MyPlayerHandModule();
-			GameSystem.RegisterModule(hand);
-			hand.Preload(new List<KeyValuePair<string, int>>());
-			GameSystem.RegisterModule(new UserSlotInputModule());
+			var module = PresentationDuel.Start(cardName, receiver ?? new Receiver(), null, HandInputTest.BuildHandScene, HandInputTest.SceneModules());
+			hand = GameSystem.FindModule<MyPlayerHandModule>();
 			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
 			return module;
 		}

@@ -49,9 +49,10 @@ namespace Tests.DuelScene
 			return root;
 		}
 
-		// Both decks hold 12 of the card. With a battlefield scene (built by the caller), the battlefield is started with the
-		// leaders' cards as the scene does (the duel's PlayerMale01/PlayerFemale01 are no cards: a leader card stands for both).
-		public static DuelModule Start(string cardName, object receiver, string cardCombat = null, Action buildBattlefieldScene = null)
+		// Both decks hold 12 of the card, both sides played by the test (no AI). The duel is switched to as the game does
+		// (MVStateModule.SwitchToDuel): the duel scene loads, its objects are built on its load (the battlefield, or the
+		// caller's scene holding it, and the turn markers) with the scene's modules, and the program opens the duel.
+		public static DuelModule Start(string cardName, object receiver, string cardCombat = null, Action buildBattlefieldScene = null, params IModule[] sceneModules)
 		{
 			GameSystem.Cleanup();
 			Host.Program.Boot(null);
@@ -60,33 +61,45 @@ namespace Tests.DuelScene
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
 			GameSystem.Config.SetBool("UseBattleConfig", true);
+			GameSystem.Config.SetBool("BattleTestMode", false);
+			// the build config's server kind (Resources/BuildConfig is not shipped)
+			GameSystem.Config.Set("FeatureMatrix", "Release");
+			// the start scene's sub scenes (sound, debug info) loaded first, as the boot does
+			for (var i = 0; i < 600 && GameSystem.FindModule<LogCanvasController>() == null; i++)
+				EngineLoop.Step();
+			return Open(Parameter(DuelType.PVE, cardName), receiver, buildBattlefieldScene, sceneModules);
+		}
+
+		public static DuelParameter Parameter(DuelType type, string cardName)
+		{
 			var deck = Enumerable.Repeat(new CardInfo(cardName, 1), 12).ToList();
-			var parameter = new DuelParameter(DuelType.PVE, PlayerNo.Player1,
+			return new DuelParameter(type, PlayerNo.Player1,
 				new[] { new Leader("PlayerMale01", 20, false), new Leader("PlayerFemale01", 20, false) },
 				new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
 				new[] { new DeckInfo("Mine", "PlayerMale01", deck), new DeckInfo("AI", "PlayerFemale01", deck.ToList()) },
-				new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
+				new[] { AIMode.Disable, AIMode.Disable }, new[] { new AIScore(), new AIScore() },
 				0, new[] { 3, 3 }, 0, new List<int> { 60 }, false);
-			// the build config's server kind (Resources/BuildConfig is not shipped)
-			GameSystem.Config.Set("FeatureMatrix", "Release");
-			var module = DuelFactory.CreateDuelModules(DuelType.PVE).OfType<DuelModule>().Single();
-			GameSystem.RegisterModule(module);
-			var main = new DuelSceneMainModule();
-			GameSystem.RegisterModule(main);
-			buildBattlefieldScene?.Invoke();
-			var battlefield = new BattlefieldModule();
-			GameSystem.RegisterModule(battlefield);
-			GameSystem.RegisterModule(new CombatShotFactory());
-			GameSystem.RegisterModule(new PresentationShotFactory());
-			GameSystem.RegisterModule(new TriggerShotFactory());
-			GameSystem.RegisterModule(new PresentationInterpreter());
+		}
+
+		// Switches to the duel (the boot's MVStateModule) and steps frames until the duel scene has opened it.
+		public static DuelModule Open(DuelParameter parameter, object receiver, Action buildBattlefieldScene = null, params IModule[] sceneModules)
+		{
 			GameSystem.RegisterObject(receiver);
-			module.CreateDuel(parameter);
-			if (buildBattlefieldScene != null)
-				battlefield.Initialize(PlayerNo.Player1, PlayerNo.Player2, DB.CardDataRepository.CreateCard("LokiLaufeyson"), DB.CardDataRepository.CreateCard("LokiLaufeyson"));
-			main.StartDuel(PlayerNo.Player1, null);
-			module.StartDuel();
-			return module;
+			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> build = (scene, mode) =>
+			{
+				if (scene.name != "DuelScene")
+					return;
+				(buildBattlefieldScene ?? BuildBattlefield)();
+				TurnTimerTest.BuildTurnMarkers();
+				foreach (var module in new IModule[] { new DuelSceneMainModule(), new BattlefieldModule(), new CombatShotFactory(), new PresentationShotFactory(), new TriggerShotFactory(), new PresentationInterpreter() }.Concat(sceneModules))
+					GameSystem.RegisterModule(module);
+			};
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += build;
+			new MVStateModule.SwitchToDuel { DuelParameter = parameter }.Dispatch();
+			for (var i = 0; i < 600 && GameSystem.FindModule<DuelModule>()?.Duel == null; i++)
+				EngineLoop.Step();
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= build;
+			return GameSystem.FindModule<DuelModule>();
 		}
 
 		// Steps frames until the given player's main phase has played: the scene ends the phases no player plays, and the

@@ -35,9 +35,7 @@ namespace Tests.DuelScene
 		static void BuildScene()
 		{
 			PresentationDuel.BuildBattlefield();
-			// the boot's start scene loads its next scene on the frames: the duel scene's objects stay
-			UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("Battlefield"));
-			UnityEngine.Object.DontDestroyOnLoad(new GameObject("Camera", typeof(Camera)));
+			new GameObject("Camera", typeof(Camera));
 			var texture = new Texture2D(200, 100);
 			texture.SetPixels(Enumerable.Repeat(Color.white, 200 * 100).ToArray());
 			var sprite = Sprite.Create(texture, new Rect(0, 0, 200, 100), new Vector2(0.5f, 0.5f));
@@ -150,13 +148,8 @@ namespace Tests.DuelScene
 		private MyPlayerHandModule StartWithHand()
 		{
 			EffectPrefabPool.Cleanup();
-			var module = PresentationDuel.Start("SpiderManPeterParker", this, null, () => HandInput("BuildHandScene"));
-			GameSystem.RegisterModule(new CutsceneController());
-			GameSystem.RegisterModule(new DetailCardModule());
-			var hand = new MyPlayerHandModule();
-			GameSystem.RegisterModule(hand);
-			hand.Preload(new List<KeyValuePair<string, int>>());
-			GameSystem.RegisterModule(new UserSlotInputModule());
+			var module = PresentationDuel.Start("SpiderManPeterParker", this, null, () => HandInput("BuildHandScene"), HandInputTest.SceneModules());
+			var hand = GameSystem.FindModule<MyPlayerHandModule>();
 			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
 			return hand;
 		}

@@ -59,10 +59,7 @@ namespace Tests.DuelScene
 		public void PlayersPhaseStartLetsTheTurnTimerRun()
 		{
 			var module = PresentationDuel.Start("SpiderManPeterParker", new Receiver());
-			var myTimer = BuildTurnMarkers();
-			// (kept over the boot's scene loads)
-			UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("Front Layers"));
-			GameSystem.RegisterModule(DuelFactory.CreateDuelModules(DuelType.PVE).OfType<TurnMarkerController>().Single());
+			var myTimer = GameObject.Find("Front Layers").transform.Find("Front UI Layer/MissionObjectiveBoard/Corner_RB/MyTurnGroup/TimerBG/TimerText").GetComponent<Text>();
 
 			PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
 			new StartTurnTimerMessage { IsMyTurn = true, TurnTime = 60 }.Dispatch();
