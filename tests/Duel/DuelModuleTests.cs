@@ -31,6 +31,10 @@ namespace Tests.Duel
             public override void Finish(ClientMV.Protocol.PVPResult result, Action success, Action failed) { throw new NotSupportedException(); }
         }
 
+        private class Receiver
+        {
+        }
+
         private static LocalDuelModule StartPveDuel(List<CardInfo> deck, int initialResource = 0, int initialFieldResource = 0)
         {
             BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
@@ -121,22 +125,21 @@ namespace Tests.Duel
         [Fact]
         public void AnEventCardTriggerFromTheTriggerDataDealsTheCardsTriggerValue()
         {
-            // Data/TriggerData: ThorJaneFoster deals {0} damage to the opponent leader, {0} being its triggerValue1 (1) at every level
-            var module = StartPveDuel(Enumerable.Repeat(new CardInfo("ThorJaneFoster", 1), 12).ToList());
+            // Data/TriggerData: ThorJaneFoster deals {0} damage to the opponent leader, {0} being its triggerValue1 (1) at every level;
+            // the duel is the one the duel scene opened, played to the player's main phase
+            var module = Tests.DuelScene.PresentationDuel.Start("ThorJaneFoster", new Receiver());
+            Tests.DuelScene.PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
             var trigger = Assert.Single(DB.TriggerDataRepository.GetTriggerDatas("ThorJaneFoster"));
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, trigger.Parameters.Keys.Where(level => level > 0).OrderBy(level => level));
             Assert.All(trigger.Parameters.Values, parameters => Assert.Equal("1", parameters["Damage"]));
 
             var duel = module.Duel;
-            for (var i = 0; i < 20 && duel.Phase != Phase.MainPhase; i++)
-            {
-                module.AddDuelAction(duel.CreateEndPhaseAction(false));
-            }
             var me = duel.TurnSide;
             var other = me.GetOppositePlayerNo();
             var card = duel.GetPlayer(me).GetHand().GetCardList().First().CardId;
-            // cost 3: too dear at the start, the module refuses it
+            // cost 3: too dear with no resources, the module refuses it
             var use = new DuelActionUseActionCard(me, card, null);
+            duel.GetPlayer(me).ResourceCount = 0;
             Assert.False(module.IsValidAction(use));
             duel.GetPlayer(me).ResourceCount = 3;
             Assert.True(module.IsValidAction(use));
@@ -144,7 +147,7 @@ namespace Tests.Duel
 
             Assert.Equal(19, duel.GetPlayer(other).HP);
             Assert.NotNull(duel.GetPlayer(me).GetUsedZone().FindCardById(card));
-            GameSystem.Cleanup();
+            Tests.DuelScene.PresentationDuel.Restore();
         }
     }
 }
