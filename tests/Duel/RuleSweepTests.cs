@@ -26,6 +26,10 @@ namespace Tests.Duel
     [Collection("Engine")]
     public class RuleSweepTests
     {
+        private class Receiver
+        {
+        }
+
         private static List<IModule> CreateDuel(DuelType type, AIMode[] aiModes)
         {
             BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
@@ -54,16 +58,14 @@ namespace Tests.Duel
         {
             // DuelFactory's AI practice gives its opponent AIMode.AIPractice; Data/AIMode had only Default, so the opponent's
             // brain had no tasks: AIModule thought again every frame and the practice stood still on the opponent's first turn
-            var modules = CreateDuel(DuelType.PVE, new[] { AIMode.Disable, AIMode.AIPractice });
+            // the practice the duel scene opened, the player's main phases ended as the end-turn input does
+            Tests.DuelScene.PresentationDuel.Boot("SpiderManPeterParker");
             GameSystem.Config.SetBool("AI_RunOnMT", false);
-            GameSystem.RegisterModule(modules.OfType<AIModule>().Single());
-            var module = modules.OfType<DuelModule>().Single();
-            module.StartDuel();
+            var parameter = Tests.DuelScene.PresentationDuel.Parameter(DuelType.PVE, "SpiderManPeterParker");
+            parameter.AIModes[1] = AIMode.AIPractice;
+            var module = Tests.DuelScene.PresentationDuel.Open(parameter, new Receiver());
             var duel = module.Duel;
-            for (var i = 0; i < 20 && (duel.Phase, duel.TurnSide) != (Phase.MainPhase, PlayerNo.Player2); i++)
-            {
-                module.AddDuelAction(duel.CreateEndPhaseAction(false));
-            }
+            Tests.DuelScene.PresentationDuel.ToMainPhase(module, PlayerNo.Player2);
 
             // the brain yields a frame for each action it weighs (about a hundred here)
             for (var frame = 0; frame < 300 && duel.Phase == Phase.MainPhase; frame++)
@@ -73,7 +75,7 @@ namespace Tests.Duel
             }
 
             Assert.NotEqual(Phase.MainPhase, duel.Phase);
-            GameSystem.Cleanup();
+            Tests.DuelScene.PresentationDuel.Restore();
         }
 
         [Fact]

@@ -54,6 +54,13 @@ namespace Tests.DuelScene
 		// caller's scene holding it, and the turn markers) with the scene's modules, and the program opens the duel.
 		public static DuelModule Start(string cardName, object receiver, string cardCombat = null, Action buildBattlefieldScene = null, params IModule[] sceneModules)
 		{
+			Boot(cardName, cardCombat);
+			return Open(Parameter(DuelType.PVE, cardName), receiver, buildBattlefieldScene, sceneModules);
+		}
+
+		// The game booted on the data with the card's presentation, its start scene's sub scenes loaded.
+		public static void Boot(string cardName, string cardCombat = null)
+		{
 			GameSystem.Cleanup();
 			Host.Program.Boot(null);
 			Scheduler.Clear();
@@ -67,7 +74,6 @@ namespace Tests.DuelScene
 			// the start scene's sub scenes (sound, debug info) loaded first, as the boot does
 			for (var i = 0; i < 600 && GameSystem.FindModule<LogCanvasController>() == null; i++)
 				EngineLoop.Step();
-			return Open(Parameter(DuelType.PVE, cardName), receiver, buildBattlefieldScene, sceneModules);
 		}
 
 		public static DuelParameter Parameter(DuelType type, string cardName)
