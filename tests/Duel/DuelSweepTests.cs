@@ -24,6 +24,10 @@ namespace Tests.Duel
     [Collection("Engine")]
     public class DuelSweepTests
     {
+        private class Receiver
+        {
+        }
+
         private static DuelModule StartPveDuel(string myCard, string aiCard)
         {
             return StartPveDuel(new DeckInfo("Mine", "PlayerMale01", Enumerable.Repeat(new CardInfo(myCard, 1), 12).ToList()),
@@ -82,17 +86,32 @@ namespace Tests.Duel
         {
             // InitialDeckDataRepository.GetAIPracticeDeck gives the AI practice's opponent one of SampleDeck1-4; SampleDeck2-4 name
             // EinherjarGuard and IronManBlackAndGoldArmorTonyStark, which Data/CardData lacked: the AI failed on them in its hand
-            LoadData();
-            var module = StartPveDuel((DeckInfo)DB.InitialDeckDataRepository.Get("SampleDeck2"), (DeckInfo)DB.InitialDeckDataRepository.Get("SampleDeck3"));
-            var duel = module.Duel;
-            // 15 turns: each side has drawn most of its deck, both of those cards among them
-            while (duel.Turn <= 15 && !duel.IsDuelEnd)
+            // The practice the duel scene opened (with its line attack options), both sides played by the AI (AIModule) on the
+            // frame loop, the phases no one plays ended by the scene.
+            Tests.DuelScene.PresentationDuel.Boot("EinherjarGuard");
+            GameSystem.Config.SetBool("AI_RunOnMT", false);
+            var parameter = new DuelParameter(DuelType.PVE, PlayerNo.Player1,
+                new[] { new Leader("PlayerMale01", 20, false), new Leader("PlayerFemale01", 20, false) },
+                new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
+                new[] { (DeckInfo)DB.InitialDeckDataRepository.Get("SampleDeck2"), (DeckInfo)DB.InitialDeckDataRepository.Get("SampleDeck3") },
+                new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
+                0, new[] { 3, 3 }, 0, new List<int> { 60 }, false);
+            UnityEngine.StandIn.EngineLoop.FrameSeconds = 1f;
+            try
             {
-                ToMainPhase(module);
-                Think(module);
+                var duel = Tests.DuelScene.PresentationDuel.Open(parameter, new Receiver(), null, new AllOutAttackOptionModule()).Duel;
+                // 15 turns: each side has drawn most of its deck, both of those cards among them
+                for (var frame = 0; frame < 20000 && duel.Turn <= 15 && !duel.IsDuelEnd; frame++)
+                {
+                    UnityEngine.StandIn.EngineLoop.Step();
+                }
+                Assert.True(duel.Turn > 15 || duel.IsDuelEnd);
             }
-            Assert.True(duel.Turn > 15 || duel.IsDuelEnd);
-            GameSystem.Cleanup();
+            finally
+            {
+                UnityEngine.StandIn.EngineLoop.FrameSeconds = 1f / 60f;
+                Tests.DuelScene.PresentationDuel.Restore();
+            }
         }
 
         [Fact]
