@@ -17,44 +17,21 @@ using Leader = EvtaRel.Duel.Leader;
 namespace Tests.Duel
 {
     /// <summary>
-    /// ClientMV.DuelModule creating a duel from the game's data tables (DB) and driving it; the AI's brain (AIBrain) choosing the actions.
-    /// The game's PvE module (PveModule) is not in the build yet (it waits on ScoreboardController, whose file waits on StateSelector_V3,
-    /// the presentation messages and BattlefieldModule), so a DuelModule that runs each action on the duel stands in for it.
+    /// ClientMV.DuelModule: the duel the duel scene opened from the game's data tables (DB), played on the frame loop; the AI's brain
+    /// (AIBrain) choosing the actions.
     /// </summary>
     [Collection("Engine")]
     public class DuelModuleTests
     {
-        private class LocalDuelModule : ClientMV.DuelModule
-        {
-            public override void AddDuelAction(IDuelAction action) { Duel.ExecuteAction(action); }
-            public override void GiveUpDuel() { throw new NotSupportedException(); }
-            public override void Finish(ClientMV.Protocol.PVPResult result, Action success, Action failed) { throw new NotSupportedException(); }
-        }
-
         private class Receiver
         {
-        }
+            public readonly List<PlayerNo> Recruits = new List<PlayerNo>();
 
-        private static LocalDuelModule StartPveDuel(List<CardInfo> deck, int initialResource = 0, int initialFieldResource = 0)
-        {
-            BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
-            DB.PreAssetBundleInit();
-            DB.PostAssetBundleInit();
-            GameSystem.Cleanup();
-            GameSystem.Initialize();
-            // the game's settings use the battle config table (Data/BattleConfig)
-            GameSystem.Config.SetBool("UseBattleConfig", true);
-            var parameter = new DuelParameter(DuelType.PVE, PlayerNo.Player1,
-                new[] { new Leader("PlayerMale01", 20, false), new Leader("PlayerFemale01", 20, false) },
-                new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
-                new[] { new DeckInfo("Mine", "PlayerMale01", deck), new DeckInfo("AI", "PlayerFemale01", deck.ToList()) },
-                new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
-                0, new[] { initialResource, initialResource }, initialFieldResource, new List<int> { 60 }, false);
-            var module = new LocalDuelModule();
-            GameSystem.RegisterModule(module);
-            module.CreateDuel(parameter);
-            module.StartDuel();
-            return module;
+            [Handler]
+            void OnRecruit(ClientMV.Presentation.RecruitCharacterMessage msg)
+            {
+                Recruits.Add(msg.CardToRecruit.Owner);
+            }
         }
 
         // AIModule's way without a thread: sub-routines run inside the routine that yields them
@@ -87,39 +64,46 @@ namespace Tests.Duel
         [Fact]
         public void TheAiBrainPlaysBothSidesOfADuelMadeFromTheGameDataTurnAfterTurn()
         {
+            // the practice the duel scene opened (with its line attack options), both sides played by the AI (AIModule) on the
+            // frame loop, the phases no one plays ended by the scene; the campaign stages' start: 3 resources in hand
+            // (InitialResourceDefault), 2 on the field
+            Tests.DuelScene.PresentationDuel.Boot("SpiderManPeterParker");
+            GameSystem.Config.SetBool("AI_RunOnMT", false);
             var deck = Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 12).ToList();
-            // the campaign stages' start: 3 resources in hand (InitialResourceDefault), 2 on the field
-            var module = StartPveDuel(deck, 3, 2);
-            var duel = module.Duel;
-            Assert.True(duel.HasFlag(DuelFlag.DuelStarted));
-            Assert.Equal(3, duel.GetPlayer(PlayerNo.Player1).ResourceCount);
-            Assert.Equal(3, duel.GetPlayer(PlayerNo.Player2).ResourceCount);
-            var cubes = 0;
-            duel.Battlefield.ForEachSlot(slot => cubes += slot.SlotConditions.OfType<CosmicCubeCondition>().Count());
-            Assert.Equal(2, cubes);
-            var recruited = 0;
-            var recruitedBy = new HashSet<PlayerNo>();
-            for (var step = 0; step < 1000 && duel.Turn <= 20 && !duel.IsDuelEnd; step++)
+            var parameter = new DuelParameter(DuelType.PVE, PlayerNo.Player1,
+                new[] { new Leader("PlayerMale01", 20, false), new Leader("PlayerFemale01", 20, false) },
+                new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
+                new[] { new DeckInfo("Mine", "PlayerMale01", deck), new DeckInfo("AI", "PlayerFemale01", deck.ToList()) },
+                new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
+                0, new[] { 3, 3 }, 2, new List<int> { 60 }, false);
+            var receiver = new Receiver();
+            UnityEngine.StandIn.EngineLoop.FrameSeconds = 1f;
+            try
             {
-                if (duel.Phase != Phase.MainPhase)
+                var duel = Tests.DuelScene.PresentationDuel.Open(parameter, receiver, null, new AllOutAttackOptionModule()).Duel;
+                Assert.True(duel.HasFlag(DuelFlag.DuelStarted));
+                Assert.Equal(3, duel.GetPlayer(PlayerNo.Player1).ResourceCount);
+                Assert.Equal(3, duel.GetPlayer(PlayerNo.Player2).ResourceCount);
+                var cubes = 0;
+                duel.Battlefield.ForEachSlot(slot => cubes += slot.SlotConditions.OfType<CosmicCubeCondition>().Count());
+                Assert.Equal(2, cubes);
+                for (var frame = 0; frame < 20000 && duel.Turn <= 20 && !duel.IsDuelEnd; frame++)
                 {
-                    module.AddDuelAction(duel.CreateEndPhaseAction(false));
-                    continue;
+                    UnityEngine.StandIn.EngineLoop.Step();
                 }
-                var action = Think(module);
-                recruited += action is DuelActionRecruitCharacter ? 1 : 0;
-                if (action is DuelActionRecruitCharacter)
-                    recruitedBy.Add(duel.TurnSide);
-                module.AddDuelAction(action);
-            }
 
-            // every action the brain chose was valid and played; the turns went on (or a battle line won) and both sides recruited
-            // more than their starting resources pay for: they picked up the resources dropped on the field
-            Assert.True(duel.Turn > 20 || duel.IsDuelEnd);
-            Assert.True(recruited > 6);
-            Assert.Contains(PlayerNo.Player1, recruitedBy);
-            Assert.Contains(PlayerNo.Player2, recruitedBy);
-            GameSystem.Cleanup();
+                // every action the brain chose was played; the turns went on (or a battle line won) and both sides recruited
+                // more than their starting resources pay for: they picked up the resources dropped on the field
+                Assert.True(duel.Turn > 20 || duel.IsDuelEnd);
+                Assert.True(receiver.Recruits.Count > 6);
+                Assert.Contains(PlayerNo.Player1, receiver.Recruits);
+                Assert.Contains(PlayerNo.Player2, receiver.Recruits);
+            }
+            finally
+            {
+                UnityEngine.StandIn.EngineLoop.FrameSeconds = 1f / 60f;
+                Tests.DuelScene.PresentationDuel.Restore();
+            }
         }
 
         [Fact]
