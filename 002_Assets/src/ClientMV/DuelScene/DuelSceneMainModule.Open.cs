@@ -15,13 +15,7 @@ namespace ClientMV.DuelScene
         public void OpenDuel(MVStateModule.SwitchToDuel msg)
         {
             DuelFactory.InitDuel(msg.DuelParameter, msg.DuelSceneParameter, null, msg.Duel);
-
-            var battlefield = GameSystem.FindModule<BattlefieldModule>();
-            if (battlefield != null)
-            {
-                battlefield.Initialize(MyPlayerNo, OpponentPlayerNo, CreateLeaderCard(MyPlayerNo), CreateLeaderCard(OpponentPlayerNo));
-            }
-
+            InitializeBattlefield();
             DuelFactory.StartDuel();
 
             var myPlayerHand = GameSystem.FindModule<MyPlayerHandModule>();
@@ -30,6 +24,16 @@ namespace ClientMV.DuelScene
                 List<KeyValuePair<string, int>> cardsToBePreloaded = msg.DuelParameter.GetDeckInfo(MyPlayerNo).Cards.Select(cardInfo => new KeyValuePair<string, int>(cardInfo.CardName, cardInfo.Level)).ToList();
                 myPlayerHand.Preload(cardsToBePreloaded);
                 myPlayerHand.PreloadEnd();
+            }
+        }
+
+        // 전장을 두 리더로 준비한다 (새 대전을 열 때와 저장해 둔 대전을 이어서 할 때)
+        void InitializeBattlefield()
+        {
+            var battlefield = GameSystem.FindModule<BattlefieldModule>();
+            if (battlefield != null)
+            {
+                battlefield.Initialize(MyPlayerNo, OpponentPlayerNo, CreateLeaderCard(MyPlayerNo), CreateLeaderCard(OpponentPlayerNo));
             }
         }
 

@@ -1,0 +1,53 @@
+using ClientMV;
+using ClientMV.DuelScene;
+using ClientMV.UI.Modal;
+using EvtaRel;
+using Melvezo;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Tests.DuelScene
+{
+	// Issue 26: a saved duel that the start scene offers to resume (ResumeDuel.ShowResumeLocalDuelModal, confirmed) is
+	// switched to (SwitchToRecoverDuel); the duel scene recovers it with its battlefield initialized as for a new duel.
+	[Collection("Engine")]
+	public class RecoverDuelTest
+	{
+		private class Offer
+		{
+			[Handler] private void On(ModalModule.OpenDialogueMessage msg) { msg.OnConfirmAction(); }
+		}
+
+		[Fact]
+		public void ARecoveredDuelsSceneHasItsBattlefield()
+		{
+			var seen = new DuelStartTest.Listener();
+			var offer = new Offer();
+			try
+			{
+				using (var net = DuelStartTest.StartAIPractice(seen))
+				{
+					var main = GameSystem.FindModule<DuelSceneMainModule>();
+					DuelSnapshot.SaveCurrentDuel(main.Duel, main.DuelSceneParameter);
+					seen.Switched = null;
+					GameSystem.RegisterObject(offer);
+					SceneManager.sceneLoaded += DuelStartTest.BuildDuelScene;
+					ResumeDuel.ShowResumeLocalDuelModal();
+					DuelStartTest.Frames(net, () => seen.Switched?.State == MVStateModule.State.Duel);
+
+					Assert.NotNull(GameSystem.FindModule<BattlefieldModule>().GetSlot(SlotEnum.Slot1));
+				}
+			}
+			finally
+			{
+				GameSystem.UnregisterObject(offer);
+				SceneManager.sceneLoaded -= DuelStartTest.BuildDuelScene;
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
+			}
+		}
+	}
+}
