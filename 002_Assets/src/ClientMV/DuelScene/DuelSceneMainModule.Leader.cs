@@ -8,8 +8,7 @@ namespace ClientMV.DuelScene
         /// </summary>
         public void SetNewLeader()
         {
-            var name = Duel.UserPlayer.Leader.Name;
-            Battlefield.ChangeBattlefieldLeader(false, EvtaRel.CardName.HasValue(name) ? name : "Dummy");
+            Battlefield.ChangeBattlefieldLeader(false, LeaderCardName(Duel.UserPlayer.Leader.Name));
         }
     }
 }

@@ -37,11 +37,15 @@ namespace ClientMV.DuelScene
             }
         }
 
-        // 리더가 카드가 아니면 (PlayerMale01 ...) 모르는 이름의 카드(Dummy)로 보인다
         Card CreateLeaderCard(PlayerNo playerNo)
         {
-            var name = Duel.GetPlayer(playerNo).Leader.Name;
-            return DB.CardDataRepository.CreateCard(CardName.HasValue(name) ? name : "Dummy");
+            return DB.CardDataRepository.CreateCard(LeaderCardName(Duel.GetPlayer(playerNo).Leader.Name));
+        }
+
+        // 리더가 카드가 아니면 (PlayerMale01 ...) 모르는 이름의 카드(Dummy)로 보인다
+        static string LeaderCardName(string leaderName)
+        {
+            return CardName.HasValue(leaderName) ? leaderName : "Dummy";
         }
     }
 }
