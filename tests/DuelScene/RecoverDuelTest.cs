@@ -1,3 +1,4 @@
+using System.Linq;
 using ClientMV;
 using ClientMV.DuelScene;
 using ClientMV.UI.Modal;
@@ -39,6 +40,40 @@ namespace Tests.DuelScene
 					DuelStartTest.Frames(net, () => seen.Switched?.State == MVStateModule.State.Duel);
 
 					Assert.NotNull(GameSystem.FindModule<BattlefieldModule>().GetSlot(SlotEnum.Slot1));
+				}
+			}
+			finally
+			{
+				GameSystem.UnregisterObject(offer);
+				SceneManager.sceneLoaded -= DuelStartTest.BuildDuelScene;
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
+			}
+		}
+
+		// The recovered duel's board is redrawn (DuelSnapshot.ApplyJsonDuel's RecoverSnapshot): the characters saved on the
+		// battlefield stand on the scene's slots.
+		[Fact]
+		public void ARecoveredDuelsCharactersStandOnItsBattlefield()
+		{
+			var seen = new DuelStartTest.Listener();
+			var offer = new Offer();
+			try
+			{
+				using (var net = DuelStartTest.StartAIPractice(seen, twoAIs: true))
+				{
+					var main = GameSystem.FindModule<DuelSceneMainModule>();
+					DuelStartTest.Frames(net, () => main.Duel.Battlefield.GetCharacterSlots().Count > 0);
+					DuelSnapshot.SaveCurrentDuel(main.Duel, main.DuelSceneParameter);
+					var saved = main.Duel.Battlefield.GetCharacterSlots().Select(s => s.GetCharacter().CardId).ToList();
+					GameSystem.Config.SetBool("AutoPVE", false);
+					seen.Switched = null;
+					GameSystem.RegisterObject(offer);
+					SceneManager.sceneLoaded += DuelStartTest.BuildDuelScene;
+					ResumeDuel.ShowResumeLocalDuelModal();
+					DuelStartTest.Frames(net, () => seen.Switched?.State == MVStateModule.State.Duel);
+					var battlefield = GameSystem.FindModule<BattlefieldModule>();
+					DuelStartTest.Frames(net, () => saved.All(id => battlefield.FindCharacter(id) != null));
 				}
 			}
 			finally

@@ -47,13 +47,14 @@ namespace ClientMV.DuelScene
         }
 
         /// <summary>
-        /// 저장해 둔 듀얼을 이어서 시작한다: 듀얼 모듈은 이미 그 듀얼을 가지고 있고, 스테이지의 시나리오를 함께 받는다. 전장은 새 대전처럼 두 리더로 준비한다.
+        /// 저장해 둔 듀얼을 이어서 시작한다: 듀얼 모듈은 이미 그 듀얼을 가지고 있고, 스테이지의 시나리오를 함께 받는다. 전장은 새 대전처럼 두 리더로 준비하고, 저장된 판(손패, 캐릭터, 턴)을 다시 그린다.
         /// </summary>
         public void RecoverDuel(PlayerNo myPlayerNo, DuelSceneParameter duelSceneParameter, EvtaRel.Duel.Scenario.Scenario scenario)
         {
             Scenario = scenario;
             StartDuel(myPlayerNo, duelSceneParameter);
             InitializeBattlefield();
+            DuelSnapshot.ApplyJsonDuel(Duel);
         }
 
         public EvtaRel.Duel.Scenario.Scenario Scenario { get; private set; }
