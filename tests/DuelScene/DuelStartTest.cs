@@ -62,7 +62,7 @@ namespace Tests.DuelScene
 				new GameObject(name, typeof(RectTransform), typeof(ClientMV.DuelScene.CardPortal)).transform.SetParent(battlefield.Find("CardPortalLayer"));
 			var setups = new GameObject("ModuleSetups");
 			setups.SetActive(false);
-			foreach (var name in new[] { "DuelSceneMainModule", "BattlefieldModule", "CombatShotFactory", "PresentationShotFactory", "TriggerShotFactory", "PresentationInterpreter", "AllOutAttackOptionModule" })
+			foreach (var name in new[] { "DuelSceneMainModule", "BattlefieldModule", "CombatShotFactory", "PresentationShotFactory", "TriggerShotFactory", "PresentationInterpreter", "AllOutAttackOptionModule", "ObserveDataModule" })
 				setups.AddComponent<ModuleSetup>().ModuleName = name;
 			setups.SetActive(true);
 			// the end-turn button in the front UI layer
@@ -137,7 +137,7 @@ namespace Tests.DuelScene
 
 		// Boots the game's modules on the game-server stand-in, presses the friend list's AI entry and steps frames until the
 		// duel scene has loaded.
-		internal static Connected StartAIPractice(Listener seen, bool twoAIs = false)
+		internal static Connected StartAIPractice(Listener seen, bool twoAIs = false, bool saveObserveData = false)
 		{
 			EngineLoop.Start("DuelStartTest", "MainUI");
 			Scheduler.Clear(); // (presentations a test before left)
@@ -157,6 +157,7 @@ namespace Tests.DuelScene
 			GameSystem.Config.SetBool("UseBattleConfig", true);
 			GameSystem.Config.SetBool("BattleTestMode", false);
 			GameSystem.Config.SetBool("AutoPVE", twoAIs);
+			GameSystem.Config.SetBool("SaveObserveData", saveObserveData);
 			net.PumpUntil(() => data.User != null);
 			SceneManager.sceneLoaded += BuildDuelScene;
 			new FriendUIModule.AiDuelRequest { stageId = JoinBattleLineModule.TUTORIAL_AI_PRACTICE_ID }.Dispatch();

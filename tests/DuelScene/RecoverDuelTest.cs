@@ -84,5 +84,40 @@ namespace Tests.DuelScene
 				EngineLoop.Quit();
 			}
 		}
+
+		// A duel played with its observe data kept (the SaveObserveData setting; the scene's ObserveDataModule records each
+		// action's executions) is saved for replay (DuelSnapshot.SaveReplayDuel, the debug menu's Save Replay Duel) and
+		// replayed as the test menu's Replay Duel(P1) starts it (DuelSnapshot.ReplayJsonDuel): the duel scene plays the
+		// recorded actions on its battlefield, whose characters stand again.
+		[Fact]
+		public void AReplayedDuelsActionsArePlayedOnItsBattlefield()
+		{
+			var seen = new DuelStartTest.Listener();
+			try
+			{
+				using (var net = DuelStartTest.StartAIPractice(seen, twoAIs: true, saveObserveData: true))
+				{
+					var main = GameSystem.FindModule<DuelSceneMainModule>();
+					DuelStartTest.Frames(net, () => main.Duel.Battlefield.GetCharacterSlots().Count > 0);
+					DuelSnapshot.SaveReplayDuel(main.DuelSceneParameter);
+					var saved = main.Duel.Battlefield.GetCharacterSlots().Select(s => s.GetCharacter().CardId).ToList();
+					seen.Switched = null;
+					SceneManager.sceneLoaded += DuelStartTest.BuildDuelScene;
+					DuelSnapshot.ReplayJsonDuel(PlayerNo.Player1);
+					DuelStartTest.Frames(net, () => seen.Switched?.State == MVStateModule.State.Duel);
+					var battlefield = GameSystem.FindModule<BattlefieldModule>();
+					DuelStartTest.Frames(net, () => saved.All(id => battlefield.FindCharacter(id) != null));
+
+					var replay = Assert.IsType<ObserverDuelModule>(GameSystem.FindModule<DuelModule>()).Duel;
+					Assert.Equal(saved, replay.Battlefield.GetCharacterSlots().Select(s => s.GetCharacter().CardId));
+				}
+			}
+			finally
+			{
+				SceneManager.sceneLoaded -= DuelStartTest.BuildDuelScene;
+				Resources.Folder.Remove("Prefabs/UI/Character");
+				EngineLoop.Quit();
+			}
+		}
 	}
 }

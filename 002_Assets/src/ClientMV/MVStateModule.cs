@@ -302,13 +302,11 @@ namespace ClientMV
 			Switch(State.Duel, () =>
 			{
 				RegisterDuelModules(EvtaRel.Duel.DuelType.Replay);
-				DuelModule duelModule = GameSystem.FindModule<DuelModule>();
-				duelModule.CreateDuel(msg.DuelParameter);
-				GameSystem.FindModule<DuelScene.DuelSceneMainModule>().StartDuel(msg.DuelParameter.MyPlayerNo, msg.DuelSceneParameter);
-				foreach (EvtaRel.Duel.ObserveAction action in msg.Actions)
-				{
-					duelModule.AddDuelAction(action.Action);
-				}
+				ObserverDuelModule observer = (ObserverDuelModule)GameSystem.FindModule<DuelModule>();
+				observer.SetDuel(msg.Actions, msg.IsObserveModeShowHand); // 기록된 행동의 실행들을 기록된 시간 간격대로 다시 봅니다
+				DuelScene.DuelFactory.InitDuel(msg.DuelParameter, msg.DuelSceneParameter, msg.Hand);
+				GameSystem.FindModule<DuelScene.DuelSceneMainModule>().InitializeBattlefield();
+				observer.StartDuel();
 			});
 		}
 

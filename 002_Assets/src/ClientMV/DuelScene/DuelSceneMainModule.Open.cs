@@ -27,8 +27,8 @@ namespace ClientMV.DuelScene
             }
         }
 
-        // 전장을 두 리더로 준비한다 (새 대전을 열 때와 저장해 둔 대전을 이어서 할 때)
-        void InitializeBattlefield()
+        // 전장을 두 리더로 준비한다 (새 대전을 열 때, 저장해 둔 대전을 이어서 할 때와 기록된 대전을 다시 볼 때)
+        internal void InitializeBattlefield()
         {
             var battlefield = GameSystem.FindModule<BattlefieldModule>();
             if (battlefield != null)
