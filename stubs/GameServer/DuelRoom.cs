@@ -56,6 +56,26 @@ namespace GameServer
                 : new Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new EvtaRel.Data.BattleConfigData(), null)).Serialize();
         }
 
+        // An elimination duel (Elimination.Start's) made as the client's DuelFactory.CreateEliminationDuel makes it, so that
+        // the room's executions apply to the client's duel (the same card ids; the user player A): the user's elimination
+        // deck (its cards at level 1, as DeckModule reads it) against the opponent's (EliminationUserInfo's userLevel and
+        // deck), which AIPractice plays, each at its level's HP. The AI's leader is SHIELDTrainingHumanoid, the one the
+        // client's AILeaderFactory takes when the user has no other (it picks among the user's at random); in elimination
+        // a leader's HP is its characters' (EliminationSetLeaderHp). All its phases are ended by the server.
+        public static string NewEliminationDuel(string cards, string leaderCard, int level, JObject opponent)
+        {
+            DeckInfo[] decks = { new DeckInfo(cards, leaderCard), opponent["deck"].ToObject<DeckInfo>() };
+            int[] levels = { level, opponent.Value<int>("userLevel") };
+            EvtaRel.Duel.Leader[] leaders = new[] { leaderCard, "SHIELDTrainingHumanoid" }.Select(l => DB.LeaderDataRepository.CreateLogicLeader(l, DB.LeaderDataRepository.Find(l).DefaultHp, false)).ToArray();
+            int baseHp = DB.CommonConstants.GetOrDefault("LeaderHpDefault", 1000), resource = DB.CommonConstants.GetOrDefault("InitialResourceDefault", 1);
+            int[] hps = Enumerable.Range(0, 2).Select(i => DuelParameterFactory.GetPlayerHp(baseHp, levels[i], leaders[i].DefaultLeaderHp)).ToArray();
+            AIMode[] modes = { AIMode.Disable, AIMode.AIPractice };
+            var parameter = new DuelParameter(DuelType.Elimination, PlayerNo.Player1, leaders, hps, hps, levels, decks, modes, modes.Select(DB.AIDataRepository.GetAIScore).ToArray(),
+                0, new[] { resource, resource }, 0, DB.TurnTime, false);
+            return new EliminationDuel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable),
+                new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table), new EvtaRel.Data.BattleConfigData(), null).Serialize();
+        }
+
         // PVPRoom.AddDuelAction: the action and what the server plays after it; the executions' sn (null: nothing ran).
         public int? AddAction(Router caller, string actionName, string action)
         {

@@ -1286,7 +1286,8 @@ namespace GameServer
         }
 
         // Elimination.Start: in a running season, with a written elimination deck; the opponent becomes the user's
-        // EliminationRow (rankingName, opponentUserId, opponentUserName) until the duel is finished.
+        // EliminationRow (rankingName, opponentUserId, opponentUserName) until the duel is finished; the duel, which the
+        // client makes itself, runs in the user's room (DuelRoom.NewEliminationDuel).
         public JObject StartElimination()
         {
             EliminationRecord();
@@ -1304,14 +1305,19 @@ namespace GameServer
             {
                 Document.Update(playing, fields);
             }
+            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, "Elimination");
+            duelRoom = new DuelRoom(DuelRoom.NewEliminationDuel((string)deck.Fields[2], (string)deck.Fields[1], (int)Document.Find(LevelAndExpTypeId, "").Fields[0], eliminationOpponent), this);
             return eliminationOpponent;
         }
 
         // Elimination.Finish (result: PVPResult 0 win, 1 lose, 2 concede): the started duel is counted in the season's
         // record and its score moves by the tier's WinScore or LoseScore (not below 0); the score's range gives the tier
-        // (a tier passed upward is kept as promoteRewardTier). The duel is over: its EliminationRow goes.
+        // (a tier passed upward is kept as promoteRewardTier). The duel is over: its EliminationRow goes. The room's ended
+        // duel gives the win or the loss (a concede it shows lost stays a concede).
         public void FinishElimination(int result)
         {
+            bool? won = duelRoom?.IsWinner(this);
+            result = won == true ? 0 : won == false && result == 0 ? 1 : result;
             ServerDocument.Row record = EliminationRecord();
             ServerDocument.Row playing = Document.Find(EliminationTypeId, "");
             if (playing == null || (string)playing.Fields[0] != eliminationSeasonKey)

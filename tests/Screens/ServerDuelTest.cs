@@ -226,6 +226,76 @@ namespace Tests.Screens
 			}
 		}
 
+		// The duel scene's elimination battlefield (after DuelStartTest's scene): its elimination parameter, the slots that
+		// it lays out and BattlefieldModule takes (both lists, to the elimination field's size) and a leader target a lane.
+		private static void EliminationScene(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+		{
+			var root = UnityEngine.GameObject.Find("Battlefield");
+			if (scene.name != "DuelScene" || root == null)
+				return;
+			PresentationDuel.SetField(root.GetComponent<ClientMV.DuelScene.Battlefield>(), "eliminationParameter", new ClientMV.DuelScene.Battlefield.EliminationParameter());
+			foreach (string path in new[] { "SlotLayer", "SlotLayer/Slots" })
+				for (int i = EvtaRel.Duel.Battlefield.Size; i < EvtaRel.Duel.Battlefield.GetSize(BattlefieldType.Elimination); i++)
+					UnityEngine.Object.Instantiate(root.transform.Find(path + "/Slot0").gameObject, root.transform.Find(path));
+			foreach (string side in new[] { "My", "Opponent" })
+				for (int i = EvtaRel.Duel.Battlefield.Column; i < EvtaRel.Duel.Battlefield.EliminationColumn; i++)
+					UnityEngine.Object.Instantiate(root.transform.Find("SlotLayer/" + side + "LeaderTargets/Target0").gameObject, root.transform.Find("SlotLayer/" + side + "LeaderTargets"));
+		}
+
+		// An elimination duel from the elimination screen's start (Elimination.Start): the client makes the duel and sends its
+		// start (EliminationStartDuel); the server's room runs the phases, which no player plays, until a side has no
+		// character left; the end presentation's result finishes it (Elimination.Finish), the score moves by the tier and
+		// the result screen follows.
+		[Fact]
+		public void AnEliminationDuelIsPlayedToItsScore()
+		{
+			var cards = Enumerable.Repeat("Dummy", 3).Concat(Enumerable.Repeat("SpiderManPeterParker", 9)).ToList();
+			var user = new UserState(7, "tester", 5);
+			user.AddCard("SpiderManPeterParker", 1);
+			user.AddCard("Dummy", 1);
+			user.AddDeck("Deck 1", "PlayerMale01", cards);
+			user.WriteEliminationDeck("Elimination", "PlayerMale01", cards);
+			var tiers = DB.EliminationTierDataRepository.GetAllTierData().Select(t => new UserState.EliminationTier { Name = t.Name, ScoreMinRange = t.ScoreMinRange, WinScore = t.WinScore, LoseScore = t.LoseScore }).ToList();
+			var deck = new DeckInfo("Loki", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 9).ToList());
+			user.StartEliminationSeason("Elimination:3", DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400, tiers,
+				new JObject { ["userId"] = 99, ["userName"] = "Loki", ["userLevel"] = 5, ["deck"] = JObject.FromObject(deck), ["score"] = 0, ["rank"] = 0, ["win"] = 0, ["tier"] = "Elimination_Bronze" });
+			user.AddEliminationRecord("Elimination:3", "Elimination_Bronze", 500, null);
+			var data = new ServerDataModule();
+			var elimination = new EliminationModule();
+			var got = new Listener();
+			EvtaRel.Duel.Duel played;
+			using (new DuelStartTest.SceneOnLoad())
+			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), elimination, new MailModule(),
+				new RewardModule(), new HistoryModule(), new ChallengeModule(), new DuelSceneEndModule(), got, new MVSceneLoadModule(), new MVStateModule()))
+			try
+			{
+				UnityEngine.SceneManagement.SceneManager.sceneLoaded += EliminationScene;
+				// the slot image (missing art) whose size the melee attack's presentation takes
+				UnityEngine.Resources.Folder["Images/Battlefield/Slot_Fill"] = UnityEngine.Sprite.Create(new UnityEngine.Texture2D(8, 8), new UnityEngine.Rect(0, 0, 8, 8), UnityEngine.Vector2.zero);
+				net.PumpUntil(() => data.User != null);
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				GameSystem.Config.SetBool("UseBattleConfig", true);
+				bool read = false;
+				elimination.InitEliminationState((season, reward) => read = true);
+				net.PumpUntil(() => read);
+				GameSystem.RegisterModule(new EliminationSceneModule());
+				new ClientMV.UI.Rank.RankStandByUI.StartDuel().Dispatch();
+				played = DuelStartTest.Opened(net).Duel;
+				DuelStartTest.Frames(net, () => played.IsDuelEnd);
+				Assert.Equal(played.Winner, user.PVPDuelRoom().Duel.Winner);
+				DuelStartTest.Frames(net, () => got.Ended != null);
+			}
+			finally
+			{
+				UnityEngine.SceneManagement.SceneManager.sceneLoaded -= EliminationScene;
+				UnityEngine.Resources.Folder.Remove("Images/Battlefield/Slot_Fill");
+			}
+			bool won = played.Winner == PlayerNo.Player1;
+			Assert.Equal(won, got.Ended.IsWin);
+			ClientMV.Data.EliminationTierData bronze = DB.EliminationTierDataRepository.GetTierData("Elimination_Bronze");
+			Assert.Equal(500 + (won ? bronze.WinScore : bronze.LoseScore), (int)user.Document.Find(UserState.EliminationSeasonRecordTypeId, "Elimination:3").Fields[6]);
+		}
+
 		// An infinity run: its first wave's duel runs on the server; the wave's AI gives up in its room, the won wave's end
 		// presentation sends the result and InfinityDuelModule asks for the next wave (Infinity.NextWave): the next stage's
 		// room and duel, which the module opens after the wave's reward popup. The run's InfinityRow is kept: finished, the
