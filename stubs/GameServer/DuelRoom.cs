@@ -1,7 +1,7 @@
 // Stands in for the game server: a PvP room's duel, run by the project's own rules (002's EvtaRel duel). PVPRoom.AddDuelAction
 // runs the action (Duel.ExecuteAction, the rules' server entry), then what the server plays itself: the phases that no
-// player plays (Duel.CreateEndPhaseAction) and the AI's side (players whose AIPlayer has an AI mode: AIBrain, as the
-// client's AIModule thinks; in blitz the AI ends its card pick and before-combat phases, as BlitzAIModule does), until a
+// player plays (Duel.CreateEndPhaseAction) and the AI's side (players whose AIPlayer has an AI mode, or in a PvP duel that no
+// member plays, whose start readies them: AIBrain, as the client's AIModule thinks; in blitz the AI ends its card pick and before-combat phases, as BlitzAIModule does), until a
 // player's main phase or the duel's end (blitz's card pick and before-combat phases, which both players end, the
 // server ends when both are ready). Each call's executions are numbered (sn from 1), the room's members get
 // InboxType.Duel ["new_execution", sn] and PVPRoom.GetDuelExecution answers them.
@@ -107,16 +107,26 @@ namespace GameServer
             return Duel.IsDuelEnd ? Duel.Winner == (PlayerNo)Members.IndexOf(member) : (bool?)null;
         }
 
+        // a player with an AI mode; in a PvP duel (which has no AIPlayers) a player that no member plays, an AI match's opponent
         private bool IsAI(PlayerNo playerNo)
         {
-            return Duel.AIPlayers != null && Duel.GetAIPlayer(playerNo).AIMode != AIMode.Disable;
+            return Duel.AIPlayers == null ? (int)playerNo >= Members.Count : Duel.GetAIPlayer(playerNo).AIMode != AIMode.Disable;
         }
 
         // What the server plays next, or null while a player is to act (or the duel has not started or has ended).
         private IDuelAction ServerAction()
         {
-            if (Duel.IsDuelEnd || !Duel.HasFlag(DuelFlag.DuelStarted))
+            if (Duel.IsDuelEnd)
             {
+                return null;
+            }
+            if (!Duel.HasFlag(DuelFlag.DuelStarted))
+            {
+                // a PvP duel starts once both players are ready: the AI readies as a player's client does, by its start action
+                foreach (PlayerNo p in Duel.GetPlayerNoList().Where(p => Duel.DuelType.IsPvp() && IsAI(p) && !Duel.HasFlag(p == PlayerNo.Player1 ? DuelFlag.Player1Ready : DuelFlag.Player2Ready)))
+                {
+                    return Duel.DuelType.IsBlitzMode() ? new BlitzStartDuel(p) : (IDuelAction)new DuelActionStartDuel(p);
+                }
                 return null;
             }
             PlayerNo side = Duel.TurnSide;

@@ -92,7 +92,7 @@ namespace Tests.Screens
 			return user;
 		}
 
-		// Starts the rank duel (start: as the rank screen does), the AI gives up on the server (its executions come back to
+		// Starts the rank duel (start: as the rank screen does; in a PvP-typed room the server's AI readies too), the AI gives up on the server (its executions come back to
 		// the client's duel, whose end presentation sends the result); then the duel module's Finish is called again
 		// finishes - 1 times. Returns whether the switch to the duel type's result screen shows a win and each later finish's result; shown: the season record the result screen reads (record).
 		internal static List<bool?> Play(UserState user, DuelType type, Action start, int finishes, Func<SeasonRecordRow> record, out SeasonRecordRow shown, params IModule[] modules)
@@ -111,7 +111,7 @@ namespace Tests.Screens
 				GameSystem.Config.SetBool("BattleTestMode", false);
 				start();
 				var module = DuelStartTest.Opened(net);
-				DuelStartTest.Frames(net, () => module.Duel.HasFlag(DuelFlag.DuelStarted) || module.Duel.HasFlag(DuelFlag.Player1Ready));
+				DuelStartTest.Frames(net, () => module.Duel.HasFlag(DuelFlag.DuelStarted));
 				// the server's AI (or the PvP opponent) gives up in its room; its executions come back to the client and end the duel
 				user.PVPDuelRoom().AddAction(net.Router, new DuelActionGiveUpDuel(PlayerNo.Player2).GetActionName(), Newtonsoft.Json.JsonConvert.SerializeObject(new DuelActionGiveUpDuel(PlayerNo.Player2)));
 				DuelStartTest.Frames(net, () => got.Result != null);
