@@ -88,6 +88,13 @@ namespace GameServer
             }
         }
 
+        // PVPRoom.Concede: the member's side gives up by the rules' concede (Duel.CreateConcedeDuelAction), run and told as an action is.
+        public void Concede(Router caller, UserState member)
+        {
+            IDuelAction concede = Duel.CreateConcedeDuelAction((PlayerNo)Members.IndexOf(member));
+            AddAction(caller, concede.GetActionName(), Newtonsoft.Json.JsonConvert.SerializeObject(concede));
+        }
+
         // PVPRoom.GetDuelExecution: the executions numbered sn ({userId, executions: [{name, data}]}).
         public JObject Execution(int sn)
         {

@@ -448,7 +448,7 @@ namespace GameServer
                     ret.Merge(User.PVPDuelRoom().Execution(arg.Value<int>("sn")));
                     break;
                 case "PVPRoom.Concede":
-                    User.ConcedePVPRoom();
+                    User.ConcedePVPRoom(this);
                     break;
                 case "FriendPVP.InviteDuel":
                     User.InviteDuel(arg.Value<long>("targetUserId"), arg.Value<int>("deckIndex"));

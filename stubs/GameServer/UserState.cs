@@ -2436,16 +2436,18 @@ namespace GameServer
         }
 
         // FinishDuel: the started match's result (the room's duel's winner, else the finish record's IsWin) counted in the running season's record, begun
-        // in the first tier; without a started match NOT_IN_DUEL, without a record (the duel not ended) DUEL_NOT_FINISHED.
+        // in the first tier; without a started match NOT_IN_DUEL, without a record while the room's duel runs DUEL_NOT_FINISHED
+        // (after a concede the client's duel, not ended, sends none).
         // Answers the server's result (PVPResult: Win 0, Lose 1).
         public int FinishRankedDuel(string arena, JObject finishRecord)
         {
-            if (!rankedMatches.Contains(arena) || finishRecord == null)
+            bool? roomWin = duelRoom?.IsWinner(this);
+            if (!rankedMatches.Contains(arena) || finishRecord == null && roomWin == null)
             {
-                throw new GameLogicException(finishRecord == null ? "DUEL_NOT_FINISHED" : "NOT_IN_DUEL");
+                throw new GameLogicException(finishRecord == null && roomWin == null ? "DUEL_NOT_FINISHED" : "NOT_IN_DUEL");
             }
             rankedMatches.Remove(arena);
-            bool isWin = duelRoom?.IsWinner(this) ?? finishRecord.Value<bool>("IsWin");
+            bool isWin = roomWin ?? finishRecord.Value<bool>("IsWin");
             List<RankedTier> tiers = rankedTiers[arena];
             if (SeasonRecord(arena) == null)
             {
@@ -2476,8 +2478,9 @@ namespace GameServer
         // The PvP room the user plays in: a started AI ranked match's (StartRankingAI) room and serialized duel; AccountRow's
         // pvpRoomName names it while the duel runs (the login's isInPVP) until the match is finished or conceded.
         // PVPRoom.GetPVPRoomBasicInfo answers the last room (the finish after a concede reads its duel type), ResumeDuel the
-        // running one and its duel as started (actions are not kept: the stand-in runs no rules); Concede ends it as a loss
-        // counted in the arena's record (FinishRankedDuel) and its concedes. No room: NOT_IN_PVP_ROOM; not running: ALREADY_FINISHED.
+        // running one and its duel as started (actions are not kept: the stand-in runs no rules); Concede ends its duel by the
+        // rules' concede (its executions told to the room's members; the client's FinishDuel then counts the loss) and counts
+        // an AI match's concede in the arena's record. No room: NOT_IN_PVP_ROOM; not running or its duel ended: ALREADY_FINISHED.
         private JObject pvpRoom;
 
         // the room's duel (DuelRoom), shared by the room's members; none: NOT_IN_PVP_ROOM
@@ -2516,17 +2519,24 @@ namespace GameServer
             return running ? (JObject)pvpRoom.DeepClone() : new JObject { ["roomInfo"] = pvpRoom["roomInfo"].DeepClone() };
         }
 
-        public void ConcedePVPRoom()
+        public void ConcedePVPRoom(Router caller)
         {
             PVPRoom(true);
+            if (duelRoom.Duel.IsDuelEnd)
+            {
+                throw new GameLogicException("ALREADY_FINISHED");
+            }
+            duelRoom.Concede(caller, this);
             string type = pvpRoom["roomInfo"].Value<string>("duelType");
             if (type != "RankingAI" && type != "BlitzAI")
             {
-                FinishPVPRoom();
                 return;
             }
             string arena = type == "BlitzAI" ? "blitzPVP" : "rankingPVP";
-            FinishRankedDuel(arena, new JObject { ["IsWin"] = false });
+            if (SeasonRecord(arena) == null)
+            {
+                AddSeasonRecord(arena, rankedTiers[arena][0].Name, 0, 0, 0);
+            }
             ServerDocument.Row record = SeasonRecord(arena);
             object[] f = (object[])record.Fields.Clone();
             f[4] = (int)f[4] + 1;

@@ -26,7 +26,7 @@ namespace Tests.Boot
 	// Issue 12, a suspended duel at login: the account names the PvP room of a ranked AI duel the user left running
 	// (RankingPVP.StartAI), so LoginModule's login reports isInPVP and the start scene's branch shows
 	// ResumeDuel.ShowResumeServerDuelModal (PVPRoom.GetPVPRoomBasicInfo): confirmed, PVPRoom.ResumeDuel's duel is
-	// recovered (SwitchToRecoverDuel); cancelled, PVPRoom.Concede ends it as a loss.
+	// recovered (SwitchToRecoverDuel); cancelled, PVPRoom.Concede ends it and RankingPVP.FinishDuel counts the loss.
 	[Collection("Engine")]
 	public class SuspendedDuelTest
 	{
@@ -103,7 +103,7 @@ namespace Tests.Boot
 		public void ALeftRankedAIDuelNotResumedIsConcededAsALoss()
 		{
 			UserState user = UserInRankedAIDuel();
-			Listener seen = LogIn(user, false, s => s.Menu != null);
+			Listener seen = LogIn(user, false, s => s.Menu != null && user.Document.Find(UserState.AccountTypeId, "").Fields[5] == null);
 			Assert.Equal(MVStateModule.State.MainMenu, seen.Menu.State);
 			ServerDocument.Row record = user.SeasonRecord("rankingPVP");
 			Assert.Equal(new object[] { 2, 1, 1, 1 }, new object[] { record.Fields[1], record.Fields[2], record.Fields[3], record.Fields[4] });

@@ -102,7 +102,8 @@ namespace Tests.Screens
 		}
 
 		// The player passes the phases it plays for some rounds, then gives up: its main phase (the pass button's action),
-		// and in blitz its card pick and before-combat phases (ended as the blitz screen's buttons end them).
+		// and in blitz its card pick and before-combat phases (ended as the blitz screen's buttons end them); the give-up is
+		// the duel module's (GiveUpDuel, the duel menu's Lose: PVPRoom.Concede), whose end the room tells both sides.
 		internal static void PassThenGiveUp(Connected net, EvtaRel.Duel.Duel duel, int rounds)
 		{
 			for (int i = 0; i < rounds && !duel.IsDuelEnd; i++)
@@ -116,7 +117,10 @@ namespace Tests.Screens
 				new DuelSceneMainModule.AddActionMessage { Action = pass }.Dispatch();
 				DuelStartTest.Frames(net, () => duel.IsDuelEnd || duel.Serialize() != before);
 			}
-			new DuelSceneMainModule.AddActionMessage { Action = new DuelActionGiveUpDuel(duel.MyPlayerNo) }.Dispatch();
+			if (!duel.IsDuelEnd)
+			{
+				GameSystem.FindModule<DuelModule>().GiveUpDuel();
+			}
 			DuelStartTest.Frames(net, () => duel.IsDuelEnd);
 		}
 
@@ -181,8 +185,8 @@ namespace Tests.Screens
 
 		// A friend duel of two clients: alice invites bob, whose game client accepts and plays player B in the duel scene;
 		// alice, on her own connection, plays player A as her client sends its actions (PVPRoom.AddDuelAction). Both are
-		// told of each execution; bob gives up in his first main phase, the end presentation's result finishes the duel
-		// (FriendPVP.FinishDuel), the room ends and bob's result screen follows.
+		// told of each execution; bob concedes in his first main phase, alice is told of the duel's end (her win), the end
+		// presentation's result finishes bob's duel (FriendPVP.FinishDuel), the room ends and bob's result screen follows.
 		[Fact]
 		public void AFriendDuelIsPlayedToItsEnd()
 		{
@@ -222,7 +226,9 @@ namespace Tests.Screens
 				DuelStartTest.Frames(net, () => got.Ended != null);
 				Assert.False(got.Ended.IsWin);
 				Assert.Null(bob.Document.Find(UserState.AccountTypeId, "").Fields[5]);
-				net.PumpUntil(() => inviter.Arrived() && inviter.Inbox.Exists(m => m.Value<int>("type") == (int)InboxType.Duel));
+				JObject told = null;
+				net.PumpUntil(() => inviter.Arrived() && (told = inviter.Call("PVPRoom", "GetDuelExecution", new JObject { ["sn"] = JArray.Parse(inviter.Inbox.Last(m => m.Value<int>("type") == (int)InboxType.Duel).Value<string>("msg"))[1] }))
+					["executions"].Any(e => e.Value<string>("name") == "EndDuel" && e.Value<string>("data").Contains("\"Winner\":\"Player1\"")));
 			}
 		}
 
