@@ -1,7 +1,8 @@
 // Stands in for the game server: a PvP room's duel, run by the project's own rules (002's EvtaRel duel). PVPRoom.AddDuelAction
 // runs the action (Duel.ExecuteAction, the rules' server entry), then what the server plays itself: the phases that no
-// player plays (Duel.CreateEndPhaseAction) and the AI's side (players whose AIPlayer has an AI mode, or in a PvP duel that no
-// member plays, whose start readies them: AIBrain, as the client's AIModule thinks; in blitz the AI ends its card pick and before-combat phases, as BlitzAIModule does), until a
+// player plays (Duel.CreateEndPhaseAction) and the AI's side (players whose AIPlayer has an AI mode, or in a PvP duel that
+// no member plays, whose start readies them: AIBrain, as the client's AIModule thinks; in blitz the AI ends its card pick
+// and before-combat phases, as BlitzAIModule does), until a
 // player's main phase or the duel's end (blitz's card pick and before-combat phases, which both players end, the
 // server ends when both are ready). Each call's executions are numbered (sn from 1), the room's members get
 // InboxType.Duel ["new_execution", sn] and PVPRoom.GetDuelExecution answers them.
