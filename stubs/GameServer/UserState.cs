@@ -2525,15 +2525,16 @@ namespace GameServer
             return running ? (JObject)pvpRoom.DeepClone() : new JObject { ["roomInfo"] = pvpRoom["roomInfo"].DeepClone() };
         }
 
+        // (an elimination or infinity room, Elimination.Start's or Infinity.Start's, has no PvP room record: its duel alone)
         public void ConcedePVPRoom(Router caller)
         {
-            PVPRoom(true);
+            EvtaRel.Duel.DuelType played = PVPDuelRoom().Duel.DuelType;
+            string type = played == EvtaRel.Duel.DuelType.Elimination || played == EvtaRel.Duel.DuelType.Infinity ? null : PVPRoom(true)["roomInfo"].Value<string>("duelType");
             if (duelRoom.Duel.IsDuelEnd)
             {
                 throw new GameLogicException("ALREADY_FINISHED");
             }
             duelRoom.Concede(caller, this);
-            string type = pvpRoom["roomInfo"].Value<string>("duelType");
             if (type != "RankingAI" && type != "BlitzAI")
             {
                 return;

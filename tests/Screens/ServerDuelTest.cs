@@ -304,8 +304,9 @@ namespace Tests.Screens
 
 		// An infinity run: its first wave's duel runs on the server; the wave's AI gives up in its room, the won wave's end
 		// presentation sends the result and InfinityDuelModule asks for the next wave (Infinity.NextWave): the next stage's
-		// room and duel, which the module opens after the wave's reward popup. The run's InfinityRow is kept: finished, the
-		// next visit takes a ticket.
+		// room and duel, which the module opens after the wave's reward popup. There the player gives up (GiveUpDuel:
+		// PVPRoom.Concede ends the room's duel) and the run ends as a loss (Infinity.Finish, no next wave). The run's
+		// InfinityRow is kept: finished, the next visit takes a ticket.
 		[Fact]
 		public void AnInfinityRunGoesPastItsFirstWave()
 		{
@@ -356,8 +357,11 @@ namespace Tests.Screens
 				DuelStartTest.Frames(net, () => module.Duel.StageID == 600002 && module.Duel.HasFlag(DuelFlag.DuelStarted));
 				Assert.Equal(600002, user.PVPDuelRoom().Duel.StageID);
 				Assert.True((bool)user.Document.Find(UserState.InfinityTypeId, "").Fields[1]);
-				user.FinishInfinity("600002");
+				PassThenGiveUp(net, GameSystem.FindModule<DuelModule>().Duel, 0);
+				Assert.Equal(PlayerNo.Player2, user.PVPDuelRoom().Duel.Winner);
+				DuelStartTest.Frames(net, () => !(bool)user.Document.Find(UserState.InfinityTypeId, "").Fields[1]);
 			}
+			Assert.Equal(600002, user.PVPDuelRoom().Duel.StageID);
 			Assert.Equal(new object[] { false, true }, user.Document.Find(UserState.InfinityTypeId, "").Fields.Skip(1).Take(2).ToArray());
 		}
 	}
