@@ -79,42 +79,25 @@ namespace Tests.DuelScene
 			Assert.Equal(duelHand.OrderBy(id => id), Enumerable.Range(0, hand.HandCount).Select(i => hand.GetCardID(i)).OrderBy(id => id));
 		}
 
-		// A campaign stage's duel (the game's StoryDuelModule) on the duel scene's battlefield: my third character fills a
-		// line, and the line attack's options (AllOutAttackOptionModule) are those of the data's "Story" rows; the attack
-		// plays to its end and takes the opponent leader's HP (the options threw for a row missing from the data).
+		// A campaign stage's duel (the game's StoryDuelModule) switched to and opened by the duel scene, started by its start
+		// popup's confirm: my third character fills a line, and the line attack's options (AllOutAttackOptionModule) are those
+		// of the data's "Story" rows; the attack plays to its end and takes the opponent leader's HP (the options threw for a
+		// row missing from the data).
 		[Fact]
 		public void AFullLineAttacksInACampaignStageDuel()
 		{
 			var receiver = new Receiver();
-			// PresentationDuel's data (the presentation files the asset bundles bring), for a duel of another type
-			PresentationDuel.Start("AsgardianWarrior", receiver);
-			GameSystem.Cleanup();
-			Host.Program.Boot(null);
-			Scheduler.Clear();
-			DB.PreAssetBundleInit();
-			DB.PostAssetBundleInit();
-			GameSystem.Config.SetBool("UseBattleConfig", true);
-			GameSystem.Config.Set("FeatureMatrix", "Release");
-			var deck = Enumerable.Repeat(new CardInfo("AsgardianWarrior", 1), 12).ToList();
-			var parameter = new DuelParameter(DuelType.CampaignStage, PlayerNo.Player1,
-				new[] { new EvtaRel.Duel.Leader("PlayerMale01", 20, false), new EvtaRel.Duel.Leader("PlayerFemale01", 20, false) },
-				new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
-				new[] { new DeckInfo("Mine", "PlayerMale01", deck), new DeckInfo("AI", "PlayerFemale01", deck.ToList()) },
-				new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
-				0, new[] { 3, 3 }, 0, new List<int> { 60 }, false);
-			var module = DuelFactory.CreateDuelModules(DuelType.CampaignStage).OfType<DuelModule>().Single();
-			GameSystem.RegisterModule(module);
-			var main = new DuelSceneMainModule();
-			GameSystem.RegisterModule(main);
-			PresentationDuel.BuildBattlefield();
-			var battlefield = new BattlefieldModule();
-			foreach (var sceneModule in new IModule[] { battlefield, new CombatShotFactory(), new PresentationShotFactory(), new TriggerShotFactory(), new PresentationInterpreter(), new AllOutAttackOptionModule() })
-				GameSystem.RegisterModule(sceneModule);
-			GameSystem.RegisterObject(receiver);
-			module.CreateDuel(parameter);
-			battlefield.Initialize(PlayerNo.Player1, PlayerNo.Player2, DB.CardDataRepository.CreateCard("LokiLaufeyson"), DB.CardDataRepository.CreateCard("LokiLaufeyson"));
-			main.StartDuel(PlayerNo.Player1, null);
-			module.StartDuel();
+			PresentationDuel.Boot("AsgardianWarrior");
+			Tests.Screens.CampaignDuelTest.BuildPrefabs();
+			var parameter = PresentationDuel.Parameter(DuelType.CampaignStage, "AsgardianWarrior", true);
+			parameter.stageID = 100000;
+			// (no deck played before: the popup's confirm starts the stage with the duel's own deck)
+			PlayerPrefs.DeleteKey("RecentDeck");
+			var module = PresentationDuel.Open(parameter, receiver, null, new AllOutAttackOptionModule());
+			StageStartPopup popup = null;
+			for (var i = 0; i < 600 && (popup = UnityEngine.Object.FindObjectOfType<StageStartPopup>()) == null; i++)
+				PresentationDuel.Frames(1);
+			popup.transform.Find("ConfirmButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 
 			foreach (var slot in new[] { SlotEnum.Slot1, SlotEnum.Slot2, SlotEnum.Slot3 })
 			{
@@ -154,7 +137,7 @@ namespace Tests.DuelScene
 		public void Dispose()
 		{
 			PresentationDuel.Restore();
-			foreach (var prefab in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character", ReadyEffect })
+			foreach (var prefab in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character", ReadyEffect, "Prefabs/UI/StageStartPopup", "Prefabs/UI/RewardSlot_V2" })
 			{
 				if (Resources.Folder.TryGetValue(prefab, out var asset))
 					UnityEngine.Object.DestroyImmediate(asset);

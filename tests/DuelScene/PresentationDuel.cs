@@ -32,8 +32,14 @@ namespace Tests.DuelScene
 			var root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PresentationDuelData");
 			var data = Path.Combine(root, "Data");
 			Directory.CreateDirectory(Path.Combine(data, "Presentation", "Combat"));
-			foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data")))
-				File.Copy(file, Path.Combine(data, Path.GetFileName(file)), true);
+			// (the stage scenarios in Data/Scenario/Stage too: a campaign stage's duel waits for its start popup)
+			var shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+			foreach (var file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+			{
+				var copy = Path.Combine(data, Path.GetRelativePath(shipped, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy, true);
+			}
 			File.WriteAllText(Path.Combine(data, "DefaultCardPresentationData.json"),
 				"{\"Name\":\"Default\",\"Common\":{\"Appear\":{\"Duration\":0.5},\"Hit\":{}}}");
 			File.WriteAllText(Path.Combine(data, "CombatPresentationData.json"), "[\"DefaultCharacter\",\"DefaultLeader\",\"WebShot\"]");
@@ -51,7 +57,8 @@ namespace Tests.DuelScene
 
 		// Both decks hold 12 of the card, both sides played by the test (no AI). The duel is switched to as the game does
 		// (MVStateModule.SwitchToDuel): the duel scene loads, its objects are built on its load (the battlefield, or the
-		// caller's scene holding it, and the turn markers) with the scene's modules, and the program opens the duel.
+		// caller's scene holding it, the turn markers, a stage duel's objective board) with the scene's modules, and the
+		// program opens the duel.
 		public static DuelModule Start(string cardName, object receiver, string cardCombat = null, Action buildBattlefieldScene = null, params IModule[] sceneModules)
 		{
 			Boot(cardName, cardCombat);
@@ -76,7 +83,9 @@ namespace Tests.DuelScene
 				EngineLoop.Step();
 		}
 
-		public static DuelParameter Parameter(DuelType type, string cardName)
+		// useDevOption: the script actions usable, as the game's DuelParameterFactory makes a duel that is no PvP one (a stage's
+		// scenario adds its start popup so)
+		public static DuelParameter Parameter(DuelType type, string cardName, bool useDevOption = false)
 		{
 			var deck = Enumerable.Repeat(new CardInfo(cardName, 1), 12).ToList();
 			return new DuelParameter(type, PlayerNo.Player1,
@@ -84,7 +93,7 @@ namespace Tests.DuelScene
 				new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
 				new[] { new DeckInfo("Mine", "PlayerMale01", deck), new DeckInfo("AI", "PlayerFemale01", deck.ToList()) },
 				new[] { AIMode.Disable, AIMode.Disable }, new[] { new AIScore(), new AIScore() },
-				0, new[] { 3, 3 }, 0, new List<int> { 60 }, false);
+				0, new[] { 3, 3 }, 0, new List<int> { 60 }, useDevOption);
 		}
 
 		// Switches to the duel (the boot's MVStateModule) and steps frames until the duel scene has opened it.
@@ -97,6 +106,8 @@ namespace Tests.DuelScene
 					return;
 				(buildBattlefieldScene ?? BuildBattlefield)();
 				TurnTimerTest.BuildTurnMarkers();
+				if (parameter.Type == DuelType.CampaignStage)
+					Tests.Screens.CampaignDuelTest.BuildObjectiveBoard();
 				foreach (var module in new IModule[] { new DuelSceneMainModule(), new BattlefieldModule(), new CombatShotFactory(), new PresentationShotFactory(), new TriggerShotFactory(), new PresentationInterpreter() }.Concat(sceneModules))
 					GameSystem.RegisterModule(module);
 			};

@@ -70,12 +70,16 @@ namespace Tests.Screens
 		}
 
 		// The duel scene's objects (DuelStartTest's), with the mission objective board that a stage duel's ObjectiveController
-		// looks up.
+		// looks up (on the turn markers' board).
 		internal static void BuildDuelScene(Scene scene, LoadSceneMode mode)
 		{
 			Tests.DuelScene.DuelStartTest.BuildDuelScene(scene, mode);
-			if (scene.name != "DuelScene")
-				return;
+			if (scene.name == "DuelScene")
+				BuildObjectiveBoard();
+		}
+
+		internal static void BuildObjectiveBoard()
+		{
 			var front = GameObject.Find("Front Layers/Front UI Layer");
 			var board = front.transform.Find("MissionObjectiveBoard").gameObject;
 			board.AddComponent<StateSelector_V3>();
