@@ -34,33 +34,6 @@ namespace Tests.Duel
             }
         }
 
-        // AIModule's way without a thread: sub-routines run inside the routine that yields them
-        private static void Run(IEnumerator routine)
-        {
-            while (routine.MoveNext())
-            {
-                if (routine.Current is IEnumerator sub)
-                {
-                    Run(sub);
-                }
-            }
-        }
-
-        // AIModule.ProcessAIThink and ProcessAction for the turn player: the brain's choice, checked valid, to be played
-        internal static IDuelAction Think(ClientMV.DuelModule module)
-        {
-            var duel = module.Duel;
-            var aiPlayer = duel.GetAIPlayer(duel.TurnSide);
-            aiPlayer.SetAIScore(DB.AIDataRepository.GetAIScore(aiPlayer.AIMode));
-            var brain = new AIBrain(duel, duel.TurnSide, aiPlayer);
-            Run(brain.Think());
-            var action = brain.SelectedAction;
-            Assert.NotNull(action);
-            aiPlayer.EnqueueAIBestAction(action);
-            Assert.True(module.IsValidAction(action));
-            return action;
-        }
-
         [Fact]
         public void TheAiBrainPlaysBothSidesOfADuelMadeFromTheGameDataTurnAfterTurn()
         {

@@ -99,6 +99,13 @@ namespace Tests.DuelScene
 		// Switches to the duel (the boot's MVStateModule) and steps frames until the duel scene has opened it.
 		public static DuelModule Open(DuelParameter parameter, object receiver, Action buildBattlefieldScene = null, params IModule[] sceneModules)
 		{
+			return Open(new MVStateModule.SwitchToDuel { DuelParameter = parameter }, receiver, buildBattlefieldScene, sceneModules);
+		}
+
+		// (with the duel scene's parameter, as DuelFactory hands a stage duel's on)
+		public static DuelModule Open(MVStateModule.SwitchToDuel switchToDuel, object receiver, Action buildBattlefieldScene = null, params IModule[] sceneModules)
+		{
+			var parameter = switchToDuel.DuelParameter;
 			GameSystem.RegisterObject(receiver);
 			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> build = (scene, mode) =>
 			{
@@ -106,13 +113,13 @@ namespace Tests.DuelScene
 					return;
 				(buildBattlefieldScene ?? BuildBattlefield)();
 				TurnTimerTest.BuildTurnMarkers();
-				if (parameter.Type == DuelType.CampaignStage)
+				if (parameter.stageID != 0)
 					Tests.Screens.CampaignDuelTest.BuildObjectiveBoard();
 				foreach (var module in new IModule[] { new DuelSceneMainModule(), new BattlefieldModule(), new CombatShotFactory(), new PresentationShotFactory(), new TriggerShotFactory(), new PresentationInterpreter() }.Concat(sceneModules))
 					GameSystem.RegisterModule(module);
 			};
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += build;
-			new MVStateModule.SwitchToDuel { DuelParameter = parameter }.Dispatch();
+			switchToDuel.Dispatch();
 			for (var i = 0; i < 600 && GameSystem.FindModule<DuelModule>()?.Duel == null; i++)
 				EngineLoop.Step();
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= build;
