@@ -19,8 +19,8 @@ using Leader = EvtaRel.Duel.Leader;
 namespace Tests.Duel
 {
     /// <summary>
-    /// Faults a sweep of the duel rules' player actions and the shipped cards' abilities found, each through the duel as the game's
-    /// AI practice module (DuelFactory) makes it from the game's data.
+    /// Faults a sweep of the duel rules' player actions and the shipped cards' abilities found, each through the duel the duel scene
+    /// opens or, for the rules the server plays (Elimination), the duel as DuelFactory's module makes it, from the game's data.
     /// </summary>
     [Collection("Engine")]
     public class ActionSweepTests
@@ -49,36 +49,33 @@ namespace Tests.Duel
             return module;
         }
 
-        private static DuelModule StartPveDuel(string myCard)
-        {
-            var module = CreateDuel(DuelType.PVE, myCard, myCard);
-            module.StartDuel();
-            for (var i = 0; i < 20 && module.Duel.Phase != Phase.MainPhase; i++)
-            {
-                module.AddDuelAction(module.Duel.CreateEndPhaseAction(false));
-            }
-            return module;
-        }
-
         [Fact]
         public void AnEventCardAimedAtTheOpponentLeaderIsPlayedOnAnyFieldSlot()
         {
             // ThorJaneFoster targets the opponent leader (not a non-targetting card): the duel scene offers it the slots
             // GetValidatedSlotList finds, and the AI tries it on each slot. DuelCalculator.CheckEventCardUsable asked the slot to
             // be a target's slot, which a leader target has none of: no slot was valid and the card could never be played
-            var module = StartPveDuel("ThorJaneFoster");
-            var duel = module.Duel;
-            var me = duel.TurnSide;
-            var card = duel.GetPlayer(me).GetHand().GetCardList().First().CardId;
-            duel.GetPlayer(me).ResourceCount = 3;
+            // the practice the duel scene opened, played to my main phase; the card played as the scene's input sends it
+            var module = Tests.DuelScene.PresentationDuel.Start("ThorJaneFoster", this);
+            try
+            {
+                Tests.DuelScene.PresentationDuel.ToMainPhase(module, PlayerNo.Player1);
+                var duel = module.Duel;
+                var me = PlayerNo.Player1;
+                var card = duel.GetPlayer(me).GetHand().GetCardList().First().CardId;
+                duel.GetPlayer(me).ResourceCount = 3;
 
-            var slots = module.GetValidatedSlotList(me, card);
-            Assert.NotEmpty(slots);
-            module.AddDuelAction(new DuelActionUseActionCard(me, card, slots[0].SlotEnum));
+                var slots = module.GetValidatedSlotList(me, card);
+                Assert.NotEmpty(slots);
+                new DuelSceneMainModule.AddActionMessage { Action = new DuelActionUseActionCard(me, card, slots[0].SlotEnum) }.Dispatch();
 
-            Assert.Equal(19, duel.GetPlayer(me.GetOppositePlayerNo()).HP);
-            Assert.Equal(0, duel.GetPlayer(me).ResourceCount);
-            GameSystem.Cleanup();
+                Assert.Equal(19, duel.GetPlayer(me.GetOppositePlayerNo()).HP);
+                Assert.Equal(0, duel.GetPlayer(me).ResourceCount);
+            }
+            finally
+            {
+                Tests.DuelScene.PresentationDuel.Restore();
+            }
         }
     
         [Fact]
