@@ -43,6 +43,7 @@ namespace Tests.DuelScene
 			var root = new GameObject("Root");
 			Child(root, "UILayers", typeof(RectTransform));
 			var layer = Child(root, "MyPlayerHandLayer", typeof(RectTransform), typeof(GraphicRaycaster));
+			HandInputTest.ReadyEffect(layer);
 			Child(layer, "RemoveRoot", typeof(RectTransform));
 			Child(layer, "MyPlayerHand", typeof(RectTransform)).AddComponent(typeof(MyPlayerHandModule).Assembly.GetType("SELRINOR.UI.MyPlayerHandInspector"));
 			Child(root, "MyPlayerHand", typeof(RectTransform));

@@ -65,6 +65,7 @@ namespace Tests.DuelScene
 			PresentationDuel.BuildBattlefield();
 			var root = new GameObject("Root");
 			var layer = Child(root, "MyPlayerHandLayer", typeof(RectTransform), typeof(GraphicRaycaster));
+			ReadyEffect(layer);
 			Child(layer, "RemoveRoot", typeof(RectTransform));
 			var hand = Child(layer, "MyPlayerHand", typeof(RectTransform));
 			hand.AddComponent(typeof(MyPlayerHandModule).Assembly.GetType("SELRINOR.UI.MyPlayerHandInspector"));
@@ -108,6 +109,13 @@ namespace Tests.DuelScene
 		}
 
 		// The hand scene's modules (its ModuleSetups): the duel scene's opening preloads the hand.
+		// The hand layer's canvas and the hand's ready effect prefab (not shipped), which the duel's open starts the hand with.
+		internal static void ReadyEffect(GameObject layer)
+		{
+			layer.AddComponent<Canvas>();
+			Resources.Folder["Prefabs/FX/Fx_Handcard_loop"] = new GameObject("Fx_Handcard_loop", typeof(ParticleSystem));
+		}
+
 		internal static IModule[] SceneModules()
 		{
 			return new IModule[] { new CutsceneController(), new DetailCardModule(), new MyPlayerHandModule(), new UserSlotInputModule() };

@@ -110,7 +110,7 @@ namespace Tests.DuelScene
 			Assert.Equal(17, module.Duel.GetPlayer(PlayerNo.Player2).HP);
 		}
 
-		// On the first turn the player drags a cost-6 character up from the hand (the hand module, started by the scene with its
+		// On the first turn the player drags a cost-6 character up from the hand (the hand module, started by the duel's open with its
 		// ready effect on a canvas, sees it above the hand) and lets it go: the slot input finds the hand card under the
 		// pointer and the leader says the player lacks shards (the slot input looked for another hand card component and threw).
 		[Fact]
@@ -118,11 +118,6 @@ namespace Tests.DuelScene
 		{
 			var receiver = new Receiver();
 			Start("HelaHelaOdinsdottir", out var hand, receiver);
-			var effect = new GameObject("Fx_Handcard_loop", typeof(ParticleSystem));
-			UnityEngine.Object.DontDestroyOnLoad(effect);
-			Resources.Folder[ReadyEffect] = effect;
-			GameObject.Find("Root").transform.Find("MyPlayerHandLayer").gameObject.AddComponent<Canvas>();
-			hand.Initialize(PlayerNo.Player1, false);
 			var hitBox = hand.GetHandCardElement(0).GetComponentInChildren<CardView>().transform.Find("HitBox").gameObject;
 
 			GameSystem.Dispatch(new MVUIMessage.AssistDown { GameObject = hitBox, Filter = MVUIInputModule.CARDSPRITE_FILTER });
@@ -132,12 +127,10 @@ namespace Tests.DuelScene
 			Assert.Equal(new[] { SpeechType.InsufficientShards }, receiver.Speeches);
 		}
 
-		const string ReadyEffect = "Prefabs/FX/Fx_Handcard_loop";
-
 		public void Dispose()
 		{
 			PresentationDuel.Restore();
-			foreach (var prefab in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character", ReadyEffect, "Prefabs/UI/StageStartPopup", "Prefabs/UI/RewardSlot_V2" })
+			foreach (var prefab in new[] { "Prefabs/UI/Card/CARD_Hand_RT", "Prefabs/UI/Card/CARD_Detail", "Prefabs/UI/Character", "Prefabs/FX/Fx_Handcard_loop", "Prefabs/UI/StageStartPopup", "Prefabs/UI/RewardSlot_V2" })
 			{
 				if (Resources.Folder.TryGetValue(prefab, out var asset))
 					UnityEngine.Object.DestroyImmediate(asset);

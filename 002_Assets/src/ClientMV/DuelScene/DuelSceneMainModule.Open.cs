@@ -8,7 +8,7 @@ namespace ClientMV.DuelScene
 {
     /// <summary>
     /// DuelSceneMainModule 의 대전 열기: 대전 장면을 다 불러오면 상태 모듈(MVStateModule)이 바꾼 대전(DuelToStart)을 연다.
-    /// DebugMenuController.StartDuel 의 순서: 대전을 만들고(InitDuel), 전장을 두 리더로 준비하고, 대전을 시작하고, 내 덱의 카드를 손패에 미리 불러 둔다.
+    /// DebugMenuController.StartDuel 의 순서: 대전을 만들고(InitDuel), 전장을 두 리더로 준비하고, 대전을 시작하고, 내 손패를 준비하고(끌기 배율, 준비 효과) 내 덱의 카드를 손패에 미리 불러 둔다.
     /// </summary>
     public partial class DuelSceneMainModule
     {
@@ -21,6 +21,7 @@ namespace ClientMV.DuelScene
             var myPlayerHand = GameSystem.FindModule<MyPlayerHandModule>();
             if (myPlayerHand != null)
             {
+                myPlayerHand.Initialize(MyPlayerNo, EvtaRel.Duel.DuelTypeExtMethod.IsPvp(msg.DuelParameter.Type));
                 List<KeyValuePair<string, int>> cardsToBePreloaded = msg.DuelParameter.GetDeckInfo(MyPlayerNo).Cards.Select(cardInfo => new KeyValuePair<string, int>(cardInfo.CardName, cardInfo.Level)).ToList();
                 myPlayerHand.Preload(cardsToBePreloaded);
                 myPlayerHand.PreloadEnd();
