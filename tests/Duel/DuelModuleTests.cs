@@ -100,7 +100,7 @@ namespace Tests.Duel
             Assert.False(module.IsValidAction(use));
             duel.GetPlayer(me).ResourceCount = 3;
             Assert.True(module.IsValidAction(use));
-            module.AddDuelAction(use);
+            new DuelSceneMainModule.AddActionMessage { Action = use }.Dispatch();
 
             Assert.Equal(19, duel.GetPlayer(other).HP);
             Assert.NotNull(duel.GetPlayer(me).GetUsedZone().FindCardById(card));
