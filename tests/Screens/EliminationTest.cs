@@ -3,7 +3,6 @@ using System.Linq;
 using ClientMV;
 using ClientMV.Data;
 using ClientMV.DuelScene;
-using ClientMV.Protocol;
 using ClientMV.UI.Modal;
 using ClientMV.UI.Rank;
 using EvtaRel;
@@ -23,7 +22,7 @@ namespace Tests.Screens
 	// Elimination: the laboratory screen reads the season (EliminationModule.InitEliminationState), the deck editor writes
 	// the elimination deck (DeckModule.SubmitDeckList -> Elimination.WriteDeck), and the screen's start
 	// (EliminationSceneModule, RankStandByUI.StartDuel -> EliminationModule.StartDuelCall -> Elimination.Start) makes the
-	// duel against the server's opponent (DuelFactory.CreateEliminationDuel); EliminationDuelModule.Finish reports it.
+	// duel against the server's opponent (DuelFactory.CreateEliminationDuel); ServerDuelTest plays it to its score.
 	[Collection("Engine")]
 	public class EliminationTest
 	{
@@ -114,37 +113,6 @@ namespace Tests.Screens
 				Assert.Equal(MyCards, parameter.GetDeckInfo(PlayerNo.Player1).Cards.Select(c => c.CardName));
 				Assert.Equal(OpponentDeck.Cards, parameter.GetDeckInfo(PlayerNo.Player2).Cards);
 				Assert.Equal("Loki", data.User.Elimination.TryRead().opponentUserName);
-			});
-		}
-
-		// a win moves the score by the tier's WinScore (Bronze: +30); past the tier's ScoreMaxRange (999) the record is Silver
-		[Fact]
-		public void AFinishedWinIsCountedAndPassingTheTiersRangePromotes()
-		{
-			Start(true, (net, data, listener) =>
-			{
-				GameSystem.Config.SetBool("UseBattleConfig", true); // the build config's setting, which the duel module reads
-				var duel = new EliminationDuelModule();
-				duel.CreateDuel(listener.Duel.DuelParameter);
-				duel.Duel.EndDuel(PlayerNo.Player1, DateTime.UtcNow, false); // the rules end it with the user's win
-				bool finished = false;
-				duel.Finish(PVPResult.Win, () => finished = true, () => Assert.Fail("Finish refused"));
-				net.PumpUntil(() => finished);
-
-				EliminationSeasonRecordRow record = data.User.EliminationSeasonRecord.ReadByKey(Season);
-				Assert.Equal(1, record.win);
-				Assert.Equal(1010, record.tierScore);
-				Assert.Equal("Elimination_Silver", record.tier);
-				Assert.Equal("Elimination_Silver", record.promoteRewardTier);
-				Assert.Null(data.User.Elimination.TryRead());
-
-				// what the result screen reads next (DuelSceneEndModule): the ranking of the running season
-				var elimination = GameSystem.FindModule<EliminationModule>();
-				bool ranked = false;
-				elimination.ReadRanking(null, (rank, top, near, friends) => ranked = true);
-				net.PumpUntil(() => ranked);
-				Assert.Equal("Elimination_Silver", elimination.MyTier);
-				Assert.Equal(1010, elimination.MyScore);
 			});
 		}
 

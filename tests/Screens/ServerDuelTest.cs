@@ -251,9 +251,10 @@ namespace Tests.Screens
 		// An elimination duel from the elimination screen's start (Elimination.Start): the client makes the duel and sends its
 		// start (EliminationStartDuel); the server's room runs the phases, which no player plays, until a side has no
 		// character left; the end presentation's result finishes it (Elimination.Finish), the score moves by the tier and
-		// the result screen follows.
+		// the result screen follows. The opponent's Dummies (attack 0) never hurt, so the user wins: Bronze's WinScore (+30)
+		// takes the score past its ScoreMaxRange (999), the record is Silver, and the result screen's ranking reads it.
 		[Fact]
-		public void AnEliminationDuelIsPlayedToItsScore()
+		public void AnEliminationWinIsCountedAndPassingTheTiersRangePromotes()
 		{
 			var cards = Enumerable.Repeat("Dummy", 3).Concat(Enumerable.Repeat("SpiderManPeterParker", 9)).ToList();
 			var user = new UserState(7, "tester", 5);
@@ -262,14 +263,13 @@ namespace Tests.Screens
 			user.AddDeck("Deck 1", "PlayerMale01", cards);
 			user.WriteEliminationDeck("Elimination", "PlayerMale01", cards);
 			var tiers = DB.EliminationTierDataRepository.GetAllTierData().Select(t => new UserState.EliminationTier { Name = t.Name, ScoreMinRange = t.ScoreMinRange, WinScore = t.WinScore, LoseScore = t.LoseScore }).ToList();
-			var deck = new DeckInfo("Loki", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 9).ToList());
+			var deck = new DeckInfo("Loki", "PlayerMale01", Enumerable.Repeat(new CardInfo("Dummy", 1), 9).ToList());
 			user.StartEliminationSeason("Elimination:3", DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400, tiers,
 				new JObject { ["userId"] = 99, ["userName"] = "Loki", ["userLevel"] = 5, ["deck"] = JObject.FromObject(deck), ["score"] = 0, ["rank"] = 0, ["win"] = 0, ["tier"] = "Elimination_Bronze" });
-			user.AddEliminationRecord("Elimination:3", "Elimination_Bronze", 500, null);
+			user.AddEliminationRecord("Elimination:3", "Elimination_Bronze", 980, null);
 			var data = new ServerDataModule();
 			var elimination = new EliminationModule();
 			var got = new Listener();
-			EvtaRel.Duel.Duel played;
 			using (new DuelStartTest.SceneOnLoad())
 			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), elimination, new MailModule(),
 				new RewardModule(), new HistoryModule(), new ChallengeModule(), new DuelSceneEndModule(), got, new MVSceneLoadModule(), new MVStateModule()))
@@ -286,8 +286,9 @@ namespace Tests.Screens
 				net.PumpUntil(() => read);
 				GameSystem.RegisterModule(new EliminationSceneModule());
 				new ClientMV.UI.Rank.RankStandByUI.StartDuel().Dispatch();
-				played = DuelStartTest.Opened(net).Duel;
+				EvtaRel.Duel.Duel played = DuelStartTest.Opened(net).Duel;
 				DuelStartTest.Frames(net, () => played.IsDuelEnd);
+				Assert.Equal(PlayerNo.Player1, played.Winner);
 				Assert.Equal(played.Winner, user.PVPDuelRoom().Duel.Winner);
 				DuelStartTest.Frames(net, () => got.Ended != null);
 			}
@@ -296,10 +297,13 @@ namespace Tests.Screens
 				UnityEngine.SceneManagement.SceneManager.sceneLoaded -= EliminationScene;
 				UnityEngine.Resources.Folder.Remove("Images/Battlefield/Slot_Fill");
 			}
-			bool won = played.Winner == PlayerNo.Player1;
-			Assert.Equal(won, got.Ended.IsWin);
-			ClientMV.Data.EliminationTierData bronze = DB.EliminationTierDataRepository.GetTierData("Elimination_Bronze");
-			Assert.Equal(500 + (won ? bronze.WinScore : bronze.LoseScore), (int)user.Document.Find(UserState.EliminationSeasonRecordTypeId, "Elimination:3").Fields[6]);
+			Assert.True(got.Ended.IsWin);
+			EliminationSeasonRecordRow record = data.User.EliminationSeasonRecord.ReadByKey("Elimination:3");
+			Assert.Equal((1, 1010, "Elimination_Silver", "Elimination_Silver"), (record.win, record.tierScore, record.tier, record.promoteRewardTier));
+			Assert.Null(data.User.Elimination.TryRead());
+			// what the result screen read (DuelSceneEndModule): the ranking of the running season
+			Assert.Equal("Elimination_Silver", elimination.MyTier);
+			Assert.Equal(1010, elimination.MyScore);
 		}
 
 		// An infinity run: its first wave's duel runs on the server; the wave's AI gives up in its room, the won wave's end
