@@ -6,6 +6,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Data
 {
+	[Collection("Engine")]
 	public class CardDataRepositoryTests
 	{
 		// The card table and its details load from Data/CardData and Data/CardDetailData; a name the table does not

@@ -7,7 +7,8 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Data
 {
-	// DB is static: the tests of this class run one after another.
+	// DB and BundleResources.LocalPath are static: these tests run one after another, with the engine's.
+	[Collection("Engine")]
 	public class DataRepositoryTests
 	{
 		public DataRepositoryTests()

@@ -29,7 +29,7 @@ namespace Tests.DuelScene
 		// the card's presentation naming its character combat presentation.
 		static string Data(string cardName, string cardCombat)
 		{
-			var root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PresentationDuelData");
+			var root = Path.Combine(Path.GetTempPath(), "PresentationDuelData");
 			var data = Path.Combine(root, "Data");
 			Directory.CreateDirectory(Path.Combine(data, "Presentation", "Combat"));
 			foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data")))

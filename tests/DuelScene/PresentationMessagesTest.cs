@@ -53,8 +53,8 @@ namespace Tests.DuelScene
 		{
 			// the localization patch (the leaders' lines) beside the duel's data
 			var patch = Path.Combine("localization", "LocalizationPatchDB.txt");
-			Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PresentationDuelData", "localization"));
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, patch), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PresentationDuelData", patch), true);
+			Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "PresentationDuelData", "localization"));
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, patch), Path.Combine(Path.GetTempPath(), "PresentationDuelData", patch), true);
 			PresentationDuel.Start("SpiderManPeterParker", this, null, BuildScene);
 		}
 
