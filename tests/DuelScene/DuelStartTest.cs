@@ -217,6 +217,8 @@ namespace Tests.DuelScene
 
 		// Two AIs (AutoPVE plays the player's side too) play the opened practice on the frame loop alone: the phases no one
 		// plays end once their presentation has played, the AIs end their main phases, and the ended duel goes to its result.
+		// The AIs' choices are random and may hold each other off for hundreds of turns: past turn 150 the player gives up
+		// (the duel module's GiveUpDuel, as the debug menu's Lose).
 		[Fact]
 		public void AnAIPracticePlaysOnTheFrameLoopToItsResult()
 		{
@@ -227,8 +229,14 @@ namespace Tests.DuelScene
 				using (var net = StartAIPractice(seen, true))
 				{
 					var duel = GameSystem.FindModule<DuelSceneMainModule>().Duel;
+					var gaveUp = false;
 					for (var i = 0; i < 20000 && seen.Result == null; i++)
 					{
+						if (!gaveUp && duel.Turn > 150 && !duel.IsDuelEnd)
+						{
+							gaveUp = true;
+							GameSystem.FindModule<DuelModule>().GiveUpDuel();
+						}
 						GameSystem.Update();
 						GameSystem.EndFrame();
 						EngineLoop.Step();
