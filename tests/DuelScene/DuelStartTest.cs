@@ -111,9 +111,11 @@ namespace Tests.DuelScene
 		}
 
 		// Steps frames until done.
+		// Presentations take frames of 1/60 s (a ranked AI match's end to its result some 1600), each pump sleeping 1 ms or
+		// more: 2 s on an idle machine, 3.4 s seen on a busy one, near the 5 s a reply may take.
 		internal static void Frames(Connected net, Func<bool> done)
 		{
-			net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return done(); });
+			net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return done(); }, 30000);
 		}
 
 		// Steps frames until the duel scene has opened the duel; gives its duel module.

@@ -34,12 +34,13 @@ namespace Tests.Network
 			PumpUntil(() => Rpc.State == Connection.State.Connected);
 		}
 
-		public void PumpUntil(Func<bool> done)
+		// timeoutMS: the wall time a reply may take; a wait that steps frames (DuelStartTest.Frames) gives more
+		public void PumpUntil(Func<bool> done, int timeoutMS = 5000)
 		{
 			var watch = Stopwatch.StartNew();
 			while (!done())
 			{
-				Assert.True(watch.ElapsedMilliseconds < 5000, "timed out in state " + Rpc?.State);
+				Assert.True(watch.ElapsedMilliseconds < timeoutMS, "timed out in state " + Rpc?.State);
 				Assert.True(Rpc == null || Rpc.IsValid(), "connection failed in state " + Rpc?.State);
 				GameSystem.Update();
 				Thread.Sleep(1);
