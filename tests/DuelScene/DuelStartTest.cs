@@ -111,9 +111,11 @@ namespace Tests.DuelScene
 		}
 
 		// Steps frames until done.
+		// Presentations take frames of 1/60 s (a ranked AI match's end to its result some 1600), each pump sleeping 1 ms or
+		// more: 2 s on an idle machine, 3.4 s seen on a busy one, near the 5 s a reply may take.
 		internal static void Frames(Connected net, Func<bool> done)
 		{
-			net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return done(); });
+			net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return done(); }, 30000);
 		}
 
 		// Steps frames until the duel scene has opened the duel; gives its duel module.
@@ -217,6 +219,8 @@ namespace Tests.DuelScene
 
 		// Two AIs (AutoPVE plays the player's side too) play the opened practice on the frame loop alone: the phases no one
 		// plays end once their presentation has played, the AIs end their main phases, and the ended duel goes to its result.
+		// The AIs' choices are random and may hold each other off for hundreds of turns: past turn 150 the player gives up
+		// (the duel module's GiveUpDuel, as the debug menu's Lose).
 		[Fact]
 		public void AnAIPracticePlaysOnTheFrameLoopToItsResult()
 		{
@@ -227,8 +231,14 @@ namespace Tests.DuelScene
 				using (var net = StartAIPractice(seen, true))
 				{
 					var duel = GameSystem.FindModule<DuelSceneMainModule>().Duel;
+					var gaveUp = false;
 					for (var i = 0; i < 20000 && seen.Result == null; i++)
 					{
+						if (!gaveUp && duel.Turn > 150 && !duel.IsDuelEnd)
+						{
+							gaveUp = true;
+							GameSystem.FindModule<DuelModule>().GiveUpDuel();
+						}
 						GameSystem.Update();
 						GameSystem.EndFrame();
 						EngineLoop.Step();

@@ -29,7 +29,7 @@ namespace Tests.DuelScene
 		// the card's presentation naming its character combat presentation.
 		static string Data(string cardName, string cardCombat)
 		{
-			var root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PresentationDuelData");
+			var root = Path.Combine(Path.GetTempPath(), "PresentationDuelData");
 			var data = Path.Combine(root, "Data");
 			Directory.CreateDirectory(Path.Combine(data, "Presentation", "Combat"));
 			// (the stage scenarios in Data/Scenario/Stage too: a campaign stage's duel waits for its start popup)
