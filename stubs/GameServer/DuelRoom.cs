@@ -80,6 +80,7 @@ namespace GameServer
         // PVPRoom.AddDuelAction: the action and what the server plays after it; the executions' sn (null: nothing ran).
         public int? AddAction(Router caller, string actionName, string action)
         {
+            JArray msg;
             lock (this)
             {
                 var list = new List<DuelExecutionItem>(Duel.ExecuteAction(actionName, action));
@@ -93,20 +94,22 @@ namespace GameServer
                     return null;
                 }
                 executions.Add(new JObject { ["userId"] = caller.User.UserId, ["executions"] = JArray.FromObject(list) });
-                var msg = new JArray { "new_execution", executions.Count };
-                foreach (UserState member in Members)
-                {
-                    if (member.World != null)
-                    {
-                        member.World.PushInbox(member, 0, msg);
-                    }
-                }
-                if (caller.User.World == null)
-                {
-                    caller.PushInbox(0, msg.ToString(Newtonsoft.Json.Formatting.None));
-                }
-                return executions.Count;
+                msg = new JArray { "new_execution", executions.Count };
             }
+            // told outside the room's lock: another member's server, which holds its own lock while it answers, may be
+            // waiting for the room (GetDuelExecution)
+            foreach (UserState member in Members)
+            {
+                if (member.World != null)
+                {
+                    member.World.PushInbox(member, 0, msg);
+                }
+            }
+            if (caller.User.World == null)
+            {
+                caller.PushInbox(0, msg.ToString(Newtonsoft.Json.Formatting.None));
+            }
+            return msg.Value<int>(1);
         }
 
         // PVPRoom.Concede: the member's side gives up by the rules' concede (Duel.CreateConcedeDuelAction), run and told as an action is.

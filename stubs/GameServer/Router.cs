@@ -390,6 +390,9 @@ namespace GameServer
                 case "LabArena.Confirm":
                     User.ConfirmRankingMatch();
                     break;
+                case "LabArena.FinishDuel":
+                    ret["serverResult"] = User.FinishLabDuel(arg["finishRecord"] as JObject);
+                    break;
                 case "LabArena.IsInQueue":
                     ret["inQueue"] = User.IsInRankingQueue;
                     break;

@@ -27,6 +27,7 @@ namespace GameServer
         private readonly Thread thread;
         private readonly object sync = new object();
         private bool disposed; // locks: sync
+        private readonly System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<long, byte[]>> pushes = new System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<long, byte[]>>();
 
         private readonly List<Peer> peers = new List<Peer>();
         private readonly Dictionary<long, Session> sessions = new Dictionary<long, Session>();
@@ -80,9 +81,16 @@ namespace GameServer
             }
         }
 
-        // Sends a game-logic message of the server's own (not an answer) to the session; kept until acknowledged.
+        // Sends a game-logic message of the server's own (not an answer) to the session; kept until acknowledged. From
+        // another thread (another server's, whose user's call tells this server's user) it is queued for this server's
+        // thread, so that two servers telling each other's users at once don't wait for each other's lock.
         public void Push(long sessionId, byte[] payload)
         {
+            if (Thread.CurrentThread != thread)
+            {
+                pushes.Enqueue(new KeyValuePair<long, byte[]>(sessionId, payload));
+                return;
+            }
             lock (sync)
             {
                 Session session;
@@ -122,6 +130,11 @@ namespace GameServer
                     if (disposed)
                     {
                         return;
+                    }
+                    KeyValuePair<long, byte[]> push;
+                    while (pushes.TryDequeue(out push))
+                    {
+                        Push(push.Key, push.Value);
                     }
                     while (listener.Pending())
                     {

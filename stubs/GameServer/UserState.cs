@@ -1105,7 +1105,8 @@ namespace GameServer
         }
 
         // RankingArena.Wait (inSeason: in the running season only), RankingPVP.Wait: into the match queue with one of the
-        // user's decks. No other player is matched here: Confirm is refused, Cancel takes the user out again.
+        // user's decks; Cancel takes the user out again. A user of a world waits in its Ranking queue, matched and confirmed
+        // as InstantPVP's; without a world no other player is matched: Confirm is refused.
         public void WaitRankingMatch(int deckIndex, bool inSeason)
         {
             if (inSeason)
@@ -1113,9 +1114,18 @@ namespace GameServer
                 RunningRanking(); // NOT_IN_SEASON outside the running season
             }
             Deck(deckIndex);
+            WaitQueue("Ranking", () => PvpUserInfo(deckIndex));
+        }
+
+        private void WaitQueue(string duelType, Func<JObject> player)
+        {
             if (inRankingQueue)
             {
                 throw new GameLogicException("ALREADY_IN_QUEUE");
+            }
+            if (World != null)
+            {
+                WaitMatch(duelType, player());
             }
             inRankingQueue = true;
         }
@@ -1127,11 +1137,19 @@ namespace GameServer
                 throw new GameLogicException("NOT_IN_QUEUE");
             }
             inRankingQueue = false;
+            if (World != null)
+            {
+                CancelInstantPVP();
+            }
         }
 
         public void ConfirmRankingMatch()
         {
-            throw new GameLogicException(inRankingQueue ? "NOT_MATCHED" : "NOT_IN_QUEUE");
+            if (World == null || !inRankingQueue)
+            {
+                throw new GameLogicException(inRankingQueue ? "NOT_MATCHED" : "NOT_IN_QUEUE");
+            }
+            ConfirmInstantPVP();
         }
 
         public bool IsInRankingQueue
@@ -2133,19 +2151,15 @@ namespace GameServer
             WriteSpecificDeck("Lab", deckName, leaderCard, cards);
         }
 
-        // LabArena.Wait: into the match queue (the ranking arena's: Confirm refused, Cancel takes the user out) with the
-        // written lab deck.
+        // LabArena.Wait: into the match queue (the ranking arena's, the world's LabArena queue) with the written lab deck.
         public void WaitLabMatch()
         {
-            if (Document.Find(SpecificDeckTypeId, "Lab") == null)
+            ServerDocument.Row deck = Document.Find(SpecificDeckTypeId, "Lab");
+            if (deck == null)
             {
                 throw new GameLogicException("NO_LAB_DECK");
             }
-            if (inRankingQueue)
-            {
-                throw new GameLogicException("ALREADY_IN_QUEUE");
-            }
-            inRankingQueue = true;
+            WaitQueue("LabArena", () => PvpUserInfo(deck));
         }
 
         private string labSeasonKey;
@@ -2159,7 +2173,7 @@ namespace GameServer
         public void StartLabSeason(string seasonKey, long endTime)
         {
             labSeasonKey = seasonKey;
-            labSeasonStart = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            labSeasonStart = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1; // begun: LabArenaModule counts a season from the second after its start
             labSeasonEnd = endTime;
         }
 
@@ -2191,6 +2205,37 @@ namespace GameServer
         public void ReceiveLabReward()
         {
             ReceiveSeasonReward(LastLabSeasonRecord(), LabSeasonRewards);
+        }
+
+        // The lab tiers as the lab data (PVPMainRuleLaboratoryData) gives them, lowest first: RangeMin, WinBasicscore, LoseBasicScore.
+        public readonly List<EliminationTier> LabTiers = new List<EliminationTier>();
+
+        // LabArena.FinishDuel: the matched lab duel's result (the room's duel's winner, else the finish record's IsWin) in
+        // the running lab season's "labArena" record, begun in the first tier: the tier's win score added or its lose score
+        // taken (not below 0), and the tier is the one the score reached. NOT_IN_DUEL without a matched lab duel.
+        public int FinishLabDuel(JObject finishRecord)
+        {
+            bool isWin = duelRoom?.IsWinner(this) ?? finishRecord?.Value<bool>("IsWin") ?? throw new GameLogicException("DUEL_NOT_FINISHED");
+            if (!rankedMatches.Remove("labArena"))
+            {
+                throw new GameLogicException("NOT_IN_DUEL");
+            }
+            if (SeasonRecord("labArena") == null)
+            {
+                AddSeasonRecord("labArena", LabTiers[0].Name, 0, 0, 0);
+            }
+            ServerDocument.Row record = SeasonRecord("labArena");
+            object[] f = (object[])record.Fields.Clone();
+            EliminationTier tier = LabTiers.Find(t => t.Name == (string)f[7]);
+            int score = Math.Max(0, (int)f[8] + (isWin ? tier.WinScore : -Math.Abs(tier.LoseScore)));
+            f[1] = (int)f[1] + 1;
+            f[isWin ? 2 : 3] = (int)f[isWin ? 2 : 3] + 1;
+            f[6] = isWin;
+            f[7] = LabTiers.FindLast(t => t.ScoreMinRange <= score).Name;
+            f[8] = score;
+            Document.Update(record, f);
+            SetPVPRoomName(null);
+            return isWin ? 0 : 1;
         }
 
         public const int TitleTypeId = 2100000180;
@@ -2626,11 +2671,16 @@ namespace GameServer
         // PVPUserInfo of this user with the deck of deckIndex (DeckInfo's DeckName, LeaderCard, Cards), as Infinity.Start's.
         private JObject PvpUserInfo(int deckIndex)
         {
-            ServerDocument.Row deck = Deck(deckIndex);
+            return PvpUserInfo(Deck(deckIndex));
+        }
+
+        // with a deck row (a DeckRow, or the lab's SpecificDeckRow, whose cards the user need not own: at level 1, as DeckModule reads them)
+        private JObject PvpUserInfo(ServerDocument.Row deck)
+        {
             var cards = new JArray();
             foreach (string card in JsonConvert.DeserializeObject<List<string>>((string)deck.Fields[2]).FindAll(c => c != null))
             {
-                cards.Add(new JObject { ["CardName"] = card, ["Level"] = (int)Document.Find(CardTypeId, card).Fields[0] });
+                cards.Add(new JObject { ["CardName"] = card, ["Level"] = (int?)Document.Find(CardTypeId, card)?.Fields[0] ?? 1 });
             }
             var deckInfo = new JObject { ["DeckName"] = (string)deck.Fields[0], ["LeaderCard"] = (string)deck.Fields[1], ["Cards"] = cards };
             ServerDocument.Row account = Document.Find(AccountTypeId, "");
@@ -2641,37 +2691,48 @@ namespace GameServer
         // and both told (InboxType.PVPMatch: ["found"]).
         public void WaitInstantPVP(int deckIndex)
         {
-            Deck(deckIndex);
-            if (World.InstantWaiting?.Key == this || InstantMatch() != null)
+            WaitMatch("Instant", PvpUserInfo(deckIndex));
+        }
+
+        // A wait in the world's queue of a room type (Instant, Ranking: RankingPVP/RankingArena.Wait, LabArena), as the player given.
+        private void WaitMatch(string duelType, JObject player)
+        {
+            if (World.Waiting.Values.Any(w => w.Key == this) || InstantMatch() != null)
             {
                 throw new GameLogicException("ALREADY_IN_QUEUE");
             }
-            if (World.InstantWaiting == null)
+            KeyValuePair<UserState, JObject> other;
+            if (!World.Waiting.TryGetValue(duelType, out other))
             {
-                World.InstantWaiting = new KeyValuePair<UserState, int>(this, deckIndex);
+                World.Waiting[duelType] = new KeyValuePair<UserState, JObject>(this, player);
                 return;
             }
-            KeyValuePair<UserState, int> other = World.InstantWaiting.Value;
-            World.InstantWaiting = null;
-            World.InstantMatches.Add(new World.InstantMatch { Users = new[] { other.Key, this }, DeckIndices = new[] { other.Value, deckIndex } });
+            World.Waiting.Remove(duelType);
+            World.InstantMatches.Add(new World.InstantMatch { DuelType = duelType, Users = new[] { other.Key, this }, Players = new[] { other.Value, player } });
             World.PushInbox(other.Key, 2, new JArray { "found" });
             World.PushInbox(this, 2, new JArray { "found" });
         }
 
-        // InstantPVP.Confirm: of a match found; once both confirmed, the room (duelType Instant, the first waiting player A)
-        // goes to both with the duel (["start", room, serializedDuel]).
+        // InstantPVP.Confirm (and the ranked and lab queues' Confirm): of a match found; once both confirmed, the room (the
+        // queue's duelType, the first waiting player A) goes to both with the duel (["start", room, serializedDuel]); a
+        // ranked or lab room is the players' match, which its FinishDuel counts.
         public void ConfirmInstantPVP()
         {
             World.InstantMatch match = InstantMatch();
             if (match == null)
             {
-                throw new GameLogicException(World.InstantWaiting?.Key == this ? "NOT_MATCHED" : "NOT_IN_QUEUE");
+                throw new GameLogicException(World.Waiting.Values.Any(w => w.Key == this) ? "NOT_MATCHED" : "NOT_IN_QUEUE");
             }
             match.Confirmed[Array.IndexOf(match.Users, this)] = true;
             if (match.Confirmed[0] && match.Confirmed[1])
             {
                 World.InstantMatches.Remove(match);
-                var room = new JObject { ["duelType"] = "Instant", ["playerA"] = match.Users[0].PvpUserInfo(match.DeckIndices[0]), ["playerB"] = match.Users[1].PvpUserInfo(match.DeckIndices[1]), ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
+                for (int i = 0; i < 2 && match.DuelType != "Instant"; i++)
+                {
+                    match.Users[i].inRankingQueue = false;
+                    match.Users[i].StartRankedMatch(match.DuelType == "LabArena" ? "labArena" : "rankingPVP", match.Players[i]);
+                }
+                var room = new JObject { ["duelType"] = match.DuelType, ["playerA"] = match.Players[0], ["playerB"] = match.Players[1], ["randomSeed"] = new Random().Next(), ["endSN"] = 0 };
                 string duel = DuelRoom.NewDuel(World.PvpDuel, room);
                 var started = new JObject { ["roomInfo"] = room, ["serializedDuel"] = duel };
                 var duelRoom = new DuelRoom(duel, match.Users);
@@ -2687,9 +2748,10 @@ namespace GameServer
         public void CancelInstantPVP()
         {
             World.InstantMatch match = InstantMatch();
-            if (World.InstantWaiting?.Key == this)
+            string waiting = World.Waiting.FirstOrDefault(w => w.Value.Key == this).Key;
+            if (waiting != null)
             {
-                World.InstantWaiting = null;
+                World.Waiting.Remove(waiting);
             }
             else if (match != null)
             {

@@ -145,15 +145,16 @@ namespace GameServer
             }
         }
 
-        // Instant PvP (InstantPVP.*): the user waiting for a match with its deck index, and the matches found, each pair
-        // with its deck indices and who of them confirmed.
-        public KeyValuePair<UserState, int>? InstantWaiting;
+        // Instant PvP (InstantPVP.*) and the ranked and lab queues: by queue (the room's duelType) the user waiting for a
+        // match with its PVPUserInfo, and the matches found, each pair with its players and who of them confirmed.
+        public readonly Dictionary<string, KeyValuePair<UserState, JObject>> Waiting = new Dictionary<string, KeyValuePair<UserState, JObject>>();
         public readonly List<InstantMatch> InstantMatches = new List<InstantMatch>();
 
         public class InstantMatch
         {
+            public string DuelType;
             public UserState[] Users;
-            public int[] DeckIndices;
+            public JObject[] Players;
             public readonly bool[] Confirmed = new bool[2];
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ClientMV;
 using ClientMV.Data;
+using ClientMV.DeckEditor;
 using ClientMV.DuelScene;
 using ClientMV.Presentation;
 using ClientMV.Protocol;
@@ -37,6 +38,20 @@ namespace Tests.Screens
 			public MVStateModule.SwitchToRankResult Result;
 			public MVStateModule.SwitchToDuel Duel;
 			public MVStateModule.SwitchToDuelResult Ended;
+			public MVStateModule.SwitchToLabArenaResult LabResult;
+			public LaboratoryUI.Initialize Lab;
+
+			[Handler]
+			private void On(MVStateModule.SwitchToLabArenaResult msg)
+			{
+				LabResult = msg;
+			}
+
+			[Handler]
+			private void On(LaboratoryUI.Initialize msg)
+			{
+				Lab = msg;
+			}
 
 			[Handler]
 			private void On(MVStateModule.SwitchToDuelResult msg)
@@ -230,6 +245,124 @@ namespace Tests.Screens
 				net.PumpUntil(() => inviter.Arrived() && (told = inviter.Call("PVPRoom", "GetDuelExecution", new JObject { ["sn"] = JArray.Parse(inviter.Inbox.Last(m => m.Value<int>("type") == (int)InboxType.Duel).Value<string>("msg"))[1] }))
 					["executions"].Any(e => e.Value<string>("name") == "EndDuel" && e.Value<string>("data").Contains("\"Winner\":\"Player1\"")));
 			}
+		}
+
+		// Two clients of one World matched in a queue: bob's client waits first (category's Wait, on his connection), alice's
+		// screen goes to matching (start), whose queue module (the matching scene's, by name) waits and is matched with him;
+		// both confirm (bob on the "found" he is told) and alice's client opens the room's duel as player B. Bob's client
+		// starts the duel and ends his main phase (PVPRoom.AddDuelAction); alice gives up in hers, both are told of the end,
+		// and her end presentation's result finishes her match (the mode's FinishDuel) before her result screen.
+		private static void PlayMatched(World world, UserState alice, UserState bob, DuelType type, string category, JObject wait, string queue, Listener got, Action<Connected> start, params IModule[] modules)
+		{
+			world.PvpDuel = FriendDuelTest.SerializedDuel(type);
+			var data = new ServerDataModule();
+			using (new DuelStartTest.SceneOnLoad())
+			using (var other = new FriendDuelTest.Online(bob))
+			using (var net = new Connected(alice, new IModule[] { data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
+				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), got, new MVSceneLoadModule(), new MVStateModule() }.Concat(modules).ToArray()))
+			{
+				net.PumpUntil(() => data.User != null);
+				GameSystem.Config.Set("FeatureMatrix", "Release");
+				other.Call(category, "Wait", wait);
+				start(net);
+				GameSystem.DynamicRegisterModule(queue);
+				GameSystem.FindModule<QueueModuleBase>().SwitchToWaitState();
+				net.PumpUntil(other.Arrived);
+				Assert.IsType<PVPMatchFoundMessage>(PVPMatchMessage.Parse(other.Received(InboxType.PVPMatch)));
+				other.Call(category, "Confirm", new JObject());
+				EvtaRel.Duel.Duel played = DuelStartTest.Opened(net).Duel;
+				Assert.Equal(PlayerNo.Player2, played.MyPlayerNo);
+				DuelRoom room = alice.PVPDuelRoom();
+				Assert.Same(room, bob.PVPDuelRoom());
+				DuelStartTest.Frames(net, () => room.Duel.HasFlag(DuelFlag.Player2Ready));
+				foreach (IDuelAction action in new IDuelAction[] { new DuelActionStartDuel(PlayerNo.Player1), new DuelActionEndMainPhase(PlayerNo.Player1, false) })
+				{
+					other.Call("PVPRoom", "AddDuelAction", new JObject { ["actionName"] = action.GetActionName(), ["action"] = Newtonsoft.Json.JsonConvert.SerializeObject(action) });
+				}
+				DuelStartTest.Frames(net, () => played.Phase == Phase.MainPhase && played.TurnSide == PlayerNo.Player2);
+				PassThenGiveUp(net, played, 0);
+				Assert.Equal(PlayerNo.Player1, room.Duel.Winner);
+				DuelStartTest.Frames(net, () => got.Result != null || got.LabResult != null || got.Ended != null);
+			}
+		}
+
+		// The battle screen's random PvP (RandomPVPQueueModule, InstantPVP): alice, matched with bob, gives up; her duel is
+		// finished through the room (InstantPVP.FinishDuel), which ends, and the result screen shows the loss.
+		[Fact]
+		public void TwoQueuedPlayersAreMatchedIntoARandomDuel()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 5, world);
+			var bob = new UserState(2, "bob", 5, world);
+			foreach (UserState u in new[] { alice, bob })
+			{
+				u.AddCard("SpiderManPeterParker", 1);
+				u.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 10).ToList());
+			}
+			var got = new Listener();
+			PlayMatched(world, alice, bob, DuelType.RandomPVP, "InstantPVP", new JObject { ["deckIndex"] = 0, ["pvpVersion"] = "1" }, "RandomPVPQueueModule", got, net => { });
+			Assert.False(got.Ended.IsWin);
+			Assert.Null(alice.Document.Find(UserState.AccountTypeId, "").Fields[5]);
+		}
+
+		// A ranked match of two players queueing in RankingPVP: alice, past the first tier, goes from the rank screen's start
+		// (DuelRankingManagerModule.Initiate) to matching (RankPVPQueueModule); her give-up is counted as a loss in her
+		// record (RankingPVP.FinishDuel) and the rank result screen shows it.
+		[Fact]
+		public void TwoQueuedPlayersAreMatchedIntoARankedDuel()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 5, world);
+			var bob = new UserState(2, "bob", 5, world);
+			string tier = DB.DuelPVPTierDataRepository.GetAllValues().First(t => t.Index > 0 && !t.IsCompetitiveArena).Name;
+			foreach (UserState u in new[] { alice, bob })
+			{
+				u.AddCard("SpiderManPeterParker", 1);
+				u.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 10).ToList());
+				u.AddSeasonRecord("rankingPVP", tier, 0, 0, 0);
+				u.SetRankedTiers("rankingPVP", DB.DuelPVPTierDataRepository.GetAllValues().Select(t => new UserState.RankedTier { Name = t.Name, ScoreMax = t.ScoreMax, LoseScore = t.LoseScore }).ToList());
+			}
+			var got = new Listener();
+			var manager = new DuelRankingManagerModule();
+			PlayMatched(world, alice, bob, DuelType.RankingPVP, "RankingPVP", new JObject { ["deckIndex"] = 0 }, "RankPVPQueueModule", got,
+				net => manager.Initiate(() => Assert.Fail("StartAI")), manager, new RankingArenaModule());
+			Assert.False(got.Result.IsWin);
+			Assert.Equal(1, (int)alice.SeasonRecord("rankingPVP").Fields[3]);
+		}
+
+		// The lab arena from the laboratory screen: its start opens the lab deck editor, whose start (ContentsDeckEditorUI's
+		// StartDuel) goes to matching in the lab queue (LabArenaPVPQueueModule) with the lab deck; alice, matched with bob,
+		// gives up: her lab duel is finished (LabArena.FinishDuel), the loss counted in her lab record, and the lab arena's
+		// result follows.
+		[Fact]
+		public void ALabArenaDuelIsMatchedAndPlayedToItsScore()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 5, world);
+			var bob = new UserState(2, "bob", 5, world);
+			var tiers = DB.PVPMainRuleLaboratoryDataRepository.GetAllValues();
+			foreach (UserState u in new[] { alice, bob })
+			{
+				u.AddCard("SpiderManPeterParker", 1);
+				u.AddDeck("Deck 1", "PlayerMale01", new List<string> { "SpiderManPeterParker" });
+				u.SetLabCards(new[] { "SpiderManPeterParker" });
+				u.WriteLabDeck("Lab", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 10).ToList());
+				u.StartLabSeason("labArena:2", DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600);
+				u.LabTiers.AddRange(tiers.Select(t => new UserState.EliminationTier { Name = t.Name, ScoreMinRange = t.RangeMin, WinScore = t.WinBasicscore, LoseScore = t.LoseBasicScore }));
+			}
+			alice.AddSeasonRecord("labArena", tiers[1].Name, tiers[1].RangeMin + 100, 0, 0);
+			var got = new Listener();
+			PlayMatched(world, alice, bob, DuelType.LabArena, "LabArena", new JObject(), "LabArenaPVPQueueModule", got, net =>
+			{
+				GameSystem.RegisterModule(new LaboratorySceneModule());
+				DuelStartTest.Frames(net, () => got.Lab != null);
+				got.Lab.ContentsDataDic[DuelType.LabArena].OnClickStart();
+				GameSystem.RegisterModule(new ContentsDeckEditorModule()); // the lab deck editor scene's
+				new ClientMV.UI.DeckEditor.ContentsDeckEditorUI.StartDuel { DuelType = DuelType.LabArena }.Dispatch();
+			}, new LabArenaModule(), new EliminationModule(), new BlitzArenaModule());
+			Assert.False(got.LabResult.IsWin);
+			Assert.Equal(new object[] { 1, 0, 1 }, alice.SeasonRecord("labArena").Fields.Skip(1).Take(3).ToArray());
+			Assert.Equal(tiers[1].RangeMin + 100 - Math.Abs(tiers[1].LoseBasicScore), (int)alice.SeasonRecord("labArena").Fields[8]);
 		}
 
 		// The duel scene's elimination battlefield (after DuelStartTest's scene): its elimination parameter, the slots that

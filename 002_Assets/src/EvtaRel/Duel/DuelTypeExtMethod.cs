@@ -10,6 +10,7 @@ namespace EvtaRel.Duel
         case DuelType.FriendPVP:
         case DuelType.RankingPVP:
         case DuelType.BlitzPVP:
+        case DuelType.LabArena:
           return true;
       }
       return false;
