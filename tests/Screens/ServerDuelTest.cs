@@ -250,7 +250,7 @@ namespace Tests.Screens
 		// Two clients of one World matched in a queue: bob's client waits first (category's Wait, on his connection), alice's
 		// screen goes to matching (start), whose queue module (the matching scene's, by name) waits and is matched with him;
 		// both confirm (bob on the "found" he is told) and alice's client opens the room's duel as player B. Bob's client
-		// starts the duel and ends his main phase (PVPRoom.AddDuelAction); alice gives up in hers, both are told of the end,
+		// starts the duel and ends his main phase (PVPRoom.AddDuelAction); alice gives up in hers, the room's duel is bob's,
 		// and her end presentation's result finishes her match (the mode's FinishDuel) before her result screen.
 		private static void PlayMatched(World world, UserState alice, UserState bob, DuelType type, string category, JObject wait, string queue, Listener got, Action<Connected> start, params IModule[] modules)
 		{
