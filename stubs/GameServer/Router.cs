@@ -216,6 +216,9 @@ namespace GameServer
                 case "RankingPVP.Confirm":
                     User.ConfirmRankingMatch();
                     break;
+                case "RankingArena.FinishDuel":
+                    ret["serverResult"] = User.FinishArenaDuel("rankingPVP", User.CompetitionTiers, arg["finishRecord"] as JObject);
+                    break;
                 case "RankingArena.IsInQueue":
                 case "RankingPVP.IsInQueue":
                     ret["inQueue"] = User.IsInRankingQueue;
@@ -391,7 +394,7 @@ namespace GameServer
                     User.ConfirmRankingMatch();
                     break;
                 case "LabArena.FinishDuel":
-                    ret["serverResult"] = User.FinishLabDuel(arg["finishRecord"] as JObject);
+                    ret["serverResult"] = User.FinishArenaDuel("labArena", User.LabTiers, arg["finishRecord"] as JObject);
                     break;
                 case "LabArena.IsInQueue":
                     ret["inQueue"] = User.IsInRankingQueue;

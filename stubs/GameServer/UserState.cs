@@ -2210,28 +2210,33 @@ namespace GameServer
         // The lab tiers as the lab data (PVPMainRuleLaboratoryData) gives them, lowest first: RangeMin, WinBasicscore, LoseBasicScore.
         public readonly List<EliminationTier> LabTiers = new List<EliminationTier>();
 
-        // LabArena.FinishDuel: the matched lab duel's result (the room's duel's winner, else the finish record's IsWin) in
-        // the running lab season's "labArena" record, begun in the first tier: the tier's win score added or its lose score
-        // taken (not below 0), and the tier is the one the score reached. NOT_IN_DUEL without a matched lab duel.
-        public int FinishLabDuel(JObject finishRecord)
+        // The competition arena's tiers as CompetitiveArenaData gives them, lowest first: RangeMin, WinBasicscore, LoseBasicScore.
+        // Their names are PVPTierData's IsCompetitiveArena tiers, which the "rankingPVP" record reaches (the client's IsCompetitionArena).
+        public readonly List<EliminationTier> CompetitionTiers = new List<EliminationTier>();
+
+        // LabArena.FinishDuel ("labArena", LabTiers), RankingArena.FinishDuel ("rankingPVP", CompetitionTiers): the matched
+        // duel's result (the room's duel's winner, else the finish record's IsWin) in the running season's record of the arena,
+        // begun in the first tier: the tier's win score added or its lose score taken (not below 0), and the tier is the one
+        // the score reached. NOT_IN_DUEL without a matched duel of the arena.
+        public int FinishArenaDuel(string arena, List<EliminationTier> tiers, JObject finishRecord)
         {
             bool isWin = duelRoom?.IsWinner(this) ?? finishRecord?.Value<bool>("IsWin") ?? throw new GameLogicException("DUEL_NOT_FINISHED");
-            if (!rankedMatches.Remove("labArena"))
+            if (!rankedMatches.Remove(arena))
             {
                 throw new GameLogicException("NOT_IN_DUEL");
             }
-            if (SeasonRecord("labArena") == null)
+            if (SeasonRecord(arena) == null)
             {
-                AddSeasonRecord("labArena", LabTiers[0].Name, 0, 0, 0);
+                AddSeasonRecord(arena, tiers[0].Name, 0, 0, 0);
             }
-            ServerDocument.Row record = SeasonRecord("labArena");
+            ServerDocument.Row record = SeasonRecord(arena);
             object[] f = (object[])record.Fields.Clone();
-            EliminationTier tier = LabTiers.Find(t => t.Name == (string)f[7]);
+            EliminationTier tier = tiers.Find(t => t.Name == (string)f[7]);
             int score = Math.Max(0, (int)f[8] + (isWin ? tier.WinScore : -Math.Abs(tier.LoseScore)));
             f[1] = (int)f[1] + 1;
             f[isWin ? 2 : 3] = (int)f[isWin ? 2 : 3] + 1;
             f[6] = isWin;
-            f[7] = LabTiers.FindLast(t => t.ScoreMinRange <= score).Name;
+            f[7] = tiers.FindLast(t => t.ScoreMinRange <= score).Name;
             f[8] = score;
             Document.Update(record, f);
             SetPVPRoomName(null);

@@ -330,6 +330,34 @@ namespace Tests.Screens
 			Assert.Equal(1, (int)alice.SeasonRecord("rankingPVP").Fields[3]);
 		}
 
+		// The competition arena: alice's ranked record is in its first tier (Rookie, an IsCompetitiveArena tier) in the
+		// running season, so her ranked match queues in RankingArena and RankingPVPModule finishes it by RankingArena.FinishDuel:
+		// the loss takes the tier's LoseBasicScore from her record's score (the record that RankingArena.ReadSeasonRecord
+		// gives the result screen), and the rank result follows.
+		[Fact]
+		public void ACompetitionArenaDuelIsFinishedInTheArenaRecord()
+		{
+			var world = new World();
+			world.SetRankingSeason(1, "Running", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600);
+			var alice = new UserState(1, "alice", 5, world);
+			var bob = new UserState(2, "bob", 5, world);
+			var tiers = DB.CompetitiveArenaDataRepository.GetAllValues();
+			foreach (UserState u in new[] { alice, bob })
+			{
+				u.AddCard("SpiderManPeterParker", 1);
+				u.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 10).ToList());
+				u.AddSeasonRecord("rankingPVP", tiers[0].Name, 100, 0, 0);
+				u.CompetitionTiers.AddRange(tiers.Select(t => new UserState.EliminationTier { Name = t.Name, ScoreMinRange = t.RangeMin, WinScore = t.WinBasicscore, LoseScore = t.LoseBasicScore }));
+			}
+			var got = new Listener();
+			var manager = new DuelRankingManagerModule();
+			var arena = new RankingArenaModule();
+			PlayMatched(world, alice, bob, DuelType.RankingPVP, "RankingArena", new JObject { ["deckIndex"] = 0 }, "RankPVPQueueModule", got,
+				net => manager.Initiate(() => Assert.Fail("StartAI")), manager, arena);
+			Assert.False(got.Result.IsWin);
+			Assert.Equal(new object[] { 1, 0, 1, tiers[0].Name, 100 - tiers[0].LoseBasicScore }, alice.SeasonRecord("rankingPVP").Fields.Skip(1).Take(3).Concat(alice.SeasonRecord("rankingPVP").Fields.Skip(7).Take(2)).ToArray());
+		}
+
 		// The lab arena from the laboratory screen: its start opens the lab deck editor, whose start (ContentsDeckEditorUI's
 		// StartDuel) goes to matching in the lab queue (LabArenaPVPQueueModule) with the lab deck; alice, matched with bob,
 		// gives up: her lab duel is finished (LabArena.FinishDuel), the loss counted in her lab record, and the lab arena's
