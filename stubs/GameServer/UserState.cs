@@ -2534,9 +2534,9 @@ namespace GameServer
         // The PvP room the user plays in: a started AI ranked match's (StartRankingAI) room and serialized duel; AccountRow's
         // pvpRoomName names it while the duel runs (the login's isInPVP) until the match is finished or conceded.
         // PVPRoom.GetPVPRoomBasicInfo answers the last room (the finish after a concede reads its duel type), ResumeDuel the
-        // running one and its duel as started (actions are not kept: the stand-in runs no rules); Concede ends its duel by the
+        // running one with its duel as far as the room has run it; Concede ends its duel by the
         // rules' concede (its executions told to the room's members; the client's FinishDuel then counts the loss) and counts
-        // an AI match's concede in the arena's record. No room: NOT_IN_PVP_ROOM; not running or its duel ended: ALREADY_FINISHED.
+        // an AI or matched ranked match's concede in the arena's record. No room: NOT_IN_PVP_ROOM; not running or its duel ended: ALREADY_FINISHED.
         private JObject pvpRoom;
 
         // the room's duel (DuelRoom), shared by the room's members; none: NOT_IN_PVP_ROOM
@@ -2572,7 +2572,12 @@ namespace GameServer
             {
                 throw new GameLogicException(pvpRoom == null ? "NOT_IN_PVP_ROOM" : "ALREADY_FINISHED");
             }
-            return running ? (JObject)pvpRoom.DeepClone() : new JObject { ["roomInfo"] = pvpRoom["roomInfo"].DeepClone() };
+            JObject room = running ? (JObject)pvpRoom.DeepClone() : new JObject { ["roomInfo"] = pvpRoom["roomInfo"].DeepClone() };
+            if (running && duelRoom != null)
+            {
+                room["serializedDuel"] = duelRoom.Duel.Serialize(); // the room's duel as far as it has run
+            }
+            return room;
         }
 
         // (an elimination or infinity room, Elimination.Start's or Infinity.Start's, has no PvP room record: its duel alone)
@@ -2585,7 +2590,7 @@ namespace GameServer
                 throw new GameLogicException("ALREADY_FINISHED");
             }
             duelRoom.Concede(caller, this);
-            if (type != "RankingAI" && type != "BlitzAI")
+            if (type != "RankingAI" && type != "BlitzAI" && type != "Ranking")
             {
                 return;
             }

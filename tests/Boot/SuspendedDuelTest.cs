@@ -89,11 +89,15 @@ namespace Tests.Boot
 			return seen;
 		}
 
-		// Resumed: the ranked AI duel the room keeps is recovered as the player's, against the AI, on its tier's battlefield.
+		// Resumed: the ranked AI duel the room keeps is recovered as the player's, against the AI, on its tier's battlefield,
+		// as far as the room has run it (here, started before the user left).
 		[Fact]
 		public void ALeftRankedAIDuelIsResumedAtLogin()
 		{
-			Listener seen = LogIn(UserInRankedAIDuel(), true, s => s.Recovered != null);
+			UserState user = UserInRankedAIDuel();
+			user.PVPDuelRoom().Duel.ExecuteAction(new EvtaRel.Duel.Action.DuelActionStartDuel(PlayerNo.Player1));
+			Listener seen = LogIn(user, true, s => s.Recovered != null);
+			Assert.True(seen.Recovered.Duel.Turn > 0);
 			Assert.Equal(new object[] { DuelType.RankingPVE, PlayerNo.Player1, "tester", "AI", DB.DuelPVPTierDataRepository.Find("RankPVP_Bronze3").BattlefieldBackground },
 				new object[] { seen.Recovered.Duel.DuelType, seen.Recovered.Duel.MyPlayerNo, seen.Recovered.DuelSceneParameter.MyName, seen.Recovered.DuelSceneParameter.OpponentName, seen.Recovered.DuelSceneParameter.BattlefieldImage });
 		}

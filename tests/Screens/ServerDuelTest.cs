@@ -328,6 +328,7 @@ namespace Tests.Screens
 				net => manager.Initiate(() => Assert.Fail("StartAI")), manager, new RankingArenaModule());
 			Assert.False(got.Result.IsWin);
 			Assert.Equal(1, (int)alice.SeasonRecord("rankingPVP").Fields[3]);
+			Assert.Equal(1, (int)alice.SeasonRecord("rankingPVP").Fields[4]); // the concede counted as an AI match's is
 		}
 
 		// The competition arena: alice's ranked record is in its first tier (Rookie, an IsCompetitiveArena tier) in the
