@@ -29,32 +29,26 @@ namespace GameServer
 
         public DuelRoom(string serializedDuel, params UserState[] members)
         {
-            Duel = ResumeDuel.DeserializeServerDuel(serializedDuel, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository,
-                new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table));
+            Duel = Deserialize(serializedDuel);
             Members = members.ToList();
+        }
+
+        private static Duel Deserialize(string serializedDuel)
+        {
+            return ResumeDuel.DeserializeServerDuel(serializedDuel, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository,
+                new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table));
         }
 
         // A room's duel as the server's rules set it up (with DuelFactory.CreatePvpDuel's parameters): of the given duel's
         // type, AI modes and turn times, with the room's players' decks and leaders (PVPUserInfo's deckInfo) and their levels' HP.
         public static string NewDuel(string given, JObject room)
         {
-            Duel like = ResumeDuel.DeserializeServerDuel(given, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository,
-                new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable), new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table));
-            DuelType type = like.DuelType;
+            Duel like = Deserialize(given);
             JToken[] players = { room["playerA"], room["playerB"] };
             DeckInfo[] decks = players.Select(p => p["deckInfo"].ToObject<DeckInfo>()).ToArray();
-            int[] levels = players.Select(p => p.Value<int>("userLevel")).ToArray();
             EvtaRel.Duel.Leader[] leaders = decks.Select(d => DB.LeaderDataRepository.CreateLogicLeader(d.LeaderCard, DB.LeaderDataRepository.Find(d.LeaderCard).DefaultHp, DB.LeaderDataRepository.Find(d.LeaderCard).LeaderSkillUsable, null)).ToArray();
-            int baseHp = DB.CommonConstants.GetOrDefault("LeaderHpDefault", 1000), resource = DB.CommonConstants.GetOrDefault("InitialResourceDefault", 1);
-            int[] hps = Enumerable.Range(0, 2).Select(i => type.IsBlitzMode() ? DuelParameterFactory.GetBlitzPlayerHp(baseHp, levels[i]) : DuelParameterFactory.GetPlayerHp(baseHp, levels[i], leaders[i].DefaultLeaderHp)).ToArray();
             AIMode[] modes = like.AIPlayers?.Select(a => a.AIMode).ToArray() ?? new[] { AIMode.Disable, AIMode.Disable };
-            var parameter = new DuelParameter(type, PlayerNo.Player1, leaders, hps, hps, levels, decks, modes, modes.Select(DB.AIDataRepository.GetAIScore).ToArray(),
-                0, new[] { resource, resource }, 0, like.TurnTimeTable, type.IsDebugUsable());
-            var enhance = new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable);
-            var fragments = new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table);
-            return (type.IsBlitzMode()
-                ? new BlitzDuel(parameter, DB.CardDataRepository, DB.BlitzTriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new EvtaRel.Data.BattleConfigData(), null)
-                : new Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new EvtaRel.Data.BattleConfigData(), null)).Serialize();
+            return Serialize(like.DuelType, leaders, decks, players.Select(p => p.Value<int>("userLevel")).ToArray(), modes, like.TurnTimeTable, like.DuelType.IsDebugUsable());
         }
 
         // An elimination duel (Elimination.Start's) made as the client's DuelFactory.CreateEliminationDuel makes it, so that
@@ -66,15 +60,24 @@ namespace GameServer
         public static string NewEliminationDuel(string cards, string leaderCard, int level, JObject opponent)
         {
             DeckInfo[] decks = { new DeckInfo(cards, leaderCard), opponent["deck"].ToObject<DeckInfo>() };
-            int[] levels = { level, opponent.Value<int>("userLevel") };
             EvtaRel.Duel.Leader[] leaders = new[] { leaderCard, "SHIELDTrainingHumanoid" }.Select(l => DB.LeaderDataRepository.CreateLogicLeader(l, DB.LeaderDataRepository.Find(l).DefaultHp, false)).ToArray();
+            return Serialize(DuelType.Elimination, leaders, decks, new[] { level, opponent.Value<int>("userLevel") }, new[] { AIMode.Disable, AIMode.AIPractice }, DB.TurnTime, false);
+        }
+
+        // The duel of the type (player A first) with the players' leaders, decks and AI modes, each at its level's HP, serialized.
+        private static string Serialize(DuelType type, EvtaRel.Duel.Leader[] leaders, DeckInfo[] decks, int[] levels, AIMode[] modes, List<int> turnTimes, bool debugUsable)
+        {
             int baseHp = DB.CommonConstants.GetOrDefault("LeaderHpDefault", 1000), resource = DB.CommonConstants.GetOrDefault("InitialResourceDefault", 1);
-            int[] hps = Enumerable.Range(0, 2).Select(i => DuelParameterFactory.GetPlayerHp(baseHp, levels[i], leaders[i].DefaultLeaderHp)).ToArray();
-            AIMode[] modes = { AIMode.Disable, AIMode.AIPractice };
-            var parameter = new DuelParameter(DuelType.Elimination, PlayerNo.Player1, leaders, hps, hps, levels, decks, modes, modes.Select(DB.AIDataRepository.GetAIScore).ToArray(),
-                0, new[] { resource, resource }, 0, DB.TurnTime, false);
-            return new EliminationDuel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable),
-                new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table), new EvtaRel.Data.BattleConfigData(), null).Serialize();
+            int[] hps = Enumerable.Range(0, 2).Select(i => type.IsBlitzMode() ? DuelParameterFactory.GetBlitzPlayerHp(baseHp, levels[i]) : DuelParameterFactory.GetPlayerHp(baseHp, levels[i], leaders[i].DefaultLeaderHp)).ToArray();
+            var parameter = new DuelParameter(type, PlayerNo.Player1, leaders, hps, hps, levels, decks, modes, modes.Select(DB.AIDataRepository.GetAIScore).ToArray(),
+                0, new[] { resource, resource }, 0, turnTimes, debugUsable);
+            var enhance = new CardLevelEnhanceTable(DB.CardLevelEnhanceDataRepository.EnhanceTable);
+            var fragments = new TurnByCosmicFragmentTable(DB.CosmicFragmentDropRatioDataRepository.Table);
+            return (type.IsBlitzMode()
+                ? new BlitzDuel(parameter, DB.CardDataRepository, DB.BlitzTriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new EvtaRel.Data.BattleConfigData(), null)
+                : type == DuelType.Elimination
+                ? new EliminationDuel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new EvtaRel.Data.BattleConfigData(), null)
+                : new Duel(parameter, DB.CardDataRepository, DB.TriggerDataRepository, DB.SynergyDataRepository, enhance, fragments, new EvtaRel.Data.BattleConfigData(), null)).Serialize();
         }
 
         // PVPRoom.AddDuelAction: the action and what the server plays after it; the executions' sn (null: nothing ran).
