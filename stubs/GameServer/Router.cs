@@ -509,8 +509,9 @@ namespace GameServer
                     ret["resyncList"] = new JArray(); // no table resynced
                     break;
                 case "InstantPVP.FinishDuel":
+                    User.PVPRoom(true); // no room or an ended one refused before the result
+                    ret["serverResult"] = User.FinishedDuelWin(arg["finishRecord"] as JObject) ? 0 : 1;
                     User.FinishPVPRoom();
-                    ret["serverResult"] = arg["finishRecord"].Value<bool>("IsWin") ? 0 : 1;
                     break;
                 // the friend screen's list: the user caches of the user's friends and of the users of its sent and received requests
                 case "Friend.Sync":

@@ -2220,7 +2220,7 @@ namespace GameServer
         // the score reached. NOT_IN_DUEL without a matched duel of the arena.
         public int FinishArenaDuel(string arena, List<EliminationTier> tiers, JObject finishRecord)
         {
-            bool isWin = duelRoom?.IsWinner(this) ?? finishRecord?.Value<bool>("IsWin") ?? throw new GameLogicException("DUEL_NOT_FINISHED");
+            bool isWin = FinishedDuelWin(finishRecord);
             if (!rankedMatches.Remove(arena))
             {
                 throw new GameLogicException("NOT_IN_DUEL");
@@ -2497,13 +2497,11 @@ namespace GameServer
         // Answers the server's result (PVPResult: Win 0, Lose 1).
         public int FinishRankedDuel(string arena, JObject finishRecord)
         {
-            bool? roomWin = duelRoom?.IsWinner(this);
-            if (!rankedMatches.Contains(arena) || finishRecord == null && roomWin == null)
+            bool isWin = FinishedDuelWin(finishRecord);
+            if (!rankedMatches.Remove(arena))
             {
-                throw new GameLogicException(finishRecord == null && roomWin == null ? "DUEL_NOT_FINISHED" : "NOT_IN_DUEL");
+                throw new GameLogicException("NOT_IN_DUEL");
             }
-            rankedMatches.Remove(arena);
-            bool isWin = roomWin ?? finishRecord.Value<bool>("IsWin");
             List<RankedTier> tiers = rankedTiers[arena];
             if (SeasonRecord(arena) == null)
             {
@@ -2529,6 +2527,13 @@ namespace GameServer
             Document.Update(record, f);
             SetPVPRoomName(null);
             return isWin ? 0 : 1;
+        }
+
+        // A finished duel's result for the user: the room's duel's winner, else the finish record's IsWin; neither while
+        // the room's duel runs: DUEL_NOT_FINISHED (the ranked, arena and instant finishes).
+        public bool FinishedDuelWin(JObject finishRecord)
+        {
+            return duelRoom?.IsWinner(this) ?? finishRecord?.Value<bool>("IsWin") ?? throw new GameLogicException("DUEL_NOT_FINISHED");
         }
 
         // The PvP room the user plays in: a started AI ranked match's (StartRankingAI) room and serialized duel; AccountRow's

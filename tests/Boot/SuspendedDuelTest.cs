@@ -41,12 +41,16 @@ namespace Tests.Boot
 			[Handler] private void On(MVStateModule.SwitchToState msg) { Menu = msg; }
 		}
 
-		// The user (a first tier record) has started the server's AI ranked match and left it.
-		private static UserState UserInRankedAIDuel()
+		public SuspendedDuelTest()
 		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
+		}
+
+		// The user (a first tier record) has started the server's AI ranked match and left it.
+		private static UserState UserInRankedAIDuel()
+		{
 			var opponentDeck = new DeckInfo("Loki", "LokiLaufeyson", Enumerable.Repeat(new CardInfo("LokiLaufeyson", 2), 10).ToList());
 			var myDeck = new DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 10).ToList());
 			var parameter = new DuelParameter(DuelType.RankingPVE, PlayerNo.Player1,
@@ -112,6 +116,31 @@ namespace Tests.Boot
 			ServerDocument.Row record = user.SeasonRecord("rankingPVP");
 			Assert.Equal(new object[] { 2, 1, 1, 1 }, new object[] { record.Fields[1], record.Fields[2], record.Fields[3], record.Fields[4] });
 			Assert.Null(user.Document.Find(UserState.AccountTypeId, "").Fields[5]);
+		}
+
+		// Issue 36: alice left the running instant room she and bob (one world) confirmed; not resumed, it is conceded and
+		// finished by InstantPVP.FinishDuel with no finish record (the duel read before the concede had not ended): the
+		// room's ended duel gives the result, the finish is answered (the client's account sees the room cleared) and no kick.
+		[Fact]
+		public void ALeftInstantDuelNotResumedIsFinishedByTheRoomsDuel()
+		{
+			var world = new World();
+			var alice = new UserState(1, "alice", 5, world);
+			var bob = new UserState(2, "bob", 5, world);
+			foreach (UserState u in new[] { alice, bob })
+			{
+				u.AddCard("SpiderManPeterParker", 1);
+				u.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("SpiderManPeterParker", 10).ToList());
+			}
+			world.PvpDuel = Tests.Screens.FriendDuelTest.SerializedDuel(DuelType.RandomPVP);
+			bob.WaitInstantPVP(0);
+			alice.WaitInstantPVP(0);
+			bob.ConfirmInstantPVP();
+			alice.ConfirmInstantPVP();
+			Listener seen = LogIn(alice, false, s => s.Menu != null && GameSystem.FindModule<ServerDataModule>().User.Account.TryRead().pvpRoomName == null);
+			Assert.Equal(MVStateModule.State.MainMenu, seen.Menu.State);
+			Assert.Null(alice.Document.Find(UserState.AccountTypeId, "").Fields[5]);
+			Assert.False(alice.PVPDuelRoom().IsWinner(alice));
 		}
 	}
 }
