@@ -41,19 +41,43 @@ namespace Host
 		}
 
 		// The first scene as Unity loads it: the object with InitialExecution and LastExecution, its fields set, then Awake.
-		public static GameObject Boot(string bootstrapName)
+		// buildConfig: another build's config (a test's own server list, a debug build); by default the release build's.
+		public static GameObject Boot(string bootstrapName, ConfigAsset buildConfig = null)
 		{
 			// The game is made for phones (its server list, sign-in, billing and push are the phone's): the host runs as Android.
 			EngineLoop.Start(ProductName, FirstScene, RuntimePlatform.Android);
 			EngineLoop.ExecutionOrder[typeof(InitialExecution)] = InitialExecution.SCRIPT_EXE_ORDER;
 			EngineLoop.ExecutionOrder[typeof(LastExecution)] = LastExecution.SCRIPT_EXE_ORDER;
 			firstSceneBootstrapName = bootstrapName;
+			GiveBuildConfig(buildConfig);
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
 			return MakeFirstScene(bootstrapName);
 		}
 
 		private static string firstSceneBootstrapName;
+
+		// The build's config as Unity loads it (Config.LoadBuildConfig, when GameSystem starts: the ConfigAsset at Resources
+		// path SUF/BuildConfig), there before the first scene.
+		public static void GiveBuildConfig(ConfigAsset buildConfig = null)
+		{
+			Resources.Folder[Config.BUILD_CONFIG_RESOURCE_PATH] = buildConfig ?? BuildConfig();
+		}
+
+		// The release build's keys that the game's code reads with no default. Its items are Overload ones (KeyValue's own),
+		// the only ones Config.Load takes. The server list's address is no build key: the setting ServerListAddress points
+		// the start at the server list on this machine.
+		public static ConfigAsset BuildConfig()
+		{
+			var config = ScriptableObject.CreateInstance<ConfigAsset>();
+			// the server kind: FeatureMatrixData's column (FeatureMatrix.DefaultServer), no Dev/Master-only branches
+			config.Add("FeatureMatrix", "Release");
+			// duels take Data/BattleConfig's rules by duel type (BattleConfigFactory)
+			config.Add("UseBattleConfig", "True");
+			// no battle test mode: a PvE stage plays its scenario, no duel gets DisableKO (DuelFactory.StartDuel)
+			config.Add("BattleTestMode", "False");
+			return config;
+		}
 
 		// Loading the first scene again (IxmeZa.RestartManager.Restart: SceneManager.LoadScene(0)) makes its objects again, as Unity does.
 		private static void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)

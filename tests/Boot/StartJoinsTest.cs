@@ -45,12 +45,11 @@ namespace Tests.Boot
 			string serverList = "{\"Android\":[{\"GameServer\":\"" + server.Endpoint + "\",\"Open\":true,\"ServerName\":\"Local\"}],\"Ios\":[]}";
 			using (var http = new LocalHttpServer(serverList))
 			{
-				var config = ScriptableObject.CreateInstance<ConfigAsset>();
+				var config = Host.Program.BuildConfig();
 				config.KeyValues.Add(new ConfigAsset.KeyValue("ServerListAddress", http.Url));
 				config.KeyValues.Add(new ConfigAsset.KeyValue("UseWaitingLine", "false"));
-				Resources.Folder[Config.BUILD_CONFIG_RESOURCE_PATH] = config;
 				GameSystem.Cleanup();
-				Host.Program.Boot(null);
+				Host.Program.Boot(null, config);
 				SceneManager.sceneLoaded += StartFlowTest.AddSceneObjects;
 				try
 				{

@@ -41,12 +41,11 @@ namespace Tests.Boot
 				using (var http = new LocalHttpServer(serverList))
 				{
 					// The build's settings (Config.LoadBuildConfig), which hold as well after the restart
-					var config = ScriptableObject.CreateInstance<ConfigAsset>();
+					var config = Host.Program.BuildConfig();
 					config.KeyValues.Add(new ConfigAsset.KeyValue("ServerListAddress", http.Url));
 					config.KeyValues.Add(new ConfigAsset.KeyValue("UseWaitingLine", "false"));
-					Resources.Folder[Config.BUILD_CONFIG_RESOURCE_PATH] = config;
 					GameSystem.Cleanup();
-					Host.Program.Boot(null);
+					Host.Program.Boot(null, config);
 					SceneManager.sceneLoaded += StartFlowTest.AddSceneObjects;
 					StepUntil(() => GameSystem.FindModule<MVStateModule>().CurrentState == MVStateModule.State.MainMenu);
 

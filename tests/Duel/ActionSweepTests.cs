@@ -31,9 +31,8 @@ namespace Tests.Duel
             DB.PreAssetBundleInit();
             DB.PostAssetBundleInit();
             GameSystem.Cleanup();
+            Host.Program.GiveBuildConfig();
             GameSystem.Initialize();
-            GameSystem.Config.SetBool("UseBattleConfig", true);
-            GameSystem.Config.Set("FeatureMatrix", "Release");
             GameSystem.RegisterModule(new ServerDataModule());
             GameSystem.RegisterModule(new CardModule());
             var score = DB.AIDataRepository.GetAIScore(AIMode.Default);

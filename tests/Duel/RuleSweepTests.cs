@@ -36,9 +36,8 @@ namespace Tests.Duel
             DB.PreAssetBundleInit();
             DB.PostAssetBundleInit();
             GameSystem.Cleanup();
+            Host.Program.GiveBuildConfig();
             GameSystem.Initialize();
-            GameSystem.Config.SetBool("UseBattleConfig", true);
-            GameSystem.Config.Set("FeatureMatrix", "Release");
             GameSystem.RegisterModule(new ServerDataModule());
             GameSystem.RegisterModule(new CardModule());
             var deck = new DeckInfo("Mine", "PlayerMale01", Enumerable.Repeat(new CardInfo("SpiderManPeterParker", 1), 12).ToList());

@@ -154,10 +154,7 @@ namespace Tests.DuelScene
 			var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(), new MailModule(),
 				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), new ReddotIndicatorModule(), new FriendUIModule(),
 				new MVSceneLoadModule(), new MVStateModule(), seen);
-			// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped); AutoPVE plays the player's side too
-			GameSystem.Config.Set("FeatureMatrix", "Release");
-			GameSystem.Config.SetBool("UseBattleConfig", true);
-			GameSystem.Config.SetBool("BattleTestMode", false);
+			// AutoPVE plays the player's side too
 			GameSystem.Config.SetBool("AutoPVE", twoAIs);
 			GameSystem.Config.SetBool("SaveObserveData", saveObserveData);
 			net.PumpUntil(() => data.User != null);

@@ -69,15 +69,13 @@ namespace Tests.DuelScene
 		public static void Boot(string cardName, string cardCombat = null)
 		{
 			GameSystem.Cleanup();
+			// the build's config is the one the host gives (not one a test before put in Resources)
+			Resources.Folder.Remove(Config.BUILD_CONFIG_RESOURCE_PATH);
 			Host.Program.Boot(null);
 			Scheduler.Clear();
 			BundleResources.LocalPath = Data(cardName, cardCombat);
 			DB.PreAssetBundleInit();
 			DB.PostAssetBundleInit();
-			GameSystem.Config.SetBool("UseBattleConfig", true);
-			GameSystem.Config.SetBool("BattleTestMode", false);
-			// the build config's server kind (Resources/BuildConfig is not shipped)
-			GameSystem.Config.Set("FeatureMatrix", "Release");
 			// the start scene's sub scenes (sound, debug info) loaded first, as the boot does
 			for (var i = 0; i < 600 && GameSystem.FindModule<LogCanvasController>() == null; i++)
 				EngineLoop.Step();

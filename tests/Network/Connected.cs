@@ -23,6 +23,7 @@ namespace Tests.Network
 		{
 			Router = new Router(Server, user);
 			GameSystem.Cleanup();
+			Host.Program.GiveBuildConfig();
 			GameSystem.Initialize();
 			foreach (IModule module in modules)
 			{

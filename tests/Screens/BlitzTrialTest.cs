@@ -147,9 +147,6 @@ namespace Tests.Screens
 				using (var net = Connect(new MailModule(), new RewardModule(), new DuelSceneEndModule(), new MVSceneLoadModule(), state))
 				{
 					OpenScreen(net);
-					// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
-					GameSystem.Config.Set("FeatureMatrix", "Release");
-					GameSystem.Config.SetBool("UseBattleConfig", true);
 					SceneManager.sceneLoaded += DuelStartTest.BuildDuelScene;
 					Start(net, 800001);
 					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return GameSystem.FindModule<DuelModule>()?.Duel != null; });

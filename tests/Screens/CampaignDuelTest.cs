@@ -117,9 +117,6 @@ namespace Tests.Screens
 					Tests.Boot.StartFlowTest.AddSceneObjects(mainUI, LoadSceneMode.Single);
 					UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("UITutorial"));
 					GameSystem.RegisterModule(new TutorialModule());
-					// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
-					GameSystem.Config.Set("FeatureMatrix", "Release");
-					GameSystem.Config.SetBool("UseBattleConfig", true);
 					net.PumpUntil(() => data.User != null);
 					BuildPrefabs();
 					new MVStateModule.SwitchToWorldmap { InitialStageID = 100000, AutoStartStageID = 100001 }.Dispatch();
@@ -168,8 +165,6 @@ namespace Tests.Screens
 					new StoryHistoryModule(), new ClientMV.UI.Modal.ModalModule(), new MVSceneLoadModule(), new MVStateModule()))
 				{
 					net.PumpUntil(() => data.User != null);
-					GameSystem.Config.Set("FeatureMatrix", "Release");
-					GameSystem.Config.SetBool("UseBattleConfig", true);
 					RecentDeckHandler.SaveCurrentDuel(new EvtaRel.DeckInfo("Deck 1", "PlayerMale01", Enumerable.Repeat(new EvtaRel.CardInfo("SpiderManPeterParker", 1), 12).ToList()), EvtaRel.Duel.DuelType.PVE);
 					ClientMV.DuelScene.DuelFactory.CreateDuel(DB.CampaignStageDataManager.GetStageDataByID(100000));
 					var duel = Tests.DuelScene.DuelStartTest.Confirmed(net).Duel;

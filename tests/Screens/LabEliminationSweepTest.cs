@@ -48,7 +48,6 @@ namespace Tests.Screens
 			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new LabArenaModule(), new EliminationModule(), listener))
 			{
 				net.PumpUntil(() => data.User != null);
-				GameSystem.Config.Set("FeatureMatrix", "Release");
 				GameSystem.RegisterModule(new LaboratorySceneModule());
 				net.PumpUntil(() => listener.Shown != null);
 			}

@@ -68,9 +68,6 @@ namespace Tests.Screens
 				new MailModule(), new RewardModule(), new DuelSceneEndModule(), new StoryModule(), new StoryHistoryModule(), listener, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => server.User != null);
-				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
 				var screen = new OriginalStoryModule();
 				GameSystem.RegisterModule(screen);
 				var comics = listener.List.ComicsDataTable[1];

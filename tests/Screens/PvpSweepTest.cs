@@ -63,8 +63,6 @@ namespace Tests.Screens
 		// answered the start's calls.
 		private static DuelModule EnterDuelScene(Connected net, Listener listener)
 		{
-			GameSystem.Config.Set("FeatureMatrix", "Release");
-			GameSystem.Config.SetBool("UseBattleConfig", true);
 			DuelModule duel = DuelStartTest.Opened(net);
 			bool answered = false;
 			net.Rpc.PVPRoom.GetPVPRoomBasicInfoAsync(r => answered = true, e => answered = true); // answered after the start's

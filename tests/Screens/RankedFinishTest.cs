@@ -106,9 +106,6 @@ namespace Tests.Screens
 			using (var net = new Connected(user, common.Concat(modules).Concat(new IModule[] { new MVSceneLoadModule(), new MVStateModule() }).ToArray()))
 			{
 				net.PumpUntil(() => server.User != null);
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
-				GameSystem.Config.SetBool("BattleTestMode", false);
 				start();
 				var module = DuelStartTest.Opened(net);
 				DuelStartTest.Frames(net, () => module.Duel.HasFlag(DuelFlag.DuelStarted));

@@ -59,8 +59,6 @@ namespace Tests.Screens
 					new MailModule(), new RewardModule(), new DuelSceneEndModule(), new TestingModule(), new MVSceneLoadModule(), new MVStateModule(), listener }).ToArray()))
 				{
 					net.PumpUntil(() => server.User != null);
-					GameSystem.Config.Set("FeatureMatrix", "Release");
-					GameSystem.Config.SetBool("UseBattleConfig", true);
 					start();
 					var module = DuelStartTest.Opened(net);
 					DuelStartTest.Frames(net, () => module.Duel.HasFlag(DuelFlag.DuelStarted)); // (on the server, once its start has come back)

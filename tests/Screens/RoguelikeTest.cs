@@ -63,9 +63,6 @@ namespace Tests.Screens
 				new UserLevelDataModule(), new MailModule(), new RewardModule(), new DuelSceneEndModule(), listener, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);
-				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
 				run = Enter();
 				new RoguelikeModule.DamageLeaderHp { Damage = 1000 }.Dispatch();
 				// the map's start (RoguelikeSceneMain.StartDuel): the page's duel cut

@@ -170,9 +170,6 @@ namespace Tests.Screens
 				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), got, manager, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => server.User != null);
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
-				GameSystem.Config.SetBool("BattleTestMode", false);
 				manager.Initiate(() => Assert.Fail("StartAI failed"));
 				EvtaRel.Duel.Duel played = DuelStartTest.Opened(net).Duel;
 				// the room's duel is dealt from the player's own deck, not the one the match was set up with
@@ -225,7 +222,6 @@ namespace Tests.Screens
 				new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);
-				GameSystem.Config.Set("FeatureMatrix", "Release");
 				inviter.Call("FriendPVP", "InviteDuel", new JObject { ["targetUserId"] = bob.UserId, ["deckIndex"] = 0 });
 				EvtaRel.Duel.Duel played = DuelStartTest.Opened(net).Duel;
 				DuelRoom room = alice.PVPDuelRoom();
@@ -262,7 +258,6 @@ namespace Tests.Screens
 				new RewardModule(), new HistoryModule(), new DuelSceneEndModule(), got, new MVSceneLoadModule(), new MVStateModule() }.Concat(modules).ToArray()))
 			{
 				net.PumpUntil(() => data.User != null);
-				GameSystem.Config.Set("FeatureMatrix", "Release");
 				other.Call(category, "Wait", wait);
 				start(net);
 				GameSystem.DynamicRegisterModule(queue);
@@ -441,8 +436,6 @@ namespace Tests.Screens
 				// the slot image (missing art) whose size the melee attack's presentation takes
 				UnityEngine.Resources.Folder["Images/Battlefield/Slot_Fill"] = UnityEngine.Sprite.Create(new UnityEngine.Texture2D(8, 8), new UnityEngine.Rect(0, 0, 8, 8), UnityEngine.Vector2.zero);
 				net.PumpUntil(() => data.User != null);
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
 				bool read = false;
 				elimination.InitEliminationState((season, reward) => read = true);
 				net.PumpUntil(() => read);
@@ -496,7 +489,6 @@ namespace Tests.Screens
 			using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), got, new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);
-				GameSystem.Config.Set("FeatureMatrix", "Release");
 				DuelFactory.CreateDuel(DB.InfinityModeDataRepository.GetFirstStageData(InfinityModeDataRepository.NORMAL_CHAPTER));
 				DuelModule module = DuelStartTest.Opened(net);
 				// the opponent's HUD board (the back UI layer's), which the next wave's transit hides

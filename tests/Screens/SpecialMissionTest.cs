@@ -89,8 +89,6 @@ namespace Tests.Screens
 				decks.InitCurrentDeck(ClientMV.DeckEditor.DeckType.Default);
 				decks.ScriptedDeckInfo = decks.CurrentDeckInfo;
 				new SpecialMissionMessage.RequestSpecialMissionStart { StageID = 200001 }.Dispatch();
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
 				net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return GameSystem.FindModule<DuelModule>()?.Duel != null; });
 				var module = GameSystem.FindModule<DuelModule>();
 				if (replace)

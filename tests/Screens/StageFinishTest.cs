@@ -77,9 +77,6 @@ namespace Tests.Screens
 			using (var net = new Connected(user, common.Concat(modules).Concat(new IModule[] { new MVSceneLoadModule(), new MVStateModule() }).ToArray()))
 			{
 				net.PumpUntil(() => server.User != null);
-				// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
 				start();
 				var module = type == DuelType.CampaignStage ? DuelStartTest.Confirmed(net) : DuelStartTest.Opened(net);
 				module.AddDuelAction(new DuelActionGiveUpDuel(concede ? module.Duel.MyPlayerNo : module.Duel.MyPlayerNo.GetOppositePlayerNo()));

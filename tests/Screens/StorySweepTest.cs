@@ -57,8 +57,6 @@ namespace Tests.Screens
 				using (var net = new Connected(user, common.Concat(modules).ToArray()))
 				{
 					net.PumpUntil(() => server.User != null);
-					GameSystem.Config.Set("FeatureMatrix", "Release");
-					GameSystem.Config.SetBool("UseBattleConfig", true);
 					start();
 					var module = type == DuelType.CampaignStage ? DuelStartTest.Confirmed(net) : DuelStartTest.Opened(net);
 					module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));

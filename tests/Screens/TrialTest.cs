@@ -86,9 +86,6 @@ namespace Tests.Screens
 				var decks = GameSystem.FindModule<DeckModule>();
 				decks.InitCurrentDeck(ClientMV.DeckEditor.DeckType.Default);
 				decks.ScriptedDeckInfo = decks.CurrentDeckInfo;
-				GameSystem.Config.Set("FeatureMatrix", "Release");
-				GameSystem.Config.SetBool("UseBattleConfig", true);
-				GameSystem.Config.SetBool("BattleTestMode", false); // a build's config key (SUF/BuildConfig)
 				string refused = null;
 				UnityEngine.Application.LogCallback onLog = (text, trace, type) => refused = text.StartsWith("Story.StartAsync is Failed") ? text : refused;
 				UnityEngine.Application.logMessageReceived += onLog;
