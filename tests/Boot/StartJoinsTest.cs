@@ -26,7 +26,7 @@ namespace Tests.Boot
 	[Collection("Engine")]
 	public class StartJoinsTest
 	{
-		private static void StepUntil(Func<bool> done)
+		internal static void StepUntil(Func<bool> done)
 		{
 			for (int i = 0; i < 3000 && !done(); ++i)
 			{
@@ -37,7 +37,7 @@ namespace Tests.Boot
 
 		// Boots the host against the game-server stand-in holding the user, a user past the tutorial, to the main menu;
 		// the build's settings hold after a restart (as StartSweepTest's).
-		private static void BootToMainMenu(Server server, UserState user, Action<Server> then)
+		internal static void BootToMainMenu(Server server, UserState user, Action<Server> then)
 		{
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			user.Document.Add(UserState.StageTypeId, "story", null, "100002", "100002", now, now, "100002");

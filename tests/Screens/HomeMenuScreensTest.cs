@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using ClientMV;
 using ClientMV.Data;
+using ClientMV.Localization;
 using ClientMV.ReddotIndicator;
 using ClientMV.UI;
 using ClientMV.UI.Modal;
@@ -122,19 +123,51 @@ namespace Tests.Screens
 			}
 		}
 
-		// The profile's gem button switches to the shop on its gem recharge group: the shop scene (its ModuleSetup registers
-		// ShopSceneModule) enters and reads the shop and moves to that group's tab.
+		// Booted to the main menu (StartJoinsTest's); the MainUI scene registers the modules Run registers (ShopModule among them),
+		// the main menu scene its home menu (MainMenuTest's); SeasonalControlModule and CardRenewalModule are the program's.
+		private static void Boot(UserState user, Action<Listener> job)
+		{
+			var seen = new Listener();
+			void AddScenes(Scene scene, LoadSceneMode mode)
+			{
+				if (scene.name == "MainUI")
+					foreach (var module in new IModule[] { new ShopModule(), new ClientMV.DailyMission.DailyMissionMainModule(), new MailModule(), new CardModule(), new CollectionModule(),
+						new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(), new MailBoxUIController(), seen })
+						GameSystem.RegisterModule(module);
+				else if (scene.name == "MainMenuScene")
+					MainMenuTest.AddSceneObjects(scene, mode);
+			}
+			SceneManager.sceneLoaded += AddScenes;
+			try
+			{
+				using (var server = new Server(0))
+					Tests.Boot.StartJoinsTest.BootToMainMenu(server, user, _ =>
+					{
+						Tests.Boot.StartJoinsTest.StepUntil(() => seen.Switched == MVStateModule.State.MainMenu);
+						job(seen);
+					});
+			}
+			finally
+			{
+				SceneManager.sceneLoaded -= AddScenes;
+				foreach (var path in new[] { "Prefabs/UI/TabMenu_Skyblue40_Number", "Prefabs/UI/ShopItemGroup", "Prefabs/UI/Modal/DecomposeNoticePopup", UIPrefabPath.CARD_Compact_RT })
+					Resources.Folder.Remove(path);
+			}
+		}
+
+		// Issue 35. The profile's gem button switches to the shop on its gem recharge group: the shop scene (its ModuleSetup
+		// registers ShopSceneModule) enters and reads the shop, lists its groups and moves to that group's tab.
 		[Fact]
 		public void TheGemButtonOpensTheShopOnTheGemRechargeGroup()
 		{
 			var user = new UserState(7, "tester", 5);
 			user.AddShopItem("Gem_Pack", ShopType.GemRecharge, "Cash", 0, new List<string[]> { new[] { "money", "Gem", "100" } }, 1);
 			user.AddShop(ShopType.GemRecharge, 1, UserState.ShopToday(), null, null, 0);
-			Run(user, (net, data, seen) =>
+			Boot(user, seen =>
 			{
 				GameSystem.FindModule<PlayerPrefsModule>().SetStringWithoutSave(TutorialConstants.SHOP_COMPLETE_PREF, "True");
 				SceneObjects.Build("UserProfile", typeof(UserProfile)).transform.Find("GemGroup").GetComponent<Button>().onClick.Invoke();
-				Step(net, () => seen.Switched == MVStateModule.State.Shop);
+				Tests.Boot.StartJoinsTest.StepUntil(() => seen.Switched == MVStateModule.State.Shop);
 
 				var root = new GameObject("Root");
 				SceneObjects.Build("ShopCamera", typeof(Camera), root);
@@ -147,11 +180,36 @@ namespace Tests.Screens
 				shop.transform.SetParent(null);
 				Assert.True(GameSystem.DynamicRegisterModule("ShopSceneModule"));
 				var tabs = shop.GetComponentInChildren<TabUI>();
-				Step(net, () => tabs.GetToggleByIndex(2).isOn);
+				Tests.Boot.StartJoinsTest.StepUntil(() => tabs.GetToggleByIndex(2).isOn);
 
+				Assert.True(tabs.GetToggleByIndex(2).isOn);
 				Assert.NotNull(shop.GetComponent<ShopUI>().GetTabButton(ShopType.GemRecharge));
+				Assert.NotEmpty(shop.GetComponentsInChildren<ShopItemGroup>());
 				GameSystem.DynamicUnregisterModule("ShopSceneModule");
-			}, new UserLevelDataModule(), new SeasonalControlModule());
+			});
+		}
+
+		// Issue 35. The home menu's Notice button opens the card renewal's notice (Data/CardRenewalData renews
+		// IronManModel38TonyStark) and marks it seen (the notice indicator's key); the notice's button goes to the decompose scene.
+		[Fact]
+		public void TheNoticeButtonLeadsThroughTheRenewalNoticeToTheDecomposeScene()
+		{
+			Boot(new UserState(7, "tester", 5), seen =>
+			{
+				var popup = Build("DecomposeNoticePopup", typeof(DecomposeNoticePopup), 0);
+				popup.transform.Find("Text_Title").gameObject.AddComponent<TextTranslator>();
+				Resources.Folder["Prefabs/UI/Modal/DecomposeNoticePopup"] = popup;
+				Resources.Folder[UIPrefabPath.CARD_Compact_RT] = SceneObjects.Build("CARD_Compact_RT", typeof(CardViewImage), popup.transform.parent.gameObject);
+				GameObject.Find("HomeMenuMap/Content/Button_Notice").GetComponent<Button>().onClick.Invoke();
+				var notice = UnityEngine.Object.FindObjectOfType<DecomposeNoticePopup>();
+				Assert.NotNull(notice);
+				var reddot = GameSystem.FindModule<ReddotIndicatorModule>();
+				Assert.True(GameSystem.FindModule<PlayerPrefsModule>().HasKey(reddot.CreateIndicatorKey(reddot.NoticeIndicatorKey, DB.CardRenewalDataRepository.EndTime.ToString())));
+
+				notice.transform.Find("ConfirmButton").GetComponent<Button>().onClick.Invoke();
+				Tests.Boot.StartJoinsTest.StepUntil(() => seen.Switched == MVStateModule.State.Decompose);
+				Assert.Equal(MVStateModule.State.Decompose, seen.Switched);
+			});
 		}
 
 		// The home menu's Collection button switches to the card book; its scene registers CardCollectionsModule, which

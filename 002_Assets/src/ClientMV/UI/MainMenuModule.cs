@@ -114,6 +114,14 @@ namespace ClientMV.UI
         [Handler("EventNews/Show")]
         void OnEventNews(MVUIInputModule.MVUIClick msg) { FindModule<EventNewsModule>().UpdateEventNews(() => new ModalModule.OpenEventNewsPopup().Dispatch()); }
 
+        // 공지 버튼: 카드 리뉴얼 공지(CardRenewalModule)를 열고 본 것으로 적습니다 (ReddotController 가 공지 표시 키를 저장)
+        [Handler("Notice/Show")]
+        void OnNotice(MVUIInputModule.MVUIClick msg)
+        {
+            FindModule<CardRenewalModule>().OpenDecomposeNoticePopup();
+            new ReddotMessage.UpdateNoticeIndicatrStatus().Dispatch();
+        }
+
         RankingArenaRewardsPopup.PopupData CreatePopupData(DuelType duelType, int? rank, SeasonRecordRow record)
         {
             return new RankingArenaRewardsPopup.PopupData

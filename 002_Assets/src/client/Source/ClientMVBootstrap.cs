@@ -28,6 +28,8 @@ public class ClientMVBootstrap : Bootstrap
 		"SELRINOR.Network.ServerDataModule",
 		"ClientMV.MVStateModule",
 		"ClientMV.StoryHistoryModule",
+		"Melvezo.SeasonalControlModule",
+		"ClientMV.CardRenewalModule",
 		"ClientMV.StartSceneModule",
 	};
 
