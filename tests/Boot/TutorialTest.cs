@@ -96,9 +96,9 @@ namespace Tests.Boot
 			return net;
 		}
 
-		// The duel the stage's start asked for, opened by the duel scene: the stage's start popup confirmed, the opponent
-		// (or, conceding, the player) gives up, and the end presentation sends the result.
-		private static void Play(Connected net, Listener seen, bool concede = false)
+		// The duel the stage's start asked for, opened by the duel scene: the stage's start popup confirmed, then the player's
+		// moves to the win (or, conceding, the player gives up); the end presentation sends the result.
+		internal static void Play(Connected net, bool concede = false)
 		{
 			ClientMV.UI.StageStartPopup popup = null;
 			DuelModule module = null;
@@ -108,7 +108,47 @@ namespace Tests.Boot
 			if (concede)
 				module.GiveUpDuel();
 			else
-				module.AddDuelAction(new DuelActionGiveUpDuel(module.Duel.MyPlayerNo.GetOppositePlayerNo()));
+				PlayToWin(net, module);
+		}
+
+		// The player's moves as the duel scene's input sends them (AddActionMessage, the End Turn button), until the duel
+		// ends: on each of the player's main phases the character cards of the hand that the resources pay for, each
+		// recruited to a slot the duel offers, one that fills a line first (as a card dropped on a slot); then an event card
+		// the resources pay for (as one dropped on the battlefield; its use ends the phase), else the End Turn button. The
+		// filled lines attack the opponent's leader in the rules' line attack phase; the opponent's AI plays its own turns.
+		// Frames of 1 s play the presentations of the stage's some 40 turns in fewer frames; past turn 100 the player stops.
+		private static void PlayToWin(Connected net, DuelModule module)
+		{
+			var duel = module.Duel;
+			var endTurn = GameSystem.FindModule<DuelSceneMainModule>().EndTurnButton;
+			EngineLoop.FrameSeconds = 1f;
+			try
+			{
+				while (duel.Turn <= 100)
+				{
+					Step(net, () => duel.IsDuelEnd || endTurn.Interactable && duel.Phase == Phase.MainPhase && duel.TurnSide == duel.MyPlayerNo);
+					if (duel.IsDuelEnd)
+						return;
+					var hand = duel.UserPlayer.GetHand().GetCardList();
+					var play = hand.Where(card => DuelCalculator.IsCharacterCard(duel, card.CardId))
+						.SelectMany(card => module.GetValidatedSlotList(duel.MyPlayerNo, card.CardId).Select(slot => new DuelActionRecruitCharacter(duel.MyPlayerNo, card.CardId, slot.SlotEnum)))
+						.OrderByDescending(action => module.GetRecommendRecruitMatchingSlots(duel.MyPlayerNo, action.cardId).TryGetValue(action.slotEnum, out var lines) ? lines : 0)
+						.FirstOrDefault()
+						?? hand.Select(card => DuelProcessor.CreateUseCardAction(duel.DuelType, duel.MyPlayerNo, card.CardId, null, duel.CardFactory.GetCardData(card).cardType))
+						.FirstOrDefault(action => action != null && module.IsValidAction(action));
+					if (play != null)
+						new DuelSceneMainModule.AddActionMessage { Action = play }.Dispatch();
+					else
+					{
+						endTurn.Button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+						Step(net, () => duel.IsDuelEnd || !endTurn.Interactable);
+					}
+				}
+			}
+			finally
+			{
+				EngineLoop.FrameSeconds = 1f / 60f;
+			}
 		}
 
 		// A scene's ModuleSetup, registering its module by name.
@@ -238,7 +278,7 @@ namespace Tests.Boot
 				var initial = DB.InitialDeckDataRepository.Get("SampleDeck1");
 				user.SetInitialDeck(initial.Name, initial.LeaderCard, initial.Cards.ToList());
 				GameSystem.RegisterModule(new JoinBattleLineModule());
-				Play(net, seen);
+				Play(net);
 				Step(net, () => seen.Switched == MVStateModule.State.Registration);
 				Assert.Equal("StoryCH1Comics_P2", seen.Comics.SceneName);
 				Assert.Null(seen.Result);
@@ -254,7 +294,7 @@ namespace Tests.Boot
 				Assert.Equal("PlayerMale01", DeckModule.GetInstance().CurrentDeckInfo.LeaderCard);
 
 				seen.Worldmap = null;
-				Play(net, seen);
+				Play(net);
 				Step(net, () => seen.Worldmap != null);
 				Assert.Equal(100002, seen.Worldmap.AutoStartStageID);
 			}
@@ -279,7 +319,7 @@ namespace Tests.Boot
 				Assert.Equal(100002, seen.Worldmap.AutoStartStageID);
 				Assert.True(JoinBattleLineModule.IsLastTutorialStage);
 
-				Play(net, seen);
+				Play(net);
 				Step(net, () => seen.Result != null);
 
 				Assert.Null(GameSystem.FindModule<JoinBattleLineModule>());
@@ -301,7 +341,7 @@ namespace Tests.Boot
 				GameSystem.RegisterModule(new JoinBattleLineModule());
 				Step(net, () => seen.Duel != null);
 				seen.Worldmap = null;
-				Play(net, seen, true);
+				Play(net, true);
 				Step(net, () => seen.Worldmap != null);
 
 				Assert.Null(seen.Worldmap.AutoStartStageID);

@@ -29,9 +29,11 @@ namespace Tests.Screens
 		{
 			public MVStateModule.StateSwitchComplete Switched;
 			public MVStateModule.SwitchToDuel Duel;
+			public MVStateModule.SwitchToDuelResult Result;
 
 			[Handler] private void On(MVStateModule.StateSwitchComplete msg) { Switched = msg; }
 			[Handler] private void On(MVStateModule.SwitchToDuel msg) { Duel = msg; }
+			[Handler] private void On(MVStateModule.SwitchToDuelResult msg) { Result = msg; }
 		}
 
 		private static GameObject Child(GameObject parent, string name, params Type[] components)
@@ -75,9 +77,11 @@ namespace Tests.Screens
 			Resources.Folder["Prefabs/CampaignMode/StageMap"] = prefab;
 		}
 
-		// The result of stage 100000 won goes on to the next: the world map opens at 100000 and starts 100001.
+		// The result of stage 100000 won goes on to the next: the world map opens at 100000 and starts 100001, whose duel the
+		// duel scene opens behind its start popup; the player's moves win it (TutorialTest.Play) and its finish on the server
+		// records it, and the result screen follows.
 		[Fact]
-		public void TheWorldmapStartsTheStageTheSwitchAsksFor()
+		public void TheWorldmapStartsTheStageTheSwitchAsksForAndThePlayerWinsIt()
 		{
 			var mainUI = EngineLoop.Start("WorldmapTest", "MainUI");
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
@@ -92,13 +96,19 @@ namespace Tests.Screens
 			try
 			{
 				using (var net = new Connected(user, data, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
-					new StoryModule(), new MVSceneLoadModule(), new MVStateModule(), seen))
+					new StoryModule(), new StoryHistoryModule(), new ClientMV.UI.Modal.ModalModule(), new MailModule(), new RewardModule(), new ClientMV.DuelScene.DuelSceneEndModule(),
+					new MVSceneLoadModule(), new MVStateModule(), seen))
 				{
 					// the MainUI scene's UITutorial object and TutorialModule, which the start registers after MainUI
 					Tests.Boot.StartFlowTest.AddSceneObjects(mainUI, UnityEngine.SceneManagement.LoadSceneMode.Single);
 					UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("UITutorial"));
 					GameSystem.RegisterModule(new TutorialModule());
+					// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
+					GameSystem.Config.Set("FeatureMatrix", "Release");
+					GameSystem.Config.SetBool("UseBattleConfig", true);
 					net.PumpUntil(() => data.User != null);
+					CampaignDuelTest.BuildPrefabs();
+					UnityEngine.SceneManagement.SceneManager.sceneLoaded += CampaignDuelTest.BuildDuelScene;
 					new MVStateModule.SwitchToWorldmap { InitialStageID = 100000, AutoStartStageID = 100001 }.Dispatch();
 					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return seen.Switched != null; });
 					BuildScene();
@@ -107,11 +117,18 @@ namespace Tests.Screens
 
 					Assert.Equal(100001, seen.Duel.DuelParameter.stageID);
 					Assert.Equal("100001", user.Document.Find(UserState.StageTypeId, "story").Fields[0]);
+
+					Tests.Boot.TutorialTest.Play(net);
+					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return seen.Result != null; });
+					Assert.True(seen.Result.IsWin);
+					Assert.Equal("100001", user.Document.Find(UserState.StageTypeId, "story").Fields[2]); // maxFinished
 				}
 			}
 			finally
 			{
-				Resources.Folder.Remove("Prefabs/CampaignMode/StageMap");
+				UnityEngine.SceneManagement.SceneManager.sceneLoaded -= CampaignDuelTest.BuildDuelScene;
+				foreach (var prefab in new[] { "Prefabs/CampaignMode/StageMap", "Prefabs/UI/StageStartPopup", "Prefabs/UI/RewardSlot_V2", "Prefabs/UI/Character" })
+					Resources.Folder.Remove(prefab);
 				EngineLoop.Quit();
 			}
 		}
