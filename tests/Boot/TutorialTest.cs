@@ -87,9 +87,6 @@ namespace Tests.Boot
 			StartFlowTest.AddSceneObjects(mainUI, LoadSceneMode.Single);
 			UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("UITutorial"));
 			GameSystem.RegisterModule(new TutorialModule());
-			// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
-			GameSystem.Config.Set("FeatureMatrix", "Release");
-			GameSystem.Config.SetBool("UseBattleConfig", true);
 			Tests.Screens.CampaignDuelTest.BuildPrefabs();
 			var server = data;
 			net.PumpUntil(() => server.User != null);
@@ -230,8 +227,6 @@ namespace Tests.Boot
 					SceneManager.sceneLoaded += onLoaded;
 					GameSystem.Config.Set("ServerListAddress", http.Url);
 					GameSystem.Config.Set("UseWaitingLine", "false");
-					GameSystem.Config.Set("FeatureMatrix", "Release");
-					GameSystem.Config.SetBool("UseBattleConfig", true);
 					Tests.Screens.CampaignDuelTest.BuildPrefabs();
 					MVStateModule state = GameSystem.FindModule<MVStateModule>();
 					for (int i = 0; i < 3000 && UnityEngine.Object.FindObjectOfType<ClientMV.UI.StageStartPopup>() == null; ++i)

@@ -103,9 +103,6 @@ namespace Tests.Screens
 					Tests.Boot.StartFlowTest.AddSceneObjects(mainUI, UnityEngine.SceneManagement.LoadSceneMode.Single);
 					UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("UITutorial"));
 					GameSystem.RegisterModule(new TutorialModule());
-					// the build config's server kind and battle config switch (Resources/BuildConfig is not shipped)
-					GameSystem.Config.Set("FeatureMatrix", "Release");
-					GameSystem.Config.SetBool("UseBattleConfig", true);
 					net.PumpUntil(() => data.User != null);
 					CampaignDuelTest.BuildPrefabs();
 					UnityEngine.SceneManagement.SceneManager.sceneLoaded += CampaignDuelTest.BuildDuelScene;
