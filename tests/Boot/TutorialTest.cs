@@ -68,7 +68,7 @@ namespace Tests.Boot
 
 		private static void Step(Connected net, Func<bool> done)
 		{
-			net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return done(); });
+			Tests.DuelScene.DuelStartTest.Frames(net, done);
 		}
 
 		private static Connected Connect(UserState user, out ServerDataModule data, out Listener seen)
@@ -110,41 +110,29 @@ namespace Tests.Boot
 
 		// The player's moves as the duel scene's input sends them (AddActionMessage, the End Turn button), until the duel
 		// ends: on each of the player's main phases the character cards of the hand that the resources pay for, each
-		// recruited to a slot the duel offers, one that fills a line first (as a card dropped on a slot); then an event card
-		// the resources pay for (as one dropped on the battlefield; its use ends the phase), else the End Turn button. The
-		// filled lines attack the opponent's leader in the rules' line attack phase; the opponent's AI plays its own turns.
-		// Frames of 1 s play the presentations of the stage's some 40 turns in fewer frames; past turn 100 the player stops.
+		// recruited to a slot the duel offers, one that fills a line first (as a card dropped on a slot), then the End Turn
+		// button. The filled lines attack the opponent's leader in the rules' line attack phase; the opponent's AI plays its
+		// own turns. A tutorial stage is won in a few turns: past turn 12 the player stops.
 		private static void PlayToWin(Connected net, DuelModule module)
 		{
 			var duel = module.Duel;
 			var endTurn = GameSystem.FindModule<DuelSceneMainModule>().EndTurnButton;
-			EngineLoop.FrameSeconds = 1f;
-			try
+			while (duel.Turn <= 12)
 			{
-				while (duel.Turn <= 100)
+				Step(net, () => duel.IsDuelEnd || endTurn.Interactable && duel.Phase == Phase.MainPhase && duel.TurnSide == duel.MyPlayerNo);
+				if (duel.IsDuelEnd)
+					return;
+				var recruit = duel.UserPlayer.GetHand().GetCardList().Where(card => DuelCalculator.IsCharacterCard(duel, card.CardId))
+					.SelectMany(card => module.GetValidatedSlotList(duel.MyPlayerNo, card.CardId).Select(slot => new DuelActionRecruitCharacter(duel.MyPlayerNo, card.CardId, slot.SlotEnum)))
+					.OrderByDescending(action => module.GetRecommendRecruitMatchingSlots(duel.MyPlayerNo, action.cardId).TryGetValue(action.slotEnum, out var lines) ? lines : 0)
+					.FirstOrDefault();
+				if (recruit != null)
+					new DuelSceneMainModule.AddActionMessage { Action = recruit }.Dispatch();
+				else
 				{
-					Step(net, () => duel.IsDuelEnd || endTurn.Interactable && duel.Phase == Phase.MainPhase && duel.TurnSide == duel.MyPlayerNo);
-					if (duel.IsDuelEnd)
-						return;
-					var hand = duel.UserPlayer.GetHand().GetCardList();
-					var play = hand.Where(card => DuelCalculator.IsCharacterCard(duel, card.CardId))
-						.SelectMany(card => module.GetValidatedSlotList(duel.MyPlayerNo, card.CardId).Select(slot => new DuelActionRecruitCharacter(duel.MyPlayerNo, card.CardId, slot.SlotEnum)))
-						.OrderByDescending(action => module.GetRecommendRecruitMatchingSlots(duel.MyPlayerNo, action.cardId).TryGetValue(action.slotEnum, out var lines) ? lines : 0)
-						.FirstOrDefault()
-						?? hand.Select(card => DuelProcessor.CreateUseCardAction(duel.DuelType, duel.MyPlayerNo, card.CardId, null, duel.CardFactory.GetCardData(card).cardType))
-						.FirstOrDefault(action => action != null && module.IsValidAction(action));
-					if (play != null)
-						new DuelSceneMainModule.AddActionMessage { Action = play }.Dispatch();
-					else
-					{
-						endTurn.Button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
-						Step(net, () => duel.IsDuelEnd || !endTurn.Interactable);
-					}
+					endTurn.Button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+					Step(net, () => duel.IsDuelEnd || !endTurn.Interactable);
 				}
-			}
-			finally
-			{
-				EngineLoop.FrameSeconds = 1f / 60f;
 			}
 		}
 

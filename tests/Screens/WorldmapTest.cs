@@ -116,7 +116,7 @@ namespace Tests.Screens
 					Assert.Equal("100001", user.Document.Find(UserState.StageTypeId, "story").Fields[0]);
 
 					Tests.Boot.TutorialTest.Play(net);
-					net.PumpUntil(() => { GameSystem.EndFrame(); EngineLoop.Step(); return seen.Result != null; });
+					Tests.DuelScene.DuelStartTest.Frames(net, () => seen.Result != null);
 					Assert.True(seen.Result.IsWin);
 					Assert.Equal("100001", user.Document.Find(UserState.StageTypeId, "story").Fields[2]); // maxFinished
 				}
