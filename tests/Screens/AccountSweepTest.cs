@@ -69,7 +69,7 @@ namespace Tests.Screens
 			var bottom = new BottomMenu();
 			using (var net = new Connected(new UserState(7, "tester", 5), data, new PlayerPrefsModule(), new ShopModule(),
 				new DailyMissionMainModule(), new MailModule(), new CardModule(), new CollectionModule(), new EventNewsModule(),
-				new ReddotIndicatorModule(), new ReddotController(), bottom))
+				new ReddotIndicatorModule(), new ReddotController(), new CardRenewalModule(), bottom))
 			{
 				net.PumpUntil(() => data.User != null);
 				new LoginModule.LoginSuccessMessage().Dispatch();

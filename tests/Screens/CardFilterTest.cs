@@ -78,7 +78,7 @@ namespace Tests.Screens
 			var data = new ServerDataModule();
 			// the modules the MainUI scene brings with those the start registered, then the login finished
 			var net = new Connected(user, data, new ModalModule(), new PlayerPrefsModule(), new LoginModule(), new ShopModule(), new DailyMissionMainModule(),
-				new MailModule(), new CardModule(), new CollectionModule(), new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(),
+				new MailModule(), new CardModule(), new CollectionModule(), new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(), new CardRenewalModule(),
 				new MailBoxUIController(), new UserLevelDataModule(), new DeckModule(), new MVSceneLoadModule(), new MVStateModule(), binder);
 			net.PumpUntil(() => data.User != null);
 			new LoginModule.LoginSuccessMessage().Dispatch();

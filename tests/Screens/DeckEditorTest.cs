@@ -71,7 +71,7 @@ namespace Tests.Screens
 			var data = new ServerDataModule();
 			var prefs = new PlayerPrefsModule();
 			var net = new Connected(user, data, prefs, new LoginModule(), new ShopModule(), new DailyMissionMainModule(), new MailModule(),
-				new CardModule(), new CollectionModule(), new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(),
+				new CardModule(), new CollectionModule(), new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(), new CardRenewalModule(),
 				new MailBoxUIController(), new UserLevelDataModule(), new DeckModule(), new MVSceneLoadModule(), new MVStateModule(), new BlitzArenaModule(), listener);
 			net.PumpUntil(() => data.User != null);
 			if (validDeckKept.Length > 0)

@@ -54,7 +54,7 @@ namespace Tests.Screens
 			var data = new ServerDataModule();
 			// the modules the MainUI scene brings with those the start registered, then the login finished
 			using (var net = new Connected(user, data, new ModalModule(), new PlayerPrefsModule(), new LoginModule(), new ShopModule(), new DailyMissionMainModule(),
-				new MailModule(), new CardModule(), new CollectionModule(), new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(),
+				new MailModule(), new CardModule(), new CollectionModule(), new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(), new CardRenewalModule(),
 				new MailBoxUIController(), new MoneyModule(), new UserLevelDataModule(), new DeckModule(), new MVSceneLoadModule(), new MVStateModule()))
 			{
 				net.PumpUntil(() => data.User != null);

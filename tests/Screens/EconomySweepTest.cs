@@ -36,7 +36,7 @@ namespace Tests.Screens
 			var data = new ServerDataModule();
 			var net = new Connected(user, data, new PlayerPrefsModule(), new MoneyModule(), new LoginModule(), new ShopModule(),
 				new DailyMissionMainModule(), new MailModule(), new CardModule(), new CollectionModule(), new EventNewsModule(),
-				new ReddotIndicatorModule(), new ReddotController(), new MailBoxUIController(), new UserLevelDataModule(),
+				new ReddotIndicatorModule(), new ReddotController(), new CardRenewalModule(), new MailBoxUIController(), new UserLevelDataModule(),
 				new DeckModule(), new MVSceneLoadModule(), new MVStateModule());
 			net.PumpUntil(() => data.User != null);
 			string error = null;

@@ -75,7 +75,7 @@ namespace Tests.Screens
 			var data = new ServerDataModule();
 			var reddot = new ReddotIndicatorModule();
 			using (var net = new Connected(alice, data, new PlayerPrefsModule(), new ShopModule(), new MailModule(), new CardModule(),
-				new CollectionModule(), new EventNewsModule(), new DeckModule(), new GuildModule(), reddot, new ReddotController()))
+				new CollectionModule(), new EventNewsModule(), new DeckModule(), new GuildModule(), reddot, new ReddotController(), new CardRenewalModule()))
 			{
 				net.PumpUntil(() => data.User != null);
 				new LoginModule.LoginSuccessMessage().Dispatch();

@@ -107,7 +107,7 @@ namespace Tests.Screens
 			try
 			{
 				using (var net = new Connected(user, new IModule[] { data, new PlayerPrefsModule(), new ShopModule(), new ClientMV.DailyMission.DailyMissionMainModule(), new MailModule(),
-					new CardModule(), new CollectionModule(), new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(), new MailBoxUIController(),
+					new CardModule(), new CollectionModule(), new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(), new CardRenewalModule(), new MailBoxUIController(),
 					new MVSceneLoadModule(), new MVStateModule(), seen }.Concat(modules).ToArray()))
 				{
 					net.PumpUntil(() => data.User != null);
@@ -189,8 +189,9 @@ namespace Tests.Screens
 			});
 		}
 
-		// Issue 35. The home menu's Notice button opens the card renewal's notice (Data/CardRenewalData renews
-		// IronManModel38TonyStark) and marks it seen (the notice indicator's key); the notice's button goes to the decompose scene.
+		// Issues 35, 40. The Notice indicator is lit at login while the renewal runs and is unseen; the home menu's Notice button
+		// opens the card renewal's notice (Data/CardRenewalData renews IronManModel38TonyStark) and marks it seen (the notice
+		// indicator's key); the notice's button goes to the decompose scene.
 		[Fact]
 		public void TheNoticeButtonLeadsThroughTheRenewalNoticeToTheDecomposeScene()
 		{
@@ -200,10 +201,11 @@ namespace Tests.Screens
 				popup.transform.Find("Text_Title").gameObject.AddComponent<TextTranslator>();
 				Resources.Folder["Prefabs/UI/Modal/DecomposeNoticePopup"] = popup;
 				Resources.Folder[UIPrefabPath.CARD_Compact_RT] = SceneObjects.Build("CARD_Compact_RT", typeof(CardViewImage), popup.transform.parent.gameObject);
+				var reddot = GameSystem.FindModule<ReddotIndicatorModule>();
+				Assert.True(reddot.GetContentStatus(IndicatorData.Notice));
 				GameObject.Find("HomeMenuMap/Content/Button_Notice").GetComponent<Button>().onClick.Invoke();
 				var notice = UnityEngine.Object.FindObjectOfType<DecomposeNoticePopup>();
 				Assert.NotNull(notice);
-				var reddot = GameSystem.FindModule<ReddotIndicatorModule>();
 				Assert.True(GameSystem.FindModule<PlayerPrefsModule>().HasKey(reddot.CreateIndicatorKey(reddot.NoticeIndicatorKey, DB.CardRenewalDataRepository.EndTime.ToString())));
 
 				notice.transform.Find("ConfirmButton").GetComponent<Button>().onClick.Invoke();

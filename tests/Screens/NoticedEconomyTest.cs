@@ -60,7 +60,7 @@ namespace Tests.Screens
 			user.AddDeck("Deck 1", "PlayerMale01", Enumerable.Repeat("Dummy", 3).Concat(Enumerable.Repeat("SpiderManPeterParker", 9)).ToList());
 			var data = new ServerDataModule();
 			var net = new Connected(user, data, new PlayerPrefsModule(), new LoginModule(), new ShopModule(), new DailyMissionMainModule(), new MailModule(),
-				new CardModule(), new CollectionModule(), new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(), new MailBoxUIController(),
+				new CardModule(), new CollectionModule(), new EventNewsModule(), new ReddotIndicatorModule(), new ReddotController(), new CardRenewalModule(), new MailBoxUIController(),
 				new UserLevelDataModule(), new DeckModule(), new MVSceneLoadModule(), new MVStateModule(), new BlitzArenaModule(), listener);
 			net.PumpUntil(() => data.User != null);
 			new LoginModule.LoginSuccessMessage().Dispatch();

@@ -35,7 +35,7 @@ namespace Tests.Screens
 		{
 			var data = new ServerDataModule();
 			var net = new Connected(user, data, new PlayerPrefsModule(), new ShopModule(), new DailyMissionMainModule(), new MailModule(),
-				new CardModule(), new CollectionModule(), new EventNewsModule(), new FriendModule(), reddot, new ReddotController());
+				new CardModule(), new CollectionModule(), new EventNewsModule(), new FriendModule(), reddot, new ReddotController(), new CardRenewalModule());
 			net.PumpUntil(() => data.User != null);
 			GameSystem.RegisterModule(new AttendanceCheckModule());
 			new LoginModule.LoginSuccessMessage().Dispatch();

@@ -35,7 +35,7 @@ namespace Tests.Screens
 		{
 			var data = new ServerDataModule();
 			var net = new Connected(user, data, new PlayerPrefsModule(), new ShopModule(), new DailyMissionMainModule(), new MailModule(),
-				new CardModule(), new CollectionModule(), new EventNewsModule(), reddot, new ReddotController(), new MailBoxUIController());
+				new CardModule(), new CollectionModule(), new EventNewsModule(), reddot, new ReddotController(), new CardRenewalModule(), new MailBoxUIController());
 			net.PumpUntil(() => data.User != null);
 			new LoginModule.LoginSuccessMessage().Dispatch();
 			return net;

@@ -119,7 +119,7 @@ namespace Tests.Screens
 			var data = new ServerDataModule();
 			var reddot = new ReddotIndicatorModule();
 			using (var net = new Connected(bob, data, new PlayerPrefsModule(), new ShopModule(), new DailyMissionMainModule(), new MailModule(),
-				new CardModule(), new CollectionModule(), new EventNewsModule(), new FriendModule(), new FriendUIModule(), reddot, new ReddotController()))
+				new CardModule(), new CollectionModule(), new EventNewsModule(), new FriendModule(), new FriendUIModule(), reddot, new ReddotController(), new CardRenewalModule()))
 			{
 				net.PumpUntil(() => data.User != null);
 				new LoginModule.LoginSuccessMessage().Dispatch();

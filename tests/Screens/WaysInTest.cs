@@ -80,7 +80,7 @@ namespace Tests.Screens
 			var data = new ServerDataModule();
 			var reddot = new ReddotIndicatorModule();
 			using (var net = new Connected(user, data, new PlayerPrefsModule(), new ShopModule(), new ClientMV.DailyMission.DailyMissionMainModule(), new MailModule(),
-				new CardModule(), new CollectionModule(), new EventNewsModule(), reddot, new ReddotController(), new MailBoxUIController()))
+				new CardModule(), new CollectionModule(), new EventNewsModule(), reddot, new ReddotController(), new CardRenewalModule(), new MailBoxUIController()))
 			{
 				net.PumpUntil(() => data.User != null);
 				GameSystem.RegisterModule(new AttendanceCheckModule());

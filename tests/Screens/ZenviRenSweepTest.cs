@@ -36,7 +36,7 @@ namespace Tests.Screens
 			var data = new ServerDataModule();
 			var reddot = new ReddotIndicatorModule();
 			using (var net = new Connected(user, data, new PlayerPrefsModule(), new ShopModule(), new DailyMissionMainModule(),
-				new MailModule(), new CardModule(), new CollectionModule(), new EventNewsModule(), reddot, new ReddotController()))
+				new MailModule(), new CardModule(), new CollectionModule(), new EventNewsModule(), reddot, new ReddotController(), new CardRenewalModule()))
 			{
 				net.PumpUntil(() => data.User != null);
 				new LoginModule.LoginSuccessMessage().Dispatch();

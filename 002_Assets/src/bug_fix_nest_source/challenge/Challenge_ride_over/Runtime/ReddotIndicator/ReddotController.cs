@@ -38,6 +38,7 @@ namespace ZenviRen.ReddotIndicator
             reddotModule.UpdateFriendIndicatorStatus();
             reddotModule.UpdateAttendanceIndicatorStatus();
             reddotModule.UpdateGuildJoinRequestIndicatorStatus();
+            reddotModule.UpdateNoticeIndicatorStatus();
         }
 
         [Handler]
