@@ -402,7 +402,10 @@ namespace DrasaBex
                 return this.arg.ServerEndpoint;
             var tokens = this.arg.ServerEndpoint.Split(new char[] { ':' });
             if (tokens.Length != 2)
+            {
                 logger.Warning("ServerEndpoint는 '주소:포트' 형식이어야 합니다.");
+                return this.arg.ServerEndpoint;
+            }
             return $"{this.serverPublicIP}:{tokens[1]}";
         }
 
