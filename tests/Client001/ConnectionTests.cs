@@ -75,6 +75,15 @@ namespace Tests.Client001
 			Assert.Equal(2, Volatile.Read(ref handled)); // a message resent after the repair is taken once
 		}
 
+		// a clean close by the server (no reset): the receive gets no bytes, and the repair starts at once
+		[Fact]
+		public void ConnectionClosedByTheServerIsRepaired()
+		{
+			Handshake();
+			server.Dispose();
+			PumpUntil(() => events.Log.Contains("SessionRepairStarted"));
+		}
+
 		[Fact]
 		public void KickEndsInKicked()
 		{

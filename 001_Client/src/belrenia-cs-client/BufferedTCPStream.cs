@@ -97,6 +97,11 @@ namespace DrasaBex
                     return code;
                 }
 
+                if (numReceived == 0)
+                {
+                    return SocketError.ConnectionReset;
+                }
+
                 recvBufferEnd += numReceived;
             } while (recvBufferEnd >= recvBufferArray.Length); 
 
