@@ -30,7 +30,7 @@ namespace ClientMV.DuelScene
 			GameSystem.RegisterObject(this);
 		}
 
-		private void Destroy()
+		private void OnDestroy()
 		{
 			GameSystem.UnregisterObject(this);
 		}
