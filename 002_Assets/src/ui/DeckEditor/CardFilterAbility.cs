@@ -99,7 +99,12 @@ namespace ClientMV.UI.DeckEditor
             isStopOnValueChanged = true;
             for (int i = 0; i < toggleList.Count; i++)
             {
-                toggleList[i].isOn = (filter & (1 << i)) > 0;
+                toggleList[i].isOn |= (filter & (1 << i)) > 0;
+            }
+
+            for (int i = 0; i < toggleList.Count; i++)
+            {
+                toggleList[i].isOn &= (filter & (1 << i)) > 0;
             }
             
             toggleSelectType.isOn = IsAllOn;

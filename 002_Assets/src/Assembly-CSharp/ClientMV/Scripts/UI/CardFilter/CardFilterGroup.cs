@@ -85,7 +85,12 @@ namespace ClientMV.UI
             
             for (int i = 0; i < this.toggleList.Count; i++)
             {
-                this.toggleList[i].isOn = (filter & (1 << i)) > 0;
+                this.toggleList[i].isOn |= (filter & (1 << i)) > 0;
+            }
+
+            for (int i = 0; i < this.toggleList.Count; i++)
+            {
+                this.toggleList[i].isOn &= (filter & (1 << i)) > 0;
             }
         }
 
@@ -124,11 +129,11 @@ namespace ClientMV.UI
             Toggle onToggle = null;
             this.toggleList.ForEach(toggle =>
             {
+                toggle.interactable = true;
                 if (toggle.isOn == true)
                 {
                     onCount++;
                     onToggle = toggle;
-                    onToggle.interactable = true;
                 }
             });
             

@@ -123,7 +123,12 @@ namespace ClientMV.UI.DeckEditor
             this.isStopOnValueChanged = true;
             for (int i = 0; i < this.toggleList.Count; i++)
             {
-                this.toggleList[i].isOn = (filter & (1 << i)) > 0;
+                this.toggleList[i].isOn |= (filter & (1 << i)) > 0;
+            }
+
+            for (int i = 0; i < this.toggleList.Count; i++)
+            {
+                this.toggleList[i].isOn &= (filter & (1 << i)) > 0;
             }
 
             this.toggleSelectType.isOn = this.IsAllOn;
