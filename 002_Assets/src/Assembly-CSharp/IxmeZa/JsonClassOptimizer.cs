@@ -144,7 +144,7 @@ namespace IxmeZa
             else if (type == typeof(float))
             {
                 return (obj, value)
-                    => setter(obj, value is long v1 ? v1 : value is double v2 ? (float)v2 : value.ToString().ToInt());
+                    => setter(obj, value is long v1 ? v1 : value is double v2 ? (float)v2 : value.ToString().ToFloat());
             }
             else if (type == typeof(DateTime))
             {
@@ -215,6 +215,9 @@ namespace IxmeZa
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+                return null;
+
             var obj = new T();
 
             while (JsonToToken(reader, serializer, obj))
