@@ -47,7 +47,7 @@ namespace SELRINOR.Network
 		{
 			get
 			{
-				return User == null ? string.Empty : User.Account.TryRead().profileImage;
+				return User == null || User.Account.TryRead() == null ? string.Empty : User.Account.TryRead().profileImage; // a new user has no account yet
 			}
 		}
 
@@ -55,7 +55,7 @@ namespace SELRINOR.Network
 		{
 			get
 			{
-				return User == null ? null : User.Account.TryRead().title;
+				return User == null || User.Account.TryRead() == null ? null : User.Account.TryRead().title; // a new user has no account yet
 			}
 		}
 
