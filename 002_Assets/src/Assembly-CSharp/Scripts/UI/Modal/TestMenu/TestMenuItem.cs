@@ -72,7 +72,7 @@ namespace ClientMV.UI.Modal.TestMenu
 
             if (OnClickedAsync != null)
             {
-                yield return OnClickedAsync;
+                yield return OnClickedAsync();
             }
             GameObject.GetComponent<Button>().enabled = true;
         }
