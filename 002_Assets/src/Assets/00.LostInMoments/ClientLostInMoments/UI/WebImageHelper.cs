@@ -243,16 +243,25 @@ namespace ClientMV.UI
                     yield return www;
                 }
 
-                if (www.texture != null)
+                if (string.IsNullOrEmpty(www.error))
                 {
-                    try
+                    byte[] downloadedBytes = www.bytes;
+                    var texture = new Texture2D(0, 0, TextureFormat.RGBA32, false);
+                    if (texture.LoadImage(downloadedBytes, true))
                     {
-                        File.WriteAllBytes(localPath, www.bytes);
+                        try
+                        {
+                            File.WriteAllBytes(localPath, downloadedBytes);
+                        }
+                        catch (IOException)
+                        {
+                        }
+                        returnedTexture = texture;
                     }
-                    catch (IOException)
+                    else
                     {
+                        texture.DestroySelf();
                     }
-                    returnedTexture = www.texture;
                 }
             }
         }
@@ -325,7 +334,12 @@ namespace ClientMV.UI
 
                 if (oldSprite != null)
                 {
+                    Texture2D oldTexture = oldSprite.texture;
                     oldSprite.DestroySelf();
+                    if (oldTexture != null && oldTexture != givenTexture)
+                    {
+                        oldTexture.DestroySelf();
+                    }
                 }
             }
             else if (defaultFallback != null)
