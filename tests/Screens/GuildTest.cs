@@ -143,6 +143,19 @@ namespace Tests.Screens
 			});
 		}
 
+		[Fact]
+		public void AGuildIsNotCreatedWithTooLittleGold()
+		{
+			var user = Creator(1, "alice");
+			user.SetMoney("Gold", 4000, 0);
+			OnGuildScene(user, (net, listener, data) =>
+			{
+				Create(net, listener, "Knights");
+				Assert.False(listener.Created.IsSuccess);
+				Assert.Equal("NOT_ENOUGH_MONEY", listener.Error);
+			});
+		}
+
 		// alice leads guild_1 with bob and carol as members
 		private UserState[] Members()
 		{

@@ -279,6 +279,9 @@ namespace ClientMV.UI.Guild
                 if (query.Money < goldNeeded)
                 {
                     ShowErrorPopup("NOT_ENOUGH_MONEY");
+
+                    msg.IsSuccess = false;
+                    msg.Reply();
                     return;
                 }
             }
@@ -387,6 +390,9 @@ namespace ClientMV.UI.Guild
                     (string failReason) =>
                     {
                         ShowErrorPopup(failReason);
+
+                        msg.IsSuccess = false;
+                        msg.Reply();
                     });
                 }; 
 
@@ -952,7 +958,7 @@ namespace ClientMV.UI.Guild
             }
 
             // 레벨업
-            if (MyGuildData != null)
+            if (MyGuildData != null && guildModule.LevelExp != null)
             {
                 bool isLevelUp = MyGuildData.GuildLevel != guildModule.LevelExp.level;
 
