@@ -275,6 +275,11 @@ namespace ClientMV
         public static void ReplayJsonDuel(PlayerNo playerNo = PlayerNo.Player1, bool isShowHandCard = false)
         {
             string loadObserveDataJson = LoadText(binaryObserveDataPath);
+            if (loadObserveDataJson.IsNullOrEmpty())
+            {
+                Debug.Log("저장된 듀얼이 없습니다.");
+                return;
+            }
             ObserveData loadObserveData = DeserializeBson<ObserveData>(loadObserveDataJson);
             loadObserveData.DuelParameter.MyPlayerNo = playerNo;
 
