@@ -9,8 +9,6 @@ namespace ClientMV.DuelScene
 		public RescueEndGameDamageTargets(ClientMV.Data.TriggerPresentationData trigger, Slot from, List<Slot> targets) : base(trigger)
 		{
 			ClientMV.Presentation.TriggerMessage.PlayBlink(base.messages, base.duration, trigger, from, targets, ClientMV.Presentation.TargetBlinkType.Hit);
-			Action<RescueEndGameDamageTargetsMessage> action = null;
-			ClientMV.Presentation.TriggerMessage.CreateCustomMessage<RescueEndGameDamageTargetsMessage>(base.messages, 0f, trigger, from, targets, action);
 			ClientMV.Presentation.TimelineList<ClientMV.Presentation.PresentationMessageBase> messages = base.messages;
 			float time = base.duration;
 			RescueEndGameDamageTargetsMessage rescueEndGameDamageTargetsMessage = new RescueEndGameDamageTargetsMessage();

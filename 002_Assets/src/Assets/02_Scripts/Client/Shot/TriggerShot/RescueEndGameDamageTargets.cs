@@ -13,7 +13,6 @@ namespace ZenviRen.DuelScene
 		public RescueEndGameDamageTargets(TriggerPresentationData trigger, Slot from, List<Slot> targets) : base(trigger)
         {
             TriggerMessage.PlayBlink(this.messages, this.duration, trigger, from, targets, TargetBlinkType.Hit, false);
-            TriggerMessage.CreateCustomMessage<RescueEndGameDamageTargetsMessage>(this.messages, 0f, trigger, from, targets, null);
             this.messages.Add(this.duration, new RescueEndGameDamageTargetsMessage
             {
                 From = from,
