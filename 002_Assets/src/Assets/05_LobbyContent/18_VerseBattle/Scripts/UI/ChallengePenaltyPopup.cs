@@ -119,7 +119,7 @@ namespace ClientMV.UI.ArenaPreparation
 			
 			this.winningPointText.CheckDefaultFont().text = string.Format( "{0}{1}", (msg.WinningBonusPoint <= 0) ? string.Empty : "+" , msg.WinningBonusPoint );
 
-			var resetTimeCalc = DateTime.UtcNow + TimeSpan.FromHours(25 - DateTime.UtcNow.Hour) - TimeSpan.FromMinutes(DateTime.UtcNow.Minute);
+			var resetTimeCalc = DateTime.UtcNow + TimeSpan.FromHours((24 - DateTime.UtcNow.Hour) % 24 + 1) - TimeSpan.FromMinutes(DateTime.UtcNow.Minute);
 			var resetTime = TimeZone.CurrentTimeZone.ToLocalTime(resetTimeCalc);
 			int hour = resetTime.Hour;
 			int minutes = resetTime.Minute;
