@@ -204,7 +204,7 @@ namespace ClientMV.UI.ArenaPreparation
 				
 			});
 
-			var resetTimeCalc = DateTime.UtcNow + TimeSpan.FromHours(25 - DateTime.UtcNow.Hour) - TimeSpan.FromMinutes(DateTime.UtcNow.Minute);
+			var resetTimeCalc = DateTime.UtcNow.Date.AddHours(DateTime.UtcNow.Hour < 1 ? 1 : 25);
 			this.resetDateTime = TimeZone.CurrentTimeZone.ToLocalTime(resetTimeCalc);
 			int resetHour = this.resetDateTime.Hour;
 			int resetMinutes = this.resetDateTime.Minute;
