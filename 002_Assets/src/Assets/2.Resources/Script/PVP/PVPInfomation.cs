@@ -28,7 +28,7 @@ namespace ClientMV.UI.PVP
             for (int i = 0; i < emptyDataCount; i++)
                 TopUsers.Add(new PVPUserData());
             
-            if (userRank == null || topRankers == null || !topRankers.Any(item => item.rank == userRank.Value))
+            if (userRank == null || (topRankers != null && topRankers.Any(item => item.rank == userRank.Value)))
             {
                 NearUsers = TopUsers;
                 return;
