@@ -186,10 +186,10 @@ namespace EvtaRel.Duel
                 {
                     var commander = duel.GetPlayer(target.PlayerNo);
 
-                    hpBase = commander.HP + hpBase <= commander.MaxHp ? hpBase : commander.MaxHp - commander.HP;
+                    var leaderEnhance = commander.HP + hpBase <= commander.MaxHp ? hpBase : commander.MaxHp - commander.HP;
 
-                    int leaderHp = commander.HP + hpBase;
-                    executions.Add(new EvtaRel.Duel.Execution.SetLeaderHp(target.PlayerNo, leaderHp, hpBase));
+                    int leaderHp = commander.HP + leaderEnhance;
+                    executions.Add(new EvtaRel.Duel.Execution.SetLeaderHp(target.PlayerNo, leaderHp, leaderEnhance));
                 }
 
             }
@@ -286,7 +286,7 @@ namespace EvtaRel.Duel
 
                 executions.Add(new EvtaRel.Duel.Execution.RemoveSlotCondition(slotEnum, conditionId));
                 executions.Add(
-                    new EvtaRel.Duel.Execution.DropCosmicCube(slotEnum, totalShardCount,
+                    new EvtaRel.Duel.Execution.DropCosmicCube(slotEnum, shardCount,
                         EvtaRel.Duel.Execution.DropCosmicCube.CubeState.Consumed));
 
                 totalShardCount += shardCount;
