@@ -23,9 +23,14 @@ namespace ClientMV.Presentation
             {
                 ShowLeaderGet leaderGet = new ShowLeaderGet();
                 leaderGet.LeaderName = leaderData.ProductName;
-                leaderGet.OnComplete = onComplete;
+                leaderGet.OnComplete = () =>
+                {
+                    if (!rewardBoxMessage.TryToOpenRandomBoxAndPopup(onComplete))
+                        onComplete?.Invoke();
+                };
                 leaderGet.Dispatch();
                 hasItem = true;
+                return;
             }
 
             // 오픈패치 이벤트, 상자보상
