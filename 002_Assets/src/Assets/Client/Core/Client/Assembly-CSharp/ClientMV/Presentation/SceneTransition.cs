@@ -441,6 +441,8 @@ namespace ClientMV.Presentation
 
                 waitCompleteMsgReceived = false;
             }
+            if (isPrevSceneIsAssetBundle)
+                AssetBundleManager.UnsettleSceneBundle(prevSceneName);
 
             // UI들을 판단해 로딩 아이콘을 숨김
             if (showLoadingIcon)
