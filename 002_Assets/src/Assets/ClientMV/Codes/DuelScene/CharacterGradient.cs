@@ -112,7 +112,7 @@ namespace ClientMV.DuelScene
                 return;
             }
 
-            if (gradientList.Count == 1)
+            if (gradientList.Count == 1 && (CurrentGradientType == gradientType || gradientType == null))
             {
                 ClearGradient();
             }
