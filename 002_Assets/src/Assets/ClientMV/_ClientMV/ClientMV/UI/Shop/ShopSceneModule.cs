@@ -573,6 +573,7 @@ namespace ClientMV.UI.Shop
                         break;
 
                     case ShopType.PersonalChest_10:
+                        gacha10Shop_ItemList.RemoveAll(item => item.ShopItemData.ShopName == shopType);
                         gacha10Shop_ItemList.AddRange(msg.DataList);
                         suppressDispatch = true;
                         break;
@@ -582,6 +583,7 @@ namespace ClientMV.UI.Shop
                         break;
 
                     case ShopType.CardPack_10:
+                        gacha10Shop_ItemList.RemoveAll(item => item.ShopItemData.ShopName == shopType);
                         gacha10Shop_ItemList.AddRange(msg.DataList);
                         suppressDispatch = true;
                         break;
