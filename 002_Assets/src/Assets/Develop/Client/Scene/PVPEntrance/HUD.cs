@@ -37,7 +37,7 @@ namespace ClientMV.PVPEntranceScene {
         public void Play() {
             if (!isInitialized) {
                 UnityEngine.Debug.LogError("HUD 초기화 이전에 Play를 호출합니다");
-                isInitialized = true;
+                Initialize();
                 return;
             }
 
