@@ -34,7 +34,6 @@ namespace ClientMV.PVPEntranceScene {
         public void Play() {
             if (!isInitialized) {
                 UnityEngine.Debug.LogError("SlotEffect 초기화 이전에 Play를 호출합니다");
-                isInitialized = true;
                 return;
             }
 
