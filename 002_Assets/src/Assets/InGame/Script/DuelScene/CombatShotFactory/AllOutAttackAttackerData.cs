@@ -28,7 +28,7 @@ namespace ClientMV.DuelScene
 
             SlotEnums = attackers.Select(attacker => attacker.SlotEnum).ToList();
             FormationID = new AllOutAttackFormationID(this.SlotEnums);
-            DB.AllOutAttackFormationRepository.GetFormation(FormationID);
+            Formation = DB.AllOutAttackFormationRepository.GetFormation(FormationID);
         }
 
         private void ExtractUniqueAttackers()
