@@ -105,9 +105,10 @@ public static class GraphicRenderTextureHelper
 				}
 			}
 
-			Texture2D mainTexture = (Texture2D)graphic.mainTexture;
+			Texture mainTexture = graphic.mainTexture;
 			renderMaterial.SetTexture("_MainTex", mainTexture);
-			Color textureSampleAddColor = (mainTexture.format == TextureFormat.Alpha8) ? new Color(1, 1, 1, 0) : Color.clear;
+			Texture2D mainTexture2D = mainTexture as Texture2D;
+			Color textureSampleAddColor = (mainTexture2D != null && mainTexture2D.format == TextureFormat.Alpha8) ? new Color(1, 1, 1, 0) : Color.clear;
 			renderMaterial.SetColor("_TextureSampleAdd", textureSampleAddColor);
 
 			Rect clipRect = (graphic.transform as RectTransform).rect;
