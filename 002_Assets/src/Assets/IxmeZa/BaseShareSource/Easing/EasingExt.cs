@@ -200,14 +200,19 @@ namespace IxmeZa
 		{
 			var easing = Select4(ease);
 			var delta_old = float.MaxValue;
+			var time_old = 0f;
 			for (float time = 0f; time < duration; time += delta)
 			{
 				var value = easing(time, start, end, duration);
 				var delta1 = Mathf.Abs(value - target);
 				if (delta_old < delta1)
-					return time;
+					return time_old;
 				delta_old = delta1;
+				time_old = time;
 			}
+			var last = easing(duration, start, end, duration);
+			if (target >= Mathf.Min(start, last) && target <= Mathf.Max(start, last))
+				return Mathf.Abs(last - target) < delta_old ? duration : time_old;
 			throw new Exception("Target이 start와 end 사이에 있지 않습니다");
 		}
 	}
