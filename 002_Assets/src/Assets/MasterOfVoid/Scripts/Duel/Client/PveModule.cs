@@ -60,7 +60,7 @@ namespace ClientMV
                 if (indexOfPresentationTrigger != null)
                 {
                     var executionsToPresentation = executions.GetRange(0, (int)indexOfPresentationTrigger);
-                    interpreter.AddPresentation(executionsToPresentation);
+                    interpreter?.AddPresentation(executionsToPresentation);
                     executions.RemoveRange(0, (int)indexOfPresentationTrigger);
                 }
                 else
