@@ -589,7 +589,6 @@ namespace Melvezo
 									// Executable instruction can cause Exit() in the implementation.
 									if ( IsExecuting == false )
 									{
-										FinishExecution( StateType.Canceled );
 										return FinishStepExecution( YieldType.Done );
 									}
 									IsOnStack = true;
