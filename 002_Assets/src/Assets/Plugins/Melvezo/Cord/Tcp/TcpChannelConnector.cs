@@ -79,7 +79,8 @@ namespace Melvezo
 			TargetId = id;
 			UseHeartBeat = useHeartBeat;
 
-			connectChore = Chore.Execute( ConnectChore );
+			connectChore = Chore.Create( ConnectChore );
+			connectChore.Execute();
 			return true;
 		}
 
@@ -120,6 +121,7 @@ namespace Melvezo
 		private IEnumerator ConnectChore()
 		{
 			tcpClient = new TcpClient();
+			Channel = null;
 
 			ChoreSignalAsyncCallback w = WaitFor.AsyncCallback();
 			try
@@ -129,6 +131,8 @@ namespace Melvezo
 			catch ( Exception e )
 			{
 				Debug.LogException( e );
+				connectChore = null;
+				Cord.Dispatch( new Connected { Success = false, ErrorMessage = e.Message }, TargetId );
 				yield break;
 			}
 
