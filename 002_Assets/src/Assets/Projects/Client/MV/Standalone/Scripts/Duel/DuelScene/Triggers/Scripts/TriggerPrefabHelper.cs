@@ -52,6 +52,21 @@ namespace ClientMV.DuelScene
 				return -(l1.y - l2.y)/d;
 			}
 
+			bool vertical1 = start1.x.Approximately(end1.x);
+			bool vertical2 = start2.x.Approximately(end2.x);
+			if (vertical1 && vertical2) {
+				return false;
+			}
+			if (vertical2) {
+				float x = start2.x;
+				return Mathf.Min(start1.x, end1.x) < x && x < Mathf.Max(start1.x, end1.x);
+			}
+			if (vertical1) {
+				var otherLine = CreateLine(start2, end2);
+				float z = otherLine.x * start1.x + otherLine.y;
+				return Mathf.Min(start1.z, end1.z) < z && z < Mathf.Max(start1.z, end1.z);
+			}
+
 			var line1 = CreateLine(start1, end1);
 			var line2 = CreateLine(start2, end2);
 			float? crossPointX = CrossPointX(line1, line2);
