@@ -298,8 +298,9 @@ namespace ClientMV.DuelScene
 		{
 			ShowTriggerBattleLogByIndex removeTarget = null;
 			foreach (IExecution exec in execution.Executions) {
-				removeTarget = exec as ShowTriggerBattleLogByIndex;
-				if (removeTarget == null) continue;
+				var logExec = exec as ShowTriggerBattleLogByIndex;
+				if (logExec == null) continue;
+				removeTarget = logExec;
 				PresentationShotBase logShot = RequestPresentationShot(exec, duel);
 				if (logShot == null) continue;
 				TimelineList<PresentationMessageBase> messages = logShot.GetMessages();
