@@ -55,6 +55,11 @@ namespace ClientMV.UI
                 return;
             }
 
+            if (currentPointer != null)
+            {
+                currentPointer.SetActive(false);
+            }
+
             currentPointer = pointerPool.ContainsKey(prefabName) ? pointerPool[prefabName] : Initialize(prefabName);
 
             currentPointer.SetActive(true);
