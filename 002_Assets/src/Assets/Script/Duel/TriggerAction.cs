@@ -577,7 +577,7 @@ namespace EvtaRel.Duel
                 var cardIds = hand.CardIdList.ToList();
                 if (cardIds.Count == 0)
                 {
-                    return null;
+                    continue;
                 }
                 for (var i= 0; i < count; i++)
                 {
