@@ -51,6 +51,11 @@ namespace Melvezo
 				this.isCached = true;
 			}
 
+			if (this.forwardCompo != null)
+			{
+				this.dispatcher = this.forwardCompo.GetDispatcher(useCached: true);
+			}
+
 			return this.dispatcher;
 		}
 
