@@ -154,7 +154,8 @@ namespace Melvezo
         for (int i = 0; i < objList.Objects.Count; ++i)
         {
           var obj = objList.Objects[i];
-          AddName(obj);
+          if (obj != null)
+            AddName(obj);
         }
       }
       return true;

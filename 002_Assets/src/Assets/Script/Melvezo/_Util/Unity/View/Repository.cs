@@ -175,7 +175,8 @@ namespace Melvezo
 				for (int i = 0; i < group.Objects.Count; ++i)
 				{
 					var obj = group.Objects[i];
-					this.AddName(obj);
+					if (obj != null)
+						this.AddName(obj);
 				}
 			}
 
