@@ -22,7 +22,7 @@ namespace EvtaRel.Duel {
         }
 
         public override object Clone() {
-            return new PoisonCondition(SourceCardId, ConditionId, Duration);
+            return (PoisonCondition)this.MemberwiseClone();
         }
     }
 }

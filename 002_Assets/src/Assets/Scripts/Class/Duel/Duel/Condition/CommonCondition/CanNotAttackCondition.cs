@@ -35,7 +35,7 @@ namespace EvtaRel.Duel
         //クローン作成
         public override object Clone()
         {
-            return new CanNotAttackCondition(SourceCardId, ConditionId, Duration);
+            return (CanNotAttackCondition)this.MemberwiseClone();
         }
     }
 }

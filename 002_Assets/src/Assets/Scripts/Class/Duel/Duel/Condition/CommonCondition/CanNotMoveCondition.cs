@@ -37,7 +37,7 @@ namespace EvtaRel.Duel
         //クローン作成
         public override object Clone()
         {
-            return new CanNotMoveCondition(SourceCardId, ConditionId, Duration);
+            return (CanNotMoveCondition)this.MemberwiseClone();
         }
     }
 }

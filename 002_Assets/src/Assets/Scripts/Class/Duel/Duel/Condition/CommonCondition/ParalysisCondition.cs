@@ -41,7 +41,7 @@ namespace EvtaRel.Duel
         //クローン作成
         public override object Clone()
         {
-            return new ParalysisCondition(SourceCardId, ConditionId, Duration);
+            return (ParalysisCondition)this.MemberwiseClone();
         }
     }
 }
