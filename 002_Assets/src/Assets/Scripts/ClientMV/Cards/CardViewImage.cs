@@ -166,7 +166,7 @@ public class CardViewImage : CardView
 
         int dataHash = data.Hash;
         int dataTranslateHash = data.TranslateHash;
-        int viewHash = viewData.Hash;
+        int viewHash = viewData != null ? viewData.Hash : 0;
 
         var resolutionFindDataLevel = ClientMV.AssetBundle.AssetBundleManager.IsHQReady ? ClientMV.AssetBundle.CardDataImageResolution.High : ClientMV.AssetBundle.CardDataImageResolution.Normal;
 
