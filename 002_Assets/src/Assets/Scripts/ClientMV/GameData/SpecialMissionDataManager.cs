@@ -105,8 +105,11 @@ namespace ClientMV.Data
                         stage.ClearData.State = StageState.NotCleared;
                     }
 
-                    var firstStage = MissionDataTable[first];
-                    firstStage.ClearData.State = StageState.ToClear;
+                    if (MissionDataTable.ContainsKey(first))
+                    {
+                        var firstStage = MissionDataTable[first];
+                        firstStage.ClearData.State = StageState.ToClear;
+                    }
                     continue;
                 }
                 else
