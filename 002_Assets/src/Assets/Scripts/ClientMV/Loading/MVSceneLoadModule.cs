@@ -186,7 +186,7 @@ namespace ClientMV
         {
             while (jobs.Count > 0)
             {
-                if (Paused)
+                while (Paused)
                 {
                     yield return null;
                 }
