@@ -464,9 +464,11 @@ namespace ClientMV.UI
                 resourceSeq.Append(SetResource(msg.ResultResourceCount, msg.ChangeResourceCount, msg.PlayEffect));
             }
 
+            Tween registered = resourceSeq;
             resourceSeq.AppendCallbackFix(() =>
             {
-                ActiveTweenPool.Instance.Kill(this.GetHashCode());
+                if (ActiveTweenPool.Instance.FindTween(this.GetHashCode()) == registered)
+                    ActiveTweenPool.Instance.Kill(this.GetHashCode());
             });
 
             var tween = ActiveTweenPool.Instance.FindTween(GetHashCode());
@@ -477,10 +479,8 @@ namespace ClientMV.UI
                 wrapperSeq.Append(tween);
                 wrapperSeq.Append(resourceSeq);
 
-                wrapperSeq.AppendCallbackFix(() =>
-                {
-                    ActiveTweenPool.Instance.Add(GetHashCode(), wrapperSeq);
-                });
+                registered = wrapperSeq;
+                ActiveTweenPool.Instance.Add(GetHashCode(), wrapperSeq);
             }
             else
             {
