@@ -39,7 +39,7 @@ namespace ClientMV.UI
 		[Handler]
         private void Handler(ChangedCardListUI.Update msg)
         {
-            List<CardView> list = new List<CardView>(this.cardListGroup.GetComponentsInChildren<CardView>());
+            List<CardView> list = new List<CardView>(this.cardListGroup.GetComponentsInChildren<CardView>(true));
             for (int i = 0; i < list.Count; i++)
             {
                 if (i < msg.ChangedCardList.Count)
