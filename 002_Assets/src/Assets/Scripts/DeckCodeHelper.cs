@@ -35,7 +35,15 @@ public static class DeckCodeHelper
             return null;
         }
 
-        byte[] buffer = Convert.FromBase64String(encoded);
+        byte[] buffer;
+        try
+        {
+            buffer = Convert.FromBase64String(encoded);
+        }
+        catch (FormatException)
+        {
+            return null;
+        }
         var uniqueIdList = Encoding.UTF8.GetChars(buffer);
 
         var decoded = new List<int>();
