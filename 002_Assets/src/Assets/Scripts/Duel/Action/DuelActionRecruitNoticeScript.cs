@@ -84,7 +84,7 @@ namespace EvtaRel.Duel.Action
             executions.Add(new UpdateNoticeCount(playerNo, targetSlot, condId, duration, cardDesc, option));
             if(option != null)
             {
-                executions.Add(new SetRecruitOption(slotEnum, option, false));
+                executions.Add(new SetRecruitOption(targetSlot, option, false));
             }
 
             return executions;
