@@ -73,5 +73,20 @@ namespace Tests.Duel
             Assert.Equal(Wave.Number.Second, resumed.Wave.No);
             Assert.Equal("10/14", resumed.Wave.ObjectiveToLose.Single().GetProgress());
         }
+
+        // The stage's sub quest "leader not attacked" (DefenceLeaderHP, as SubQuestFactory makes it) keeps its result in
+        // a private field: a saved duel lost it, and the resumed objective read as failed.
+        [Fact]
+        public void ASavedDuelKeepsItsSubQuestResult()
+        {
+            var duel = NewStageDuel();
+            var notAttacked = new DefenceLeaderHP();
+            notAttacked.SetBase(PlayerNo.Player1, "", 1, 1, false);
+            duel.ExecuteAction(new AddExecutionScript(PlayerNo.Player1, new StartSubQuest(new List<IObjective> { notAttacked })));
+
+            var resumed = EvtaRel.Duel.Duel.DeserializeFromBase64Encoded(duel.SerializeToBase64Encoded(), Cards, Triggers, Synergies(), Enhance, Fragments);
+
+            Assert.Equal(1, ((DefenceLeaderHP)resumed.SubQuest.ObjectiveToSubQuest.Single()).CalcCurrentValue(resumed));
+        }
     }
 }

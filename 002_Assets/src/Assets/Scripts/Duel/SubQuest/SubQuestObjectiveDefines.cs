@@ -60,8 +60,10 @@ namespace EvtaRel.Duel.Objective
 
     class DefeatLeaderWithAttackCount : SubQuestObjectiveBase
     {
+        [JsonProperty]
         public PlayerNo PlayerNo { get; private set; }
 
+        [JsonProperty]
         private int result;
         public DefeatLeaderWithAttackCount()
         {
@@ -90,7 +92,9 @@ namespace EvtaRel.Duel.Objective
 
     class DefenceLeaderHP : SubQuestObjectiveBase
     {
+        [JsonProperty]
         public PlayerNo PlayerNo { get; private set; }
+        [JsonProperty]
         private int result;
         public DefenceLeaderHP()
         {
@@ -121,6 +125,7 @@ namespace EvtaRel.Duel.Objective
     /// </summary>
     class LessEnemyHP : SubQuestObjectiveBase
     {
+        [JsonProperty]
         public PlayerNo PlayerNo { get; private set; }
 
         public LessEnemyHP()
