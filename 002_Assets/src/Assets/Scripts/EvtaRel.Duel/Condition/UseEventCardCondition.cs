@@ -41,6 +41,7 @@ namespace EvtaRel.Duel {
         {
             var condition = new ActionCardTauntCondition(SourceCardId, ConditionId, PlayerList);
             condition.TauntAtionCardId = TauntAtionCardId;
+            condition.ProcessedIdList = ProcessedIdList.ToList();
             return condition;
         }
     }
