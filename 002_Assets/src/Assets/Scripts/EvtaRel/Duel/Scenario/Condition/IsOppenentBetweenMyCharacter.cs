@@ -54,7 +54,7 @@ namespace EvtaRel.Duel.Scenario.Condition
                         }
                         continue;
                     }
-                    else if(bAfter == false)
+                    else if(bTarget == true && bAfter == false)
                     {
                         // 뒤에 내 캐릭터가 있는지 찾는다.
                         if (currentPlayer == PlayerNo)
