@@ -26,6 +26,13 @@ namespace EvtaRel.Duel.Scenario
         {
             List<IDuelAction> actions = new List<IDuelAction>();
             List<SlotEnum> disableList = new List<SlotEnum>();
+            foreach (SlotEnum slot in duel.Battlefield.GetSlotEnumList())
+            {
+                if (!SlotList.Contains(slot))
+                {
+                    disableList.Add(slot);
+                }
+            }
 
             actions.Add(new SetSlotFlagScript(PlayerNo, disableList, SlotFlag.DisableRecruit, true));
             actions.Add(new SetSlotFlagScript(PlayerNo, SlotList, SlotFlag.DisableRecruit, false));
