@@ -99,7 +99,7 @@ namespace EvtaRel.Duel.Scenario
                 }
             }
 
-            if (recruitSlot != null && defaultSlot.GetCharacter().GetController() == PlayerNo.GetOppositePlayerNo())
+            if (recruitSlot != null && defaultSlot.GetCharacter() != null && defaultSlot.GetCharacter().GetController() == PlayerNo.GetOppositePlayerNo())
             {
                 actions.Add(
                     new DuelActionRecruitCharacterScript(
