@@ -113,7 +113,7 @@ namespace EvtaRel.Duel.Scenario
                             waveDeckData.Name,
                             true,
                             waveDeckData.Option,
-                            Flags[1],
+                            Flags != null && Flags.Length > 1 && Flags[1],
                             1
                         ));
                 }
@@ -126,7 +126,7 @@ namespace EvtaRel.Duel.Scenario
                             recruitName,
                             true,
                             Option,
-                            Flags[1],
+                            Flags != null && Flags.Length > 1 && Flags[1],
                             1
                         ));
                 }
