@@ -341,7 +341,7 @@ namespace EvtaRel.Duel {
             }
 
             var tokenRecruitExecs =
-                TokenRecruit(duel, sourceId, parameters, targets, pno);
+                TokenRecruit(afterDuel, sourceId, parameters, targets, pno);
             execList.AddRange(tokenRecruitExecs);
 
             return execList;
