@@ -15,7 +15,7 @@ namespace Melvezo
 			public Delegate Handler;
 		}
 
-		private static ClassInfo contextInfo;
+		private ClassInfo contextInfo;
 		private static Dictionary<string, TState> stringToState;
 		private static Dictionary<int, string> stateIntToString;
 
@@ -186,6 +186,10 @@ namespace Melvezo
 				return;
 			}
 			context = obj;
+
+			eventToStateHandler.Clear();
+			stateIntToFactory.Clear();
+			stateIntToHandlers.Clear();
 
 			ParseStateType();
 			ParseHandlers();
