@@ -18,6 +18,8 @@ namespace ClientMV
 {
     internal partial class TutorialBehaviour : MonoBehaviour
     {
+        private UnityEngine.Events.UnityAction<bool> waitToggle;
+
         private void Awake()
         {
             Melvezo.GameSystem.RegisterObject(this, null);
@@ -201,7 +203,7 @@ namespace ClientMV
                     }
 
                     var toggles = originalObject.GetComponentsInChildren<Toggle>();
-                    UnityEngine.Events.UnityAction<bool> action = delegate (bool isOn)
+                    UnityEngine.Events.UnityAction<bool> action = waitToggle = delegate (bool isOn)
                     {
                         if (isOn)
                         {
@@ -273,6 +275,15 @@ namespace ClientMV
                 foreach (Button button in component)
                 {
                     button.onClick.RemoveListener(waitClick);
+                }
+
+                if (waitToggle != null)
+                {
+                    foreach (Toggle toggle in originalObject.GetComponentsInChildren<Toggle>())
+                    {
+                        toggle.onValueChanged.RemoveListener(waitToggle);
+                    }
+                    waitToggle = null;
                 }
 
                 if (copiedObject != null)
