@@ -200,6 +200,10 @@ namespace ClientMV.Presentation
                         cachedParticles.Add(particle);
                     }
                 }
+                else
+                {
+                    cachedGameObjects.Add(null);
+                }
             }
             if (RefreshCachedObjectsLater || cachedGameObjects.Count == 0)
             {
@@ -285,6 +289,11 @@ namespace ClientMV.Presentation
 			isWaiting = true;
 			Pause();
 			Delay = time;
+			if (Delay <= 0)
+			{
+				isWaiting = false;
+				Play();
+			}
 		}
         
 
@@ -501,7 +510,7 @@ namespace ClientMV.Presentation
             for (int i = 0; i < tracks.Count; i++)
             {
                 
-                if (objects[i].name == oldName)
+                if (objects[i] != null && objects[i].name == oldName)
                 {
                     director.SetGenericBinding(tracks[i].sourceObject, newObject);
                     UnityEngine.Object.Destroy(objects[i]);
