@@ -11,6 +11,8 @@ namespace UnityEngine
 
 		public bool CompareTag(string tag) => this.tag == tag;
 
+		public SceneManagement.Scene scene => new SceneManagement.Scene(SceneHandle);
+
 		// Calls the method on every active behaviour of this object that has it.
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{

@@ -14,9 +14,11 @@ namespace Melvezo
 		{
 			get
 			{
-				return instance ?? (
-						instance = Resources.FindObjectsOfTypeAll<EditorControlLock>().SingleOrDefault()
-					);
+				if (instance == null)
+					instance = Resources.FindObjectsOfTypeAll<EditorControlLock>()
+						.OrderBy(c => c.gameObject.scene.IsValid() ? 0 : 1)
+						.FirstOrDefault();
+				return instance;
 			}
 		}
 		#endregion
