@@ -17,6 +17,7 @@ public class EntityListingAttribute : Attribute
 
     public EntityListingAttribute(bool useListing)
     {
+        ListingAsTypes = Type.EmptyTypes;
         UseListing = useListing;
     }
 }
