@@ -267,13 +267,20 @@ public class EntitySystem
 
         // List itself may be changed when Update process: EntityBase may create/destroy entities.
         // We don't recommend foreach.
-        for (int i = 0; i < typedList.Count; i++)
+        try
         {
-            T e = typedList[i];
-            if (e.IsInitialized)
+            for (int i = 0; i < typedList.Count; i++)
             {
-                e.Update();
+                T e = typedList[i];
+                if (e.IsInitialized)
+                {
+                    e.Update();
+                }
             }
+        }
+        catch (Exception ex)
+        {
+            Debug.LogException(ex);
         }
 
         if (list.UnregisteringHappens)
@@ -474,9 +481,18 @@ public class EntitySystem
             return;
         }
 
+        Type[] listingAsTypes = entitySheets.GetOrDefault(exceptedEntity.GetType()).ListingAsTypes;
         list.List.SwitchingRemove(exceptedEntity);
+        for (int i = 0; i < listingAsTypes.Length; i++)
+        {
+            typeToList.GetOrDefault(listingAsTypes[i]).List.SwitchingRemove(exceptedEntity);
+        }
         EntitySystem.Cleanup();
         list.List.Add(exceptedEntity);
+        for (int i = 0; i < listingAsTypes.Length; i++)
+        {
+            typeToList.GetOrDefault(listingAsTypes[i]).List.Add(exceptedEntity);
+        }
     }
 
     #region Internal
