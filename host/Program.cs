@@ -65,7 +65,7 @@ namespace Host
 		}
 
 		// The release build's keys that the game's code reads with no default. Its items are Overload ones (KeyValue's own),
-		// the only ones Config.Load takes. The server list's address is no build key: the setting ServerListAddress points
+		// which Config.Load lets replace a key set before. The server list's address is no build key: the setting ServerListAddress points
 		// the start at the server list on this machine.
 		public static ConfigAsset BuildConfig()
 		{

@@ -117,7 +117,7 @@ namespace Melvezo
         var item = asset.KeyValues[i];
         if (overwrite || item.Overload)
           KeyValues.AddOrUpdate(item.Key, item.Value);
-        else if (item.Overload)
+        else
           KeyValues.TryAdd(item.Key, item.Value);
       }
     }
