@@ -11,6 +11,7 @@ namespace Melvezo
 #if SUF_CORD_AWARE_DISPATCH
       CordAwareDispatch = true;
 #endif
+      DetectDebugMode();
     }
 
     public static bool DebugMode { get; private set; }
