@@ -29,6 +29,7 @@ namespace Melvezo
 
     private void Setup()
     {
+      IsDespawning = true;
       this.Cleanup();
 
       EntitySystem.Inject(this);
@@ -74,6 +75,7 @@ namespace Melvezo
 
     private void Setup(T1 arg1)
     {
+      IsDespawning = true;
       this.Cleanup();
 
       EntitySystem.Inject(this);
@@ -119,6 +121,7 @@ namespace Melvezo
 
     private void Setup(T1 arg1, T2 arg2)
     {
+      IsDespawning = true;
       this.Cleanup();
 
       EntitySystem.Inject(this);
@@ -164,6 +167,7 @@ namespace Melvezo
 
     private void Setup(T1 arg1, T2 arg2, T3 arg3)
     {
+      IsDespawning = true;
       this.Cleanup();
 
       EntitySystem.Inject(this);
