@@ -111,6 +111,15 @@ namespace ClientMV.Presentation
                 tintColor.a = alpha;
                 graphic.SetColor("_TintColor", tintColor);
             }
+
+            if (graphicList.Count == 0)
+            {
+                tintColor.a = alpha;
+                foreach (var material in materialList)
+                {
+                    material.SetColor("_TintColor", tintColor);
+                }
+            }
         }
 
         [Button]
