@@ -72,7 +72,7 @@ namespace Tests.Boot
 
 		// Logs in (LoginModule) and, the login reporting isInPVP, takes the start scene's branch; the resume dialogue is
 		// confirmed or cancelled; pumps until done.
-		private static Listener LogIn(UserState user, bool confirm, Func<Listener, bool> done)
+		private static Listener LogIn(UserState user, bool confirm, Func<Listener, bool> done, Action afterLogin = null)
 		{
 			var seen = new Listener { Confirm = confirm };
 			using (var net = new Connected(user, new ServerDataModule(), new LoginModule(), new ChallengeModule(), new RankingArenaModule(), seen))
@@ -87,6 +87,7 @@ namespace Tests.Boot
 				Chore.Execute(Send);
 				net.PumpUntil(() => { GameSystem.EndFrame(); return login != null; });
 				Assert.True(login.Success && login.isInPVP && !login.isForceLose);
+				afterLogin?.Invoke();
 				ResumeDuel.ShowResumeServerDuelModal();
 				net.PumpUntil(() => done(seen));
 			}
@@ -116,6 +117,16 @@ namespace Tests.Boot
 			ServerDocument.Row record = user.SeasonRecord("rankingPVP");
 			Assert.Equal(new object[] { 2, 1, 1, 1 }, new object[] { record.Fields[1], record.Fields[2], record.Fields[3], record.Fields[4] });
 			Assert.Null(user.Document.Find(UserState.AccountTypeId, "").Fields[5]);
+		}
+
+		// The room's duel ended on the server after the login (PVPRoom.ResumeDuel answers ALREADY_FINISHED): not resumed,
+		// the start still goes to the main menu (the failed ResumeDuel of the concede asked it again, for ever).
+		[Fact]
+		public void ARoomEndedAfterTheLoginStillLeadsToTheMainMenu()
+		{
+			UserState user = UserInRankedAIDuel();
+			Listener seen = LogIn(user, false, s => s.Menu != null, user.FinishPVPRoom);
+			Assert.Equal(MVStateModule.State.MainMenu, seen.Menu.State);
 		}
 
 		// Issue 36: alice left the running instant room she and bob (one world) confirmed; not resumed, it is conceded and

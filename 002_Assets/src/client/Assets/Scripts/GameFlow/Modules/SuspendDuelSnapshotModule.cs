@@ -125,7 +125,6 @@ namespace ClientMV
                 },
                 result =>
                 {
-                    OnCancelSuspendedDuel();
                     Melvezo.Trace.Error($"ResumeDuelAsync is Failed:{result.msg}");
                 });
             }

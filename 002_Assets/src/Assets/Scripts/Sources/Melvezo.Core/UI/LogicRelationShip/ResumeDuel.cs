@@ -139,7 +139,7 @@ namespace ClientMV
 				{
 					Trace.Error("ResumeDuelAsync is Failed:" + result.msg);
 
-					OnCancelServerDuel();
+					SwitchToMainMenu();
 				}
 			);
 
