@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Melvezo
@@ -41,8 +42,15 @@ namespace Melvezo
                 {
                     if (column.Length > 0 && column[0] == '"')
                     {
-                        // 문자열의 시작
-                        processingStartColumn = curr;
+                        if (column.Length > 1 && column[column.Length - 1] == '"')
+                        {
+                            splittedLine[curr] = column.Substring(1, column.Length - 2);
+                        }
+                        else
+                        {
+                            // 문자열의 시작
+                            processingStartColumn = curr;
+                        }
                     }
                 }
             }
@@ -76,8 +84,8 @@ namespace Melvezo
         {
             // x|y
             string[] splitted = value.Split(Separator.BAR_SEPARATORS, StringSplitOptions.RemoveEmptyEntries);
-            float x = float.Parse(splitted[0]);
-            float y = float.Parse(splitted[1]);
+            float x = float.Parse(splitted[0], CultureInfo.InvariantCulture);
+            float y = float.Parse(splitted[1], CultureInfo.InvariantCulture);
 
             return new Vector2(x, y);
         }
@@ -86,9 +94,9 @@ namespace Melvezo
         {
             // x|y|z
             string[] splitted = value.Split(Separator.BAR_SEPARATORS, StringSplitOptions.RemoveEmptyEntries);
-            float x = float.Parse(splitted[0]);
-            float y = float.Parse(splitted[1]);
-            float z = float.Parse(splitted[2]);
+            float x = float.Parse(splitted[0], CultureInfo.InvariantCulture);
+            float y = float.Parse(splitted[1], CultureInfo.InvariantCulture);
+            float z = float.Parse(splitted[2], CultureInfo.InvariantCulture);
 
             return new Vector3(x, y, z);
         }
