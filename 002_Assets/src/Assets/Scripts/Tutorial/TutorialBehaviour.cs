@@ -74,6 +74,7 @@ namespace ClientMV
         private Action updatePosition;
         private UnityEngine.Events.UnityAction waitClick;
         private UnityEngine.Events.UnityAction skipMessage;
+        private UnityEngine.Events.UnityAction<bool> waitToggle;
         private Tween messageTween;
 
         private bool isWaitForDelete = false;
@@ -264,6 +265,7 @@ namespace ClientMV
                         }
                     };
 
+                    waitToggle = onSelect;
                     foreach (var toggle in toggles)
                     {
                         toggle.onValueChanged.AddListener(onSelect);
@@ -331,6 +333,16 @@ namespace ClientMV
                 foreach (var button in buttons)
                 {
                     button.onClick.RemoveListener(waitClick);
+                }
+
+                if (waitToggle != null)
+                {
+                    var toggles = originalObject.GetComponentsInChildren<Toggle>();
+                    foreach (var toggle in toggles)
+                    {
+                        toggle.onValueChanged.RemoveListener(waitToggle);
+                    }
+                    waitToggle = null;
                 }
 
                 if (copiedObject != null)
