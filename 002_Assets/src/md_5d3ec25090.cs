@@ -46,6 +46,11 @@ namespace ClientMV.UI
             // 都沒跳動
             else
             {
+                if (animData.Count == 0)
+                {
+                    OnTextIncreaseComplete();
+                    return;
+                }
                 for (int i = 1; i < animData.Count; i++)
                 {
                     animData[i].IsComplete = true;

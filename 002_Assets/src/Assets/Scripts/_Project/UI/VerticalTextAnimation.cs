@@ -52,6 +52,11 @@ namespace ClientMV.UI
             }
             else
             {
+                if (animData.Count == 0)
+                {
+                    this.OnTextIncreaseComplete();
+                    return;
+                }
                 for (int i = 1; i < animData.Count; i++)
                 {
                     animData[i].IsComplete = true;
