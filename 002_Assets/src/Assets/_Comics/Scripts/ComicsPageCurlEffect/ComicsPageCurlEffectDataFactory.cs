@@ -48,7 +48,7 @@ namespace ClientMV.Cutscene
 
                 float easedProgress = 0f;
                 var easedProgressTweener = DOTween.To( () => easedProgress, (v) => easedProgress = v, 1f, data.Duration ).SetEase(ease);
-                easedProgressTweener.Goto( data.CurrentProgress , true );
+                easedProgressTweener.Goto( data.CurrentProgress * data.Duration, true );
 
                 EnsureEnoughCameraFrustumDistance();
                 var pageCurlEffectImage = new ComicsPageCurlEffectAppliedImage( imageToCurl, data );
