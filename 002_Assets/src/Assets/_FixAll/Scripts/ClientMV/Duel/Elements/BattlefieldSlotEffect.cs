@@ -113,10 +113,10 @@ namespace ClientMV.DuelScene
             switch (currentEffectType)
             {
                 case EffectType.Electric:
-                    slotEffect = EffectTool.PlayOnce("Prefabs/FX/Fx_Duel_slot_cut_roop");
+                    slotEffect = EffectTool.PlayOnce("Prefabs/FX/Fx_Duel_slot_cut_roop", parent);
                     break;
                 case EffectType.GlowingBorder:
-                    slotEffect = EffectTool.PlayOnce("Prefabs/FX/Fx_Duel_Slot_cut_roop_Sq01");
+                    slotEffect = EffectTool.PlayOnce("Prefabs/FX/Fx_Duel_Slot_cut_roop_Sq01", parent);
                     break;
             }
         }
