@@ -496,7 +496,8 @@ namespace ClientMV.UI.Shop
                 });
             }
 
-            scrollDataList.Add(data);
+            if (data != null)
+                scrollDataList.Add(data);
             return scrollDataList;
         }
     }
