@@ -262,7 +262,11 @@ namespace ClientMV.UI.Lab
         [Handler]
         private void Handler(RankResultUI.PlayNextDuel msg)
         {
-            if(isStartRanking == false && SakaarArenaModule.IsRunningSeason(true))
+            if(isStartRanking)
+            {
+                return;
+            }
+            if(SakaarArenaModule.IsRunningSeason(true))
             {
                 new MVStateModule.SwitchToMatching(EvtaRel.Duel.DuelType.SakaarArena).Dispatch();
                 isStartRanking = true;
