@@ -33,6 +33,7 @@ namespace ClientMV.DuelScene
 				BattlefieldBoard = hud,
 				IsMyPlayer = isMyPlayer,
 				ShardCount = shardCount,
+				ChangeShardCount = changeShardCount,
 				IsBattleLineAttack = isBattleLineAttack
 			});
 
