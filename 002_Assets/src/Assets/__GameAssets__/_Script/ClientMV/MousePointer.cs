@@ -53,9 +53,13 @@ namespace ClientMV.UI
 
         public void SetPointer(string prefabName)
         {
-            if (null != currentPointer && prefabName == currentPointer.name)
+            if (null != currentPointer && pointerPool.ContainsKey(prefabName) && pointerPool[prefabName] == currentPointer)
             {
                 return;
+            }
+            if (null != currentPointer)
+            {
+                currentPointer.SetActive(false);
             }
             currentPointer = pointerPool.ContainsKey(prefabName) ? pointerPool[prefabName] : Initialize(prefabName);
             currentPointer.SetActive(true);
