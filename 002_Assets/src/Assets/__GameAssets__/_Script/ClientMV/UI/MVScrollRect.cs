@@ -219,7 +219,7 @@ namespace ClientMV.UI
             {
                 contentTween.Kill(false);
             }
-            if (moveChore != null && updateChore.IsExecuting)
+            if (moveChore != null && moveChore.IsExecuting && !moveChore.IsOnStack)
             {
                 moveChore.Cancel();
             }
@@ -553,6 +553,10 @@ namespace ClientMV.UI
             yield return WaitFor.OnDisplaying();
 
             int _targetIndex = Mathf.Clamp(index, 0, MaxIndex);
+            if (_targetIndex < 0)
+            {
+                yield break;
+            }
 
             if (_targetIndex == TargetIndex && TargetIndex != 0 && !isForcedMove)
             {
