@@ -27,6 +27,11 @@ namespace ClientMV.CameraPostEffect
 			if (target != null)
 			{
 				var ratio = target.rectTransform.rect.width / target.rectTransform.rect.height;
+				if (renderTexture != null)
+				{
+					cam.targetTexture = null;
+					RenderTexture.ReleaseTemporary(renderTexture);
+				}
 				renderTexture = RenderTexture.GetTemporary((int)(cam.pixelWidth * ratio), cam.pixelHeight);
 				cam.targetTexture = renderTexture;
 			}
