@@ -51,6 +51,7 @@ namespace ClientMV
         private Action updatePosition;
         private UnityAction waitClick;
         private UnityAction skipMessage;
+        private UnityAction<bool> waitToggle;
         private Tween messageTween;
         
         private bool isWaitForDelete;
@@ -200,7 +201,7 @@ namespace ClientMV
                         return;
 
                     var toggles = originalObject.GetComponentsInChildren<Toggle>();
-                    UnityAction<bool> onClickToggle = (isOn) =>
+                    UnityAction<bool> onClickToggle = waitToggle = (isOn) =>
                     {
                         if (isOn)
                             waitClick();
@@ -269,6 +270,15 @@ namespace ClientMV
                 foreach (var button in buttons)
                 {
                     button.onClick.RemoveListener(waitClick);
+                }
+                
+                if (waitToggle != null)
+                {
+                    var toggles = originalObject.GetComponentsInChildren<Toggle>();
+                    foreach (var toggle in toggles)
+                    {
+                        toggle.onValueChanged.RemoveListener(waitToggle);
+                    }
                 }
                 
                 if (copiedObject != null)
