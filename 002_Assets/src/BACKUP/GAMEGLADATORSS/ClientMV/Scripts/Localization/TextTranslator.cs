@@ -100,8 +100,9 @@ namespace ClientMV.Localization {
         }
 
         void OnEnable() {
-            if (!isAppliedOnEnable) {
+            if (!isAppliedOnEnable || language != TargetLanguage) {
                 isAppliedOnEnable = true;
+                language = TargetLanguage;
                 ApplyTranslate();
             }
 
