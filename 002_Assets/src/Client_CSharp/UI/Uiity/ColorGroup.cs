@@ -78,7 +78,7 @@ public class ColorGroup : MonoBehaviour
     {
         foreach(var set in colorSets)
         {
-            if (set.Name == currentSet)
+            if (set != null && set.Name == currentSet)
             {
                 set.Apply();
             }

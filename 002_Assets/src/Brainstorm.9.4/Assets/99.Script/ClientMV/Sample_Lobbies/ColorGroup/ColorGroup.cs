@@ -92,7 +92,7 @@ public partial class ColorGroup : MonoBehaviour
     {
         foreach (var colorSet in colorSets)
         {
-            if (colorSet.Name == currentSet)
+            if (colorSet != null && colorSet.Name == currentSet)
             {
                 colorSet.Apply();
             }
