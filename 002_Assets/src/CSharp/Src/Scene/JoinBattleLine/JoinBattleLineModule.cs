@@ -313,6 +313,7 @@ namespace ClientMV
                     return new[] {100000};
 
                 case TutorialProgress.CLEAR_FIRST_STAGE:
+                case TutorialProgress.LAST_STAGE:
                 case TutorialProgress.FINISHED:
                     return new[] {100000, 100001};
 
