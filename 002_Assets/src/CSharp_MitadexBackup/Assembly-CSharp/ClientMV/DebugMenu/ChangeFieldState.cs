@@ -128,7 +128,7 @@ namespace ClientMV.DebugMenu
 
             for (var i = 0; i < duel.Battlefield.BattlefieldSize; ++i)
             {
-                if (originCounts[i] != dropdowns[i].value)
+                if (dropdowns[i].interactable && originCounts[i] != dropdowns[i].value)
                 {
                     var count = dropdowns[i].value;
                     duelModule.AddDuelAction(new EvtaRel.Duel.Action.ChangeCosmicCubeScript(duel.MyPlayerNo, (SlotEnum)i, count));
