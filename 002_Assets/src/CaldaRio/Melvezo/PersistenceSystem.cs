@@ -79,6 +79,8 @@ namespace Melvezo
 			// 만일 시스템이 종료과정을 진행하지 않고 있다면
 			if ( !RequestTerminate() ) return;
 
+			Cleanup();
+
 			float timeoutStart = TimeEx.RealtimeSinceStartup;
 
 			while ( IsInitialized )
