@@ -139,6 +139,16 @@ namespace ClientMV.Presentation
 
                 material.SetColor("_TintColor", this.tintColor);
             }
+
+            if (this.graphicList.Count == 0)
+            {
+                this.tintColor.a = alpha;
+
+                foreach (var material in this.materialList)
+                {
+                    material.SetColor("_TintColor", this.tintColor);
+                }
+            }
         }
         
         [Button]
