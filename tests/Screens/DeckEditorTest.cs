@@ -35,6 +35,13 @@ namespace Tests.Screens
 		{
 			public DeckEditorSceneModule.ChangeDeck Shown;
 			public ClientMV.UI.DeckEditor.ContentsDeckEditorUI.InitializeBlitz Blitz;
+			public ClientMV.UI.Modal.ModalModule.OpenDialogueMessage Dialogue;
+
+			[Handler]
+			private void On(ClientMV.UI.Modal.ModalModule.OpenDialogueMessage msg)
+			{
+				Dialogue = msg;
+			}
 
 			[Handler]
 			private void On(ClientMV.UI.DeckEditor.ContentsDeckEditorUI.InitializeBlitz msg)
@@ -169,6 +176,31 @@ namespace Tests.Screens
 				Assert.Equal(new[] { "Dummy" }, listener.Shown.CardElemList.Select(c => c.CardData.name));
 				Assert.True(GameSystem.DynamicUnregisterModule("DeckEditorSceneModule"));
 				Assert.Equal("Deck 1", DeckModule.GetInstance().CurrentDeckInfo.DeckName);
+			}
+		}
+
+		// the current deck emptied in the editor, then a deck listed after it chosen: the warning's confirm deletes the empty deck
+		// (DeckSelectDetailItem.SelectDeck), and the chosen deck, now one place up, opens
+		[Fact]
+		public void ChoosingALaterDeckAfterEmptyingTheCurrentOneOpensTheChosenDeck()
+		{
+			var user = User();
+			user.AddCard("IronManModel38TonyStark", 1);
+			var chosen = Enumerable.Repeat("Dummy", 3).Concat(Enumerable.Repeat("IronManModel38TonyStark", 9)).ToList();
+			user.AddDeck("Deck 1", "PlayerMale01", new List<string> { "Dummy" });
+			user.AddDeck("Deck 2", "PlayerMale01", Valid);
+			user.AddDeck("Deck 3", "PlayerMale01", chosen);
+			var listener = new Listener();
+			using (var net = Login(user, listener))
+			{
+				Assert.True(GameSystem.DynamicRegisterModule("DeckEditorSceneModule"));
+				new DeckModule.ChangeCurrentDeck { Index = 0 }.Dispatch();
+				var emptied = listener.Shown;
+				new ClientMV.UI.DeckEditor.DeckEditorMessage.RemoveFromDeck { CardIndex = emptied.CardElemList.Single().Index }.Dispatch();
+				new DeckSelectDetailItem.SelectDeck { Index = 2 }.Dispatch();
+				listener.Dialogue.OnConfirmAction();
+				net.PumpUntil(() => listener.Shown != emptied);
+				Assert.Equal(chosen, listener.Shown.CardElemList.Select(c => c.CardData.name));
 			}
 		}
 	}

@@ -954,8 +954,13 @@ namespace ClientMV.DeckEditor
                         "Text/Button/Cancel");
                 deckHaveNoCardActionWarning.OnConfirmAction = () =>
                 {
-                    deckModule.DeleteDeckList(deckModule.CurrentDeckIndex, () =>
+                    int deletedIndex = deckModule.CurrentDeckIndex;
+                    deckModule.DeleteDeckList(deletedIndex, () =>
                     {
+                        if (index > deletedIndex)
+                        {
+                            index -= 1;
+                        }
                         copyDeck();
                         onComplete?.Invoke();
                     });
@@ -1060,8 +1065,13 @@ namespace ClientMV.DeckEditor
                         "Text/Button/Cancel");
                 deckHaveNoCardActionWarning.OnConfirmAction = () =>
                 {
-                    deckModule.DeleteDeckList(deckModule.CurrentDeckIndex, () =>
+                    int deletedIndex = deckModule.CurrentDeckIndex;
+                    deckModule.DeleteDeckList(deletedIndex, () =>
                     {
+                        if (index > deletedIndex)
+                        {
+                            index -= 1;
+                        }
                         var changeCurrentDeck = new DeckModule.ChangeCurrentDeck();
                         changeCurrentDeck.Index = index;
                         changeCurrentDeck.Dispatch();
