@@ -218,6 +218,8 @@ namespace ClientMV.CardLevelUpScene
 			borderLight.SetActive(false);
 			bottomCover.SetActive(false);
 			backgroundRoot = detailCard.FindChildByName<Transform>("BackGroup");
+			if (backgroundRT != null)
+				RenderTexture.ReleaseTemporary(backgroundRT);
 			backgroundRT = RenderTexture.GetTemporary(500, 800);
 			GraphicRenderTextureHelper.RenderGraphicNow(backgroundRT, (RectTransform)backgroundRoot);
 			UiParticles.UiParticles backgroundRenderer = background.GetComponent<UiParticles.UiParticles>();
