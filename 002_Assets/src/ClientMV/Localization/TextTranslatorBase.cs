@@ -125,6 +125,7 @@ namespace ClientMV.Localization
             if (translated.IsNullOrEmpty())
             {
                 Melvezo.GameSystem.Logger.LogError(LogChannel.General, string.Format("translated is null => key:{0}", key));
+                translated = fallbackTranslated;
             }
 
             var text = GetComponent<UnityEngine.UI.Text>();
