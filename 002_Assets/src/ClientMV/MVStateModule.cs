@@ -199,6 +199,12 @@ namespace ClientMV
 		/// <summary> 마지막으로 연 상점. 상점 장면이 ShopType 의 분류로 엽니다 </summary>
 		public SwitchToShop ShopToShow { get; private set; }
 
+		/// <summary> 마지막으로 연 스페셜 미션. 스페셜 미션 장면이 isOpenPopup 이면 StageId 의 스테이지 창을 엽니다 </summary>
+		public SwitchToSpecialMission SpecialMissionToShow { get; private set; }
+
+		/// <summary> 마지막으로 연 작전 화면. 작전 장면이 isOpenPopup 이면 StageId 의 스테이지 창을 엽니다 </summary>
+		public SwitchToOperation OperationToShow { get; private set; }
+
 		/// <summary> 마지막으로 상대를 찾기 시작한 대전 종류 </summary>
 		public EvtaRel.Duel.DuelType MatchingDuelType { get; private set; }
 
@@ -269,12 +275,14 @@ namespace ClientMV
 		[Handler]
 		private void OnHandle(SwitchToSpecialMission msg)
 		{
+			SpecialMissionToShow = msg;
 			Switch(State.SpecialMission);
 		}
 
 		[Handler]
 		private void OnHandle(SwitchToOperation msg)
 		{
+			OperationToShow = msg;
 			Switch(State.Operation);
 		}
 
