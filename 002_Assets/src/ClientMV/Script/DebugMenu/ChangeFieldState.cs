@@ -124,7 +124,7 @@ namespace ClientMV.DebugMenu
 
             for (int i = 0; i < duel.Battlefield.Size; ++i)
             {
-                if (originCounts[i] != dropdowns[i].value)
+                if (dropdowns[i].value != -1 && originCounts[i] != dropdowns[i].value)
                 {
                     int count = dropdowns[i].value;
                     duelModule.AddDuelAction(new ChangeCosmicCubeScript(duel.MyPlayerNo, (SlotEnum)i, count));
