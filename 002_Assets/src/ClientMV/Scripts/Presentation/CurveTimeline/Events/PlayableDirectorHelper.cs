@@ -255,6 +255,11 @@ namespace ClientMV.Presentation
       isWaiting = true;
       Pause();
       Delay = time;
+      if (Delay <= 0)
+      {
+        isWaiting = false;
+        Play();
+      }
     }
 
     public void Play()
