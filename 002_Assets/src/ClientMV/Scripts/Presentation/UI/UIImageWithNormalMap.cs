@@ -12,7 +12,10 @@ namespace ClientMV.Presentation
   {
     void SetMaterialDirty()
     {
-      replacingMaterial = BundleResources.Load<Material>("Materials/UI_Default_Normal");
+      if (replacingMaterial == null)
+      {
+        replacingMaterial = new Material(BundleResources.Load<Material>("Materials/UI_Default_Normal"));
+      }
       
       Image img = GetComponent<Image>();
       
@@ -28,7 +31,7 @@ namespace ClientMV.Presentation
 
       if (replacingMaterial == null)
       {
-        replacingMaterial = BundleResources.Load<Material>("Materials/UI_Default_Normal");
+        replacingMaterial = new Material(BundleResources.Load<Material>("Materials/UI_Default_Normal"));
       }
       SyncMaterial();
       SetMaterialDirty();
@@ -45,6 +48,16 @@ namespace ClientMV.Presentation
       img.UnregisterDirtyMaterialCallback(SyncMaterial);
 
       SetMaterialDirty();
+
+      if (Application.isPlaying)
+      {
+        Destroy(replacingMaterial);
+      }
+      else
+      {
+        DestroyImmediate(replacingMaterial);
+      }
+      replacingMaterial = null;
     }
 
     void SyncMaterial()
@@ -64,7 +77,7 @@ namespace ClientMV.Presentation
 
     public Material GetModifiedMaterial(Material baseMaterial)
     {
-      if (baseMaterial.shader.name != "UI/Default")
+      if (!isActiveAndEnabled || replacingMaterial == null || baseMaterial.shader.name != "UI/Default")
       {
         return baseMaterial;
       }
