@@ -187,12 +187,13 @@ namespace ClientMV.UI.Shop
 				if (item != null)
 				{
 					string path = "/" + item.name;
+					var found = item;
 					while (item.transform.parent != null)
 					{
 						item = item.transform.parent.gameObject;
 						path = "/" + item.name + path;
 					}
-					msg.Item = item;
+					msg.Item = found;
 					msg.Path = path;
 					return true;
 				}

@@ -288,6 +288,7 @@ namespace ClientMV.UI.Shop
                 if (item != null)
                 {
                     string path = "/" + item.name;
+                    var found = item;
                     
                     while (item.transform.parent != null)
                     {
@@ -295,7 +296,7 @@ namespace ClientMV.UI.Shop
                         path = "/" + item.name + path;
                     }
 
-                    msg.Item = item;
+                    msg.Item = found;
                     msg.Path = path;
                     return true;
                 }
