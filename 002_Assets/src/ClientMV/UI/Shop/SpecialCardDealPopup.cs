@@ -301,6 +301,10 @@ namespace ClientMV.UI.Shop
 				this.subText.SetActive(true);
 				TextTranslatorEx.SetTextTranslator(this.subText, data.ShopItemData.SubTextKey);
 			}
+			else
+			{
+				this.subText.SetActive(false);
+			}
 			
 			if (!string.IsNullOrEmpty(shopItemData.ToyProductId))
 				this.UpdateButtonState(true);
