@@ -48,6 +48,9 @@ namespace ClientMV.Data
 				case "German":
 					result = German;
 					break;
+				case "Spanish":
+					result = Spanish;
+					break;
 				case "French":
 					result = French;
 					break;
