@@ -101,6 +101,7 @@ namespace ClientMV.UI
 				else
 				{
 					bool available = stageData.IsAvailable(clearCount);
+					startButton.interactable = true;
 					if (available)
 						selector.Set("ToClear");
 					else
