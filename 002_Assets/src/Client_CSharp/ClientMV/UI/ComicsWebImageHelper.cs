@@ -188,8 +188,12 @@ namespace ClientMV.UI
             {
                 var image = GetComponent<Image>();
                 if (image.sprite != null && image.sprite.name.StartsWith("<web>"))
+                {
+                    image.sprite.texture.DestroySelf();
                     image.sprite.DestroySelf();
+                }
 
+                image.enabled = true;
                 image.DOColor(Color.white, 0.1f);
 
                 var sp = Sprite.Create(tex, Rect.MinMaxRect(0, 0, tex.width, tex.height), Vector2.one * 0.5f);
@@ -218,7 +222,10 @@ namespace ClientMV.UI
 
             var image = GetComponent<Image>();
             if (image.sprite != null && image.sprite.name.StartsWith("<web>"))
+            {
+                image.sprite.texture.DestroySelf();
                 image.sprite.DestroySelf();
+            }
 
             image.DOColor(Color.white, 0.1f);
 
