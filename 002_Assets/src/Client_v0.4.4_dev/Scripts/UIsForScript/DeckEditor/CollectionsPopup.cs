@@ -71,7 +71,7 @@ namespace ClientMV.UI.DeckEditor
             allOpenButton.onClick.AddListener(() =>
             {
                 var isAllOpen = IsAllOpenItem();
-                UpdateAllOpenButton(isAllOpen);
+                UpdateAllOpenButton(!isAllOpen);
 
                 foreach (CollectionsScrollData scrollData in scrollRect.GetData())
                     scrollData.Toggle = !isAllOpen;
