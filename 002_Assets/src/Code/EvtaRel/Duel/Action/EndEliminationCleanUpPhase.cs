@@ -147,11 +147,14 @@ namespace EvtaRel.Duel.Action{
 			// Z -> N
 			while(slotList.Count > 0){
 				SlotEnum from = slotList[0];
-				while(slotList.Contains(moveDict[from])){
+				HashSet<SlotEnum> visited = new HashSet<SlotEnum>();
+				while(slotList.Contains(moveDict[from]) && visited.Add(from)){
 					from = moveDict[from];
 				}
-				EvtaRel.Duel.Execution.EliminationMoveCharacter move = CreateMoveCharacter(duel, from, moveDict[from]);
-				executionList.Add(move);
+				if(from != moveDict[from]){
+					EvtaRel.Duel.Execution.EliminationMoveCharacter move = CreateMoveCharacter(duel, from, moveDict[from]);
+					executionList.Add(move);
+				}
 				slotList.Remove(from);
 				moveDict.Remove(from);
 			}
