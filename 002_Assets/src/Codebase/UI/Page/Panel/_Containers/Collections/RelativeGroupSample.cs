@@ -65,7 +65,7 @@ namespace ClientMV.UI
                 go.transform.SetParent(cardListContainer);
                 go.transform.localPosition = Vector3.zero;
                 go.transform.localScale = Vector3.one;
-                go.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                go.transform.localRotation = Quaternion.identity;
 
                 if (isFind || haveCheck)
                 {
