@@ -27,6 +27,8 @@ namespace ClientMV.UI
         public Transform ResourcesIcon { get { return resourcesIcon; } }
         public int CurrentResources { get { return currentResources; } }
 
+        private readonly HashSet<int> shownTargets = new HashSet<int>();
+
         public void ChangeToEliminationMode()
         {
             eliminationDuelModule = GameSystem.FindModule<EliminationDuelModule>();
@@ -260,7 +262,7 @@ namespace ClientMV.UI
         private void InnerShow(RectTransform targetTransform, float distance, float duration = 0f)
         {
             this.CompleteActivatedTween(targetTransform);
-            if (somethingActive)
+            if (!shownTargets.Add(targetTransform.GetHashCode()))
             {
                 return;
             }
@@ -284,6 +286,7 @@ namespace ClientMV.UI
         private void InnerHide(RectTransform targetTransform, float distance, float duration = 0f)
         {
             this.CompleteActivatedTween(targetTransform);
+            shownTargets.Remove(targetTransform.GetHashCode());
             somethingActive = false;
 
             var factor = this.isOpponent ? 1f : -1f;
@@ -527,9 +530,12 @@ namespace ClientMV.UI
             {
                 newLinkedSequence.Append(SetResource(msg.ResultResourceCount, msg.ChangeResourceCount, msg.PlayEffect));
             }
+            Tween registeredTween = null;
             newLinkedSequence.AppendCallbackFix(() =>
             {
-                ActiveTweenPool.Instance.Kill(this.GetHashCode());
+                // 뒤에 온 메시지가 등록한 감싼 시퀀스는 끊지 않습니다
+                if (ActiveTweenPool.Instance.FindTween(this.GetHashCode()) == registeredTween)
+                    ActiveTweenPool.Instance.Kill(this.GetHashCode());
             });
 
             var linkedTween = ActiveTweenPool.Instance.FindTween(this.GetHashCode());
@@ -539,14 +545,13 @@ namespace ClientMV.UI
                 wrapperSeq.Append(linkedTween);
                 wrapperSeq.Append(newLinkedSequence);
 
-                wrapperSeq.AppendCallbackFix(() =>
-                {
-                    ActiveTweenPool.Instance.Add(this.GetHashCode(), wrapperSeq);
-                });
+                registeredTween = wrapperSeq;
+                ActiveTweenPool.Instance.Add(this.GetHashCode(), wrapperSeq);
             }
             else
             {
 
+                registeredTween = newLinkedSequence;
                 ActiveTweenPool.Instance.Add(this.GetHashCode(), newLinkedSequence);
             }
         }
