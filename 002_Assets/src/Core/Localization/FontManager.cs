@@ -170,7 +170,7 @@ namespace ClientMV.Localization
         public static Font FindFont(string fontName)
         {
             var fontEnum = FindFontEnum(fontName);
-            return FindFont(fontEnum);
+            return FindFont(fontEnum, DB.LocalizationDataRepository.TargetLanguage);
         }
 
         public static Font FindFont(FontEnum fontEnum, Language language = Language.English)
