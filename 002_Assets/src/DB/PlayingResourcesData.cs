@@ -447,7 +447,9 @@ namespace ClientMV.Data
 		{
 			get
 			{
-				return GetData(ProjectileType, true);
+				if (!ProjectileDictionary.ContainsKey(ProjectileType))
+					ProjectileDictionary[ProjectileType] = GetData(ProjectileType).Clone();
+				return ProjectileDictionary[ProjectileType];
 			}
 			set
 			{
