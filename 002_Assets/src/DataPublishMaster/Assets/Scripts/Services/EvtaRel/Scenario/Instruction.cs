@@ -54,6 +54,8 @@ namespace EvtaRel.Duel.Scenario {
         }
         
         public Instruction(Wave.Number waveNumber, int waveTurn, PlayerNo playerNo, Phase phase) : this() {
+            this.PlayerNo = playerNo;
+            this.Phase = phase;
             AddCondition(new IsWaveNum() {WaveNumber = waveNumber});
             AddCondition(new IsWaveTurn() {WaveTurn = waveTurn});
             AddCondition(new IsTurnSide() {PlayerNo = playerNo});
