@@ -165,6 +165,7 @@ public partial class LeaderGetEndPresentation : MonoBehaviour
 	{
 		directorHelper.Reset();
 		inputGo.SetActive(false);
+		leaderSelectButton.interactable = true;
 
 		// Reset anchored position
 		RectTransform leaderAnchorRect = leaderAnchorGo.GetComponent<RectTransform>();
