@@ -25,6 +25,7 @@ namespace EvtaRel.Data
         {
             Name = triggerData.Name;
             Trigger = triggerData.Trigger;
+            TargettingData = triggerData.TargettingData;
             Action = triggerData.Action;
             if (triggerData.Parameters is not null)
             {
