@@ -55,7 +55,10 @@ namespace EvtaRel.Duel {
         }
 
         public override object Clone() {
-            return new SlotShieldCondition(SourceId, ConditionId, Duration);
+            return new SlotShieldCondition(SourceId, ConditionId, Duration) {
+                ElapsedTurn = ElapsedTurn,
+                ProcessTurn = ProcessTurn
+            };
         }
     }
 }
