@@ -37,7 +37,7 @@ namespace ClientMV.DuelScene
             }
 
             // Wait until last every of target's death effect is finished.
-            duration += maxTime;
+            duration = Mathf.Max(duration, maxTime);
         }
     }
 

@@ -49,7 +49,7 @@ namespace ClientMV.DuelScene
                 duration += trigger.TriggerTiming["EachTargetDelay"];
             }
 
-            duration += maxDuration;
+            duration = Mathf.Max(duration, maxDuration);
         }
     }
 
