@@ -103,6 +103,17 @@ namespace ClientMV.DuelScene
             EffectPrefabPool.Despawn(obj);
             return position;
         }
+
+        private Vector3 GetSlotPivotPosition(Slot slot, TriggerPrefab pivot)
+        {
+            if (slot.Character != null)
+            {
+                return GetPivotPositionAt(slot.Character, pivot);
+            }
+
+            var target = GetEffectPositionTransform(slot, pivot.EffectLocation, slot.transform);
+            return GetPivotPositionAt(target, pivot.Prefab);
+        }
         
         public int GetPivotMaxCount(TriggerPrefab pivot)
         {
@@ -194,7 +205,7 @@ namespace ClientMV.DuelScene
             
             if (obj != null)
             {
-                obj.transform.position = GetPivotPositionAt(slot.Character, pivot);
+                obj.transform.position = GetSlotPivotPosition(slot, pivot);
             }
             
             return obj;
@@ -229,7 +240,7 @@ namespace ClientMV.DuelScene
             {
                 obj.transform.position = target.IsLeader ? 
                     GetPivotPositionAt(target.GetLeader(), pivot) 
-                    : GetPivotPositionAt(target.GetSlot().Character, pivot);
+                    : GetSlotPivotPosition(target.GetSlot(), pivot);
             }
 
             return obj;
