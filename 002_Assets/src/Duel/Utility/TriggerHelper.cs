@@ -547,7 +547,7 @@ namespace EvtaRel.Duel
 
             while (i < n)
             {
-                if (charSlotList[j].IsSameDistance(d) && (j + 1 < n))
+                if ((j < n) && charSlotList[j].IsSameDistance(d))
                 {
                     ++j;
                 }
@@ -564,8 +564,12 @@ namespace EvtaRel.Duel
                         charSlotList[i + range] = tmp;
                     }
 
-                    i = j + 1;
-                    j = i;
+                    i = j;
+                    if (i < n)
+                    {
+                        d = charSlotList[i].Distance;
+                    }
+                    j = i + 1;
                 }
             }
         }
