@@ -155,6 +155,7 @@ namespace ClientMV
             if (!intermissions.ContainsKey(stageId))
             {
                 Trace.Error("Dialogue_InfinityIntermissions에 " + stageId + " Dialogue가 존재하지 않습니다.");
+                finish();
                 return;
             }
                 
