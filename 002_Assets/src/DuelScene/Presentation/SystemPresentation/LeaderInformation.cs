@@ -37,6 +37,7 @@ namespace ClientMV.BattlefieldInformation
             this.BonusLeaderValue1 = 0;
             this.BonusLeaderValue2 = 0;
             this.BonusLeaderValue3 = 0;
+            this.ArtifactList = new List<ArtifactName>();
 
             IsStageLeader = leader.IsStageLeader;
             LeaderFlags = CopyCollection.Copy( leader.LeaderFlags );
