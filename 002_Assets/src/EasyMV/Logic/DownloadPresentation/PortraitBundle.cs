@@ -43,6 +43,9 @@ namespace ClientMV.AssetBundle.DownloadPresentation
         public string CardAssetBundleName { get; protected set; }
         public Sprite Sprite { get; protected set; }
 
+        static int pendingAsyncLoadCount;
+        static bool savedCheckAppAssetValid;
+
         public PortraitBundleType PortraitType { get; private set; }
         public bool IsInitialized { get; private set; }
 
@@ -73,11 +76,11 @@ namespace ClientMV.AssetBundle.DownloadPresentation
 
         IEnumerator LoadSpriteAsyncChore()
         {
-            bool lastCheckAppAssetValid = AssetBundleManager.CheckAppAssetValid;
+            if (pendingAsyncLoadCount++ == 0) savedCheckAppAssetValid = AssetBundleManager.CheckAppAssetValid;
             AssetBundleManager.CheckAppAssetValid = false;
             WaitForReturn<Sprite> waitForSprite = WaitFor.Return(AssetBundleManager.LoadAssetAsync<Sprite>(CardAssetBundleName, PortraitType.ToAssetName(), false));
             yield return waitForSprite;
-            AssetBundleManager.CheckAppAssetValid = lastCheckAppAssetValid;
+            if (--pendingAsyncLoadCount == 0) AssetBundleManager.CheckAppAssetValid = savedCheckAppAssetValid;
             Sprite = waitForSprite.Value;
             IsInitialized = true;
         }
