@@ -419,9 +419,10 @@ public class ReadableText : UIBehaviour, ILayoutSelfController
             }
 
             float widthSum = 0f;
-            var clearText = text.text;
-            clearText = clearText.Replace("\n", "\n" + '\u200b');
-            var cacheWordsList = new List<string>(clearText.Split('\r', ' ', '\u200b'));
+            var sourceText = text.text;
+            var clearText = sourceText;
+            int offset = 0;
+            var cacheWordsList = new List<string>(sourceText.Replace("\n", "\n" + '\u200b').Split('\r', ' ', '\u200b'));
             int wordsIndex = 0;
             string word = cacheWordsList[wordsIndex];
 
@@ -436,7 +437,7 @@ public class ReadableText : UIBehaviour, ILayoutSelfController
 
                 if (wordIndex == 0)
                 {
-                    for (; index < cacheGenerator.characterCount && index < clearText.Length && IsBlank(clearText[index]); index++)
+                    for (; index < cacheGenerator.characterCount && index < sourceText.Length && IsBlank(sourceText[index]); index++)
                     {
                         widthSum += cacheGenerator.characters[index].charWidth;
                     }
@@ -447,13 +448,13 @@ public class ReadableText : UIBehaviour, ILayoutSelfController
 
                     if (isShortWord || hasNumber || isUnBalance)
                     {
-                        for (; index < cacheGenerator.characterCount && index < clearText.Length && wordIndex < word.Length;
+                        for (; index < cacheGenerator.characterCount && index < sourceText.Length && wordIndex < word.Length;
                              index++, wordIndex++)
                         {
                             widthSum += cacheGenerator.characters[index].charWidth;
                         }
 
-                        for (; index < cacheGenerator.characterCount && index < clearText.Length && IsBlank(clearText[index]); index++)
+                        for (; index < cacheGenerator.characterCount && index < sourceText.Length && IsBlank(sourceText[index]); index++)
                         {
                             widthSum += cacheGenerator.characters[index].charWidth;
                         }
@@ -462,13 +463,15 @@ public class ReadableText : UIBehaviour, ILayoutSelfController
 
                         if (widthSum >= readableWidth)
                         {
-                            clearText = clearText.Insert(index, "\n");
+                            clearText = clearText.Insert(index + offset, "\n");
 
-                            if (IsBlank(clearText[index - 1]))
+                            if (IsBlank(clearText[index + offset - 1]))
                             {
-                                clearText = clearText.Remove(index - 1, 1);
+                                clearText = clearText.Remove(index + offset - 1, 1);
+                                offset--;
                             }
 
+                            offset++;
                             widthSum = 0;
                         }
 
@@ -483,24 +486,27 @@ public class ReadableText : UIBehaviour, ILayoutSelfController
                     continue;
                 }
 
-                var isCurrentWordChar = IsWord(clearText[index]);
-                var isPrevWordChar = index > 0 && IsWord(clearText[index - 1]);
+                var isCurrentWordChar = IsWord(sourceText[index]);
+                var isPrevWordChar = index > 0 && IsWord(sourceText[index - 1]);
 
                 if (isHyphen && isCurrentWordChar && isPrevWordChar)
                 {
-                    clearText = clearText.Insert(index, "-\n");
+                    clearText = clearText.Insert(index + offset, "-\n");
+                    offset += 2;
                     widthSum = cacheGenerator.characters[index - 1].charWidth +
                                cacheGenerator.characters[index].charWidth;
                     continue;
                 }
 
-                clearText = clearText.Insert(index, "\n");
+                clearText = clearText.Insert(index + offset, "\n");
 
-                if (IsBlank(clearText[index - 1]))
+                if (IsBlank(clearText[index + offset - 1]))
                 {
-                    clearText = clearText.Remove(index - 1, 1);
+                    clearText = clearText.Remove(index + offset - 1, 1);
+                    offset--;
                 }
 
+                offset++;
                 widthSum = cacheGenerator.characters[index].charWidth;
             }
 
