@@ -46,6 +46,8 @@ namespace ClientMV
 			this.foundCallback = foundCallback;
 			this.cancelCallback = cancelCallback;
 
+			SetMatchState(MatchState.Wait);
+
 			var rpcModule = Melvezo.GameSystem.FindModule<SELRINOR.Network.RPCModule>();
 			rpcModule.InstantPVP.WaitAsync(deckIndex, pvpVersion,
 				result =>
@@ -55,9 +57,8 @@ namespace ClientMV
 				result =>
 				{
 					Melvezo.Trace.Error("WaitAsync is Failed:" + result.msg);
+					SetMatchState(MatchState.None);
 				});
-
-			SetMatchState(MatchState.Wait);
 		}
 
 		public void Cancel(Action sucessCallback)
