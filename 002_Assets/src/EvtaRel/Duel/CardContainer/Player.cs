@@ -640,7 +640,7 @@ namespace EvtaRel.Duel
 		public void DrawCardsToMaxHand()
 		{
 			var cardIdToDraw = new List<int>();
-			for (int i = hand.Count; i < hand.MaxHandAfterDraw; i++)
+			for (int i = 0; i < hand.MaxHandAfterDraw - hand.Count; i++)
 			{
 				if (i >= library.Count)
 				{
