@@ -32,7 +32,7 @@ namespace EvtaRel.Duel.Execution
             {
                 return;
             }
-            character.SetAttack(character.GetAttack() + AttackEnhance);
+            character.SetAttack(Math.Max(0, character.GetAttack() + AttackEnhance));
             var maxHp = Math.Max(1, character.MaxHP + HpEnhance);
             var hp = Math.Min(maxHp, character.GetHp() + HpEnhance);
             character.SetMaxHp(maxHp);
