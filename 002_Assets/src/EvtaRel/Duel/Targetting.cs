@@ -60,7 +60,7 @@ namespace EvtaRel.Duel
             Dictionary<string, string> parameters)
         {
             var result = new List<TargetInfo>();
-            var candidates = new HashSet<SlotEnum>();
+            var candidates = new List<SlotEnum>();
             foreach (var targettingInfo in targettingData.TargettingInfos)
             {
                 // 전투 액션 카드의 대상 결정일 경우 : 이전 대상을 대상으로 액션 카드 사용
