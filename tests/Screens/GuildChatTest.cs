@@ -73,7 +73,7 @@ namespace Tests.Screens
 				Assert.Equal(new object[] { 2L, "bob", "hello" }, new object[] { message.UserId, message.UserName, message.Message });
 				Assert.True(DateTime.UtcNow - message.Time.ToDateTime(DrasaBex.Timezone.UTC) < TimeSpan.FromMinutes(1));
 				bob.SendChatMessage(message.Index, "again");
-				net.PumpUntil(() => chat.LastReadChatIndex == message.Index + 1);
+				net.PumpUntil(() => chat.LastChatIndex == message.Index + 1);
 			});
 		}
 

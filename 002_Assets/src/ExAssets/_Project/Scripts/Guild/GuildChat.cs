@@ -138,7 +138,7 @@ namespace ClientMV
 
         public void UpdateNewChatIndex(long newChatIndex)
         {
-            LastReadChatIndex = newChatIndex;
+            LastChatIndex = newChatIndex;
         }
 
         [Handler]
