@@ -109,6 +109,15 @@ namespace ClientMV.Presentation
 				tintColor.a = alpha;
 				graphic.SetColor("_TintColor", tintColor);
 			}
+
+			if (graphicList.Count == 0)
+			{
+				foreach (var material in materialList)
+				{
+					tintColor.a = alpha;
+					material.SetColor("_TintColor", tintColor);
+				}
+			}
 		}
 
 		[Button]
