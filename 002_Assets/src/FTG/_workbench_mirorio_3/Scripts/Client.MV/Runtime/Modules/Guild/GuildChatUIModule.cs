@@ -70,9 +70,9 @@ namespace ClientMV.UI.Guild
                 guildChatModule.ReadChatItem(msg.ChatIndex,
                     (chatItem) => {
                         var chatCardRequest = chatItem as ChatItemCardRequest;
-                        if (chatCardRequest.Valid)
+                        var chatData = chatCardRequest.Valid ? CreateChatData(chatItem) : null;
+                        if (chatData != null)
                         {
-                            var chatData = CreateChatData(chatItem);
 
                             {
                                 var updateMsg = new GuildMessage.UpdateChatItem();
