@@ -504,6 +504,10 @@ namespace EvtaRel.Duel
         {
             List<IExecution> executions = new List<IExecution>();
             Character character = duel.Battlefield.FindCharacter(sourceId);
+            if (character == null)
+            {
+                return executions;
+            }
 
             //記録が無い場合は何もしない
             ResourceStackCondition condition = character.GetCondition<ResourceStackCondition>();
