@@ -80,7 +80,7 @@ namespace EvtaRel.Duel.Action
 
             if(option != null)
             {
-                executions.Add(new SetRecruitOption(slotEnum, option, false));
+                executions.Add(new SetRecruitOption(slot, option, false));
             }
 
             executions.Add(new DiscardCard(playerNo, new List<int>() { card.CardId }, fromHand: false));
