@@ -98,6 +98,7 @@ namespace ClientMV.AssetBundle.DownloadPresentation
 				}
 			}
 
+			decisions[currentDepth] = null;
 			return false;
 		}
 
