@@ -37,7 +37,7 @@ namespace ClientMV.UI.Shop
 			get { return currentAngle; }
 			set
 			{
-				transform.position = CalculatePosition(value);
+				transform.localPosition = CalculatePosition(value);
 				currentAngle = value;
 			}
 		}

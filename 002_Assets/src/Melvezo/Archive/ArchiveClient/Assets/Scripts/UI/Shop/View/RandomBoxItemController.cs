@@ -65,7 +65,7 @@ namespace ClientMV.UI.Shop
             get { return currentAngle; }
             set 
             {
-                this.transform.position = CalculatePosition(value);
+                this.transform.localPosition = CalculatePosition(value);
                 currentAngle = value;
             }
         }
