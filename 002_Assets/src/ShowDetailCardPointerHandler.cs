@@ -117,7 +117,7 @@ namespace ClientMV.UI
             new ModalModule.OpenDetailCardPopup()
             {
                 CardInfo = cardView.GetCardInfo(),
-                StartPosition = transform.TransformPoint(transform.position),
+                StartPosition = transform.position,
             }.Dispatch();
             SoundModule.PlayUISound(UISound.Click, gameObject);
         }

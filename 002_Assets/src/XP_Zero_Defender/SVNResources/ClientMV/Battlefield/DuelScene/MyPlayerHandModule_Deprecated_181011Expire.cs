@@ -507,7 +507,7 @@ namespace ClientMV.DuelScene
             if (isShow)
             {
                 bool useReplaceMark = card.IsReplaced == false && module.Duel.HasFlag(EvtaRel.Duel.DuelFlag.DisableCardReplace) == false;
-                detailCardModule.Open(card, isUsable, false, true, useReplaceMark, msg.GameObject.transform.TransformPoint(msg.GameObject.transform.position));
+                detailCardModule.Open(card, isUsable, false, true, useReplaceMark, msg.GameObject.transform.position);
             }
 
             InitiliazeMoveStartElem(elem);

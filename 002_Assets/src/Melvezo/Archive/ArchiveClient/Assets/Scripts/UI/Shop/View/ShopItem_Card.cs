@@ -109,7 +109,7 @@ namespace ClientMV.UI.Shop
 
             var message = new ShopMessage.ShowShopDetailCardPopup();
             message.Data = data;
-            message.StartPosition = transform.TransformPoint(transform.position);
+            message.StartPosition = transform.position;
             message.Dispatch();
         }
     }
