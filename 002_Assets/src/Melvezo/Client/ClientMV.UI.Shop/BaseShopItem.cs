@@ -233,6 +233,10 @@ namespace ClientMV.UI.Shop
                 moneyIconSelector.Set("Cash");
                 priceText.SetActive(false);
             }
+            else
+            {
+                priceText.SetActive(true);
+            }
         }
 
         public void UpdateNewIndicator()
