@@ -89,6 +89,7 @@ namespace Melvezo
             Type type = obj.GetType();
             var info = this.GetOrCreateClassInfo(type);
             bool addSucceed = false;
+            this.typeNameToType.AddOrUpdate(type.FullName, type);
             var types = info.Types;
             for (int i = 0; i < types.Count; ++i)
             {
@@ -99,6 +100,10 @@ namespace Melvezo
                     this.PostInject(type, name);
                     this.NotifyRegistered(type, name, obj);
                 }
+                else if (succeed)
+                {
+                    this.PostInject(this.typeToPostInjection.GetOrDefault(n), name ?? string.Empty);
+                }
 
                 addSucceed |= succeed;
             }
@@ -107,10 +112,14 @@ namespace Melvezo
             for (int i = 0; i < ifaces.Count; ++i)
             {
                 var n = ifaces[i];
-                addSucceed |= this.AddToTypemap(n, name, obj);
+                bool succeed = this.AddToTypemap(n, name, obj);
+                if (succeed)
+                {
+                    this.PostInject(this.typeToPostInjection.GetOrDefault(n), name ?? string.Empty);
+                }
+                addSucceed |= succeed;
             }
 
-            this.typeNameToType.AddOrUpdate(type.FullName, type);
             return addSucceed;
         }
 
