@@ -123,7 +123,7 @@ namespace Melvezo
                     }
                 }
             }
-            else if ( type.IsSubclassOf(typeof (EntityBase)) )
+            else if ( type == typeof (EntityBase) || type.IsSubclassOf(typeof (EntityBase)) )
             {
                 for ( int i = 0; i < list.Count; i++ )
                 {
