@@ -220,7 +220,7 @@ namespace Melvezo
 					}
 				}
 			}
-			catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException)
+			catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException || e is OutOfMemoryException)
 			{
 			}
 
