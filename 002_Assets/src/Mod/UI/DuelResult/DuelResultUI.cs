@@ -468,6 +468,7 @@ namespace ClientMV.UI.DuelResult
                 case DuelType.Challenge:
                 case DuelType.RankingPVE:
                 case DuelType.BlitzPVE:
+                case DuelType.BlitzServerPVE:
                 case DuelType.BlitzPVP:
                 case DuelType.LabArena:
                     var stateString = isWin ? "PVP_Win" : "PVP_Lose";
