@@ -85,9 +85,19 @@ namespace Melvezo
 
         IEnumerator InitializeChore()
         {
+            if (PlatformString() == null)
+            {
+                new Initialized() {Success = false}.Dispatch();
+                yield break;
+            }
             string platformDir = UnityPath.PlatformCombine(BaseFullPath, PlatformString());
             AssetBundleCreateRequest bundleOperation = AssetBundle.LoadFromFileAsync(platformDir);
             yield return WaitFor.Async(bundleOperation);
+            if (bundleOperation.assetBundle == null)
+            {
+                new Initialized() {Success = false}.Dispatch();
+                yield break;
+            }
 
             AssetBundleRequest loadOperation = bundleOperation.assetBundle.LoadAssetAsync<AssetBundleManifest>("AssetBundleManifest");
             yield return WaitFor.Async(loadOperation);
@@ -340,7 +350,8 @@ namespace Melvezo
             if (info.Bundle != null)
             {
                 GameObject prefab = info.Bundle.LoadAsset<GameObject>(req.PrefabName);
-                req.GameObject = GameObject.Instantiate(prefab);
+                if (prefab != null)
+                    req.GameObject = GameObject.Instantiate(prefab);
             }
 
             req.Reply();
@@ -518,6 +529,8 @@ namespace Melvezo
             if (info.Bundle == null)
             {
                 info.Bundle = AssetBundle.LoadFromFile(info.Path);
+                if (info.Bundle == null)
+                    return false;
                 info.RefCount++;
             }
 
@@ -547,7 +560,7 @@ namespace Melvezo
                 {
                     if (dependentInfo.Bundle != null)
                     {
-                        ++dependentInfo.RefCount;
+                        SettleBundle(dependent);
                     }
                     else
                     {
@@ -559,6 +572,8 @@ namespace Melvezo
             if (info.Bundle == null)
             {
                 info.Bundle = AssetBundle.LoadFromFile(info.Path);
+                if (info.Bundle == null)
+                    return false;
             }
 
             if (info.LoadedOnce == false)
@@ -661,7 +676,7 @@ namespace Melvezo
             yield return WaitFor.Async(bundleOperation);
             info.Bundle = bundleOperation.assetBundle;
 
-            if (info.LoadedOnce == false)
+            if (info.LoadedOnce == false && info.Bundle != null)
             {
                 info.Assets = info.Bundle.GetAllAssetNames().ToList();
                 info.ScenePaths = info.Bundle.GetAllScenePaths().ToList();
