@@ -81,6 +81,10 @@ namespace ClientMV.Presentation
       foreach (var name in removeReservedNames)
       {
         var index = channelNames.IndexOf(name);
+        if (index == -1)
+        {
+          continue;
+        }
         channelNames.SwitchingRemoveAt(index);
         channelSchedulers.SwitchingRemoveAt(index);
       }
