@@ -73,7 +73,7 @@ namespace ClientMV.DuelScene
         {
             if (IsRemoveable(gradientType))
             {
-                if (gradientList.Count == 1)
+                if (gradientList.Count == 1 && (gradientType == null || CurrentGradientType == gradientType))
                     ClearGradient();
                 else
                 {
