@@ -198,7 +198,7 @@ namespace ClientMV.UI.Guild
                     {
                         limitType = (LimitType)toggle.transform.GetSiblingIndex();
                         this.levelLimitSlider.interactable = limitType == LimitType.Level;
-                        if (limitType == LimitType.Level) InitLevelLimitSlider();
+                        if (limitType == LimitType.Level) this.levelLimitText.CheckDefaultFont().text = $"{levelLimitSlider.LeftValue}~{levelLimitSlider.RightValue}";
                         if (!muteSound)
                         {
                             SoundModule.PlayToggleSound(true);
