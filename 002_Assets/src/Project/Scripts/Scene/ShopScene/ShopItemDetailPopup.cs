@@ -201,7 +201,7 @@ namespace ClientMV.UI.Shop
 
             OnClose += () =>
             {
-                new GyroscopeDetailCard.Close();
+                new GyroscopeDetailCard.Close().Dispatch();
             };
         }
 
