@@ -18,7 +18,7 @@ namespace EvtaRel.Duel
 
         public object Clone()
         {
-            return new ActionLogBase(Type, Turn);
+            return MemberwiseClone();
         }
     }
 
