@@ -147,7 +147,7 @@ namespace ClientMV.UI.DeckEditor
 
             OpenDeckEditorDetailCardPopup open = new OpenDeckEditorDetailCardPopup();
             open.CardElement = cardElement;
-            open.StartPosition = transform.TransformPoint(transform.position);
+            open.StartPosition = transform.position;
             open.SlotType = Type;
             open.Dispatch();
 
