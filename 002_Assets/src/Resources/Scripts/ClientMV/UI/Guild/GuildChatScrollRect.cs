@@ -209,7 +209,8 @@ namespace ClientMV.UI.Guild
             if (findchild != null)
             {
                 var scrollItem = findchild.GetComponentInChildren<ScrollItem>();
-                scrollItem.SetData(data);
+                if (scrollItem != null)
+                    scrollItem.SetData(data);
             }
         }
 
