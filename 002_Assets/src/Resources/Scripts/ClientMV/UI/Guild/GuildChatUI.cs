@@ -288,6 +288,12 @@ namespace ClientMV.UI.Guild
                     
                     requestCardTimeText.CheckDefaultFont().text = $"{reaminTimeStr} {minuteStr:00}:{timeStr:00}";
                 }
+                else
+                {
+                    string timeStr   = string.Format(LocalizationDataRepository.TranslateText("Text/Time/Seconds"), remainTime.Seconds);
+                    
+                    requestCardTimeText.CheckDefaultFont().text = $"{reaminTimeStr} {timeStr}";
+                }
 
                 yield return WaitFor.Seconds(1f);
             }
