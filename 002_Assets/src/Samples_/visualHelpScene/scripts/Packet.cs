@@ -21,7 +21,7 @@ public class Packet
 
     public Packet(byte[] buffer)
     {
-        Memory = new MemoryStream(buffer);
+        Memory = new MemoryStream(buffer, 0, buffer.Length, true, true);
         Writer = new BinaryWriter(Memory);
         Reader = new BinaryReader(Memory);
     }
@@ -51,7 +51,7 @@ public class Packet
         Close();
         Dispose();
         
-        Memory = new MemoryStream(buffer);
+        Memory = new MemoryStream(buffer, 0, buffer.Length, true, true);
 		Writer = new BinaryWriter(Memory);
         Reader = new BinaryReader(Memory);
     }
