@@ -63,7 +63,7 @@ namespace ClientMV.Data
 			}
 
 
-			return string.Format(result, args);
+			return string.Format(result ?? string.Empty, args ?? new string[0]);
 		}
 	}
 

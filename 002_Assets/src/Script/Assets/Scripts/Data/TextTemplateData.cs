@@ -44,7 +44,7 @@ namespace Assets.Scripts.Data
                 case "French": format = French; break;
             }
 
-            return string.Format(format, args);
+            return string.Format(format ?? string.Empty, args ?? new string[0]);
         }
     }
 
