@@ -245,8 +245,12 @@ namespace Melvezo
 
             for (int y = y0, ry = y - offsetY; y < y1; ++y, ++ry)
             {
-                uint bits = GetBits(x0, x1, y) | rhs.GetBits(rx0, rx1, ry);
-                SetBits(x0, x1, y, bits);
+                for (int cx = x0; cx < x1; cx += BitField.PACK_SIZE)
+                {
+                    int cx1 = System.Math.Min(cx + BitField.PACK_SIZE, x1);
+                    uint bits = GetBits(cx, cx1, y) | rhs.GetBits(rx0 + (cx - x0), rx0 + (cx1 - x0), ry);
+                    SetBits(cx, cx1, y, bits);
+                }
             }
         }
         
@@ -276,10 +280,17 @@ namespace Melvezo
         /// </summary>
         public int ScanHorizon2(int startX, int endX, int y)
         {
-            uint bits = GetBits(startX, endX, y);
-            int  highInt = (int)bits;
+            for (int x = startX; x < endX; x += BitField.PACK_SIZE)
+            {
+                int  x1 = System.Math.Min(x + BitField.PACK_SIZE, endX);
+                uint bits = GetBits(x, x1, y);
+                int  highInt = (int)bits;
 
-            return System.Math.Min(startX + highInt.CountLeadingZeroes(), endX);
+                if (bits != 0)
+                    return System.Math.Min(x + highInt.CountLeadingZeroes(), endX);
+            }
+
+            return endX;
         }
 
 
