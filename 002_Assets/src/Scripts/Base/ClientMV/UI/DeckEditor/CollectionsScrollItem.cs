@@ -164,6 +164,8 @@ namespace ClientMV.UI.DeckEditor
                 progressUnits = rewardList.Count - 1;
             if (maxProgressCount % progressUnitCount == 0)
                 progressUnits--; // 획득방식 N - 1 | N
+            if (progressUnits >= rewardList.Count)
+                progressUnits = rewardList.Count - 1;
 
             foreach (var item in rewardList)
                 item.SetActive(false);
