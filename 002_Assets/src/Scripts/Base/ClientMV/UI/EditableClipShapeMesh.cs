@@ -189,6 +189,7 @@ namespace ClientMV.UI
             vh.FillMesh(originalMesh);
 
             var clippableMesh = new ClippableMesh(originalMesh, RectTm);
+            if (Application.isPlaying) Destroy(originalMesh); else DestroyImmediate(originalMesh);
 
             var convexPoints = new List<List<Vector2>>();
             if (PolyPartition.ConvexPartition(points, convexPoints))
@@ -207,6 +208,7 @@ namespace ClientMV.UI
             {
                 public List<Vector2> vertices = new List<Vector2>();
                 public List<Vector2> uvs = new List<Vector2>();
+                public List<Color32> colors = new List<Color32>();
                 public List<int> triangles = new List<int>();
 
                 public MeshPart() { }
@@ -216,6 +218,7 @@ namespace ClientMV.UI
                 {
                     vertices.AddRange(other.vertices);
                     uvs.AddRange(other.uvs);
+                    colors.AddRange(other.colors);
                     triangles.AddRange(other.triangles);
                 }
 
@@ -224,6 +227,7 @@ namespace ClientMV.UI
                     var begin = vertices.Count;
                     vertices.AddRange(other.vertices);
                     uvs.AddRange(other.uvs);
+                    colors.AddRange(other.colors);
                     for (int i = 0; i < other.triangles.Count; i++)
                         triangles.Add(other.triangles[i] + begin);
                 }
@@ -241,6 +245,7 @@ namespace ClientMV.UI
                     original.vertices.Add(ConvertLocalToImageSpace(v, rectTm));
 
                 mesh.GetUVs(0, original.uvs);
+                mesh.GetColors(original.colors);
                 mesh.GetTriangles(original.triangles, 0);
             }
 
@@ -248,10 +253,12 @@ namespace ClientMV.UI
             {
                 var vertices = meshPart.vertices;
                 var uvs = meshPart.uvs;
+                var colors = meshPart.colors;
                 var triangles = meshPart.triangles;
 
                 var newVertices = new List<Vector2>();
                 var newUVs = new List<Vector2>();
+                var newColors = new List<Color32>();
                 var newTriangles = new List<int>();
                 var newVtx = new Dictionary<KeyValuePair<int, int>, int>();
                 var newIndices = new Dictionary<int, int>();
@@ -274,6 +281,7 @@ namespace ClientMV.UI
                         newVtx.Add(edge, newVertices.Count);
                         newVertices.Add(Vector2.Lerp(vertices[out0], vertices[out1], t));
                         newUVs.Add(Vector2.Lerp(uvs[out0], uvs[out1], t));
+                        newColors.Add(Color32.Lerp(colors[out0], colors[out1], t));
                     }
                 };
 
@@ -297,18 +305,21 @@ namespace ClientMV.UI
                         newIndices.Add(ia, newVertices.Count);
                         newVertices.Add(vtxPosA);
                         newUVs.Add(vtxUVA);
+                        newColors.Add(colors[ia]);
                     }
                     if (testB && !newIndices.ContainsKey(ib))
                     {
                         newIndices.Add(ib, newVertices.Count);
                         newVertices.Add(vtxPosB);
                         newUVs.Add(vtxUVB);
+                        newColors.Add(colors[ib]);
                     }
                     if (testC && !newIndices.ContainsKey(ic))
                     {
                         newIndices.Add(ic, newVertices.Count);
                         newVertices.Add(vtxPosC);
                         newUVs.Add(vtxUVC);
+                        newColors.Add(colors[ic]);
                     }
 
                     if (numInVtx == 3)
@@ -379,6 +390,7 @@ namespace ClientMV.UI
                 {
                     vertices = newVertices,
                     uvs = newUVs,
+                    colors = newColors,
                     triangles = newTriangles
                 };
             }
@@ -407,11 +419,12 @@ namespace ClientMV.UI
             {
                 var vertices = original.vertices;
                 var uvs = original.uvs;
+                var colors = original.colors;
                 var triangles = original.triangles;
 
                 var begin = vh.currentVertCount;
                 for (int i = 0; i < vertices.Count; i++)
-                    vh.AddVert(ConvertImageToLocalSpace(vertices[i], rectTm), Color.white, uvs[i]);
+                    vh.AddVert(ConvertImageToLocalSpace(vertices[i], rectTm), colors[i], uvs[i]);
 
                 for (int i = 0; i < triangles.Count; i += 3)
                     vh.AddTriangle(begin + triangles[i], begin + triangles[i + 1], begin + triangles[i + 2]);
