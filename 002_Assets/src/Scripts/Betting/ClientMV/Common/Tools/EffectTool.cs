@@ -104,7 +104,7 @@ namespace ClientMV.CommonTools
             if (parent != null)
             {
                 var character = parent.GetComponentInParent<Character>();
-                if (character != null)
+                if (character != null && character.Slot != null)
                 {
                     lane = (MusicLane) character.Slot.Column;
                 }
@@ -227,7 +227,7 @@ namespace ClientMV.CommonTools
             if (parent != null)
             {
                 var character = parent.GetComponentInParent<Character>();
-                if (character != null)
+                if (character != null && character.Slot != null)
                 {
                     lane = (MusicLane) character.Slot.Column;
                 }
