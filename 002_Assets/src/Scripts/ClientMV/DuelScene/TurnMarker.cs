@@ -22,6 +22,11 @@ namespace ClientMV.DuelScene
             GameSystem.UnregisterObject(this);
         }
 
+        private void OnDestroy()
+        {
+            Destroy();
+        }
+
         private void OnDisable()
         {
             ClearAllEffects();
