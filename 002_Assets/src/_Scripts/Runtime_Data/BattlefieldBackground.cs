@@ -478,6 +478,7 @@ namespace ClientMV.DuelScene
                 this.containerObj.SetActive(false);
                 this.layerContainerObj.SetActive(true);
                 this.layerBackContainerObj.SetActive(true);
+                KillTweenOfBGImages();
                 this.layerContainer.ClearChildren();
                 this.layerBackContainer.ClearChildren();
                 GameObject baseLayerObj0 = new GameObject("base layer0", typeof(RectTransform));
@@ -560,6 +561,7 @@ namespace ClientMV.DuelScene
                 if (enableMotion)
                 {
                     tween.SetLoops(-1);
+                    ActiveTweenPool.Instance.Add(this.layerContainer.GetHashCode(), tween);
                 }
             }
             else

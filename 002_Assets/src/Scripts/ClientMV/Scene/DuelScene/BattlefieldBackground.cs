@@ -374,6 +374,7 @@ namespace ClientMV.DuelScene
                 layerContainerObj.SetActive(true);
                 layerBackContainerObj.SetActive(true);
 
+                KillTweenOfBGImages();
                 layerContainer.ClearChildren();
                 layerBackContainer.ClearChildren();
 
@@ -469,6 +470,7 @@ namespace ClientMV.DuelScene
                 if (enableMotion)
                 {
                     sq.SetLoops(-1);
+                    ActiveTweenPool.Instance.Add(layerContainer.GetHashCode(), sq);
                 }
             }
             else
