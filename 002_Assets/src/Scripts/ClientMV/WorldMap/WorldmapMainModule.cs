@@ -104,10 +104,8 @@ namespace ClientMV.Worldmap
         public void Initialize(int? stageID)
         {
             CampaignStageGroupData initialStageData;
-            if (stageID != null)
+            if (stageID != null && stageID.Value <= CampaignStageDataManager.GetLastStageID())
             {
-                if (stageID.Value > CampaignStageDataManager.GetLastStageID())
-                    return;
                 initialStageData = CampaignStageDataManager.GetStageGroupDataByStageID(stageID.Value);
             }
             else
@@ -351,6 +349,8 @@ namespace ClientMV.Worldmap
         [Handler]
         bool OnQuery(FindStageObjectQuery query)
         {
+            if (currentStageMap != null)
+                Destroy(currentStageMap.gameObject);
             Initialize(null);
 
             var foundGameObject = currentStageMap.FindStageItem(query.StageNumber);
