@@ -5,12 +5,15 @@ namespace ClientMV.Data {
     public class EventModeDecorationData {
         [JsonObject(MemberSerialization.OptIn)]
         public class RawData {
+            [JsonProperty]
             public readonly string Id;
+            [JsonProperty]
             public readonly string ImagePath;
             [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
             public readonly float OffsetX;
             [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
             public readonly float OffsetY;
+            [JsonProperty]
             public readonly float? Scale;
         }
 
