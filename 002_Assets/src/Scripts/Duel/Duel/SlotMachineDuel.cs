@@ -90,6 +90,8 @@ namespace EvtaRel.Duel
         {
             switch (p)
             {
+                case Phase.SlotBeginPhase:
+                    return Phase.SlotSpinningPhase;
                 case Phase.SlotSpinningPhase:
                     return Phase.SlotActionCardPhase;
                 case Phase.SlotActionCardPhase:
