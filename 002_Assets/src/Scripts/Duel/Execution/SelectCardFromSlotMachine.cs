@@ -53,7 +53,7 @@ namespace EvtaRel.Duel.Execution
                         else
                         {
                             var targetHand = targetPlayer.GetHand();
-                            if (targetHand.Count <= DuelConstant.BlitzHandMaxCount)
+                            if (targetHand.Count < DuelConstant.BlitzHandMaxCount)
                             {
                                 targetHand.AddCard(info.CardId);
                             }

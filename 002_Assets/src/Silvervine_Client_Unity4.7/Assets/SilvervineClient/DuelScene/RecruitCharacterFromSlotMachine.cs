@@ -134,7 +134,7 @@ namespace ClientMV.DuelScene
 					if (!pair.IsCharacterCard)
 					{
 						//手札が溢れている場合は演出しない
-						if (cardCount > DuelConstant.BlitzHandMaxCount)
+						if (cardCount >= DuelConstant.BlitzHandMaxCount)
 						{
 							continue;
 						}
