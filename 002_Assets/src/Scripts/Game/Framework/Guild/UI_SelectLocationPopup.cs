@@ -59,6 +59,11 @@ namespace ClientMV.UI.Guild
             {
                 locationDataList = msg.LocationDataList;
             }
+            else
+            {
+                selectorList = new List<StatusSelector>();
+                return;
+            }
 
             selectorList = new List<StatusSelector>();
 
