@@ -58,6 +58,7 @@ public class MaskedImage : ResizableImage, IMaterialModifier
         {
             imageScale = value;
             SetVerticesDirty();
+            SetMaterialDirty();
         }
     }
 
