@@ -33,7 +33,7 @@ namespace IxmeZa
 
             /// 입력 포인트 위치 xs, ys 계산.
             /// index -> t델타
-            Func<int, float> xs = index => (float) index / points.Count;
+            Func<int, float> xs = index => (float) index / (points.Count - 1);
             List<Vector3> ys = points;
 
             /// dx, dy, m 계산. m - dy/dx 기울기
