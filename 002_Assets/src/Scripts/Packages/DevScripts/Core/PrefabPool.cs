@@ -67,7 +67,7 @@ public class PrefabPool
 	////////////////////////////////////////////////
 	// pool control ///////////////////////////////
 	////////////////////////////////////////////////
-	public static GameObject PoolObject => poolObj ?? (poolObj = CreatePoolObject());
+	public static GameObject PoolObject => (poolObj != null) ? poolObj : (poolObj = CreatePoolObject());
 
 
 	public static void Cleanup()
@@ -99,6 +99,7 @@ public class PrefabPool
 
 		var gameObj = (pool.Instances.Count > 0) ? pool.Instances.RemoveLast() : CreateInstance(pool, true);
 		Arrange(gameObj, parentTr, instanceName, leavePosRotAsIs);
+		gameObj.SetActive(pool.Prefab.activeSelf);
 		gameObj.SendMessage("OnSpawn", SendMessageOptions.DontRequireReceiver);
 		return gameObj;
 	}
