@@ -167,7 +167,9 @@ namespace ClientMV.UI
                 var targetImage = GetComponent<Image>();
                 if (targetImage.sprite != null && targetImage.sprite.name.StartsWith("<web>"))
                 {
+                    var oldTexture = targetImage.sprite.texture;
                     UnityObjectEx.DestroySelf(targetImage.sprite);
+                    UnityObjectEx.DestroySelf(oldTexture);
                 }
 
                 targetImage.DOColor(Color.white, 0.1f);
@@ -206,6 +208,7 @@ namespace ClientMV.UI
             // 웹로딩으로 sprite 할당이 발생했으면, 이전에 할당된 이미지 리소스를 해제한다.
             if (img.sprite != null && img.sprite.name.StartsWith("<web>"))
             {
+                UnityObjectEx.DestroySelf(img.sprite.texture);
                 UnityObjectEx.DestroySelf(img.sprite);
             }
 
