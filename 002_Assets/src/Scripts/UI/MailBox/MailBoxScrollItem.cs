@@ -25,12 +25,19 @@ namespace ClientMV.UI
 		private Text        countText;
 
 		private MailUIData  mailUIData;
+		private string      rewardTextKey;
+		private string      rewardDisableTextKey;
 
 		protected override void Awake()
 		{
 			base.Awake();
 
 			rewardButton.onClick.AddListener(OnClickRewardButton);
+
+			var rewardText        = rewardButton.gameObject.FindChildByName<TextTranslator>("RewardText");
+			var rewardDisableText = rewardButton.gameObject.FindChildByName<TextTranslator>("RewardTextDisable");
+			rewardTextKey        = rewardText != null ? rewardText.Key : null;
+			rewardDisableTextKey = rewardDisableText != null ? rewardDisableText.Key : null;
 		}
 
 		public override void SetData(IScrollItemData scrollData)
@@ -73,6 +80,12 @@ namespace ClientMV.UI
 				return;
 			}
 
+			rewardIcon.SetActive(true);
+			countText.SetActive(true);
+			if (rewardTextKey != null)
+				rewardButton.gameObject.FindChildByName<Text>("RewardText").SetTextTranslator(rewardTextKey);
+			if (rewardDisableTextKey != null)
+				rewardButton.gameObject.FindChildByName<Text>("RewardTextDisable").SetTextTranslator(rewardDisableTextKey);
 			rewardIcon.SetData(mailUIData.FirstProductType, mailUIData.FirstProductName);
 			countText.CheckDefaultFont().text = mailUIData.FirstProductCount.ToString();
 		}
