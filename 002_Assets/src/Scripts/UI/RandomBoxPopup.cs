@@ -173,7 +173,14 @@ namespace ClientMV.UI
         {
             Debug.Log("### Open");
 
-            ShowCards();
+            if (hitBox.interactable == false)
+            {
+                return;
+            }
+
+            hitBox.interactable = false;
+            isPlayedDirector = true;
+            currentDirector.Play();
         }
 
         [Button(ButtonSizes.Large)]
