@@ -59,6 +59,15 @@ namespace ClientMV.UI
 
         private static List<RibbonMessage> ribbonMessageList = new List<RibbonMessage>();
 
+        private IEnumerator currentShowComplete;
+
+        private IEnumerator RunShowComplete(IEnumerator showComplete)
+        {
+            yield return StartCoroutine(showComplete);
+            if (state == State.Ready && messageQueue.Count == 0)
+                gameObject.SetActive(false);
+        }
+
         [Serializable]
         public partial class RibbonObj
         {
@@ -102,6 +111,7 @@ namespace ClientMV.UI
                         return;
 
                     var messageInfo = messageQueue.Dequeue();
+                    currentShowComplete = messageInfo.showComplete;
 
                     foreach (var ro in ribbonObjList)
                     {
@@ -145,7 +155,13 @@ namespace ClientMV.UI
                     if (!animator.GetCurrentAnimatorStateInfo(0).IsName("Hide"))
                     {
                         state = State.Ready;
-                        if (messageQueue.Count == 0)
+                        if (currentShowComplete != null)
+                        {
+                            var showComplete = currentShowComplete;
+                            currentShowComplete = null;
+                            StartCoroutine(RunShowComplete(showComplete));
+                        }
+                        else if (messageQueue.Count == 0)
                             gameObject.SetActive(false);
                     }
                     break;
