@@ -107,6 +107,7 @@ namespace ClientMV.UI
             Action<Texture2D> tempOnComplete = tex =>
             {
                 NativeGallery.SaveImageToGallery(tex, "Marvel Battle Lines", filename, null);
+                Destroy(tex);
                 new MessagePopupModule.ShowToastMessagePopup()
                 {
                     Message = LocalizationDataRepository.TranslateText("Text/Card/DownloadImage/Downloaded")
