@@ -48,7 +48,7 @@ namespace ClientMV.UI
             float top = base.rectTransform.rect.height * (1f - base.rectTransform.pivot.y) - (float)base.padding.top;
             float num4 = left;
             float num5 = top;
-            float num6 = num;
+            float num6 = num + spacing.x;
             List<RectTransform> list = new List<RectTransform>();
             for (int i = 0; i < base.rectTransform.childCount; i++)
             {
@@ -59,7 +59,7 @@ namespace ClientMV.UI
                     float height = rectTransform.rect.height;
                     float num7 = width * rectTransform.pivot.x;
                     float num8 = height * (1f - rectTransform.pivot.y);
-                    if (width > num6)
+                    if (width + spacing.x > num6)
                     {
                         rectTransform.transform.localPosition = new Vector3(left + num7, num5 - num2 - spacing.y - num8, rectTransform.transform.localPosition.z);
                         num4 = left + width + spacing.x;

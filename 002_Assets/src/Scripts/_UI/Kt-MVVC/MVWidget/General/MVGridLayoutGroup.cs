@@ -98,9 +98,9 @@ public class MVGridLayoutGroup : MVLayoutGroup {
             var childWidth = child.rect.width;
             var childHeight = child.rect.height;
             var leftSpace = childWidth * child.pivot.x;
-            var upperSpace = childHeight * (1 - child.pivot.y - dirY);
+            var upperSpace = childHeight * (child.pivot.y - dirY);
 
-            if (childWidth + groupWidth > parentWidth) {
+            if (childWidth + spacing.x + groupWidth > parentWidth - padding.left - padding.right) {
                 //넘어감
                 UpdateHorizontalLineAlign(lineRectTransforms, groupWidth, parentWidth, dirX);
 
@@ -232,7 +232,7 @@ public class MVGridLayoutGroup : MVLayoutGroup {
     /// </summary>
     /// <param name="list">정렬할 오브젝트</param>
     private void UpdateHorizontalLineAlign (List<RectTransform> list, float groupWidth, float parentWidth, float dirX) {
-        var dist = (parentWidth - groupWidth) * dirX;
+        var dist = (parentWidth - padding.left - padding.right - groupWidth) * dirX;
         foreach (var rectTransform in list) {
             rectTransform.localPosition = rectTransform.localPosition.OverrideX(rectTransform.localPosition.x + dist);
         }

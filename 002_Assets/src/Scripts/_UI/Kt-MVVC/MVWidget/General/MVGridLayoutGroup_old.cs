@@ -40,7 +40,7 @@ public class MVGridLayoutGroup_old : LayoutGroup {
         float baseY = rectTransform.rect.height * (1 - rectTransform.pivot.y) - padding.top;
         float x = baseX;
         float y = baseY;
-        float remainingSpace = parentWidth;
+        float remainingSpace = parentWidth + spacing.x;
 
         List<RectTransform> lineRectTransforms = new List<RectTransform>();
         for (int i = 0; i < rectTransform.childCount; i++) {
@@ -53,7 +53,7 @@ public class MVGridLayoutGroup_old : LayoutGroup {
             var leftSpace = childWidth * child.pivot.x;
             var upperSpace = childHeight * (1 - child.pivot.y);
 
-            if (childWidth > remainingSpace) {
+            if (childWidth + spacing.x > remainingSpace) {
                 //넘어감
                 child.transform.localPosition = new Vector3(baseX + leftSpace, y - lineHeight - spacing.y - upperSpace, child.transform.localPosition.z);
 

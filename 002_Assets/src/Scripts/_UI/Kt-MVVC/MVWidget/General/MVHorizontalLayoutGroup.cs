@@ -76,7 +76,7 @@ public class MVHorizontalLayoutGroup : MVLayoutGroup {
         var childWidth = child.rect.width;
         var childHeight = child.rect.height;
         var leftSpace = childWidth * child.pivot.x;
-        var upperSpace = childHeight * (1 - child.pivot.y - dirY);
+        var upperSpace = childHeight * (child.pivot.y - dirY);
 
         child.transform.localPosition = new Vector3(x + leftSpace, y + upperSpace, child.transform.localPosition.z);
         x = x + childWidth + spacing;
