@@ -94,7 +94,7 @@ public class MVHorizontalLayoutGroup : MVLayoutGroup {
         }
 }
 private void UpdateHorizontalLineAlign (List<RectTransform> list, float groupWidth, float parentWidth, float dirX) {
-        var dist = (parentWidth - groupWidth) * dirX;
+        var dist = (parentWidth - padding.left - padding.right - groupWidth) * dirX;
     foreach (var rectTransform in list) {
             rectTransform.localPosition = rectTransform.localPosition.OverrideX(rectTransform.localPosition.x + dist);
     }
