@@ -336,11 +336,16 @@ namespace EvtaRel.Duel {
 
 		public static List<IExecution> SwapSlotEachother(Duel duel, List<TargetInfo> targets) {
 			var executions = new List<IExecution>();
+			var prevDuel = duel.Clone() as Duel;
 			var randomIndex = RANDOM.Next(0, targets.Count);
 			for (var i = 0; i < targets.Count; ++i) {
 				if (randomIndex != i) {
-					executions.AddRange(DuelCalculator.CreateSwapExecutions(duel, (SlotEnum) targets[randomIndex].SlotEnum,
-						(SlotEnum) targets[i].SlotEnum));
+					var execList = DuelCalculator.CreateSwapExecutions(prevDuel, (SlotEnum) targets[randomIndex].SlotEnum,
+						(SlotEnum) targets[i].SlotEnum);
+					executions.AddRange(execList);
+					foreach (var execution in execList) {
+						execution.Execute(prevDuel);
+					}
 					var temp = targets[i];
 					targets[i] = targets[randomIndex];
 					targets[randomIndex] = temp;
