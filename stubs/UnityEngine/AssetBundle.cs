@@ -27,8 +27,8 @@ namespace UnityEngine
 
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest(LoadFromFile(path));
 
-		// A stream holds no folder: no bundle, as Unity gives for data that is not a bundle.
-		public static AssetBundle LoadFromStream(Stream stream) => null;
+		// Bytes hold no folder: no bundle, as Unity gives for data that is not a bundle.
+		public static AssetBundle LoadFromMemory(byte[] binary) => null;
 
 		public string[] GetAllScenePaths() => new string[0];
 

@@ -131,7 +131,7 @@ namespace IxmeZa
                 using (var memory_stream = new MemoryStream((int)entry.UncompressedSize))
                 {
                     entry.Extract(memory_stream);
-                    assetBundle = AssetBundle.LoadFromStream(memory_stream);
+                    assetBundle = AssetBundle.LoadFromMemory(memory_stream.ToArray());
                 }
             }
             return assetBundle;
