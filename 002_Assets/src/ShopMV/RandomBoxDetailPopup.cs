@@ -364,6 +364,7 @@ namespace ClientMV.UI.Shop
 
         void UpdateFree()
         {
+            freeTimeNext = null;
             if (shopItemData.SellingType == SellingType.TimeBonus && shopItemData.Count > 0)
             {
                 freePurchaseText.gameObject.SetActive(true);
