@@ -197,11 +197,12 @@ namespace ClientMV.UI
                 else
                     yield return www;
 
-                if (www.texture != null) {
+                Texture2D downloaded = string.IsNullOrEmpty(www.error) ? www.texture : null;
+                if (downloaded != null) {
                     try {
                         File.WriteAllBytes(localPath, www.bytes);
                     } catch (IOException) { }
-                    returnedTexture = www.texture;
+                    returnedTexture = downloaded;
                 }
             }
         }
@@ -262,8 +263,13 @@ namespace ClientMV.UI
                 }
 
                 // 새 텍스쳐 로드됬으면 이전 스프라이트는 지우자
-                if (deprecatedSprite != null)
+                if (deprecatedSprite != null) {
+                    Texture2D deprecatedTexture = deprecatedSprite.texture;
                     deprecatedSprite.DestroySelf();
+                    if (deprecatedTexture != null && deprecatedTexture != texture) {
+                        if (Application.isPlaying) Destroy(deprecatedTexture); else DestroyImmediate(deprecatedTexture);
+                    }
+                }
             } else if (defaultFallback != null) {
                 if (Application.isPlaying && usingFadeInAfterLoading) {
                     uiImage.DOColor(Color.white, 0.25f);
