@@ -41,6 +41,24 @@ namespace UnityEngine
 			}
 		}
 
+		// The renderer's own copies of all its materials, made on first use as Unity does.
+		public Material[] materials
+		{
+			get
+			{
+				if (!instanced)
+				{
+					for (int i = 0; i < sharedMaterialList.Length; i++)
+					{
+						if (sharedMaterialList[i] != null)
+							sharedMaterialList[i] = new Material(sharedMaterialList[i]);
+					}
+					instanced = true;
+				}
+				return (Material[])sharedMaterialList.Clone();
+			}
+		}
+
 		public void SetPropertyBlock(MaterialPropertyBlock properties)
 		{
 		}

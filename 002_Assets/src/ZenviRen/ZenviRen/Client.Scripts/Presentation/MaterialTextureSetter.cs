@@ -12,7 +12,7 @@ namespace ZenviRen {
         private void OnEnable() {
             var renderer = GetComponent<Renderer>();
             if (renderer != null) {
-                foreach (var material in renderer.sharedMaterials) {
+                foreach (var material in renderer.materials) {
                     if (material != null) {
                         localMaterial = material;
                         break;

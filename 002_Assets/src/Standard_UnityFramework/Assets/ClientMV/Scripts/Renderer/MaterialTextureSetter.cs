@@ -36,7 +36,7 @@ namespace ClientMV
       var renderer = GetComponent<Renderer>();
       if (renderer != null)
       {
-        foreach (var mat in renderer.sharedMaterials)
+        foreach (var mat in renderer.materials)
         {
           if (mat != null)
           {
