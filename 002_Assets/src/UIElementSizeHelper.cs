@@ -52,11 +52,16 @@ namespace ClientMV.UI
 
         protected override void OnEnable()
         {
+            base.OnEnable();
             ResetTargetState();
             Lock();
         }
 
-        protected override void OnDisable() => Unlock();
+        protected override void OnDisable()
+        {
+            Unlock();
+            base.OnDisable();
+        }
 
         public override void ModifyMesh(VertexHelper vh)
         {
