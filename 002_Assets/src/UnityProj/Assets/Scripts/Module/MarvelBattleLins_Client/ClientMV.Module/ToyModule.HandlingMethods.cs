@@ -528,7 +528,7 @@ namespace Melvezo
 			(error) =>
 			{
 				string[] splError = error.msg.Split(':');
-				string localText = LocalizationDataRepository.TranslateText($"Text/CouponError/{splError[1]}");
+				string localText = LocalizationDataRepository.TranslateText($"Text/CouponError/{(splError.Length > 1 ? splError[1] : error.msg)}");
 				if (localText.IsNullOrEmpty() == false)
 				{
 					ModalModule.OpenDialogueMessage modalMessage = new ModalModule.OpenDialogueMessage();
