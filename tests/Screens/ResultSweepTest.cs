@@ -47,6 +47,7 @@ namespace Tests.Screens
 		// (a duel the server plays, on the server) and the end presentation's result is sent (the duel scene's ExitDuel sends
 		// the DuelEndMessage); the result scene
 		// (DuelResultSceneModule, registered by name by its ModuleSetup) is opened on the result DuelSceneEndModule switched to.
+		// No TestingModule: a release run has none (the test menu's), and the reward presentation's profile read its gold from it.
 		private static Listener End(UserState user, DuelType type, Action start, PVPResult result, params IModule[] modules)
 		{
 			var server = new ServerDataModule();
@@ -56,7 +57,7 @@ namespace Tests.Screens
 			{
 				using (new DuelStartTest.SceneOnLoad())
 				using (var net = new Connected(user, modules.Concat(new IModule[] { server, new PlayerPrefsModule(), new CardModule(), new DeckModule(), new UserLevelDataModule(),
-					new MailModule(), new RewardModule(), new DuelSceneEndModule(), new TestingModule(), new MVSceneLoadModule(), new MVStateModule(), listener }).ToArray()))
+					new MailModule(), new RewardModule(), new DuelSceneEndModule(), new MVSceneLoadModule(), new MVStateModule(), listener }).ToArray()))
 				{
 					net.PumpUntil(() => server.User != null);
 					start();

@@ -275,6 +275,7 @@ namespace ClientMV.UI
 
 				}, result =>
 				{
+					isReceiveExtraExp = false;
 					Trace.Error("ReceiveExtraExpRewardAsync is Failed: " + result.msg);
 				});
 			});
@@ -420,7 +421,9 @@ namespace ClientMV.UI
 			}
 			UpdateExp(level, exp, immediatly: true);
 
-			UpdateGold(GameSystem.FindModule<TestingModule>().Gold - addedGold, immediatly: true);
+			MoneyModule.GetMoneyQuery goldQuery = new MoneyModule.GetMoneyQuery("Gold");
+			int gold = goldQuery.Query() ? goldQuery.Money : 0;
+			UpdateGold(gold - addedGold, immediatly: true);
 
 			MoneyModule.GetMoneyQuery gemQuery = new MoneyModule.GetMoneyQuery(MoneyType.Gem.RawValue);
 			int gem = gemQuery.Query() ? gemQuery.Money : 0;
