@@ -101,7 +101,7 @@ namespace ClientMV.DuelScene
             else if (newCount > current)
             {
                 int difference = newCount - current;
-                AddLibraryCards(difference);
+                AddLibraryCards(current + difference);
             }
         }
 
