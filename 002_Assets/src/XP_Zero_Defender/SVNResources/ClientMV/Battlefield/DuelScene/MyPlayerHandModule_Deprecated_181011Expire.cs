@@ -973,7 +973,7 @@ namespace ClientMV.DuelScene
             foreach (Transform obj in transform)
             {
                 var elem = obj.GetComponent<HandCardElement>();
-                if (elem.GetCardID() == cardID)
+                if (elem != null && elem.GetCardID() == cardID)
                     return elem;
             }
 
