@@ -66,6 +66,8 @@ namespace EvtaRel.Duel
             InitialFieldResource = inputParameter.InitialFieldResource;
             UseDevOption = inputParameter.UseDevOption;
             levels = inputParameter.levels;
+            stageID = inputParameter.stageID;
+            TurnTimeTable = inputParameter.TurnTimeTable;
         }
 
         /// <summary>
