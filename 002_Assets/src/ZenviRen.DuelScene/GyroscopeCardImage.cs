@@ -13,7 +13,8 @@ namespace ClientMV.DuelScene {
                 IsDepthMesh = true;
             }
             else {
-                maskedImage = Melvezo.TransformExtMethod.FindChildByPath<MaskedImage>(cardViewDepthMeshDetailLayout.transform, "CharacterGroup/Character"); ;
+                if (cardViewDepthMeshDetailLayout != null)
+                    maskedImage = Melvezo.TransformExtMethod.FindChildByPath<MaskedImage>(cardViewDepthMeshDetailLayout.transform, "CharacterGroup/Character"); ;
                 IsDepthMesh = false;
             }
         }
