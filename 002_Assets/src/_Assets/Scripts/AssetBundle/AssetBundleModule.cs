@@ -32,7 +32,7 @@ namespace ClientMV.AssetBundle
 				var request = bundle.AssetBundle.LoadAllAssetsAsync<T>();
 				yield return ChoreReturn.Control(WaitFor.Async(request));
 
-				loadTo = (T[])(object)request.allAssets;
+				loadTo = request.allAssets == null ? null : System.Array.ConvertAll(request.allAssets, a => a as T);
 			
 				if (showErrorLog)
 				{
