@@ -280,7 +280,7 @@ namespace ClientMV.UI
                     }
                     RemoveSlot(i);
                 }
-                for (int i = (startRow - 3) * 5; i < (startRow + 1) * 5; i++)
+                for (int i = Mathf.Max(0, (startRow - 3) * 5); i < (startRow + 1) * 5; i++)
                 {
                     if (i < 0 || i >= content.childCount)
                     {
@@ -359,7 +359,7 @@ namespace ClientMV.UI
             var rewardCount = maxCount / gaugeCount;
             var haveCount = data.HaveCardNameList.Count;
 
-            if (rewardCount > rewardList.Count)
+            if (rewardCount > rewardList.Count || (rewardCount == rewardList.Count && maxCount % gaugeCount != 0))
             {
                 rewardCount = rewardList.Count - 1;
             }
