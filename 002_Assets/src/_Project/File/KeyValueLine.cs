@@ -77,7 +77,7 @@ namespace Melvezo
 
         public bool GetBool(string key, bool defValue)
         {
-            return KeyValues[key].ToBool(defValue);
+            return KeyValues.TryGetValue(key, out var value) ? value.ToBool(defValue) : defValue;
         }
 
         public void Set(string key, bool value)
@@ -87,7 +87,7 @@ namespace Melvezo
 
         public int GetInt(string key, int defValue)
         {
-            return KeyValues[key].ToInt(defValue);
+            return KeyValues.TryGetValue(key, out var value) ? value.ToInt(defValue) : defValue;
         }
 
         public void Set(string key, int value)
@@ -97,7 +97,7 @@ namespace Melvezo
 
         public long GetLong(string key, long defValue)
         {
-            return KeyValues[key].ToLong(defValue);
+            return KeyValues.TryGetValue(key, out var value) ? value.ToLong(defValue) : defValue;
         }
 
         public void Set(string key, long value)
@@ -107,7 +107,7 @@ namespace Melvezo
 
         public float GetFloat(string key, float defValue)
         {
-            return KeyValues[key].ToFloat(defValue);
+            return KeyValues.TryGetValue(key, out var value) ? value.ToFloat(defValue) : defValue;
         }
 
         public void Set(string key, float value)
@@ -117,7 +117,7 @@ namespace Melvezo
 
         public double GetDouble(string key, double defValue)
         {
-            return KeyValues[key].ToDouble(defValue);
+            return KeyValues.TryGetValue(key, out var value) ? value.ToDouble(defValue) : defValue;
         }
 
         public void Set(string key, double value)
@@ -127,7 +127,7 @@ namespace Melvezo
 
         public T GetEnum<T>(string key, T defValue)
         {
-            return KeyValues[key].ToEnum<T>(defValue);
+            return KeyValues.TryGetValue(key, out var value) ? value.ToEnum<T>(defValue) : defValue;
         }
 
         public void SetEnum<T>(string key, T value)
@@ -203,6 +203,7 @@ namespace Melvezo
             if (!classInfo.IsSerializable)
                 throw new Exception("Unserializable type: " + classInfo.Type);
 
+            object boxed = obj;
             foreach (var fi in classInfo.Fields)
             {
                 var fieldName = fi.Name;
@@ -211,15 +212,15 @@ namespace Melvezo
 
                 if (fi.FieldType == typeof(string))
                 {
-                    fi.SetValue(obj, strVal);
+                    fi.SetValue(boxed, strVal);
                 }
                 else
                 {
                     var objVal = StringConv.To(fi.FieldType, strVal);
-                    fi.SetValue(obj, objVal);
+                    fi.SetValue(boxed, objVal);
                 }
             }
-            return obj;
+            return (T)boxed;
         }
 
         public string this[string key]
