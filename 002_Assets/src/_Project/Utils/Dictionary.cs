@@ -15,6 +15,9 @@ namespace Melvezo
 
         public bool Add(TFirst first, TSecond second)
         {
+            TSecond oldSecond;
+            if (FirstToSecond.TryGetValue(first, out oldSecond))
+                SecondToFirst.Remove(oldSecond);
             bool alreadyHave = FirstToSecond.AddOrUpdate(first, second);
             SecondToFirst.AddOrUpdate(second, first);
             return alreadyHave;
