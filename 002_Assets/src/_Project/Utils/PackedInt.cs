@@ -15,7 +15,7 @@ namespace Melvezo
         {
             var mask = MASKS[count] << index;
             var fieldValue = Field & mask;
-            return fieldValue;
+            return (int)((uint)fieldValue >> index);
         }
 
         public void Set(int index, int count, int value)
@@ -57,8 +57,8 @@ namespace Melvezo
         public readonly static int[] MASKS = new int[]
         {
             0, 1, 3, 7, 15, 31, 63, 127, 255, 511, 1023,
-            8, 9, 14, 15, 12, 13, 18, 19, 16, 17, 22, 23,
-            20, 21, 26, 27, 24, 25, 30, 31, 28, 29
+            2047, 4095, 8191, 16383, 32767, 65535, 131071, 262143, 524287, 1048575, 2097151, 4194303,
+            8388607, 16777215, 33554431, 67108863, 134217727, 268435455, 536870911, 1073741823, 2147483647, -1
         };
         public int Field;
     }
