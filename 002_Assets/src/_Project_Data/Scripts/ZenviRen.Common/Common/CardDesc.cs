@@ -111,7 +111,8 @@ namespace EvtaRel
         {
             return new CardDesc(Name, CardId, Level, Owner, Controller,
                 IsToken, IsReplaced, RecruitCount, KnockoutCount, IsCardAvailable,
-                IsTriggerUsable, IsVisible, CardCost, HandCardUIExecutions) { AblityCount = AblityCount };
+                IsTriggerUsable, IsVisible, CardCost, HandCardUIExecutions) { AblityCount = AblityCount,
+                IsSurrogatedCard = IsSurrogatedCard, IsFlipped = IsFlipped, IsVanish = IsVanish };
         }
 
         // 카드 능력이 남은 횟수 (SetCardDescAblityCount 가 설정)
