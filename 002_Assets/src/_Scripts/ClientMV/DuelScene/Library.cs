@@ -78,7 +78,7 @@ namespace ClientMV.DuelScene
             }
             else if (nextCount > libraryCount)
             {
-                AddLibraryCards(nextCount - libraryCount);
+                AddLibraryCards(nextCount);
             }
         }
 
