@@ -76,7 +76,7 @@ namespace ClientMV.UI.Rank
 			this.remainTimeText.text = remainTimeText;
 
 			var scrollIndex = showMyRank ? pvpRankData.NearUsers.Count / 2 : 0;
-			scrollRect.SetData(pvpRankData.NearUsers, 0, scrollIndex);
+			scrollRect.SetData(showMyRank ? pvpRankData.NearUsers : pvpRankData.TopUsers, 0, scrollIndex);
 
 			rankButton.interactable = msg.isMyRank;
 		}
