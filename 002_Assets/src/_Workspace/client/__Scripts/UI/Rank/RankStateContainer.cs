@@ -156,7 +156,7 @@ namespace ClientMV.UI.Rank
 					endIndex2 = 0;
 				}
 
-				for (int index = endIndex; index >= toScore; index--)
+				for (int index = endIndex - 1; index >= toScore; index--)
 				{
 					var i = index;
 					sequence.Append(DOTween.To(() => gaugeList[i].Value, (v) => gaugeList[i].Value = v, 0, 0.5f)
