@@ -136,8 +136,8 @@ namespace ClientMV
 
                     var description = string.Format(descFormat, objectiveData.Count, target, condition);
 
-                    var maxCount = objectiveQuestRow.limit;
-                    var progressCount = Math.Min(objectiveQuestRow.progress, maxCount);
+                    var maxCount = objectiveQuestRow != null ? objectiveQuestRow.limit : objectiveData.Count;
+                    var progressCount = objectiveQuestRow != null ? Math.Min(objectiveQuestRow.progress, maxCount) : 0;
 
                     scrollData.ObjectiveDataList.Add(new EventQuestObjectiveUIData
                     {
