@@ -115,8 +115,8 @@ namespace ClientMV.UI
             }
             else
             {
-                rewardType = RewardType.Card;
-                selector.Set(RewardType.Card.ToString());
+                rewardType = IsLeader ? RewardType.Leader : RewardType.Card;
+                selector.Set(rewardType.ToString());
             }
             hasIdleTween = active;
             cardButton.interactable = !active;
