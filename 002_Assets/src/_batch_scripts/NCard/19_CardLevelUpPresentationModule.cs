@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using IxmeZa;
 using ClientMV;
@@ -200,7 +201,7 @@ public class CardLevelUpPresentationModule : Module
     private void DoDummySwitch(OnGraphStartMessage msg)
     {
         realCardCanvas.SetActive(true);
-        float scale = float.Parse(msg.Dictionary["Scale"]);
+        float scale = float.Parse(msg.Dictionary["Scale"], CultureInfo.InvariantCulture);
         detailCard.transform.localScale = new Vector3(scale, scale, 1);
     }
 
@@ -212,8 +213,8 @@ public class CardLevelUpPresentationModule : Module
         // 숫자 애니메이션 끝에 원래 숫자가 가지고 있던 크기로 한번에 변하게 되면 부자연스러워보입니다.
         // 따라서, 연산이 일어나는 동안에는 Text의 크기 변화에 대해 계산하지 않도록 세팅했다가,
         // 연산 종료 후 다시 크기 변화에 대해 계산하도록 해서 숫자가 커지거나 작아지는 것을 자연스럽게 고정시켜줍니다.
-        AnimateNumber(healthText, fromHealth, toHealth, msg.Duration, ()=>{EnlargeText(healthText.gameObject, float.Parse(msg.Dictionary["Scale"]), 0.5f);});
-        AnimateNumber(attackText, fromAttack, toAttack, msg.Duration, ()=>{EnlargeText(attackText.gameObject, float.Parse(msg.Dictionary["Scale"]), 0.5f);});
+        AnimateNumber(healthText, fromHealth, toHealth, msg.Duration, ()=>{EnlargeText(healthText.gameObject, float.Parse(msg.Dictionary["Scale"], CultureInfo.InvariantCulture), 0.5f);});
+        AnimateNumber(attackText, fromAttack, toAttack, msg.Duration, ()=>{EnlargeText(attackText.gameObject, float.Parse(msg.Dictionary["Scale"], CultureInfo.InvariantCulture), 0.5f);});
     }
 
     [Handler("DoCardTopAppear")]
@@ -222,8 +223,8 @@ public class CardLevelUpPresentationModule : Module
         if (cardData.cardType == CardType.EventCard)
             return;
 
-        float posX = float.Parse(msg.Dictionary["Position X"]);
-        float posY = float.Parse(msg.Dictionary["Position Y"]);
+        float posX = float.Parse(msg.Dictionary["Position X"], CultureInfo.InvariantCulture);
+        float posY = float.Parse(msg.Dictionary["Position Y"], CultureInfo.InvariantCulture);
         upgradeTop.GetComponent<RectTransform>().anchoredPosition = new Vector2(posX, posY);
         AnimateCardTop();
     }

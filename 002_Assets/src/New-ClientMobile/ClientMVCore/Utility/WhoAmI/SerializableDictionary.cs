@@ -2,6 +2,7 @@ namespace ClientMV
 {
 	using System;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using UnityEngine;
 	using Sirenix.OdinInspector;
 
@@ -109,7 +110,7 @@ namespace ClientMV
 
 			if (innerDictionary.ContainsKey(key))
 			{
-				return (T)Convert.ChangeType(innerDictionary[key], typeof(T));
+				return (T)Convert.ChangeType(innerDictionary[key], typeof(T), CultureInfo.InvariantCulture);
 			}
 			else
 			{
@@ -127,7 +128,7 @@ namespace ClientMV
 
 			if (innerDictionary.ContainsKey(key))
 			{
-				value = (T)Convert.ChangeType(innerDictionary[key], typeof(T));
+				value = (T)Convert.ChangeType(innerDictionary[key], typeof(T), CultureInfo.InvariantCulture);
 				return true;
 			}
 			else
