@@ -30,5 +30,16 @@ namespace Tests.Data
 			Assert.Null(repository.TranslateText(null));
 			EngineLoop.Quit();
 		}
+
+		// A sheet column that is neither a language nor a meta type (a note) does not shift the texts and meta that follow it.
+		[Fact]
+		public void TextsAndMetaStayUnderTheirOwnHeaderPastAnUnknownColumn()
+		{
+			var data = new LocalizationData(true);
+			data.LoadDB("Key\tNote\tEnglish\tKorean\tComment\r\nText/A\tnew\tHello\t안녕\tgreeting");
+			Assert.Equal("Hello", data.GetFromDB(Language.English, "Text/A"));
+			Assert.Equal("안녕", data.GetFromDB(Language.Korean, "Text/A"));
+			Assert.Equal("greeting", data.GetFromMetaDB("Text/A", LocalizeMataType.Comment));
+		}
 	}
 }

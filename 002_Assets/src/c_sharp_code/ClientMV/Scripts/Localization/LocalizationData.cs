@@ -195,17 +195,21 @@ namespace ClientMV.Localization {
             var lines = contents.Split(NEW_LINE.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             var languages = new List<Language>();
             var metaTypes = new List<LocalizeMataType>();
+            var languageColumns = new List<int>();
+            var metaColumns = new List<int>();
 
             if (lines.Length > 0) {
-                var headers = lines[0].Split(SEPERATOR.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                var headers = lines[0].Split(SEPERATOR.ToCharArray(), StringSplitOptions.None);
                 for (int i = 1; i < headers.Length; i++) {
                     try {
                         if (Enum.IsDefined(typeof(Language), headers[i])) {
                             var lang = (Language)Enum.Parse(typeof(Language), headers[i], true);
                             languages.Add(lang);
+                            languageColumns.Add(i);
                         } else if (Enum.IsDefined(typeof(LocalizeMataType), headers[i])) {
                             var metaType = (LocalizeMataType)Enum.Parse(typeof(LocalizeMataType), headers[i], true);
                             metaTypes.Add(metaType);
+                            metaColumns.Add(i);
                         }
                     } catch (ArgumentException) {
                     }
@@ -216,13 +220,13 @@ namespace ClientMV.Localization {
                 var cells = lines[row].Split(SEPERATOR.ToCharArray(), StringSplitOptions.None);
                 var key = cells[0];
                 for (int i = 0; i < languages.Count; i++) {
-                    if (cells.Length <= i + 1)
+                    if (cells.Length <= languageColumns[i])
                         continue;
 
-                    SetToDB(languages[i], DecodeText(key), DecodeText(cells[i + 1]));
+                    SetToDB(languages[i], DecodeText(key), DecodeText(cells[languageColumns[i]]));
                 }
                 for (int i = 0; i < metaTypes.Count; i++) {
-                    int column = languages.Count + i;
+                    int column = metaColumns[i] - 1;
                     if (cells.Length <= column + 1)
                         continue;
 
