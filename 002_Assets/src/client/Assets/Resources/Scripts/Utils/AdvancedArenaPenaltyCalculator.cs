@@ -72,10 +72,11 @@ namespace ClientMV
 
 				var enhanceTable = CardLevelEnhanceDataRepository.EnhanceTable;
 				var suitableLevel = enhanceTable[cardLeftData.rarity].Count + 1;
+				var rightSuitableLevel = enhanceTable[cardRightData.rarity].Count + 1;
 
-				if(suitableLevel == lv.Level) // 가장 큰 suitableLevel이 낮은 카드가 우선순위
+				if((suitableLevel == lv.Level) != (rightSuitableLevel == rv.Level)) // 가장 큰 suitableLevel이 낮은 카드가 우선순위
 				{
-					return 1;
+					return suitableLevel == lv.Level ? 1 : -1;
 				}
 				if(cardLeftData.rarity > cardRightData.rarity)
 				{
