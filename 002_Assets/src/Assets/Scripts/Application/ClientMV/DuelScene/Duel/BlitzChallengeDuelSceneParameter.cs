@@ -11,7 +11,9 @@ namespace ClientMV.DuelScene
             public int Score;
         }
 
+        [JsonProperty]
         public TierInfo MyTierInfo;
+        [JsonProperty]
         public TierInfo OppTierInfo;
 
         [JsonConstructor]

@@ -4,7 +4,9 @@ namespace ClientMV.DuelScene
 {
 	public class ChallengeDuelSceneParameter : DuelSceneParameter
 	{
+		[JsonProperty]
 		public TierInfo MyTierInfo;
+		[JsonProperty]
 		public TierInfo OppTierInfo;
 
 		[JsonConstructor]

@@ -5,6 +5,7 @@ namespace ClientMV.DuelScene
 {
 	public class PVPDuelSceneParameter : DuelSceneParameter
 	{
+		[JsonProperty]
 		public PVPRoomInfo RoomInfo;
 
 		[JsonConstructor]
