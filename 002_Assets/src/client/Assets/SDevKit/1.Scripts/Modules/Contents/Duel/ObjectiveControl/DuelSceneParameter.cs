@@ -132,6 +132,7 @@ namespace ClientMV.DuelScene
 			if (isRecovering) return;
 
 			var type = msg.Type;
+			if (SetObjectiveControllerMessages == null) SetObjectiveControllerMessages = new List<SetObjectiveControllerMessage>();
 
 			for (var i = SetObjectiveControllerMessages.Count - 1; i >= 0; i--)
 			{
