@@ -161,6 +161,14 @@ namespace ClientMV.UI
             this.eventModeScrollData = null;
             this.eventNewsScrollData = null;
 
+            if (remainTimeChore != null)
+            {
+                remainTimeChore.Cancel();
+                remainTimeChore = null;
+            }
+            startButton.interactable = true;
+            remainTimeText.SetActive(true);
+
             if (scrollData is EventModeScrollData eventModeScrollData)
             {
                 SetData(eventModeScrollData);
