@@ -117,7 +117,7 @@ namespace ClientMV.UI.MVLayoutGroup
 
         private void UpdateVerticalLineAlign(List<RectTransform> list, float groupHeight, float parentHeight, float dirY)
         {
-            var offsetHeight = (parentHeight - groupHeight) * dirY;
+            var offsetHeight = (parentHeight - padding.top - padding.bottom - groupHeight) * dirY;
             foreach (var target in list)
             {
                 target.localPosition = target.localPosition.OverrideY(target.localPosition.y - offsetHeight);
