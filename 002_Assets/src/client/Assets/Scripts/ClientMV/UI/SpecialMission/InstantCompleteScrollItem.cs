@@ -31,6 +31,8 @@ namespace ClientMV.UI.SpecialMission
 
         private List<RewardSlot_V2> rewardSlotList = new List<RewardSlot_V2>();
 
+        private List<int> rewardSlotIndexList = new List<int>();
+
         public override void SetData(IScrollItemData scrollData)
         {
             this.data = scrollData as InstantCompleteScrollData;
@@ -55,7 +57,9 @@ namespace ClientMV.UI.SpecialMission
                 })
                 .ToList();
 
+            List<ProductData> unsortedProductDataList = new List<ProductData>(productDataList);
             productDataList.Sort(ProductData.Comparision);
+            this.rewardSlotIndexList = unsortedProductDataList.Select(productData => productDataList.IndexOf(productData)).ToList();
 
             RewardSlot_V2 originRewardSlot = BundleResources.Load<RewardSlot_V2>(UIPrefabPath.RewardSlot_V2);
             for (int i = 0; i < productDataList.Count; ++i)
@@ -113,7 +117,7 @@ namespace ClientMV.UI.SpecialMission
                     {
                         type= EnumEx.Parse<ProductType>(data.ProductType);
                     }
-                    this.rewardSlotList[i].SetData(new ProductData(type, data.ProductName, data.Count));
+                    this.rewardSlotList[this.rewardSlotIndexList[i]].SetData(new ProductData(type, data.ProductName, data.Count));
                 }
             }
         }
