@@ -211,7 +211,7 @@ namespace Melvezo
             if (lhs.Server != rhs.Server) return false;
             if (!lhs.Protocol.Equals(rhs.Protocol)) return false;
             if (lhs.ProtocolFilter == null && rhs.ProtocolFilter == null) return true;
-            if (lhs.ProtocolFilter != null && !lhs.ProtocolFilter.Equals(rhs.ProtocolFilter)) return false;
+            if (lhs.ProtocolFilter == null || !lhs.ProtocolFilter.Equals(rhs.ProtocolFilter)) return false;
 
             return true;
         }
