@@ -47,7 +47,7 @@ namespace Melvezo
 
         public bool Initialize()
         {
-            if (UnityPlatform.IsThreadSupported)
+            if (!UnityPlatform.IsThreadSupported)
                 return false;
 
             lock (newRoutineLock)
@@ -69,7 +69,7 @@ namespace Melvezo
 
         public void Cleanup(float waitTime = DEFAULT_WAIT_TIME)
         {
-            if (UnityPlatform.IsThreadSupported)
+            if (!UnityPlatform.IsThreadSupported)
                 return;
 
             lock (newRoutineLock)
@@ -106,7 +106,7 @@ namespace Melvezo
         // sync
         public void Register(WaitHandle handle, Action action)
         {
-            if (UnityPlatform.IsThreadSupported)
+            if (!UnityPlatform.IsThreadSupported)
             {
                 Debug.LogError("SharedExecution.Register(): WebGL doesn't support Thread");
                 return;
@@ -137,7 +137,7 @@ namespace Melvezo
 
         public bool Unregister(WaitHandle handle, Action action)
         {
-            if (UnityPlatform.IsThreadSupported)
+            if (!UnityPlatform.IsThreadSupported)
             {
                 Debug.LogError("SharedExecution.Unregister(): WebGL doesn't support Thread");
                 return false;
