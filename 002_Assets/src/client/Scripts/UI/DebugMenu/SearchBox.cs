@@ -110,7 +110,7 @@ namespace ClientMV.DebugMenu
 				
 				foreach (string name in cardNames)
 				{
-					if (name.ToUpper().Contains(text))
+					if (name.ToUpper().Replace(" ", string.Empty).Contains(text))
 					{
 						searchResult.Add(name);
 					}

@@ -54,7 +54,7 @@ namespace ClientMV.DebugMenu
             // searchResult 갱신
             foreach(var cardName in cardNames)
             {
-                if(cardName.ToUpper().Contains(refactoredInputText))
+                if(cardName.ToUpper().Replace(" ", "").Contains(refactoredInputText))
                     searchResult.Add(cardName);
             }
 
