@@ -149,6 +149,21 @@ namespace Tests.Screens
 			}
 		}
 
+		// the user's empty decks are deleted at login, and only they
+		[Fact]
+		public void AtLoginTheEmptyDecksAreDeleted()
+		{
+			var user = User();
+			foreach (string name in new[] { "Deck 1", "Deck 2", "Deck 3", "Deck 4", "Deck 5" })
+				user.AddDeck(name, "PlayerMale01", name == "Deck 2" || name == "Deck 4" ? new List<string> { null } : Valid);
+			using (var net = Login(user, new Listener()))
+			{
+				var decks = DeckModule.GetInstance();
+				net.PumpUntil(() => decks.GetDeckCount() == 3);
+				Assert.Equal(new[] { "Deck 1", "Deck 3", "Deck 5" }, decks.GetDeckInfoList().Select(d => d.DeckName));
+			}
+		}
+
 		// no deck of the user's is valid: the last valid deck the client kept is saved to the current deck
 		[Fact]
 		public void AtLoginWithNoValidDeckTheLastValidDeckKeptIsSaved()

@@ -107,7 +107,7 @@ namespace ClientMV
         [Handler]
         void Handler(LoginModule.LoginSuccessMessage msg)
         {
-            for (var i = 0; i < GetDeckCount(); i++)
+            for (var i = GetDeckCount() - 1; i >= 0; i--)
             {
                 var deckInfo = GetDeckInfoList()[i];
                 var cards = deckInfo.Cards.FindAll(cardInfo => !cardInfo.CardName.IsNullOrEmpty());
