@@ -100,6 +100,7 @@ namespace ClientMV.UI
 				ActiveTweenPool.Instance.Kill(t.GetHashCode(), false);
 				this.Despawn(t.rectTransform);
 			}
+			this.text = null;
 		}
 
 		private IEnumerator IFlowText()
