@@ -74,7 +74,7 @@ namespace ClientMV.PVPEntranceScene {
         public void InitializeBlitzRankPVP(string tier, int score) {
             if (BlitzPVPTierDataRepository.Find(tier) != null)
                 InitializeBlitzArena(tier, score);
-            else if (CompetitiveArenaDataRepository.Find(tier) != null)
+            else if (BlitzArenaDataRepository.Find(tier) != null)
                 InitializeBlitzRankingArena(tier, score);
         }
 
