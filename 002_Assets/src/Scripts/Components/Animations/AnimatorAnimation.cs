@@ -744,7 +744,7 @@ namespace Melvezo{
 		}
 
 		private void TransitToDelaying(){
-			StopGraph();
+			StartGraph();
 			State = PlayState.Delaying;
 		}
 
@@ -831,6 +831,12 @@ namespace Melvezo{
 			}else{
 				if(UseNormalizedWeight){
 					AssignNormalizedWeight();
+				}else{
+					foreach(ClipInfo clipInfo in clipInfoes){
+						if(clipInfo.IsRolling){
+							clipInfo.SetEffectiveWeight(clipInfo.AdjustedWeight);
+						}
+					}
 				}
 			}
 		}

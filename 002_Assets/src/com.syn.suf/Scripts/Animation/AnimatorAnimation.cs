@@ -874,7 +874,7 @@ namespace Melvezo
 
         void TransitToDelaying()
         {
-            StopGraph();
+            StartGraph();
             State = PlayState.Delaying;
         }
 
@@ -948,6 +948,10 @@ namespace Melvezo
 				AssignCrossFadeWeight(crossFadingClip);
 			else if (UseNormalizedWeight)
 				AssignNormalizedWeight();
+			else
+				foreach (var c in clipInfoes)
+					if (c.IsRolling)
+						c.SetEffectiveWeight(c.AdjustedWeight);
         }
 
         void SignalPlayCompleted(ClipInfo c)
