@@ -20,6 +20,7 @@ namespace ClientMV.CardGetScene
 	public partial class CardGetPresentation : MonoBehaviour
 	{
 		public bool IsPlaying { get; private set; }
+		private RenderTexture eventCardTexture;
 
 		private void Awake()
 		{
@@ -31,6 +32,8 @@ namespace ClientMV.CardGetScene
 		{
 			GameSystem.UnregisterObject(this);
 			SafeEnd(false);
+			if (eventCardTexture != null)
+				RenderTexture.ReleaseTemporary(eventCardTexture);
 		}
 
 		public void StartPresentation()
@@ -234,6 +237,7 @@ namespace ClientMV.CardGetScene
 					this.characterImage.sprite = null;
 					Material mat = this.characterImage.material;
 					mat.mainTexture = temp;
+					eventCardTexture = temp;
 					break;
 				case CardType.MeleeCharacterCard:
 					break;

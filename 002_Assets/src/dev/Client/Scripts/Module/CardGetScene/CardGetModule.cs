@@ -52,6 +52,8 @@ namespace ClientMV.CardGetScene
 
         private bool isLeader;
 
+        private RenderTexture eventCardTexture;
+
         public override void OnRegistered()
         {
             var obj = GameObject.Find("Root");
@@ -415,6 +417,11 @@ namespace ClientMV.CardGetScene
                 case CardType.RangeCharacterCard:
                     break;
                 case CardType.EventCard:
+                    if (eventCardTexture != null)
+                    {
+                        RenderTexture.ReleaseTemporary(eventCardTexture);
+                        eventCardTexture = null;
+                    }
                     var target = RenderTexture.GetTemporary(
                         520,
                         720,
@@ -424,6 +431,7 @@ namespace ClientMV.CardGetScene
                     GraphicRenderTextureHelper.RenderGraphicNow(target, card.transform as RectTransform, Color.clear);
                     characterImage.sprite = null;
                     characterImage.material.mainTexture = target;
+                    eventCardTexture = target;
                     break;
             }
             card.SetActive(false);

@@ -37,6 +37,7 @@ namespace ClientMV.CardGetScene
         private Vector2 characterOffset;
         private Vector2 characterScale;
         private string cardName;
+        private RenderTexture eventCardTexture;
 
         public bool IsPlaying { get; private set; } = false;
 
@@ -53,6 +54,8 @@ namespace ClientMV.CardGetScene
         {
             GameSystem.UnregisterObject(this);
             this.SafeEnd(false);
+            if (this.eventCardTexture != null)
+                RenderTexture.ReleaseTemporary(this.eventCardTexture);
         }
 
         #endregion
@@ -306,6 +309,7 @@ namespace ClientMV.CardGetScene
 
                     this.characterImage.sprite = null;
                     this.characterImage.material.mainTexture = temp;
+                    this.eventCardTexture = temp;
                     break;
                 case EvtaRel.Data.CardType.LeaderCard:
                     break;
