@@ -94,13 +94,10 @@ namespace ClientMV.DeckEditor
                         var aName = LocalizationDataRepository.TranslateText(a.currentAliasKey);
                         var bName = LocalizationDataRepository.TranslateText(b.currentAliasKey);
 
-                        if (aName.IsNullOrEmpty())
+                        if (aName.IsNullOrEmpty() || bName.IsNullOrEmpty())
                         {
-                            return 1;
-                        }
-                        if (bName.IsNullOrEmpty())
-                        {
-                            return 0;
+                            result = (aName.IsNullOrEmpty() ? 1 : 0) - (bName.IsNullOrEmpty() ? 1 : 0);
+                            break;
                         }
                         result = aName.CompareTo(bName);
                         break;
