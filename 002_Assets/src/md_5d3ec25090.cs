@@ -24,6 +24,11 @@ namespace ClientMV.UI
             // 需要至少兩個顯示的數字時
             if (movingDigits >= 2)
             {
+                for (int i = movingDigits + 1; i < animData.Count; i++)
+                {
+                    animData[i].IsComplete = true;
+                }
+
                 // 暫停最後一位數
                 animData[movingDigits].Stopable = true;
 
@@ -103,6 +108,7 @@ namespace ClientMV.UI
                 begin /= 10;
             }
 
+            movingDigits = 0;
             foreach (var data in animData)
             {
                 if (data.From != data.Target)

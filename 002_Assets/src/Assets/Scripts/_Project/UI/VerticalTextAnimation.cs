@@ -35,6 +35,10 @@ namespace ClientMV.UI
             original.GetComponent<Text>().enabled = false;
             if (movingDigits >= 2)
             {
+                for (int i = movingDigits + 1; i < animData.Count; i++)
+                {
+                    animData[i].IsComplete = true;
+                }
                 animData[movingDigits].Stopable = true;
                 for (int i = 0; i < movingDigits; i++)
                 {
@@ -43,9 +47,9 @@ namespace ClientMV.UI
             }
             else if (movingDigits == 1)
             {
-                if (animData.Count > 2)
+                for (int i = 2; i < animData.Count; i++)
                 {
-                    animData[2].IsComplete = true;
+                    animData[i].IsComplete = true;
                 }
                 animData[1].Stopable = true;
                 this.RunAnimationUp(animData[0]);
@@ -118,6 +122,7 @@ namespace ClientMV.UI
                 secondValue /= 10;
             }
 
+            movingDigits = 0;
             foreach(var item in animData)
             {
                 if(item.From != item.Target || item.From == null)
