@@ -101,7 +101,9 @@ namespace ClientMV.DuelScene
                 ParticleSystem.EmissionModule emission = particleSystems[i].emission;
                 if (emission.enabled)
                 {
-                    emission.rateOverTime = new ParticleSystem.MinMaxCurve(prevEffectProperties[i].EmissionRate);
+                    ParticleSystem.MinMaxCurve rateOverTime = emission.rateOverTime;
+                    rateOverTime.constant = prevEffectProperties[i].EmissionRate;
+                    emission.rateOverTime = rateOverTime;
                     if (prevEffectProperties[i].Bursts != null)
                     {
                         emission.SetBursts(prevEffectProperties[i].Bursts);
