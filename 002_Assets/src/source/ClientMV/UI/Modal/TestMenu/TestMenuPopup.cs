@@ -1418,7 +1418,7 @@ namespace ClientMV.UI.Modal
 		IEnumerator ClearOperationStages(string stageIdToClear)
 		{
 			var qry = new StoryHistoryModule.GetMaxFinishedQuery(DuelType.Trial, StageDifficulty.Normal);
-			var lastFinished = qry.Query() ? qry.LastID : OperationDataManager.OperationDataTable.Keys.First();
+			var lastFinished = qry.Query() ? qry.LastID : 0;
 
 			int.TryParse(stageIdToClear, out var clearTo);
 
