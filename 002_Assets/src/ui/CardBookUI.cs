@@ -284,7 +284,7 @@ namespace ClientMV.UI
 
             int minionCount = (int)(maxReward / plusRewardPeriod);
             int haveCountList = minionRewardData.HaveCardNameList.Count;
-            if (minionCount > rewardList.Count)
+            if (minionCount > rewardList.Count || (minionCount == rewardList.Count && (maxReward % plusRewardPeriod) != 0))
                 minionCount = rewardList.Count - 1;
             if ((maxReward % plusRewardPeriod) == 0)
                 minionCount--;
@@ -343,6 +343,10 @@ namespace ClientMV.UI
                 {
                     finalState = CollectionRewardItem.RewardState.Current;
                 }
+            }
+            else if (minionCount == 0 && finalgaugeValue >= 1.0f && flag == false)
+            {
+                finalState = CollectionRewardItem.RewardState.Current;
             }
 
             rewardList[minionCount].SetActive(true);

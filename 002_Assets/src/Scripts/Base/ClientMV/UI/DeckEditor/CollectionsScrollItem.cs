@@ -229,6 +229,11 @@ namespace ClientMV.UI.DeckEditor
                         }
                     }
                 }
+                else if (progressUnits == 0 && progress >= 1f)
+                {
+                    state = CollectionRewardItem.RewardState.Current;
+                    unlockRewardFlag = true;
+                }
 
                 rewardList[progressUnits].SetActive(true);
                 var rewardData = RewardDataRepository.GetRewardData(data.Name + "_Complete");

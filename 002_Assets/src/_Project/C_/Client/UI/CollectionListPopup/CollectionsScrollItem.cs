@@ -436,6 +436,11 @@ namespace ClientMV.UI
                         hasNew = true;
                     }
                 }
+                else if (rewardCount == 0 && gaugeValue >= 1 && !hasNew)
+                {
+                    state = CollectionRewardItem.RewardState.Current;
+                    hasNew = true;
+                }
 
                 rewardList[rewardCount].SetActive(true);
                 var completeRewardData = Data.DB.RewardDataRepository.GetRewardData(data.Name + "_Complete");
