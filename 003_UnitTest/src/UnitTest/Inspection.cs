@@ -154,12 +154,22 @@ namespace DrasaBex
 
                 if (includeProperty)
                 {
-                    var propertyInfoList = aType.GetProperties();
+                    var propertyInfoList = aType.GetProperties(BindingFlags.Public | BindingFlags.Instance);
                     foreach (var propertyInfo in propertyInfoList)
                     {
                         if (!propertyInfo.CanRead)
                         {
                             continue; // skip non-readble property
+                        }
+
+                        if (propertyInfo.GetIndexParameters().Length > 0)
+                        {
+                            continue; // skip indexer
+                        }
+
+                        if (aType.IsValueType && propertyInfo.PropertyType == aType)
+                        {
+                            continue; // skip value type property returning its own type
                         }
 
                         var aValue = propertyInfo.GetValue(a, new object[] { });
