@@ -80,7 +80,7 @@ namespace DrasaBex
                 this.total += relationalProb;
             }
 
-            if (this.total <= 0)
+            if (relationalProb > 0 && this.total <= 0)
             {
                 throw new OverflowException("확률의 총합이 양수가 아닙니다.");
             }
