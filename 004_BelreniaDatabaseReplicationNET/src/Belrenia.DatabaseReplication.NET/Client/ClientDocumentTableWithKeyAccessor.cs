@@ -30,8 +30,8 @@ namespace DrasaBex.Client
 
         public T ReadByKey(K key)
         {
-            T row;
-            byKey.TryGetValue(key != null ? key.ToString() : null, out row);
+            T row = null;
+            if (key != null) byKey.TryGetValue(key.ToString(), out row);
             return row;
         }
 
