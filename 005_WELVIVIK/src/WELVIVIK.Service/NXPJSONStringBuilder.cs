@@ -37,6 +37,10 @@ public class NXPJSONStringBuilder {
 				appendValue(entry.Value);
 			}
 			members.Append('}');
+		} else if (value is sbyte || value is byte || value is short || value is ushort
+				|| value is int || value is uint || value is long || value is ulong
+				|| value is float || value is double || value is decimal) {
+			members.Append(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
 		} else {
 			members.Append('[');
 			bool first = true;
