@@ -22,18 +22,10 @@ namespace UnityEngine
 			set { sharedMaterialList = (Material[])value.Clone(); instanced = false; }
 		}
 
-		// The renderer's own copy of its first material, made on first use as Unity does.
+		// The renderer's own copy of its first material (see materials).
 		public Material material
 		{
-			get
-			{
-				if (!instanced && sharedMaterial != null)
-				{
-					sharedMaterialList[0] = new Material(sharedMaterial);
-					instanced = true;
-				}
-				return sharedMaterial;
-			}
+			get { return materials.Length > 0 ? sharedMaterialList[0] : null; }
 			set
 			{
 				sharedMaterial = value;
