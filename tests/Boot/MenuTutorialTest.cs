@@ -17,7 +17,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Boot
 {
-	// Issue 12, the menu tutorial: TutorialModule checks its steps (Data/Tutorial) when a state's scene has loaded; the step
+	// The menu tutorial: TutorialModule checks its steps (Data/Tutorial) when a state's scene has loaded; the step
 	// Introduce_Campaign (main menu, campaign stages up to 100002 finished) highlights the home menu's campaign button, the
 	// player's click on it ends the step, and the cleared keys are saved to the account row (Account.SetTutorialProgress).
 	[Collection("Engine")]

@@ -19,7 +19,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Boot
 {
-	// Issue 12, the reconnect scene: its ModuleSetup registers ReconnectSceneMainModule, which drops the lost RPCModule,
+	// The reconnect scene: its ModuleSetup registers ReconnectSceneMainModule, which drops the lost RPCModule,
 	// connects a new one, checks the binary version (LoginModule.BinaryVersionCheckRequest), logs in again
 	// (LoginModule.LoginRequest) and goes on to the main menu; a version the server no longer takes shows the update dialogue.
 	[Collection("Engine")]

@@ -21,7 +21,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Boot
 {
-	// Issue 27, items 4-7: the TOY sign-in at the start (the host runs as Android), the login reset by a restart, the
+	// The TOY sign-in at the start (the host runs as Android), the login reset by a restart, the
 	// roguelike card reward's cards in Data/CardData, the localization patch's keys that a job reads as data.
 	[Collection("Engine")]
 	public class StartJoinsTest

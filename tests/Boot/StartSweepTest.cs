@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests.Boot
 {
-	// Issues 2 and 12, the start's sweep: faults found on the start's paths, each mended and checked here.
+	// The start's sweep: faults found on the start's paths, each mended and checked here.
 	[Collection("Engine")]
 	public class StartSweepTest
 	{

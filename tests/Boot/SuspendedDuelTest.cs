@@ -23,7 +23,7 @@ using Leader = EvtaRel.Duel.Leader;
 
 namespace Tests.Boot
 {
-	// Issue 12, a suspended duel at login: the account names the PvP room of a ranked AI duel the user left running
+	// A suspended duel at login: the account names the PvP room of a ranked AI duel the user left running
 	// (RankingPVP.StartAI), so LoginModule's login reports isInPVP and the start scene's branch shows
 	// ResumeDuel.ShowResumeServerDuelModal (PVPRoom.GetPVPRoomBasicInfo): confirmed, PVPRoom.ResumeDuel's duel is
 	// recovered (SwitchToRecoverDuel); cancelled, PVPRoom.Concede ends it and RankingPVP.FinishDuel counts the loss.
@@ -129,7 +129,7 @@ namespace Tests.Boot
 			Assert.Equal(MVStateModule.State.MainMenu, seen.Menu.State);
 		}
 
-		// Issue 36: alice left the running instant room she and bob (one world) confirmed; not resumed, it is conceded and
+		// alice left the running instant room she and bob (one world) confirmed; not resumed, it is conceded and
 		// finished by InstantPVP.FinishDuel with no finish record (the duel read before the concede had not ended): the
 		// room's ended duel gives the result, the finish is answered (the client's account sees the room cleared) and no kick.
 		[Fact]

@@ -15,7 +15,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Boot
 {
-	// Issue 12, faults found sweeping the tutorials.
+	// Faults found sweeping the tutorials.
 	[Collection("Engine")]
 	public class TutorialSweepTest
 	{

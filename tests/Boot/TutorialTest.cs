@@ -29,7 +29,7 @@ using DuelType = EvtaRel.Duel.DuelType;
 
 namespace Tests.Boot
 {
-	// Issue 12, the tutorial: JoinBattleLineModule leads a new user through the tutorial stages 100000-100002 (comics,
+	// The tutorial: JoinBattleLineModule leads a new user through the tutorial stages 100000-100002 (comics,
 	// registration, world map auto-starts); StoryModule reports only the last stage to the server (TutorialClear records
 	// 100001 by a start and finish of its own); once 100002 is finished LoginModule's login reports IsTutorialEnd and the
 	// start goes to the main menu (TryUpdateTutorialProgressFromUserData false).

@@ -25,7 +25,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.DuelScene
 {
-	// Issue 26: the duel the program switches to is opened by the program. An AI practice is started from the friend list's
+	// The duel the program switches to is opened by the program. An AI practice is started from the friend list's
 	// AI entry; MVStateModule loads the duel scene, whose ModuleSetups register the scene's modules (built here), and once
 	// the scene has loaded it registers the duel type's modules (DuelFactory.CreateDuelModules) and the scene's main module
 	// opens the duel: InitDuel, the battlefield initialized with the leaders, StartDuel.

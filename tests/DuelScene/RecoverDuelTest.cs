@@ -12,7 +12,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.DuelScene
 {
-	// Issue 26: a saved duel that the start scene offers to resume (ResumeDuel.ShowResumeLocalDuelModal, confirmed) is
+	// A saved duel that the start scene offers to resume (ResumeDuel.ShowResumeLocalDuelModal, confirmed) is
 	// switched to (SwitchToRecoverDuel); the duel scene recovers it with its battlefield initialized as for a new duel.
 	[Collection("Engine")]
 	public class RecoverDuelTest

@@ -20,7 +20,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// Issue 12, account screens sweep: faults found in the profile, reddot, notice, options, coupon and test menu jobs.
+	// Account screens sweep: faults found in the profile, reddot, notice, options, coupon and test menu jobs.
 	[Collection("Engine")]
 	public class AccountSweepTest
 	{

@@ -18,7 +18,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// Issue 26, campaign duels: a campaign stage started from the world map opens its duel, whose scenario
+	// Campaign duels: a campaign stage started from the world map opens its duel, whose scenario
 	// (Data/Scenario/Stage/Scenario_<stage>) shows the stage's start popup (ShowMissionStartPopup -> StoryDuelModule ->
 	// ModalModule.OpenCampaignStartMessage -> StageStartPopup.InitForCampaign); its confirm ends the interrupt and starts
 	// the duel.

@@ -16,7 +16,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// Card views sweep (issue 12): faults found driving the card book, binder, collections and card sort/filter jobs.
+	// Card views sweep: faults found driving the card book, binder, collections and card sort/filter jobs.
 	[Collection("Engine")]
 	public class CardViewSweepTest : IDisposable
 	{

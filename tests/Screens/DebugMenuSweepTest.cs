@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests.Screens
 {
-	// Issue 12, debug and test menu sweep: the test menu's buttons whose Testing calls the game-server stand-in did not answer.
+	// Debug and test menu sweep: the test menu's buttons whose Testing calls the game-server stand-in did not answer.
 	[Collection("Engine")]
 	public class DebugMenuSweepTest
 	{

@@ -22,7 +22,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// Deck editor sweep (issue 12): faults found driving the deck editor's jobs on the game-server stand-in.
+	// Deck editor sweep: faults found driving the deck editor's jobs on the game-server stand-in.
 	[Collection("Engine")]
 	public class DeckSweepTest : IDisposable
 	{

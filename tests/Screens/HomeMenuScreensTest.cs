@@ -28,7 +28,7 @@ using TabUI = ClientMV.UI.Tab.TabUI;
 
 namespace Tests.Screens
 {
-	// Issue 27: screens that nothing joined. The shop scene's module opens the shop on the type it was switched to
+	// Screens that nothing joined. The shop scene's module opens the shop on the type it was switched to
 	// (MVStateModule.ShopToShow); the card book's module (ZenviRen.CardCollectionsModule, registered by the card book
 	// scene) fills CardBookUI's tabs and claims its rewards; the home menu's "EventNews/Show" opens EventNewsPopup.
 	[Collection("Engine")]
@@ -155,7 +155,7 @@ namespace Tests.Screens
 			}
 		}
 
-		// Issue 35. The profile's gem button switches to the shop on its gem recharge group: the shop scene (its ModuleSetup
+		// The profile's gem button switches to the shop on its gem recharge group: the shop scene (its ModuleSetup
 		// registers ShopSceneModule) enters and reads the shop, lists its groups and moves to that group's tab.
 		[Fact]
 		public void TheGemButtonOpensTheShopOnTheGemRechargeGroup()
@@ -189,7 +189,7 @@ namespace Tests.Screens
 			});
 		}
 
-		// Issues 35, 40. The Notice indicator is lit at login while the renewal runs and is unseen; the home menu's Notice button
+		// The Notice indicator is lit at login while the renewal runs and is unseen; the home menu's Notice button
 		// opens the card renewal's notice (Data/CardRenewalData renews IronManModel38TonyStark) and marks it seen (the notice
 		// indicator's key); the notice's button goes to the decompose scene.
 		[Fact]

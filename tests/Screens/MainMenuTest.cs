@@ -22,7 +22,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// Issue 12, main menu navigation: the bottom menu's buttons (GNBButtonView, "MainMenu/" + ButtonType) are taken by
+	// Main menu navigation: the bottom menu's buttons (GNBButtonView, "MainMenu/" + ButtonType) are taken by
 	// MainUIModule to their states; the home menu's buttons (HomeMenuMap.Init, called by MainMenuModule once the main menu
 	// scene has loaded) by MainMenuModule to their screens or popups; the attendance popup is opened from AttendanceCheckModule.
 	[Collection("Engine")]

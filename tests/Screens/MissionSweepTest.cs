@@ -18,7 +18,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// Faults found by the missions and rewards sweep (issue 12), each through the screen's own code.
+	// Faults found by the missions and rewards sweep, each through the screen's own code.
 	[Collection("Engine")]
 	public class MissionSweepTest
 	{

@@ -19,7 +19,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// Issue 12, the user profile and account: the title chosen in UserTitleSelectPopup (Account.SetTitle) and the profile
+	// The user profile and account: the title chosen in UserTitleSelectPopup (Account.SetTitle) and the profile
 	// image the deck editor saves on leaving (LoginModule.SetProfileImage, Login.SetProfileImage) reach the account row;
 	// a coupon (ToyModule, Account.ReceiveTenCouponItem) and the event news (EventNewsModule, Login.ReadEventNews).
 	[Collection("Engine")]

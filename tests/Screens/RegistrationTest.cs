@@ -16,7 +16,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// Issue 12: a user the server has no account for (login NO_SUCH_USER) names itself on the registration screen:
+	// A user the server has no account for (login NO_SUCH_USER) names itself on the registration screen:
 	// RegistrationSceneModule's submit button sends LoginModule.NewUserRequest, which asks the server's Anonymous.NewUser
 	// and resyncs the user document from its answer.
 	[Collection("Engine")]

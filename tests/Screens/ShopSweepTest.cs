@@ -16,7 +16,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// Faults the shop sweep (round 2) mended, each through the shop scene's module on the game-server stand-in.
+	// Faults the shop sweep mended, each through the shop scene's module on the game-server stand-in.
 	[Collection("Engine")]
 	public class ShopSweepTest
 	{

@@ -14,7 +14,7 @@ using StageState = ClientMV.Data.StageState;
 
 namespace Tests.Screens
 {
-	// Faults found by the roguelike / world map / stage sweep (round 2): each test takes the job that failed.
+	// Faults found by the roguelike / world map / stage sweep: each test takes the job that failed.
 	[Collection("Engine")]
 	public class StageSweepTest
 	{

@@ -27,7 +27,7 @@ using Leader = EvtaRel.Duel.Leader;
 
 namespace Tests.Screens
 {
-	// Issue 12: messages the modules sent that nothing handled. The PvP queue's back button lock (QueueModuleBase ->
+	// Messages the modules sent that nothing handled. The PvP queue's back button lock (QueueModuleBase ->
 	// UIHistoryModule), a PvP duel come back to whose room is gone (PvpModule -> DuelSceneMainModule), the friend list's
 	// reddot update (FriendUIModule -> ReddotController).
 	[Collection("Engine")]

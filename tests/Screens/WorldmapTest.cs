@@ -18,7 +18,7 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// Issue 12, the world map: a stage's result (DuelResultSceneModule's next stage) or the tutorial switches to the world map
+	// The world map: a stage's result (DuelResultSceneModule's next stage) or the tutorial switches to the world map
 	// with InitialStageID/AutoStartStageID; MVStateModule keeps the switch, the world map scene's ModuleSetup registers
 	// WorldmapMainModule by name, which opens the initial stage's map (the StageMap prefab) and starts the asked stage
 	// after the map's delay: Stage.Start on the game-server stand-in, then MVStateModule.SwitchToDuel for that stage.

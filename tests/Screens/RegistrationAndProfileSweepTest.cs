@@ -17,11 +17,11 @@ using Assert = Xunit.Assert;
 
 namespace Tests.Screens
 {
-	// Issue 12, account screens sweep (round 2): faults found in the registration and profile jobs, each mended and checked here.
+	// Account screens sweep: faults found in the registration and profile jobs, each mended and checked here.
 	[Collection("Engine")]
-	public class AccountSweep2Test
+	public class RegistrationAndProfileSweepTest
 	{
-		public AccountSweep2Test()
+		public RegistrationAndProfileSweepTest()
 		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			DB.PreAssetBundleInit();
@@ -33,7 +33,7 @@ namespace Tests.Screens
 		[Fact]
 		public void TheNameFieldTakesBackACharacterTheLanguageRefuses()
 		{
-			EngineLoop.Start("AccountSweep2Test", "RegistrationScene");
+			EngineLoop.Start("RegistrationAndProfileSweepTest", "RegistrationScene");
 			GameSystem.Cleanup();
 			GameSystem.Initialize();
 			// Scenes are not written: the registration scene's objects the module looks up
