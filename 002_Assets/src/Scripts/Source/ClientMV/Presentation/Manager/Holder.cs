@@ -1,3 +1,0 @@
-namespace ClientMV.Presentation
-{
-}
