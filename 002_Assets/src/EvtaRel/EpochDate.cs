@@ -3,75 +3,110 @@ using DrasaBex;
 
 namespace EvtaRel
 {
-	// 1970-01-01 부터 센 날짜. TBorder(EpochDateBorder.*) 가 날짜가 바뀌는 시각을 정합니다.
-	public struct EpochDate<TBorder> : IEquatable<EpochDate<TBorder>> where TBorder : IEpochDateBorder
-	{
-		public readonly int RawValue;
+    [Newtonsoft.Json.JsonConverter(typeof(CustomStructFieldConverter<EpochDate, int>))]
+    public struct EpochDate : ICustomFieldType<int>, ISerializable, IDeserializable, IComparable<EpochDate>, IEquatable<EpochDate>
+    {
+        static readonly int RawMinValue = 0;
 
-		private EpochDate(int rawValue)
-		{
-			RawValue = rawValue;
-		}
+        static readonly long TimestampRawValuePerDay = (long)TimeSpan.FromDays(1).TotalSeconds;
 
-		public static EpochDate<TBorder> FromRawValue(int rawValue)
-		{
-			return new EpochDate<TBorder>(rawValue);
-		}
+        public static readonly Timezone DateBorderTimezone = Timezone.KST;
 
-		public bool Equals(EpochDate<TBorder> other)
-		{
-			return RawValue == other.RawValue;
-		}
+        public static readonly TimeSpan DateBorderDiffToUTC = TimeSpan.FromSeconds(DateBorderTimezone.TotalSeconds);
 
-		public override bool Equals(object obj)
-		{
-			return obj is EpochDate<TBorder> && Equals((EpochDate<TBorder>)obj);
-		}
+        readonly int rawValue;
 
-		public override int GetHashCode()
-		{
-			return RawValue;
-		}
+        EpochDate(int rawValue)
+        {
+            if (rawValue < RawMinValue)
+                throw new ArgumentOutOfRangeException();
 
-		public static bool operator ==(EpochDate<TBorder> x, EpochDate<TBorder> y)
-		{
-			return x.Equals(y);
-		}
+            this.rawValue = rawValue;
+        }
 
-		public static bool operator !=(EpochDate<TBorder> x, EpochDate<TBorder> y)
-		{
-			return !x.Equals(y);
-		}
+        public int RawValue => rawValue;
 
-		// timestamp 가 속한 날짜. 날짜는 BorderTime 에 바뀌고, UseUTC 가 아니면 유저 시간대(timezoneOffset) 기준입니다.
-		public static EpochDate<TBorder> FromTimestamp(DrasaBex.Timestamp timestamp, TimezoneOffset timezoneOffset = null)
-		{
-			TBorder border = Activator.CreateInstance<TBorder>();
-			TimeSpan sinceEpoch = timestamp.ToDateTime(DrasaBex.Timezone.UTC) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) - border.BorderTime;
-			if (!border.UseUTC && timezoneOffset != null)
-				sinceEpoch += timezoneOffset.Offset;
-			return new EpochDate<TBorder>((int)Math.Floor(sinceEpoch.TotalDays));
-		}
+        public static EpochDate FromRawValue(int rawValue)
+        {
+            return new EpochDate(rawValue);
+        }
 
-		// 이 날짜가 시작되는 시각: 1970-01-01 부터 RawValue 일 뒤의 BorderTime. UseUTC 가 아니면 유저 시간대(timezoneOffset)의 그 시각입니다.
-		public DrasaBex.Timestamp ToTimestamp(TimezoneOffset timezoneOffset)
-		{
-			TBorder border = Activator.CreateInstance<TBorder>();
-			DateTime start = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) + TimeSpan.FromDays(RawValue) + border.BorderTime;
-			if (!border.UseUTC && timezoneOffset != null)
-				start -= timezoneOffset.Offset;
-			return DrasaBex.Timestamp.FromDateTime(start, DrasaBex.Timezone.UTC);
-		}
+        public static EpochDate FromTimestamp(Timestamp timestamp)
+        {
+            int day = (int)((timestamp + DateBorderDiffToUTC).RawValue / TimestampRawValuePerDay);
+            return new EpochDate(day);
+        }
 
-		// 이 날짜의 요일 (1970-01-01 은 목요일)
-		public DayOfWeek DayOfWeek
-		{
-			get { return (DayOfWeek)(((RawValue + (int)DayOfWeek.Thursday) % 7 + 7) % 7); }
-		}
+        public Timestamp ToTimestamp()
+        {
+            return Timestamp.FromRawValue(RawValue * TimestampRawValuePerDay) - DateBorderDiffToUTC;
+        }
 
-		public override string ToString()
-		{
-			return RawValue.ToString();
-		}
-	}
+        void ISerializable.Serialize(BinaryWriterForCpp w_)
+        {
+            w_.WriteInt32(RawValue);
+        }
+
+        void IDeserializable.Deserialize(BinaryReaderForCpp r_)
+        {
+            this = new EpochDate(r_.ReadInt32());
+        }
+
+        int IComparable<EpochDate>.CompareTo(EpochDate other)
+        {
+            return this.RawValue.CompareTo(other.RawValue);
+        }
+
+        bool IEquatable<EpochDate>.Equals(EpochDate other)
+        {
+            return this.RawValue.Equals(other.RawValue);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj is EpochDate)
+                return (this as IEquatable<EpochDate>).Equals((EpochDate)obj);
+            return base.Equals(obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return this.RawValue.GetHashCode();
+        }
+
+        public override string ToString()
+        {
+            return ToTimestamp().ToDateTime(DateBorderTimezone).ToShortDateString();
+        }
+
+        public static bool operator ==(EpochDate t1, EpochDate t2)
+        {
+            return t1.RawValue == t2.RawValue;
+        }
+
+        public static bool operator !=(EpochDate t1, EpochDate t2)
+        {
+            return t1.RawValue != t2.RawValue;
+        }
+
+        public static bool operator <(EpochDate t1, EpochDate t2)
+        {
+            return t1.RawValue < t2.RawValue;
+        }
+
+        public static bool operator >(EpochDate t1, EpochDate t2)
+        {
+            return t1.RawValue > t2.RawValue;
+        }
+
+        public static bool operator <=(EpochDate t1, EpochDate t2)
+        {
+            return t1.RawValue <= t2.RawValue;
+        }
+
+        public static bool operator >=(EpochDate t1, EpochDate t2)
+        {
+            return t1.RawValue >= t2.RawValue;
+        }
+    }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace ClientMV.AssetBundle
 {
-	// AssetBundleManager 의 나머지: 카드 번들 이름과 동기 로드. 비동기 로드는 _Assets/Scripts/AssetBundle/AssetBundleManager.cs,
+	// AssetBundleManager 의 나머지: 카드 번들 이름과 동기 로드. 비동기 로드는 ClientMV/AssetBundle/AssetBundleManager.AsyncLoad.cs,
 	// 카드 에셋 로드는 AssetBundleManager.CardAsset.cs 에 있습니다.
 	public static partial class AssetBundleManager
 	{

@@ -1,34 +1,73 @@
 using System.Collections.Generic;
 using ClientMV.Data;
+using Melvezo;
 using ClientMV.Presentation;
-using EvtaRel;
-using EvtaRel.Data;
-using EvtaRel.Duel;
-using EvtaRel.Duel.Execution;
+using Sirenix.OdinInspector;
 
-namespace ClientMV.DuelScene
+namespace ClientMV.DuelScene {
+public class PhalanxVirusTriggerMessage : TriggerPresentationMessageBase
 {
-    public class PhalanxVirusTriggerMessage_Remake : TriggerPresentationMessageBase
-    {
-    }
+}
 
-    public class PhalanxVirusTriggerShot_Remake : TriggerShotBase
-    {
-        public PhalanxVirusTriggerShot_Remake(TriggerPresentationData trigger,
-                      List<Slot> targets, 
-                      List<ConditionTriggerExecution> ctes,
-                      Duel duel) : base(trigger)
-        {
-            messages.Add(duration, new TriggerStartEffect {HitBlinkList = targets, Trigger = trigger});
+public class PhalanxVirusTriggerShot : UnrolledShotBase
+{
+	public PhalanxVirusTriggerShot (TriggerPresentationData trigger,
+							   Slot centerTarget,
+							   List<Slot> targets,
+							   bool isCenterDead,
+							   EvtaRel.Duel.Execution.SetCharacterHp firstSetHpExecution,
+							   EvtaRel.Duel.Execution.TriggerExecution execution,
+							   EvtaRel.Duel.Duel duel)
+    : base(trigger)
+	{
+		var timing = trigger.TriggerTiming;
 
-            foreach (var cte in ctes)
-            {
-                duration = Merge(cte, duel, 0);
-            }
+		var firstHitStartTime = 0.0f;
+		messages.Add(firstHitStartTime, new PhalanxVirusTriggerMessage
+		{
+			Trigger = trigger,
+			Targets = new List<Slot> { centerTarget }
+		});
+		var queryFirstShot = new PresentationShotFactoryBase.QueryShot(firstSetHpExecution, duel);
+		
+		if(queryFirstShot.Query())
+		{
+			Merge(queryFirstShot.Shot, timing["FirstHitStartTime"]);
+		}
+		
+		if(isCenterDead)
+		{
+			messages.Add(timing["FirstDeadStartTime"], new RemoveCharacterMessage
+			{
+				CardID = firstSetHpExecution.CardId,
+				SlotEnum = centerTarget.SlotEnum
+			});
+		}
 
-            messages.Add(duration, new PhalanxVirusTriggerMessage_Remake {Targets = targets, Trigger = trigger,});
+		if (execution.Executions.Count != 0)
+		{
+			// 두번째 타격
+			messages.Add(timing["SecondHitStartTime"], new PhalanxVirusTriggerMessage
+			{
+				Trigger = trigger,
+				Targets = targets
+			});
 
-            duration += trigger.Duration;
-        }
-    }
+			foreach (var subexecution in execution.Executions)
+			{
+				var queryShot = new PresentationShotFactoryBase.QueryShot(subexecution, duel);
+				if(queryShot.Query())
+				{
+					Merge(queryShot.Shot, timing["SecondHitStartTime"]);
+				}
+			}
+			
+			duration += timing["SecondDeadStartTime"];
+		}
+		else
+		{
+			duration += timing["FirstDeadStartTime"];
+		}
+	}
+}
 }

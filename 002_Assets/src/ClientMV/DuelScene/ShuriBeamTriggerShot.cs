@@ -1,15 +1,41 @@
+using ClientMV.Data;
 using ClientMV.Presentation;
-using EvtaRel;
-using EvtaRel.Data;
-using EvtaRel.Duel;
-using EvtaRel.Duel.Execution;
 using Melvezo;
-using UnityEngine;
+using System.Collections.Generic;
 
 namespace ClientMV.DuelScene
 {
-    public class ShuriBeamTriggerMessage : TriggerPresentationMessageBase
+    public class ShuriBeamTriggerShot : TriggerShotBase
     {
-        public bool IsFirst;
+        public ShuriBeamTriggerShot(
+            TriggerPresentationData trigger,
+            Slot from, List<Slot> targets,
+            bool isFirst,
+            global::EvtaRel.Duel.Execution.TriggerExecution exec,
+            global::EvtaRel.Duel.Duel duel) : base(trigger)
+        {   
+            if (isFirst)
+                messages.Add(duration, new TriggerStartEffect
+                {
+                    From = from,
+                    HitBlinkList = targets,
+                    Trigger = trigger,
+                });
+
+            float timing = isFirst ? trigger.TriggerTiming["EffectStartTime"] : 0;
+            messages.Add(timing, new ShuriBeamTriggerMessage()
+            {
+                From = from,
+                Targets = targets,
+                Trigger = trigger,
+                IsFirst = isFirst,
+            });
+
+            foreach (global::EvtaRel.Duel.Execution.IExecution execution in exec.Executions)
+                timing = Merge(execution, duel, timing);
+            exec.Executions.Clear();
+
+            duration += trigger.Duration;
+        }
     }
 }

@@ -1,11 +1,22 @@
 using IxmeZa;
+using Melvezo;
 using UnityEngine;
 
 namespace ClientMV.Localization
 {
     [AddComponentMenu("")]
-    public class TranslatorBase: MonoBehaviour
+    public class TranslatorBase : MonoBehaviour
     {
-        public string HierarchyName => this.gameObject.GetHierarchyName(true);
+        #region Properties
+
+        public string HierarchyName
+        {
+            get
+            {
+                return gameObject.GetHierarchyName(true);
+            }
+        }
+
+        #endregion
     }
 }

@@ -1,11 +1,46 @@
+using System;
+using System.Collections.Generic;
+using DarkTonic.MasterAudio;
+using Sirenix.OdinInspector;
 using UnityEngine;
 
 namespace ClientMV.Sound
 {
-    // DynamicSoundGroupCreatorHelper 의 인스펙터 값. ChangeVoices 가 변형 하나뿐인 그룹의 보이스 수(weight)를 이 값으로 맞춥니다.
-    public partial class DynamicSoundGroupCreatorHelper
+    [RequireComponent(typeof(DynamicSoundGroupCreator))]
+    public partial class DynamicSoundGroupCreatorHelper : MonoBehaviour
     {
-        [SerializeField]
-        private int voices = 1;
+        public DynamicSoundGroupCreator DynamicCreator => GetComponent<DynamicSoundGroupCreator>();
+
+        [Button]
+        public void ChangeVoices()
+        {
+            var toggleCount = 0;
+
+            var toggleList = transform.GetComponentsInChildren<DynamicSoundGroup>();
+            List<DynamicSoundGroup> tGroups = new List<DynamicSoundGroup>();
+            tGroups.AddRange(toggleList);
+
+            foreach (var group in tGroups)
+            {
+                if (group.groupVariations.Count <= 1)
+                {
+                    foreach(var variation in group.groupVariations)
+                    {
+                        variation.weight = this.voices;
+                        ++toggleCount;
+                    }
+                }
+            }
+
+            Debug.Log(string.Format("{0} 개의 사운드의 보이스 수를 {1}개로 조정했습니다.", toggleCount, this.voices));
+        }
+
+        public class SoundToggleGroup
+        {
+            public SoundToggleGroup()
+            {
+                
+            }
+        }
     }
 }
