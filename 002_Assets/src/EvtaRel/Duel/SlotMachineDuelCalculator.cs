@@ -105,7 +105,7 @@ namespace EvtaRel.Duel
             List<KeyValuePair<SlotEnum, int>> recruitInfo = new List<KeyValuePair<SlotEnum, int>>();
             while (cardList.Count > 0 && candidateSlotList.Count > 0)
             {
-                int randomSlotIndex = random.Next(0, (int)candidateSlotList.Count);
+                int randomSlotIndex = random.Next(0, candidateSlotList.Count);
 
                 var slotCardPair = new KeyValuePair<SlotEnum, int>(candidateSlotList[randomSlotIndex], cardList[0]);
                 recruitInfo.Add(slotCardPair);
@@ -141,7 +141,7 @@ namespace EvtaRel.Duel
                 {
                     if (candidateSlotList.Count > 0)
                     {
-                        int randomSlotIndex = random.Next(0, (int)candidateSlotList.Count);
+                        int randomSlotIndex = random.Next(0, candidateSlotList.Count);
                         var selectedSlot = candidateSlotList[randomSlotIndex];
                         selectedCardInfoList.Add(new SelectedCardInfo(selectedSlot, cardId));
                         candidateSlotList.RemoveAt(randomSlotIndex);

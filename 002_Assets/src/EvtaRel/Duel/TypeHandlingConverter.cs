@@ -33,7 +33,7 @@ namespace EvtaRel.Duel
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer_)
         {
             JObject jObject = JObject.Load(reader);
-            string typeName = (string)(JToken)jObject.Property("$type");
+            string typeName = (string)jObject.Property("$type");
             string fullName = string.Format("{0}.{1}", typeof(T).Namespace, typeName);
             Type type = Type.GetType(fullName);
             return jObject.ToObject(type);
