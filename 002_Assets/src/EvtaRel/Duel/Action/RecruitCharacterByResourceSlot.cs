@@ -57,10 +57,10 @@ namespace EvtaRel.Duel.Action
             foreach (SlotEnum slotEnum in slotEnums)
             {
                 var slot = battlefield.GetSlot(slotEnum);
-                bool isNg = slot.AbleToRecruit();
-                bool isNg2 = slot.GetCharacter() == null;
-                bool isNg3 = slot.GetResource() > 0;
-                if (isNg && isNg2 && isNg3)
+                bool canRecruit = slot.AbleToRecruit();
+                bool isEmpty = slot.GetCharacter() == null;
+                bool hasResource = slot.GetResource() > 0;
+                if (canRecruit && isEmpty && hasResource)
                 {
                     isOk = true;
                     break;
@@ -77,10 +77,10 @@ namespace EvtaRel.Duel.Action
             foreach (SlotEnum slotEnum in slotEnums)
             {
                 var slot = battlefield.GetSlot(slotEnum);
-                bool isNg = slot.AbleToRecruit();
-                bool isNg2 = slot.GetCharacter() == null;
-                bool isNg3 = slot.GetResource() > 0;
-                if (isNg && isNg2 && isNg3)
+                bool canRecruit = slot.AbleToRecruit();
+                bool isEmpty = slot.GetCharacter() == null;
+                bool hasResource = slot.GetResource() > 0;
+                if (canRecruit && isEmpty && hasResource)
                 {
                     var action = new DuelActionRecruitCharacterScript(playerNo, slotEnum, cardName, token, option, isAIAction, level);
                     executions.AddRange(action.Process(duel));
