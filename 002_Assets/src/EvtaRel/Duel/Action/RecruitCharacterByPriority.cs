@@ -53,18 +53,18 @@ namespace EvtaRel.Duel.Action
                 return false;
 
             var battlefield = duel.Battlefield;
-            bool isOk = true;
+            bool noUsableSlot = true;
             foreach (SlotEnum slotEnum in slotEnums)
             {
                 var slot = battlefield.GetSlot(slotEnum);
                 bool isNg = isAIAction && !slot.AbleToRecruit();
-                bool isNg2 = slot.GetCharacter() != null;
-                if (!isNg && !isNg2)
-                    isOk = false;
+                bool isOccupied = slot.GetCharacter() != null;
+                if (!isNg && !isOccupied)
+                    noUsableSlot = false;
             }
 
 
-            if (isOk)
+            if (noUsableSlot)
                 return false;
 
             return true;
@@ -77,8 +77,8 @@ namespace EvtaRel.Duel.Action
             {
                 var slot = duel.Battlefield.GetSlot(slotEnum);
                 bool isNg = isAIAction && !slot.AbleToRecruit();
-                bool isNg2 = slot.GetCharacter() != null;
-                if(isNg || isNg2)
+                bool isOccupied = slot.GetCharacter() != null;
+                if(isNg || isOccupied)
                     continue;
                 var action = new DuelActionRecruitCharacterScript(playerNo, slotEnum, cardName, token, option, isAIAction, level);
                 return action.Process(duel);
