@@ -503,22 +503,22 @@ namespace EvtaRel.Duel
                 return new List<IExecution>();
             }
 
-            var slot0415Exes = CreateAttackExecution(duel, slotEnumA, slotEnumB);
+            var attackExes = CreateAttackExecution(duel, slotEnumA, slotEnumB);
 
             // クライアント側では combatResultList に 値が登録されている前提なので
             // こっちのシミュレートで処理しておく
-            foreach (var exe in slot0415Exes) {
+            foreach (var exe in attackExes) {
                 exe.Execute(duel);
             }
-            for (var i = slot0415Exes.Count - 1; i >= 0; i--) {
-                var exe = slot0415Exes[i];
+            for (var i = attackExes.Count - 1; i >= 0; i--) {
+                var exe = attackExes[i];
                 if (exe is CombatEachOther) {
                     // 戦闘は、戦闘の後に出す必要があるので、ここでは落としておいて後で足す
-                    slot0415Exes.RemoveAt(i);
+                    attackExes.RemoveAt(i);
                     combatResultList.Add((exe as CombatEachOther).AttackResult);
                 } else if (exe is DirectLeaderAttack) {
                     // 戦闘は、戦闘の後に出す必要があるので、ここでは落としておいて後で足す
-                    slot0415Exes.RemoveAt(i);
+                    attackExes.RemoveAt(i);
                     var directResult = (exe as DirectLeaderAttack).CombatPerSlotLeaderResult;
                     combatResultList.Add(directResult);
 
@@ -528,7 +528,7 @@ namespace EvtaRel.Duel
                 }
             }
 
-            return slot0415Exes;
+            return attackExes;
         }
 
 
@@ -593,30 +593,30 @@ namespace EvtaRel.Duel
         private static List<IExecution> CreateAttackExecution(Duel duel, SlotEnum slotEnumA, SlotEnum slotEnumB) {
             var combatExecutions = new List<IExecution>();
 
-            var slot04 = duel.Battlefield.GetSlot(slotEnumA);
-            var slot04Character = slot04.GetCharacter();
+            var slotA = duel.Battlefield.GetSlot(slotEnumA);
+            var characterA = slotA.GetCharacter();
 
-            var slot15 = duel.Battlefield.GetSlot(slotEnumB);
-            var slot15Character = slot15.GetCharacter();
+            var slotB = duel.Battlefield.GetSlot(slotEnumB);
+            var characterB = slotB.GetCharacter();
 
-            if (slot04Character == null && slot15Character == null) {
+            if (characterA == null && characterB == null) {
                 return combatExecutions;
-            } else if (slot04Character == null) {
+            } else if (characterA == null) {
                 combatExecutions.AddRange(
                     DuelCalculator.CreateDirectLeaderAttackPerSlotExecutions(
                         duel,
-                        attackerPlayerNo: slot15Character.Controller.GetOppositePlayerNo(),
-                        character: slot15Character,
+                        attackerPlayerNo: characterB.Controller.GetOppositePlayerNo(),
+                        character: characterB,
                         addDamage: 100));
-            } else if (slot15Character == null) {
+            } else if (characterB == null) {
                 combatExecutions.AddRange(
                     DuelCalculator.CreateDirectLeaderAttackPerSlotExecutions(
                         duel,
-                        attackerPlayerNo: slot04Character.Controller.GetOppositePlayerNo(),
-                        character: slot04Character,
+                        attackerPlayerNo: characterA.Controller.GetOppositePlayerNo(),
+                        character: characterA,
                         addDamage: 100));
             } else {
-                combatExecutions.AddRange(CreateCombatEachOtherExecutions(duel, slot04Character, slot15Character));
+                combatExecutions.AddRange(CreateCombatEachOtherExecutions(duel, characterA, characterB));
             }
 
             return combatExecutions;
