@@ -24,11 +24,11 @@ namespace EvtaRel.Duel.Action
 
         public override List<IExecution> Process(Duel duel)
         {
-            var e = new List<IExecution>();
+            var executions = new List<IExecution>();
 
-            e.Add(new FinalBlow(this.PlayerNo));
+            executions.Add(new FinalBlow(this.PlayerNo));
 
-            return e;
+            return executions;
         }
     }
 }

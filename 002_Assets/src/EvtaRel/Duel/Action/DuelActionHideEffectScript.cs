@@ -23,11 +23,11 @@ namespace EvtaRel.Duel.Action
 
         public override List<IExecution> Process(Duel duel)
         {
-            var e = new List<IExecution>();
+            var executions = new List<IExecution>();
 
-            e.Add(new HideEffectScript(this.effectName));
+            executions.Add(new HideEffectScript(this.effectName));
 
-            return e;
+            return executions;
         }
     }
 }
