@@ -186,17 +186,17 @@ namespace EvtaRel.Duel.Action
 
 		public bool IsSameAction(IDuelAIUsableAction action)
         {
-            var a = action as DuelActionMoveCharacter;
-            if (a == null)
+            var other = action as DuelActionMoveCharacter;
+            if (other == null)
                 return false;
 
-            if (a.playerNo != playerNo)
+            if (other.playerNo != playerNo)
                 return false;
 
-            if (a.startSlotEnum != startSlotEnum)
+            if (other.startSlotEnum != startSlotEnum)
                 return false;
 
-            if (a.endSlotEnum != endSlotEnum)
+            if (other.endSlotEnum != endSlotEnum)
                 return false;
 
             return true;

@@ -159,17 +159,17 @@ namespace EvtaRel.Duel.Action
 
         public bool IsSameAction(IDuelAIUsableAction action)
         {
-            var a = action as DuelActionRecruitCharacter;
-            if (a == null)
+            var other = action as DuelActionRecruitCharacter;
+            if (other == null)
                 return false;
 
-            if (a.playerNo != playerNo)
+            if (other.playerNo != playerNo)
                 return false;
 
-            if (a.cardId != cardId)
+            if (other.cardId != cardId)
                 return false;
 
-            if (a.slotEnum != slotEnum)
+            if (other.slotEnum != slotEnum)
                 return false;
 
             return true;

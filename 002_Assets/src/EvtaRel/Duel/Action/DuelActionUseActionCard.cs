@@ -79,8 +79,8 @@ namespace EvtaRel.Duel.Action
 
     public bool IsSameAction(IDuelAIUsableAction action)
     {
-      var a = action as DuelActionUseActionCard;
-      return a != null && a.playerNo == playerNo && a.cardId == cardId && a.targetSlotEnum == targetSlotEnum;
+      var other = action as DuelActionUseActionCard;
+      return other != null && other.playerNo == playerNo && other.cardId == cardId && other.targetSlotEnum == targetSlotEnum;
     }
   }
 }
