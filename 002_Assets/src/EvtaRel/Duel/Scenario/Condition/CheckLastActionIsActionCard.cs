@@ -28,14 +28,14 @@ namespace EvtaRel.Duel.Scenario.Condition
 			var actionLogList = player.GetActionLogList (ActionLogType.ActionCard, Turn);
 			foreach (var actionLogBase in actionLogList)
 			{
-				var a = actionLogBase as ActionCardActionLog;
-				if (a != null)
+				var actionLog = actionLogBase as ActionCardActionLog;
+				if (actionLog != null)
 				{
-					var cardId = a.CardId;
+					var cardId = actionLog.CardId;
 					var name = duel.FindCardDesc (cardId).Name;
 					var nameJudgement = name == this.CardName;
-					var slotEnumJudgement = (!this.SlotEnum.HasValue || a.SlotEnum == this.SlotEnum);
-					var turnJudgement = a.Turn == this.Turn;
+					var slotEnumJudgement = (!this.SlotEnum.HasValue || actionLog.SlotEnum == this.SlotEnum);
+					var turnJudgement = actionLog.Turn == this.Turn;
 
 
 					if (nameJudgement && slotEnumJudgement && turnJudgement) {

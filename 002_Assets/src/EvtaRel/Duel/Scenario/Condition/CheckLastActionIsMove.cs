@@ -28,14 +28,14 @@ namespace EvtaRel.Duel.Scenario.Condition
 			var actionLogList = player.GetActionLogList (ActionLogType.Move, Turn);
 			foreach (var actionLogBase in actionLogList)
 			{
-				var a = actionLogBase as MoveActionLog;
-				if (a != null)
+				var actionLog = actionLogBase as MoveActionLog;
+				if (actionLog != null)
 				{
-					var cardId = a.CardId;
+					var cardId = actionLog.CardId;
 					var name = duel.FindCardDesc (cardId).Name;
 					var nameJudgement = name == CharacterName;
-					var slotEnumJudgement = a.SlotEnum == SlotEnum;
-					var turnJudgement = a.Turn == Turn;
+					var slotEnumJudgement = actionLog.SlotEnum == SlotEnum;
+					var turnJudgement = actionLog.Turn == Turn;
 
 
 					if (nameJudgement && slotEnumJudgement && turnJudgement) {

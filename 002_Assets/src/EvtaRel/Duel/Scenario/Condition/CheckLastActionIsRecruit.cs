@@ -28,14 +28,14 @@ namespace EvtaRel.Duel.Scenario.Condition
 			var actionLogList = player.GetActionLogList (ActionLogType.Recruit, Turn);
 			foreach (var actionLogBase in actionLogList)
 			{
-				var a = actionLogBase as RecruitActionLog;
-				if (a != null)
+				var actionLog = actionLogBase as RecruitActionLog;
+				if (actionLog != null)
 				{
-					var cardId = a.CardId;
+					var cardId = actionLog.CardId;
 					var name = duel.FindCardDesc (cardId).Name;
 					var nameJudgement = name == CharacterName;
-					var slotEnumJudgement = !SlotEnum.HasValue || a.SlotEnum == SlotEnum;
-					var turnJudgement = a.Turn == Turn;
+					var slotEnumJudgement = !SlotEnum.HasValue || actionLog.SlotEnum == SlotEnum;
+					var turnJudgement = actionLog.Turn == Turn;
 
 
 					if (nameJudgement && slotEnumJudgement && turnJudgement) {

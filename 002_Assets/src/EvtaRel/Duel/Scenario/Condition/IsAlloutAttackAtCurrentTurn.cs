@@ -23,11 +23,11 @@ namespace EvtaRel.Duel.Scenario.Condition
 			var actionLogList = player.GetActionLogList (ActionLogType.AlloutAttack, duel.Turn);
 			foreach (var actionLogBase in actionLogList)
 			{
-				var a = actionLogBase as AlloutAttackActionLog;
-				if (a != null)
+				var actionLog = actionLogBase as AlloutAttackActionLog;
+				if (actionLog != null)
 				{
 					var names = new List<string> ();
-					foreach (var cardId in a.CardIdList) {
+					foreach (var cardId in actionLog.CardIdList) {
 						names.Add (duel.GetCardName(cardId));
 					}
 

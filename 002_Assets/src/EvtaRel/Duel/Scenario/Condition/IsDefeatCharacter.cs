@@ -22,10 +22,10 @@ namespace EvtaRel.Duel.Scenario.Condition
 			var actionLogList = player.GetActionLogList (ActionLogType.Defeat);
 			foreach (var actionLogBase in actionLogList)
 			{
-				var a = actionLogBase as DefeatActionLog;
-				if (a != null)
+				var actionLog = actionLogBase as DefeatActionLog;
+				if (actionLog != null)
 				{
-					var cardDesc = duel.FindCardDesc (a.CardId);
+					var cardDesc = duel.FindCardDesc (actionLog.CardId);
 					if (cardDesc != null && cardDesc.Name == CharacterName) {
 						return true;
 					} 

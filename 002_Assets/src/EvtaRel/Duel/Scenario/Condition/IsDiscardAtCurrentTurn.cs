@@ -22,13 +22,13 @@ namespace EvtaRel.Duel.Scenario.Condition
             var actionLogList = player.GetActionLogList(ActionLogType.Discard, duel.Turn);
             foreach (var actionLogBase in actionLogList)
             {
-                var a = actionLogBase as DiscardActionLog;
-                if (a != null)
+                var actionLog = actionLogBase as DiscardActionLog;
+                if (actionLog != null)
                 {
-                    var cardId = a.CardId;
+                    var cardId = actionLog.CardId;
                     var name = duel.FindCardDesc(cardId).Name;
                     bool nameJudgement = CardName.IsNullOrEmpty() || name == CardName;
-                    var turnJudgement = a.Turn == duel.Turn;
+                    var turnJudgement = actionLog.Turn == duel.Turn;
 
                     if (nameJudgement && turnJudgement)
                     {

@@ -26,16 +26,16 @@ namespace EvtaRel.Duel.Scenario.Condition
 			var actionLogList = player.GetActionLogList (ActionLogType.Recruit, duel.Turn);
 			foreach (var actionLogBase in actionLogList)
 			{
-				var a = actionLogBase as RecruitActionLog;
-				if (a != null)
+				var actionLog = actionLogBase as RecruitActionLog;
+				if (actionLog != null)
 				{
-					var cardId = a.CardId;
+					var cardId = actionLog.CardId;
 					var name = duel.FindCardDesc (cardId).Name;
-					bool nameJugement = CardName.IsNullOrEmpty () || name == CardName;
-					bool slotEnumJudgement = !this.SlotEnum.HasValue || a.SlotEnum == this.SlotEnum;
-					var turnJugement = a.Turn == duel.Turn;
+					bool nameJudgement = CardName.IsNullOrEmpty () || name == CardName;
+					bool slotEnumJudgement = !this.SlotEnum.HasValue || actionLog.SlotEnum == this.SlotEnum;
+					var turnJudgement = actionLog.Turn == duel.Turn;
 
-					if (nameJugement && slotEnumJudgement && turnJugement) {
+					if (nameJudgement && slotEnumJudgement && turnJudgement) {
 						return true;
 					} 
 				}

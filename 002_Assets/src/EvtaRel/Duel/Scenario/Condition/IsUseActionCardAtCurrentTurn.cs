@@ -28,14 +28,14 @@ namespace EvtaRel.Duel.Scenario.Condition
             var actionLogList = player.GetActionLogList(ActionLogType.ActionCard, duel.Turn);
 			foreach (var actionLogBase in actionLogList)
 			{
-                var a = actionLogBase as ActionCardActionLog;
-				if (a != null)
+                var actionLog = actionLogBase as ActionCardActionLog;
+				if (actionLog != null)
 				{
-					var cardId = a.CardId;
+					var cardId = actionLog.CardId;
 					var name = duel.FindCardDesc (cardId).Name;
                     bool nameJudgement = this.CardName.IsNullOrEmpty () || name == this.CardName;
-                    bool slotEnumJudgement = !this.SlotEnum.HasValue || (a.SlotEnum == this.SlotEnum);
-					var turnJudgement = a.Turn == duel.Turn;
+                    bool slotEnumJudgement = !this.SlotEnum.HasValue || (actionLog.SlotEnum == this.SlotEnum);
+					var turnJudgement = actionLog.Turn == duel.Turn;
 
                     if (nameJudgement && slotEnumJudgement && turnJudgement)
                     {
