@@ -109,9 +109,9 @@ namespace EvtaRel.Duel.Action{
 			}
 			
 			for(int i=0;i<len;i++){
-				SlotEnum s1 = slots[i].SlotEnum;
-				SlotEnum s2 = EliminationSlotHelper.GetEliminationSlotEnum(line, lane);
-				if(s1 != s2) Add(s1, s2);
+				SlotEnum fromSlotEnum = slots[i].SlotEnum;
+				SlotEnum toSlotEnum = EliminationSlotHelper.GetEliminationSlotEnum(line, lane);
+				if(fromSlotEnum != toSlotEnum) Add(fromSlotEnum, toSlotEnum);
 				line++;
 			}
 		}
@@ -173,12 +173,12 @@ namespace EvtaRel.Duel.Action{
 				}else if(slot2 == null){
 					return -1;
 				}else{
-					int s = EliminationSlotHelper.GetEliminationLine(slot1.SlotEnum);
-					int t = EliminationSlotHelper.GetEliminationLine(slot2.SlotEnum);
+					int line1 = EliminationSlotHelper.GetEliminationLine(slot1.SlotEnum);
+					int line2 = EliminationSlotHelper.GetEliminationLine(slot2.SlotEnum);
 					int center = Battlefield.EliminationRow / 2;
-					int ss = Math.Min(Math.Abs(s - center), Math.Abs(s - (center + 1)));
-					int st = Math.Min(Math.Abs(t - center), Math.Abs(t - (center + 1)));
-					return -(ss - st);
+					int centerDistance1 = Math.Min(Math.Abs(line1 - center), Math.Abs(line1 - (center + 1)));
+					int centerDistance2 = Math.Min(Math.Abs(line2 - center), Math.Abs(line2 - (center + 1)));
+					return -(centerDistance1 - centerDistance2);
 				}
 			}
 		}
