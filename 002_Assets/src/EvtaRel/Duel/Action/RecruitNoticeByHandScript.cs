@@ -48,17 +48,17 @@ namespace EvtaRel.Duel.Action
         public override List<IExecution> Process(Duel duel)
         {
             List<IExecution> executions = new List<IExecution>();
-            var slot = slotEnum;
+            var noticeSlotEnum = slotEnum;
             var battlefield = duel.Battlefield;
-            var slot2 = battlefield.GetSlot(slotEnum);
-            var character = slot2.GetCharacter();
+            var requestedSlot = battlefield.GetSlot(slotEnum);
+            var character = requestedSlot.GetCharacter();
             if(character != null)
             {
                 var slots = battlefield.GetEmptySlotsWithOutFlag(SlotFlag.DisableRecruit);
                 foreach (var remainSlot in slots)
                 {
-                    slot = remainSlot.SlotEnum;
-                    if (Slot.IsNeighborSlot(slot2, remainSlot))
+                    noticeSlotEnum = remainSlot.SlotEnum;
+                    if (Slot.IsNeighborSlot(requestedSlot, remainSlot))
                         break;
                 }
                 if (slots.Count == 0)
@@ -74,13 +74,13 @@ namespace EvtaRel.Duel.Action
             CardDesc card = hand.FindCardById(cardId);
 
             NoticeSlotCondition condition = new NoticeSlotCondition(cardId, id, duration, card, option, playerNo);
-            executions.Add(new SetSlotCondition(slot, condition));
-            executions.AddRange(condition.ProcessAddCondition(duel, slot));
-            executions.Add(new UpdateNoticeCount(playerNo, slot, id, duration, card, option));
+            executions.Add(new SetSlotCondition(noticeSlotEnum, condition));
+            executions.AddRange(condition.ProcessAddCondition(duel, noticeSlotEnum));
+            executions.Add(new UpdateNoticeCount(playerNo, noticeSlotEnum, id, duration, card, option));
 
             if(option != null)
             {
-                executions.Add(new SetRecruitOption(slot, option, false));
+                executions.Add(new SetRecruitOption(noticeSlotEnum, option, false));
             }
 
             executions.Add(new DiscardCard(playerNo, new List<int>() { card.CardId }, fromHand: false));
