@@ -404,13 +404,13 @@ namespace EvtaRel.Duel
         // 誤差含め同距離ならTrue
         public bool IsSameDistance(float distance)
         {
-            if (Math.Abs(distance - Distance) < TOLERENCE)
+            if (Math.Abs(distance - Distance) < TOLERANCE)
             {
                 return true;
             }
             return false;
         }
 
-        private const float TOLERENCE = 0.01f;
+        private const float TOLERANCE = 0.01f;
     }
 }

@@ -74,8 +74,8 @@ namespace EvtaRel.Duel
                             List<Slot> neighborList = duel.Battlefield.FindSurroundAllyCharacter(attackerId);
                             foreach (var neighborSlot in neighborList)
                             {
-                                Character neighborChracter = neighborSlot.GetCharacter();
-                                targetInfo = new TargetInfo(neighborChracter.Controller, neighborSlot.SlotEnum, neighborChracter.CardId, neighborChracter.Name);
+                                Character neighborCharacter = neighborSlot.GetCharacter();
+                                targetInfo = new TargetInfo(neighborCharacter.Controller, neighborSlot.SlotEnum, neighborCharacter.CardId, neighborCharacter.Name);
                                 targets.Add(targetInfo);
                             }
                         }

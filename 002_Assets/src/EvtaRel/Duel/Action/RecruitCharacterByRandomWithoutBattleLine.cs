@@ -82,12 +82,12 @@ namespace EvtaRel.Duel.Action
             RegisterTokenCard registerTokenCard = new RegisterTokenCard(playerNo, cardDesc);
             registerTokenCard.Execute(simDuel);
 
-            EnumDictionary<SlotEnum, int> recommenedSlots = DuelCalculator.GetRecommendRecruitMatchingSlots(simDuel, playerNo, cardDesc.CardId);
+            EnumDictionary<SlotEnum, int> recommendedSlots = DuelCalculator.GetRecommendRecruitMatchingSlots(simDuel, playerNo, cardDesc.CardId);
 
             List<SlotEnum> randomList = new List<SlotEnum>();
             foreach (var slotEnum in slotEnums)
             {
-                if (recommenedSlots.ContainsKey(slotEnum)) continue;
+                if (recommendedSlots.ContainsKey(slotEnum)) continue;
 
                 var slot = duel.Battlefield.GetSlot(slotEnum);
                 bool isNg = isAIAction && !slot.AbleToRecruit();
