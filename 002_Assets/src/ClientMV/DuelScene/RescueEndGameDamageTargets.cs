@@ -29,15 +29,15 @@ namespace ClientMV.DuelScene
 			{
 				return targets[0].transform.position;
 			}
-			int num = 0;
+			int targetsBehindCount = 0;
 			foreach (Slot slot in targets)
 			{
 				if (from.transform.position.z > slot.transform.position.z)
 				{
-					num++;
+					targetsBehindCount++;
 				}
 			}
-			if (num <= 0)
+			if (targetsBehindCount <= 0)
 			{
 				return from.transform.position + Vector3.forward;
 			}
