@@ -19,7 +19,7 @@ namespace ClientMV.DuelScene
 			base.duration += trigger.Duration;
 			if (base.Timing.ContainsKey("ShootDelayTime"))
 			{
-				base.duration += (float)targets.Count * base.Timing["ShootDelayTime"];
+				base.duration += targets.Count * base.Timing["ShootDelayTime"];
 			}
 		}
 
