@@ -61,17 +61,17 @@ namespace ClientMV.DuelScene
                 {
                     ParticleSystem.MinMaxCurve rateOverTime = emission.rateOverTime;
                     rateOverTime.constant *= emissionRateMultiplier;
-                    ParticleSystem.Burst[] array = new ParticleSystem.Burst[emission.burstCount];
-                    emission.GetBursts(array);
-                    for (int j = 0; j < array.Length; j++)
+                    ParticleSystem.Burst[] bursts = new ParticleSystem.Burst[emission.burstCount];
+                    emission.GetBursts(bursts);
+                    for (int j = 0; j < bursts.Length; j++)
                     {
                         if (prevEffectProperties[i].Bursts[j].maxCount != 0)
                         {
-                            array[j].minCount = (short)Mathf.Max(1f, (float)array[j].minCount * burstMultiplier);
-                            array[j].maxCount = (short)Mathf.Max(1f, (float)array[j].maxCount * burstMultiplier);
+                            bursts[j].minCount = (short)Mathf.Max(1f, (float)bursts[j].minCount * burstMultiplier);
+                            bursts[j].maxCount = (short)Mathf.Max(1f, (float)bursts[j].maxCount * burstMultiplier);
                         }
                     }
-                    emission.SetBursts(array);
+                    emission.SetBursts(bursts);
                     emission.rateOverTime = rateOverTime;
                 }
                 ParticleSystem.MainModule main = particleSystem.main;
