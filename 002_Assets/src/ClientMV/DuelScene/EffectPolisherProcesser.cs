@@ -67,8 +67,8 @@ namespace ClientMV.DuelScene
                     {
                         if (prevEffectProperties[i].Bursts[j].maxCount != 0)
                         {
-                            bursts[j].minCount = (short)Mathf.Max(1f, (float)bursts[j].minCount * burstMultiplier);
-                            bursts[j].maxCount = (short)Mathf.Max(1f, (float)bursts[j].maxCount * burstMultiplier);
+                            bursts[j].minCount = (short)Mathf.Max(1f, bursts[j].minCount * burstMultiplier);
+                            bursts[j].maxCount = (short)Mathf.Max(1f, bursts[j].maxCount * burstMultiplier);
                         }
                     }
                     emission.SetBursts(bursts);
@@ -77,7 +77,7 @@ namespace ClientMV.DuelScene
                 ParticleSystem.MainModule main = particleSystem.main;
                 if (prevEffectProperties[i].MaxParticles != 0)
                 {
-                    main.maxParticles = (int)Mathf.Max(1f, (float)main.maxParticles * burstMultiplier);
+                    main.maxParticles = (int)Mathf.Max(1f, main.maxParticles * burstMultiplier);
                 }
             }
         }
