@@ -1111,7 +1111,7 @@ namespace ClientMV.DuelScene
                     break;
 
                 default:
-                    throw new ArgumentOutOfRangeException("type", (object)type, null);
+                    throw new ArgumentOutOfRangeException("type", type, null);
             }
 
             switch (type)
