@@ -494,8 +494,7 @@ namespace ClientMV.DuelScene
         private List<Slot> GetMovableSlotList(SlotEnum slotEnum)
         {
             List<EvtaRel.Duel.Slot> movableSlotList = this.DuelModule.GetMovableSlotList(MyPlayerNo, slotEnum);
-            var ret = GetBattlefieldSlots(movableSlotList);
-            return ret;
+            return GetBattlefieldSlots(movableSlotList);
         }
 
         private List<Slot> GetBattlefieldSlots(List<EvtaRel.Duel.Slot> logicSlots)
