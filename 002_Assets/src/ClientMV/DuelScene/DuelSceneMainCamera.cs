@@ -98,9 +98,9 @@ namespace ClientMV.DuelScene
             get { return syncFovInChildrenCamera; }
             set
             {
-                var temp = syncFovInChildrenCamera;
+                var wasSyncingFov = syncFovInChildrenCamera;
                 syncFovInChildrenCamera = value;
-                if(!temp)
+                if(!wasSyncingFov)
                 {
                     SyncFov();
                 }
