@@ -15,9 +15,9 @@ namespace ClientMV.DuelScene {
         public TriggerPrefab EndPivot;
         public System.Action<Vector3, Vector3> OnComplete;
 
-        public FireCombatProjectileMessage(CombatTargetData attcker, CombatTargetData defender, ProjectileData projData, TriggerPrefab startPivot, TriggerPrefab endPivot, Action<Vector3, Vector3> onComplete) {
+        public FireCombatProjectileMessage(CombatTargetData attacker, CombatTargetData defender, ProjectileData projData, TriggerPrefab startPivot, TriggerPrefab endPivot, Action<Vector3, Vector3> onComplete) {
             this.Defender = defender;
-            this.Attacker = attcker;
+            this.Attacker = attacker;
             this.ProjectileData = projData;
             this.StartPivot = startPivot;
             this.EndPivot = endPivot;

@@ -9,16 +9,16 @@ namespace ClientMV.DuelScene
         public SetCharacterBaseAtkShot(int cardID, int attack) : this(cardID, attack, null) {
         }
 
-        public SetCharacterBaseAtkShot(int cardID, int attack, int? modifeidAtk) {
+        public SetCharacterBaseAtkShot(int cardID, int attack, int? modifiedAtk) {
             messages.Add(duration, new SetCharacterAttackMessage {
                     CardID = cardID,
                     Attack = attack
             });
 
-            if (modifeidAtk != null) {
+            if (modifiedAtk != null) {
                 messages.Add(duration, new ShowCharacterFloatingMessage {
                     CardID = cardID,
-                    PowerBonus = (int) modifeidAtk
+                    PowerBonus = (int) modifiedAtk
                 });
             }
         }
