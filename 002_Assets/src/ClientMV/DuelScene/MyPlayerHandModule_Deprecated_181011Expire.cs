@@ -1678,15 +1678,15 @@ namespace ClientMV.DuelScene
 
         private Sequence MakeToHandTween(Transform holderTransform, Transform dummyTransform, int siblingIndex)
         {
-            int num = 0;
+            int nonHandCardCount = 0;
             for (int i = 0; i < siblingIndex; i++)
             {
                 var elem = transform.GetChild(i).GetComponent<HandCardElement>();
                 if (!handCardElements.Contains(elem))
-                    num++;
+                    nonHandCardCount++;
             }
 
-            siblingIndex -= num;
+            siblingIndex -= nonHandCardCount;
             Vector3 destination = CalculatePosition(siblingIndex);
 
             var x = destination.x;
