@@ -7,12 +7,12 @@ namespace ClientMV.DuelScene
 	/// </summary>
 	public class SetAreaConditionEffectCharacterShot : PresentationShotBase {
 		public SetAreaConditionEffectCharacterShot(int conditionID, int cardID, bool isAdd) {
-			var tmp = new SetAreaConditionEffectCharacterMessage {
+			var message = new SetAreaConditionEffectCharacterMessage {
 				ConditionID = conditionID ,
 				CardID = cardID ,
                 IsAdd = isAdd
 			};
-			messages.Add(duration, tmp);
+			messages.Add(duration, message);
 		}
 	}
 }
