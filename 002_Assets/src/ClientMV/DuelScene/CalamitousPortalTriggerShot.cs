@@ -30,8 +30,8 @@ namespace ClientMV.DuelScene
 			// recruit
 			foreach (var recruit in recruits)
 			{
-				var d = duel.FindCardDesc(recruit.CardId);
-				var shot = new RecruitCharacterScriptTriggerShot(duel, recruit.SlotEnum, d, delay, false, 0);
+				var cardDesc = duel.FindCardDesc(recruit.CardId);
+				var shot = new RecruitCharacterScriptTriggerShot(duel, recruit.SlotEnum, cardDesc, delay, false, 0);
 				duration = Merge(shot, duration);
 				messages.Add(duration, new CalamitousPortalAppearEachTriggerMessage() { Trigger = trigger, Target = recruitSlots[recruit.SlotEnum] });
 				duration += timing["EachRecruitDelay"];

@@ -539,12 +539,12 @@ namespace ClientMV.DuelScene
 		Vector3 CalculatePosition(int index, int? overrideHandCount = default)
 		{
 			var count = overrideHandCount ?? Count;
-			var xxx = new Vector3(1.0f, Mathf.Tan(PresentationDataRepository.Data.PlayerHand.CardAngle * Mathf.Deg2Rad), 0.0f);
-			xxx = xxx.normalized;
+			var handDirection = new Vector3(1.0f, Mathf.Tan(PresentationDataRepository.Data.PlayerHand.CardAngle * Mathf.Deg2Rad), 0.0f);
+			handDirection = handDirection.normalized;
 
 			var position = index - (count - 1) / 2.0f;
 
-			return PresentationDataRepository.Data.PlayerHand.CenterPosition + PresentationDataRepository.Data.PlayerHand.CardGap * xxx * position;
+			return PresentationDataRepository.Data.PlayerHand.CenterPosition + PresentationDataRepository.Data.PlayerHand.CardGap * handDirection * position;
 		}
 
 		Tween Rearrange(HandCardBehaviour target, int? overrideHandCount = default)
