@@ -386,7 +386,7 @@ namespace ClientMV.DuelScene
 
             int myInitialResource = 0;
             int opponentInitialResource = 0;
-            if(duelType == DuelType.CampaignStage && stageData.ID <= 100002)
+            if(duelType == DuelType.CampaignStage && stageData.ID <= AssetBundle.AssetBundleModule.LastStageOfTutorial)
             {
                 myInitialResource = 0;
                 opponentInitialResource = 0;

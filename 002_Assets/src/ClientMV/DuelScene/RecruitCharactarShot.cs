@@ -151,7 +151,7 @@ namespace ClientMV.DuelScene
 	        bool isQuickRecruit = false,
 	        WaveOrder waveOrder = WaveOrder.None) : base(duel, slotEnum, card)
         {
-            if (duel.StageID > 100002)
+            if (duel.StageID > AssetBundle.AssetBundleModule.LastStageOfTutorial)
             {
                EffectPreload.TryLoadCardEffects(card.Name, isEtb: false);
             }
