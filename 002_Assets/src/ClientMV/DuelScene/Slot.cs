@@ -293,7 +293,7 @@ namespace ClientMV.DuelScene {
 			Row = index % EvtaRel.Duel.Battlefield.EliminationRow;
 			PresentationColumn = Column;
 			PresentationRow = Row;
-			SlotEnum = (SlotEnum)((int)Column * EvtaRel.Duel.Battlefield.EliminationRow + (int)Row);
+			SlotEnum = (SlotEnum)(Column * EvtaRel.Duel.Battlefield.EliminationRow + Row);
 
 			IsVisible = true;
 		}
