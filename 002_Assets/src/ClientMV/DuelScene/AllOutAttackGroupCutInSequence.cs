@@ -86,7 +86,7 @@ namespace ClientMV.DuelScene
 
         int CutIndexOf(AllOutAttackGroupCutInPanel cutPanel)
         {
-            return (int)prefabPath.GroupCutInType.CutBaseIndex()
+            return prefabPath.GroupCutInType.CutBaseIndex()
                 + cutPanel.CutNumber; 
         }
 
