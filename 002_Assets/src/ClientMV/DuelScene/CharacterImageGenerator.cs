@@ -282,7 +282,7 @@ namespace ClientMV.DuelScene
 
             var fxIndex = fxNumber - 1;
             var cardView = CardDataRepository.FindCardIllustViewData(characterName);
-            var characterPosition = (Vector2)cardView.CharacterOffset.ToVector2();
+            var characterPosition = cardView.CharacterOffset.ToVector2();
             var characterLocalScale = cardView.CharacterScale.ToVector3().OverrideZ(1.0f);
             var root = cardView.Fx[fxIndex].Offset;
             var rotate = cardView.Fx[fxIndex].Scale.ToVector3().OverrideZ(1.0f);
