@@ -85,48 +85,48 @@ namespace ClientMV.UI
 			this.afterCard.Set(beforeCardData, level, 0);
 			this.beforeCard.RenderNow();
 			this.afterCard.Set(afterCardData, level, 0);
-			string text = afterCardData.rarity.ToString() + "Particle";
-			MoneyModule.GetMoneyQuery getMoneyQuery = new MoneyModule.GetMoneyQuery(text);
-			this.particleGroup.Set(text);
-			Text text2 = this.particleCounText.CheckDefaultFont();
-			string text3;
+			string particleMoneyName = afterCardData.rarity.ToString() + "Particle";
+			MoneyModule.GetMoneyQuery getMoneyQuery = new MoneyModule.GetMoneyQuery(particleMoneyName);
+			this.particleGroup.Set(particleMoneyName);
+			Text particleCountLabel = this.particleCounText.CheckDefaultFont();
+			string particleCount;
 			if (getMoneyQuery.Query(null))
 			{
-				text3 = ValueTextUpdater.GetLocaleValue(getMoneyQuery.Money);
+				particleCount = ValueTextUpdater.GetLocaleValue(getMoneyQuery.Money);
 			}
 			else
 			{
 				int num = 0;
-				text3 = num.ToString();
+				particleCount = num.ToString();
 			}
-			text2.text = text3;
+			particleCountLabel.text = particleCount;
 			this.decomposableText.SetStringFormatArgs(new object[]
 			{
 				count
 			});
 			this.decomposableText.ApplyTranslate(null);
-			int characterAttackByLevel = DuelCalculator.GetCharacterAttackByLevel(beforeCardData.atk, DB.CardLevelEnhanceDataRepository.EnhanceTable, level, beforeCardData.rarity, LeaderSkillType.None);
-			int characterHpByLevel = DuelCalculator.GetCharacterHpByLevel(beforeCardData.hp, DB.CardLevelEnhanceDataRepository.EnhanceTable, level, beforeCardData.rarity, LeaderSkillType.None);
-			List<string> triggerValueByLevel = TriggerDataRepository.GetTriggerValueByLevel(beforeCardData, level);
+			int beforeAtk = DuelCalculator.GetCharacterAttackByLevel(beforeCardData.atk, DB.CardLevelEnhanceDataRepository.EnhanceTable, level, beforeCardData.rarity, LeaderSkillType.None);
+			int beforeHp = DuelCalculator.GetCharacterHpByLevel(beforeCardData.hp, DB.CardLevelEnhanceDataRepository.EnhanceTable, level, beforeCardData.rarity, LeaderSkillType.None);
+			List<string> beforeTriggerValues = TriggerDataRepository.GetTriggerValueByLevel(beforeCardData, level);
 			this.beforeCostText.CheckDefaultFont().text = beforeCardData.cost.ToString();
-			this.beforeAtkText.CheckDefaultFont().text = characterAttackByLevel.ToString();
-			this.beforeHpText.CheckDefaultFont().text = characterHpByLevel.ToString();
-			TextTranslatorEx.SetTextTranslator(this.beforeDescText, beforeCardData.textKey, triggerValueByLevel.ToArray());
-			int characterAttackByLevel2 = DuelCalculator.GetCharacterAttackByLevel(afterCardData.atk, DB.CardLevelEnhanceDataRepository.EnhanceTable, level, afterCardData.rarity, LeaderSkillType.None);
-			int characterHpByLevel2 = DuelCalculator.GetCharacterHpByLevel(afterCardData.hp, DB.CardLevelEnhanceDataRepository.EnhanceTable, level, afterCardData.rarity, LeaderSkillType.None);
-			List<string> triggerValueByLevel2 = TriggerDataRepository.GetTriggerValueByLevel(afterCardData, level);
+			this.beforeAtkText.CheckDefaultFont().text = beforeAtk.ToString();
+			this.beforeHpText.CheckDefaultFont().text = beforeHp.ToString();
+			TextTranslatorEx.SetTextTranslator(this.beforeDescText, beforeCardData.textKey, beforeTriggerValues.ToArray());
+			int afterAtk = DuelCalculator.GetCharacterAttackByLevel(afterCardData.atk, DB.CardLevelEnhanceDataRepository.EnhanceTable, level, afterCardData.rarity, LeaderSkillType.None);
+			int afterHp = DuelCalculator.GetCharacterHpByLevel(afterCardData.hp, DB.CardLevelEnhanceDataRepository.EnhanceTable, level, afterCardData.rarity, LeaderSkillType.None);
+			List<string> afterTriggerValues = TriggerDataRepository.GetTriggerValueByLevel(afterCardData, level);
 			this.afterCostText.CheckDefaultFont().text = afterCardData.cost.ToString();
-			this.afterAtkText.CheckDefaultFont().text = characterAttackByLevel2.ToString();
-			this.afterHpText.CheckDefaultFont().text = characterHpByLevel2.ToString();
-			TextTranslatorEx.SetTextTranslator(this.afterDescText, afterCardData.textKey, triggerValueByLevel2.ToArray());
-			int num2 = afterCardData.cost - beforeCardData.cost;
-			if (num2 > 0)
+			this.afterAtkText.CheckDefaultFont().text = afterAtk.ToString();
+			this.afterHpText.CheckDefaultFont().text = afterHp.ToString();
+			TextTranslatorEx.SetTextTranslator(this.afterDescText, afterCardData.textKey, afterTriggerValues.ToArray());
+			int costDiff = afterCardData.cost - beforeCardData.cost;
+			if (costDiff > 0)
 			{
-				this.diffCostText.CheckDefaultFont().text = "+" + num2;
+				this.diffCostText.CheckDefaultFont().text = "+" + costDiff;
 			}
-			else if (num2 < 0)
+			else if (costDiff < 0)
 			{
-				this.diffCostText.CheckDefaultFont().text = num2.ToString();
+				this.diffCostText.CheckDefaultFont().text = costDiff.ToString();
 			}
 			else
 			{
@@ -134,14 +134,14 @@ namespace ClientMV.UI
 				this.beforeCostText.transform.parent.SetActive(false);
 				this.afterCostText.transform.parent.SetActive(false);
 			}
-			int num3 = characterAttackByLevel2 - characterAttackByLevel;
-			if (num3 > 0)
+			int atkDiff = afterAtk - beforeAtk;
+			if (atkDiff > 0)
 			{
-				this.diffAtkText.CheckDefaultFont().text = "+" + num3;
+				this.diffAtkText.CheckDefaultFont().text = "+" + atkDiff;
 			}
-			else if (num3 < 0)
+			else if (atkDiff < 0)
 			{
-				this.diffAtkText.CheckDefaultFont().text = num3.ToString();
+				this.diffAtkText.CheckDefaultFont().text = atkDiff.ToString();
 			}
 			else
 			{
@@ -149,14 +149,14 @@ namespace ClientMV.UI
 				this.beforeAtkText.transform.parent.SetActive(false);
 				this.afterAtkText.transform.parent.SetActive(false);
 			}
-			int num4 = characterHpByLevel2 - characterHpByLevel;
-			if (num4 > 0)
+			int hpDiff = afterHp - beforeHp;
+			if (hpDiff > 0)
 			{
-				this.diffHpText.CheckDefaultFont().text = "+" + num4;
+				this.diffHpText.CheckDefaultFont().text = "+" + hpDiff;
 			}
-			else if (num4 < 0)
+			else if (hpDiff < 0)
 			{
-				this.diffHpText.CheckDefaultFont().text = num4.ToString();
+				this.diffHpText.CheckDefaultFont().text = hpDiff.ToString();
 			}
 			else
 			{
@@ -164,8 +164,8 @@ namespace ClientMV.UI
 				this.beforeHpText.transform.parent.SetActive(false);
 				this.afterHpText.transform.parent.SetActive(false);
 			}
-			int num5 = this.beforeDescText.text.CompareTo(this.afterDescText.text);
-			if (num5 == 0)
+			int descComparison = this.beforeDescText.text.CompareTo(this.afterDescText.text);
+			if (descComparison == 0)
 			{
 				this.beforeDescText.SetActive(false);
 				this.afterDescText.SetActive(false);
