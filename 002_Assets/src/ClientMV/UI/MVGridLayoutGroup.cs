@@ -41,14 +41,14 @@ namespace ClientMV.UI
         
         public void UpdateAlign()
         {
-            float num = base.rectTransform.rect.width;
-            float num2 = 0f;
-            float num3 = 0f;
+            float groupWidth = base.rectTransform.rect.width;
+            float lineHeight = 0f;
+            float contentHeight = 0f;
             float left = base.rectTransform.rect.width * (0f - base.rectTransform.pivot.x) + (float)base.padding.left;
             float top = base.rectTransform.rect.height * (1f - base.rectTransform.pivot.y) - (float)base.padding.top;
-            float num4 = left;
-            float num5 = top;
-            float num6 = num + spacing.x;
+            float cursorX = left;
+            float cursorY = top;
+            float horizontalRemainingSpace = groupWidth + spacing.x;
             List<RectTransform> list = new List<RectTransform>();
             for (int i = 0; i < base.rectTransform.childCount; i++)
             {
@@ -57,45 +57,45 @@ namespace ClientMV.UI
                 {
                     float width = rectTransform.rect.width;
                     float height = rectTransform.rect.height;
-                    float num7 = width * rectTransform.pivot.x;
-                    float num8 = height * (1f - rectTransform.pivot.y);
-                    if (width + spacing.x > num6)
+                    float pivotOffsetX = width * rectTransform.pivot.x;
+                    float pivotOffsetY = height * (1f - rectTransform.pivot.y);
+                    if (width + spacing.x > horizontalRemainingSpace)
                     {
-                        rectTransform.transform.localPosition = new Vector3(left + num7, num5 - num2 - spacing.y - num8, rectTransform.transform.localPosition.z);
-                        num4 = left + width + spacing.x;
-                        num5 = num5 - num2 - spacing.y;
-                        num2 = height;
-                        num3 += num2 + spacing.y;
-                        UpdateLineAlign(list, num6);
+                        rectTransform.transform.localPosition = new Vector3(left + pivotOffsetX, cursorY - lineHeight - spacing.y - pivotOffsetY, rectTransform.transform.localPosition.z);
+                        cursorX = left + width + spacing.x;
+                        cursorY = cursorY - lineHeight - spacing.y;
+                        lineHeight = height;
+                        contentHeight += lineHeight + spacing.y;
+                        UpdateLineAlign(list, horizontalRemainingSpace);
                         list.Clear();
                     }
                     else
                     {
-                        rectTransform.transform.localPosition = new Vector3(num4 + num7, num5 - num8, rectTransform.transform.localPosition.z);
-                        num4 = num4 + width + spacing.x;
-                        num2 = Mathf.Max(num2, height);
-                        num3 = Mathf.Max(num3, height);
+                        rectTransform.transform.localPosition = new Vector3(cursorX + pivotOffsetX, cursorY - pivotOffsetY, rectTransform.transform.localPosition.z);
+                        cursorX = cursorX + width + spacing.x;
+                        lineHeight = Mathf.Max(lineHeight, height);
+                        contentHeight = Mathf.Max(contentHeight, height);
                     }
 
-                    num6 = num - num4 + left + spacing.x - (float)base.padding.left - (float)base.padding.right;
+                    horizontalRemainingSpace = groupWidth - cursorX + left + spacing.x - (float)base.padding.left - (float)base.padding.right;
                     list.Add(rectTransform);
                 }
             }
             
-            UpdateLineAlign(list, num6);
+            UpdateLineAlign(list, horizontalRemainingSpace);
             list.Clear();
 
             if (updateVerticalFit)
             {
-                UpdateVerticalFit(num3);
+                UpdateVerticalFit(contentHeight);
             }
 
             if (base.transform.parent != null)
             {
-                MVGridLayoutGroup component = base.transform.parent.GetComponent<MVGridLayoutGroup>();
-                if (component != null)
+                MVGridLayoutGroup parentGrid = base.transform.parent.GetComponent<MVGridLayoutGroup>();
+                if (parentGrid != null)
                 {
-                    component.UpdateAlignByChild(this.gameObject, this.rectTransform.sizeDelta.y);
+                    parentGrid.UpdateAlignByChild(this.gameObject, this.rectTransform.sizeDelta.y);
                 }
             }
         }
