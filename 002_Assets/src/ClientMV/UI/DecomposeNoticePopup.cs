@@ -47,26 +47,26 @@ namespace ClientMV.UI
 		public void Initialize(Timestamp endTime, List<CardInfo> cardInfoList)
 		{
 			DateTime value = DB.CardRenewalDataRepository.DisplayStartTime.ToDateTime(Timezone.UTC);
-			DateTime dateTime = TimeZone.CurrentTimeZone.ToLocalTime(value);
-			DateTime dateTime2 = TimeZone.CurrentTimeZone.ToLocalTime(endTime.ToDateTime(Timezone.UTC));
-			int month = dateTime.Month;
-			int day = dateTime.Day;
-			DateTime lastDay = dateTime2.AddDays(-1.0);
-			int month2 = lastDay.Month;
-			int arg = lastDay.Day;
-			string arg2 = string.Concat(new object[]
+			DateTime displayStartTime = TimeZone.CurrentTimeZone.ToLocalTime(value);
+			DateTime localEndTime = TimeZone.CurrentTimeZone.ToLocalTime(endTime.ToDateTime(Timezone.UTC));
+			int startMonth = displayStartTime.Month;
+			int startDay = displayStartTime.Day;
+			DateTime lastDay = localEndTime.AddDays(-1.0);
+			int lastMonth = lastDay.Month;
+			int lastDayOfMonth = lastDay.Day;
+			string periodText = string.Concat(new object[]
 			{
-				month,
+				startMonth,
 				"/",
-				day,
+				startDay,
 				" ~ ",
-				month2,
+				lastMonth,
 				"/",
-				arg
+				lastDayOfMonth
 			});
 			this.titleText.GetComponent<TextTranslator>().SetStringFormatArgs(new object[]
 			{
-				arg2
+				periodText
 			});
 			this.titleText.GetComponent<TextTranslator>().ApplyTranslate(null);
 			HashSet<string> hasCardSet = (from x in this.cardModule.GetAllCards()
