@@ -26,13 +26,13 @@ namespace ClientMV.UI
             {
                 CardView cardView = Instantiate<CardView>(cardSample, cardListGroup);
                 cardView.SetActive(true);
-                ShowDetailCardPointerHandler component = cardView.GetComponent<ShowDetailCardPointerHandler>();
-                component.OnClick = (Action<CardView>)Delegate.Combine(component.OnClick, new Action<CardView>(this.OnShowCardChangedLogPopup));
+                ShowDetailCardPointerHandler detailPointerHandler = cardView.GetComponent<ShowDetailCardPointerHandler>();
+                detailPointerHandler.OnClick = (Action<CardView>)Delegate.Combine(detailPointerHandler.OnClick, new Action<CardView>(this.OnShowCardChangedLogPopup));
                 CardData cardData = DB.CardDataRepository.GetCardData(cardInfo.CardName);
                 int level = Mathf.Max(cardInfo.Level, 1);
-                CardView component2 = cardView.GetComponent<CardView>();
-                component2.Set(cardData, level, 0);
-                component2.IsGrayscale = (cardInfo.Level == 0);
+                CardView shownCardView = cardView.GetComponent<CardView>();
+                shownCardView.Set(cardData, level, 0);
+                shownCardView.IsGrayscale = (cardInfo.Level == 0);
             }
         }
 

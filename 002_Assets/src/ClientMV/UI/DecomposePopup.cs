@@ -61,11 +61,11 @@ namespace ClientMV.UI
 			this.cardCountText.CheckDefaultFont().text = "+" + grindCount;
 			if (gold > 0)
 			{
-				RewardSlot_V2 rewardSlot_V = Instantiate<RewardSlot_V2>(BundleResources.Load<RewardSlot_V2>(UIPrefabPath.RewardSlot_V2), this.content);
-				rewardSlot_V.SetData("Money", "Gold", gold, null);
+				RewardSlot_V2 goldSlot = Instantiate<RewardSlot_V2>(BundleResources.Load<RewardSlot_V2>(UIPrefabPath.RewardSlot_V2), this.content);
+				goldSlot.SetData("Money", "Gold", gold, null);
 			}
-			RewardSlot_V2 rewardSlot_V2 = Instantiate<RewardSlot_V2>(BundleResources.Load<RewardSlot_V2>(UIPrefabPath.RewardSlot_V2), this.content);
-			rewardSlot_V2.SetData("Money", powderType, powderCount, null);
+			RewardSlot_V2 powderSlot = Instantiate<RewardSlot_V2>(BundleResources.Load<RewardSlot_V2>(UIPrefabPath.RewardSlot_V2), this.content);
+			powderSlot.SetData("Money", powderType, powderCount, null);
 			this.Open();
 		}
 

@@ -128,10 +128,10 @@ namespace ClientMV.UI.Modal
             }
             foreach (MailRewardData reward in rewards)
             {
-                RewardSlot_V2 rewardSlot_V = Object.Instantiate(BundleResources.Load<RewardSlot_V2>(UIPrefabPath.RewardSlot_V2), scrollRect.content);
+                RewardSlot_V2 rewardSlot = Object.Instantiate(BundleResources.Load<RewardSlot_V2>(UIPrefabPath.RewardSlot_V2), scrollRect.content);
                 ProductType type = (EnumImpl<MoneyType>.HasValue(reward.ProductName) ? ProductType.Money : EnumEx.Parse<ProductType>(reward.ProductType, false));
-                ProductData data2 = new ProductData(type, reward.ProductName, reward.Count, null);
-                rewardSlot_V.SetData(data2);
+                ProductData productData = new ProductData(type, reward.ProductName, reward.Count, null);
+                rewardSlot.SetData(productData);
             }
             Open();
         }
