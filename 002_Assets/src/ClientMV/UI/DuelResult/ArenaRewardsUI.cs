@@ -29,14 +29,14 @@ namespace ClientMV.UI.DuelResult
 
             tierIconSelector.Set(data.TierIcon);
             rankNumberText.CheckDefaultFont().text = string.Format("{0:#,###}", data.Rank);
-            string str1 = string.Format(LocalizationDataRepository.TranslateText("Text/RankerListItem/Score"), data.Score);
-            string str2 = string.Format(LocalizationDataRepository.TranslateText("Text/RankerListItem/Score"), data.ScoreVariation);
+            string scoreText = string.Format(LocalizationDataRepository.TranslateText("Text/RankerListItem/Score"), data.Score);
+            string scoreVariationText = string.Format(LocalizationDataRepository.TranslateText("Text/RankerListItem/Score"), data.ScoreVariation);
             if (data.ScoreVariation > 0)
-                str2 = "+" + str2;
+                scoreVariationText = "+" + scoreVariationText;
             else if (data.ScoreVariation == 0)
-                str2 = "-";
+                scoreVariationText = "-";
 
-            scoreNumberText.CheckDefaultFont().text = string.Format("{0}({1})", str1, str2);
+            scoreNumberText.CheckDefaultFont().text = string.Format("{0}({1})", scoreText, scoreVariationText);
             if (data.TierIcon.Contains("Platinum") || data.TierIcon.Contains("Top"))
             {
                 bar.Value = 1.0f;

@@ -58,11 +58,11 @@ namespace ClientMV.UI.SpecialMission
 				IsWin = true
 			};
 			rewardResult = rewardModule.GenerateStageReward(winMessageFake, specialMissionData);
-			StageDifficulty stageDifficultyByID = DB.SpecialMissionDataManager.GetStageDifficultyByID(specialMissionData.ID);
-			string text = (stageDifficultyByID != StageDifficulty.Hard) ? string.Empty : DB.LocalizationDataRepository.TranslateText($"Text/Difficulty/{stageDifficultyByID}");
-			string @string = DB.LocalizationDataRepository.TranslateText("Text/DuelScene/InstructionFactoryBase/WaveMessageFormat");
-			string text2 = string.Format(@string, msg.StageNumText);
-			FontManager.CheckDefaultFont(titleText).text = text2 + " " + text;
+			StageDifficulty stageDifficulty = DB.SpecialMissionDataManager.GetStageDifficultyByID(specialMissionData.ID);
+			string difficultyText = (stageDifficulty != StageDifficulty.Hard) ? string.Empty : DB.LocalizationDataRepository.TranslateText($"Text/Difficulty/{stageDifficulty}");
+			string waveMessageFormat = DB.LocalizationDataRepository.TranslateText("Text/DuelScene/InstructionFactoryBase/WaveMessageFormat");
+			string waveText = string.Format(waveMessageFormat, msg.StageNumText);
+			FontManager.CheckDefaultFont(titleText).text = waveText + " " + difficultyText;
 			Open();
 		}
 
