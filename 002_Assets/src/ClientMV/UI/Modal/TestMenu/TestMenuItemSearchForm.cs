@@ -62,7 +62,7 @@ namespace ClientMV.UI.Modal.TestMenu
             });
         }
 
-        private IEnumerator OnClickOkButton(string str1, string str2, Func<string, string, IEnumerator> onClickedAsync)
+        private IEnumerator OnClickOkButton(string selectedCandidate, string inputText, Func<string, string, IEnumerator> onClickedAsync)
         {
             SoundModule.PlayUISound(UISound.Click);
 
@@ -70,7 +70,7 @@ namespace ClientMV.UI.Modal.TestMenu
 
             if (onClickedAsync != default(Func<string, string, IEnumerator>))
             {
-                yield return onClickedAsync(str1, str2);
+                yield return onClickedAsync(selectedCandidate, inputText);
             }
 
             if (okButton != default(Button))
