@@ -294,7 +294,7 @@ namespace ClientMV.UI
 
             ProgressRewardRow progressRewardRow = serverData.User.ProgressRewardRow.ReadByKey(minionRewardData.Name);
 
-            bool flag = false;
+            bool currentRewardFound = false;
             for (int i = 0; i < minionCount; i++)
             {
                 int goal = (i + 1) * plusRewardPeriod;
@@ -308,16 +308,16 @@ namespace ClientMV.UI
                     {
                         state = CollectionRewardItem.RewardState.Received;
                     }
-                    else if (goal >= rewardLastCount && gaugeValue >= 1.0f && flag == false)
+                    else if (goal >= rewardLastCount && gaugeValue >= 1.0f && currentRewardFound == false)
                     {
                         state = CollectionRewardItem.RewardState.Current;
-                        flag = true;
+                        currentRewardFound = true;
                     }
                 }
-                else if (i == 0 && gaugeValue >= 1.0f && flag == false)
+                else if (i == 0 && gaugeValue >= 1.0f && currentRewardFound == false)
                 {
                     state = CollectionRewardItem.RewardState.Current;
-                    flag = true;
+                    currentRewardFound = true;
                 }
 
                 rewardList[i].SetActive(true);
@@ -339,12 +339,12 @@ namespace ClientMV.UI
                 {
                     finalState = CollectionRewardItem.RewardState.Received;
                 }
-                else if (finalGoal >= minionRewardData.Rewards.max && finalgaugeValue >= 1.0f && flag == false)
+                else if (finalGoal >= minionRewardData.Rewards.max && finalgaugeValue >= 1.0f && currentRewardFound == false)
                 {
                     finalState = CollectionRewardItem.RewardState.Current;
                 }
             }
-            else if (minionCount == 0 && finalgaugeValue >= 1.0f && flag == false)
+            else if (minionCount == 0 && finalgaugeValue >= 1.0f && currentRewardFound == false)
             {
                 finalState = CollectionRewardItem.RewardState.Current;
             }

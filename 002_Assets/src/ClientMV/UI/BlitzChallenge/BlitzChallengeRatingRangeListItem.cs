@@ -46,16 +46,16 @@ namespace ClientMV.UI.BlitzChallenge
             {
                 string level = tierData.Icon.Replace("Platinum", "");
 
-                int num;
+                int topPercent;
                 switch (level.ToInt(3))
                 {
-                    case 1: num = 4; break;
-                    case 2: num = 7; break;
-                    case 3: num = 10; break;
-                    default: num = 10; break;
+                    case 1: topPercent = 4; break;
+                    case 2: topPercent = 7; break;
+                    case 3: topPercent = 10; break;
+                    default: topPercent = 10; break;
                 }
 
-                this.description.SetTextTranslator("Text/RatingRangeListItem/TopPercent", num);
+                this.description.SetTextTranslator("Text/RatingRangeListItem/TopPercent", topPercent);
                 this.description.SetActive(true);
             }
             else

@@ -29,20 +29,20 @@ namespace ClientMV.UI.DeckEditor
 		public override void SetData(IScrollItemData scrollData)
 		{
 			data = scrollData as BinderScrollData;
-			bool flag = !GraphicsConfig.IsLowQuality;
+			bool isTween = !GraphicsConfig.IsLowQuality;
 			Sequence sequence = DOTween.Sequence();
 			for (int i = 0; i < slotList.Count; i++)
 			{
 				slotList[i].SetActive(i < slotCount);
 				if (i < data.CardElementList.Count)
 				{
-					if (flag)
+					if (isTween)
 					{
 						sequence.Insert((float)i * 0.05f, slotList[i].GetFlipFrontsideSequence(slotList[i].CardData == data.CardElementList[i].CardData));
 					}
-					slotList[i].SetCard(data.CardElementList[i], flag);
+					slotList[i].SetCard(data.CardElementList[i], isTween);
 				}
-				else if (flag)
+				else if (isTween)
 				{
 					slotList[i].GetFlipEmptySequence(true).Play();
 				}
@@ -51,7 +51,7 @@ namespace ClientMV.UI.DeckEditor
 					slotList[i].SetCard(null);
 				}
 			}
-			if (flag)
+			if (isTween)
 			{
 				sequence.Play();
 			}

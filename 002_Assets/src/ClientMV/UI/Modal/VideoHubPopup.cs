@@ -60,14 +60,14 @@ namespace ClientMV.UI.Modal
                 string description = info.Value;
                 string thumbnailUrl = YoutubeDataRepository.FindThumbnailUrl(youtubeKey, ClientMV.Data.YoutubeDataRepository.ThumbnailSize.Mq);
 
-                string text = youtubeKey;
+                string localVideoName = youtubeKey;
 
                 if (false == description.IsNullOrEmpty())
                 {
-                    text = LocalizationDataRepository.TranslateText(description);
+                    localVideoName = LocalizationDataRepository.TranslateText(description);
                 }
 
-                video.Init(youtubeKey, text, thumbnailUrl, false);
+                video.Init(youtubeKey, localVideoName, thumbnailUrl, false);
             }
         }
     }
