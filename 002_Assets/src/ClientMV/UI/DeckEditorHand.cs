@@ -77,9 +77,9 @@ namespace ClientMV.UI
                 {
                     continue;
                 }
-                Transform card2 = transform.GetChild(i);
-                card2.transform.localPosition = CalculatePosition(i);
-                card2.transform.localRotation = CalculateRotation(i);
+                Transform otherCard = transform.GetChild(i);
+                otherCard.transform.localPosition = CalculatePosition(i);
+                otherCard.transform.localRotation = CalculateRotation(i);
             }
 
             indexTransformDictionary[cardListIdx] = obj.transform;
@@ -119,9 +119,9 @@ namespace ClientMV.UI
                 {
                     continue;
                 }
-                Transform card2 = transform.GetChild(i);
-                card2.transform.DOLocalMove(CalculatePosition(i), addTweenDuration).SetEase(addTweenEase);
-                card2.transform.DOLocalRotate(CalculateRotation(i).eulerAngles, addTweenDuration).SetEase(addTweenEase);
+                Transform otherCard = transform.GetChild(i);
+                otherCard.transform.DOLocalMove(CalculatePosition(i), addTweenDuration).SetEase(addTweenEase);
+                otherCard.transform.DOLocalRotate(CalculateRotation(i).eulerAngles, addTweenDuration).SetEase(addTweenEase);
             }
 
             indexTransformDictionary[cardListIdx] = obj.transform;
@@ -151,9 +151,9 @@ namespace ClientMV.UI
 
             for (int i = 0; i < NumHandCards; ++i)
             {
-                Transform card2 = transform.GetChild(i);
-                card2.transform.DOLocalMove(CalculatePosition(i), addTweenDuration).SetEase(addTweenEase);
-                card2.transform.DOLocalRotate(CalculateRotation(i).eulerAngles, addTweenDuration).SetEase(addTweenEase);
+                Transform otherCard = transform.GetChild(i);
+                otherCard.transform.DOLocalMove(CalculatePosition(i), addTweenDuration).SetEase(addTweenEase);
+                otherCard.transform.DOLocalRotate(CalculateRotation(i).eulerAngles, addTweenDuration).SetEase(addTweenEase);
             }
 
             updateLock = false;
@@ -290,12 +290,12 @@ namespace ClientMV.UI
             int index = 0;
             for (int i = 0; i < cards.Count; ++i)
             {
-                var cardData2 = cards[i].CardData;
-                if (cardData.cost < cardData2.cost)
+                var handCardData = cards[i].CardData;
+                if (cardData.cost < handCardData.cost)
                 {
                     break;
                 }
-                if (cardData.cost == cardData2.cost && string.Compare(cardData.name, cardData2.name, true) < 0)
+                if (cardData.cost == handCardData.cost && string.Compare(cardData.name, handCardData.name, true) < 0)
                 {
                     break;
                 }

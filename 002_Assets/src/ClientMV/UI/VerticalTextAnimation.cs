@@ -197,14 +197,14 @@ namespace ClientMV.UI
                 data.Pair.sizeDelta = new Vector2(width, (data.Previous.rectTransform.rect.height + data.Next.rectTransform.rect.height) + spacing);
             }
 
-            float width2 = 0;
+            float pairPositionX = 0;
 
             for (int i = animData.Count - 1; i >= 0; i--)
             {
                 AnimData data = animData[i];
                 data.Pair.sizeDelta = new Vector2(data.Previous.rectTransform.rect.width, data.Previous.rectTransform.rect.height * 2);
-                data.Pair.anchoredPosition3D = new Vector3(width2, -data.Pair.rect.height / 2, 0);
-                width2 += data.Pair.rect.width;
+                data.Pair.anchoredPosition3D = new Vector3(pairPositionX, -data.Pair.rect.height / 2, 0);
+                pairPositionX += data.Pair.rect.width;
             }
         }
 
