@@ -80,8 +80,8 @@ namespace ClientMV.UI.DeckEditor
                 return keyArtPool.Dequeue();
             }
 
-            Transform emptySlot = Instantiate(keyArtSample.gameObject, slots).transform;
-            return emptySlot;
+            Transform keyArt = Instantiate(keyArtSample.gameObject, slots).transform;
+            return keyArt;
         }
 
         public void DespawnKeyArt(Transform obj)
