@@ -282,7 +282,7 @@ namespace ClientMV.UI
             int maxReward = minionRewardData.Rewards.max;
             int plusRewardPeriod = minionRewardData.Rewards.period ?? minionRewardData.Rewards.max;
 
-            int minionCount = (int)(maxReward / plusRewardPeriod);
+            int minionCount = maxReward / plusRewardPeriod;
             int haveCountList = minionRewardData.HaveCardNameList.Count;
             if (minionCount > rewardList.Count || (minionCount == rewardList.Count && (maxReward % plusRewardPeriod) != 0))
                 minionCount = rewardList.Count - 1;
