@@ -96,8 +96,7 @@ namespace ClientMV.UI
 			}
 			else
 			{
-				int num = 0;
-				particleCount = num.ToString();
+				particleCount = 0.ToString();
 			}
 			particleCountLabel.text = particleCount;
 			this.decomposableText.SetStringFormatArgs(new object[]

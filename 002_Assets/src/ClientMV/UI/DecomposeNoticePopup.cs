@@ -46,8 +46,7 @@ namespace ClientMV.UI
 
 		public void Initialize(Timestamp endTime, List<CardInfo> cardInfoList)
 		{
-			DateTime value = DB.CardRenewalDataRepository.DisplayStartTime.ToDateTime(Timezone.UTC);
-			DateTime displayStartTime = TimeZone.CurrentTimeZone.ToLocalTime(value);
+			DateTime displayStartTime = TimeZone.CurrentTimeZone.ToLocalTime(DB.CardRenewalDataRepository.DisplayStartTime.ToDateTime(Timezone.UTC));
 			DateTime localEndTime = TimeZone.CurrentTimeZone.ToLocalTime(endTime.ToDateTime(Timezone.UTC));
 			int startMonth = displayStartTime.Month;
 			int startDay = displayStartTime.Day;

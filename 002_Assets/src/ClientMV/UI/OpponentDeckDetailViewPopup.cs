@@ -125,12 +125,11 @@ namespace ClientMV.UI
 		private void AddFriend(string friendName)
 		{
 			FriendModule friendModule = GameSystem.FindModule<FriendModule>();
-			string text = friendName;
 			if (OpponentDeckDetailViewPopup.friendRequestSentCallback == null)
 			{
 				OpponentDeckDetailViewPopup.friendRequestSentCallback = new Action<bool>(OpponentDeckDetailViewPopup.OnFriendRequestSent);
 			}
-			friendModule.SendFriendRequest(text, OpponentDeckDetailViewPopup.friendRequestSentCallback, new Action<string>(this.OnFriendRequestFailed));
+			friendModule.SendFriendRequest(friendName, OpponentDeckDetailViewPopup.friendRequestSentCallback, new Action<string>(this.OnFriendRequestFailed));
 		}
 		private void CopyDeck(DeckInfo deckInfo)
 		{

@@ -130,8 +130,7 @@ namespace ClientMV.UI.Modal
             {
                 RewardSlot_V2 rewardSlot = Object.Instantiate(BundleResources.Load<RewardSlot_V2>(UIPrefabPath.RewardSlot_V2), scrollRect.content);
                 ProductType type = (EnumImpl<MoneyType>.HasValue(reward.ProductName) ? ProductType.Money : EnumEx.Parse<ProductType>(reward.ProductType, false));
-                ProductData productData = new ProductData(type, reward.ProductName, reward.Count, null);
-                rewardSlot.SetData(productData);
+                rewardSlot.SetData(new ProductData(type, reward.ProductName, reward.Count, null));
             }
             Open();
         }
