@@ -107,7 +107,7 @@ namespace ClientMV.UI.Modal
         {
             string prefsKey = PREFS_KEY + msg.Name;
             var maxFinishedQuery = new StoryHistoryModule.GetMaxFinishedQuery(EvtaRel.Duel.DuelType.CampaignStage, StageDifficulty.Normal);
-            bool isTutorialEnd = maxFinishedQuery.Query() && 100002 <= maxFinishedQuery.LastID;
+            bool isTutorialEnd = maxFinishedQuery.Query() && AssetBundle.AssetBundleModule.LastStageOfTutorial <= maxFinishedQuery.LastID;
             if (!isTutorialEnd)
             {
                 //튜토리얼 끝전에 알람창 뜨지 말것.
