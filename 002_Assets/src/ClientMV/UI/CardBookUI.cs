@@ -329,7 +329,7 @@ namespace ClientMV.UI
 
             int finalGoal = minionRewardData.Rewards.max;
             int finalCount = Mathf.Max(haveCountList - (minionCount * plusRewardPeriod), 0);
-            float finalgaugeValue = (finalCount * 1.0f) / (minionRewardData.Rewards.max - (minionCount * plusRewardPeriod * 1.0f));
+            float finalGaugeValue = (finalCount * 1.0f) / (minionRewardData.Rewards.max - (minionCount * plusRewardPeriod * 1.0f));
             CollectionRewardItem.RewardState finalState = CollectionRewardItem.RewardState.Locked;
             CollectionModule collectionModule = GameSystem.FindModule<CollectionModule>();
             if (progressRewardRow != null)
@@ -339,12 +339,12 @@ namespace ClientMV.UI
                 {
                     finalState = CollectionRewardItem.RewardState.Received;
                 }
-                else if (finalGoal >= minionRewardData.Rewards.max && finalgaugeValue >= 1.0f && currentRewardFound == false)
+                else if (finalGoal >= minionRewardData.Rewards.max && finalGaugeValue >= 1.0f && currentRewardFound == false)
                 {
                     finalState = CollectionRewardItem.RewardState.Current;
                 }
             }
-            else if (minionCount == 0 && finalgaugeValue >= 1.0f && currentRewardFound == false)
+            else if (minionCount == 0 && finalGaugeValue >= 1.0f && currentRewardFound == false)
             {
                 finalState = CollectionRewardItem.RewardState.Current;
             }
@@ -352,7 +352,7 @@ namespace ClientMV.UI
             rewardList[minionCount].SetActive(true);
             RewardData finalRewardData =
             RewardDataRepository.GetRewardData(minionRewardData.Name + "_Complete");
-            rewardList[minionCount].SetData(minionRewardData.Name, finalRewardData, finalGoal, finalgaugeValue,
+            rewardList[minionCount].SetData(minionRewardData.Name, finalRewardData, finalGoal, finalGaugeValue,
                 finalState, minionRewardData.RewardImage);
 
             float width = (TOTAL_GAUGE_WIDTH / (float)(minionCount + 1)) + 5f;

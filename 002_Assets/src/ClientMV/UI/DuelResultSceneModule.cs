@@ -664,10 +664,10 @@ namespace ClientMV.UI {
       }
     }
 
-    private void SendDuelLogTabjoy(DuelType duleType, int stageID) {
+    private void SendDuelLogTabjoy(DuelType duelType, int stageID) {
       string paramFunnel = string.Empty;
       string paramPlacement = string.Empty;
-      if (duleType == DuelType.CampaignStage) {
+      if (duelType == DuelType.CampaignStage) {
         switch (stageID) {
           case 100001:
             paramFunnel = "12_1-1_Complete";
@@ -711,7 +711,7 @@ namespace ClientMV.UI {
             paramPlacement = "Storymode_Clear310";
             break;
         }
-      } else if (duleType == DuelType.SpecialMission) {
+      } else if (duelType == DuelType.SpecialMission) {
         switch (stageID) {
           case 200001:
             paramFunnel = "56_SM1_Complete";
@@ -741,7 +741,7 @@ namespace ClientMV.UI {
             paramPlacement = "SpecialMission_Clear310";
             break;
         }
-      } else if (duleType == DuelType.PVE) {
+      } else if (duelType == DuelType.PVE) {
         paramFunnel = "53_AIBattle_Complete";
       }
 
@@ -758,9 +758,9 @@ namespace ClientMV.UI {
       }
     }
 
-    private void SendBattleLosePlacement(DuelType duleType) {
+    private void SendBattleLosePlacement(DuelType duelType) {
       string paramPlacement = string.Empty;
-      switch (duleType) {
+      switch (duelType) {
         case DuelType.CampaignStage:
           paramPlacement = "Battle_Fail_Story";
           break;

@@ -53,7 +53,7 @@ namespace ClientMV.UI
 
         int minUsedIndex = -1;
         int maxUsedIndex = -1;
-        int snapedIndex = 0;
+        int snappedIndex = 0;
         float dragStartTime = default;
         Vector2 dragStartPos = Vector2.one * float.MaxValue;
         [System.Serializable]
@@ -487,7 +487,7 @@ namespace ClientMV.UI
             switch (snapPosition)
             {
                 case SnapPosition.Front:
-                    snapedIndex = minUsedIndex;
+                    snappedIndex = minUsedIndex;
                     break;
                 case SnapPosition.Center:
                     if (itemList.Count > 0 && itemList.Count % 2 == 0)
@@ -511,15 +511,15 @@ namespace ClientMV.UI
 
                         float distanceMax = Vector2.Distance(viewCenter, slotCenter);
 
-                        snapedIndex = distanceMin < distanceMax ? minIndex : maxIndex;
+                        snappedIndex = distanceMin < distanceMax ? minIndex : maxIndex;
                     }
                     else
                     {
-                        snapedIndex = (minUsedIndex + maxUsedIndex) / 2;
+                        snappedIndex = (minUsedIndex + maxUsedIndex) / 2;
                     }
                     break;
                 case SnapPosition.Back:
-                    snapedIndex = maxUsedIndex;
+                    snappedIndex = maxUsedIndex;
                     break;
             }
         }
@@ -683,28 +683,28 @@ namespace ClientMV.UI
             var dist = (slotList[TargetIndex].transform as RectTransform);
             float minimumGap = horizontal ? dist.rect.width : dist.rect.height;
             float dragDistance = horizontal ? (dragStartPos.x - content.localPosition.x) : (content.localPosition.y - dragStartPos.y);
-            int tempSnapedIndex = snapedIndex;
+            int tempSnapedIndex = snappedIndex;
             float velocity = dragDistance / Mathf.CeilToInt(Time.time - dragStartTime);
 
             if (Mathf.Abs(dragDistance) < minimumGap)
             {
                 if (dragDistance > 0)
                 {
-                    snapedIndex = TargetIndex + 1;
+                    snappedIndex = TargetIndex + 1;
                 }
                 else if (dragDistance < 0)
                 {
-                    snapedIndex = TargetIndex - 1;
+                    snappedIndex = TargetIndex - 1;
                 }
             }
             else if (dragStartPos != MAX_VALUE && Mathf.Abs(velocity * speedRate) > minimumGap)
             {
-                snapedIndex += ((int)(velocity / minimumGap));
+                snappedIndex += ((int)(velocity / minimumGap));
             }
 
-            snapedIndex = Mathf.Clamp(snapedIndex, 0, MaxIndex);
+            snappedIndex = Mathf.Clamp(snappedIndex, 0, MaxIndex);
 
-            MoveToItem(snapedIndex, this.snapPosition, 0.75f + Mathf.Abs(Mathf.Abs(tempSnapedIndex - snapedIndex)) * 0.125f);
+            MoveToItem(snappedIndex, this.snapPosition, 0.75f + Mathf.Abs(Mathf.Abs(tempSnapedIndex - snappedIndex)) * 0.125f);
         }
     }
 }

@@ -118,9 +118,9 @@ namespace ClientMV.UI.DeckEditor
             cardCountText.text = string.Format("{0}/{1}", data.HaveCardNameList.Count, data.CardDataList.Count);
             descriptionText.SetTextTranslator(data.TeamDescriptionKey);
 
-            var gageValue = data.CardDataList.Count <= 0 ? 0f : (float)data.HaveCardNameList.Count / data.CardDataList.Count;
-            findPercentText.text = string.Format("{0}%", (int)(gageValue * 100f));
-            progressBar.Value = gageValue;
+            var gaugeValue = data.CardDataList.Count <= 0 ? 0f : (float)data.HaveCardNameList.Count / data.CardDataList.Count;
+            findPercentText.text = string.Format("{0}%", (int)(gaugeValue * 100f));
+            progressBar.Value = gaugeValue;
             progressSelector.SetStatus(progressBar.Value == 1 ? "IsFull" : "IsNotFull");
 
             slotList = CollectionsCardSlotPool.Instance.Spawn(data.CardDataList.Count);

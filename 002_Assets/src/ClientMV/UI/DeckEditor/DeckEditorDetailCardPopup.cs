@@ -126,12 +126,12 @@ namespace ClientMV.UI.DeckEditor
             var viewSize = (int)scrollRect.GetComponent<RectTransform>().rect.width;
             var hLayout = scrollRect.content.GetComponent<HorizontalLayoutGroup>();
 
-            var centermargin = Mathf.RoundToInt(viewSize - slotSample.rect.width);
+            var centerMargin = Mathf.RoundToInt(viewSize - slotSample.rect.width);
 
             scrollRect.viewport.sizeDelta = scrollRect.viewport.sizeDelta.OverrideX(viewSize * 0.75f);
-            hLayout.spacing = centermargin + 200;
-            hLayout.padding.left = centermargin / 2 + (int)scrollRect.viewport.sizeDelta.x / 2;
-            hLayout.padding.right = centermargin / 2 + (int)scrollRect.viewport.sizeDelta.x / 2;
+            hLayout.spacing = centerMargin + 200;
+            hLayout.padding.left = centerMargin / 2 + (int)scrollRect.viewport.sizeDelta.x / 2;
+            hLayout.padding.right = centerMargin / 2 + (int)scrollRect.viewport.sizeDelta.x / 2;
 
             scrollRect.SetData(cardElementList.Select(x => new DetailCardScrollData(x.CardData, x.Level)).ToList(), cardElementList.FindIndex(x => x == cardElement), 0f);
 

@@ -14,10 +14,10 @@ namespace ClientMV.UI.Guild
         protected override void Awake()
         {
             base.Awake();
-            ServerConstatntData serverConstatntData = ServerContantsRepository.Find("GuildCreationCost");
-            if(serverConstatntData != null)
+            ServerConstatntData serverConstantData = ServerContantsRepository.Find("GuildCreationCost");
+            if(serverConstantData != null)
             {
-                needGold = serverConstatntData.Value.ToInt(5000);
+                needGold = serverConstantData.Value.ToInt(5000);
             }
 
             bgTrigger.AddListener(() =>
