@@ -401,12 +401,12 @@ namespace ClientMV
             PlayerSnapshotResult opponentPlayerSnapshotResult = GetPlayerSnapshotResult(opponent);
 
             BattlefieldSnapshotResult battlefieldSnapshotResult = GetBattlefieldSnapshotResult(newDuel);
-            DuelValueSnapshotResult duelValueSnapshotReuslt = GetDuelValueSnapshotReuslt(newDuel);
+            DuelValueSnapshotResult duelValueSnapshotResult = GetDuelValueSnapshotResult(newDuel);
 
             return new RecoverSnapshot(mePlayerSnapshotResult,
                                    opponentPlayerSnapshotResult,
                                    battlefieldSnapshotResult,
-                                   duelValueSnapshotReuslt);
+                                   duelValueSnapshotResult);
 
         }
 
@@ -458,14 +458,14 @@ namespace ClientMV
             return battlefieldSnapshotResult;
         }
 
-        private static DuelValueSnapshotResult GetDuelValueSnapshotReuslt(Duel newDuel)
+        private static DuelValueSnapshotResult GetDuelValueSnapshotResult(Duel newDuel)
         {
             PlayerNo turnSide = newDuel.TurnSide;
             int turnCount = newDuel.Turn;
             Phase currentPhase = newDuel.Phase;
 
-            DuelValueSnapshotResult duelValueSnapshotReuslt = new DuelValueSnapshotResult(turnSide, turnCount, currentPhase);
-            return duelValueSnapshotReuslt;
+            DuelValueSnapshotResult duelValueSnapshotResult = new DuelValueSnapshotResult(turnSide, turnCount, currentPhase);
+            return duelValueSnapshotResult;
         }
 
         public static void LoadAOTSettiing()
