@@ -91,7 +91,7 @@ namespace ClientMV.Cutscene
 
         private PageShadow CreatePageShadowtAt( Transform parent )
         {
-            DestoryExistingShadowGameObjectUnder( parent );
+            DestroyExistingShadowGameObjectUnder( parent );
 
             PageShadow.PageShadowProperty pageShadowProperty = new PageShadow.PageShadowProperty()
             {
@@ -105,7 +105,7 @@ namespace ClientMV.Cutscene
             return shadow;
         }
 
-        private void DestoryExistingShadowGameObjectUnder( Transform root )
+        private void DestroyExistingShadowGameObjectUnder( Transform root )
         {
             Transform shadowTransform = root.FindChildByName( pageShadowInstanceName );
 

@@ -32,7 +32,7 @@ namespace ClientMV.Cutscene
 
             var vertexPerEdge = plane.VertexPerEdge;
             var sectionWidth = TargetPlaneSize.x;
-            var sectionHeigth = TargetPlaneSize.y;
+            var sectionHeight = TargetPlaneSize.y;
 
             // shadowAmplifier: 진행도가 50%에 도달할 때까지 페이지 컬의 섀도우 이미지가 진행 방향과 동일하게 이동하는 배율
             var shadowAmplifier = (-4f * Mathf.Pow(Factor, 2f) + 4f * Factor) * .9f;
@@ -43,7 +43,7 @@ namespace ClientMV.Cutscene
                 float rowRate = (float)row / (float)(vertexPerEdge - 1);
                 float rowShift = (Factor - 1f) * ShadowWidth * rowRate;
 
-                float y = (rowRate - .5f) * sectionHeigth;
+                float y = (rowRate - .5f) * sectionHeight;
                 var rowEndVertices = vertices.Skip(row * vertexPerEdge).Take(vertexPerEdge);
                 var maximumRowEndCoordnateX = rowEndVertices.Max(v => v.x);
 

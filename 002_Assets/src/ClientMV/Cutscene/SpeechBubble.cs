@@ -523,18 +523,18 @@ namespace ClientMV.Cutscene
                 }
                 else
                 {
-                    int hyphenPostion = Hyphenate(token.Replace("\n", string.Empty));
+                    int hyphenPosition = Hyphenate(token.Replace("\n", string.Empty));
 
-                    if (hyphenPostion != -1)
+                    if (hyphenPosition != -1)
                     {
-                        var possibleLineWidth = textInfo.GetWidth(i, i + hyphenPostion);
+                        var possibleLineWidth = textInfo.GetWidth(i, i + hyphenPosition);
 
                         if (this.ValidateLineRect((maxLineCount * textInfo.LineHeight + (maxLineCount - 1) * textInfo.Leading) * 0.5f - textLineCount * (textInfo.LineHeight + textInfo.Leading), lineWidth + possibleLineWidth, textInfo.LineHeight))
                         {
-                            newText += token.Substring(0, hyphenPostion) + "-\n";
-                            i += hyphenPostion;
+                            newText += token.Substring(0, hyphenPosition) + "-\n";
+                            i += hyphenPosition;
 
-                            wrapWord[0] = token.Substring(hyphenPostion);
+                            wrapWord[0] = token.Substring(hyphenPosition);
                             textLineCount++;
                             lineWidth = 0.0f;
                             continue;
