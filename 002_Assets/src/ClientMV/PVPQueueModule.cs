@@ -61,14 +61,14 @@ namespace ClientMV
 				});
 		}
 
-		public void Cancel(Action sucessCallback)
+		public void Cancel(Action successCallback)
 		{
 			var rpcModule = Melvezo.GameSystem.FindModule<SELRINOR.Network.RPCModule>();
 			rpcModule.InstantPVP.CancelAsync(
 				result =>
 				{
 					ResetData();
-					sucessCallback();
+					successCallback();
 				},
 				result =>
 				{
@@ -115,14 +115,14 @@ namespace ClientMV
 			SetMatchState(MatchState.Accept);
 		}
 
-		public void Reject(Action sucessCallback)
+		public void Reject(Action successCallback)
 		{
 			var rpcModule = Melvezo.GameSystem.FindModule<SELRINOR.Network.RPCModule>();
 			rpcModule.InstantPVP.RejectAsync(
 				result =>
 				{
 					ResetData();
-					sucessCallback();
+					successCallback();
 				},
 				result =>
 				{
@@ -130,7 +130,7 @@ namespace ClientMV
 				});
 		}
 
-		public void OpponentConcedPVP(Action sucessCallback)
+		public void OpponentConcedPVP(Action successCallback)
 		{
 			var rpcModule = Melvezo.GameSystem.FindModule<SELRINOR.Network.RPCModule>();
 			var record = EvtaRel.DuelFinishRecord.CreateDummy(true, null);
@@ -140,7 +140,7 @@ namespace ClientMV
 					serverData.ApplyPatch(result.userPatch);
 
 					ResetData();
-					sucessCallback();
+					successCallback();
 				},
 				result =>
 				{

@@ -727,7 +727,7 @@ namespace ClientMV
             }
 
             string[] waitingLineServers = targetServer.WaitingLineServerAddress.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            string waitingLineServerAdress = string.Empty;
+            string waitingLineServerAddress = string.Empty;
             int waitingLineServerCount = waitingLineServers.Length;
 
             if (waitingLineServerCount > 0)
@@ -746,15 +746,15 @@ namespace ClientMV
                     }
                 }
 
-                waitingLineServerAdress = waitingLineServers[UnityEngine.Random.Range(0, waitingLineServerCount)];
+                waitingLineServerAddress = waitingLineServers[UnityEngine.Random.Range(0, waitingLineServerCount)];
 
-                if (!waitingLineServerAdress.IsNullOrEmpty())
+                if (!waitingLineServerAddress.IsNullOrEmpty())
                 {
                     // 대기열 서버에 접속할 때 딜레이를 설정한다.
                     LoginModule loginModule = GameSystem.FindModule<LoginModule>();
                     if (loginModule != null)
                     {
-                        loginModule.WaitingLineServerAddress = waitingLineServerAdress;
+                        loginModule.WaitingLineServerAddress = waitingLineServerAddress;
                         loginModule.WaitingLineCheckDelaySecond = waitingLineCheckDelaySec;
                     }
 

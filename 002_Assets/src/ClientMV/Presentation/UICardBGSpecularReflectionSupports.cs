@@ -31,14 +31,14 @@ namespace ClientMV.Presentation
                                                               detailMax,
                                                               detailExtremeSpeed,
                                                               detailBaseSpeed);
-      UpdateCahces();
+      UpdateCaches();
 
       UpdateByRotation();
 
       return;
     }
 
-    private void UpdateCahces()
+    private void UpdateCaches()
     {
       if (myTransform == null)
         myTransform = this.transform;
@@ -76,7 +76,7 @@ namespace ClientMV.Presentation
     [UnityHandler]
     private void Update()
     {
-      UpdateCahces();
+      UpdateCaches();
 
       if (target == null)
         return;

@@ -199,7 +199,7 @@ namespace ClientMV.Unlock
 
         private string GetUnlockNoticeText(UnlockData data)
         {
-            Language curentLanguage = LocalizationDataRepository.TargetLanguage;
+            Language currentLanguage = LocalizationDataRepository.TargetLanguage;
             UnlockData unlockData;
             if (this.unlockData.ContainsKey(data.Feature + ENABLE))
             {
@@ -220,9 +220,9 @@ namespace ClientMV.Unlock
                 hideUnlockData = this.unlockData[WARNING_MESSAGE];
             }
 
-            if (LocalizationDataRepository.Contains(data.NoticeKey, curentLanguage))
+            if (LocalizationDataRepository.Contains(data.NoticeKey, currentLanguage))
             {
-                var message = string.Format(LocalizationDataRepository.TranslateText(data.NoticeKey, curentLanguage), unlockData.PlayerLevel, hideUnlockData.PlayerLevel);
+                var message = string.Format(LocalizationDataRepository.TranslateText(data.NoticeKey, currentLanguage), unlockData.PlayerLevel, hideUnlockData.PlayerLevel);
                 return message;
             }
             return null;
