@@ -33,9 +33,9 @@ namespace ClientMV
             Material material = ps.GetComponent<Renderer>().material;
             string name = material.shader.name;
             string shaderOrEffectName = ps.name.RemoveSuffix(" (Instance)").RemoveSuffix("(Clone)");
-            int num = CalculateQualityLevelOf(name);
-            int num2 = CalculateQualityLevelOf(shaderOrEffectName);
-            return Mathf.Max(num2, num);
+            int shaderQualityLevel = CalculateQualityLevelOf(name);
+            int effectQualityLevel = CalculateQualityLevelOf(shaderOrEffectName);
+            return Mathf.Max(effectQualityLevel, shaderQualityLevel);
         }
 
         private static bool IsNotPerformanceHarmful(string shaderOrEffectName) => 
