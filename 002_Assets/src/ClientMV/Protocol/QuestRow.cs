@@ -102,30 +102,25 @@ namespace ClientMV.Protocol
 		}
 		object[] IRow.ExportFieldList_INTERNAL()
 		{
-			object[] obj = new object[4]
+			object[] fields = new object[4]
 			{
 				progress,
 				limit,
 				rewarded,
 				null
 			};
-			object[] obj2 = obj;
-			int num = 3;
 			Nullable<Timestamp> nullableTimestamp = lastProgressAt;
-			object obj3;
+			object lastProgressAtRawValue;
 			if (!nullableTimestamp.HasValue)
 			{
-				Nullable<long> nullable;
-				nullable = default(Nullable<long>);
-				obj3 = nullable;
+				lastProgressAtRawValue = default(Nullable<long>);
 			}
 			else
 			{
-				Nullable<long> nullable =new Nullable<long>(lastProgressAt.Value.RawValue);
-				obj3 = nullable;
+				lastProgressAtRawValue = new Nullable<long>(lastProgressAt.Value.RawValue);
 			}
-			obj2[num] = obj3;
-			return obj;
+			fields[3] = lastProgressAtRawValue;
+			return fields;
 		}
 		public static QuestRow CreateDummyFromLog(long rowId, string key, FieldListReader reader)
 		{
