@@ -72,13 +72,13 @@ namespace ClientMV.Protocol {
             object[] ret = new object[3];
 
             DrasaBex.Assert.IsNotNull(this.deckName, "deckName: null이어서는 안 되는 타입입니다.");
-            ret[0] = (string)this.deckName;
+            ret[0] = this.deckName;
 
             DrasaBex.Assert.IsNotNull(this.leaderCard, "leaderCard: null이어서는 안 되는 타입입니다.");
-            ret[1] = (string)this.leaderCard.RawValue;
+            ret[1] = this.leaderCard.RawValue;
 
             DrasaBex.Assert.IsNotNull(this.cards, "cards: null이어서는 안 되는 타입입니다.");
-            ret[2] = (string)this.cards.RawValue;
+            ret[2] = this.cards.RawValue;
 
             return ret;
         }
@@ -179,19 +179,19 @@ namespace ClientMV.Protocol {
         object[] DrasaBex.IRow.ExportFieldList_INTERNAL() {
             object[] ret = new object[7];
 
-            ret[0] = (int)this.date_deprecated;
+            ret[0] = this.date_deprecated;
 
-            ret[1] = (bool)this.isPlaying;
+            ret[1] = this.isPlaying;
 
-            ret[2] = (bool)this.isFinished;
+            ret[2] = this.isFinished;
 
-            ret[3] = (bool)this.chapter0Played;
+            ret[3] = this.chapter0Played;
 
-            ret[4] = (bool)this.chapter1Played;
+            ret[4] = this.chapter1Played;
 
-            ret[5] = (int)this.totalTurn;
+            ret[5] = this.totalTurn;
 
-            ret[6] = (bool)this.skipped;
+            ret[6] = this.skipped;
 
             return ret;
         }
@@ -348,7 +348,7 @@ namespace ClientMV.Protocol {
         }
 
         void BuildFieldFrom_INTERNAL(String key, DrasaBex.FieldListReader reader) {
-            rewardKey = (string) key;
+            rewardKey = key;
 
             if(reader != null) {
                 rewards = EvtaRel.DictionaryField<EvtaRel.CardRarity, List<EvtaRel.DuelDropRewardItem>>.FromRawValue(reader.GetClassOrThrow<string>( 0));
@@ -364,7 +364,7 @@ namespace ClientMV.Protocol {
             object[] ret = new object[1];
 
             DrasaBex.Assert.IsNotNull(this.rewards, "rewards: null이어서는 안 되는 타입입니다.");
-            ret[0] = (string)this.rewards.RawValue;
+            ret[0] = this.rewards.RawValue;
 
             return ret;
         }
@@ -452,12 +452,12 @@ namespace ClientMV.Protocol {
             object[] ret = new object[3];
 
             DrasaBex.Assert.IsNotNull(this.rankingName, "rankingName: null이어서는 안 되는 타입입니다.");
-            ret[0] = (string)this.rankingName;
+            ret[0] = this.rankingName;
 
-            ret[1] = (long)this.opponentUserId;
+            ret[1] = this.opponentUserId;
 
             DrasaBex.Assert.IsNotNull(this.opponentUserName, "opponentUserName: null이어서는 안 되는 타입입니다.");
-            ret[2] = (string)this.opponentUserName;
+            ret[2] = this.opponentUserName;
 
             return ret;
         }
@@ -547,7 +547,7 @@ namespace ClientMV.Protocol {
         }
 
         void BuildFieldFrom_INTERNAL(String key, DrasaBex.FieldListReader reader) {
-            rankingName = (string) key;
+            rankingName = key;
 
             if(reader != null) {
                 count = reader.GetStructOrThrow<int>(0);
@@ -572,29 +572,29 @@ namespace ClientMV.Protocol {
         object[] DrasaBex.IRow.ExportFieldList_INTERNAL() {
             object[] ret = new object[11];
 
-            ret[0] = (int)this.count;
+            ret[0] = this.count;
 
-            ret[1] = (int)this.win;
+            ret[1] = this.win;
 
-            ret[2] = (int)this.lose;
+            ret[2] = this.lose;
 
-            ret[3] = (int)this.concede;
+            ret[3] = this.concede;
 
             DrasaBex.Assert.IsNotNull(this.recentMatchUserIds, "recentMatchUserIds: null이어서는 안 되는 타입입니다.");
-            ret[4] = (string)this.recentMatchUserIds.RawValue;
+            ret[4] = this.recentMatchUserIds.RawValue;
 
             DrasaBex.Assert.IsNotNull(this.tier, "tier: null이어서는 안 되는 타입입니다.");
-            ret[5] = (string)this.tier;
+            ret[5] = this.tier;
 
-            ret[6] = (int)this.tierScore;
+            ret[6] = this.tierScore;
 
-            ret[7] = (bool)this.rewarded;
+            ret[7] = this.rewarded;
 
             ret[8] = (int?)this.finalRank;
 
-            ret[9] = (long)this.lastDate.RawValue;
+            ret[9] = this.lastDate.RawValue;
 
-            ret[10] = (string)this.promoteRewardTier;
+            ret[10] = this.promoteRewardTier;
 
             return ret;
         }
