@@ -58,10 +58,10 @@ namespace ClientMV.Data
             }
 
             offsetData = IxmeZa.BundleResources.LoadJson<Dictionary<string, LeaderOffsetData>>(offsetDataResourcePath);
-            offsetData = (object)offsetData == null ? new Dictionary<string, LeaderOffsetData>() : offsetData;
+            offsetData = offsetData == null ? new Dictionary<string, LeaderOffsetData>() : offsetData;
 
             entranceData = IxmeZa.BundleResources.LoadJson<Dictionary<string, EntranceData>>(entranceDataResourcePath);
-            entranceData = (object)entranceData == null ? new Dictionary<string, EntranceData>() : entranceData;
+            entranceData = entranceData == null ? new Dictionary<string, EntranceData>() : entranceData;
         }
 
         public LeaderData Find(string name)
