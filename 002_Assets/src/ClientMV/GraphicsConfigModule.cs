@@ -227,8 +227,7 @@ namespace ClientMV
         {
             float deltaTime = Time.deltaTime;
             this.timeFixed += deltaTime;
-            Vector4 vector = new Vector4((float) (this.timeFixed / 20.0), (float) this.timeFixed, (float) (this.timeFixed * 2.0), (float) (this.timeFixed * 3.0));
-            Shader.SetGlobalVector("_TimeFixed", vector);
+            Shader.SetGlobalVector("_TimeFixed", new Vector4((float) (this.timeFixed / 20.0), (float) this.timeFixed, (float) (this.timeFixed * 2.0), (float) (this.timeFixed * 3.0)));
             if (this.checkFrameCountPerSecond && !this.cardViewImageRenderModule.IsBusy())
             {
                 this.frameCount++;
