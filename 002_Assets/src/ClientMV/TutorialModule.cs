@@ -150,7 +150,7 @@ namespace ClientMV
                 var maxDone = new StoryHistoryModule.GetMaxFinishedQuery(DuelType.CampaignStage, StageDifficulty.Normal);
 
                 if (maxDone.Query() == true &&
-                    maxDone.LastID >= 100002)
+                    maxDone.LastID >= AssetBundle.AssetBundleModule.LastStageOfTutorial)
                 {
                     var progress = account.tutorialProgress ?? string.Empty;
 
