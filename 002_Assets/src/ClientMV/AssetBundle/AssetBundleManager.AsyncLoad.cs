@@ -63,9 +63,9 @@ namespace ClientMV.AssetBundle
 		public static IEnumerator<ChoreReturn<T>> LoadDefaultResolutionCardAssetAsync<T>(string cardName, string assetName, bool showErrorLog = true) where T : UnityEngine.Object
 		{
 			var bundleData = BundleNameOfCardData(cardName, false);
-			var source1 = WaitFor.Return<T>(LoadAssetAsync<T>(bundleData, assetName, showErrorLog));
-			yield return ChoreReturn.Control(source1);
-			yield return ChoreReturn.Return(source1.Value);
+			var source = WaitFor.Return<T>(LoadAssetAsync<T>(bundleData, assetName, showErrorLog));
+			yield return ChoreReturn.Control(source);
+			yield return ChoreReturn.Return(source.Value);
 		}
 
 		/// <summary>
@@ -75,9 +75,9 @@ namespace ClientMV.AssetBundle
 		public static IEnumerator<ChoreReturn<T>> LoadHQCardAssetAsync<T>(string cardName, string assetName, bool showErrorLog = true) where T : UnityEngine.Object
 		{
 			var bundleName = BundleNameOfHQCardData(cardName, false);
-			var source1 = WaitFor.Return<T>(LoadAssetAsync<T>(bundleName, HQCardAssetPrefix + assetName, showErrorLog));
-			yield return ChoreReturn.Control(source1);
-			yield return ChoreReturn.Return(source1.Value);
+			var source = WaitFor.Return<T>(LoadAssetAsync<T>(bundleName, HQCardAssetPrefix + assetName, showErrorLog));
+			yield return ChoreReturn.Control(source);
+			yield return ChoreReturn.Return(source.Value);
 		}
 	}
 }
