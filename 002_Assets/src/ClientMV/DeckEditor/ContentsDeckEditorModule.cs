@@ -67,8 +67,7 @@ namespace ClientMV.DeckEditor
 		[Handler]
 		private void Handler(ContentsDeckEditorUI.StartDuel msg)
 		{
-			DuelType duelType = msg.DuelType;
-			switch (duelType)
+			switch (msg.DuelType)
 			{
 			case DuelType.Elimination:
 				if (!isStartElimination && eliminationModule.IsRunningSeason())
@@ -98,8 +97,8 @@ namespace ClientMV.DeckEditor
 				}
 				else
 				{
-					BlitzModeStageData stageData2 = DB.BlitzModeDataRepository.GetStageData(700001);
-					DuelFactory.CreateDuel(stageData2);
+					BlitzModeStageData stageData = DB.BlitzModeDataRepository.GetStageData(700001);
+					DuelFactory.CreateDuel(stageData);
 					break;
 				}
 				BlitzArenaModule blitzArenaModule = GameSystem.FindModule<BlitzArenaModule>();
