@@ -56,14 +56,13 @@ namespace ClientMV.OperationScene
 			if(resetStageAction == null)
 				resetStageAction = () =>
 				{
-					OperationMessage.InitStageCall msg2 = new OperationMessage.InitStageCall ();
-					msg2.Data = OperationDataManager.OperationDataTable;
-					msg2.ResetDate = OperationDataManager.ResetDate;
-					msg2.IsResettable = OperationDataManager.IsResettable;
-					msg2.Dispatch ();
+					OperationMessage.InitStageCall initStageCall = new OperationMessage.InitStageCall ();
+					initStageCall.Data = OperationDataManager.OperationDataTable;
+					initStageCall.ResetDate = OperationDataManager.ResetDate;
+					initStageCall.IsResettable = OperationDataManager.IsResettable;
+					initStageCall.Dispatch ();
 				};
-			Action act = resetStageAction;
-			OperationDataManager.ResetStage(act);
+			OperationDataManager.ResetStage(resetStageAction);
 		}
 
 	}
