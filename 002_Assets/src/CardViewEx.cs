@@ -13,10 +13,10 @@ public static class CardViewEx
 			return;
 		}
 		Transform transform = cardView.transform;
-		Transform transform2 = transform.FindChildByPath("Groups/BackGroup/RarityBorder_Character");
-		transform2.SetActive(enable);
-		Transform transform3 = transform.FindChildByPath("Groups/InfoGroup");
-		transform3.SetActive(enable);
+		Transform rarityBorder = transform.FindChildByPath("Groups/BackGroup/RarityBorder_Character");
+		rarityBorder.SetActive(enable);
+		Transform infoGroup = transform.FindChildByPath("Groups/InfoGroup");
+		infoGroup.SetActive(enable);
 	}
 
 	public static void EnableAutoFlip(this CardView cardView, Camera targetCamera = null)
