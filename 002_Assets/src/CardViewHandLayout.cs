@@ -136,8 +136,8 @@ public class CardViewHandLayout : CardViewLayout
 		descriptionText.enabled = false;
 		if (ClientMV.Data.DB.LocalizationDataRepository.Contains(data.textKey))
 		{
-			List<string> list = ((viewType != CardViewType.BlitzHand) ? ClientMV.Data.TriggerDataRepository.GetTriggerValueByLevel(base.Data, level) : ClientMV.Data.BlitzTriggerDataRepository.GetBlitzTriggerValueByLevel(base.Data, level));
-			SetTranslate(descriptionText, data.textKey, list.ToArray());
+			List<string> triggerValues = ((viewType != CardViewType.BlitzHand) ? ClientMV.Data.TriggerDataRepository.GetTriggerValueByLevel(base.Data, level) : ClientMV.Data.BlitzTriggerDataRepository.GetBlitzTriggerValueByLevel(base.Data, level));
+			SetTranslate(descriptionText, data.textKey, triggerValues.ToArray());
 			if (!TriggerDataRepository.IsImplemented(data.name))
 			{
 				descriptionText.text += " (미구현)";
@@ -153,22 +153,22 @@ public class CardViewHandLayout : CardViewLayout
 		descriptionText.enabled = true;
 		if (viewType == CardViewType.Hand)
 		{
-			bool flag = data.cardType.IsCharacterCard();
-			powerText.SetActive(flag);
-			powerText.CheckDefaultFont().text = ((!flag) ? string.Empty : DuelCalculator.GetCharacterAttackByLevel(data.atk, CardLevelEnhanceDataRepository.EnhanceTable, level, data.rarity, aIPenaltyAddStatRatio).ToString());
-			lifeText.SetActive(flag);
-			lifeText.CheckDefaultFont().text = ((!flag) ? string.Empty : DuelCalculator.GetCharacterHpByLevel(data.hp, CardLevelEnhanceDataRepository.EnhanceTable, level, data.rarity, aIPenaltyAddStatRatio).ToString());
+			bool isCharacterCard = data.cardType.IsCharacterCard();
+			powerText.SetActive(isCharacterCard);
+			powerText.CheckDefaultFont().text = ((!isCharacterCard) ? string.Empty : DuelCalculator.GetCharacterAttackByLevel(data.atk, CardLevelEnhanceDataRepository.EnhanceTable, level, data.rarity, aIPenaltyAddStatRatio).ToString());
+			lifeText.SetActive(isCharacterCard);
+			lifeText.CheckDefaultFont().text = ((!isCharacterCard) ? string.Empty : DuelCalculator.GetCharacterHpByLevel(data.hp, CardLevelEnhanceDataRepository.EnhanceTable, level, data.rarity, aIPenaltyAddStatRatio).ToString());
 			costGroup.SetActive(data.cost > 0);
 			costText.CheckDefaultFont().text = data.cost.ToString();
 		}
 		else
 		{
-			bool flag2 = data.cardType.IsCharacterCard();
-			powerText.SetActive(flag2);
-			powerText.CheckDefaultFont().text = ((!flag2) ? string.Empty : DuelCalculator.GetCharacterAttackByLevel(data.slotAtk, CardLevelEnhanceDataRepository.EnhanceTable, level, data.rarity, aIPenaltyAddStatRatio).ToString());
-			lifeText.SetActive(flag2);
-			lifeText.CheckDefaultFont().text = ((!flag2) ? string.Empty : DuelCalculator.GetCharacterHpByLevel(data.slotHp, CardLevelEnhanceDataRepository.EnhanceTable, level, data.rarity, aIPenaltyAddStatRatio).ToString());
-			if (flag2)
+			bool isCharacterCard = data.cardType.IsCharacterCard();
+			powerText.SetActive(isCharacterCard);
+			powerText.CheckDefaultFont().text = ((!isCharacterCard) ? string.Empty : DuelCalculator.GetCharacterAttackByLevel(data.slotAtk, CardLevelEnhanceDataRepository.EnhanceTable, level, data.rarity, aIPenaltyAddStatRatio).ToString());
+			lifeText.SetActive(isCharacterCard);
+			lifeText.CheckDefaultFont().text = ((!isCharacterCard) ? string.Empty : DuelCalculator.GetCharacterHpByLevel(data.slotHp, CardLevelEnhanceDataRepository.EnhanceTable, level, data.rarity, aIPenaltyAddStatRatio).ToString());
+			if (isCharacterCard)
 			{
 				costGroup.SetActive(false);
 				SetTranslate(descriptionText, "Text/_workbench_user01_3/Canvas/CARD_Detail/Groups/InfoGroup/DescriptionText/B2CC4A97", new string[0]);
@@ -200,8 +200,8 @@ public class CardViewHandLayout : CardViewLayout
 
 	private void SetMovieLogo(CardData data)
 	{
-		bool flag = selector.Set("ShowLogo_" + data.MovieLogo);
-		if (!flag)
+		bool logoShown = selector.Set("ShowLogo_" + data.MovieLogo);
+		if (!logoShown)
 		{
 			selector.Set("HideAllLogos");
 		}
