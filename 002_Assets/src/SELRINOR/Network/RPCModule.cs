@@ -71,13 +71,11 @@ namespace SELRINOR.Network
 				Debug.Log("ServerEndpoint : " + connectArg.ServerEndpoint);
 			}
 
-			ConnectionArgument argt = connectArg;
-			bool flag = isLogOn;
 			if (RPCModule.errorNotifier == null)
 			{
 				RPCModule.errorNotifier = new ErrorNotifier(RPCModule.OnConnectionError);
 			}
-			return new SilvervineConnection(argt, flag, RPCModule.errorNotifier, new InboxMessageCallback((InboxMsg msg) =>
+			return new SilvervineConnection(connectArg, isLogOn, RPCModule.errorNotifier, new InboxMessageCallback((InboxMsg msg) =>
 			{
 				Inbox.Dispatch(msg);
 			}));
@@ -111,28 +109,27 @@ namespace SELRINOR.Network
 		
 		private static void OnConnectionError(ConnectionError error, int code)
 		{
-			string text = "()";
-			ConnectionError connectionError = error;
-			if (connectionError != ConnectionError.HandshakeFailed)
+			string codeText = "()";
+			if (error != ConnectionError.HandshakeFailed)
 			{
-				if (connectionError == ConnectionError.SessionRepairFailed)
+				if (error == ConnectionError.SessionRepairFailed)
 				{
 					HandshakeResultCode handshakeResultCode = (HandshakeResultCode)code;
-					text = "(" + handshakeResultCode.ToString() + ")";
+					codeText = "(" + handshakeResultCode.ToString() + ")";
 				}
-				else if (connectionError == ConnectionError.KickedByServer)
+				else if (error == ConnectionError.KickedByServer)
 				{
 					KickReason kickReason = (KickReason)code;
-					text = "(" + kickReason.ToString() + ")";
+					codeText = "(" + kickReason.ToString() + ")";
 				}
 			}
 			else
 			{
 				HandshakeResultCode handshakeResultCode = (HandshakeResultCode)code;
-				text = "(" + handshakeResultCode.ToString() + ")";
+				codeText = "(" + handshakeResultCode.ToString() + ")";
 			}
 			Debug.LogError("Server error message: "
-				+ error.ToString() + text);
+				+ error.ToString() + codeText);
 
 			ConnectionErrorOccur message = new ConnectionErrorOccur();
 			message.ErrorCode = error;
