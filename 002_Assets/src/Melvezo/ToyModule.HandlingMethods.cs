@@ -193,34 +193,34 @@ namespace Melvezo
 				tapjoyPlacement = TJPlacement.CreatePlacement(msg.placementID);
 				tapjoyPlacement.RequestContent();
 
-				int num = 0;
+				int groupCode = 0;
 				switch (msg.placementID)
 				{
 					case "EnterLobby1":
-						num = 2;
+						groupCode = (int)BannerType.EnterLobby1;
 						break;
 					case "EnterStore":
-						num = 3;
+						groupCode = (int)BannerType.EnterStore;
 						break;
 					case "EnterCS":
-						num = 6;
+						groupCode = (int)BannerType.EnterCS;
 						break;
 					case "EnterBlitz":
-						num = 8;
+						groupCode = (int)BannerType.EnterBlitz;
 						break;
 					case "EnterInfinity":
-						num = 7;
+						groupCode = (int)BannerType.EnterInfinity;
 						break;
 					case "AccountLevel3":
-						num = 4;
+						groupCode = (int)BannerType.AccountLevel3;
 						break;
 					case "AccountLevel20":
-						num = 5;
+						groupCode = (int)BannerType.AccountLevel20;
 						break;
 				}
-				if (num > 0)
+				if (groupCode > 0)
 				{
-					ShowBanner(num);
+					ShowBanner(groupCode);
 				}
 
 				StampDebugLog($"OnCreateTapjoyPlacement {msg.placementID}");
