@@ -75,7 +75,7 @@ namespace IxmeZa
             mesh.GetColors(original.colors);
         }
 
-        MeshPart ClipByInifiteLine(MeshPart meshPart, Vector2 dirLine, Vector2 pointOnLine, bool flip)
+        MeshPart ClipByInfiniteLine(MeshPart meshPart, Vector2 dirLine, Vector2 pointOnLine, bool flip)
         {
             List<Vector2> vertices = meshPart.vertices;
             List<Vector2> uvs = meshPart.uvs;
@@ -132,27 +132,27 @@ namespace IxmeZa
                 Vector2 v1 = vertices[i1];
                 Vector2 v2 = vertices[i2];
 
-                bool document0 = dirLine.Cross(v0 - pointOnLine) * (!flip ? 1 : -1) <= 0;
-                bool document1 = dirLine.Cross(v1 - pointOnLine) * (!flip ? 1 : -1) <= 0;
-                bool document2 = dirLine.Cross(v2 - pointOnLine) * (!flip ? 1 : -1) <= 0;
+                bool inside0 = dirLine.Cross(v0 - pointOnLine) * (!flip ? 1 : -1) <= 0;
+                bool inside1 = dirLine.Cross(v1 - pointOnLine) * (!flip ? 1 : -1) <= 0;
+                bool inside2 = dirLine.Cross(v2 - pointOnLine) * (!flip ? 1 : -1) <= 0;
 
-                var numNewVtx = (document0 ? 1 : 0) + (document1 ? 1 : 0) + (document2 ? 1 : 0);
+                var numNewVtx = (inside0 ? 1 : 0) + (inside1 ? 1 : 0) + (inside2 ? 1 : 0);
                 
-                if (document0 == true && vtxMap.ContainsKey(i0) == false)
+                if (inside0 == true && vtxMap.ContainsKey(i0) == false)
                 {
                     vtxMap.Add(i0, newVertices.Count);
                     newVertices.Add(v0);
                     newUVs.Add(uv0);
                     newColors.Add(c0);
                 }
-                if (document1 == true && vtxMap.ContainsKey(i1) == false)
+                if (inside1 == true && vtxMap.ContainsKey(i1) == false)
                 {
                     vtxMap.Add(i1, newVertices.Count);
                     newVertices.Add(v1);
                     newUVs.Add(uv1);
                     newColors.Add(c1);
                 }
-                if (document2 == true && vtxMap.ContainsKey(i2) == false)
+                if (inside2 == true && vtxMap.ContainsKey(i2) == false)
                 {
                     vtxMap.Add(i2, newVertices.Count);
                     newVertices.Add(v2);
@@ -172,14 +172,14 @@ namespace IxmeZa
                 }
                 else if (numNewVtx == 1)
                 {
-                    if (document1 == true)
+                    if (inside1 == true)
                     {
                         int tmp = i0;
                         i0 = i1;
                         i1 = i2;
                         i2 = tmp;
                     }
-                    if (document2 == true)
+                    if (inside2 == true)
                     {
                         int tmp = i2;
                         i2 = i1;
@@ -198,15 +198,15 @@ namespace IxmeZa
                 }
                 else if (numNewVtx == 2)
                 {
-                    if (document0 == false)
-                    {   // document1이 정답
+                    if (inside0 == false)
+                    {   // inside1이 정답
                         int tmp = i0;
                         i0 = i1;
                         i1 = i2;
                         i2 = tmp;
                     }
-                    if (document1 == false)
-                    {   // document2가 정답
+                    if (inside1 == false)
+                    {   // inside2가 정답
                         int tmp = i1;
                         i1 = i0;
                         i0 = i2;
@@ -249,7 +249,7 @@ namespace IxmeZa
                 {
                     Vector2 normal = points[(i + 1) % points.Count] - points[i];
                     normal.Normalize();
-                    part = ClipByInifiteLine(part, -normal, points[i], flip);
+                    part = ClipByInfiniteLine(part, -normal, points[i], flip);
                 }
                 newMeshPart.Merge(part);
             }
@@ -265,7 +265,7 @@ namespace IxmeZa
             {
                 Vector2 normal = convexPoints[(i + 1) % convexPoints.Count] - convexPoints[i];
                 normal.Normalize();
-                newMeshPart = ClipByInifiteLine(newMeshPart, -normal, convexPoints[i], flip);
+                newMeshPart = ClipByInfiniteLine(newMeshPart, -normal, convexPoints[i], flip);
             }
 
             original = newMeshPart;
