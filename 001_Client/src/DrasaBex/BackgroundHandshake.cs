@@ -189,10 +189,10 @@ namespace DrasaBex
                         throw new FailureException(HandshakeResultCode.Unknown);
                     }
 
-                    SC_RepairSessionOK loginOK = new SC_RepairSessionOK();
-                    MessageEncoding.DecodeMessage(payload, ref loginOK);
+                    SC_RepairSessionOK repairSessionOK = new SC_RepairSessionOK();
+                    MessageEncoding.DecodeMessage(payload, ref repairSessionOK);
 
-                    SetSuccess(tcpStream, loginOK.sessionId, this.arg.SessionSecret, null);
+                    SetSuccess(tcpStream, repairSessionOK.sessionId, this.arg.SessionSecret, null);
                     return;
                 }
                 else if (msgType != MessageTypeSC.LoginOK)
@@ -201,11 +201,11 @@ namespace DrasaBex
                     throw new FailureException(HandshakeResultCode.Unknown);
                 }
 
-                SC_LoginOK loginOK2 = new SC_LoginOK();
-                MessageEncoding.DecodeMessage(payload, ref loginOK2);
+                SC_LoginOK loginOK = new SC_LoginOK();
+                MessageEncoding.DecodeMessage(payload, ref loginOK);
 
                 // Succeed
-                SetSuccess(tcpStream, loginOK2.sessionId, loginOK2.sessionSecret, loginOK2.publicIP);
+                SetSuccess(tcpStream, loginOK.sessionId, loginOK.sessionSecret, loginOK.publicIP);
                 return;
             }
         }
