@@ -188,8 +188,7 @@ namespace IxmeZa
                     break;
 
                 case JsonToken.PropertyName:
-                    var propertyName2 = reader.Value.ToString();
-                    JsonToToken(reader, serializer, obj, propertyName2);
+                    JsonToToken(reader, serializer, obj, reader.Value.ToString());
                     break;
 
                 case JsonToken.Boolean:
