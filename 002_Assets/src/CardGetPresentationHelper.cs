@@ -116,8 +116,7 @@ public class CardGetPresentationHelper
     private bool IsActionCard(string cardName)
     {
         var data = CardDataRepository.GetCardData(cardName);
-        var result = data.cardType == EvtaRel.Data.CardType.EventCard;
-        return result;
+        return data.cardType == EvtaRel.Data.CardType.EventCard;
     }
 
     #endregion

@@ -145,8 +145,7 @@ public class UpgradeDifferenceIndicator : MonoBehaviour
     /// </summary>
     public GameObject GetChild(string childName)
     {
-        var target = gameObject.FindChild(childName);
-        return target;
+        return gameObject.FindChild(childName);
     }
 
     #region 내부 함수들

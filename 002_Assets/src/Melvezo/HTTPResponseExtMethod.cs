@@ -17,8 +17,7 @@ namespace Melvezo
 			if (DateTime.TryParse(lastModified, out var result) == false)
 				return DateTime.MinValue;
 
-			var r = result.ToUniversalTime();
-			return r;
+			return result.ToUniversalTime();
 		}
 
 		public static int GetContentLength(this HTTPResponse response)
@@ -27,9 +26,7 @@ namespace Melvezo
 				return -1;
 
 			var contentLength = response.GetFirstHeaderValue("content-length");
-			var r = StringExtMethod.ToInt(contentLength, -1);
-
-			return r;
+			return StringExtMethod.ToInt(contentLength, -1);
 		}
 		
 		public static bool StatusCodeOK(this HTTPResponse response)

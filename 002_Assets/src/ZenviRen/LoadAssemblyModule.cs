@@ -329,8 +329,7 @@ namespace ZenviRen {
 			if (data.max <= lastReward)
 				return null;
 			var rewards = GenerateMultiple(data.period, data.max).Concat(new[] { data.max });
-			var result = rewards.First(x => lastReward < x);
-			return result;
+			return rewards.First(x => lastReward < x);
 		}
 		public static IEnumerable<int> GenerateMultiple(int? value, int max) {
 			if (value != null) {
