@@ -45,10 +45,9 @@ namespace Melvezo
 			get { return Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor; }
 		}
 
-		// RuntimePlatform.WebGLPlayer, by name (the stand-in's RuntimePlatform has no WebGL member).
 		public static bool IsForWebGL
 		{
-			get { return Application.platform.ToString() == "WebGLPlayer"; }
+			get { return Application.platform == RuntimePlatform.WebGLPlayer; }
 		}
 
 		public static bool IsThreadSupported
