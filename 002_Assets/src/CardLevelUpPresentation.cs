@@ -22,10 +22,10 @@ public class CardLevelUpPresentationHelper
 		presentation = root.FindChildByName<ClientMV.CardLevelUpScene.CardLevelUpPresentation>("CardUpGrade_ver2");
 		if (presentation == null)
 		{
-			GameObject obj = IxmeZa.BundleResources.Load<GameObject>(prefabPath);
-			var prefab = UnityEngine.Object.Instantiate(obj,root.transform);
-			prefab.name = "CardUpGrade_ver2";
-			presentation = prefab.GetOrAddComponent<ClientMV.CardLevelUpScene.CardLevelUpPresentation>();
+			GameObject prefab = IxmeZa.BundleResources.Load<GameObject>(prefabPath);
+			var instance = UnityEngine.Object.Instantiate(prefab,root.transform);
+			instance.name = "CardUpGrade_ver2";
+			presentation = instance.GetOrAddComponent<ClientMV.CardLevelUpScene.CardLevelUpPresentation>();
 		}
 
 		presentation.Setup(cardName, beforeCardLevel, afterCardLevel, beforeUserLevel, beforeUserValue,rewardExp);
