@@ -398,7 +398,7 @@ public abstract class CardViewLayout : CardView
 
 		fxList = fxList ?? new List<ICardViewFx>();
 
-		var fxObj = (Transform)UnityEngine.Object.Instantiate(FxPrefab, FxRoot, false);
+		var fxObj = UnityEngine.Object.Instantiate(FxPrefab, FxRoot, false);
 		var fx = fxObj.GetComponent<CardViewFx>();
 
 		if (fx != null)
