@@ -79,7 +79,7 @@ namespace GameServer
                 }
                 if (particle != null)
                 {
-                    SetMoney((string)particle.Key, (int)particle.Fields[0] - particles, (int)particle.Fields[1]);
+                    SetMoney(particle.Key, (int)particle.Fields[0] - particles, (int)particle.Fields[1]);
                     extra = cost[0];
                 }
                 extra -= cost[0];
