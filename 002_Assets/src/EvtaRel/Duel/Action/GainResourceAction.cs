@@ -15,6 +15,7 @@ namespace EvtaRel.Duel.Action
             if (!duel.DuelType.IsSakaarArena()) return false;
             if (duel.Phase != Phase.MainPhase) return false;
             if (duel.TurnSide != playerNo) return false;
+            if (!DuelCalculator.CheckUseActingPowerActionValidate(duel, playerNo)) return false;
             return true;
         }
         public override List<IExecution> Process(Duel duel)
@@ -23,6 +24,7 @@ namespace EvtaRel.Duel.Action
             if (duel.BattleConfig.AbleToGetResourceUseActingPower)
             {
                 res.AddRange(TriggerHelper.ProcessAddPlayerResource(duel, playerNo, 1, Duel.GetLeaderId(playerNo)));
+                res.AddRange(DuelCalculator.ProcessUseActingPower(duel, playerNo, null, false));
             }
             return res;
         }
