@@ -1494,6 +1494,7 @@ namespace ClientMV.UI.Modal
 			var module = GameSystem.FindModule<RankingArenaModule>();
 			if (module.IsCompetitionArena())
 			{
+				testingModule.IncreaseRankingArenaWin();
 			}
 			else
 			{
@@ -1507,7 +1508,6 @@ namespace ClientMV.UI.Modal
 			var module = GameSystem.FindModule<RankingArenaModule>();
 			if (module.IsCompetitionArena())
 			{
-				testingModule.IncreaseRankingArenaWin();
 			}
 			else
 			{
