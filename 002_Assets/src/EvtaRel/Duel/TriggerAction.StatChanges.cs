@@ -299,10 +299,10 @@ namespace EvtaRel.Duel {
             foreach ( var target in candidates ) {
                 var characterId = target.CharacterId.Value;
                 var character   = duel.Battlefield.FindCharacter( characterId );
+                var enemyTargets = duel.Battlefield.FindSurroundEnemyCharacter( characterId );
+                if ( enemyTargets.Count <= 0 ) continue;
                 if ( character.GetAttack() >= attackResult ) {
                     attackResult = character.GetAttack();
-                    var enemyTargets = duel.Battlefield.FindSurroundEnemyCharacter( characterId );
-                    if ( enemyTargets.Count <= 0 ) continue;
                     availableTargets.Add( target );
                 } else {
                     break;
