@@ -68,6 +68,7 @@ namespace Melvezo
       classInfo.IsFSMPart = type.IsSubclassOf(typeof(FSMPartBase));
 
       CheckInitializeMethod(classInfo);
+      classInfoes.Add(classInfo.Type, classInfo);
 
       // search type recursively until object type
       for (Type findType = type; findType != typeof(object); findType = findType.BaseType)
@@ -94,7 +95,6 @@ namespace Melvezo
         }
       }
 
-      classInfoes.Add(classInfo.Type, classInfo);
       return classInfo;
     }
 
