@@ -255,11 +255,5 @@ namespace ClientMV
 				}
 			);
 		}
-
-		// 실패를 따로 처리하지 않는 호출 (ShopSceneModule)
-		public void ResetPersonalChest(string chestName, System.Action success)
-		{
-			ResetPersonalChest(chestName, success, error => UnityEngine.Debug.LogWarning("ResetPersonalChest failed: " + error));
-		}
 	}
 }

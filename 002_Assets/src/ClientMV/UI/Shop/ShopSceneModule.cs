@@ -409,6 +409,13 @@ namespace ClientMV.UI.Shop
             shopModule.ResetPersonalChest(goodsName, () =>
             {
                 Chore.Execute(ChestResetComplete(msg.ShopItemUIData.ShopItemData));
+            }, error =>
+            {
+                new UIHistoryModule.SetBackButton()
+                {
+                    LockPopupClose = false,
+                    LockSceneTranslate = false
+                }.Dispatch();
             });
         }
 
