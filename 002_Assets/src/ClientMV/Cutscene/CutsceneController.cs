@@ -730,8 +730,8 @@ namespace ClientMV.Cutscene
             if (onEndCutscene != null)
             {
                 onEndCutscene();
-                CleanUp();
             }
+            CleanUp();
         }
 
         public void Continue(YieldType type)
