@@ -199,30 +199,31 @@ namespace ClientMV
         private IEnumerator RemainTimeChore(DateTime endTime)
         {
             var remainTime = endTime - DateTime.UtcNow;
+            var remainTimeFormat = remainTimeText.text;
             while (remainTime.Ticks > 0)
             {
                 if (remainTime.Days > 0)
                 {
                     remainTimeSelector.Set("Days");
-                    remainTimeText.CheckDefaultFont().text = string.Format(remainTimeText.text, remainTime.Days);
+                    remainTimeText.CheckDefaultFont().text = string.Format(remainTimeFormat, remainTime.Days);
                     yield return WaitFor.Seconds(60 * 60 * 24);
                 }
                 else if (remainTime.Hours > 0)
                 {
                     remainTimeSelector.Set("Hours");
-                    remainTimeText.CheckDefaultFont().text = string.Format(remainTimeText.text, remainTime.Hours);
+                    remainTimeText.CheckDefaultFont().text = string.Format(remainTimeFormat, remainTime.Hours);
                     yield return WaitFor.Seconds(60 * 60);
                 }
                 else if (remainTime.Minutes > 0)
                 {
                     remainTimeSelector.Set("Mins");
-                    remainTimeText.CheckDefaultFont().text = string.Format(remainTimeText.text, remainTime.Minutes);
+                    remainTimeText.CheckDefaultFont().text = string.Format(remainTimeFormat, remainTime.Minutes);
                     yield return WaitFor.Seconds(60);
                 }
                 else
                 {
                     remainTimeSelector.Set("Mins");
-                    remainTimeText.CheckDefaultFont().text = string.Format(remainTimeText.text, 1);
+                    remainTimeText.CheckDefaultFont().text = string.Format(remainTimeFormat, 1);
                     yield return null;
                 }
 

@@ -421,24 +421,25 @@ namespace ClientMV.UI
         private IEnumerator RemainTimeChore(DateTime endTime)
         {
             TimeSpan remainTime = endTime - DateTime.UtcNow;
+            string remainTimeFormat = remainTimeText.text;
             while (remainTime.Ticks > 0)
             {
                 if (remainTime.Days > 0)
                 {
                     remainTimeSelector.Set("Days");
-                    FontManager.CheckDefaultFont(remainTimeText).text = string.Format(remainTimeText.text, remainTime.Days);
+                    FontManager.CheckDefaultFont(remainTimeText).text = string.Format(remainTimeFormat, remainTime.Days);
                     yield return WaitFor.Seconds(1 * 24 * 60 * 60);
                 }
                 else if (remainTime.Hours > 0)
                 {
                     remainTimeSelector.Set("Hours");
-                    FontManager.CheckDefaultFont(remainTimeText).text = string.Format(remainTimeText.text, remainTime.Hours);
+                    FontManager.CheckDefaultFont(remainTimeText).text = string.Format(remainTimeFormat, remainTime.Hours);
                     yield return WaitFor.Seconds(1 * 60 * 60);
                 }
                 else if (remainTime.Minutes > 0)
                 {
                     remainTimeSelector.Set("Mins");
-                    FontManager.CheckDefaultFont(remainTimeText).text = string.Format(remainTimeText.text, remainTime.Minutes);
+                    FontManager.CheckDefaultFont(remainTimeText).text = string.Format(remainTimeFormat, remainTime.Minutes);
                     yield return WaitFor.Seconds(1 * 60);
                 }
                 else
