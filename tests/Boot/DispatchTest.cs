@@ -55,6 +55,25 @@ namespace Tests.Boot
 			}
 		}
 
+		// An entity whose [Part] field holds its own type.
+		private class Node : EntityBase
+		{
+			[Part] public Node Next;
+
+			protected override void OnCleanup()
+			{
+			}
+		}
+
+		private class Holder
+		{
+			[Part] public Node Head;
+		}
+
+		private class WorkerCord : Cord
+		{
+		}
+
 		[Fact]
 		public void DispatchedMessageReachesHandlerAndInjectionIsFilled()
 		{
@@ -70,6 +89,11 @@ namespace Tests.Boot
 			Assert.Equal(3, target.Received);
 			Assert.Same(target, user.Target);
 			Assert.Same(target, GameSystem.FindModule<Target>());
+
+			// an object registered on a cord gets its parts built, also when the part's type holds itself
+			var holder = new Holder();
+			new WorkerCord().RegisterObject(holder);
+			Assert.NotNull(holder.Head);
 
 			GameSystem.UnregisterAllModules();
 			Assert.False(new Ping { Value = 1 }.Dispatch());

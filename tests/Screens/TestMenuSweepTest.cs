@@ -110,7 +110,7 @@ namespace Tests.Screens
 			}
 		}
 
-		// The arena menu's "Arena PVP Lose +1" in a competition arena, "Challenge Score" and "Challenge Win Count" (TestingModule's
+		// The arena menu's "Arena PVP Win +1" in a competition arena, "Challenge Score" and "Challenge Win Count" (TestingModule's
 		// IncreaseRankingArenaWin, SetChallengeScore, SetChallengeDailyWinCount): the ranking arena's season counts the win,
 		// the challenge's season record takes the score and the challenge module finds today's wins.
 		[Fact]
