@@ -29,7 +29,7 @@ namespace Tests.Cutscene
 		}
 
 		// The scene objects CutsceneController looks up and the prefabs the worldmap dialogue loads (no scene is written).
-		private static bool PlayToEnd(string takes)
+		private static void Play(string takes, Action onComplete, Action<GameObject> then = null)
 		{
 			GameSystem.Cleanup();
 			Host.Program.Boot(null);
@@ -66,16 +66,15 @@ namespace Tests.Cutscene
 			try
 			{
 				GameSystem.RegisterModule(new CutsceneController());
-				bool ended = false;
 				new PlayCutsceneMessage
 				{
 					Type = CutsceneType.WorldmapDialogue,
 					JsonString = "[{\"$type\":\"DialogueSetting\",\"UseDimStart\":false,\"UseDimEnd\":false}," + takes + "]",
-					OnComplete = () => ended = true,
+					OnComplete = onComplete,
 				}.Dispatch();
 				for (int i = 0; i < 300; i++)
 					EngineLoop.Step();
-				return ended;
+				then?.Invoke(layer);
 			}
 			finally
 			{
@@ -84,6 +83,28 @@ namespace Tests.Cutscene
 				Resources.Folder.Remove("Prefabs/Cutscene/SpeechBubble");
 				EngineLoop.Quit();
 			}
+		}
+
+		private static bool PlayToEnd(string takes)
+		{
+			bool ended = false;
+			Play(takes, () => ended = true);
+			return ended;
+		}
+
+		// A cutscene played without a completion callback and held at a Hold take is taken down when ended
+		// (CutsceneController.End, as the debug menu's SkipCutscene calls it): its layer goes inactive and stays so.
+		[Fact]
+		public void SkippingACutsceneWithoutACallbackTakesItsLayerDown()
+		{
+			Play("{\"$type\":\"Hold\"}", null, layer =>
+			{
+				Assert.True(layer.activeSelf);
+				GameSystem.FindModule<CutsceneController>().End();
+				for (int i = 0; i < 60; i++)
+					EngineLoop.Step();
+				Assert.False(layer.activeSelf);
+			});
 		}
 
 		// A HideObjective take naming no objective kind is passed over with a warning (EnumEx.Parse(Type, ...) gives null
