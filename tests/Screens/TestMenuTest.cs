@@ -114,6 +114,44 @@ namespace Tests.Screens
 		[Fact]
 		public void ChoosingRareInAddCardsByRarityAddsTheRareCards()
 		{
+			RunMenu(User, (net, data, testing, menu) =>
+			{
+				var rare = ClientMV.Data.DB.CardDataRepository.GetAllCard().Where(c => c.rarity == CardRarity.Rare).Select(c => c.name).ToList();
+				Item(menu.Find("ButtonGroup"), "Card/Leader").GetComponent<Button>().onClick.Invoke();
+				var byRarity = Item(menu.Find("SubMenu/Contents"), "Add Cards (By Rarity)");
+				var choice = byRarity.GetComponentInChildren<Dropdown>();
+				choice.value = choice.options.FindIndex(o => o.text == "Rare");
+				byRarity.GetComponentInChildren<Button>().onClick.Invoke();
+				net.PumpUntil(() => rare.All(c => data.User.Card.ReadByKey(CardName.FromRawValue(c)) != null));
+			});
+		}
+
+		// The test menu's "Arena", then, in a competition arena (the ranking record's tier is a competitive one), "Arena PVP
+		// Lose +1" leaves the season's wins as they were and "Arena PVP Win +1" counts one more win.
+		[Fact]
+		public void InACompetitionArenaOnlyTheWinButtonCountsAWin()
+		{
+			RunMenu(() =>
+			{
+				var user = User();
+				user.AddSeasonRecord("rankingPVP", ClientMV.Data.DB.DuelPVPTierDataRepository.GetAllValues().First(t => t.IsCompetitiveArena).Name, 1, 3, 1);
+				return user;
+			}, (net, data, testing, menu) =>
+			{
+				GameSystem.RegisterModule(new RankingArenaModule());
+				Item(menu.Find("ButtonGroup"), "Arena").GetComponent<Button>().onClick.Invoke();
+				Item(menu.Find("SubMenu/Contents"), "Arena PVP Lose +1").GetComponent<Button>().onClick.Invoke();
+				testing.AddMoney("Gold", 1); // answered after anything the lose button asked
+				net.PumpUntil(() => testing.Gold == 151);
+				Assert.Equal(3, data.User.SeasonRecord.ReadByKey("rankingPVP").win);
+				Item(menu.Find("SubMenu/Contents"), "Arena PVP Win +1").GetComponent<Button>().onClick.Invoke();
+				net.PumpUntil(() => data.User.SeasonRecord.ReadByKey("rankingPVP").win == 4);
+			});
+		}
+
+		// Opens the test menu (its prefabs built as the scene's are) for the user and hands it on.
+		private static void RunMenu(Func<UserState> user, Action<Connected, ServerDataModule, TestingModule, Transform> act)
+		{
 			BundleResources.LocalPath = AppDomain.CurrentDomain.BaseDirectory;
 			ClientMV.Data.DB.PreAssetBundleInit();
 			ClientMV.Data.DB.PostAssetBundleInit();
@@ -133,20 +171,13 @@ namespace Tests.Screens
 			SceneObjects.Build("Text", typeof(Text), SceneObjects.Build("Button", typeof(LayoutElement), form).AddComponent<Button>().gameObject).AddComponent<Image>();
 			foreach (Transform prefab in assets.transform)
 				Resources.Folder["Prefabs/UI/" + prefab.name] = prefab.gameObject;
-			var rare = ClientMV.Data.DB.CardDataRepository.GetAllCard().Where(c => c.rarity == CardRarity.Rare).Select(c => c.name).ToList();
 			try
 			{
-				Run(User(), (net, data, testing) =>
+				Run(user(), (net, data, testing) =>
 				{
 					GameSystem.RegisterModule(new ModalModule());
 					new ModalModule.OpenTestMenu().Dispatch();
-					var menu = UnityEngine.Object.FindObjectOfType<TestMenuPopup>().transform;
-					Item(menu.Find("ButtonGroup"), "Card/Leader").GetComponent<Button>().onClick.Invoke();
-					var byRarity = Item(menu.Find("SubMenu/Contents"), "Add Cards (By Rarity)");
-					var choice = byRarity.GetComponentInChildren<Dropdown>();
-					choice.value = choice.options.FindIndex(o => o.text == "Rare");
-					byRarity.GetComponentInChildren<Button>().onClick.Invoke();
-					net.PumpUntil(() => rare.All(c => data.User.Card.ReadByKey(CardName.FromRawValue(c)) != null));
+					act(net, data, testing, UnityEngine.Object.FindObjectOfType<TestMenuPopup>().transform);
 				});
 			}
 			finally
