@@ -81,6 +81,23 @@ namespace Tests.Screens
 			}
 		}
 
+		// A personal chest reset the server refuses (here a chest the user has no box of yet), asked by the chest popup's
+		// reset (PersonalChestUI.ResetChest): the top bar's back button, locked while the reset is asked, is pressable again.
+		[Fact]
+		public void APersonalChestResetTheServerRefusesLeavesTheBackButtonPressable()
+		{
+			ShopItemData chest = DB.ShopItemDataRepository.Data["PersonalChest_Hero"];
+			var user = new UserState(7, "tester", 5);
+			user.AddShopItem(chest.Name, chest.ShopName, chest.ShopPriceType, chest.ShopPrice, new List<string[]> { new[] { "cardBox", "PersonalChest_Hero", "1" } }, chest.Count);
+			using (var net = OpenShop(user, new ServerDataModule()))
+			{
+				var back = SceneObjects.Build("UserProfile", typeof(ClientMV.UI.UserProfile)).transform.Find("Button_Back").GetComponent<UnityEngine.UI.Button>();
+				new PersonalChestUI.ResetChest { ShopItemUIData = GameSystem.FindModule<ShopModule>().GetShopItemUIData(chest.Name) }.Dispatch();
+				Assert.False(back.interactable);
+				net.PumpUntil(() => back.interactable);
+			}
+		}
+
 		// A card pack (a RandomBox product) bought in the shop (RandomBoxDetailPopup's buy, through the shop scene's
 		// BuyShopItem) shows the cards of the purchase's receipt (MailModule.PopItemPurchased). The stand-in refused the
 		// shop parcel's randomBox row (UNSUPPORTED_PARCEL).
