@@ -16,9 +16,10 @@ namespace Tests.Duel
     /// </summary>
     public class DuelRuleTests
     {
-        // Cards of the test decks: "Hero" costs nothing, "Giant" costs more than a player has at the start.
+        // Cards of the test decks: "Hero" and "Squire" cost nothing, "Giant" costs more than a player has at the start.
         private const string CardsJson = @"{
             ""Hero"":  { ""name"": ""Hero"",  ""cardType"": ""MeleeCharacterCard"", ""rarity"": ""Common"", ""season"": ""S1"", ""cost"": 0, ""hp"": 3, ""atk"": 3 },
+            ""Squire"": { ""name"": ""Squire"", ""cardType"": ""MeleeCharacterCard"", ""rarity"": ""Common"", ""season"": ""S1"", ""cost"": 0, ""hp"": 2, ""atk"": 1 },
             ""Giant"": { ""name"": ""Giant"", ""cardType"": ""MeleeCharacterCard"", ""rarity"": ""Rare"",   ""season"": ""S1"", ""cost"": 5, ""hp"": 9, ""atk"": 9 }
         }";
 
@@ -53,13 +54,18 @@ namespace Tests.Duel
 
         private static EvtaRel.Duel.Duel NewPveDuel(List<CardInfo> deck, TriggerTable triggers)
         {
-            var parameter = new DuelParameter(DuelType.PVE, PlayerNo.Player1,
+            return NewDuel(DuelType.PVE, deck, triggers, new BattleConfigData());
+        }
+
+        private static EvtaRel.Duel.Duel NewDuel(DuelType type, List<CardInfo> deck, TriggerTable triggers, BattleConfigData config)
+        {
+            var parameter = new DuelParameter(type, PlayerNo.Player1,
                 new[] { new Leader("LeaderA", 20, false), new Leader("LeaderB", 20, false) },
                 new[] { 20, 20 }, new[] { 20, 20 }, new[] { 1, 1 },
                 new[] { new DeckInfo("Mine", "LeaderA", deck), new DeckInfo("AI", "LeaderB", deck.ToList()) },
                 new[] { AIMode.Default, AIMode.Default }, new[] { new AIScore(), new AIScore() },
                 0, new[] { 0, 0 }, 0, new List<int> { 60 }, false);
-            return new EvtaRel.Duel.Duel(parameter, Cards, triggers, Synergies(), Enhance, Fragments, new BattleConfigData(), null);
+            return new EvtaRel.Duel.Duel(parameter, Cards, triggers, Synergies(), Enhance, Fragments, config, null);
         }
 
         // Ends phases as the game does until the turn player may act.
@@ -212,6 +218,50 @@ namespace Tests.Duel
 
             Assert.Equal(15, duel.GetPlayer(other).HP);
             Assert.Equal(20, duel.GetPlayer(me).HP);
+        }
+
+        // In the Sakaar arena gaining a resource spends one acting power, and with none left it is refused
+        [Fact]
+        public void GainingAResourceInTheSakaarArenaSpendsActingPowerAndIsRefusedWithoutIt()
+        {
+            var config = new BattleConfigData { UseActingPower = true, AbleToGetResourceUseActingPower = true };
+            var duel = NewDuel(DuelType.SakaarArena, new List<CardInfo> { new CardInfo("Hero", 1), new CardInfo("Hero", 1) }, Triggers, config);
+            ToMainPhase(duel);
+            var me = duel.TurnSide;
+            var player = duel.GetPlayer(me);
+            var before = player.ResourceCount;
+            // the turn's acting power: one action
+            new EvtaRel.Duel.Execution.SetActingPower(me, 1, true).Execute(duel);
+
+            duel.ExecuteAction(new GainResourceAction(me));
+            Assert.Equal((before + 1, 0, Phase.MainPhase), (player.ResourceCount, player.ActingPower, duel.Phase));
+
+            Assert.False(DuelProcessor.ValidateAction(duel, new GainResourceAction(me)));
+            duel.ExecuteAction(new GainResourceAction(me));
+            Assert.Equal(before + 1, player.ResourceCount);
+        }
+
+        // The grand master makes the strongest character that has an enemy next to it attack, passing over stronger ones with none
+        [Fact]
+        public void TheGrandMasterPassesOverAStrongerCharacterWithNoEnemyNextToIt()
+        {
+            var duel = NewPveDuel(new List<CardInfo> { new CardInfo("Hero", 1), new CardInfo("Squire", 1), new CardInfo("Hero", 1), new CardInfo("Hero", 1) });
+            ToMainPhase(duel);
+            var me = duel.TurnSide;
+            duel.ExecuteAction(new DuelActionRecruitCharacter(me, HandCard(duel, me, "Hero"), SlotEnum.Slot1));
+            ToMainPhase(duel);
+            duel.ExecuteAction(new DuelActionRecruitCharacter(duel.TurnSide, HandCard(duel, duel.TurnSide, "Hero"), SlotEnum.Slot9));
+            ToMainPhase(duel);
+            var squire = HandCard(duel, me, "Squire");
+            duel.ExecuteAction(new DuelActionRecruitCharacter(me, squire, SlotEnum.Slot12));
+
+            // candidates by attack: the Hero (3, nobody next to it), then the Squire (1, next to the enemy on Slot9)
+            var candidates = new List<TargetInfo> { new TargetInfo(duel.Battlefield.GetSlot(SlotEnum.Slot1)), new TargetInfo(duel.Battlefield.GetSlot(SlotEnum.Slot12)) };
+            var executions = TriggerAction.GrandMasterAction(duel, me, EvtaRel.Duel.Duel.GetLeaderId(me), ref candidates);
+
+            var combat = Assert.Single(executions.OfType<EvtaRel.Duel.Execution.CombatCharacter>()).MainAttackResult;
+            Assert.Equal((squire, SlotEnum.Slot9), (combat.Attacker.CardID, combat.Defender.SlotEnum));
+            Assert.Equal(squire, candidates[0].CharacterId);
         }
 
         [Fact]
